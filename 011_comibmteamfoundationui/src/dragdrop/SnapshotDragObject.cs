@@ -1,0 +1,14 @@
+namespace com.ibm.team.foundation.ui.dragdrop
+{
+    using System.Windows.Controls;
+
+    public class SnapshotDragObject : RTCDragObject
+    {
+        /// <summary>
+        /// Adds no data; the type itself tells drop targets what was dragged.
+        /// </summary>
+        public SnapshotDragObject(string itemId, string repositoryURL, string description) : base(itemId, repositoryURL, description)
+        {
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using com.ibm.team.filesystem.client.services;
+using com.ibm.team.filesystem.client.rest.parameters;
+using com.ibm.team.foundation.core.operationrunner;
+using com.ibm.team.filesystem.rest.client.shares;
+using com.ibm.team.repository.transport.client;
+
+namespace com.ibm.team.filesystem.client.operations
+{
+	/// <summary>
+	/// Direction of a change as it is described to the user.
+	/// </summary>
+	public enum ArtifactStatus
+	{
+		Outgoing,
+		Incoming,
+		Suspended
+	}
+}

@@ -1,0 +1,12 @@
+namespace com.ibm.team.scm.ui
+{
+    /// <summary>
+    /// Kinds of resource that can be shared.
+    /// </summary>
+    public enum ShareTypes
+    {
+        PROJECT,
+        FOLDER,
+        FILE
+    }
+}

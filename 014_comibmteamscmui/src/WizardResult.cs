@@ -1,0 +1,11 @@
+namespace com.ibm.team.scm.ui
+{
+    /// <summary>
+    /// The outcome of a wizard run.
+    /// </summary>
+    public enum WizardResult
+    {
+        Finished,
+        Canceled,
+    }
+}

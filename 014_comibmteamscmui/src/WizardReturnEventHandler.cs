@@ -1,0 +1,7 @@
+namespace com.ibm.team.scm.ui
+{
+    /// <summary>
+    /// Raised when a wizard returns.
+    /// </summary>
+    public delegate void WizardReturnEventHandler( object sender, WizardReturnEventArgs e );
+}

@@ -1,0 +1,17 @@
+using com.ibm.team.repository.dtos;
+using System.Runtime.Serialization;
+
+namespace com.ibm.team.scm.dto2
+{
+    /// <summary>
+    /// Attribute list tagged with a state id.
+    /// </summary>
+    [DataContract(Namespace = "com.ibm.team.scm.dto2")]
+    public class CustomAttributeList : Value
+    {
+        [DataMember(Name = "extendedAttributes", Order = 1)]
+        public CustomAttributeEntry[] ExtendedAttributes { get; set; }
+        [DataMember(Name = "stateID", Order = 2)]
+        public string StateID { get; set; }
+    }
+}

@@ -1,0 +1,27 @@
+using System.ComponentModel.Design;
+using Microsoft.VisualStudio.OLE.Interop;
+using Microsoft.VisualStudio.Shell;
+using Microsoft.VisualStudio.Shell.Interop;
+using System.Windows.Forms;
+//filesystem namespaces
+using com.ibm.team.filesystem.ui;
+using com.ibm.team.filesystem.ui.sandboxexplorer;
+using com.ibm.team.filesystem.changeset.ui;
+using com.ibm.team.filesystem.changesummary.ui;
+using com.ibm.team.foundation.ui.search;
+//scm namespaces
+using com.ibm.team.scm.common;
+using com.ibm.team.scm.ui;
+using com.ibm.team.scm.ui.options;
+using com.ibm.team.scm.ui.preferences.pages;
+using com.ibm.team.scm.ui.historyview;
+using com.ibm.team.scm.ui.historyview.options;
+using com.ibm.team.scm.ui.historyview.view;
+using com.ibm.team.scm.ui.filebrowser;
+//others
+using System.Windows.Threading;
+using System.Windows;
+using EnvDTE;
+using com.ibm.team.scm.ui.extender;
+using com.ibm.team.scm.ui.jazzproperties;
+using com.ibm.team.scm.ui.dialogs;

@@ -1,0 +1,6 @@
+namespace com.ibm.team.scm.ui.historyview.view.inputs {
+  class ChangeSetHistoryInput {
+    public ChangeSetHistoryInput() {
+    }
+  }
+}

@@ -1,0 +1,6 @@
+namespace com.ibm.team.foundation.notificationframework.contributions
+{
+    class EventTypeContributions
+    {
+    }
+}
