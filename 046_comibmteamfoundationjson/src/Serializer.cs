@@ -54,10 +54,8 @@ namespace com.ibm.team.foundation.json
             {
                 return WriteNull();
             }
-            // Uses the current culture, so under a comma-decimal culture 1.5 is written as "1,5".
-            // ToString passes an invariant-format StringWriter, but Convert.ToString does not use
-            // it.
-            return WriteRawString(Convert.ToString(f));
+            // Written in the invariant culture, so 1.5 stays "1.5" under a comma-decimal culture.
+            return WriteRawString(f.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
         }
 
         /// <summary>
@@ -77,7 +75,7 @@ namespace com.ibm.team.foundation.json
             {
                 return WriteNull();
             }
-            return WriteRawString(Convert.ToString(d));
+            return WriteRawString(d.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
         }
 
         public Serializer WriteLong(long lg)

@@ -275,13 +275,12 @@ namespace com.ibm.team.foundation.json
             try
             {
                 // Any '.' means a double, so "1.0" gives a double while "1e5" without a '.' goes
-                // to the integer paths and fails. The current culture is tried first, then the
-                // invariant one.
+                // to the integer paths and fails. JSON's decimal mark is '.' in every culture.
                 if (txt.IndexOf('.') != -1)
                 {
                     try
                     {
-                        return double.Parse(txt);
+                        return double.Parse(txt, System.Globalization.CultureInfo.InvariantCulture);
                     }
                     catch (FormatException)
                     {

@@ -404,8 +404,8 @@ namespace com.ibm.team.foundation.core.preferences {
         /// <returns>the user preference for the specified file name, or null if currentPreference is null</returns>
         public static UserPreferences ReloadCurrentPreferences(String fileName)
         {
-            // Returns null when the file was never loaded. The fresh instance is not stored back
-            // in instanceMap, so GetCurrentPreferences keeps returning the old one.
+            // Returns null when the file was never loaded. The fresh instance replaces the old one
+            // in instanceMap, so GetCurrentPreferences returns it from now on.
             UserPreferences currentPreference = null;
 
             lock (lockInstance)
@@ -413,6 +413,7 @@ namespace com.ibm.team.foundation.core.preferences {
                 if (instanceMap.TryGetValue(fileName, out currentPreference))
                 {
                     currentPreference = LoadDefault(fileName, PreferenceConstants.DEFAULT_PREFERENCE_GROUP_NAME);
+                    instanceMap[fileName] = currentPreference;
                 }
             }
 

@@ -18,10 +18,8 @@ namespace com.ibm.team.foundation.core.wrappers
 
         public LinkElementWrapper(String repoURL, String linkType, String itemId, Uri webUri)
         {
-            // The arguments are passed in swapped order: this text goes in as the name and the URL
-            // is the value that is checked. An empty URL still throws.
-            AssertNotNullOrEmpty(repoURL, "Repository Url cannot be null"); //$NON-NLS-1$
-            AssertNotNullOrEmpty(linkType, "Link Type cannot be null"); //$NON-NLS-1$
+            AssertNotNullOrEmpty("Repository Url", repoURL); //$NON-NLS-1$
+            AssertNotNullOrEmpty("Link Type", linkType); //$NON-NLS-1$
             this.repoURL = repoURL;
             LinkType = linkType;
             ItemId = itemId;
