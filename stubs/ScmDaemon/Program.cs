@@ -1,0 +1,1019 @@
+// Stand-in for the local filesystem daemon: the `scm` tool that part 008 (FilesystemDaemon) starts
+// as `scm [-nl <lang>] daemon start ["<sandbox>"] -c <ms> -i <ms>`. Written from the callers in
+// 008/013 only. It prints "Port: N" and "Key: HEX" on stdout, listens on 127.0.0.1 on a port chosen
+// at start, refuses any request without the right X-Secret-Key header, and answers
+// /service/<name>/<method> from the state it keeps on disk:
+//  - per sandbox: <sandbox>/.jazz5/stub-daemon-state.json (loaded components, the base content of
+//    each loaded file, the current change set);
+//  - shared by all daemons: <daemon directory>/repository/store.json (workspaces, their flow
+//    targets, change sets and locks), where the daemon directory is the one 008's DaemonUtils reads
+//    (SCM_CONFIG_DIRECTORY, else %LOCALAPPDATA%/jazz-scm/daemons, else ~/.jazz-scm/daemons).
+// It also registers itself there as 008 expects (<dir>/<id>/sandboxes, location, alivelock, lock).
+// Notifications (refresh keys, request progress) are kept in a queue that /notifications hands out.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using System.Web;
+using System.Web.Script.Serialization;
+
+namespace ScmDaemon
+{
+    public static class Program
+    {
+        static readonly JavaScriptSerializer Json = new JavaScriptSerializer { MaxJsonLength = int.MaxValue };
+        static string key;
+        static int port;
+        static string daemonDir;
+        static readonly List<string> sandboxes = new List<string>();
+        static readonly ManualResetEvent shutdown = new ManualResetEvent(false);
+        static readonly object stateLock = new object();
+        static readonly List<Dictionary<string, object>> notifications = new List<Dictionary<string, object>>();
+        static int notificationSeq;
+        static readonly Dictionary<string, string> logins = new Dictionary<string, string>();
+
+        public static int Main(string[] args)
+        {
+            int d = Array.IndexOf(args, "daemon");
+            if (d < 0 || d + 1 >= args.Length || args[d + 1] != "start")
+            {
+                Console.Error.WriteLine("usage: scm [-nl <lang>] daemon start [<sandbox>] -c <ms> -i <ms>");
+                return 1;
+            }
+            if (d + 2 < args.Length && !args[d + 2].StartsWith("-"))
+            {
+                sandboxes.Add(Normalize(args[d + 2]));
+            }
+            byte[] keyBytes = new byte[16];
+            using (var rng = RandomNumberGenerator.Create()) rng.GetBytes(keyBytes);
+            key = string.Concat(keyBytes.Select(b => b.ToString("X2")));
+
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            TcpListener listener6 = null;
+            try { listener6 = new TcpListener(IPAddress.IPv6Loopback, port); listener6.Start(); } catch (Exception) { listener6 = null; }
+
+            daemonDir = DaemonDirectory();
+            FileStream alive = Register(keyBytes);
+
+            Console.Out.WriteLine("Port: " + port);
+            Console.Out.WriteLine("Key: " + key);
+            Console.Out.Flush();
+
+            StartAccepting(listener);
+            if (listener6 != null) StartAccepting(listener6);
+            shutdown.WaitOne();
+            Thread.Sleep(200);
+            alive?.Dispose();
+            return 0;
+        }
+
+        static string Normalize(string path)
+        {
+            return Path.GetFullPath(path.Trim('"')).TrimEnd('/', '\\');
+        }
+
+        static string DaemonDirectory()
+        {
+            string dir = Environment.GetEnvironmentVariable("SCM_CONFIG_DIRECTORY");
+            if (string.IsNullOrEmpty(dir))
+            {
+                string local = Environment.GetEnvironmentVariable("LOCALAPPDATA");
+                dir = !string.IsNullOrEmpty(local) ? Path.Combine(local, "jazz-scm", "daemons")
+                    : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".jazz-scm", "daemons");
+            }
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        // <dir>/<pid>/: "sandboxes" (one path a line), "location" (4-byte big-endian port + 16 key
+        // bytes), "alivelock" held open while the daemon runs.
+        static FileStream Register(byte[] keyBytes)
+        {
+            try
+            {
+                string me = Path.Combine(daemonDir, "daemon-" + System.Diagnostics.Process.GetCurrentProcess().Id);
+                Directory.CreateDirectory(me);
+                var loc = new List<byte> { (byte)(port >> 24), (byte)(port >> 16), (byte)(port >> 8), (byte)port };
+                loc.AddRange(keyBytes);
+                File.WriteAllBytes(Path.Combine(me, "location"), loc.ToArray());
+                WriteSandboxList();
+                return new FileStream(Path.Combine(me, "alivelock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine("could not register daemon: " + e.Message);
+                return null;
+            }
+        }
+
+        static void WriteSandboxList()
+        {
+            string me = Path.Combine(daemonDir, "daemon-" + System.Diagnostics.Process.GetCurrentProcess().Id);
+            lock (sandboxes) File.WriteAllLines(Path.Combine(me, "sandboxes"), sandboxes.ToArray());
+        }
+
+        static void StartAccepting(TcpListener l)
+        {
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    TcpClient c;
+                    try { c = l.AcceptTcpClient(); } catch (Exception) { return; }
+                    ThreadPool.QueueUserWorkItem(_ => Serve(c));
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        // ---------------------------------------------------------------- HTTP
+
+        class Request
+        {
+            public string Method, Path, Query, Body;
+            public Dictionary<string, string> Headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        }
+
+        static void Serve(TcpClient client)
+        {
+            using (client)
+            {
+                try
+                {
+                    var stream = client.GetStream();
+                    Request rq = ReadRequest(stream);
+                    if (rq == null) return;
+                    int status;
+                    string body = Handle(rq, out status);
+                    byte[] bytes = Encoding.UTF8.GetBytes(body ?? "");
+                    string head = "HTTP/1.1 " + status + " " + (status == 200 ? "OK" : status == 401 ? "Unauthorized" : status == 404 ? "Not Found" : "Error") + "\r\n"
+                        + "Content-Type: text/json; charset=utf-8\r\nContent-Length: " + bytes.Length + "\r\nConnection: close\r\n\r\n";
+                    byte[] h = Encoding.ASCII.GetBytes(head);
+                    stream.Write(h, 0, h.Length);
+                    stream.Write(bytes, 0, bytes.Length);
+                    stream.Flush();
+                }
+                catch (Exception e)
+                {
+                    Console.Error.WriteLine("request failed: " + e);
+                }
+            }
+        }
+
+        static Request ReadRequest(NetworkStream s)
+        {
+            var head = new List<byte>();
+            int b;
+            while ((b = s.ReadByte()) >= 0)
+            {
+                head.Add((byte)b);
+                int n = head.Count;
+                if (n >= 4 && head[n - 4] == '\r' && head[n - 3] == '\n' && head[n - 2] == '\r' && head[n - 1] == '\n') break;
+            }
+            if (head.Count == 0) return null;
+            string[] lines = Encoding.ASCII.GetString(head.ToArray()).Split(new[] { "\r\n" }, StringSplitOptions.None);
+            string[] first = lines[0].Split(' ');
+            var rq = new Request { Method = first[0] };
+            string target = first.Length > 1 ? first[1] : "/";
+            int q = target.IndexOf('?');
+            rq.Path = q < 0 ? target : target.Substring(0, q);
+            rq.Query = q < 0 ? "" : target.Substring(q + 1);
+            for (int i = 1; i < lines.Length; i++)
+            {
+                int c = lines[i].IndexOf(':');
+                if (c > 0) rq.Headers[lines[i].Substring(0, c).Trim()] = lines[i].Substring(c + 1).Trim();
+            }
+            int len;
+            if (rq.Headers.TryGetValue("Content-Length", out string cl) && int.TryParse(cl, out len) && len > 0)
+            {
+                byte[] body = new byte[len];
+                int read = 0;
+                while (read < len)
+                {
+                    int r = s.Read(body, read, len - read);
+                    if (r <= 0) break;
+                    read += r;
+                }
+                rq.Body = Encoding.UTF8.GetString(body, 0, read);
+            }
+            return rq;
+        }
+
+        static string Error(out int status, int code, string message, string errorClass)
+        {
+            status = code;
+            return Json.Serialize(new Dictionary<string, object> { { "errorMessage", message }, { "errorClass", errorClass }, { "errorCode", code.ToString() } });
+        }
+
+        static string Handle(Request rq, out int status)
+        {
+            if (!rq.Headers.TryGetValue("X-Secret-Key", out string given) || !string.Equals(given, key, StringComparison.Ordinal))
+            {
+                return Error(out status, 401, "The daemon key is missing or wrong.", "com.ibm.team.filesystem.client.daemon.InvalidKeyException");
+            }
+            status = 200;
+            if (rq.Path == "/notifications")
+            {
+                return Json.Serialize(TakeNotifications(Parse(rq.Query)));
+            }
+            string[] parts = rq.Path.Trim('/').Split('/');
+            if (parts.Length != 3 || parts[0] != "service")
+            {
+                return Error(out status, 404, "No such resource: " + rq.Path, "java.lang.IllegalArgumentException");
+            }
+            var parms = Parse(rq.Method == "GET" ? rq.Query : rq.Body);
+            rq.Headers.TryGetValue("X-Request-Progress", out string progressKey);
+            try
+            {
+                object result;
+                lock (stateLock)
+                {
+                    Progress(progressKey, parts[2], 0);
+                    result = Dispatch(parts[1], parts[2], parms);
+                    Progress(progressKey, parts[2], 100);
+                }
+                return result == null ? "" : Json.Serialize(result);
+            }
+            catch (NotFound e)
+            {
+                return Error(out status, 404, e.Message, "java.lang.UnsupportedOperationException");
+            }
+            catch (Exception e)
+            {
+                return Error(out status, 500, e.Message, "com.ibm.team.repository.common.TeamRepositoryException");
+            }
+        }
+
+        class NotFound : Exception { public NotFound(string m) : base(m) { } }
+
+        // Form fields: repeated names make arrays; a value that is a JSON object is a nested
+        // parameter wrapper.
+        static Dictionary<string, List<string>> Parse(string form)
+        {
+            var d = new Dictionary<string, List<string>>();
+            if (string.IsNullOrEmpty(form)) return d;
+            foreach (string pair in form.Split('&'))
+            {
+                if (pair.Length == 0) continue;
+                int e = pair.IndexOf('=');
+                string k = HttpUtility.UrlDecode(e < 0 ? pair : pair.Substring(0, e));
+                string v = e < 0 ? "" : HttpUtility.UrlDecode(pair.Substring(e + 1));
+                if (!d.TryGetValue(k, out var l)) d[k] = l = new List<string>();
+                l.Add(v);
+            }
+            return d;
+        }
+
+        static string One(Dictionary<string, List<string>> p, string k)
+        {
+            return p.TryGetValue(k, out var l) && l.Count > 0 ? l[0] : null;
+        }
+
+        static List<Dictionary<string, object>> Objects(Dictionary<string, List<string>> p, string k)
+        {
+            var r = new List<Dictionary<string, object>>();
+            if (p.TryGetValue(k, out var l))
+                foreach (string v in l) if (v.TrimStart().StartsWith("{")) r.Add(Json.Deserialize<Dictionary<string, object>>(v));
+            return r;
+        }
+
+        static Dictionary<string, object> Obj(Dictionary<string, object> o, string k)
+        {
+            return o != null && o.TryGetValue(k, out object v) ? v as Dictionary<string, object> : null;
+        }
+
+        static string Str(Dictionary<string, object> o, string k)
+        {
+            return o != null && o.TryGetValue(k, out object v) && v != null ? Convert.ToString(v) : null;
+        }
+
+        static List<string> Strs(Dictionary<string, object> o, string k)
+        {
+            var r = new List<string>();
+            if (o != null && o.TryGetValue(k, out object v) && v is System.Collections.IEnumerable e && !(v is string))
+                foreach (object x in e) if (x != null) r.Add(Convert.ToString(x));
+            return r;
+        }
+
+        static List<Dictionary<string, object>> Objs(Dictionary<string, object> o, string k)
+        {
+            var r = new List<Dictionary<string, object>>();
+            if (o != null && o.TryGetValue(k, out object v) && v is System.Collections.IEnumerable e && !(v is string))
+                foreach (object x in e) if (x is Dictionary<string, object> dx) r.Add(dx);
+            return r;
+        }
+
+        // ---------------------------------------------------------------- notifications
+
+        static void Notify(string notificationKey, string className, Dictionary<string, object> notification)
+        {
+            lock (notifications)
+            {
+                notifications.Add(new Dictionary<string, object> { { "seq", ++notificationSeq }, { "key", notificationKey }, { "className", className }, { "notification", notification } });
+                if (notifications.Count > 1000) notifications.RemoveAt(0);
+                Monitor.PulseAll(notifications);
+            }
+        }
+
+        static void Progress(string progressKey, string task, int done)
+        {
+            if (string.IsNullOrEmpty(progressKey)) return;
+            Notify(progressKey, "ProgressMonitorDTO", new Dictionary<string, object> { { "progress", done }, { "taskName", task }, { "subTask", task }, { "cancelled", false } });
+        }
+
+        // Long poll: hands out every notification after "after", waiting up to "wait" ms for one.
+        static Dictionary<string, object> TakeNotifications(Dictionary<string, List<string>> p)
+        {
+            int after = int.TryParse(One(p, "after"), out int a) ? a : 0;
+            int wait = int.TryParse(One(p, "wait"), out int w) ? w : 0;
+            lock (notifications)
+            {
+                DateTime end = DateTime.Now.AddMilliseconds(wait);
+                while (!notifications.Any(n => (int)n["seq"] > after) && DateTime.Now < end)
+                {
+                    Monitor.Wait(notifications, end - DateTime.Now);
+                }
+                var list = notifications.Where(n => (int)n["seq"] > after).ToList();
+                return new Dictionary<string, object> { { "last", notificationSeq }, { "notifications", list } };
+            }
+        }
+
+        // ---------------------------------------------------------------- state
+
+        public class ChangeEntry
+        {
+            public string Path;          // relative to the component root
+            public string ItemId;        // versionable item id
+            public string Before;        // base64 content before, null when added
+            public string After;         // base64 content after, null when deleted
+        }
+
+        public class ChangeSet
+        {
+            public string ItemId, ComponentId, Comment, Author;
+            public bool Active;
+            public List<ChangeEntry> Changes = new List<ChangeEntry>();
+        }
+
+        public class Workspace
+        {
+            public string RepositoryUrl, ItemId, Name, FlowTargetId;
+            public Dictionary<string, string> Components = new Dictionary<string, string>();
+            public List<string> ChangeSets = new List<string>();
+        }
+
+        public class LockEntry
+        {
+            public string RepositoryUrl, WorkspaceId, ComponentId, VersionableId, ContributorId;
+        }
+
+        public class Store
+        {
+            public Dictionary<string, Workspace> Workspaces = new Dictionary<string, Workspace>();
+            public Dictionary<string, ChangeSet> ChangeSets = new Dictionary<string, ChangeSet>();
+            public List<LockEntry> Locks = new List<LockEntry>();
+        }
+
+        public class Loaded
+        {
+            public string RepositoryUrl, WorkspaceId, ComponentId, Root;
+        }
+
+        public class Sandbox
+        {
+            public List<Loaded> Components = new List<Loaded>();
+            public Dictionary<string, string> Base = new Dictionary<string, string>();    // sandbox-relative path -> base64
+            public Dictionary<string, string> ItemIds = new Dictionary<string, string>(); // sandbox-relative path -> item id
+            public Dictionary<string, string> Current = new Dictionary<string, string>(); // component id -> current change set
+        }
+
+        static string StorePath { get { return Path.Combine(daemonDir, "repository", "store.json"); } }
+
+        static T WithFile<T>(string path, Func<T> fresh, Func<T, bool> work) where T : class
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            for (int i = 0; ; i++)
+            {
+                try
+                {
+                    using (var fs = new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None))
+                    {
+                        string text = new StreamReader(fs, Encoding.UTF8).ReadToEnd();
+                        T value = text.Length == 0 ? fresh() : Json.Deserialize<T>(text);
+                        if (work(value))
+                        {
+                            byte[] b = Encoding.UTF8.GetBytes(Json.Serialize(value));
+                            fs.SetLength(0);
+                            fs.Write(b, 0, b.Length);
+                        }
+                        return value;
+                    }
+                }
+                catch (IOException) when (i < 100)
+                {
+                    Thread.Sleep(50);
+                }
+            }
+        }
+
+        static Store ReadStore() { return WithFile(StorePath, () => new Store(), s => false); }
+        static void UpdateStore(Action<Store> a) { WithFile(StorePath, () => new Store(), s => { a(s); return true; }); }
+
+        static string SandboxFile(string sandbox) { return Path.Combine(sandbox, ".jazz5", "stub-daemon-state.json"); }
+        static Sandbox ReadSandbox(string sandbox) { return WithFile(SandboxFile(sandbox), () => new Sandbox(), s => false); }
+        static void UpdateSandbox(string sandbox, Action<Sandbox> a) { WithFile(SandboxFile(sandbox), () => new Sandbox(), s => { a(s); return true; }); }
+
+        static string WsKey(string repo, string ws) { return (repo ?? "") + "|" + ws; }
+
+        static Workspace Ws(Store s, Dictionary<string, object> parmsWorkspace)
+        {
+            string repo = Str(parmsWorkspace, "repositoryUrl"), id = Str(parmsWorkspace, "workspaceItemId");
+            if (id == null) return null;
+            if (!s.Workspaces.TryGetValue(WsKey(repo, id), out var w))
+            {
+                w = new Workspace { RepositoryUrl = repo, ItemId = id, Name = id };
+                s.Workspaces[WsKey(repo, id)] = w;
+            }
+            return w;
+        }
+
+        static string NewId() { return "_" + Guid.NewGuid().ToString("N").Substring(0, 22); }
+
+        static IEnumerable<string> AllSandboxes()
+        {
+            lock (sandboxes) return sandboxes.ToList();
+        }
+
+        // The file content of one component of a workspace: its change sets applied in order.
+        static Dictionary<string, string> Content(Store s, Workspace w, string componentId, out Dictionary<string, string> itemIds)
+        {
+            var files = new Dictionary<string, string>();
+            itemIds = new Dictionary<string, string>();
+            foreach (string csId in w.ChangeSets)
+            {
+                if (!s.ChangeSets.TryGetValue(csId, out var cs) || cs.ComponentId != componentId) continue;
+                foreach (var c in cs.Changes)
+                {
+                    if (c.After == null) files.Remove(c.Path); else files[c.Path] = c.After;
+                    itemIds[c.Path] = c.ItemId;
+                }
+            }
+            return files;
+        }
+
+        static string Rel(string root, string path) { return (root + "/" + path).Replace('\\', '/'); }
+
+        static string Full(string sandbox, string rel) { return Path.Combine(sandbox, rel.Replace('/', Path.DirectorySeparatorChar)); }
+
+        static string Read64(string file) { return File.Exists(file) ? Convert.ToBase64String(File.ReadAllBytes(file)) : null; }
+
+        static void Write64(string file, string content)
+        {
+            if (content == null) { if (File.Exists(file)) File.Delete(file); return; }
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllBytes(file, Convert.FromBase64String(content));
+        }
+
+        // Local changes of one loaded component: files whose content differs from the base.
+        static List<ChangeEntry> LocalChanges(string sandbox, Sandbox sb, Loaded l)
+        {
+            var r = new List<ChangeEntry>();
+            string rootDir = Full(sandbox, l.Root);
+            var seen = new HashSet<string>();
+            if (Directory.Exists(rootDir))
+            {
+                foreach (string f in Directory.GetFiles(rootDir, "*", SearchOption.AllDirectories))
+                {
+                    string rel = Rel(l.Root, f.Substring(rootDir.Length).TrimStart('/', '\\'));
+                    if (rel.Contains("/.jazz")) continue;
+                    seen.Add(rel);
+                    string now = Read64(f);
+                    sb.Base.TryGetValue(rel, out string was);
+                    if (now != was) r.Add(new ChangeEntry { Path = rel, Before = was, After = now, ItemId = sb.ItemIds.TryGetValue(rel, out string id) ? id : null });
+                }
+            }
+            foreach (var kv in sb.Base)
+                if (kv.Key.StartsWith(l.Root + "/") && !seen.Contains(kv.Key))
+                    r.Add(new ChangeEntry { Path = kv.Key, Before = kv.Value, After = null, ItemId = sb.ItemIds.TryGetValue(kv.Key, out string id) ? id : null });
+            return r;
+        }
+
+        static string SandboxOf(string path)
+        {
+            if (path == null) return AllSandboxes().FirstOrDefault();
+            string full = Normalize(path);
+            return AllSandboxes().Where(s => full == s || full.StartsWith(s + "/") || full.StartsWith(s + "\\")).OrderByDescending(s => s.Length).FirstOrDefault();
+        }
+
+        // ---------------------------------------------------------------- services
+
+        static object Dispatch(string service, string method, Dictionary<string, List<string>> p)
+        {
+            if (service.EndsWith(".ILifecycleRestClient"))
+            {
+                switch (method)
+                {
+                    case "Shutdown": shutdown.Set(); return null;
+                    case "VerifyVersions": return new Dictionary<string, object> { { "compatible", true } };
+                }
+            }
+            else if (service.EndsWith(".IFilesystemRestClient"))
+            {
+                switch (method)
+                {
+                    case "Login":
+                        logins[One(p, "repositoryUrl") ?? ""] = One(p, "userId");
+                        return TeamRepository(One(p, "repositoryUrl"));
+                    case "Logout":
+                        logins.Remove(One(p, "repositoryUrl") ?? "");
+                        return null;
+                    case "TeamRepositories":
+                        return new Dictionary<string, object> { { "repositories", logins.Keys.Select(TeamRepository).ToList() } };
+                    case "TeamRepository":
+                        return TeamRepository(One(p, "repositoryUrl"));
+                    case "RegisterSandboxes":
+                        foreach (string s in p.TryGetValue("sandboxPaths", out var l) ? l : new List<string>())
+                            lock (sandboxes) if (!sandboxes.Contains(Normalize(s))) sandboxes.Add(Normalize(s));
+                        WriteSandboxList();
+                        return SandboxList();
+                    case "DeregisterSandbox":
+                        foreach (string s in p.TryGetValue("sandboxPaths", out var l2) ? l2 : new List<string>())
+                            lock (sandboxes) sandboxes.Remove(Normalize(s));
+                        WriteSandboxList();
+                        return null;
+                    case "RegisteredSandboxes":
+                        return SandboxList();
+                    case "Activate":
+                        UpdateStore(s => { foreach (var w in Objects(p, "workspaces")) Ws(s, w); });
+                        return null;
+                    case "SetWorkspaceTarget":
+                        UpdateStore(s =>
+                        {
+                            var active = Ws(s, Objects(p, "activeWorkspace").FirstOrDefault());
+                            var target = Ws(s, Objects(p, "targetWorkspace").FirstOrDefault());
+                            active.FlowTargetId = target.ItemId;
+                        });
+                        Notify("SyncViewDTORefreshNotification", null, null);
+                        return null;
+                    case "LoadCFA": return Load(p);
+                    case "UnloadCFA": return Unload(p);
+                    case "SyncView":
+                    case "RefreshSyncView":
+                    case "JoinSyncView":
+                        return SyncView();
+                    case "SyncStatus": return SyncStatus();
+                    case "CheckInChanges": return CheckIn(p);
+                    case "UndoLocalChanges": return UndoLocal(p);
+                    case "UndoCheckedInChanges": return UndoCheckedIn(p);
+                    case "Deliver": return Deliver(p);
+                    case "WorkspaceUpdate": return Accept(p);
+                    case "LockResources": return LockOrUnlock(p, true);
+                    case "UnlockResources": return LockOrUnlock(p, false);
+                    case "LockedResources": return LockedResources();
+                    case "SandboxPaths": return SandboxPaths(p);
+                }
+            }
+            throw new NotFound(service + "/" + method + " is not kept by this stand-in daemon");
+        }
+
+        static Dictionary<string, object> TeamRepository(string url)
+        {
+            logins.TryGetValue(url ?? "", out string user);
+            return new Dictionary<string, object> { { "repositoryURL", url }, { "loggedIn", logins.ContainsKey(url ?? "") }, { "userId", user } };
+        }
+
+        static List<Dictionary<string, object>> SandboxList()
+        {
+            return AllSandboxes().Select(s => new Dictionary<string, object> { { "sandboxPath", s }, { "registered", true } }).ToList();
+        }
+
+        static object SandboxPaths(Dictionary<string, List<string>> p)
+        {
+            var paths = new List<Dictionary<string, object>>();
+            foreach (string path in p.TryGetValue("pathsToResolve", out var l) ? l : new List<string>())
+            {
+                string sb = SandboxOf(path);
+                paths.Add(new Dictionary<string, object> { { "sandboxPath", sb }, { "path", path } });
+            }
+            return new Dictionary<string, object> { { "paths", paths } };
+        }
+
+        static object Load(Dictionary<string, List<string>> p)
+        {
+            var requests = new List<Tuple<string, string, Dictionary<string, object>, string>>(); // sandbox, root, workspace, component
+            foreach (var c in Objects(p, "componentVersionablesToLoad"))
+                requests.Add(Tuple.Create(Str(c, "sandboxPath"), Str(c, "relativeLoadPath"), Obj(c, "workspace"), Str(c, "componentItemId")));
+            foreach (var v in Objects(p, "versionablesToLoad"))
+                requests.Add(Tuple.Create(Str(v, "sandboxPath"), Str(v, "relativeLoadPath"), Obj(v, "workspace"), Str(v, "componentItemId")));
+            var rule = Objects(p, "loadRule").FirstOrDefault();
+            if (rule != null)
+            {
+                var ws = Obj(rule, "workspace");
+                Store st = ReadStore();
+                var w = Ws(st, ws);
+                var comps = Str(rule, "componentItemId") != null && Str(rule, "loadRuleFileItemId") == null
+                    ? new List<string> { Str(rule, "componentItemId") } : w.Components.Keys.ToList();
+                foreach (string comp in comps)
+                    requests.Add(Tuple.Create(Str(rule, "sandboxPath"), Str(rule, "subFolder"), ws, comp));
+            }
+            var loaded = new List<Dictionary<string, object>>();
+            foreach (var r in requests)
+            {
+                string sandbox = Normalize(r.Item1 ?? SandboxOf(null));
+                lock (sandboxes) if (!sandboxes.Contains(sandbox)) sandboxes.Add(sandbox);
+                Workspace w = null;
+                UpdateStore(s =>
+                {
+                    w = Ws(s, r.Item3);
+                    if (!w.Components.ContainsKey(r.Item4)) w.Components[r.Item4] = r.Item4;
+                });
+                Store st = ReadStore();
+                string root = string.IsNullOrEmpty(r.Item2) ? w.Components[r.Item4] : r.Item2.Trim('/', '\\').Replace('\\', '/');
+                var files = Content(st, w, r.Item4, out var ids);
+                Directory.CreateDirectory(Full(sandbox, root));
+                UpdateSandbox(sandbox, sb =>
+                {
+                    sb.Components.RemoveAll(x => x.ComponentId == r.Item4 && x.WorkspaceId == w.ItemId);
+                    sb.Components.Add(new Loaded { RepositoryUrl = w.RepositoryUrl, WorkspaceId = w.ItemId, ComponentId = r.Item4, Root = root });
+                    foreach (var f in files)
+                    {
+                        string rel = Rel(root, f.Key);
+                        Write64(Full(sandbox, rel), f.Value);
+                        sb.Base[rel] = f.Value;
+                        sb.ItemIds[rel] = ids[f.Key];
+                    }
+                });
+                loaded.Add(new Dictionary<string, object> { { "sandboxPath", sandbox }, { "componentItemId", r.Item4 }, { "workspaceItemId", w.ItemId }, { "path", root } });
+            }
+            WriteSandboxList();
+            Notify("SyncViewDTORefreshNotification", null, null);
+            return new Dictionary<string, object> { { "cancelled", false }, { "sharesLoaded", loaded } };
+        }
+
+        static object Unload(Dictionary<string, List<string>> p)
+        {
+            foreach (var req in Objects(p, "unloadRequests"))
+            {
+                string ws = Str(Obj(req, "workspace"), "workspaceItemId"), comp = Str(req, "componentItemId");
+                foreach (string sandbox in AllSandboxes())
+                    UpdateSandbox(sandbox, sb =>
+                    {
+                        foreach (var l in sb.Components.Where(x => x.WorkspaceId == ws && x.ComponentId == comp).ToList())
+                        {
+                            foreach (string rel in sb.Base.Keys.Where(k => k.StartsWith(l.Root + "/")).ToList())
+                            {
+                                Write64(Full(sandbox, rel), null);
+                                sb.Base.Remove(rel);
+                            }
+                            sb.Components.Remove(l);
+                        }
+                    });
+            }
+            Notify("SyncViewDTORefreshNotification", null, null);
+            return new Dictionary<string, object> { { "cancelled", false } };
+        }
+
+        static bool Instruction(Dictionary<string, object> handler, string name, string value)
+        {
+            return string.Equals(Str(handler, name), value, StringComparison.OrdinalIgnoreCase);
+        }
+
+        static object CheckIn(Dictionary<string, List<string>> p)
+        {
+            var committed = new List<string>();
+            foreach (var req in Objects(p, "paths"))
+            {
+                string sandbox = SandboxOf(Str(req, "sandboxPath"));
+                if (sandbox == null) continue;
+                var wanted = Strs(req, "resourcesToCheckIn").Select(x => Normalize(Path.IsPathRooted(x) ? x : Path.Combine(sandbox, x))).ToList();
+                string comment = Str(req, "newChangeSetComment");
+                string givenCs = Str(Obj(req, "changeSet"), "changeSetItemId");
+                Sandbox sb = ReadSandbox(sandbox);
+                foreach (var l in sb.Components)
+                {
+                    var changes = LocalChanges(sandbox, sb, l).Where(c => wanted.Count == 0 || wanted.Any(x => Normalize(Full(sandbox, c.Path)) == x || Normalize(Full(sandbox, c.Path)).StartsWith(x + "/"))).ToList();
+                    if (changes.Count == 0) continue;
+                    committed.Add(Commit(sandbox, l, changes, givenCs, comment));
+                }
+            }
+            foreach (var req in Objects(p, "components").Concat(Objects(p, "versionables")))
+            {
+                string ws = Str(Obj(req, "workspace"), "workspaceItemId"), comp = Str(req, "componentItemId");
+                var versionables = Strs(req, "versionablesToCheckIn");
+                foreach (string sandbox in AllSandboxes())
+                {
+                    Sandbox sb = ReadSandbox(sandbox);
+                    foreach (var l in sb.Components.Where(x => x.WorkspaceId == ws && x.ComponentId == comp))
+                    {
+                        var changes = LocalChanges(sandbox, sb, l).Where(c => versionables.Count == 0 || versionables.Contains(c.ItemId)).ToList();
+                        if (changes.Count > 0) committed.Add(Commit(sandbox, l, changes, Str(req, "changeSetItemId"), Str(req, "newChangeSetComment")));
+                    }
+                }
+            }
+            Notify("SyncViewDTORefreshNotification", null, null);
+            return new Dictionary<string, object> { { "cancelled", false }, { "committedChangeSetItemIds", committed.Distinct().ToList() } };
+        }
+
+        static string Commit(string sandbox, Loaded l, List<ChangeEntry> changes, string changeSetId, string comment)
+        {
+            string csId = changeSetId;
+            UpdateSandbox(sandbox, sb =>
+            {
+                if (csId == null && sb.Current.TryGetValue(l.ComponentId, out string cur)) csId = cur;
+                foreach (var c in changes)
+                {
+                    if (c.ItemId == null) sb.ItemIds[c.Path] = c.ItemId = NewId();
+                    if (c.After == null) sb.Base.Remove(c.Path); else sb.Base[c.Path] = c.After;
+                }
+            });
+            UpdateStore(s =>
+            {
+                var w = Ws(s, new Dictionary<string, object> { { "repositoryUrl", l.RepositoryUrl }, { "workspaceItemId", l.WorkspaceId } });
+                if (csId == null || !s.ChangeSets.TryGetValue(csId, out var cs) || !cs.Active)
+                {
+                    csId = NewId();
+                    cs = new ChangeSet { ItemId = csId, ComponentId = l.ComponentId, Comment = comment ?? "", Active = true, Author = logins.Values.FirstOrDefault() };
+                    s.ChangeSets[csId] = cs;
+                    w.ChangeSets.Add(csId);
+                }
+                foreach (var c in changes)
+                {
+                    string relInComp = c.Path.Substring(l.Root.Length + 1);
+                    var prev = cs.Changes.FirstOrDefault(x => x.Path == relInComp);
+                    if (prev != null) prev.After = c.After;
+                    else cs.Changes.Add(new ChangeEntry { Path = relInComp, ItemId = c.ItemId, Before = c.Before, After = c.After });
+                }
+            });
+            UpdateSandbox(sandbox, sb => sb.Current[l.ComponentId] = csId);
+            return csId;
+        }
+
+        static object UndoLocal(Dictionary<string, List<string>> p)
+        {
+            var undone = new List<string>();
+            foreach (var req in Objects(p, "undoRequests"))
+            {
+                string sandbox = SandboxOf(Str(req, "sandboxPath"));
+                string ws = Str(Obj(req, "workspace"), "workspaceItemId"), comp = Str(req, "componentItemId");
+                var ids = Strs(req, "versionableItemIds");
+                UpdateSandbox(sandbox, sb =>
+                {
+                    foreach (var l in sb.Components.Where(x => (ws == null || x.WorkspaceId == ws) && (comp == null || x.ComponentId == comp)))
+                        foreach (var c in LocalChanges(sandbox, sb, l))
+                        {
+                            if (ids.Count > 0 && !ids.Contains(c.ItemId)) continue;
+                            Write64(Full(sandbox, c.Path), c.Before);
+                            undone.Add(c.Path);
+                        }
+                });
+            }
+            Notify("SyncViewDTORefreshNotification", null, null);
+            return new Dictionary<string, object> { { "cancelled", false }, { "undonePaths", undone } };
+        }
+
+        static object UndoCheckedIn(Dictionary<string, List<string>> p)
+        {
+            var wsParm = Objects(p, "workspace").FirstOrDefault();
+            foreach (var u in Objects(p, "changesToUndo"))
+            {
+                string csId = Str(u, "changeSetItemId");
+                var ids = Strs(u, "versionableItemIds");
+                ChangeSet cs = null;
+                UpdateStore(s =>
+                {
+                    if (!s.ChangeSets.TryGetValue(csId, out cs)) return;
+                    var undo = cs.Changes.Where(c => ids.Count == 0 || ids.Contains(c.ItemId)).ToList();
+                    cs.Changes.RemoveAll(undo.Contains);
+                    if (cs.Changes.Count == 0) { s.ChangeSets.Remove(csId); Ws(s, wsParm).ChangeSets.Remove(csId); }
+                    cs = new ChangeSet { ComponentId = cs.ComponentId, Changes = undo };
+                });
+                if (cs == null) continue;
+                foreach (string sandbox in AllSandboxes())
+                    UpdateSandbox(sandbox, sb =>
+                    {
+                        foreach (var l in sb.Components.Where(x => x.ComponentId == cs.ComponentId && x.WorkspaceId == Str(wsParm, "workspaceItemId")))
+                            foreach (var c in cs.Changes)
+                            {
+                                string rel = Rel(l.Root, c.Path);
+                                Write64(Full(sandbox, rel), c.Before);
+                                if (c.Before == null) sb.Base.Remove(rel); else sb.Base[rel] = c.Before;
+                            }
+                    });
+            }
+            Notify("SyncViewDTORefreshNotification", null, null);
+            return new Dictionary<string, object> { { "cancelled", false } };
+        }
+
+        // Pending local changes stop a deliver or an accept when the handler says "cancel".
+        static bool PendingChanges()
+        {
+            foreach (string sandbox in AllSandboxes())
+            {
+                Sandbox sb = ReadSandbox(sandbox);
+                if (sb.Components.Any(l => LocalChanges(sandbox, sb, l).Count > 0)) return true;
+            }
+            return false;
+        }
+
+        static object Deliver(Dictionary<string, List<string>> p)
+        {
+            var pending = Objects(p, "pendingChangesDilemmaHandler").FirstOrDefault();
+            if (Instruction(pending, "pendingChangesInstruction", "cancel") && PendingChanges())
+            {
+                return new Dictionary<string, object> { { "cancelled", true }, { "delivered", new List<string>() } };
+            }
+            var delivered = new List<string>();
+            UpdateStore(s =>
+            {
+                foreach (var d in Objects(p, "deliverChangeSetsOrBaselines").Concat(Objects(p, "deliverWorkspaces")).Concat(Objects(p, "deliverComponents")))
+                {
+                    var source = Ws(s, Obj(d, "sourceWorkspace"));
+                    var target = Obj(d, "targetWorkspace") != null ? Ws(s, Obj(d, "targetWorkspace"))
+                        : Ws(s, new Dictionary<string, object> { { "repositoryUrl", source.RepositoryUrl }, { "workspaceItemId", source.FlowTargetId } });
+                    var ids = Strs(d, "changeSetItemIds");
+                    var comps = Strs(d, "componentItemIds");
+                    foreach (string cs in source.ChangeSets.ToList())
+                    {
+                        if (ids.Count > 0 && !ids.Contains(cs)) continue;
+                        if (comps.Count > 0 && !comps.Contains(s.ChangeSets[cs].ComponentId)) continue;
+                        if (target.ChangeSets.Contains(cs)) continue;
+                        s.ChangeSets[cs].Active = false;
+                        target.ChangeSets.Add(cs);
+                        target.Components[s.ChangeSets[cs].ComponentId] = source.Components.TryGetValue(s.ChangeSets[cs].ComponentId, out string n) ? n : s.ChangeSets[cs].ComponentId;
+                        delivered.Add(cs);
+                    }
+                }
+            });
+            foreach (string sandbox in AllSandboxes()) UpdateSandbox(sandbox, sb => sb.Current.Clear());
+            Notify("SyncViewDTORefreshNotification", null, null);
+            return new Dictionary<string, object> { { "cancelled", false }, { "delivered", delivered } };
+        }
+
+        static object Accept(Dictionary<string, List<string>> p)
+        {
+            var pending = Objects(p, "pendingChangesDilemmaHandler").FirstOrDefault();
+            if (Instruction(pending, "pendingChangesInstruction", "cancel") && PendingChanges())
+            {
+                return new Dictionary<string, object> { { "cancelled", true }, { "accepted", new List<string>() } };
+            }
+            var accepted = new List<string>();
+            var touched = new List<Workspace>();
+            UpdateStore(s =>
+            {
+                foreach (var a in Objects(p, "workspaceAcceptDetailed").Concat(Objects(p, "workspaceAccept")))
+                {
+                    var w = Ws(s, Obj(a, "workspace"));
+                    var source = Obj(a, "sourceWorkspace") != null ? Ws(s, Obj(a, "sourceWorkspace"))
+                        : Ws(s, new Dictionary<string, object> { { "repositoryUrl", w.RepositoryUrl }, { "workspaceItemId", w.FlowTargetId } });
+                    var ids = Strs(a, "changeSetItemIds");
+                    foreach (string cs in source.ChangeSets)
+                    {
+                        if ((ids.Count > 0 && !ids.Contains(cs)) || w.ChangeSets.Contains(cs)) continue;
+                        w.ChangeSets.Add(cs);
+                        accepted.Add(cs);
+                    }
+                    touched.Add(w);
+                }
+            });
+            Store st = ReadStore();
+            foreach (string sandbox in AllSandboxes())
+                UpdateSandbox(sandbox, sb =>
+                {
+                    foreach (var l in sb.Components.Where(x => touched.Any(w => w.ItemId == x.WorkspaceId)))
+                        foreach (string csId in accepted)
+                            if (st.ChangeSets.TryGetValue(csId, out var cs) && cs.ComponentId == l.ComponentId)
+                                foreach (var c in cs.Changes)
+                                {
+                                    string rel = Rel(l.Root, c.Path);
+                                    Write64(Full(sandbox, rel), c.After);
+                                    if (c.After == null) sb.Base.Remove(rel); else sb.Base[rel] = c.After;
+                                    sb.ItemIds[rel] = c.ItemId;
+                                }
+                });
+            Notify("SyncViewDTORefreshNotification", null, null);
+            return new Dictionary<string, object> { { "cancelled", false }, { "accepted", accepted } };
+        }
+
+        static object LockOrUnlock(Dictionary<string, List<string>> p, bool lockIt)
+        {
+            var handler = Objects(p, "lockDilemmaHandler").FirstOrDefault();
+            string me = logins.Values.FirstOrDefault();
+            var notOwned = new List<Dictionary<string, object>>();
+            var done = new List<Dictionary<string, object>>();
+            UpdateStore(s =>
+            {
+                foreach (var l in Objects(p, "locks"))
+                {
+                    var e = new LockEntry
+                    {
+                        RepositoryUrl = Str(Obj(l, "workspace"), "repositoryUrl"),
+                        WorkspaceId = Str(Obj(l, "workspace"), "workspaceItemId"),
+                        ComponentId = Str(l, "componentItemId"),
+                        VersionableId = Str(Obj(l, "versionable"), "itemId"),
+                        ContributorId = lockIt ? me : (Str(l, "contributorItemId") ?? me),
+                    };
+                    var held = s.Locks.FirstOrDefault(x => x.WorkspaceId == e.WorkspaceId && x.ComponentId == e.ComponentId && x.VersionableId == e.VersionableId);
+                    var dto = LockDto(e);
+                    if (held != null && held.ContributorId != me && !Instruction(handler, "currentUserDoesntOwnLock", "continue"))
+                    {
+                        notOwned.Add(LockDto(held));
+                        continue;
+                    }
+                    if (lockIt) { if (held == null) s.Locks.Add(e); }
+                    else if (held != null) s.Locks.Remove(held);
+                    done.Add(dto);
+                }
+            });
+            Notify("LockedResourcesDTORefreshNotification", null, null);
+            return new Dictionary<string, object> { { "cancelled", notOwned.Count > 0 }, { "currentUserDoesntOwnLocks", notOwned }, { lockIt ? "locked" : "unlocked", done } };
+        }
+
+        static Dictionary<string, object> LockDto(LockEntry e)
+        {
+            return new Dictionary<string, object> { { "repositoryUrl", e.RepositoryUrl }, { "workspaceItemId", e.WorkspaceId }, { "componentItemId", e.ComponentId }, { "versionableItemId", e.VersionableId }, { "ownerContributorItemId", e.ContributorId } };
+        }
+
+        static object LockedResources()
+        {
+            return new Dictionary<string, object> { { "locks", ReadStore().Locks.Select(LockDto).ToList() } };
+        }
+
+        static Dictionary<string, object> ChangeSetDto(Store s, string id)
+        {
+            var cs = s.ChangeSets[id];
+            return new Dictionary<string, object>
+            {
+                { "changeSetItemId", cs.ItemId }, { "componentItemId", cs.ComponentId }, { "changeSetComment", cs.Comment },
+                { "authorContributorName", cs.Author }, { "isActive", cs.Active },
+                { "changes", new List<object> { new Dictionary<string, object> { { "path", "" }, { "changes", cs.Changes.Select(c => new Dictionary<string, object> {
+                    { "pathHint", c.Path }, { "versionableItemId", c.ItemId }, { "versionableItemType", "file" },
+                    { "addType", c.Before == null }, { "deleteType", c.After == null }, { "modifyType", c.Before != null && c.After != null }, { "contentChange", true } }).ToList() } } } },
+            };
+        }
+
+        static object SyncView()
+        {
+            Store s = ReadStore();
+            var workspaces = new List<Dictionary<string, object>>();
+            foreach (string sandbox in AllSandboxes())
+            {
+                Sandbox sb = ReadSandbox(sandbox);
+                foreach (var group in sb.Components.GroupBy(l => WsKey(l.RepositoryUrl, l.WorkspaceId)))
+                {
+                    if (!s.Workspaces.TryGetValue(group.Key, out var w)) continue;
+                    s.Workspaces.TryGetValue(WsKey(w.RepositoryUrl, w.FlowTargetId), out var target);
+                    var comps = new List<Dictionary<string, object>>();
+                    foreach (var l in group)
+                    {
+                        var outgoing = w.ChangeSets.Where(c => s.ChangeSets.ContainsKey(c) && s.ChangeSets[c].ComponentId == l.ComponentId && (target == null || !target.ChangeSets.Contains(c))).ToList();
+                        var incoming = target == null ? new List<string>() : target.ChangeSets.Where(c => s.ChangeSets.ContainsKey(c) && s.ChangeSets[c].ComponentId == l.ComponentId && !w.ChangeSets.Contains(c)).ToList();
+                        var local = LocalChanges(sandbox, sb, l);
+                        comps.Add(new Dictionary<string, object>
+                        {
+                            { "componentItemId", l.ComponentId }, { "componentName", w.Components.TryGetValue(l.ComponentId, out string n) ? n : l.ComponentId },
+                            { "loaded", true }, { "local", true },
+                            { "currentOutgoingChangeSetItemId", sb.Current.TryGetValue(l.ComponentId, out string cur) ? cur : null },
+                            { "outgoingChangeSetsAfterBasis", outgoing.Select(c => ChangeSetDto(s, c)).ToList() },
+                            { "incomingChangeSetsAfterBasis", incoming.Select(c => ChangeSetDto(s, c)).ToList() },
+                            { "targetIncomingWorkspaceItemId", w.FlowTargetId }, { "targetOutgoingWorkspaceItemId", w.FlowTargetId },
+                            { "targetIncomingWorkspaceName", target?.Name }, { "targetOutgoingWorkspaceName", target?.Name },
+                            { "targetIncomingRepositoryUrl", w.RepositoryUrl }, { "targetOutgoingRepositoryUrl", w.RepositoryUrl },
+                            { "unresolved", local.Count == 0 ? new List<object>() : new List<object> { new Dictionary<string, object> {
+                                { "path", l.Root }, { "sandboxPath", sandbox },
+                                { "changes", local.Select(c => new Dictionary<string, object> {
+                                    { "path", c.Path }, { "sandboxPath", sandbox }, { "name", Path.GetFileName(c.Path) },
+                                    { "targetVersionableItemId", c.ItemId }, { "versionableItemType", "file" },
+                                    { "additionType", c.Before == null }, { "deletionType", c.After == null }, { "contentType", c.Before != null && c.After != null } }).ToList() } } } },
+                        });
+                    }
+                    workspaces.Add(new Dictionary<string, object>
+                    {
+                        { "repositoryUrl", w.RepositoryUrl }, { "workspaceItemId", w.ItemId }, { "workspaceName", w.Name },
+                        { "repositoryLoggedIn", logins.ContainsKey(w.RepositoryUrl ?? "") }, { "components", comps },
+                    });
+                }
+            }
+            return new Dictionary<string, object> { { "workspaces", workspaces }, { "sandboxPaths", AllSandboxes().ToList() } };
+        }
+
+        static object SyncStatus()
+        {
+            var view = (Dictionary<string, object>)SyncView();
+            int incoming = 0, outgoing = 0, local = 0;
+            foreach (Dictionary<string, object> w in (List<Dictionary<string, object>>)view["workspaces"])
+                foreach (Dictionary<string, object> c in (List<Dictionary<string, object>>)w["components"])
+                {
+                    incoming += ((System.Collections.ICollection)c["incomingChangeSetsAfterBasis"]).Count;
+                    outgoing += ((System.Collections.ICollection)c["outgoingChangeSetsAfterBasis"]).Count;
+                    foreach (Dictionary<string, object> f in (List<object>)c["unresolved"]) local += ((System.Collections.ICollection)f["changes"]).Count;
+                }
+            return new Dictionary<string, object> { { "incoming", incoming > 0 }, { "outgoing", outgoing > 0 }, { "unresolved", local > 0 } };
+        }
+    }
+}
