@@ -20,5 +20,31 @@ namespace Client.Tests
             Assert.Equal("z", ((JSONObject) again["inner"])["y"]);
             Assert.Equal("a\"b\n", again["name"]);
         }
+
+        [Fact]
+        public void NumbersKeepTheirDecimalMarkUnderACommaCulture()
+        {
+            CultureInfo saved = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                JSONObject obj = JSONObject.Parse(new StringReader("{\"v\":1.5}"));
+                Assert.Equal(1.5, obj["v"]);
+                Assert.Contains("1.5", obj.ToString());
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = saved;
+            }
+        }
+
+        [Theory]
+        [InlineData("{\"a\" 1}")]
+        [InlineData("{\"a\":[1,2}")]
+        [InlineData("{\"a\":\"open}")]
+        public void MalformedInputIsRejected(string text)
+        {
+            Assert.Throws<IOException>(() => JSONObject.Parse(new StringReader(text)));
+        }
     }
 }
