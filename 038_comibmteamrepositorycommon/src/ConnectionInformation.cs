@@ -12,7 +12,9 @@ namespace com.ibm.team.repository.common
             SMARTCARD,
             SSL_CERTIFICATE,
             KERBEROS,
-            WINDOWSINTEGRATED
+            WINDOWSINTEGRATED,
+            // Other names the callers use; 051 stores the number, so members above keep their order.
+            CERTIFICATE = SSL_CERTIFICATE, SMART_CARD = SMARTCARD, HTTPS_KERBEROS = KERBEROS, WINDOWS_INTEGRATED = WINDOWSINTEGRATED
         }
         public static int DEFAULT_TIMEOUT = 480;
         public static string SLASH_SEPARATOR = "/";
@@ -100,10 +102,8 @@ namespace com.ibm.team.repository.common
             KerberosConfiguration = info.KerberosConfiguration;
             IsOidcAuthentication = info.IsOidcAuthentication;
 
-            // This compares the raw string with AbsoluteUri, unlike the setter, which compares Uri
-            // objects, so a URI that differs only in form, such as a missing trailing slash, still
-            // turns the proxy on here.
-            if (!repositoryURI.Equals(ProxyUri.AbsoluteUri))
+            // Compares Uri objects, as the setter does.
+            if (!new Uri(repositoryURI).Equals(ProxyUri))
             {
                 IsProxyEnabled = true;
                 ProxyPort = ProxyUri.Port;

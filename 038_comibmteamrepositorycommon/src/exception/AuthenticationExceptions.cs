@@ -25,10 +25,9 @@ namespace com.ibm.team.repository.common.exception
     {
         /// <summary>
         /// The message names the proxy host when a proxy is enabled, otherwise the repository URI.
-        /// It reuses the AuthenticationRequired text, not a proxy-specific one.
         /// </summary>
         public ProxyAuthenticationFailedException(ITeamRepository repository)
-            : this(String.Format(RepositoryCommonResources.AuthenticationRequired, repository.ConnectionInfo.IsProxyEnabled ? repository.ConnectionInfo.ProxyHost : repository.ConnectionInfo.RepositoryURI), repository) { }
+            : this(String.Format(RepositoryCommonResources.AuthenticationFailed, repository.ConnectionInfo.IsProxyEnabled ? repository.ConnectionInfo.ProxyHost : repository.ConnectionInfo.RepositoryURI), repository) { }
 
         public ProxyAuthenticationFailedException(String message, ITeamRepository repository) : base(message, repository, null) { }
     }
