@@ -97,9 +97,9 @@ namespace com.ibm.team.repository.service.transport.http
         /// </summary>
         private void ConfigureRequest(HttpWebRequest httpWebRequest, int timeout, IWebProxy proxySettings, bool autoRedirect, ResponseFormat responseFormat, bool sendCredentials)
         {
-            // Any format other than TEXT_PLAIN, including unknown values, falls back to the JSON
-            // accept type.
-            if (responseFormat == ResponseFormat.TEXT_PLAIN)
+            // Any format other than TEXT_PLAIN or TEXT, including unknown values, falls back to the
+            // JSON accept type.
+            if (responseFormat == ResponseFormat.TEXT_PLAIN || responseFormat == ResponseFormat.TEXT)
                 httpWebRequest.Accept = "text/plain";
             else   
                 httpWebRequest.Accept = "text/json";
@@ -114,7 +114,7 @@ namespace com.ibm.team.repository.service.transport.http
             // set credentials
             switch (repository.ConnectionInfo.AuthType)
             {
-                case ConnectionInformation.AuthenticationType.PASSWORD:
+                case ConnectionInformation.AuthenticationType.USERNAME_PASSWORD:
                     // Without sendCredentials, password users send nothing, so the server answers
                     // unauthenticated and the caller can see the challenge.
                     if (sendCredentials)
@@ -124,14 +124,14 @@ namespace com.ibm.team.repository.service.transport.http
                     }
                     break;
                 
-                case ConnectionInformation.AuthenticationType.SSPI:
-                case ConnectionInformation.AuthenticationType.KERBEROS_SSPI:
+                case ConnectionInformation.AuthenticationType.WINDOWSINTEGRATED:
+                case ConnectionInformation.AuthenticationType.KERBEROS:
                     // Windows logins ignore sendCredentials and always use the credentials of the
                     // current process user.
                     httpWebRequest.Credentials = CredentialCache.DefaultCredentials;
                     break;
 
-                case ConnectionInformation.AuthenticationType.CERT:
+                case ConnectionInformation.AuthenticationType.SSL_CERTIFICATE:
                     try 
                     {
                         X509Certificate2 cert = CertificateUtil.GetCertificate(this.repository.ConnectionInfo.CertificateLocation, repository.ConnectionInfo.CertificatePassword);
@@ -202,7 +202,7 @@ namespace com.ibm.team.repository.service.transport.http
             header.Add(HttpRequestHeader.AcceptCharset, "ISO-8859-1,utf-8;q=0.7,*;q=0.7");
 
             //DBAPI-3533: basic authentication headers must not be added unless there's an active use password, this breaks rc3 authentication (for RTC 3.x)
-            if (repository.ConnectionInfo.AuthType.Equals(ConnectionInformation.AuthenticationType.PASSWORD) & sendCredentials)
+            if (repository.ConnectionInfo.AuthType.Equals(ConnectionInformation.AuthenticationType.USERNAME_PASSWORD) & sendCredentials)
             {
                 // Example: user "a" with password "b" gives the bytes of "a:b", which are sent as
                 // "Basic YTpi".
@@ -877,10 +877,9 @@ namespace com.ibm.team.repository.service.transport.http
         }
         #endregion
         
-    }
-
     /// <summary>
     /// Ties a pending request to its monitor and to the wait handle that polls for cancel.
+    /// Nested, so it does not clash with the service layer's public RequestState.
     /// </summary>
     class RequestState
     {
@@ -896,5 +895,6 @@ namespace com.ibm.team.repository.service.transport.http
             Request = request;
             ProgressMonitor = monitor;
         }
+    }
     }
 }
