@@ -9,7 +9,7 @@ namespace com.ibm.team.scm.dto {
 	[DataContract(Namespace = "com.ibm.team.scm.dto")]
 	public class MergedBaselinePositionMarker : com.ibm.team.repository.dtos.Value {
 		[DataMember(Name = "baseline", Order = 1)]
-		public com.ibm.team.scm.dto.IBaselineHandle Baseline { get; set; }
+		public com.ibm.team.scm.IBaselineHandle Baseline { get; set; }
 		
 		/// <summary>
 		/// Set by the server; do not edit, since the next call resumes from it.

@@ -13,7 +13,7 @@ namespace com.ibm.team.scm.dto {
 		public com.ibm.team.scm.dto.MergedBaselinePositionMarker NextPosition { get; set; }
 		
 		[DataMember(Name = "baselines", Order = 2)]
-		public com.ibm.team.scm.dto.IBaselineHandle[] Baselines { get; set; }
+		public com.ibm.team.scm.IBaselineHandle[] Baselines { get; set; }
 		
 		public MergedBaselineResult() { }
 	}

@@ -10,7 +10,7 @@ namespace com.ibm.team.scm.dto {
 		public string Name { get; set; }
 		
 		[DataMember(Name = "item", Order = 2)]
-		public com.ibm.team.scm.dto.IVersionableHandle Item { get; set; }
+		public com.ibm.team.scm.IVersionableHandle Item { get; set; }
 		
 		public NameItemPair() { }
 	}

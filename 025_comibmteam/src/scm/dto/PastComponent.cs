@@ -13,7 +13,7 @@ namespace com.ibm.team.scm.dto {
 		public long NumBasesInHistory { get; set; }
 		
 		[DataMember(Name = "component", Order = 2)]
-		public com.ibm.team.scm.dto.IComponentHandle Component { get; set; }
+		public com.ibm.team.scm.IComponentHandle Component { get; set; }
 		
 		public PastComponent() { }
 	}

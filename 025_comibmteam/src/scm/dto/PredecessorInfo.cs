@@ -16,10 +16,10 @@ namespace com.ibm.team.scm.dto {
 		/// May differ from Predecessor when the item came from a merge.
 		/// </summary>
 		[DataMember(Name="mergePredecessor", Order=2)] 
-		public com.ibm.team.scm.dto.IVersionableHandle MergePredecessor { get; set; }
+		public com.ibm.team.scm.IVersionableHandle MergePredecessor { get; set; }
 
 		[DataMember(Name="predecessor", Order=3)] 
-		public com.ibm.team.scm.dto.IVersionableHandle Predecessor { get; set; }
+		public com.ibm.team.scm.IVersionableHandle Predecessor { get; set; }
 
 		public PredecessorInfo() {}
 	}

@@ -6,7 +6,7 @@ namespace com.ibm.team.scm.dto {
 	/// against.
 	/// </summary>
 	[DataContract(Namespace = "com.ibm.team.scm.dto")]
-	public class RemoteRepoDescriptor : com.ibm.team.scm.dto.RemoteDescriptor {
+	public class RemoteRepoDescriptor : com.ibm.team.scm.RemoteDescriptor {
 		[DataMember(Name = "authToken", Order = 1)]
 		public com.ibm.team.scm.dto.ScmAuthToken AuthToken { get; set; }
 		

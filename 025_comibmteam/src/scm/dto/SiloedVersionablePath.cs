@@ -10,10 +10,10 @@ namespace com.ibm.team.scm.dto {
 		public string VersionablePath { get; set; }
 		
 		[DataMember(Name = "item", Order = 2)]
-		public com.ibm.team.scm.dto.Versionable Item { get; set; }
+		public com.ibm.team.scm.Versionable Item { get; set; }
 		
 		[DataMember(Name = "component", Order = 3)]
-		public com.ibm.team.scm.dto.Component Component { get; set; }
+		public com.ibm.team.scm.Component Component { get; set; }
 		
 		public SiloedVersionablePath() { }
 	}

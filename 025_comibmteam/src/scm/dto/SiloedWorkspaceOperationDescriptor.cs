@@ -7,13 +7,13 @@ namespace com.ibm.team.scm.dto {
 	[DataContract(Namespace = "com.ibm.team.scm.dto")]
 	public class SiloedWorkspaceOperationDescriptor : com.ibm.team.scm.dto.WorkspaceOperationDescriptor {
 		[DataMember(Name = "changeSets", Order = 1)]
-		public com.ibm.team.scm.dto.IChangeSetHandle[] ChangeSets { get; set; }
+		public com.ibm.team.scm.IChangeSetHandle[] ChangeSets { get; set; }
 		
 		/// <summary>
 		/// Despite the plural name this is a single handle, not an array.
 		/// </summary>
 		[DataMember(Name = "components", Order = 2)]
-		public com.ibm.team.scm.dto.IComponentHandle Components { get; set; }
+		public com.ibm.team.scm.IComponentHandle Components { get; set; }
 		
 		public SiloedWorkspaceOperationDescriptor() { }
 	}

@@ -10,7 +10,7 @@ namespace com.ibm.team.scm.dto {
 		public long WorkspaceTime { get; set; }
 		
 		[DataMember(Name = "workspace", Order = 2)]
-		public com.ibm.team.scm.dto.IWorkspaceHandle Workspace { get; set; }
+		public com.ibm.team.scm.IWorkspaceHandle Workspace { get; set; }
 		
 		/// <summary>
 		/// One summary for each component.

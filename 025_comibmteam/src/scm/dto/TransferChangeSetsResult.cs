@@ -7,7 +7,7 @@ namespace com.ibm.team.scm.dto {
 	[DataContract(Namespace = "com.ibm.team.scm.dto")]
 	public class TransferChangeSetsResult : com.ibm.team.repository.dtos.Value {
 		[DataMember(Name = "replicatedChangeSets", Order = 1)]
-		public com.ibm.team.scm.dto.ChangeSet[] ReplicatedChangeSets { get; set; }
+		public com.ibm.team.scm.ChangeSet[] ReplicatedChangeSets { get; set; }
 		
 		[DataMember(Name = "contributorInfo", Order = 2)]
 		public com.ibm.team.scm.dto.ContributorRefreshResult ContributorInfo { get; set; }

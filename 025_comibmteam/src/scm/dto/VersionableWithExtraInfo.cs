@@ -10,7 +10,7 @@ namespace com.ibm.team.scm.dto {
 		public com.ibm.team.scm.dto.ExternalLinkEntry[] Links { get; set; }
 		
 		[DataMember(Name = "versionable", Order = 2)]
-		public com.ibm.team.scm.dto.Versionable Versionable { get; set; }
+		public com.ibm.team.scm.Versionable Versionable { get; set; }
 		
 		public VersionableWithExtraInfo() { }
 	}

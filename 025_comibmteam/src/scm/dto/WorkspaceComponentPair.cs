@@ -7,10 +7,10 @@ namespace com.ibm.team.scm.dto {
 	[DataContract(Namespace = "com.ibm.team.scm.dto")]
 	public class WorkspaceComponentPair : com.ibm.team.repository.dtos.Value {
 		[DataMember(Name = "workspace", Order = 1)]
-		public com.ibm.team.scm.dto.IWorkspaceHandle Workspace { get; set; }
+		public com.ibm.team.scm.IWorkspaceHandle Workspace { get; set; }
 		
 		[DataMember(Name = "component", Order = 2)]
-		public com.ibm.team.scm.dto.IComponentHandle Component { get; set; }
+		public com.ibm.team.scm.IComponentHandle Component { get; set; }
 		
 		public WorkspaceComponentPair() { }
 	}

@@ -7,10 +7,10 @@ namespace com.ibm.team.scm.dto {
 	[DataContract(Namespace = "com.ibm.team.scm.dto")]
 	public class WorkspaceRefreshParameter : com.ibm.team.repository.dtos.Value {
 		[DataMember(Name = "workspace", Order = 1)]
-		public com.ibm.team.scm.dto.IWorkspaceHandle Workspace { get; set; }
+		public com.ibm.team.scm.IWorkspaceHandle Workspace { get; set; }
 		
 		[DataMember(Name = "activeChangeSets", Order = 2)]
-		public com.ibm.team.scm.dto.IChangeSetHandle[] ActiveChangeSets { get; set; }
+		public com.ibm.team.scm.IChangeSetHandle[] ActiveChangeSets { get; set; }
 		
 		/// <summary>
 		/// Compared with WorkspaceRefreshResult.ActiveState to find changes.
@@ -27,7 +27,7 @@ namespace com.ibm.team.scm.dto {
 		/// Components the client cannot reach; echoed back as new or removed lists.
 		/// </summary>
 		[DataMember(Name = "unreachableComponents", Order = 6)]
-		public com.ibm.team.scm.dto.IComponentHandle[] UnreachableComponents { get; set; }
+		public com.ibm.team.scm.IComponentHandle[] UnreachableComponents { get; set; }
 		
 		public WorkspaceRefreshParameter() { }
 	}

@@ -13,10 +13,10 @@ namespace com.ibm.team.scm.dto {
 		public string WorkspaceItemId { get; set; }
 		
 		[DataMember(Name = "activeRemoved", Order = 3)]
-		public com.ibm.team.scm.dto.IChangeSetHandle[] ActiveRemoved { get; set; }
+		public com.ibm.team.scm.IChangeSetHandle[] ActiveRemoved { get; set; }
 		
 		[DataMember(Name = "workspace", Order = 4)]
-		public com.ibm.team.scm.dto.Workspace Workspace { get; set; }
+		public com.ibm.team.scm.Workspace Workspace { get; set; }
 		
 		[DataMember(Name = "activeState", Order = 5)]
 		public long ActiveState { get; set; }
@@ -25,13 +25,13 @@ namespace com.ibm.team.scm.dto {
 		/// ActiveChangeSets holds full objects and ActiveChangeSetHandles holds handles; read both.
 		/// </summary>
 		[DataMember(Name = "activeChangeSets", Order = 6)]
-		public com.ibm.team.scm.dto.ChangeSet[] ActiveChangeSets { get; set; }
+		public com.ibm.team.scm.ChangeSet[] ActiveChangeSets { get; set; }
 		
 		[DataMember(Name = "activeChangeSetHandles", Order = 7)]
-		public com.ibm.team.scm.dto.IChangeSetHandle[] ActiveChangeSetHandles { get; set; }
+		public com.ibm.team.scm.IChangeSetHandle[] ActiveChangeSetHandles { get; set; }
 		
 		[DataMember(Name = "removedComponents", Order = 8)]
-		public com.ibm.team.scm.dto.IComponentHandle[] RemovedComponents { get; set; }
+		public com.ibm.team.scm.IComponentHandle[] RemovedComponents { get; set; }
 		
 		[DataMember(Name = "contributorState", Order = 9)]
 		public com.ibm.team.scm.dto.ContributorRefreshResult ContributorState { get; set; }
@@ -40,10 +40,10 @@ namespace com.ibm.team.scm.dto {
 		/// These two lists are differences from the unreachable set the client sent.
 		/// </summary>
 		[DataMember(Name = "newUnreachableComponents", Order = 10)]
-		public com.ibm.team.scm.dto.IComponentHandle[] NewUnreachableComponents { get; set; }
+		public com.ibm.team.scm.IComponentHandle[] NewUnreachableComponents { get; set; }
 		
 		[DataMember(Name = "unreachableComponentsRemoved", Order = 11)]
-		public com.ibm.team.scm.dto.IComponentHandle[] UnreachableComponentsRemoved { get; set; }
+		public com.ibm.team.scm.IComponentHandle[] UnreachableComponentsRemoved { get; set; }
 		
 		/// <summary>
 		/// Its type comes from the dto2 namespace.

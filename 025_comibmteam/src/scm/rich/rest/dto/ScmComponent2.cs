@@ -1,5 +1,4 @@
 using System;
-using com.ibm.team.foundation.rich.rest.dto.types;
 using com.ibm.team.repository.dtos;
 using System.Runtime.Serialization;
 

@@ -1,4 +1,3 @@
-using com.ibm.team.foundation.rich.rest.dto.types;
 using com.ibm.team.repository.dtos;
 using System.Runtime.Serialization;
 
