@@ -4,16 +4,7 @@ namespace com.ibm.team.repository.service.rest
 {
    using com.ibm.team.foundation.dtos;
    using com.ibm.team.repository.client;
-   using com.ibm.team.repository.common.compatible;
-   using com.ibm.team.repository.common.licensing;
-   using com.ibm.team.repository.common.serverconfig;
-   using com.ibm.team.repository.common.renditions;
-   using com.ibm.team.repository.common.remo;
    using com.ibm.team.repository.service.rest.internalimpl;
-   using com.ibm.team.text.common.factory;
-   using com.ibm.team.repository.common.serverconfig.restdescriptions;
-   using com.ibm.team.scripting.common;
-   using com.ibm.team.calm.common.internaluse;
 
    /// <summary>
    /// Carries the project area, service document and link type for a picker lookup, plus the three

@@ -3,21 +3,9 @@ namespace com.ibm.team.repository.service.rest
 	using System;
 	using ICookieContainer = System.Net.CookieContainer;
 	using System.Collections.Generic;
-	using com.ibm.team.repository.common.query;
 	using com.ibm.team.repository.client;
-	using com.ibm.team.repository.common.licensing;
-	using com.ibm.team.repository.common.build;
-	using com.ibm.team.repository.common.build.rest;
-	using com.ibm.team.repository.common.renditions;
-	using com.ibm.team.repository.common.serverconfig;
-	using com.ibm.team.repository.common.serverconfig.web;
-	using com.ibm.team.scm.common;
-	using com.ibm.team.repository.common.remo;
 	using com.ibm.team.repository.service.rest.internalimpl;
 	using com.ibm.team.repository.common;
-	using com.ibm.team.text.common.factory;
-	using com.ibm.team.scripting.common;
-    using com.ibm.team.calm.common.internaluse;
 
     /// <summary>
     /// Builds one transparent REST proxy per interface type and keeps it for the lifetime of the

@@ -4,7 +4,6 @@ using com.ibm.team.repository.service.rest.internalimpl;
 using System;
 using ICookieContainer = System.Net.CookieContainer;
 using System.Collections.Generic;
-using com.ibm.team.repository.common.query;
 
 namespace com.ibm.team.repository.service.rest
 {

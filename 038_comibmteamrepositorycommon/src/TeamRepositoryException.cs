@@ -10,8 +10,10 @@ namespace com.ibm.team.repository
     /// <summary>
     /// A failure reported by, or while talking to, a repository: the request address, the HTTP
     /// status, and what the server sent about the error (remote type and trace, advice, version
-    /// mismatch, error data).
+    /// mismatch, error data). Marked serializable, as are the exceptions derived from it: Mono
+    /// lets only serializable exceptions out of the typed service proxies (RealProxy).
     /// </summary>
+    [System.Serializable]
     public class TeamRepositoryException : Exception
     {
         public TeamRepositoryException(String message)

@@ -11,8 +11,6 @@ namespace com.ibm.team.repository.service.rest.internalimpl
    using com.ibm.team.foundation.service;
    using com.ibm.team.repository.client;
    using com.ibm.team.repository.common;
-   using com.ibm.team.foundation.service.json;
-   using com.ibm.team.repository.common.query;
    using com.ibm.team.repository.service;
    using com.ibm.team.foundation.service.jsonserializer;
 

@@ -6,9 +6,8 @@ namespace com.ibm.team.repository.service.rest.internalimpl
    using System.Text;
    using com.ibm.team.foundation.service;
    using com.ibm.team.repository.client;
-   using com.ibm.team.foundation.service.json;
 
-   using com.ibm.team.repository.common.query;
+   using com.ibm.team.repository.common;
    using com.ibm.team.repository.service;
    using com.ibm.team.foundation.dtos;
    using com.ibm.team.foundation.service.jsondeserializer;

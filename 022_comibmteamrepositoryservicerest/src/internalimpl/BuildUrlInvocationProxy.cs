@@ -5,7 +5,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
    using System.Runtime.Remoting.Messaging;
 	using com.ibm.team.foundation.service;
    using com.ibm.team.foundation.dtos;
-	using com.ibm.team.repository.common.query;
+	using com.ibm.team.repository.common;
 
 	/// <summary>
 	/// Puts the value of the single parameter into the URL path as the last segment instead of a

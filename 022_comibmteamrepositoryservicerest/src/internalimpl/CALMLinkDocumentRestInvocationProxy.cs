@@ -3,27 +3,12 @@ using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
 using System.Net;
 using System.CodeDom.Compiler;
-using com.ibm.team.repository.common.query;
-using com.ibm.team.repository.common.build;
 using com.ibm.team.repository.service.rest.internalimpl;
 using com.ibm.team.repository.service.transport.http;
 using System.Runtime.Remoting.Messaging;
 using com.ibm.team.foundation.service;
-using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.json;
-using com.ibm.team.repository.common.model;
-using com.ibm.team.repository.common.providers;
-using com.ibm.team.repository.transport.client.http;
-using com.ibm.team.repository.transport.client.proxy.json;
 using com.ibm.team.repository.common.transport;
 using com.ibm.team.foundation.dtos;
-using com.ibm.team.repository.transport.client;
-using com.ibm.team.repository.transport;
-using com.ibm.team.links.common;
-using com.ibm.team.links.service;
-using com.ibm.team.calm.common.internaluse;
-using com.ibm.team.calm.common;
-using com.ibm.team.repository.common.@internal.extension;
 
 namespace com.ibm.team.repository.service.rest.internalimpl
 {

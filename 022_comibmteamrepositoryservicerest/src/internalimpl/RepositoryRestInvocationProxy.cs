@@ -38,14 +38,14 @@ namespace com.ibm.team.repository.service.rest.internalimpl
             // Form-based logins that do not use OIDC keep the stored user name and password. For
             // NEGOTIATE and NTLM, the credentials of the current Windows user are used instead.
             // Any other auth type leaves credentials null.
-            if (repository.ConnectionInfo.AuthType.Equals(ConnectionInformation.AuthenticationType.FORM_BASED) &&
+            if (repository.ConnectionInfo.AuthType.Equals(ConnectionInformation.AuthenticationType.USERNAME_PASSWORD) &&
                 !repository.ConnectionInfo.IsOidcAuthentication)
             {
                 credentials = new NetworkCredential(repository.ConnectionInfo.LoginDisplayName,
                     repository.ConnectionInfo.Password);
             }
-            if (repository.ConnectionInfo.AuthType.Equals(ConnectionInformation.AuthenticationType.NEGOTIATE) ||
-                repository.ConnectionInfo.AuthType.Equals(ConnectionInformation.AuthenticationType.NTLM))
+            if (repository.ConnectionInfo.AuthType.Equals(ConnectionInformation.AuthenticationType.KERBEROS) ||
+                repository.ConnectionInfo.AuthType.Equals(ConnectionInformation.AuthenticationType.WINDOWSINTEGRATED))
             { 
                 credentials = CredentialCache.DefaultNetworkCredentials;
             }
@@ -98,7 +98,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
             CookieContainer cookieContainer;
             // Form login without OIDC sends the user name and password preemptively as Basic auth
             // on every request, instead of waiting for a challenge.
-            if (ConnectionInformation.AuthenticationType.FORM_BASED.Equals(repository.ConnectionInfo.AuthType)
+            if (ConnectionInformation.AuthenticationType.USERNAME_PASSWORD.Equals(repository.ConnectionInfo.AuthType)
                  && !repository.ConnectionInfo.IsOidcAuthentication)
             {
                 byte[] basicAuth = new UTF8Encoding().GetBytes(repository.ConnectionInfo.LoginDisplayName + ":" + repository.ConnectionInfo.Password);
@@ -125,7 +125,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
                 httpWebRequest.CookieContainer = cookieContainer;                
             }
 
-            if (ConnectionInformation.AuthenticationType.FORM_BASED.Equals(repository.ConnectionInfo.AuthType) && !repository.ConnectionInfo.IsOidcAuthentication)
+            if (ConnectionInformation.AuthenticationType.USERNAME_PASSWORD.Equals(repository.ConnectionInfo.AuthType) && !repository.ConnectionInfo.IsOidcAuthentication)
             {
                 if (credentials != null)
                 {
@@ -133,8 +133,8 @@ namespace com.ibm.team.repository.service.rest.internalimpl
                 }
             }
 
-            if (repository.ConnectionInfo.AuthType.Equals(ConnectionInformation.AuthenticationType.NEGOTIATE) ||
-               repository.ConnectionInfo.AuthType.Equals(ConnectionInformation.AuthenticationType.NTLM))
+            if (repository.ConnectionInfo.AuthType.Equals(ConnectionInformation.AuthenticationType.KERBEROS) ||
+               repository.ConnectionInfo.AuthType.Equals(ConnectionInformation.AuthenticationType.WINDOWSINTEGRATED))
             {
 
                 httpWebRequest.Credentials = CredentialCache.DefaultCredentials;
@@ -146,7 +146,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
             // it has to run after the cookie container is known.
             if (cookieContainer != null)
             {
-                SetCSRFHeader(httpWebRequest, WebRequestInvocationProxy.GetJsessionId(cookieContainer.GetCookies(new Uri(repository.ConnectionInfo.ConnectURI))));
+                SetCSRFHeader(httpWebRequest, GetJsessionId(cookieContainer.GetCookies(new Uri(repository.ConnectionInfo.ConnectURI))));
             }
 
             if (repository.ConnectionInfo.IsProxyEnabled) {
@@ -242,7 +242,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
                             monitor.Subtask = string.Format(RepositoryServiceResources.Connecting, requestState.RequestURI);
                             subMonitor = new SubProgressMonitor(monitor, 1);
                         }
-                        session.ProcessAuthHeaders(((TeamRepositoryException)e).ErrorResponse, ref retryNeeded, subMonitor);
+                        session.ProcessAuthHeaders(((TeamRepositoryException)e).ErrorResponse, out retryNeeded, subMonitor);
                     }
 
                     if (retryNeeded)
@@ -304,7 +304,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
 
             if (repository.State == TeamRepositoryState.CONNECTED || repository.State == TeamRepositoryState.LOGGED_IN)
             {
-                if (repository.ErrorState == TeamRepositoryErrorState.AUTHENTICATION_ERROR &&
+                if (repository.ErrorState == TeamRepositoryErrorState.ERROR_STATE_AUTH_REQUIRED &&
                      repository.CanReauthenticate())
                 {
                     RTCTrace.Msg(TraceLevel.Warning, "InitializeCall: authentication required, reautheticating");

@@ -10,7 +10,6 @@ using System.Diagnostics;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.repository.service.@internal.dto;
-using com.ibm.team.repository.service.http;
 using com.ibm.team.repository.service;
 
 namespace com.ibm.team.repository.service.rest.internalimpl
@@ -79,9 +78,9 @@ namespace com.ibm.team.repository.service.rest.internalimpl
             }
             else
             {
-                repository.ErrorState = TeamRepositoryErrorState.Success;            
+                repository.ErrorState = TeamRepositoryErrorState.ERROR_STATE_NONE;            
                 repository.ErrorMessage = string.Empty;
-                repository.State = TeamRepositoryState.LoadingFailed;
+                repository.State = TeamRepositoryState.STATE_LOGGED_OUT;
                 throw new AuthenticationRequiredException(repository);
             }
         }
@@ -112,7 +111,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
         /// </summary>
         private CookieContainer ProvideCookieContainer(ITeamRepository repository)
         {
-            if ((repository.State != TeamRepositoryState.AuthenticatingOrConnecting) && (repository.State != TeamRepositoryState.LoadingContent))
+            if ((repository.State != TeamRepositoryState.STATE_LOGGED_IN) && (repository.State != TeamRepositoryState.STATE_LOGIN_PHASE_1))
             {
                 throw new AuthenticationRequiredException(repository);
             }
@@ -154,7 +153,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
                 {
                     // A cached session is reused only when the last attempt succeeded. After any
                     // error a fresh session is started.
-                    if (repository.ErrorState == TeamRepositoryErrorState.Success)
+                    if (repository.ErrorState == TeamRepositoryErrorState.ERROR_STATE_NONE)
                     {
                         session = GetCurrentSessionForRepository(repository);
                         sessionRetrieved = true;
@@ -179,9 +178,9 @@ namespace com.ibm.team.repository.service.rest.internalimpl
                     //Send the security check, if initialize needed it.
 
                     if (securityCheckNeeded &&
-                        (repository.ConnectionInfo.AuthType.Equals(ConnectionInformation.AuthenticationType.Basic) ||
-                        repository.ConnectionInfo.AuthType.Equals(ConnectionInformation.AuthenticationType.SPNEGO) ||
-                        repository.ConnectionInfo.AuthType.Equals(ConnectionInformation.AuthenticationType.KerberosProxied)))
+                        (repository.ConnectionInfo.AuthType.Equals(ConnectionInformation.AuthenticationType.USERNAME_PASSWORD) ||
+                        repository.ConnectionInfo.AuthType.Equals(ConnectionInformation.AuthenticationType.KERBEROS) ||
+                        repository.ConnectionInfo.AuthType.Equals(ConnectionInformation.AuthenticationType.WINDOWSINTEGRATED)))
                     {
                         string relativeUri = RepositoryRestServiceProxy.RequestData.AUTHENTICATE;
                         RequestParameter[] parameters = new RequestParameter[2];
@@ -196,24 +195,24 @@ namespace com.ibm.team.repository.service.rest.internalimpl
                 }
                 catch (ProxyAuthenticationRequiredException e)
                 {
-                    repository.ErrorState = TeamRepositoryErrorState.AuthenticationOfProxyFailed;            
+                    repository.ErrorState = TeamRepositoryErrorState.ERROR_STATE_PROXY_AUTH;            
                     repository.ErrorMessage = e.Message;
-                    repository.State = TeamRepositoryState.LoadingFailed;
+                    repository.State = TeamRepositoryState.STATE_LOGGED_OUT;
                     // Each handler records the error state on the repository before rethrowing, so
                     // callers can inspect why the login failed.
                     throw e;
                 }
                 catch (AuthenticationFailedException e)
                 {
-                    repository.ErrorState = TeamRepositoryErrorState.AuthenticationFailed;
+                    repository.ErrorState = TeamRepositoryErrorState.ERROR_STATE_AUTH;
                     repository.ErrorMessage = e.Message;
-                    repository.State = TeamRepositoryState.LoadingFailed;
+                    repository.State = TeamRepositoryState.STATE_LOGGED_OUT;
                     throw e;
                 }
                 catch (RepositoryConnectionException e)
                 {
-                    repository.ErrorState = TeamRepositoryErrorState.CommunicationError;                
-                    repository.State = TeamRepositoryState.LoadingFailed;
+                    repository.ErrorState = TeamRepositoryErrorState.ERROR_STATE_IO;                
+                    repository.State = TeamRepositoryState.STATE_LOGGED_OUT;
                     repository.ErrorMessage = e.Message;
                     throw e;
                 } 
@@ -222,16 +221,16 @@ namespace com.ibm.team.repository.service.rest.internalimpl
                 // credentials were rejected.
                 if ((serverResponse != null) && serverResponse.AuthRequired)
                 {
-                    repository.ErrorState = TeamRepositoryErrorState.AuthenticationFailed;
-                    repository.State = TeamRepositoryState.LoadingFailed;
+                    repository.ErrorState = TeamRepositoryErrorState.ERROR_STATE_AUTH;
+                    repository.State = TeamRepositoryState.STATE_LOGGED_OUT;
                     throw new AuthenticationRequiredException(repository);
                 }
 
                 // Cache the current session
                 if (repository.VirtualEndpoint)
                 {
-                    repository.State = TeamRepositoryState.LoadingContent;
-                    repository.ErrorState = TeamRepositoryErrorState.Success;
+                    repository.State = TeamRepositoryState.STATE_LOGIN_PHASE_1;
+                    repository.ErrorState = TeamRepositoryErrorState.ERROR_STATE_NONE;
                     repository.ErrorMessage = string.Empty;
                     lock (virtualSessions)
                     {
@@ -247,8 +246,8 @@ namespace com.ibm.team.repository.service.rest.internalimpl
 
 
                 bool serverRenamed = false; 
-                repository.State = TeamRepositoryState.LoadingContent;
-                repository.ErrorState = TeamRepositoryErrorState.Success;
+                repository.State = TeamRepositoryState.STATE_LOGIN_PHASE_1;
+                repository.ErrorState = TeamRepositoryErrorState.ERROR_STATE_NONE;
                 repository.ErrorMessage = string.Empty;
 
                 ServerInformation information;
@@ -266,7 +265,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
                     {
                         TeamRepositoryErrorState prior = repository.ErrorState;
                         repository.RepositoryId = uuid;
-                        if (repository.ErrorState == TeamRepositoryErrorState.ServerRenamed)
+                        if (repository.ErrorState == TeamRepositoryErrorState.INVALID_RENAMED)
                         {
                             serverRenamed = true;
                             repository.ErrorState = prior;
@@ -276,8 +275,8 @@ namespace com.ibm.team.repository.service.rest.internalimpl
                 catch (Exception e)
                 {
                     RTCTrace.Msg(TraceLevel.Error, "Error reading UUID " + e);
-                    repository.ErrorState = TeamRepositoryErrorState.CommunicationError;                
-                    repository.State = TeamRepositoryState.LoadingFailed;
+                    repository.ErrorState = TeamRepositoryErrorState.ERROR_STATE_IO;                
+                    repository.State = TeamRepositoryState.STATE_LOGGED_OUT;
                     throw e;
                 }
 
@@ -355,7 +354,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
         /// </summary>
         private void ThrowServerRenamedException(ITeamRepository repository, ServerInformation info)
         {
-            repository.ErrorState = TeamRepositoryErrorState.ServerRenamed;
+            repository.ErrorState = TeamRepositoryErrorState.INVALID_RENAMED;
             repository.ErrorMessage = info.ServerRenamedMessage;
             repository.ServerInfo.StateId = info.StateId;
             if (!string.IsNullOrEmpty(info.ServerRenamedMessage))
@@ -408,7 +407,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
                 {
                     bool mayBeJavaLogin = true; 
 
-                    if (repository.ConnectionInfo.AuthType != ConnectionInformation.AuthenticationType.SPNEGO && repository.ConnectionInfo.AuthType != ConnectionInformation.AuthenticationType.KerberosProxied)
+                    if (repository.ConnectionInfo.AuthType != ConnectionInformation.AuthenticationType.KERBEROS && repository.ConnectionInfo.AuthType != ConnectionInformation.AuthenticationType.WINDOWSINTEGRATED)
                     {
                         
                         bool oidcRequired = session.Challenge(repository, new SubProgressMonitor(monitor, 10));
@@ -423,18 +422,18 @@ namespace com.ibm.team.repository.service.rest.internalimpl
                 }
                 catch (AuthenticationFailedException e)
                 {
-                    repository.ErrorState = TeamRepositoryErrorState.AuthenticationFailed;
+                    repository.ErrorState = TeamRepositoryErrorState.ERROR_STATE_AUTH;
                     repository.ErrorMessage = e.Message;
-                    repository.State = TeamRepositoryState.LoadingFailed;
+                    repository.State = TeamRepositoryState.STATE_LOGGED_OUT;
                     session = null;
                     RTCTrace.Msg(TraceLevel.Warning,"RepositoryHttpSession: Repository connection failed " + e.ToString());
                     throw e;
                 }
                 catch (RepositoryConnectionException e)
                 {
-                    repository.ErrorState = TeamRepositoryErrorState.CommunicationError;
+                    repository.ErrorState = TeamRepositoryErrorState.ERROR_STATE_IO;
                     repository.ErrorMessage = e.Message;
-                    repository.State = TeamRepositoryState.LoadingFailed;
+                    repository.State = TeamRepositoryState.STATE_LOGGED_OUT;
                     session = null;
                     RTCTrace.Msg(TraceLevel.Warning, "RepositoryHttpSession: Repository connection failed " + e.ToString());
                     throw e;

@@ -71,7 +71,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
           
             // Only postWorkItem2 calls on repositories using Basic authentication are masked.
             // Every other call falls through to the base trace body.
-            if (rs.MethodCallMessage.MethodName.Equals("postWorkItem2") && repository != null && repository.ConnectionInfo.AuthType == ConnectionInformation.AuthenticationType.Basic)
+            if (rs.MethodCallMessage.MethodName.Equals("postWorkItem2") && repository != null && repository.ConnectionInfo.AuthType == ConnectionInformation.AuthenticationType.USERNAME_PASSWORD)
             {
                 // Even when unmasking is enabled, the password text is replaced by "***" in the
                 // traced uri.

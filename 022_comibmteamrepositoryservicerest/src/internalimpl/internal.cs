@@ -8,20 +8,16 @@ using System.Diagnostics;
 
 using com.ibm.team.RTC.NET.diagnostic;
 
-using com.ibm.team.foundation.common.internalutils;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.exception;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.web;
 using com.ibm.team.foundation.dtos;
 using com.ibm.team.foundation.service;
-using com.ibm.team.foundation.service.internalutils;
 using com.ibm.team.foundation.service.jsonserializer;
-using com.ibm.team.repository.client.internalutils;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.events;
 using com.ibm.team.repository.common.exception;
-using com.ibm.team.repository.common.internalutils;
 using com.ibm.team.repository.service.resources;
 using com.ibm.team.repository.service.transport.http;
 
@@ -417,7 +413,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
             var method = repository.ConnectionInfo.AuthType;
             // Basic credentials are attached only for server-or-proxy auth without OIDC; other
             // modes rely on cookies or their own headers.
-            if (method == ConnectionInformation.AuthenticationType.kServerOrProxyAuth && !repository.ConnectionInfo.IsOidcAuthentication)
+            if (method == ConnectionInformation.AuthenticationType.USERNAME_PASSWORD && !repository.ConnectionInfo.IsOidcAuthentication)
             {
                 webConnectionInfo.NetworkCredentials =
                     new NetworkCredential(repository.ConnectionInfo.LoginDisplayName, repository.ConnectionInfo.Password);
@@ -624,7 +620,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
                                     requestState.RequestURI);
                             new SubProgressMonitor(mon, 1);
                         }
-                        session.ProcessAuthHeaders(((TeamRepositoryException)ex).ErrorResponse, ref raiseAuthRequiredEvent, mon);
+                        session.ProcessAuthHeaders(((TeamRepositoryException)ex).ErrorResponse, out raiseAuthRequiredEvent, mon);
                     }
                     if (raiseAuthRequiredEvent)
                     {

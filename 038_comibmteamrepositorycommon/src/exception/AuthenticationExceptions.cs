@@ -3,6 +3,7 @@ using com.ibm.team.repository.common.resources;
 
 namespace com.ibm.team.repository.common.exception
 {
+    [System.Serializable]
     public class AuthenticationFailedException:RepositoryConnectionException
     { 
         /// <summary>
@@ -14,6 +15,7 @@ namespace com.ibm.team.repository.common.exception
         public AuthenticationFailedException(String message, ITeamRepository repository):base(message, repository, null){}
     }
 
+    [System.Serializable]
     public class AuthenticationRequiredException : RepositoryConnectionException
     {
         public AuthenticationRequiredException(ITeamRepository repository) : this(String.Format(RepositoryCommonResources.AuthenticationRequired, repository.ConnectionInfo.RepositoryURI), repository) { }
@@ -21,6 +23,7 @@ namespace com.ibm.team.repository.common.exception
         public AuthenticationRequiredException(String message, ITeamRepository repository) : base(message, repository, null) { }
     }
 
+    [System.Serializable]
     public class ProxyAuthenticationFailedException : RepositoryConnectionException
     {
         /// <summary>
@@ -32,6 +35,7 @@ namespace com.ibm.team.repository.common.exception
         public ProxyAuthenticationFailedException(String message, ITeamRepository repository) : base(message, repository, null) { }
     }
 
+    [System.Serializable]
     public class ProxyAuthenticationRequiredException : RepositoryConnectionException
     {
         /// <summary>

@@ -6,6 +6,7 @@ namespace com.ibm.team.repository.common.exception
     /// Base for connection failures; Repository may be null, as the timeout constructor below
     /// passes null.
     /// </summary>
+    [System.Serializable]
     public class RepositoryConnectionException : TeamRepositoryException
     {
         private readonly ITeamRepository repository;
@@ -26,6 +27,7 @@ namespace com.ibm.team.repository.common.exception
     }
 
 
+    [System.Serializable]
     public class RepositoryConnectionTimedoutException : RepositoryConnectionException
     {
         public RepositoryConnectionTimedoutException(String message, ITeamRepository repository) : base(message, repository) { }

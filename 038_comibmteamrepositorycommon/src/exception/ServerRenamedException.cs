@@ -6,6 +6,7 @@ namespace com.ibm.team.repository.common.exception
     /// Raised when the server a connection points at reports a different identity; Repository names
     /// the affected connection.
     /// </summary>
+    [System.Serializable]
     public class ServerRenamedException : TeamRepositoryException
     {
         private readonly ITeamRepository repository;

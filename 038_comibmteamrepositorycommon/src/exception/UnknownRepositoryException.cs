@@ -13,6 +13,7 @@ namespace com.ibm.team.repository.common.exception
     /// Thrown when a URL matches no known connection; Details lists the URL and the known
     /// repositories for diagnosis.
     /// </summary>
+    [System.Serializable]
     public class UnknownRepositoryException : TeamRepositoryException
     {
         private readonly ITeamRepository[] knownRepositories;

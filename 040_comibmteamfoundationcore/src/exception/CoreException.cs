@@ -6,6 +6,7 @@ namespace com.ibm.team.foundation.core.exception
     /// <summary>
     /// An exception that carries a Status (severity and message); subclasses add detail sections.
     /// </summary>
+    [System.Serializable]
     public class CoreException : Exception
     {
         public CoreException(Status status, Exception innerException)

@@ -24,6 +24,7 @@ namespace com.ibm.team.foundation.service
     // Use for stateless internal exceptions rather than ApplicationExceptions.
     // Be sure to still derive from ApplicationException if expecting the client
     // to handle.
+    [System.Serializable]
     public class RestTransportException : Exception
     {
         public RestTransportException(String message)
@@ -38,6 +39,7 @@ namespace com.ibm.team.foundation.service
         }
     }
 
+    [System.Serializable]
     public class RestHttpException : RestTransportException
     {
         public RestHttpException(String message)
@@ -52,6 +54,7 @@ namespace com.ibm.team.foundation.service
         }
     }
 
+    [System.Serializable]
     public class RestAuthenticationException : RestTransportException
     {
         public RestAuthenticationException(String message)
@@ -66,6 +69,7 @@ namespace com.ibm.team.foundation.service
         }
     }
 
+    [System.Serializable]
     public class DaemonAuthenticationRequiredException : TeamRepositoryException
     {
         public DaemonAuthenticationRequiredException(String message)
@@ -740,7 +744,7 @@ namespace com.ibm.team.foundation.service
         {
             string s = System.Text.Encoding.UTF8.GetString(response);
             // The response type comes from the interface method's declared return type.
-            return jsondeserializer.Deserializer.DeserializeToDTO(((MethodInfo)mc.MethodBase).ReturnType, s);
+            return jsondeserializer.RegExDeserializer.DeserializeToDTO(((MethodInfo)mc.MethodBase).ReturnType, s);
         }
         /// <summary>
         /// Overridden by session oriented invocation proxy.

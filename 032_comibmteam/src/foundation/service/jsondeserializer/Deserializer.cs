@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Runtime.Serialization.Json;
 using System.Text;
+using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.data;
 using com.ibm.team.repository;
 using com.ibm.team.foundation.core.exception;

@@ -1,3 +1,4 @@
+using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.exception;
 using com.ibm.team.foundation.core.status;
 using com.ibm.team.foundation.service.resources;
@@ -8,6 +9,7 @@ namespace com.ibm.team.foundation.service.jsondeserializer
     /// <summary>
     /// An exception that is thrown when deserializing JSON.
     /// </summary>
+    [System.Serializable]
     public class DeserializerException : CoreException
     {
         private readonly String jsonString;

@@ -5,6 +5,7 @@ namespace com.ibm.team.foundation.service.jsonserializer
     /// <summary>
     /// Thrown when a member other than a field or property is serialized.
     /// </summary>
+    [System.Serializable]
     public class SerializerException : Exception
     {
         public SerializerException(string message)

@@ -5,13 +5,8 @@ using System.Net.NetworkInformation;
 using com.ibm.team.repository.common;
 using com.ibm.team.foundation.service.cachemanager;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.foundation.service.security;
 using com.ibm.team.repository.client.resources;
-using com.ibm.team.repository.common.core;
-using com.ibm.team.repository.common.services;
-using com.ibm.team.repository.common.license;
 using com.ibm.team.repository.common.events;
-using com.ibm.team.repository.common.util;
 using com.ibm.team.process.client;
 using com.ibm.team.foundation.core.operationrunner;
 
@@ -393,7 +388,7 @@ namespace com.ibm.team.repository.client.internalimpl {
             // if renamed, set ErrorMessage and ErrorState
             if (string.Equals(uuid, TeamRepository.RENAMED_UUID)) {
                 repository.ErrorMessage = RepositoryClientResources.REPOSITORY_RENAMED;
-                repository.ErrorState = TeamRepositoryErrorState.RENAMED;
+                repository.ErrorState = TeamRepositoryErrorState.INVALID_RENAMED;
             }
 
             return repository;
@@ -508,7 +503,7 @@ namespace com.ibm.team.repository.client.internalimpl {
                 // Only the credential that matters for the unchanged auth type is compared; for
                 // example, a certificate path change under BASIC is not counted.
                 switch (newConnectionInfo.AuthType) {
-                    case ConnectionInformation.AuthenticationType.BASIC:
+                    case ConnectionInformation.AuthenticationType.USERNAME_PASSWORD:
                         if (!repository.ConnectionInfo.LoginDisplayName.Equals(newConnectionInfo.LoginDisplayName)) {
                             usernameChange = true;
                         }
@@ -606,7 +601,7 @@ namespace com.ibm.team.repository.client.internalimpl {
                     // If a repository gets renamed, it will usually get a new load ID and appear as new entry with
                     // new ErrorMessage --> filter it out
                     if (repo.RepositoryId.Equals(repository.RepositoryId) && 
-                        !repo.ErrorState.Equals(TeamRepositoryErrorState.RENAMED) &&
+                        !repo.ErrorState.Equals(TeamRepositoryErrorState.INVALID_RENAMED) &&
                         !new RepositoryComparer().Equals(repo, repository)) {
                         repo.InvalidateRepository();
                         repo.Logout();
@@ -615,7 +610,7 @@ namespace com.ibm.team.repository.client.internalimpl {
                         persistenceManager.StoreRepository(repo);
 
                         // notify the new repository instance that it should be invalidated
-                        repository.ErrorState = TeamRepositoryErrorState.INVALID;
+                        repository.ErrorState = TeamRepositoryErrorState.MAPPING_CHANGED;
                     }
                 }
             }
@@ -631,7 +626,7 @@ namespace com.ibm.team.repository.client.internalimpl {
                     // Only connected repositories are flagged and logged out, so repeated
                     // transport errors after the logout are ignored.
                     if (e.repository.State == TeamRepositoryState.CONNECTED) {
-                        e.repository.ErrorState = TeamRepositoryErrorState.IO_ERROR;
+                        e.repository.ErrorState = TeamRepositoryErrorState.ERROR_STATE_IO;
                         if (e.innerException != null) {
                             e.repository.ErrorMessage = e.innerException.Message;
                         }
@@ -647,7 +642,7 @@ namespace com.ibm.team.repository.client.internalimpl {
             if (e.repository != null) {
                 try {
                     if (e.repository.State == TeamRepositoryState.CONNECTED) {
-                        e.repository.ErrorState = TeamRepositoryErrorState.PROXY_AUTH_REQUIRED;
+                        e.repository.ErrorState = TeamRepositoryErrorState.ERROR_STATE_PROXY_AUTH_REQUIRED;
                         if (e.innerException != null) {
                             e.repository.ErrorMessage = e.innerException.Message;
                         }
@@ -673,7 +668,7 @@ namespace com.ibm.team.repository.client.internalimpl {
                     // here we do NOT call repository.Logout() because even in case of not providing credentials, IRepository::login
                     // expects to get a HTTP 401/407: see ContextTest.testLogoutHandling
                     if (e.repository.State == TeamRepositoryState.CONNECTED) {
-                        e.repository.ErrorState = TeamRepositoryErrorState.AUTH_REQUIRED;
+                        e.repository.ErrorState = TeamRepositoryErrorState.ERROR_STATE_AUTH_REQUIRED;
                         if (e.innerException != null) {
                             e.repository.ErrorMessage = e.innerException.Message;
                         } else {
@@ -704,7 +699,7 @@ namespace com.ibm.team.repository.client.internalimpl {
                         // An unavailable database is reported as AUTH_REQUIRED, which makes the
                         // repository need a new login.
                         if (!newInfo.IsDatabaseAvailable) {
-                            repository.ErrorState = TeamRepositoryErrorState.AUTH_REQUIRED;
+                            repository.ErrorState = TeamRepositoryErrorState.ERROR_STATE_AUTH_REQUIRED;
                         }
                     }
                 } catch (Exception ex) {
@@ -719,7 +714,7 @@ namespace com.ibm.team.repository.client.internalimpl {
             if (repositories != null && repositories.Length > 0) {
                 // look through the cache to see if a repo was renamed
                 foreach (ITeamRepository repo in repositories) {
-                    if (repo.ErrorState.Equals(TeamRepositoryErrorState.RENAMED) &&
+                    if (repo.ErrorState.Equals(TeamRepositoryErrorState.INVALID_RENAMED) &&
                         !repo.State.Equals(TeamRepositoryState.DISCONNECTED)) {
                         return true;
                     }

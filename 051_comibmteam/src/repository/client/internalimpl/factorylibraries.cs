@@ -620,12 +620,12 @@ namespace com.ibm.team.repository.client.internalimpl
                     }
                     else
                     {
-                        info.AuthType = com.ibm.team.repository.common.ConnectionInformation.AuthenticationType.FORM;
+                        info.AuthType = com.ibm.team.repository.common.ConnectionInformation.AuthenticationType.USERNAME_PASSWORD;
                     }
 
                     // Reads exactly the keys that StoreRepository writes for the same
                     // authentication type.
-                    if (info.AuthType == com.ibm.team.repository.common.ConnectionInformation.AuthenticationType.FORM)
+                    if (info.AuthType == com.ibm.team.repository.common.ConnectionInformation.AuthenticationType.USERNAME_PASSWORD)
                     {
                         if (info.SavePassword)
                         {
@@ -655,7 +655,7 @@ namespace com.ibm.team.repository.client.internalimpl
                         {
                             String alias = string.Empty;
                             // Smart card alias could be null
-                            if (!repositoriesPreferences[i].Get(SMARTCARDALIAS).Equals(string.Empty))
+                            if (!String.IsNullOrEmpty(repositoriesPreferences[i].Get(SMARTCARDALIAS)))
                             {
                                 alias = com.ibm.team.foundation.core.encryption.DataEncryption.DecryptRijndael(repositoriesPreferences[i].Get(SMARTCARDALIAS));
                             }
@@ -689,8 +689,8 @@ namespace com.ibm.team.repository.client.internalimpl
                             info.LoginDisplayName = loginDisplayName;
                         }
                     }
-                    else if (info.AuthType == com.ibm.team.repository.common.ConnectionInformation.AuthenticationType.KERBEROS_SPNEGO ||
-                             info.AuthType == com.ibm.team.repository.common.ConnectionInformation.AuthenticationType.KERBEROS_NTLM)
+                    else if (info.AuthType == com.ibm.team.repository.common.ConnectionInformation.AuthenticationType.KERBEROS ||
+                             info.AuthType == com.ibm.team.repository.common.ConnectionInformation.AuthenticationType.WINDOWSINTEGRATED)
                     {
                         String loginDisplayName = repositoriesPreferences[i].Get(USERNAME);
                         if (!String.IsNullOrEmpty(loginDisplayName))
@@ -771,7 +771,7 @@ namespace com.ibm.team.repository.client.internalimpl
             // Written as an integer string so that loading can int.Parse it and cast it back.
             preference.Put(AUTHTYPE, ((int)connInfo.AuthType)+"");
 
-            if (connInfo.AuthType == com.ibm.team.repository.common.ConnectionInformation.AuthenticationType.FORM)
+            if (connInfo.AuthType == com.ibm.team.repository.common.ConnectionInformation.AuthenticationType.USERNAME_PASSWORD)
             {
                 if (connInfo.SavePassword)
                 {
@@ -847,8 +847,8 @@ namespace com.ibm.team.repository.client.internalimpl
                     preference.Put(USERNAME, connInfo.LoginDisplayName);
                 }
             }
-            else if (connInfo.AuthType == com.ibm.team.repository.common.ConnectionInformation.AuthenticationType.KERBEROS_SPNEGO ||
-                     connInfo.AuthType == com.ibm.team.repository.common.ConnectionInformation.AuthenticationType.KERBEROS_NTLM)
+            else if (connInfo.AuthType == com.ibm.team.repository.common.ConnectionInformation.AuthenticationType.KERBEROS ||
+                     connInfo.AuthType == com.ibm.team.repository.common.ConnectionInformation.AuthenticationType.WINDOWSINTEGRATED)
             {
                 // Add the username and derived display name to preferences if it is not null.
                 if (!String.IsNullOrEmpty(connInfo.LoginDisplayName))

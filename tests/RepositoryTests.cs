@@ -1,0 +1,153 @@
+using System;
+using System.IO;
+using System.Linq;
+using com.ibm.team.foundation.core.client;
+using com.ibm.team.foundation.core.preferences;
+using com.ibm.team.repository;
+using com.ibm.team.repository.client;
+using com.ibm.team.repository.client.internalimpl;
+using com.ibm.team.repository.common;
+using com.ibm.team.repository.common.exception;
+using com.ibm.team.repository.service.rest;
+using com.ibm.team.repository.service.rest.internalimpl;
+using Stubs;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// Repository connections, login and typed REST calls against the stand-in repository server.
+    /// </summary>
+    public class RepositoryTests : IDisposable
+    {
+        private class TempStore : IApplicationPreferencesStore
+        {
+            public string ApplicationDataFolder { get; } = "client-repo-tests-" + Guid.NewGuid().ToString("N") + Path.DirectorySeparatorChar;
+            public string PreferencesSubFolder { get { return "prefs"; } }
+        }
+
+        // The client is one per process and keeps the preferences folder of its first use.
+        private static readonly TempStore store = new TempStore();
+        private readonly RepositoryServer server;
+
+        public RepositoryTests()
+        {
+            ClientEnvironment.CurrentApplicationPreferencesStore = store;
+            server = new RepositoryServer();
+            server.AddUser("alice", "s3cret", "Alice Example", "alice@example.org");
+        }
+
+        public void Dispose()
+        {
+            server.Dispose();
+        }
+
+        private ITeamRepository Connect(string userId, string password)
+        {
+            var info = new TeamRepositoryConnectionInfo
+            {
+                RepositoryURI = server.RepositoryUri,
+                Name = "stub",
+                LoginDisplayName = userId,
+                Password = password,
+                SavePassword = true,
+                ConnectionTimeout = 30,
+            };
+            return TeamPlatform.GetTeamRepositoryClient().CreateNewRepositoryConnection(info);
+        }
+
+        [Fact]
+        public void LogsInWithThePasswordAndOut()
+        {
+            ITeamRepository repository = Connect("alice", "s3cret");
+            int loggedIn = 0;
+            EventHandler<RepositoryOperationEventArgs> onLoggedIn = (s, e) => { if (e.repository == repository) loggedIn++; };
+            TeamPlatform.GetTeamRepositoryEventMediator().RepositoryLoggedIn += onLoggedIn;
+            try
+            {
+                repository.Login(null);
+            }
+            finally
+            {
+                TeamPlatform.GetTeamRepositoryEventMediator().RepositoryLoggedIn -= onLoggedIn;
+            }
+
+            Assert.Equal(TeamRepositoryState.STATE_LOGGED_IN, repository.State);
+            Assert.Equal(TeamRepositoryErrorState.ERROR_STATE_NONE, repository.ErrorState);
+            Assert.Equal(1, loggedIn);
+            Assert.Equal(server.RepositoryId, repository.RepositoryId);
+            Assert.Equal(server.BuildId, repository.ServerInfo.BuildId);
+            Assert.Contains(repository, TeamPlatform.GetTeamRepositoryClient().GetConnectedTeamRepositories());
+            Assert.Contains(server.Requests, r => r.Path == "j_security_check" && r.Body.Contains("j_username=alice"));
+
+            repository.Logout();
+            Assert.Equal(TeamRepositoryState.STATE_LOGGED_OUT, repository.State);
+            Assert.Throws<AuthenticationRequiredException>(() => RepositoryRestServiceProxy.DefaultInstance.GetCurrentSessionForRepository(repository));
+        }
+
+        [Fact]
+        public void AWrongPasswordEndsInTheAuthenticationErrorState()
+        {
+            ITeamRepository repository = Connect("alice", "wrong");
+
+            Assert.Throws<AuthenticationFailedException>(() => repository.Login(null));
+
+            Assert.Equal(TeamRepositoryState.STATE_LOGGED_OUT, repository.State);
+            Assert.Equal(TeamRepositoryErrorState.ERROR_STATE_AUTH, repository.ErrorState);
+            Assert.Empty(server.SessionUsers);
+        }
+
+        [Fact]
+        public void AConnectionIsSavedToRepositoryPrefsAndReadBack()
+        {
+            ITeamRepository repository = Connect("alice", "s3cret");
+            string file = Path.Combine(UserPreferences.GetCurrentPreferences("repository.prefs").GetPreferencesFolder(), "repository.prefs");
+            Assert.DoesNotContain("s3cret", File.ReadAllText(file));
+
+            UserPreferences.ReloadCurrentPreferences("repository.prefs");
+            ITeamRepository read = new TeamRepositoryClient("repository.prefs").GetTeamRepository(server.RepositoryUri);
+
+            Assert.NotNull(read);
+            Assert.NotSame(repository, read);
+            Assert.Equal("stub", read.ConnectionInfo.Name);
+            Assert.Equal("alice", read.ConnectionInfo.LoginDisplayName);
+            Assert.Equal("s3cret", read.ConnectionInfo.Password);
+            Assert.Equal(ConnectionInformation.AuthenticationType.USERNAME_PASSWORD, read.ConnectionInfo.AuthType);
+            Assert.Equal(30, read.ConnectionInfo.ConnectionTimeout);
+        }
+
+        [Fact]
+        public void ATypedCallBringsBackTheDtoOfWhatWasSent()
+        {
+            ITeamRepository repository = Connect("alice", "s3cret");
+            repository.Login(null);
+            IContributorRestService service = RepositoryRestServiceProxy.DefaultInstance
+                .GetServiceInterfaceManagerForRepository(repository).GetModeledRestServiceInterface<IContributorRestService>();
+
+            Contributor[] found = service.getContributors(new ParmsGetContributors { userId = "alice" }, null);
+
+            Contributor alice = Assert.Single(found);
+            Assert.Equal("alice", alice.UserId);
+            Assert.Equal("Alice Example", alice.Name);
+            Assert.Equal("alice@example.org", alice.EmailAddress);
+            Assert.Equal("alice", TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(repository).UserId);
+        }
+
+        [Fact]
+        public void AServerErrorComesBackAsTheRepositoryException()
+        {
+            ITeamRepository repository = Connect("alice", "s3cret");
+            repository.Login(null);
+            IContributorRestService service = RepositoryRestServiceProxy.DefaultInstance
+                .GetServiceInterfaceManagerForRepository(repository).GetModeledRestServiceInterface<IContributorRestService>();
+
+            var e = Assert.Throws<TeamRepositoryException>(() => service.getContributors(new ParmsGetContributors(), null));
+
+            Assert.Equal(400, e.StatusCode);
+            Assert.Equal("IllegalArgumentException", e.RemoteExceptionType);
+            Assert.Equal("Either userId or name must be given", e.Message);
+            Assert.EndsWith("/Contributors?", e.RequestURI);
+            Assert.Equal(TeamRepositoryState.STATE_LOGGED_IN, repository.State);
+        }
+    }
+}
