@@ -12,7 +12,7 @@ namespace com.ibm.team.repository.service.rest
     /// manager; every getter locks on this instance so two threads asking for the same type get the
     /// same proxy.
     /// </summary>
-    public class ServiceInterfaceManager
+    public class ServiceInterfaceManager : com.ibm.team.repository.service.rest.@internal.IRepositoryRestServiceInterfaceManager
    {
       readonly ITeamRepository repository;
       /// <summary>
