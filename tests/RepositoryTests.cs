@@ -79,6 +79,7 @@ namespace Client.Tests
             Assert.Equal(server.BuildId, repository.ServerInfo.BuildId);
             Assert.Contains(repository, TeamPlatform.GetTeamRepositoryClient().GetConnectedTeamRepositories());
             Assert.Contains(server.Requests, r => r.Path == "j_security_check" && r.Body.Contains("j_username=alice"));
+            Assert.Contains(server.Requests, r => r.Path == "repo/repositoryId" && r.Headers["Accept"] == "text/plain");
 
             repository.Logout();
             Assert.Equal(TeamRepositoryState.STATE_LOGGED_OUT, repository.State);
@@ -114,6 +115,15 @@ namespace Client.Tests
             Assert.Equal("s3cret", read.ConnectionInfo.Password);
             Assert.Equal(ConnectionInformation.AuthenticationType.USERNAME_PASSWORD, read.ConnectionInfo.AuthType);
             Assert.Equal(30, read.ConnectionInfo.ConnectionTimeout);
+        }
+
+        [Fact]
+        public void ACopiedConnectionUsesNoProxyWhenTheOriginalDoesNot()
+        {
+            var info = new TeamRepositoryConnectionInfo { RepositoryURI = "https://127.0.0.1:9443" };
+            Assert.False(info.IsProxyEnabled);
+
+            Assert.False(new TeamRepositoryConnectionInfo(info).IsProxyEnabled);
         }
 
         [Fact]

@@ -470,7 +470,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
                         serverInformation.IsDatabaseAvailable = serverInfo.DatabaseAvailable;
                         serverInformation.Version = serverInfo.Version;
                         serverInformation.PublicUri = serverInfo.PublicURI;
-                        if (serverInformation.StateId != null)
+                        if (serverInfo.ServerState != null)
                         {
                             serverInformation.StateId = serverInfo.ServerState.ServerStateId;
                             serverInformation.ServerRenamedMessage = serverInfo.ServerState.LastStateChangeMessage;

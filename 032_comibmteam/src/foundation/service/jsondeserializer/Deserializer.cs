@@ -381,11 +381,10 @@ namespace com.ibm.team.foundation.service.jsondeserializer
                 String clientVersion = GetStringValue(errorData, "clientVersion");
                 String serverVersion = GetStringValue(errorData, "serverVersion");
                 String downloadURL = GetStringValue(errorData, "uri");
-                // Version-mismatch data is built only when all three fields are present;
-                // GetStringValue returns UNKNOWN rather than empty, so in practice this test
-                // rarely fails.
-                if (String.IsNullOrEmpty(clientVersion) ||
-                    String.IsNullOrEmpty(serverVersion) || String.IsNullOrEmpty(downloadURL))
+                // Version-mismatch data is built only when all three fields are present (the
+                // values above read UNKNOWN, not empty, when missing).
+                if (String.IsNullOrEmpty(errorData.Get("clientVersion") as string) ||
+                    String.IsNullOrEmpty(errorData.Get("serverVersion") as string) || String.IsNullOrEmpty(errorData.Get("uri") as string))
                 {
                     return null;
                 }

@@ -116,9 +116,8 @@ namespace com.ibm.team.foundation.service.jsondeserializer
                 RTCTrace.Msg(TraceLevel.Verbose, "-----------");
                 RTCTrace.Msg(TraceLevel.Verbose, JSONObject.PrettyPrint(json));
                 RTCTrace.Msg(TraceLevel.Verbose, "-----------");
-                // Encoding.Default is the machine's ANSI code page, so characters outside it are
-                // lost before the serializer reads the bytes.
-                using (MemoryStream ms = new MemoryStream(Encoding.Default.GetBytes(json)))
+                // UTF-8, the encoding the JSON serializer reads.
+                using (MemoryStream ms = new MemoryStream(Encoding.UTF8.GetBytes(json)))
                 {
                     var serializer = new DataContractJsonSerializer(typeof(Envelope));
 

@@ -173,9 +173,8 @@ namespace com.ibm.team.foundation.service.jsonserializer
             object[] attributes = info.GetCustomAttributes(typeof(DataMemberAttribute), false);
             if (attributes.Length > 0)
             {
-                // A DataMember without an explicit Name gives null here, and that member is
-                // skipped.
-                return ((DataMemberAttribute)attributes[0]).Name;
+                // A DataMember without an explicit Name goes by the member's own name.
+                return ((DataMemberAttribute)attributes[0]).Name ?? info.Name;
             }
             return null;
         }
