@@ -2,7 +2,6 @@ using System.Runtime.Serialization;
 
 using com.ibm.team.repository;
 using com.ibm.team.repository.dtos;
-using com.ibm.team.repository.common;
 
 using com.ibm.team.build;
 

@@ -14,6 +14,6 @@ namespace com.ibm.team.scm.dto
     public class EObjectWrapper : Value
     {
         [DataMember(Name = "target", Order = 1)]
-        public Object Target { get; set; }
+        public object Target { get; set; }
     }
 }
