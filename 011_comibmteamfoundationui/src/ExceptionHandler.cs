@@ -11,6 +11,7 @@ using com.ibm.team.foundation.core.exception;
 using com.ibm.team.foundation.core.status;
 using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.RTC.NET.diagnostic;
+using com.ibm.team.foundation.core;
 using com.ibm.team.repository;
 
 using com.ibm.team.foundation.ui.resources;

@@ -6,6 +6,7 @@ using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.foundation.ui.resources;
 using System.Windows.Threading;
+using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.status;
 using System.Collections.Generic;
 using System.Threading;
@@ -422,7 +423,7 @@ namespace com.ibm.team.foundation.ui
                 {
                     ExceptionPlaceholderItem exceptionPlaceholderItem = (ExceptionPlaceholderItem)selectedItem;
                     WPFUtil.ShowModalDialog(new ErrorInformationDialog(Window.GetWindow(treeView),
-                            new Status(Severity.Error, exceptionPlaceholderItem.Name, exceptionPlaceholderItem.Exception)
+                            new Status(Severity.ERROR, exceptionPlaceholderItem.Name, exceptionPlaceholderItem.Exception)
                         ));
                 }
             }

@@ -10,7 +10,7 @@ namespace com.ibm.team.foundation.ui
     public static class UiUtilsImageCollection
     {
 
-        private static readonly string ASSEMBLY_PATH = "UiUtils";
+        private static readonly string ASSEMBLY_PATH = "Client";
 
         /// <summary>
         /// Built from PACK_NAME, which is declared later; this works only because const fields are

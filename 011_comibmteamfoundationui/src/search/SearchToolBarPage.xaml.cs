@@ -25,7 +25,7 @@ namespace com.ibm.team.foundation.ui.search
             InitializeComponent();
             // Must follow InitializeComponent, which creates the named merged dictionary this
             // assigns a source to.
-            ThemeResourceDictionary1.Source = ClientEnvironment.ThemeManager.GetResourceDictionaryUri();
+            Resources.MergedDictionaries[0].Source = ClientEnvironment.ThemeManager.GetResourceDictionaryUri();
             this.searchView = searchView;
 
             //Hovertext

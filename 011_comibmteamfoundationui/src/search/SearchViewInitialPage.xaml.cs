@@ -21,7 +21,7 @@ namespace com.ibm.team.foundation.ui.search
             // controls do not exist yet.
             searchView.SetLabelContent(string.Empty);
             InitializeComponent();
-            ThemeResourceDictionary.Source = ClientEnvironment.ThemeManager.GetResourceDictionaryUri();
+            Resources.MergedDictionaries[0].Source = ClientEnvironment.ThemeManager.GetResourceDictionaryUri();
             SetMessage();
             
         }

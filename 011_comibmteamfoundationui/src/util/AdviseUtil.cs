@@ -1,6 +1,4 @@
 using com.ibm.team.foundation.ui.operationrunner;
-using com.ibm.team.foundation.ui.utils;
-using Windows.Utils.BaseClasses;
 using com.ibm.team.foundation.core.data;
 using com.ibm.team.RTC.NET.diagnostic;
 using System.Windows;

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Controls;
-using Windows.Utils.BaseClasses;
 using System.Windows;
 using System.Text.RegularExpressions;
 using com.ibm.team.foundation.ui.resources;

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using Windows.Utils.BaseClasses;
 using System.Windows;
 using com.ibm.team.foundation.ui.resources;
 using com.ibm.team.RTC.NET.diagnostic;

@@ -2,7 +2,6 @@ using System.Windows.Controls;
 using System.Windows;
 using com.ibm.team.RTC.NET.diagnostic;
 using System.Diagnostics;
-using com.ibm.team.foundation.ui.properties;
 using com.ibm.team.foundation.ui.help;
 using com.ibm.team.foundation.ui.wpf;
 

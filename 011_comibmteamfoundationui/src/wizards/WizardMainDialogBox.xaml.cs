@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Win32Services;
 using System.Windows.Interop;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.RTC.NET.diagnostic;

@@ -1,12 +1,9 @@
 using System;
-using Win32Services;
 using System.Runtime.InteropServices;
 using System.Windows.Interop;
-using com.ibm.team.repository.client;
 using com.ibm.team.foundation.ui.font;
 using System.Windows.Controls;
 using System.Windows.Media;
-using com.ibm.team.process.client;
 using System.Windows;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.foundation.ui.client;

@@ -49,7 +49,7 @@ namespace com.ibm.team.foundation.ui.themes
         {
             // The pack URI names the UiUtils_VS assembly and the XAML path inside it. Renaming
             // either breaks loading.
-            return new Uri("pack://application:,,,/UiUtils_VS;component/themes/ThemesResourceDictionary.xaml", UriKind.Absolute);
+            return new Uri("pack://application:,,,/Client;component/themes/ThemesResourceDictionary.xaml", UriKind.Absolute);
         }
 
         private ResourceDictionary resourceDictionary;

@@ -13,5 +13,11 @@ namespace com.ibm.team.foundation.core.client
         public static IApplicationPreferencesStore CurrentApplicationPreferencesStore { get; set; }
 
         public static IPreferenceProvider CurrentPreferenceProvider { get; set; } = new DefaultPreferenceProvider();
+
+        public static IThemeManager ThemeManager { get; set; }
+
+        public static IFeatureManager FeatureManager { get; set; }
+
+        public static ILanguageProvider CurrentLanguageProvider { get; set; }
     }
 }

@@ -19,7 +19,7 @@ namespace com.ibm.team.foundation.ui.usercontrols.expander
             InitializeComponent();
             // The theme is read once at construction; a later theme change does not reach existing
             // sections.
-            ThemeResourceDictionary1.Source = ClientEnvironment.ThemeManager.GetResourceDictionaryUri();
+            Resources.MergedDictionaries[0].Source = ClientEnvironment.ThemeManager.GetResourceDictionaryUri();
             // Expand all and collapse all stay hidden until ShowExpandCollapseButtons is called
             // for items that ask for them.
             expandAllButton.Visibility = Visibility.Hidden;

@@ -17,7 +17,7 @@ namespace com.ibm.team.foundation.ui.usercontrols.expander
         {
             InitializeComponent();
 
-            ThemeResourceDictionary.Source = ClientEnvironment.ThemeManager.GetResourceDictionaryUri();
+            Resources.MergedDictionaries[0].Source = ClientEnvironment.ThemeManager.GetResourceDictionaryUri();
         }
 
         /// <summary>

@@ -111,7 +111,7 @@ namespace com.ibm.team.foundation.debugsupport
 
         private void helpButton_Click(object sender, RoutedEventArgs e)
         {
-            ProductHelpUtil.ShowRTCHelp(ProductHelpUtil.HelpPage.LogView);
+            ProductHelpUtil.ShowRTCHelp(ProductHelpUtil.HelpPage.LOG_VIEW);
         }
     }
 }

@@ -1,0 +1,15 @@
+namespace com.ibm.team.foundation.ui.search.data
+{
+    /// <summary>
+    /// One row of search results: what kind of object it is ("ChangeSet", "Snapshot"…), the
+    /// repository it comes from and the font style its row is shown in.
+    /// </summary>
+    public interface ISearchResultObject
+    {
+        string ObjectType { get; }
+
+        string RepositoryURL { get; }
+
+        string FontStyle { get; }
+    }
+}
