@@ -82,10 +82,7 @@ namespace com.ibm.team.foundation.ui.util
                 Type firstType = items[0].GetType();
                 foreach (object item in items)
                 {
-                    // This reads items[0] on every pass, so itemType always equals firstType and
-                    // the runtime check rests on IsInstanceOfType.
-                    Type itemType = items[0].GetType();
-                    if (item == null || !firstType.IsInstanceOfType(item) || firstType != itemType)
+                    if (item == null || !firstType.IsInstanceOfType(item) || firstType != item.GetType())
                     {
                         return false;
                     }

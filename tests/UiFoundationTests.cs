@@ -1,0 +1,38 @@
+using com.ibm.team.foundation.ui.registry;
+using com.ibm.team.foundation.ui.util;
+using Xunit;
+
+namespace Client.Tests
+{
+    // The menu contribution registry itself cannot be loaded here: its items are WPF menu items
+    // and Mono has no PresentationFramework. These tests go through the parts of the selection
+    // logic that do not need it.
+    public class UiFoundationTests
+    {
+        private interface IShape { }
+
+        private class Base { }
+
+        private class Square : Base, IShape { }
+
+        [Fact]
+        public void SelectionTellsWhetherAllElementsAreOfAContributionsType()
+        {
+            Selection squares = Selection.Create(null, new object[] { new Square(), new Square() });
+            Selection mixed = Selection.Create(null, new object[] { new Square(), new Base() });
+            Assert.True(squares.AreAllOfType(typeof(IShape)));
+            Assert.True(squares.AreAllOfSameType());
+            Assert.False(mixed.AreAllOfType(typeof(IShape)));
+            Assert.False(mixed.AreAllOfSameType());
+            Assert.False(Selection.Create(null, new object[0]).AreAllOfType(typeof(Base)));
+        }
+
+        [Fact]
+        public void DraggedItemsOfASubclassAreNotOfTheSameType()
+        {
+            Assert.True(DragDropUtils.AreAllOfSameType(new object[] { new Base(), new Base() }));
+            Assert.False(DragDropUtils.AreAllOfSameType(new object[] { new Base(), new Square() }));
+            Assert.False(DragDropUtils.AreAllOfSameType(new object[] { new Base(), null }));
+        }
+    }
+}
