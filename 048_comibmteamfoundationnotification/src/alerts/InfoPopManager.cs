@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.operationrunner;
 using System.Windows.Threading;
 using com.ibm.team.RTC.NET.diagnostic;
@@ -27,14 +28,17 @@ namespace com.ibm.team.foundation.notificationframework.alerts
 
         private InfoPopAnimator fAnimator;
         private List<InfoPop> fPopupQueue;
-        private bool fStopped = false;
         private OperationRunner<List<InfoPop>, object>
                 runner;
         
         /// <summary>
-        /// Indicates if the alert manager is disabled (no alert displayed).
+        /// Indicates if the alert manager is disabled (no alert displayed): the user turned
+        /// notifications off in the general options.
         /// </summary>
-        public bool Stopped { get; private set; }
+        public bool Stopped
+        {
+            get { return !ClientEnvironment.CurrentPreferenceProvider.EnableNotification; }
+        }
         
         
 
@@ -90,6 +94,8 @@ namespace com.ibm.team.foundation.notificationframework.alerts
                             lock (this.fPopupQueue)
                             {
                                 fPopupQueue.Remove(infoPop);
+                                // The next popup moved to index i: look at it in this pass.
+                                i--;
                                 continue;
                             }
                         }
