@@ -73,7 +73,7 @@ namespace com.ibm.team.foundation.core.utils
                                 if (_information == null)
                                 {
                                     //build a new one
-                                    _information = new MessageInfomation(_fileName, MessageInfomation.MessageType.Error, _errorDescription, _lineNumber, _columnNumber, _project);
+                                    _information = new MessageInfomation(_fileName, MessageInfomation.MessageType.ERROR, _errorDescription, _lineNumber, _columnNumber, _project);
                                     // Add cannot collide here, because this branch is only reached
                                     // when no entry exists for _fileName.
                                     _errors.Add(_fileName, _information);
@@ -83,7 +83,7 @@ namespace com.ibm.team.foundation.core.utils
                                     // Later errors in the same file are appended to the first
                                     // entry. That entry's project stays the one from the first
                                     // error seen.
-                                    _information.AddMessage(_errorDescription, _lineNumber, _columnNumber, MessageInfomation.MessageType.Error);
+                                    _information.AddMessage(_errorDescription, _lineNumber, _columnNumber, MessageInfomation.MessageType.ERROR);
                                 }
                             }
                         }
