@@ -67,15 +67,15 @@ namespace com.ibm.team.process.ui.authentication
             TeamRepositoryConnectionInfo connectionInfo = new TeamRepositoryConnectionInfo(repository.ConnectionInfo);
             switch (repository.ConnectionInfo.AuthType)
             {
-                case ConnectionInformation.AuthenticationType.UsernameAndPassword:
+                case ConnectionInformation.AuthenticationType.USERNAME_PASSWORD:
                     connectionInfo.LoginDisplayName = TextBox_UserID.Text;
                     connectionInfo.Password = TextBox_Password.Password;
                     break;
-                case ConnectionInformation.AuthenticationType.Certificate:
+                case ConnectionInformation.AuthenticationType.CERTIFICATE:
                     connectionInfo.CertificateLocation = TexBox_CertificateLocation.Text;
                     connectionInfo.CertificatePassword = TextBox_CertificatePassword.Password;
                     break;
-                case ConnectionInformation.AuthenticationType.SmartCard:
+                case ConnectionInformation.AuthenticationType.SMART_CARD:
                     CertificateWrapper selectedItem = ListBox_SmartCardAliases.SelectedItem as CertificateWrapper;
                     connectionInfo.ConnectionSmartCardInfo = com.ibm.team.repository.common.data.SmartCardInfo.Create(selectedItem);
                     break;
@@ -105,7 +105,7 @@ namespace com.ibm.team.process.ui.authentication
                 Title = AuthenticationUIResources.AuthenticationRequired;
                 switch (this.repository.ConnectionInfo.AuthType)
                 {
-                    case ConnectionInformation.AuthenticationType.Certificate:
+                    case ConnectionInformation.AuthenticationType.CERTIFICATE:
                         if (this.repository.ConnectionInfo.CertificateLocation != null)
                         {
                             TexBox_CertificateLocation.Text = this.repository.ConnectionInfo.CertificateLocation;
@@ -117,7 +117,7 @@ namespace com.ibm.team.process.ui.authentication
                             TextBox_CertificatePassword.Password = this.repository.ConnectionInfo.CertificatePassword;
                         }
                         break;
-                    case ConnectionInformation.AuthenticationType.SmartCard:
+                    case ConnectionInformation.AuthenticationType.SMART_CARD:
                         // Refresh the list of certificates                        
                         ReadSmartCardAliases();
                         ListBox_SmartCardAliases.ItemsSource = smartCardAliases;
@@ -143,7 +143,7 @@ namespace com.ibm.team.process.ui.authentication
                             }
                         }
                         break;
-                    case ConnectionInformation.AuthenticationType.UsernameAndPassword:
+                    case ConnectionInformation.AuthenticationType.USERNAME_PASSWORD:
                         if (this.repository.ConnectionInfo.LoginDisplayName != null)
                         {
                             TextBox_UserID.Text = this.repository.ConnectionInfo.LoginDisplayName;
@@ -188,7 +188,7 @@ namespace com.ibm.team.process.ui.authentication
         {
             switch (this.repository.ConnectionInfo.AuthType)
             {
-                case ConnectionInformation.AuthenticationType.UsernameAndPassword:
+                case ConnectionInformation.AuthenticationType.USERNAME_PASSWORD:
                     if (!String.IsNullOrEmpty(this.repository.ConnectionInfo.LoginDisplayName))
                     {
                         TextBox_Password.Focus();
@@ -198,7 +198,7 @@ namespace com.ibm.team.process.ui.authentication
                         TextBox_UserID.Focus();
                     }
                     break;
-                case ConnectionInformation.AuthenticationType.Certificate:
+                case ConnectionInformation.AuthenticationType.CERTIFICATE:
                     if (!String.IsNullOrEmpty(this.repository.ConnectionInfo.CertificateLocation))
                     {
                         TextBox_CertificatePassword.Focus();
@@ -208,7 +208,7 @@ namespace com.ibm.team.process.ui.authentication
                         TexBox_CertificateLocation.Focus();
                     }
                     break;
-                case ConnectionInformation.AuthenticationType.SmartCard:
+                case ConnectionInformation.AuthenticationType.SMART_CARD:
                     ListBox_SmartCardAliases.Focus();
                     break;
             }
@@ -309,17 +309,17 @@ namespace com.ibm.team.process.ui.authentication
         {
             switch (repository.ConnectionInfo.AuthType)
             {
-                case ConnectionInformation.AuthenticationType.UsernameAndPassword:
+                case ConnectionInformation.AuthenticationType.USERNAME_PASSWORD:
                     Grid_UserName_Password.Visibility = Visibility.Visible;
                     Grid_Certificate.Visibility = Visibility.Collapsed;
                     Grid_SmartCard.Visibility = Visibility.Collapsed;
                     break;
-                case ConnectionInformation.AuthenticationType.Certificate:
+                case ConnectionInformation.AuthenticationType.CERTIFICATE:
                     Grid_UserName_Password.Visibility = Visibility.Collapsed;
                     Grid_Certificate.Visibility = Visibility.Visible;
                     Grid_SmartCard.Visibility = Visibility.Collapsed;
                     break;
-                case ConnectionInformation.AuthenticationType.SmartCard:
+                case ConnectionInformation.AuthenticationType.SMART_CARD:
                     Grid_UserName_Password.Visibility = Visibility.Collapsed;
                     Grid_Certificate.Visibility = Visibility.Collapsed;
                     Grid_SmartCard.Visibility = Visibility.Visible;

@@ -57,7 +57,7 @@ namespace com.ibm.team.process.ui.authentication
             {
                 loginMessage = string.Format(AuthenticationUIResources.INVALID_LOGIN_PASSWORD, serverName);
             }
-            else if (repository.ErrorState == TeamRepositoryErrorState.CONNECTION_ERROR)
+            else if (repository.ErrorState == TeamRepositoryErrorState.ERROR_STATE_IO)
             {
                 loginMessage = string.Format(AuthenticationUIResources.FAILED_TO_CONTACT_SERVER, serverName);
             }

@@ -65,7 +65,7 @@ namespace com.ibm.team.process.ui.authentication
                 }
 
             }
-            else if (repository.ErrorState == TeamRepositoryErrorState.CONNECTION_ERROR)
+            else if (repository.ErrorState == TeamRepositoryErrorState.ERROR_STATE_IO)
             {
                 loginMessage = String.Format(AuthenticationUIResources.FAILED_TO_CONTACT_SERVER, serverName);
             }

@@ -408,7 +408,7 @@ namespace com.ibm.team.process.ui.authentication
                     }
                 }
                 // This uses Text, not SelectedValue. Any text that matches no known type falls
-                // back to REPOSITORY.
+                // back to USERNAME_PASSWORD.
                 string selKey = (string)ComboBox_AuthType.Text;
                 if (AuthenticationUIResources.SSL_CERTIFICATE_AUTH_TYPE.Equals(selKey))
                 {
@@ -428,12 +428,12 @@ namespace com.ibm.team.process.ui.authentication
                 }
                 else
                 {
-                    connectionInfo.AuthType = ConnectionInformation.AuthenticationType.REPOSITORY;
+                    connectionInfo.AuthType = ConnectionInformation.AuthenticationType.USERNAME_PASSWORD;
                 }
 
                 switch (connectionInfo.AuthType)
                 {
-                    case ConnectionInformation.AuthenticationType.REPOSITORY:
+                    case ConnectionInformation.AuthenticationType.USERNAME_PASSWORD:
                         connectionInfo.LoginDisplayName = ComboBox_UserID.Text;
                         if (!String.IsNullOrEmpty(connectionInfo.LoginDisplayName) && connectionInfo.LoginDisplayName.Trim().Length != 0)
                         {
@@ -620,15 +620,15 @@ namespace com.ibm.team.process.ui.authentication
                 int redirectPort;
                 // Only the parse result is used. The host and port outputs are ignored here.
                 RepositoryParseResult result = RepositoryUtils.ParseRepositoryURI(uri, out redirectHost, out redirectPort);
-                if (result == RepositoryParseResult.VALID)
+                if (result == RepositoryParseResult.NO_ERROR)
                 {
                     ValidateUserInputs();
                 }
-                else if (result == RepositoryParseResult.INVALID_URL)
+                else if (result == RepositoryParseResult.INVALID_URI)
                 {
                     RepositoryConnectionPageError(AuthenticationUIResources.INVALID_URL_FORMAT, RepositoryConnectionPageErrorID.INVALID_URI);
                 }
-                else if (result == RepositoryParseResult.INVALID_HOST)
+                else if (result == RepositoryParseResult.INVALID_HOST_PART)
                 {
                     RepositoryConnectionPageError(AuthenticationUIResources.INVALID_HOST_PART, RepositoryConnectionPageErrorID.INVALID_HOST_PART); 
                 }
@@ -683,7 +683,7 @@ namespace com.ibm.team.process.ui.authentication
                 string hostname;
                 int port;
                 RepositoryParseResult result = RepositoryUtils.ParseRepositoryURI(uri, out hostname, out port);
-                if (result == RepositoryParseResult.VALID)
+                if (result == RepositoryParseResult.NO_ERROR)
                 {
                     // set the alias as the hostname if user has not entered anything in the alias ComboBox or changed the hostname
                     if (String.IsNullOrEmpty(ComboBox_uriAlias.Text) || !isHostNameChanged)
@@ -700,11 +700,11 @@ namespace com.ibm.team.process.ui.authentication
                 int redirectPort;
                 RepositoryParseResult result = RepositoryUtils.ParseRepositoryURI(ComboBox_Uri.Text, out redirectHost, out redirectPort);
                 
-                if (result == RepositoryParseResult.INVALID_URL)
+                if (result == RepositoryParseResult.INVALID_URI)
                 {
                     RepositoryConnectionPageError(AuthenticationUIResources.INVALID_URL_FORMAT, RepositoryConnectionPageErrorID.INVALID_URI);
                 }
-                else if (result == RepositoryParseResult.INVALID_HOST)
+                else if (result == RepositoryParseResult.INVALID_HOST_PART)
                 {
                     RepositoryConnectionPageError(AuthenticationUIResources.INVALID_HOST_PART, RepositoryConnectionPageErrorID.INVALID_HOST_PART); 
                 }
@@ -854,7 +854,7 @@ namespace com.ibm.team.process.ui.authentication
             }
             else //URI is not empty
             {
-                RepositoryParseResult result = RepositoryParseResult.VALID;
+                RepositoryParseResult result = RepositoryParseResult.NO_ERROR;
                 // When the URI box is hidden, its text is not parsed and is treated as valid.
                 if ((ComboBox_Uri.Visibility) == Visibility.Visible) //the location is part of the UI. otherwise not
                 {
@@ -863,12 +863,12 @@ namespace com.ibm.team.process.ui.authentication
                     result = RepositoryUtils.ParseRepositoryURI(ComboBox_Uri.Text, out redirectHost, out redirectPort);
                 }
 
-                if (result == RepositoryParseResult.INVALID_URL)
+                if (result == RepositoryParseResult.INVALID_URI)
                 {
                     //user enters the URL in the invalid format
                     RepositoryConnectionPageError(AuthenticationUIResources.INVALID_URL_FORMAT, RepositoryConnectionPageErrorID.INVALID_URI);
                 }
-                else if (result == RepositoryParseResult.INVALID_HOST)
+                else if (result == RepositoryParseResult.INVALID_HOST_PART)
                 {
                     //user enters the URL in the invalid format
                     RepositoryConnectionPageError(AuthenticationUIResources.INVALID_HOST_PART, RepositoryConnectionPageErrorID.INVALID_HOST_PART);
@@ -996,14 +996,14 @@ namespace com.ibm.team.process.ui.authentication
                 int redirectPort;
                 RepositoryParseResult result = RepositoryUtils.ParseRepositoryURI(ComboBox_Uri.Text, out redirectHost, out redirectPort);
 
-                if (result == RepositoryParseResult.INVALID_URL)
+                if (result == RepositoryParseResult.INVALID_URI)
                 {
                     RepositoryConnectionPageError(AuthenticationUIResources.INVALID_URL_FORMAT, RepositoryConnectionPageErrorID.INVALID_URI);
                     // After an invalid URI, the name is treated as user-set, so later URI edits
                     // stop overwriting it.
                     isHostNameChanged = true;
                 }
-                else if (result == RepositoryParseResult.INVALID_HOST)
+                else if (result == RepositoryParseResult.INVALID_HOST_PART)
                 {
                     RepositoryConnectionPageError(AuthenticationUIResources.INVALID_HOST_PART, RepositoryConnectionPageErrorID.INVALID_HOST_PART); 
                     isHostNameChanged = true;
@@ -1035,7 +1035,7 @@ namespace com.ibm.team.process.ui.authentication
             ComboBox_uriAlias.Text = teamRepositoryConnectionInfo.Name;
             switch (teamRepositoryConnectionInfo.AuthType)
             {
-                case ConnectionInformation.AuthenticationType.REPOSITORY:
+                case ConnectionInformation.AuthenticationType.USERNAME_PASSWORD:
                     ComboBox_AuthType.SelectedItem = AuthenticationUIResources.USERNAME_PASSWORD_AUTH_TYPE;
                     ComboBox_UserID.Text = teamRepositoryConnectionInfo.LoginDisplayName;
                     if (!String.IsNullOrEmpty(ComboBox_UserID.Text)) { isUserEntered = true; }

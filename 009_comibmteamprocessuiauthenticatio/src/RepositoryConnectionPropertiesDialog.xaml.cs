@@ -35,7 +35,7 @@ namespace com.ibm.team.process.ui.authentication
             ConnectionPage.RepositoryConnectionPageErrorEvent += new EventHandler<RepositoryConnectionPageEventArgs>(RepositoryPageError);
             // Set means the page holds enough data, so OK is enabled even when a message is shown.
             ConnectionPage.RepositoryConnectionPageSetEvent += new EventHandler<RepositoryConnectionPageEventArgs>(RepositoryPageSet);
-            // Unset always disables OK, even when the message is ALL_CLEAR.
+            // Unset always disables OK, even when the message is ERROR_NONE.
             ConnectionPage.RepositoryConnectionPageUnsetEvent += new EventHandler<RepositoryConnectionPageEventArgs>(RepositoryPageUnset);
 
             // Set focus to the page
@@ -75,7 +75,7 @@ namespace com.ibm.team.process.ui.authentication
         // Event handler that gets called when the connection page is set
         private void RepositoryPageSet(object sender, RepositoryConnectionPageEventArgs e)
         {
-            if (e.id == RepositoryConnectionPageErrorID.ALL_CLEAR)
+            if (e.id == RepositoryConnectionPageErrorID.ERROR_NONE)
             {
                 TopStackPanel.ClearError();
             }
@@ -90,7 +90,7 @@ namespace com.ibm.team.process.ui.authentication
         // Event handler that gets called when the connection page is unset
         private void RepositoryPageUnset(object sender, RepositoryConnectionPageEventArgs e)
         {
-            if (e.id == RepositoryConnectionPageErrorID.ALL_CLEAR)
+            if (e.id == RepositoryConnectionPageErrorID.ERROR_NONE)
             {
                 TopStackPanel.ClearError();
             }
@@ -171,7 +171,7 @@ namespace com.ibm.team.process.ui.authentication
                 {
                     switch (oldInfo.AuthType)
                     {
-                        case ConnectionInformation.AuthenticationType.PlainLogin:
+                        case ConnectionInformation.AuthenticationType.USERNAME_PASSWORD:
                             {
                                 // The user id only matters for plain login. Each case compares
                                 // just the field its method uses.
@@ -182,7 +182,7 @@ namespace com.ibm.team.process.ui.authentication
                                 }
                                 break;
                             }
-                        case ConnectionInformation.AuthenticationType.SSLClientCert:
+                        case ConnectionInformation.AuthenticationType.CERTIFICATE:
                             {
                                 if (!oldInfo.CertificateLocation.Equals(newInfo.CertificateLocation))
                                 {
@@ -191,7 +191,7 @@ namespace com.ibm.team.process.ui.authentication
                                 }
                                 break;
                             }
-                        case ConnectionInformation.AuthenticationType.SmartCardLogin:
+                        case ConnectionInformation.AuthenticationType.SMART_CARD:
                             {
                                 // A smart card change counts when the old info existed and
                                 // differs, or when there was none and some is now given. Going
@@ -216,7 +216,7 @@ namespace com.ibm.team.process.ui.authentication
                 if (userIDPasswordConnectionChange || userIDChange || SSLCertStoreLocationChange || smartCardInfoChange || URI_CHANGED)
                 {
                     // If already logged in, logout
-                    if (repo.State == TeamRepositoryState.Authenticated)
+                    if (repo.State == TeamRepositoryState.LOGGED_IN)
                     {
                         // Set flag so that we can do login
                         needToRestartLogon = true;

@@ -56,7 +56,7 @@ namespace com.ibm.team.process.ui.authentication
 			string errorMessage = string.Empty;
 			String _displayName = repository.ConnectionInfo.DisplayName;
 			
-			if (repository.ErrorState == TeamRepositoryErrorState.INVALID_CREDENTIALS)
+			if (repository.ErrorState == TeamRepositoryErrorState.AUTH_FAILURE)
 			{
                 errorMessage = string.Format(resources.AuthenticationUIResources.INVALID_CREDENTIALS, _displayName);
 				// the error message from the server does not have the per repository information so display it separately
@@ -68,7 +68,7 @@ namespace com.ibm.team.process.ui.authentication
 					errorMessage = _sb.ToString();
 				}
             }
-            else if (repository.ErrorState == TeamRepositoryErrorState.COMMUNICATION_EXCEPTION)
+            else if (repository.ErrorState == TeamRepositoryErrorState.ERROR_STATE_IO)
             {
                 // Failed to contact server
                 errorMessage = string.Format(resources.AuthenticationUIResources.FAILED_TO_CONTACT_SERVER, _displayName);
@@ -154,7 +154,7 @@ namespace com.ibm.team.process.ui.authentication
 
 			com.ibm.team.foundation.ui.util.ProductHelpUtil.HelpPage helpPage = com.ibm.team.foundation.ui.util.ProductHelpUtil.HelpPage.LOGIN_ERROR_DIALOG;
 
-            if (repository.ErrorState == TeamRepositoryErrorState.INVALID_CREDENTIALS)
+            if (repository.ErrorState == TeamRepositoryErrorState.AUTH_FAILURE)
             {                
                 errorMessage = string.Format(resources.AuthenticationUIResources.INVALID_CREDENTIALS, _displayName);
 				// the error message from the server does not have the per repository information so display it separately
