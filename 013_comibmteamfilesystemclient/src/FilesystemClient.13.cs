@@ -498,46 +498,6 @@ namespace com.ibm.team.filesystem.client
             }
         }
 
-        public class VersionableSearchTuple
-        {
-            ///<summary>
-            ///Repository URI
-            ///</summary>
-            public string RepositoryUri;
-
-            ///<summary>
-            ///Workspace ID
-            ///</summary>
-            public string WorkspaceId;
-
-            ///<summary>
-            ///Component ID
-            ///</summary>
-            public string ComponentId;
-
-            ///<summary>
-            ///Versionable ID
-            ///</summary>
-            public string VersionableId;
-
-            ///<summary>
-            ///Type string (e.g. com.ibm.team.filesystem.Folder)
-            ///</summary>
-            public string VersionableType;
-
-        };
-        public class VersionableFullPath
-        {
-            ///<summary>
-            ///Versionable ID
-            ///</summary>
-            public string VersionableId;
-
-            ///<summary>
-            ///Full Path
-            ///</summary>
-            public string FullPath;
-        };
         /// <summary>
         /// Builds one full path per search tuple, sending the tuples in chunks so that no single
         /// request grows too large. If any chunk gets no result list back, the whole call returns

@@ -22,43 +22,6 @@ namespace com.ibm.team.filesystem.client
 
     public partial class FilesystemClient
     {
-        /// <summary>
-        /// This type describes one load selection in one of three forms: specific folders of a
-        /// component, a single versionable, or (when neither is given) the whole component.
-        /// </summary>
-        public class FoldersInComponent
-        {
-            public FoldersInComponent(string componentItemId) : this(componentItemId, null)
-            {
-            }
-
-            public FoldersInComponent(string componentItemId, string[] folderItemIds)
-            {
-                ComponentItemId = componentItemId;
-                FolderItemIds = folderItemIds;
-            }
-
-            /// <summary>
-            /// The item is filed under its parent's item id as the component id. FolderItemIds
-            /// stays null, so EvaluateLoadParms treats this entry as a single versionable, not as a
-            /// folder set.
-            /// </summary>
-            public FoldersInComponent(Versionable versionable)
-            {
-                ComponentItemId = versionable.getParent().getItemId();
-                VersionableItemId = versionable.getItemId();
-                VersionableItemType = versionable.getItemType().getName();
-                AlternativeName = versionable.getName();
-            }
-
-            public string ComponentItemId { get; set; }
-            public string[] FolderItemIds { get; set; }
-            public string VersionableItemId { get; set; }
-            public string VersionableItemType { get; set; }
-            public string RelativePath { get; set; }
-            public string AlternativeName { get; set; }
-        }
-
         public LoadEvaluationDTO ValidateLoadWorkspace(string copyFileArea,
             ITeamRepository repository,
             string workspaceItemId,

@@ -537,9 +537,7 @@ namespace com.ibm.team.filesystem.client
                     channel.RemoveListener("SyncViewDTORefreshNotification", OnRefreshSyncViewEvent);
                     channel.RemoveListener("IgnoredResourcesDTORefreshNotification", OnRefreshIgnoredResourcesEvent);
                     channel.RemoveListener("LockedResourcesDTORefreshNotification", OnLockedResourcesEvent);
-                    // The handler removed here differs from the one added for this notification,
-                    // so the remove does not match the earlier add.
-                    channel.RemoveListener("AcceptQueueDTORefreshNotification", OnRemovePortListenerEvent);
+                    channel.RemoveListener("AcceptQueueDTORefreshNotification", OnUpdatePortsEvent);
                     channel.RemoveListener("NewChangeSetDTORefreshNotification", OnNewChangeSetCreatedEvent);
 
                     AddSandboxCorruptionListener(false, new SubProgressMonitor(monitor, 1));

@@ -49,6 +49,11 @@ namespace ScmDaemon
             {
                 sandboxes.Add(Normalize(args[d + 2]));
             }
+            daemonDir = DaemonDirectory();
+            if (sandboxes.Count == 1 && ReportRunningDaemon(sandboxes[0]))
+            {
+                return 0;
+            }
             byte[] keyBytes = new byte[16];
             using (var rng = RandomNumberGenerator.Create()) rng.GetBytes(keyBytes);
             key = string.Concat(keyBytes.Select(b => b.ToString("X2")));
@@ -59,7 +64,6 @@ namespace ScmDaemon
             TcpListener listener6 = null;
             try { listener6 = new TcpListener(IPAddress.IPv6Loopback, port); listener6.Start(); } catch (Exception) { listener6 = null; }
 
-            daemonDir = DaemonDirectory();
             FileStream alive = Register(keyBytes);
 
             Console.Out.WriteLine("Port: " + port);
@@ -71,6 +75,7 @@ namespace ScmDaemon
             shutdown.WaitOne();
             Thread.Sleep(200);
             alive?.Dispose();
+            try { Directory.Delete(Path.Combine(daemonDir, "daemon-" + System.Diagnostics.Process.GetCurrentProcess().Id), true); } catch (Exception) { }
             return 0;
         }
 
@@ -90,6 +95,38 @@ namespace ScmDaemon
             }
             Directory.CreateDirectory(dir);
             return dir;
+        }
+
+        // A daemon registered for the sandbox that still answers on its port is not started
+        // again: its port and key go to stderr as "  <port> <KEY> : <sandbox>".
+        static bool ReportRunningDaemon(string sandbox)
+        {
+            foreach (string dir in Directory.GetDirectories(daemonDir, "daemon-*"))
+            {
+                try
+                {
+                    string list = Path.Combine(dir, "sandboxes"), location = Path.Combine(dir, "location");
+                    if (!File.Exists(list) || !File.Exists(location)) continue;
+                    if (!File.ReadAllLines(list).Any(l => string.Equals(Normalize(l), sandbox, StringComparison.OrdinalIgnoreCase))) continue;
+                    byte[] loc = File.ReadAllBytes(location);
+                    if (loc.Length < 20) continue;
+                    int otherPort = (loc[0] << 24) | (loc[1] << 16) | (loc[2] << 8) | loc[3];
+                    using (var probe = new TcpClient())
+                    {
+                        probe.Connect(IPAddress.Loopback, otherPort);
+                    }
+                    string otherKey = string.Concat(loc.Skip(4).Take(16).Select(x => x.ToString("X2")));
+                    Console.Error.WriteLine("A daemon is already running for this sandbox:");
+                    Console.Error.WriteLine("   " + otherPort + " " + otherKey + " : " + sandbox);
+                    Console.Error.Flush();
+                    return true;
+                }
+                catch (Exception)
+                {
+                    // not answering: a stale registration
+                }
+            }
+            return false;
         }
 
         // <dir>/<pid>/: "sandboxes" (one path a line), "location" (4-byte big-endian port + 16 key
@@ -235,10 +272,10 @@ namespace ScmDaemon
                 lock (stateLock)
                 {
                     Progress(progressKey, parts[2], 0);
-                    result = Dispatch(parts[1], parts[2], parms);
+                    result = Reply(parts[2], Dispatch(parts[1], parts[2], parms));
                     Progress(progressKey, parts[2], 100);
                 }
-                return result == null ? "" : Json.Serialize(result);
+                return Json.Serialize(result);
             }
             catch (NotFound e)
             {
@@ -513,6 +550,54 @@ namespace ScmDaemon
 
         // ---------------------------------------------------------------- services
 
+        // The class each call's reply is read as by the client (the return types of its service
+        // interfaces); other calls answer no value.
+        static readonly Dictionary<string, string> ReplyClass = new Dictionary<string, string>
+        {
+            { "VerifyVersions", "lifecycle.core:CompatabilityDTO" },
+            { "Login", "core:TeamRepositoryDTO" }, { "TeamRepository", "core:TeamRepositoryDTO" }, { "TeamRepositories", "core:TeamRepositoriesDTO" },
+            { "RegisterSandboxes", "core:SandboxDTO[]" }, { "RegisteredSandboxes", "core:SandboxDTO[]" },
+            { "LoadCFA", "load:LoadResultDTO" }, { "UnloadCFA", "load:UnLoadResultDTO" }, { "SandboxPaths", "load:SandboxPathsResultDTO" },
+            { "SyncView", "sync:SyncViewDTO" }, { "RefreshSyncView", "sync:SyncViewDTO" }, { "JoinSyncView", "sync:SyncViewDTO" }, { "SyncStatus", "sync:SyncStatusDTO" },
+            { "CheckInChanges", "changeset:CheckInResultDTO" }, { "UndoLocalChanges", "changeset:UndoLocalChangesResultDTO" },
+            { "UndoCheckedInChanges", "changeset:UndoCheckedInChangesResultDTO" }, { "Deliver", "changeset:DeliverResultDTO" },
+            { "WorkspaceUpdate", "changeset:WorkspaceUpdateResultDTO" },
+            { "LockResources", "locks:LockResourcesResultDTO" }, { "UnlockResources", "locks:UnlockResourcesResultDTO" }, { "LockedResources", "locks:LockedResourcesDTO" },
+        };
+
+        static Dictionary<string, object> Typed(string qualified, object value)
+        {
+            var d = new Dictionary<string, object> { { "_eQualifiedClassName", qualified } };
+            if (value is Dictionary<string, object> v) foreach (var kv in v) d[kv.Key] = kv.Value;
+            return d;
+        }
+
+        // The reply envelope: body.response.returnValue holds the value, typed by its class.
+        static Dictionary<string, object> Reply(string method, object result)
+        {
+            object returnValue;
+            const string dtos = "com.ibm.team.repository.dtos:";
+            if (result == null || !ReplyClass.TryGetValue(method, out string cls))
+            {
+                returnValue = Typed(dtos + "NullDataArg", null);
+            }
+            else
+            {
+                string[] nc = cls.TrimEnd(']', '[').Split(':');
+                string qualified = "com.ibm.team.filesystem.rest.client." + nc[0] + ":" + nc[1];
+                if (cls.EndsWith("[]"))
+                {
+                    var values = ((System.Collections.IEnumerable)result).Cast<object>().Select(x => (object)Typed(qualified, x)).ToList();
+                    returnValue = new Dictionary<string, object> { { "_eQualifiedClassName", dtos + "ComplexArrayDataArg" }, { "values", values } };
+                }
+                else
+                {
+                    returnValue = new Dictionary<string, object> { { "_eQualifiedClassName", dtos + "ComplexDataArg" }, { "value", Typed(qualified, result) } };
+                }
+            }
+            return new Dictionary<string, object> { { "body", new Dictionary<string, object> { { "response", new Dictionary<string, object> { { "returnValue", returnValue } } } } } };
+        }
+
         static object Dispatch(string service, string method, Dictionary<string, List<string>> p)
         {
             if (service.EndsWith(".ILifecycleRestClient"))
@@ -520,7 +605,10 @@ namespace ScmDaemon
                 switch (method)
                 {
                     case "Shutdown": shutdown.Set(); return null;
-                    case "VerifyVersions": return new Dictionary<string, object> { { "compatible", true } };
+                    case "VerifyVersions":
+                        var asked = Objects(p, "services").Select(x => new Dictionary<string, object> { { "key", Str(x, "interfaceId") },
+                            { "value", new Dictionary<string, object> { { "compatible", true }, { "installedVersion", Str(x, "expectedVersion") } } } });
+                        return new Dictionary<string, object> { { "services", asked.ToList() } };
                 }
             }
             else if (service.EndsWith(".IFilesystemRestClient"))
@@ -585,7 +673,7 @@ namespace ScmDaemon
         static Dictionary<string, object> TeamRepository(string url)
         {
             logins.TryGetValue(url ?? "", out string user);
-            return new Dictionary<string, object> { { "repositoryURL", url }, { "loggedIn", logins.ContainsKey(url ?? "") }, { "userId", user } };
+            return new Dictionary<string, object> { { "repositoryURI", url }, { "stateLoggedIn", logins.ContainsKey(url ?? "") }, { "userId", user } };
         }
 
         static List<Dictionary<string, object>> SandboxList()
@@ -717,7 +805,7 @@ namespace ScmDaemon
                 }
             }
             Notify("SyncViewDTORefreshNotification", null, null);
-            return new Dictionary<string, object> { { "cancelled", false }, { "committedChangeSetItemIds", committed.Distinct().ToList() } };
+            return new Dictionary<string, object> { { "cancelled", false }, { "changeSetsCommitted", committed.Distinct().ToList() } };
         }
 
         static string Commit(string sandbox, Loaded l, List<ChangeEntry> changes, string changeSetId, string comment)
@@ -922,7 +1010,7 @@ namespace ScmDaemon
                     var dto = LockDto(e);
                     if (held != null && held.ContributorId != me && !Instruction(handler, "currentUserDoesntOwnLock", "continue"))
                     {
-                        notOwned.Add(LockDto(held));
+                        notOwned.Add(new Dictionary<string, object> { { "versionableItemId", held.VersionableId }, { "componentItemId", held.ComponentId }, { "workspaceItemId", held.WorkspaceId } });
                         continue;
                     }
                     if (lockIt) { if (held == null) s.Locks.Add(e); }
@@ -939,9 +1027,20 @@ namespace ScmDaemon
             return new Dictionary<string, object> { { "repositoryUrl", e.RepositoryUrl }, { "workspaceItemId", e.WorkspaceId }, { "componentItemId", e.ComponentId }, { "versionableItemId", e.VersionableId }, { "ownerContributorItemId", e.ContributorId } };
         }
 
+        // The current user's locks and the others' ones, by stream and component.
         static object LockedResources()
         {
-            return new Dictionary<string, object> { { "locks", ReadStore().Locks.Select(LockDto).ToList() } };
+            string me = logins.Values.FirstOrDefault();
+            Store s = ReadStore();
+            Func<bool, List<Dictionary<string, object>>> reports = mine => s.Locks.Where(l => (l.ContributorId == me) == mine)
+                .GroupBy(l => l.WorkspaceId).Select(g => new Dictionary<string, object>
+                {
+                    { "streamItemId", g.Key }, { "streamName", s.Workspaces.Values.Where(w => w.ItemId == g.Key).Select(w => w.Name).FirstOrDefault() },
+                    { "componentLockReports", g.GroupBy(l => l.ComponentId).Select(c => new Dictionary<string, object> {
+                        { "componentItemId", c.Key },
+                        { "versionableLocks", c.Select(l => new Dictionary<string, object> { { "versionableItemId", l.VersionableId }, { "contributorItemId", l.ContributorId } }).ToList() } }).ToList() },
+                }).ToList();
+            return new Dictionary<string, object> { { "userLocks", reports(true) }, { "teamLocks", reports(false) } };
         }
 
         static Dictionary<string, object> ChangeSetDto(Store s, string id)
@@ -1013,7 +1112,8 @@ namespace ScmDaemon
                     outgoing += ((System.Collections.ICollection)c["outgoingChangeSetsAfterBasis"]).Count;
                     foreach (Dictionary<string, object> f in (List<object>)c["unresolved"]) local += ((System.Collections.ICollection)f["changes"]).Count;
                 }
-            return new Dictionary<string, object> { { "incoming", incoming > 0 }, { "outgoing", outgoing > 0 }, { "unresolved", local > 0 } };
+            return new Dictionary<string, object> { { "nIncoming", incoming }, { "nOutgoing", outgoing }, { "nLocal", local }, { "nConflict", 0 }, { "nCollision", 0 },
+                { "nIncomingBaselines", 0 }, { "nOutgoingBaselines", 0 }, { "nComponentChanges", 0 } };
         }
     }
 }

@@ -43,8 +43,8 @@ namespace com.ibm.team.filesystem.service.fsdaemon
         {
             // The default sits under USERPROFILE. SCM_CONFIG_DIRECTORY, when set and non-empty,
             // takes priority over everything. Otherwise LOCALAPPDATA, when set, replaces the
-            // default.
-            string dir = Path.Combine(Environment.GetEnvironmentVariable("USERPROFILE"), ".jazz-scm\\daemons\\");
+            // default. USERPROFILE is read only when neither is set.
+            string dir;
             string configDir = Environment.GetEnvironmentVariable("SCM_CONFIG_DIRECTORY");
             if (!string.IsNullOrEmpty(configDir))
             {
@@ -56,6 +56,10 @@ namespace com.ibm.team.filesystem.service.fsdaemon
                 if (!string.IsNullOrEmpty(localAppData))
                 {
                     dir = Path.Combine(localAppData, "jazz-scm\\daemons\\");
+                }
+                else
+                {
+                    dir = Path.Combine(Environment.GetEnvironmentVariable("USERPROFILE"), ".jazz-scm\\daemons\\");
                 }
             }
             return dir;

@@ -1,14 +1,10 @@
 using System;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.repository.common.client;
-using com.ibm.team.foundation.common.http;
-using com.ibm.team.foundation.common.@internal.io;
 using com.ibm.team.foundation.dtos;
 using com.ibm.team.filesystem.rest.client.debug.core;
 using com.ibm.team.filesystem.rest.client.debug;
 
-using UriTemplate = Com.Damnhandy.Uri.Template.UriTemplate;
 
 namespace com.ibm.team.filesystem.service.rest
 {

@@ -13,6 +13,7 @@ using com.ibm.team.filesystem.rest.client.resource;
 using com.ibm.team.filesystem.rest.client.share;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.rest.client.workspace;
+using com.ibm.team.scm.dto2;
 using com.ibm.team.foundation.dtos;
 using com.ibm.team.foundation.core.operationrunner;
 

@@ -8,7 +8,7 @@ namespace com.ibm.team.filesystem.client.workitems.rest.parameters
     /// false as a plain bool.
     /// </summary>
     [RestServiceName("com.ibm.team.filesystem.client.workitems.rest.parameters.ParmsCombineChangeSets")]
-    public class ParmsCombineChangeSets : com.ibm.team.filesystem.client.rest.parameters.IValidatingParameterWrapper
+    public class ParmsCombineChangeSets : com.ibm.team.foundation.dtos.IValidatingParameterWrapper
     { 
         public com.ibm.team.filesystem.client.rest.parameters.ParmsWorkspace workspace;
         public String[] changeSetItemIds;

@@ -8,7 +8,7 @@ namespace com.ibm.team.filesystem.client.workitems.rest.parameters
     /// false as a plain bool.
     /// </summary>
     [RestServiceName("com.ibm.team.filesystem.client.workitems.rest.parameters.ParmsDuplicateChangeSet")]
-    public class ParmsDuplicateChangeSet : com.ibm.team.filesystem.client.rest.parameters.IValidatingParameterWrapper
+    public class ParmsDuplicateChangeSet : com.ibm.team.foundation.dtos.IValidatingParameterWrapper
     { 
         public com.ibm.team.filesystem.client.rest.parameters.ParmsWorkspace workspace;
         public String[] changeSetItemIds;

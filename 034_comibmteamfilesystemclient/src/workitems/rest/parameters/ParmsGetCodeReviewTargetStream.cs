@@ -7,7 +7,7 @@ namespace com.ibm.team.filesystem.client.workitems.rest.parameters
     /// Work item in a repository whose code review target stream is wanted.
     /// </summary>
     [RestServiceName("com.ibm.team.filesystem.client.workitems.rest.parameters.ParmsGetCodeReviewTargetStream")]
-    public class ParmsGetCodeReviewTargetStream : com.ibm.team.filesystem.client.rest.parameters.IValidatingParameterWrapper
+    public class ParmsGetCodeReviewTargetStream : com.ibm.team.foundation.dtos.IValidatingParameterWrapper
     { 
         public String repositoryUrl;
         public String workItemId;

@@ -8,7 +8,7 @@ namespace com.ibm.team.filesystem.client.workitems.rest.parameters
     /// wiRepositoryUrl.
     /// </summary>
     [RestServiceName("com.ibm.team.filesystem.client.workitems.rest.parameters.ParmsPostChangeSetWorkItem")]
-    public class ParmsPostChangeSetWorkItem : com.ibm.team.filesystem.client.rest.parameters.IValidatingParameterWrapper
+    public class ParmsPostChangeSetWorkItem : com.ibm.team.foundation.dtos.IValidatingParameterWrapper
     { 
         public String repositoryUrl;
         public String wiRepositoryUrl;

@@ -8,7 +8,7 @@ namespace com.ibm.team.filesystem.client.workitems.rest.parameters
     /// answers one kind of dilemma raised on the way.
     /// </summary>
     [RestServiceName("com.ibm.team.filesystem.client.workitems.rest.parameters.ParmsPostDeliverAndResolve")]
-    public class ParmsPostDeliverAndResolve : com.ibm.team.filesystem.client.rest.parameters.IValidatingParameterWrapper
+    public class ParmsPostDeliverAndResolve : com.ibm.team.foundation.dtos.IValidatingParameterWrapper
     { 
         public String[] changeSets; // list of change sets to accept and the list of workspaces to accept the change sets into
         public com.ibm.team.filesystem.client.rest.parameters.ParmsWorkspace source; // Source workspace to deliver from.

@@ -7,7 +7,7 @@ namespace com.ibm.team.filesystem.client.workitems.rest.parameters
     /// Submits change sets for review by the listed reviewers against the listed work items.
     /// </summary>
     [RestServiceName("com.ibm.team.filesystem.client.workitems.rest.parameters.ParmsPostSubmitForReview")]
-    public class ParmsPostSubmitForReview : com.ibm.team.filesystem.client.rest.parameters.IValidatingParameterWrapper
+    public class ParmsPostSubmitForReview : com.ibm.team.foundation.dtos.IValidatingParameterWrapper
     { 
         public com.ibm.team.filesystem.client.rest.parameters.ParmsContributorList reviewers;
         public ParmsChangeSetsToSource[] changeSetsToReview;

@@ -7,7 +7,7 @@ namespace com.ibm.team.filesystem.client.workitems.rest.parameters
     /// Work items to refresh in one repository.
     /// </summary>
     [RestServiceName("com.ibm.team.filesystem.client.workitems.rest.parameters.ParmsRefreshItems")]
-    public class ParmsRefreshItems : com.ibm.team.filesystem.client.rest.parameters.IValidatingParameterWrapper
+    public class ParmsRefreshItems : com.ibm.team.foundation.dtos.IValidatingParameterWrapper
     { 
         public String repositoryUrl;
         public String[] workItemIds;

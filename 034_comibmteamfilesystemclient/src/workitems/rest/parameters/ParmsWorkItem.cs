@@ -7,7 +7,7 @@ namespace com.ibm.team.filesystem.client.workitems.rest.parameters
     /// A work item named by id and repository URI.
     /// </summary>
     [RestServiceName("com.ibm.team.filesystem.client.workitems.rest.parameters.ParmsWorkItem")]
-    public class ParmsWorkItem : com.ibm.team.filesystem.client.rest.parameters.IValidatingParameterWrapper
+    public class ParmsWorkItem : com.ibm.team.foundation.dtos.IValidatingParameterWrapper
     { 
         public String workItemId;
         public String repositoryUri;

@@ -4,7 +4,7 @@ using com.ibm.team.foundation.dtos;
 namespace com.ibm.team.filesystem.client.workitems.rest.parameters
 {
     [RestServiceName("com.ibm.team.filesystem.client.workitems.rest.parameters.ParmsWorkItemHierarchy")]
-    public class ParmsWorkItemHierarchy : com.ibm.team.filesystem.client.rest.parameters.IValidatingParameterWrapper
+    public class ParmsWorkItemHierarchy : com.ibm.team.foundation.dtos.IValidatingParameterWrapper
     {
 		/// <summary>
 		/// Value of searchDepth that sets no depth limit.

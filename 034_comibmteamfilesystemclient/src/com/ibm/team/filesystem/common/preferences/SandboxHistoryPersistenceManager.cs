@@ -62,7 +62,7 @@ namespace com.ibm.team.filesystem.common.preferences
         {
             // Reloads the in-memory preferences from the file first, so entries written by other
             // instances since the last read are included.
-            InitializePreferences(fileName);
+            sandboxHistoryPreferences = UserPreferences.ReloadCurrentPreferences(fileName);
             UserPreference[] sandboxHistoryPreference = sandboxHistoryPreferences.GetPreferences(HISTORYENTRY);
             List<SandboxWorkingCopy> sandboxHistoryList = new List<SandboxWorkingCopy>();
 

@@ -1,0 +1,13 @@
+using System.Runtime.Serialization;
+using com.ibm.team.repository.dtos;
+
+namespace com.ibm.team.filesystem.rest.client.core
+{
+    /// <summary>Daemon reply (only the members the client reads).</summary>
+    [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.core")]
+    public class SandboxDTO : Value
+    {
+        [DataMember(Name = "sandboxPath", Order = 1)]
+        public string SandboxPath { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Runtime.Serialization;
+using com.ibm.team.repository.dtos;
+
+namespace com.ibm.team.filesystem.rest.client.share
+{
+    /// <summary>Daemon reply (only the members the client reads).</summary>
+    [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.share")]
+    public class ShareResultDTO : Value
+    {
+    }
+}
