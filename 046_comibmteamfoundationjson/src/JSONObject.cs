@@ -10,7 +10,7 @@ namespace com.ibm.team.foundation.json
     /// Keys keep their insertion order, so output order matches parse or insert order. A repeated
     /// key during parsing overwrites the value in its first position.
     /// </summary>
-    public class JSONObject : IJSONSerializable
+    public class JSONObject : IJSONSerializable, IEnumerable
     {
         private readonly IOrderedDictionary elements;
 
@@ -249,6 +249,22 @@ namespace com.ibm.team.foundation.json
             {
                 return this.elements.Count;
             }
+        }
+
+        /// <summary>
+        /// For collection initializers: { { key, value }, ... } puts each pair.
+        /// </summary>
+        public void Add(string key, object value)
+        {
+            Put(key, value);
+        }
+
+        /// <summary>
+        /// Enumerates the entries (DictionaryEntry) in key order.
+        /// </summary>
+        public IEnumerator GetEnumerator()
+        {
+            return elements.GetEnumerator();
         }
     }
 }

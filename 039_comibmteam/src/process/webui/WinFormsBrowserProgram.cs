@@ -24,8 +24,7 @@ namespace com.ibm.team.process.webui
             if(args.Length < 6)
             {
                 RTCTrace.Msg(TraceLevel.Error, "Failed to initialize web editor due to incorrect arguments. Expected minimum 6 arguments, received " + args.Length);
-                // Concatenating the array logs its type name, not the individual arguments.
-                RTCTrace.Msg(TraceLevel.Info, "Passed arguments: " + args);
+                RTCTrace.Msg(TraceLevel.Info, "Passed arguments: " + String.Join(" ", args));
                 return;
             }
 
