@@ -153,16 +153,16 @@ namespace com.ibm.team.webui.winform.query
                     {
                         UriBuilder newUri = new UriBuilder(newUrl);
 
-                        // UriBuilder.Query returns the leading '?', and its setter adds another
-                        // one, so appending to an existing query gives "??a=1&layout=contentOnly";
-                        // the empty case gives "?layout=contentOnly".
+                        // UriBuilder.Query returns the leading '?' and its setter adds one, so
+                        // the '?' is dropped before appending: "?a=1" gives
+                        // "?a=1&layout=contentOnly".
                         if (String.IsNullOrEmpty(newUri.Query))
                         {
                             newUri.Query = "layout=contentOnly";
                         }
                         else
                         {
-                            newUri.Query = newUri.Query + "&layout=contentOnly";
+                            newUri.Query = newUri.Query.TrimStart('?') + "&layout=contentOnly";
                         }
                         e.Cancel = true;
                         base.WebBrowser.Navigate(newUri.Uri);

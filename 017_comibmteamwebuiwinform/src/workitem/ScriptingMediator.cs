@@ -392,15 +392,14 @@ namespace com.ibm.team.webui.winform.workitem
             if (argumentsObject is JSONArray)
             {
                 JSONArray argumentsArray = argumentsObject as JSONArray;
-                // Get(1) is used as the first element here, and Count == 1 guards it, so Get
-                // appears to take a 1-based index.
-                if (argumentsArray.Count == 1 && argumentsArray.Get(1) is String)
+                // Get is 0-based: Get(0) is the first argument.
+                if (argumentsArray.Count == 1 && argumentsArray.Get(0) is String)
                 {
-                    trace = argumentsArray.Get(1) as String;
+                    trace = argumentsArray.Get(0) as String;
                 }
                 else if (argumentsArray.Count >= 1)
                 {
-                    Object arg1 = argumentsArray.Get(1);
+                    Object arg1 = argumentsArray.Get(0);
                     if (arg1 is JSONObject && arg1 is JSONObject)
                     {
                         JSONObject argument = arg1 as JSONObject;
@@ -409,9 +408,8 @@ namespace com.ibm.team.webui.winform.workitem
                         argument.Contains("lineNumber") &&
                         argument.Contains("columnNumber"))
                         {
-                            // lineNumber and columnNumber are joined with no separator, so line
-                            // 12, column 5 prints "125".
-                            trace = argument.Get("message") + ": " + argument.Get("fileName") + ":" + argument.Get("lineNumber") + argument.Get("columnNumber");
+                            // Line 12, column 5 prints "file.js:12:5".
+                            trace = argument.Get("message") + ": " + argument.Get("fileName") + ":" + argument.Get("lineNumber") + ":" + argument.Get("columnNumber");
                             if (argument.Contains("stack"))
                                 trace += " Stack Trace: " + argument.Get("stack").ToString().Replace("\n", "\r\n");
                         }

@@ -403,7 +403,7 @@ namespace com.ibm.team.webui.winform.workitem
                             else
                             {
                                 // This will take for granted that the url does not special characters 
-                                builder.Query = builder.Query + "&layout=contentOnly";
+                                builder.Query = builder.Query.TrimStart('?') + "&layout=contentOnly";
                             }
 
                             // The original navigation is cancelled and replaced, so the rewritten

@@ -1,0 +1,115 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Pipes;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using com.ibm.team.foundation.core.client;
+using com.ibm.team.foundation.core.ipc;
+using com.ibm.team.process.webui;
+using com.ibm.team.process.webui.winform;
+using com.ibm.team.webui.winform.query;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// RtcWebuiHost.exe (part 039) and its browser form (026, 017), run under Mono and Xvfb; the
+    /// test plays the parent editor's side of the pipes with 040's RtcPipeStream.
+    /// </summary>
+    public class WebHostTests
+    {
+        private static readonly string ClientDll = typeof(WinFormsBrowserForm).Assembly.Location;
+
+        static WebHostTests()
+        {
+            // As the host's Main does before anything logs.
+            if (ClientEnvironment.CurrentApplicationPreferencesStore == null)
+            {
+                ClientEnvironment.CurrentApplicationPreferencesStore = new WinFormsApplicationPreferencesStore();
+            }
+        }
+
+        [Fact]
+        public void MainWithFewerThanSixArgumentsLogsItsErrorAndExits()
+        {
+            string prefix = Path.Combine(Path.GetTempPath(), "webhost-" + Guid.NewGuid().ToString("N"));
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RtcWebuiHost.exe");
+            bool mono = Type.GetType("Mono.Runtime") != null;
+            ProcessStartInfo start = new ProcessStartInfo(mono ? "mono" : exe, (mono ? "\"" + exe + "\" " : "") + "4711 key \"" + prefix + "\"");
+            start.UseShellExecute = false;
+            using (Process host = Process.Start(start))
+            {
+                Assert.True(host.WaitForExit(60000));
+            }
+            string[] logs = Directory.GetFiles(Path.GetDirectoryName(prefix), Path.GetFileName(prefix) + "-WinFormProcess-4711-*.txt");
+            Assert.Single(logs);
+            Assert.Contains("Expected minimum 6 arguments, received 3", File.ReadAllText(logs[0]));
+            File.Delete(logs[0]);
+        }
+
+        [Fact]
+        public void FactoryCreatesTheNamedFormFromClientDll()
+        {
+            using (WinFormsBrowserForm form = WinFormFactory.DefaultInstance.CreateWinForm(ClientDll, "com.ibm.team.webui.winform.query.QueryBrowserForm"))
+            {
+                Assert.IsType<QueryBrowserForm>(form);
+            }
+        }
+
+        [Fact]
+        public void FactoryFallsBackToThePlainFormForAnUnknownClass()
+        {
+            using (WinFormsBrowserForm form = WinFormFactory.DefaultInstance.CreateWinForm(ClientDll, "com.ibm.team.webui.winform.NoSuchForm"))
+            {
+                Assert.Equal(typeof(WinFormsBrowserForm), form.GetType());
+            }
+        }
+
+        [Fact]
+        public void FormReadsTheTitleTheParentWritesOnTheCustomPipe()
+        {
+            string key = "t" + Guid.NewGuid().ToString("N");
+            using (WinFormsBrowserForm form = new WinFormsBrowserForm())
+            {
+                form.Init(Process.GetCurrentProcess().Id.ToString(), key);
+                IntPtr handle = form.Handle;
+                using (NamedPipeClientStream parent = new NamedPipeClientStream(".", "custom" + key, PipeDirection.InOut))
+                {
+                    parent.Connect(10000);
+                    RtcPipeStream stream = new RtcPipeStream(parent);
+                    stream.WriteString("##start##");
+                    stream.WriteString("titletext");
+                    stream.WriteString("Defect 42");
+                    stream.WriteString("##end##");
+                    Stopwatch watch = Stopwatch.StartNew();
+                    while (form.Text != "Defect 42" && watch.ElapsedMilliseconds < 10000)
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(20);
+                    }
+                }
+                Assert.Equal("Defect 42", form.Text);
+            }
+        }
+
+        [Fact]
+        public void QueryCloseOfADirtyPageAsksTheParentToConfirmOnThePageActionPipe()
+        {
+            string key = "t" + Guid.NewGuid().ToString("N");
+            using (NamedPipeServerStream parent = new NamedPipeServerStream("pageaction_events" + key, PipeDirection.InOut, 1))
+            using (QueryBrowserForm form = new QueryBrowserForm())
+            {
+                form.Init(Process.GetCurrentProcess().Id.ToString(), key);
+                IScriptingMediator page = (IScriptingMediator)((WebBrowser)form.Controls[0]).ObjectForScripting;
+                page.RichClientEntryPoint("{\"op\" : \"query_close\", \"value\" : \"true\"}");
+
+                Assert.True(Task.Run(() => parent.WaitForConnection()).Wait(10000));
+                RtcPipeStream stream = new RtcPipeStream(parent);
+                Assert.Equal(new[] { "##start##", "action", "request_close", "##end##" },
+                    new[] { stream.ReadString(), stream.ReadString(), stream.ReadString(), stream.ReadString() });
+            }
+        }
+    }
+}
