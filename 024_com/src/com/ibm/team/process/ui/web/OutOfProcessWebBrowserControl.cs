@@ -459,6 +459,7 @@ namespace com.ibm.team.process.ui.web
                 pageActionThread.Abort();
                 titleThread.Abort();
                 linkClickedThread.Abort();
+                pageDirtyThread.Abort();
             }
             base.OnHandleDestroyed(e);
         }
