@@ -30,11 +30,27 @@ namespace com.ibm.team.repository.dtos
                 {
                     types = e.Types.Where(t => t != null).ToArray();
                 }
-                knownTypes = types.Where(t => typeof(Value).IsAssignableFrom(t) && t != typeof(Value)
-                    && !t.IsAbstract && !t.IsGenericTypeDefinition
-                    && t.IsDefined(typeof(DataContractAttribute), false)).ToArray();
+                knownTypes = types.Where(IsKnownType).ToArray();
             }
             return knownTypes;
+        }
+
+        /// <summary>
+        /// A class of the assembly that can't be loaded here (its fields name a UI library the
+        /// runtime lacks) is no DTO.
+        /// </summary>
+        private static bool IsKnownType(Type t)
+        {
+            try
+            {
+                return typeof(Value).IsAssignableFrom(t) && t != typeof(Value)
+                    && !t.IsAbstract && !t.IsGenericTypeDefinition
+                    && t.IsDefined(typeof(DataContractAttribute), false);
+            }
+            catch (TypeLoadException)
+            {
+                return false;
+            }
         }
     }
 }
