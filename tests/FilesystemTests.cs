@@ -84,10 +84,35 @@ public class FilesystemTests : IClassFixture<FilesystemTests.Daemons>
         return connection;
     }
 
+    static IFilesystemRestClient Client(DaemonConnection connection)
+    {
+        return FSDaemonRestInvocationProxy.CreateDaemonProxy<IFilesystemRestClient>(connection);
+    }
 
     static ParmsWorkspace Ws(string id)
     {
         return new ParmsWorkspace { repositoryUrl = Repo, workspaceItemId = id };
+    }
+
+    // A workspace flowing to a stream, with one component loaded into the sandbox.
+    static void Load(IFilesystemRestClient client, string sandbox, string workspace, string stream, string component)
+    {
+        client.postLogin(new ParmsLogin { repositoryUrl = Repo, userId = "alice", password = "secret" }, null);
+        client.postSetWorkspaceTarget(new ParmsWorkspaceTarget { activeWorkspace = Ws(workspace), targetWorkspace = Ws(stream) }, null);
+        client.postLoadCFA(new ParmsLoad
+        {
+            componentVersionablesToLoad = new[] { new ParmsLoadComponentVersionables { sandboxPath = sandbox, workspace = Ws(workspace), componentItemId = component, relativeLoadPath = "comp" } },
+        }, null);
+    }
+
+    static string CheckIn(IFilesystemRestClient client, string sandbox, string file, string comment)
+    {
+        var result = client.postCheckInChanges(new ParmsCheckInChanges
+        {
+            paths = new[] { new ParmsCheckInShareablesRequest { sandboxPath = sandbox, resourcesToCheckIn = new[] { file }, newChangeSetComment = comment } },
+        }, null);
+        Assert.False(result.Cancelled);
+        return Assert.Single(result.ChangeSetsCommitted);
     }
 
     [Fact]
@@ -137,6 +162,118 @@ public class FilesystemTests : IClassFixture<FilesystemTests.Daemons>
 
         var refused = Assert.Throws<System.Net.WebException>(() => wrong.Start());
         Assert.Equal(System.Net.HttpStatusCode.Unauthorized, ((System.Net.HttpWebResponse)refused.Response).StatusCode);
+    }
+
+    [Fact]
+    public void LoadPutsTheComponentInTheSandboxAndTheSyncView()
+    {
+        string sandbox = NewSandbox("load");
+        var client = Client(Connect(sandbox));
+
+        Load(client, sandbox, "_wsLoad", "_stLoad", "_cLoad");
+
+        Assert.True(Directory.Exists(Path.Combine(sandbox, "comp")));
+        WorkspaceSyncDTO ws = client.getSyncView(null).Workspaces.Single(w => w.WorkspaceItemId == "_wsLoad");
+        Assert.Equal("_cLoad", ws.Components.Single().ComponentItemId);
+    }
+
+    [Fact]
+    public void CheckInTurnsLocalChangesIntoAnOutgoingChangeSet()
+    {
+        string sandbox = NewSandbox("checkin");
+        var client = Client(Connect(sandbox));
+        Load(client, sandbox, "_wsCheckIn", "_stCheckIn", "_cCheckIn");
+        File.WriteAllText(Path.Combine(sandbox, "comp", "a.txt"), "one");
+        Assert.Equal(1, client.getSyncStatus(null).NLocal);
+
+        CheckIn(client, sandbox, Path.Combine(sandbox, "comp", "a.txt"), "first");
+
+        SyncStatusDTO status = client.getSyncStatus(null);
+        Assert.Equal(0, status.NLocal);
+        Assert.Equal(1, status.NOutgoing);
+    }
+
+    [Fact]
+    public void DeliverIsStoppedByPendingChangesWhenTheHandlerCancels()
+    {
+        string sandbox = NewSandbox("deliver");
+        var client = Client(Connect(sandbox));
+        Load(client, sandbox, "_wsDeliver", "_stDeliver", "_cDeliver");
+        File.WriteAllText(Path.Combine(sandbox, "comp", "a.txt"), "one");
+        CheckIn(client, sandbox, Path.Combine(sandbox, "comp", "a.txt"), "first");
+        File.WriteAllText(Path.Combine(sandbox, "comp", "b.txt"), "pending");
+        var deliver = new ParmsDeliver
+        {
+            deliverWorkspaces = new[] { new ParmsDeliverWorkspace { sourceWorkspace = Ws("_wsDeliver"), targetWorkspace = Ws("_stDeliver") } },
+            pendingChangesDilemmaHandler = new ParmsPendingChangesDilemmaHandler { pendingChangesInstruction = "cancel" },
+        };
+
+        Assert.True(client.postDeliver(deliver, null).Cancelled);
+        Assert.Equal(1, client.getSyncStatus(null).NOutgoing);
+
+        deliver.pendingChangesDilemmaHandler.pendingChangesInstruction = "continue";
+        Assert.False(client.postDeliver(deliver, null).Cancelled);
+        Assert.Equal(0, client.getSyncStatus(null).NOutgoing);
+    }
+
+    [Fact]
+    public void AcceptBringsADeliveredChangeSetIntoAnotherSandbox()
+    {
+        string mine = NewSandbox("accept-mine"), theirs = NewSandbox("accept-theirs");
+        var me = Client(Connect(mine));
+        var other = Client(Connect(theirs));
+        Load(me, mine, "_wsAcceptMine", "_stAccept", "_cAccept");
+        Load(other, theirs, "_wsAcceptTheirs", "_stAccept", "_cAccept");
+        File.WriteAllText(Path.Combine(mine, "comp", "shared.txt"), "from me");
+        string changeSet = CheckIn(me, mine, Path.Combine(mine, "comp", "shared.txt"), "share");
+        me.postDeliver(new ParmsDeliver { deliverWorkspaces = new[] { new ParmsDeliverWorkspace { sourceWorkspace = Ws("_wsAcceptMine"), targetWorkspace = Ws("_stAccept") } } }, null);
+        Assert.Equal(1, other.getSyncStatus(null).NIncoming);
+
+        var result = other.postWorkspaceUpdate(new ParmsWorkspaceUpdate
+        {
+            workspaceAcceptDetailed = new[] { new ParmsWorkspaceAcceptDetailed { workspace = Ws("_wsAcceptTheirs"), sourceWorkspace = Ws("_stAccept"), changeSetItemIds = new[] { changeSet } } },
+        }, null);
+
+        Assert.False(result.Cancelled);
+        Assert.Equal("from me", File.ReadAllText(Path.Combine(theirs, "comp", "shared.txt")));
+        Assert.Equal(0, other.getSyncStatus(null).NIncoming);
+    }
+
+    [Fact]
+    public void UndoPutsBackTheLoadedContent()
+    {
+        string sandbox = NewSandbox("undo");
+        var client = Client(Connect(sandbox));
+        Load(client, sandbox, "_wsUndo", "_stUndo", "_cUndo");
+        string file = Path.Combine(sandbox, "comp", "a.txt");
+        File.WriteAllText(file, "kept");
+        CheckIn(client, sandbox, file, "base");
+        File.WriteAllText(file, "scratch");
+
+        client.postUndoLocalChanges(new ParmsUndoLocalChanges
+        {
+            undoRequests = new[] { new ParmsUndoLocalChangesRequest { sandboxPath = sandbox, workspace = Ws("_wsUndo"), componentItemId = "_cUndo" } },
+        }, null);
+
+        Assert.Equal("kept", File.ReadAllText(file));
+        Assert.Equal(0, client.getSyncStatus(null).NLocal);
+    }
+
+    [Fact]
+    public void LocksAreTakenAndReleased()
+    {
+        string sandbox = NewSandbox("locks");
+        var client = Client(Connect(sandbox));
+        Load(client, sandbox, "_wsLocks", "_stLocks", "_cLocks");
+        var file = new ParmsVersionable { itemId = "_fileLocked", versionableItemType = "file" };
+
+        var locked = client.postLockResources(new ParmsLockResources { locks = new[] { new ParmsLock { workspace = Ws("_stLocks"), componentItemId = "_cLocks", versionable = file } } }, null);
+        Assert.False(locked.Cancelled);
+        var mine = client.getLockedResources(null).UserLocks.Single(s => s.StreamItemId == "_stLocks");
+        Assert.Equal("_fileLocked", mine.ComponentLockReports.Single().VersionableLocks.Single().VersionableItemId);
+
+        client.postUnlockResources(new ParmsUnlockResources { locks = new[] { new ParmsUnlock { workspace = Ws("_stLocks"), componentItemId = "_cLocks", versionable = file } } }, null);
+        Assert.DoesNotContain(client.getLockedResources(null).UserLocks, s => s.StreamItemId == "_stLocks");
     }
 
     [Fact]

@@ -273,7 +273,7 @@ namespace com.ibm.team.filesystem.service.fsdaemon
             {
                 // Retries only when the repository has lost its login. Each request is retried at
                 // most once, because the retry is marked IsRetry, and never after a cancel.
-                if (repo.State == TeamRepositoryState.LOGGED_OUT || repo.State == TeamRepositoryState.AUTHENTICATING)
+                if (repo.State == TeamRepositoryState.LOGGED_OUT || repo.State == TeamRepositoryState.LOGGING_IN)
                 {
                     if (!rs.IsRetry && !rs.RequestCanceled)
                     {
