@@ -1,10 +1,8 @@
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.@internal;
 using com.ibm.team.repository.common.transport;
 using com.ibm.team.foundation.dtos;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.filesystem.rich.rest.dto;
-using com.ibm.team.jazz.foundation.core.exceptions;
 
 
 namespace com.ibm.team.filesystem.rest

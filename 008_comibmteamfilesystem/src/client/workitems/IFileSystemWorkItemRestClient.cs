@@ -2,7 +2,6 @@ using com.ibm.team.filesystem.client.workitems.rest.parameters;
 using com.ibm.team.filesystem.workitems.rest;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.scm.rich.rest.dto;
-using UriTemplate=Com.Damnhandy.Uri.Template.UriTemplate;
 using com.ibm.team.foundation.dtos;
 using com.ibm.team.filesystem.workitems.hierarchy;
 

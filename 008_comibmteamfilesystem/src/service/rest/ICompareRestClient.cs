@@ -1,6 +1,5 @@
 using com.ibm.team.foundation.dtos;
 using com.ibm.team.foundation.core.operationrunner;
-using UriTemplate = Com.Damnhandy.Uri.Template.UriTemplate;
 using com.ibm.team.filesystem.client.rest.parameters;
 
  namespace com.ibm.team.filesystem.service.rest {
