@@ -1,4 +1,3 @@
-using com.ibm.team.scm.entities;
 
 namespace com.ibm.team.scm.common
 {

@@ -1,6 +1,4 @@
 using System;
-using com.ibm.team.foundation.common.text;
-using com.ibm.team.foundation.common.text.services;
 using com.ibm.team.scm.common.resources;
 using com.ibm.team.repository.common;
 using com.ibm.team.process.common;

@@ -1,5 +1,4 @@
 using System;
-using com.ibm.team.foundation.common.text;
 using com.ibm.team.scm.common.resources;
 
 namespace com.ibm.team.scm.common

@@ -1,8 +1,6 @@
 using com.ibm.team.process.common;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.query;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.vs.@internal.service;
 using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.vs.common;
