@@ -150,7 +150,7 @@ namespace com.ibm.team.process.ui.authentication
             string messageId = AuthenticationUIResources.FAILED_TO_CONTACT_SERVER_MessageId;
             string userAction = AuthenticationUIResources.FAILED_TO_CONTACT_SERVER_UserAction;
             string userExplanation = AuthenticationUIResources.FAILED_TO_CONTACT_SERVER_INVALID_CREDS_UserExplanation;
-            ProductHelpUtil.HelpPage helpPage = ProductHelpUtil.HelpPage.AuthentiationFailureHelp;
+            ProductHelpUtil.HelpPage helpPage = ProductHelpUtil.HelpPage.CLIENT_SERVER_CONNECTION_ERROR;
             if (repository.ErrorState == TeamRepositoryErrorState.AUTH_FAILURE)
             {
                 explanation = String.Format(AuthenticationUIResources.INVALID_CREDENTIALS, serverName);

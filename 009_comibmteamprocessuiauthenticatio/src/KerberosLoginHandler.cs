@@ -4,7 +4,6 @@ namespace com.ibm.team.process.ui.authentication {
 
     using com.ibm.team.repository.common;
     using com.ibm.team.repository.client;
-    using com.ibm.team.repository.client.authentication;
 
     using com.ibm.team.foundation.core;
     using com.ibm.team.foundation.core.operationrunner;

@@ -103,7 +103,7 @@ namespace com.ibm.team.process.ui.authentication
         }
 
         // Handle finish - which gets called when the user presses OK to push the data back to the UI
-        private void OnFinish(Object obj, RoutedEventArgs args)
+        public override void PerformAction()
         {
             // The page's new info is read only here, when OK is pressed.
             info = ConnectionPage.NewConnectionInfo;

@@ -152,7 +152,7 @@ namespace com.ibm.team.process.ui.authentication
 			string userAction = resources.AuthenticationUIResources.FAILED_TO_CONTACT_SERVER_UserAction;
 			string explanation = resources.AuthenticationUIResources.FAILED_TO_CONTACT_SERVER_INVALID_CREDS_UserExplanation;
 
-			com.ibm.team.foundation.ui.util.ProductHelpUtil.HelpPage helpPage = com.ibm.team.foundation.ui.util.ProductHelpUtil.HelpPage.LOGIN_ERROR_DIALOG;
+			com.ibm.team.foundation.ui.util.ProductHelpUtil.HelpPage helpPage = com.ibm.team.foundation.ui.util.ProductHelpUtil.HelpPage.CLIENT_SERVER_CONNECTION_ERROR;
 
             if (repository.ErrorState == TeamRepositoryErrorState.AUTH_FAILURE)
             {                
