@@ -3,8 +3,8 @@ using System;
 namespace com.ibm.team.foundation.core.operationrunner
 {
     /// <summary>
-    /// Receives a download piece by piece; returns false (with the reason in exp) to stop the
-    /// download.
+    /// Receives the bytes of a download chunk by chunk. Returning false stops the download; exp
+    /// then tells why.
     /// </summary>
     public interface IBytesReporter
     {
