@@ -552,7 +552,7 @@ namespace com.ibm.team.scm.ui
                 }
                 else
                 {
-                    if (repository.ErrorState == TeamRepositoryErrorState.BAD_CREDENTIALS)
+                    if (repository.ErrorState == TeamRepositoryErrorState.ERROR_STATE_AUTH)
                     {
                         // invalid credentials
                         MessageDialog.SimpleErrorMessage(Parent, ScmUIResources.LOGIN_ERROR_TITLE, repository.ErrorMessage);

@@ -239,7 +239,7 @@ namespace com.ibm.team.feeds
                     fChannel.setLastError(FeedsLibraryResources.LoadManager_AUTH_REQUIRED);
                     return null;
                 }
-                else if (repository.State != TeamRepositoryState.STABLE)
+                else if (repository.State != TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     fChannel.setLastError(FeedsLibraryResources.LoadManager_AUTH_REQUIRED);
                     return null;
@@ -267,7 +267,7 @@ namespace com.ibm.team.feeds
 
                 ITeamRepository createRepository = TeamRepositoryClient.DefaultInstance.GetTeamRepository(repositoryUri);
 
-                if (createRepository != null && createRepository.State == TeamRepositoryState.STABLE)
+                if (createRepository != null && createRepository.State == TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     return createRepository;
                 }

@@ -201,7 +201,7 @@ namespace com.ibm.team.process.ui.teamartifacts
                 repoObj = new TATreeItem(repoDisplayName, TATreeItemType.REPOSITORY, uri, repoItem, repo, false);
 
                 // Check to see if the repository is in a logged out state but has an associated error
-                if (repo.ErrorState != TeamRepositoryErrorState.NORMAL && repo.State == TeamRepositoryState.NOT_LOGGED_IN)
+                if (repo.ErrorState != TeamRepositoryErrorState.ERROR_STATE_NONE && repo.State == TeamRepositoryState.STATE_LOGGED_OUT)
                 {
                     repoObj.UpdateRepositoryState(false, false, true, true, false, repo.ErrorMessage);
                 }
@@ -501,7 +501,7 @@ namespace com.ibm.team.process.ui.teamartifacts
             {
                 // Only a LOGIN_CANCELLED state updates the node; other states at this event are
                 // ignored.
-                if (e.repository.State == TeamRepositoryState.LOGIN_CANCELLED)
+                if (e.repository.State == TeamRepositoryState.STATE_LOGGED_OUT)
                 {
                     // Synchronous Login has been cancelled from user input.
                     TreeItem itemToFind = repoItem.FindSubItem(e.repository);
@@ -535,7 +535,7 @@ namespace com.ibm.team.process.ui.teamartifacts
                 // This handler acts only when the state reads LOGIN_CANCELLED. An error state on
                 // the repository selects the error marker and message; otherwise the plain logged
                 // out look is used.
-                if (e.repository.State == TeamRepositoryState.LOGIN_CANCELLED)
+                if (e.repository.State == TeamRepositoryState.STATE_LOGGED_OUT)
                 {
                     // logged out                    
                     TreeItem itemToFind = repoItem.FindSubItem(e.repository);
@@ -546,7 +546,7 @@ namespace com.ibm.team.process.ui.teamartifacts
                             TATreeItem loggedOutRepoItem = itemToFind as TATreeItem;
                             if (loggedOutRepoItem != null)
                             {
-                                if (e.repository.ErrorState != TeamRepositoryErrorState.NORMAL)
+                                if (e.repository.ErrorState != TeamRepositoryErrorState.ERROR_STATE_NONE)
                                 {
                                     loggedOutRepoItem.UpdateRepositoryState (false, false, true, true, false, e.repository.ErrorMessage);
                                 }

@@ -758,7 +758,7 @@ namespace com.ibm.team.process.ui.teamartifacts
 
             //In certain cases, we do not clean the cached TAN client which forces us to restart the client, We just fix
             // the issue that is within our control.
-            if (repository.State == TeamRepositoryState.NOT_CONNECTED)
+            if (repository.State == TeamRepositoryState.STATE_LOGGED_OUT)
             {
                 client.RemoveTeamRepository(repository);
             }
@@ -809,8 +809,8 @@ namespace com.ibm.team.process.ui.teamartifacts
 
                                 // The restart dialog appears only for the two rename error states.
                                 // Other states are ignored.
-                                if (e.repository.ErrorState == TeamRepositoryErrorState.SERVER_RENAMED ||
-                                    e.repository.ErrorState == TeamRepositoryErrorState.SERVER_RENAME_PENDING)
+                                if (e.repository.ErrorState == TeamRepositoryErrorState.INVALID_RENAMED ||
+                                    e.repository.ErrorState == TeamRepositoryErrorState.INVALID_RENAMED)
                                 {
                                     string message = RepositoryCommonMessages.ServerRenamedMessage + " " + string.Format(RepositoryCommonMessages.ServerRenameReason, e.repository.ErrorMessage) + "\n\n\n" + RepositoryCommonMessages.ServerRenameDefaultAdvice;
                                     BasicMessageDialog dialog = new BasicMessageDialog(this, RepositoryCommonMessages.RestartRequired, message, System.Drawing.SystemIcons.Error, BasicMessageDialog.OK, System.Windows.MessageBoxResult.OK);
@@ -895,7 +895,7 @@ namespace com.ibm.team.process.ui.teamartifacts
                             try
                             {
                                 // if client has higher version than server's hide cancel button and display message
-                                if (e.repository.ErrorState == TeamRepositoryErrorState.CLIENT_REQUEST_INCOMPATIBLE_WITH_SERVER)
+                                if (e.repository.ErrorState == TeamRepositoryErrorState.ERROR_STATE_CLIENT_SERVER_VERSION_MISMATCH)
                                 {
                                     BasicMessageDialog dialogWindow = new BasicMessageDialog(this, TeamArtifactsResources.CLIENT_SERVER_MISMATCH_TITLE,
                                         e.repository.ErrorMessage, System.Drawing.SystemIcons.Information, BasicMessageDialog.OK, MessageBoxResult.OK);

@@ -110,7 +110,7 @@ namespace com.ibm.team.filesystem.ui.searchui
         {
             WorkspaceSearchCriteria criteria = criteriaPane.GetSearchCriteria();
             searchButton.IsEnabled = Repository != null && criteria != null &&
-                Repository.State.Equals(TeamRepositoryState.INITIALIZED) && criteriaPane.HasValidMaxResult();
+                Repository.State.Equals(TeamRepositoryState.STATE_LOGGED_IN) && criteriaPane.HasValidMaxResult();
         }
     }
 }

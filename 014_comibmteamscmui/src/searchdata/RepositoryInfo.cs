@@ -111,7 +111,7 @@ namespace com.ibm.team.scm.ui.searchdata {
 
         public bool IsLoggedIn() {
             // Both special checks come first, so State is never read on a null repository.
-            return !IsNewRepository() && !IsBlankRepository() && (this.repository.State == TeamRepositoryState.LOGGED_ON || this.repository.State == TeamRepositoryState.AUTHENTICATED);
+            return !IsNewRepository() && !IsBlankRepository() && (this.repository.State == TeamRepositoryState.STATE_LOGGED_IN || this.repository.State == TeamRepositoryState.STATE_LOGGED_IN);
         }
 
         public string DisplayName {

@@ -171,7 +171,7 @@ namespace com.ibm.team.scm.ui.searchui
                 for (int i = 0; i < repos.Length; ++i)
                 {
                     repositoryData.Add(new RepositoryInfo(repos[i]));
-                    if (repos[i].State.Equals(TeamRepositoryState.ACTIVE) && liveRepo == -1)
+                    if (repos[i].State.Equals(TeamRepositoryState.STATE_LOGGED_IN) && liveRepo == -1)
                     {
                         liveRepo = i;
                     }

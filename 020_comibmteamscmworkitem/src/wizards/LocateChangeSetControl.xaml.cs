@@ -1290,7 +1290,7 @@ namespace com.ibm.team.scm.workitem.wizards
         {
           // Project areas are fetched only for repositories that are online, with one background
           // operation for each repository.
-          if (repo.State == TeamRepositoryState.ONLINE)
+          if (repo.State == TeamRepositoryState.STATE_LOGGED_IN)
           {
             OperationRunner<ITeamRepository, List<ProjectAreaWorkingCopy>> teamAreaRunner = new OperationRunner<ITeamRepository, List<ProjectAreaWorkingCopy>>(new VsStatusbarProgressViewer(Dispatcher.CurrentDispatcher, FilesystemClientResourceUtil.OperationIsInProgress)) { IsBlocking = false };
             teamAreaRunner.Run(OperationRunner<ITeamRepository, List<ProjectAreaWorkingCopy>>.RunWithProgress(GetAllProjectsAreasForTargetOperation), repo, OperationRunner<ITeamRepository, List<ProjectAreaWorkingCopy>>.RunCompleted(GetResultsForProjectsAndDisplay));
@@ -2329,7 +2329,7 @@ namespace com.ibm.team.scm.workitem.wizards
             {
               ProjectAreaDragObject projectAreaDragobject = (dragObject as ProjectAreaDragObject);
               ITeamRepository repo = TeamRepositoryClient.DefaultInstance.GetTeamRepository(projectAreaDragobject.RepositoryURL);
-              if (repo != null && repo.State == TeamRepositoryState.ONLINE)
+              if (repo != null && repo.State == TeamRepositoryState.STATE_LOGGED_IN)
               {
                 List<ProjectAreaWorkingCopy> projectAreaWorkingCopyList = ProcessClient.GetInstance().GetConnectedProjectAreas(repo, true);
                 if (projectAreaWorkingCopyList != null)
@@ -2352,7 +2352,7 @@ namespace com.ibm.team.scm.workitem.wizards
             {
               RepositoryDragObject repoDragobject = (dragObject as RepositoryDragObject);
               ITeamRepository repo = TeamRepositoryClient.DefaultInstance.GetTeamRepository(repoDragobject.RepositoryURL);
-              if (repo != null && repo.State == TeamRepositoryState.ONLINE)
+              if (repo != null && repo.State == TeamRepositoryState.STATE_LOGGED_IN)
               {
                 List<ProjectAreaWorkingCopy> projectAreaWorkingCopyList = ProcessClient.GetInstance().GetConnectedProjectAreas(repo, true);
                 if (projectAreaWorkingCopyList != null)

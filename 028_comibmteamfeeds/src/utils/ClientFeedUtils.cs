@@ -162,7 +162,7 @@ namespace com.ibm.team.feeds.utils
             {
                 foreach (ITeamRepository repo in TeamPlatform.GetTeamRepositoryClient().GetConnectedTeamRepositories())
                 {
-                    if (repo.State == TeamRepositoryState.CONNECTED_LOGGED_IN)
+                    if (repo.State == TeamRepositoryState.STATE_LOGGED_IN)
                     {
                         Contributor userId = TeamPlatform.GetTeamRepositoryClient()
                             .GetCurrentLoggedInContributor(repo);
@@ -313,7 +313,7 @@ namespace com.ibm.team.feeds.utils
             }
             string uri = repo.ConnectionInfo.RepositoryURI;
             Contributor userId = null;
-            if (repo.State == TeamRepositoryState.CONNECTED_LOGGED_IN)
+            if (repo.State == TeamRepositoryState.STATE_LOGGED_IN)
             {
                 if (fRepoToContributorId.ContainsKey(uri))
                 {

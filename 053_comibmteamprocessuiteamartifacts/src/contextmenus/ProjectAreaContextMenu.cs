@@ -81,7 +81,7 @@ namespace com.ibm.team.process.ui.teamartifacts.contextmenus
                 ITeamRepository repository = TeamRepositoryClient.DefaultInstance.GetTeamRepository(wrapper.RepositoryURL);
                 // A repository that cannot be found counts as disconnected, the same as one that
                 // is not IN_SYNC.
-                if (repository != null && repository.State == TeamRepositoryState.IN_SYNC)
+                if (repository != null && repository.State == TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     connected++;
                 }

@@ -66,7 +66,7 @@ namespace com.ibm.team.process.ui.teamartifacts.contextmenus
             {
                 // A URL with no known repository does not block the menu.
                 ITeamRepository repository = TeamRepositoryClient.DefaultInstance.GetTeamRepository(wrapper.RepositoryURL);
-                if (repository != null && repository.ErrorState == TeamRepositoryErrorState.VERSION_MISMATCH)
+                if (repository != null && repository.ErrorState == TeamRepositoryErrorState.ERROR_STATE_CLIENT_SERVER_VERSION_MISMATCH)
                 {
                     return false;
                 }
@@ -112,13 +112,13 @@ namespace com.ibm.team.process.ui.teamartifacts.contextmenus
                 // selection it falls into the connected branch below.
                 if (repository != null)
                 {
-                    if (repository.State == TeamRepositoryState.IN_SYNC)
+                    if (repository.State == TeamRepositoryState.STATE_LOGGED_IN)
                     {
                         // IN_SYNC is checked first, so a synced repository is never treated as one
                         // to be deleted.
                         connected++;
                     }
-                    else if (repository.ErrorState == TeamRepositoryErrorState.REASON_TO_BE_DELETED || object.Equals(repository.RepositoryId, repository.IsARenamedRepository()))
+                    else if (repository.ErrorState == TeamRepositoryErrorState.MAPPING_CHANGED || object.Equals(repository.RepositoryId, repository.IsARenamedRepository()))
                     {
                         isCompleteRepo = true;
                     }

@@ -99,7 +99,7 @@ namespace com.ibm.team.scm.workitem.handlers
             ITeamRepository repository  = RepositoryConnectionUtils.ValidateRepositoryConnection(control, repositoryURL, viewer);
             // Stops before showing the wizard when the connection cannot be validated or
             // authenticated.
-            if (repository == null || repository.State != TeamRepositoryState.AUTHENTICATED) return null;                
+            if (repository == null || repository.State != TeamRepositoryState.STATE_LOGGED_IN) return null;                
 
             // 264200: Prompt wizard if no wi
             DeliverResolveOrSubmitReviewWizardController controller = new DeliverResolveOrSubmitReviewWizardController(true, control, ActionTitle, repositoryURL, targetWorkspaceItemId, changeSetIds, hasChangesetWithoutWi);

@@ -261,7 +261,7 @@ namespace com.ibm.team.scm.ui.commands
                 // A repository node is accepted only while its repository is RUNNING; otherwise an
                 // error dialog is shown and the input dialog never opens.
                 if (item.Type == ScmTreeItemType.REPOSITORY &&
-                     ((item as TreeItem).Handle as ITeamRepository).State != TeamRepositoryState.RUNNING)
+                     ((item as TreeItem).Handle as ITeamRepository).State != TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     WPFUtil.ShowModalDialog(new ErrorDialog(sender as DependencyObject, ScmUILibraryCommonMessages.Create_Container_Error_Title,
                                                                 new com.ibm.team.foundation.core.status.Status(Severity.ERROR, ScmUILibraryCommonMessages.Create_Container_Error_Message)));

@@ -754,7 +754,7 @@ namespace com.ibm.team.scm.ui.teamartifact.container
                     repo = parentNode.Handle as ITeamRepository;
                     // Without full service the contributor's folders are not fetched and the list
                     // stays empty.
-                    if (repo.State == TeamRepositoryState.FULL_SERVICE_AVAILABLE)
+                    if (repo.State == TeamRepositoryState.STATE_LOGGED_IN)
                     {
                         parentItemId = getContributorRootId(repo.ConnectionInfo.RepositoryURI, new SubProgressMonitor(monitor, 5));
 

@@ -494,7 +494,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace
         {
             RTCTrace.Msg(TraceLevel.Info, "MWDataProvider: Entering Repository_LoggedOut event handler");
             if (e.repository != null &&
-                e.repository.State == TeamRepositoryState.INITIAL)
+                e.repository.State == TeamRepositoryState.STATE_INITIAL)
             {
                 registry.RemoveWorkspacesForRepository(e.repository);
                 registry.RemoveComponentFolderRepository(e.repository);

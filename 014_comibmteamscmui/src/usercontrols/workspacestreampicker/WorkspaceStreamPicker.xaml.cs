@@ -462,7 +462,7 @@ namespace com.ibm.team.scm.ui.usercontrols.workspacestreampicker
             this.data.SearchInput.SelectionType = type;
             this.data.SearchInput.Repository = repository;
             if (repository == null ||
-                 (repository.State != TeamRepositoryState.ready && repository.State != TeamRepositoryState.pending_ready))
+                 (repository.State != TeamRepositoryState.STATE_LOGGED_IN && repository.State != TeamRepositoryState.STATE_LOGIN_PHASE_1))
             {
                 this.LoginButton.IsEnabled = true;
                 this.data.ItemsToDisplay.Clear();
@@ -689,7 +689,7 @@ namespace com.ibm.team.scm.ui.usercontrols.workspacestreampicker
                 // After a failed or cancelled connection the combo is rebuilt with the previous
                 // entry selected, so the "new" entry never stays selected.
                 repository = RepositoryConnectionUtils.CreateNewRepositoryConnection(this.Parent);
-                if(repository != null && repository.ConnectionInfo.RepositoryURI != null && repository.State == TeamRepositoryState.ready)
+                if(repository != null && repository.ConnectionInfo.RepositoryURI != null && repository.State == TeamRepositoryState.STATE_LOGGED_IN)
                     InitRepositoryCombo(repository.ConnectionInfo.RepositoryURI);
                 else
                     InitRepositoryCombo(e.RemovedItems.Count > 0 ? (e.RemovedItems[0] as ComboBoxItem).Content as string : null);
@@ -721,7 +721,7 @@ namespace com.ibm.team.scm.ui.usercontrols.workspacestreampicker
 
             // A successful login does not start a search; results appear after the next query or
             // kind change.
-            if (repository != null && repository.State == TeamRepositoryState.ready)
+            if (repository != null && repository.State == TeamRepositoryState.STATE_LOGGED_IN)
             {
                 this.LoginButton.IsEnabled = false;
                 TextBox_SearchString.Focus();

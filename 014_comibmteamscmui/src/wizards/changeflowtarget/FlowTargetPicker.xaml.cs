@@ -245,7 +245,7 @@ namespace com.ibm.team.scm.ui.wizards.changeflowtarget
                     ITeamRepository repo = ((AuthenticationRequiredException)error).Repository;
                     // set the error state to authentication required
                     repo.State = TeamRepositoryState.LOGGING_IN;
-                    repo.ErrorState = TeamRepositoryErrorState.AUTHENTICATION_FAILED;
+                    repo.ErrorState = TeamRepositoryErrorState.ERROR_STATE_AUTH;
                     CommonLoginUtils.Login(data.Parent, repo);
                     if (repo != null && repo.State == TeamRepositoryState.LOGGED_IN)
                     {

@@ -130,7 +130,7 @@ namespace com.ibm.team.scm.ui.wizards.newstream
 				{
 					// A repository that is not ACTIVE needs a login first, so Log In is enabled
 					// and Next is blocked.
-					if ( data.Repository.State != TeamRepositoryState.ACTIVE ) 
+					if ( data.Repository.State != TeamRepositoryState.STATE_LOGGED_IN ) 
 					{
 						this.Button_Login.IsEnabled = true;
 						this.ButtonPanel.EnableNextButton = false;

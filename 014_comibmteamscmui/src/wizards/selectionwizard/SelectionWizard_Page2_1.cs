@@ -379,7 +379,7 @@ namespace com.ibm.team.scm.ui.wizards.selectionwizard
             // The check is against data.Repository, while the worker searches
             // data.RepositoryForSelectedComponent.
             if (data.Repository == null || (data.Repository.State != TeamRepositoryState.LOGGED_IN
-                        && data.Repository.State != TeamRepositoryState.MODIFY))
+                        && data.Repository.State != TeamRepositoryState.STATE_LOGGED_IN))
             {
                 return;
             }

@@ -167,7 +167,7 @@ namespace com.ibm.team.process.client.internalimpl {
             ITeamRepository repo = projArea.Parent;
             // The server is queried only when logged in with valid authentication; otherwise the
             // stored data is kept, marked CONNECTED.
-            if( repo.State == TeamRepositoryState.LOGGED_IN && repo.ErrorState == TeamRepositoryErrorState.AUTHENTICATION_VALID) {
+            if( repo.State == TeamRepositoryState.LOGGED_IN && repo.ErrorState == TeamRepositoryErrorState.ERROR_STATE_NONE) {
                 try {
                     // projArea is replaced by the server copy, so the trace in the catch block
                     // still refers to the stored one.

@@ -368,7 +368,7 @@ namespace com.ibm.team.scm.ui.editors.snapshot
         {
             // Returns null without contacting the server unless the repository exists and is
             // STARTED.
-            if ((data.Repository == null) || (data.Repository.State != TeamRepositoryState.STARTED))
+            if ((data.Repository == null) || (data.Repository.State != TeamRepositoryState.STATE_LOGGED_IN))
             {
                 return null;
             }
