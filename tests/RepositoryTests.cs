@@ -127,6 +127,15 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void AnAddressWithoutTheDefaultSecurePortFindsTheConnectionThatNamesIt()
+        {
+            ITeamRepositoryClient client = TeamPlatform.GetTeamRepositoryClient();
+            ITeamRepository repository = client.CreateNewRepositoryConnection(new TeamRepositoryConnectionInfo { RepositoryURI = "https://repo.example:443/jazz/" });
+
+            Assert.Same(repository, client.GetTeamRepository("https://repo.example/jazz/"));
+        }
+
+        [Fact]
         public void ATypedCallBringsBackTheDtoOfWhatWasSent()
         {
             ITeamRepository repository = Connect("alice", "s3cret");

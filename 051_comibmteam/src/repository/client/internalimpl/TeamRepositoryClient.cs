@@ -199,12 +199,12 @@ namespace com.ibm.team.repository.client.internalimpl {
                     // apply heuristics to determine matching equivalent URI
                     if (port == -1) {
                         // try to match the default secure url
-                        string alternativeURI = RepositoryClientResources.HTTPS + hostName + COLON + DEFAULT_HTTPS_PORT + 
+                        string alternativeURI = com.ibm.team.repository.common.resources.RepositoryCommonResources.HTTPS + hostName + COLON + DEFAULT_HTTPS_PORT + 
                             ConnectionInformation.SLASH_SEPARATOR + RepositoryClientResources.JAZZ + ConnectionInformation.SLASH_SEPARATOR;
                         repo = repositoryCache.GetObject(alternativeURI) as ITeamRepository;
                     } else if (port == DEFAULT_HTTPS_PORT) {
                         // try to match the URL without port number to take advantage of default secure port
-                        string alternativeURI = RepositoryClientResources.HTTPS + hostName + 
+                        string alternativeURI = com.ibm.team.repository.common.resources.RepositoryCommonResources.HTTPS + hostName + 
                                 ConnectionInformation.SLASH_SEPARATOR + RepositoryClientResources.JAZZ + ConnectionInformation.SLASH_SEPARATOR;
                         repo = repositoryCache.GetObject(alternativeURI) as ITeamRepository;
                     }
