@@ -7,6 +7,7 @@ using com.ibm.team.repository;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.common;
+using com.ibm.team.repository.common.events;
 using com.ibm.team.repository.common.exception;
 using com.ibm.team.repository.service.rest;
 using com.ibm.team.repository.service.rest.internalimpl;
@@ -90,8 +91,19 @@ namespace Client.Tests
         public void AWrongPasswordEndsInTheAuthenticationErrorState()
         {
             ITeamRepository repository = Connect("alice", "wrong");
+            int loginErrors = 0;
+            EventHandler<RepositoryOperationEventArgs> onError = (s, e) => { if (e.repository == repository) loginErrors++; };
+            TeamPlatform.GetTeamRepositoryEventMediator().RepositoryLoginError += onError;
+            try
+            {
+                Assert.Throws<AuthenticationFailedException>(() => repository.Login(null));
+            }
+            finally
+            {
+                TeamPlatform.GetTeamRepositoryEventMediator().RepositoryLoginError -= onError;
+            }
 
-            Assert.Throws<AuthenticationFailedException>(() => repository.Login(null));
+            Assert.Equal(1, loginErrors);
 
             Assert.Equal(TeamRepositoryState.STATE_LOGGED_OUT, repository.State);
             Assert.Equal(TeamRepositoryErrorState.ERROR_STATE_AUTH, repository.ErrorState);
@@ -150,6 +162,34 @@ namespace Client.Tests
             Assert.Equal("Alice Example", alice.Name);
             Assert.Equal("alice@example.org", alice.EmailAddress);
             Assert.Equal("alice", TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(repository).UserId);
+        }
+
+        [Fact]
+        public void ACallWhoseSessionEndedLogsInAgainAndIsRetried()
+        {
+            ITeamRepository repository = Connect("alice", "s3cret");
+            repository.Login(null);
+            IContributorRestService service = RepositoryRestServiceProxy.DefaultInstance
+                .GetServiceInterfaceManagerForRepository(repository).GetModeledRestServiceInterface<IContributorRestService>();
+            server.EndSessions();
+            int authRequired = 0;
+            EventHandler<FailedRequestEventArgs> onAuthRequired = (s, e) => { if (e.repository == repository) authRequired++; };
+            TransportErrorEventMediator.DefaultInstance.AuthRequiredError += onAuthRequired;
+            Contributor current;
+            try
+            {
+                current = service.getCurrentContributor(null);
+            }
+            finally
+            {
+                TransportErrorEventMediator.DefaultInstance.AuthRequiredError -= onAuthRequired;
+            }
+
+            Assert.Equal("alice", current.UserId);
+            Assert.Equal(1, authRequired);
+            Assert.Equal(TeamRepositoryState.STATE_LOGGED_IN, repository.State);
+            Assert.Equal(TeamRepositoryErrorState.ERROR_STATE_NONE, repository.ErrorState);
+            Assert.Equal(new[] { "alice" }, server.SessionUsers);
         }
 
         [Fact]
