@@ -613,14 +613,15 @@ namespace com.ibm.team.repository.service.rest.internalimpl
                     if (authfailed && repository.ConnectionInfo.IsOidcAuthentication && ex is TeamRepositoryException)
                     {
                         RepositoryHttpSession session = (RepositoryHttpSession)RepositoryRestServiceProxy.DefaultInstance.GetCurrentSessionForRepository(repository);
+                        IProgressMonitor subMonitor = null;
                         if (mon != null)
                         {
                             mon.Subtask =
                                 string.Format(RepositoryServiceResources.Connecting,
                                     requestState.RequestURI);
-                            new SubProgressMonitor(mon, 1);
+                            subMonitor = new SubProgressMonitor(mon, 1);
                         }
-                        session.ProcessAuthHeaders(((TeamRepositoryException)ex).ErrorResponse, out raiseAuthRequiredEvent, mon);
+                        session.ProcessAuthHeaders(((TeamRepositoryException)ex).ErrorResponse, out raiseAuthRequiredEvent, subMonitor);
                     }
                     if (raiseAuthRequiredEvent)
                     {
