@@ -11,9 +11,6 @@ namespace com.ibm.team.foundation.core.web
     {
         public WebAuthenticationFailedException(String url) : base(url)
         {
-            Url = url;
         }
-
-        public String Url { get; private set; }
     }
 }
