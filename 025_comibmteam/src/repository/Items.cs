@@ -4,8 +4,7 @@ using com.ibm.team.repository.dtos;
 namespace com.ibm.team.repository
 {
     /// <summary>
-    /// Base of the full item DTOs: the identity of IItemHandle (item id and state id on the wire;
-    /// TypeName is kept on the client only).
+    /// Base of the full item DTOs: the identity of IItemHandle.
     /// </summary>
     [DataContract(Namespace = "com.ibm.team.repository")]
     public class Item : Value, IItemHandle
@@ -16,6 +15,11 @@ namespace com.ibm.team.repository
         [DataMember(Name = "itemId", Order = 2)]
         public string ItemId { get; set; }
 
+        /// <summary>
+        /// The item's type, e.g. "com.ibm.team.process.ProjectArea": read from the same key the
+        /// deserializer takes its type hint from.
+        /// </summary>
+        [DataMember(Name = "com.ibm.team.repository.typeName", Order = 3)]
         public string TypeName { get; set; }
     }
 
@@ -49,6 +53,11 @@ namespace com.ibm.team.repository
         [DataMember(Name = "itemId", Order = 2)]
         public string ItemId { get; set; }
 
+        /// <summary>
+        /// The item's type, e.g. "com.ibm.team.process.ProjectArea": read from the same key the
+        /// deserializer takes its type hint from.
+        /// </summary>
+        [DataMember(Name = "com.ibm.team.repository.typeName", Order = 3)]
         public string TypeName { get; set; }
     }
 

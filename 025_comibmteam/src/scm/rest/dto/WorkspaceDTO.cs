@@ -4,7 +4,7 @@ using com.ibm.team.repository.dtos;
 namespace com.ibm.team.scm.rest.dto
 {
     /// <summary>
-    /// A workspace or stream with its components.
+    /// A workspace or stream with its components and flow targets.
     /// </summary>
     [DataContract(Namespace = "com.ibm.team.scm.rest.dto")]
     public class WorkspaceDTO : com.ibm.team.repository.Virtual
@@ -14,5 +14,8 @@ namespace com.ibm.team.scm.rest.dto
 
         [DataMember(Name = "components", Order = 2)]
         public Component[] Components { get; set; }
+
+        [DataMember(Name = "flowTargets", Order = 3)]
+        public Workspace[] FlowTargets { get; set; }
     }
 }

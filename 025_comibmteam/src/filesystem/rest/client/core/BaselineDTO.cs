@@ -24,22 +24,34 @@ namespace com.ibm.team.filesystem.rest.client.core
         [DataMember(Name = "componentItemId", Order = 5)]
         public string ComponentItemId { get; set; }
 
-        [DataMember(Name = "repositoryURL", Order = 6)]
+        [DataMember(Name = "componentName", Order = 6)]
+        public string ComponentName { get; set; }
+
+        [DataMember(Name = "repositoryURL", Order = 7)]
         public string RepositoryURL { get; set; }
 
-        [DataMember(Name = "creationDate", Order = 7)]
+        [DataMember(Name = "repositoryId", Order = 8)]
+        public string RepositoryId { get; set; }
+
+        [DataMember(Name = "creationDate", Order = 9)]
         public long CreationDate { get; set; }
 
-        [DataMember(Name = "creatorContributorItemId", Order = 8)]
+        [DataMember(Name = "creatorContributorItemId", Order = 10)]
         public string CreatorContributorItemId { get; set; }
 
-        [DataMember(Name = "creatorContributorName", Order = 9)]
+        [DataMember(Name = "creatorContributorName", Order = 11)]
         public string CreatorContributorName { get; set; }
 
-        [DataMember(Name = "modifiedDate", Order = 10)]
+        [DataMember(Name = "modifiedDate", Order = 12)]
         public long ModifiedDate { get; set; }
 
-        [DataMember(Name = "tags", Order = 11)]
+        [DataMember(Name = "modifierContributorName", Order = 13)]
+        public string ModifierContributorName { get; set; }
+
+        [DataMember(Name = "tags", Order = 14)]
         public string Tags { get; set; }
+
+        [DataMember(Name = "hierarchy", Order = 15)]
+        public BaselineHierarchyDTO Hierarchy { get; set; }
     }
 }

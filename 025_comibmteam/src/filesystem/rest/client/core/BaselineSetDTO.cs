@@ -15,7 +15,25 @@ namespace com.ibm.team.filesystem.rest.client.core
         [DataMember(Name = "name", Order = 2)]
         public string Name { get; set; }
 
-        [DataMember(Name = "baselineItemIds", Order = 3)]
+        [DataMember(Name = "repositoryURL", Order = 3)]
+        public string RepositoryURL { get; set; }
+
+        [DataMember(Name = "repositoryId", Order = 4)]
+        public string RepositoryId { get; set; }
+
+        [DataMember(Name = "baselineItemIds", Order = 5)]
         public string[] BaselineItemIds { get; set; }
+
+        [DataMember(Name = "ownerWorkspaceItemId", Order = 6)]
+        public string OwnerWorkspaceItemId { get; set; }
+
+        [DataMember(Name = "creatorContributorItemId", Order = 7)]
+        public string CreatorContributorItemId { get; set; }
+
+        [DataMember(Name = "creationDate", Order = 8)]
+        public long CreationDate { get; set; }
+
+        [DataMember(Name = "modifiedDate", Order = 9)]
+        public long ModifiedDate { get; set; }
     }
 }

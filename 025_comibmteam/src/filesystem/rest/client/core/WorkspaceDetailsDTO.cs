@@ -4,7 +4,7 @@ using com.ibm.team.repository.dtos;
 namespace com.ibm.team.filesystem.rest.client.core
 {
     /// <summary>
-    /// A workspace or stream with its details.
+    /// A workspace or stream with its details: owner, visibility, components, hierarchies and flow targets.
     /// </summary>
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.core")]
     public class WorkspaceDetailsDTO : Value
@@ -21,10 +21,34 @@ namespace com.ibm.team.filesystem.rest.client.core
         [DataMember(Name = "repositoryURL", Order = 4)]
         public string RepositoryURL { get; set; }
 
-        [DataMember(Name = "stream", Order = 5)]
+        [DataMember(Name = "repositoryId", Order = 5)]
+        public string RepositoryId { get; set; }
+
+        [DataMember(Name = "stream", Order = 6)]
         public bool Stream { get; set; }
 
-        [DataMember(Name = "exclusiveFileLockPatterns", Order = 6)]
+        [DataMember(Name = "owner", Order = 7)]
+        public com.ibm.team.repository.IAuditableHandle Owner { get; set; }
+
+        [DataMember(Name = "readScope", Order = 8)]
+        public ReadScopeDTO ReadScope { get; set; }
+
+        [DataMember(Name = "components", Order = 9)]
+        public WorkspaceComponentDTO[] Components { get; set; }
+
+        [DataMember(Name = "componentHierarchies", Order = 10)]
+        public ComponentHierarchyDTO[] ComponentHierarchies { get; set; }
+
+        [DataMember(Name = "flowEntries", Order = 11)]
+        public WorkspaceFlowEntryDTO[] FlowEntries { get; set; }
+
+        [DataMember(Name = "exclusiveFileLockPatterns", Order = 12)]
         public string ExclusiveFileLockPatterns { get; set; }
+
+        [DataMember(Name = "sandboxSubfolder", Order = 13)]
+        public string SandboxSubfolder { get; set; }
+
+        [DataMember(Name = "useDefaultSandboxSubfolder", Order = 14)]
+        public bool UseDefaultSandboxSubfolder { get; set; }
     }
 }

@@ -4,7 +4,7 @@ using com.ibm.team.repository.dtos;
 namespace com.ibm.team.filesystem.rest.client.locks
 {
     /// <summary>
-    /// A contributor by item id and name (lock holders).
+    /// A contributor by item id and name (lock holders); CurrentUser tells whether it is the logged-in user.
     /// </summary>
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.locks")]
     public class ContributorNameDTO : Value
@@ -14,5 +14,8 @@ namespace com.ibm.team.filesystem.rest.client.locks
 
         [DataMember(Name = "name", Order = 2)]
         public string Name { get; set; }
+
+        [DataMember(Name = "currentUser", Order = 3)]
+        public bool CurrentUser { get; set; }
     }
 }

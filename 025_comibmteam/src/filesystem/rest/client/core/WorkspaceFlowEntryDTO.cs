@@ -1,0 +1,13 @@
+using System.Runtime.Serialization;
+using com.ibm.team.repository.dtos;
+
+namespace com.ibm.team.filesystem.rest.client.core
+{
+    /// <summary>
+    /// A flow target of a workspace or stream.
+    /// </summary>
+    [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.core")]
+    public class WorkspaceFlowEntryDTO : Value
+    {
+    }
+}
