@@ -1,24 +1,32 @@
-using System.IO;
-using System.Runtime.Serialization.Json;
-using System.Text;
-using com.ibm.team.repository.dtos;
+using com.ibm.team.foundation.service.jsondeserializer;
+using com.ibm.team.scm;
+using com.ibm.team.scm.dto;
 using Xunit;
 
 public class DtoTests
 {
-    static Envelope Read(string json)
+    static string Reply(string returnValue) =>
+        "{\"body\":{\"response\":{\"returnValue\":" + returnValue + "}}}";
+
+    [Fact]
+    public void ReplyBecomesTheDtoNamedByItsTypeHints()
     {
-        using (var ms = new MemoryStream(Encoding.UTF8.GetBytes(json)))
-            return (Envelope)new DataContractJsonSerializer(typeof(Envelope)).ReadObject(ms);
+        var json = Reply("{\"_eQualifiedClassName\":\"com.ibm.team.repository.dtos:ComplexDataArg\",\"value\":" +
+            "{\"_eQualifiedClassName\":\"com.ibm.team.scm:Component\",\"itemId\":\"_c1\",\"name\":\"Comp\"," +
+            "\"com.ibm.team.repository.typeName\":\"com.ibm.team.scm.Component\"," +
+            "\"initialBaseline\":{\"_eQualifiedClassName\":\"com.ibm.team.scm:BaselineHandle\",\"itemId\":\"_b1\"}}}");
+        var comp = Assert.IsType<Component>(RegExDeserializer.DeserializeToDTO(typeof(Component), json));
+        Assert.Equal("Comp", comp.Name);
+        Assert.Equal("com.ibm.team.scm.Component", comp.TypeName);
+        Assert.Equal("_b1", Assert.IsType<BaselineHandle>(comp.InitialBaseline).ItemId);
     }
 
     [Fact]
-    public void ReplyResolvesDtoTypesFromTypeHints()
+    public void ArrayReplyBecomesAnArrayOfTheExpectedElementType()
     {
-        var env = Read("{\"body\":{\"response\":{\"returnValue\":{\"__type\":\"ComplexDataArg:com.ibm.team.repository.dtos\",\"value\":" +
-            "{\"__type\":\"Component:com.ibm.team.scm\",\"itemId\":\"_c1\",\"name\":\"Comp\",\"initialBaseline\":{\"__type\":\"BaselineHandle:com.ibm.team.scm\",\"itemId\":\"_b1\"}}}}}}");
-        var comp = Assert.IsType<com.ibm.team.scm.Component>(((ComplexDataArg)env.Body.Response.ReturnValue).Value);
-        Assert.Equal("_c1", comp.ItemId);
-        Assert.Equal("_b1", comp.InitialBaseline.ItemId);
+        var json = Reply("{\"_eQualifiedClassName\":\"com.ibm.team.repository.dtos:ComplexArrayDataArg\",\"values\":[" +
+            "{\"_eQualifiedClassName\":\"com.ibm.team.scm.dto:WorkspaceLocks\",\"workspace\":{\"_eQualifiedClassName\":\"com.ibm.team.scm:WorkspaceHandle\",\"itemId\":\"_w1\"}}]}");
+        var locks = Assert.IsType<WorkspaceLocks[]>(RegExDeserializer.DeserializeToDTO(typeof(WorkspaceLocks[]), json));
+        Assert.Equal("_w1", Assert.Single(locks).Workspace.ItemId);
     }
 }
