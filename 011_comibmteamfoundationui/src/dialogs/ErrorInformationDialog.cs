@@ -8,12 +8,17 @@ namespace com.ibm.team.foundation.ui.dialogs
 {
     /// <summary>
     /// Shows a status: its message, with the icon of its severity, and the text of its exception
-    /// in a read-only box.
+    /// in a read-only box; titled by the severity.
     /// </summary>
     public class ErrorInformationDialog : BasicMessageDialog
     {
         public ErrorInformationDialog(DependencyObject parent, Status status)
-            : base(parent, Status.ToString(status.Severity), status.Message, IconOf(status.Severity), OK, MessageBoxResult.OK)
+            : this(parent, Status.ToString(status.Severity), status)
+        {
+        }
+
+        protected ErrorInformationDialog(DependencyObject parent, string title, Status status)
+            : base(parent, title, status.Message, IconOf(status.Severity), OK, MessageBoxResult.OK)
         {
             if (status.Exception != null)
             {
