@@ -19,5 +19,9 @@ namespace com.ibm.team.foundation.core.client
         public static IFeatureManager FeatureManager { get; set; }
 
         public static ILanguageProvider CurrentLanguageProvider { get; set; }
+
+        public static ModeOfOperation ModeOfOperation { get; set; } = ModeOfOperation.GUI;
+
+        public static ClientContext ClientContext { get; set; } = ClientContext.VisualStudio;
     }
 }
