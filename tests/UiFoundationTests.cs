@@ -1,3 +1,8 @@
+using System;
+using System.IO;
+using com.ibm.team.foundation.core.client;
+using com.ibm.team.foundation.core.preferences;
+using com.ibm.team.foundation.ui.dialogs.preferences;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.foundation.ui.util;
 using Xunit;
@@ -33,6 +38,23 @@ namespace Client.Tests
             Assert.True(DragDropUtils.AreAllOfSameType(new object[] { new Base(), new Base() }));
             Assert.False(DragDropUtils.AreAllOfSameType(new object[] { new Base(), new Square() }));
             Assert.False(DragDropUtils.AreAllOfSameType(new object[] { new Base(), null }));
+        }
+    
+        private class TempStore : IApplicationPreferencesStore
+        {
+            public string ApplicationDataFolder { get; } = "client-uia-tests-" + Guid.NewGuid().ToString("N") + Path.DirectorySeparatorChar;
+            public string PreferencesSubFolder { get { return "prefs"; } }
+        }
+
+        [Fact]
+        public void DoNotAskAgainFollowsTheStoredChoice()
+        {
+            ClientEnvironment.CurrentApplicationPreferencesStore = new TempStore();
+            var checkbox = new DoNotAskAgainCheckbox("IgnoreAndRemove", "label");
+            Assert.False(checkbox.DoNotShowAgain());
+            UserPreferences prefs = UserPreferences.GetCurrentPreferences("dialogstore.prefs");
+            UserPreferences.SetPreference(prefs, "IgnoreAndRemove", "IgnoreAndRemove", true.ToString());
+            Assert.True(new DoNotAskAgainCheckbox("IgnoreAndRemove", "label").DoNotShowAgain());
         }
     }
 }

@@ -93,8 +93,8 @@ using System.Runtime.CompilerServices;
                 // Append help page to HelpUrlPrefix
                 private static string GetHelpPage(HelpPage page)
                 {
-                    // Paths begin with "/" because they are appended to a prefix; SANDBOX_EXPLORER
-                    // has none, and NONE gives null, which leaves an empty -topic.
+                    // Paths begin with "/" because they are appended to a prefix; NONE gives null,
+                    // which leaves an empty -topic.
                     switch (page)
                     {
                         case HelpPage.SEARCH:
@@ -118,7 +118,7 @@ using System.Runtime.CompilerServices;
                         case HelpPage.TEAM_ADVISOR:
                             return "/com.ibm.team.concert.dotnet.doc/topics/t_working_on_and_resolving_workitems.html";
                        case HelpPage.SANDBOX_EXPLORER:
-                            return "com.ibm.team.concert.dotnet.doc/topics/c_sandbox_explorer.html";
+                            return "/com.ibm.team.concert.dotnet.doc/topics/c_sandbox_explorer.html";
                         case HelpPage.NONE:
                             return null;
                       case HelpPage.CLIENT_SERVER_CONNECTION_ERROR:
