@@ -10,6 +10,7 @@ using com.ibm.team.foundation.core.ipc;
 using com.ibm.team.process.webui;
 using com.ibm.team.process.webui.winform;
 using com.ibm.team.webui.winform.query;
+using com.ibm.team.webui.winform.workitem;
 using Xunit;
 
 namespace Client.Tests
@@ -52,9 +53,9 @@ namespace Client.Tests
         [Fact]
         public void FactoryCreatesTheNamedFormFromClientDll()
         {
-            using (WinFormsBrowserForm form = WinFormFactory.DefaultInstance.CreateWinForm(ClientDll, "com.ibm.team.webui.winform.query.QueryBrowserForm"))
+            using (WinFormsBrowserForm form = WinFormFactory.DefaultInstance.CreateWinForm(ClientDll, "com.ibm.team.webui.winform.workitem.WorkItemBrowserForm"))
             {
-                Assert.IsType<QueryBrowserForm>(form);
+                Assert.IsType<WorkItemBrowserForm>(form);
             }
         }
 
@@ -110,6 +111,27 @@ namespace Client.Tests
                 Assert.Equal(new[] { "##start##", "action", "request_close", "##end##" },
                     new[] { stream.ReadString(), stream.ReadString(), stream.ReadString(), stream.ReadString() });
             }
+        }
+
+        [Fact]
+        public void PageLogWithOneMessageTracesThatMessage()
+        {
+            StringWriter written = new StringWriter();
+            TextWriterTraceListener listener = new TextWriterTraceListener(written);
+            Trace.Listeners.Add(listener);
+            try
+            {
+                using (WebBrowser browser = new WebBrowser())
+                {
+                    new WIScriptingMediatorObject(browser).RichClientLog("error", "[\"widget failed\"]");
+                }
+                listener.Flush();
+            }
+            finally
+            {
+                Trace.Listeners.Remove(listener);
+            }
+            Assert.Contains("Error reported from embedded browser page: widget failed", written.ToString());
         }
     }
 }
