@@ -12,6 +12,7 @@ using com.ibm.team.foundation.core.events;
 using com.ibm.team.foundation.core.exception;
 using com.ibm.team.foundation.core.locking;
 using com.ibm.team.foundation.core.operationrunner;
+using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.status;
 using com.ibm.team.foundation.core.tracing;
 using com.ibm.team.repository;
@@ -169,7 +170,7 @@ namespace com.ibm.team.filesystem.client
                                     repositories)
                             {
                                 if (repository.State == TeamRepositoryState.CONNECTED
-                                        || repository.State == TeamRepositoryState.QUICK_CONNECTED)
+                                        || repository.State == TeamRepositoryState.STATE_LOGIN_PHASE_1)
                                 {
                                     SynchronizeLoginState(repository, client,
                                             new SubProgressMonitor(monitor, 1));
@@ -212,7 +213,7 @@ namespace com.ibm.team.filesystem.client
                     IFilesystemRestClient client, IProgressMonitor monitor)
         {
             if (rep.State == TeamRepositoryState.CONNECTED
-                    || rep.State == TeamRepositoryState.QUICK_CONNECTED)
+                    || rep.State == TeamRepositoryState.STATE_LOGIN_PHASE_1)
             {
                 RTCTrace.Msg(TraceLevel.Warning, String.Format(
                         "CopyFileArea: Daemon {0} logging in for repository {1}",
@@ -222,7 +223,7 @@ namespace com.ibm.team.filesystem.client
                 parms.repositoryUrl = rep.ConnectionInfo.ConnectURI;
 
                 switch (rep.ConnectionInfo.AuthType) {
-                    case ConnectionInformation.AuthenticationType.USER_PASSWORD:
+                    case ConnectionInformation.AuthenticationType.USERNAME_PASSWORD:
                         parms.userId = rep.ConnectionInfo.LoginDisplayName;
                         parms.password = rep.ConnectionInfo.Password;
                         break;
@@ -259,7 +260,7 @@ namespace com.ibm.team.filesystem.client
                             parms.kerberosConfigPath = rep.ConnectionInfo.KerberosConfiguration.KerberosConfigFile;
                         }
                         break;
-                    case ConnectionInformation.AuthenticationType.INTEGRATED:
+                    case ConnectionInformation.AuthenticationType.WINDOWS_INTEGRATED:
                         parms.integratedWindows = true;
                         break;
                 }
@@ -289,9 +290,9 @@ namespace com.ibm.team.filesystem.client
                 }
                 catch (TeamRepositoryException ex) {
                     if (IsVersionMismatch(ex) == true) {
-                        rep.ErrorState = TeamRepositoryErrorState.SERVER_VERSION_MISMATCH;
+                        rep.ErrorState = TeamRepositoryErrorState.ERROR_STATE_CLIENT_SERVER_VERSION_MISMATCH;
                     } else {
-                        rep.ErrorState = TeamRepositoryErrorState.SERVER_LOGIN_FAILURE;
+                        rep.ErrorState = TeamRepositoryErrorState.ERROR_STATE_AUTH;
                     }
                     rep.ErrorMessage = String.Format(FilesystemClientResources.SCM_LOGIN_FAILURE_MESSAGE, rep.ConnectionInfo.RepositoryURI, ex.Message);
                     TeamRepositoryException exception1 = new TeamRepositoryException(rep.ErrorMessage, ex); 

@@ -56,7 +56,7 @@ namespace com.ibm.team.filesystem.client
                         // One error per incompatible interface, e.g. "Expected 2.0.0, is" followed
                         // by the installed version.
                         multiStatus.Add(new Status(
-                            com.ibm.team.foundation.core.status.Severity.ERROR,
+                            com.ibm.team.foundation.core.Severity.ERROR,
                             string.Format("Interface {0} is not compatible. Expected {1}, is {2}", key, expectedVersion, installedVersion)
                         ));
                     }

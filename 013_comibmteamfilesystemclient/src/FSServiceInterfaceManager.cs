@@ -18,7 +18,6 @@ using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.events;
 using com.ibm.team.foundation.core;
 using com.ibm.team.scm.common.events;
-using com.ibm.team.scm.client;
 using com.ibm.team.RTC.NET.diagnostic;
 
 using System;
@@ -331,7 +330,7 @@ namespace com.ibm.team.filesystem.client
 
                 var status = new MultiStatus(FilesystemClientResources.FSServiceInterfaceManager_error_while_notifying);
                 ProgressMonitorEvents.RaiseEvent(CopyFileAreaConnected.GetInvocationList(), this, args, monitor, status);
-                if (!status.Severity.Equals(Status.OK_STATUS.Severity))
+                if (!status.Severity.Equals(Status.OK.Severity))
                 {
                     RTCTrace.Msg(TraceLevel.Warning, status);
                 }
@@ -341,8 +340,8 @@ namespace com.ibm.team.filesystem.client
         public void NotifyAllLoginStateChange(com.ibm.team.repository.common.ITeamRepository repository, IProgressMonitor monitor)
         {
             string operation = FilesystemClientResources.Login;
-            // Any state other than LOGGED_IN or LOGGED_ON is treated as a logout.
-            if (repository.State == TeamRepositoryState.LOGGED_IN || repository.State == TeamRepositoryState.LOGGED_ON)
+            // Any state other than LOGGED_IN or LOGIN_PHASE_1 is treated as a logout.
+            if (repository.State == TeamRepositoryState.LOGGED_IN || repository.State == TeamRepositoryState.STATE_LOGIN_PHASE_1)
             {
                 RTCTrace.Msg(TraceLevel.Warning, "FSServiceInterfaceManager: Daemon(s) logging in for repository " + repository.ConnectionInfo.DisplayName);
             }

@@ -15,19 +15,14 @@ using com.ibm.team.repository;
 using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.filesystem.rest.client.workspace;
 using com.ibm.team.scm.common.editors;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.filesystem.service.rest;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.rest.client.sync;
 using Jazz.Repository.Client.Operations.DataContract;
-using com.ibm.team.repository.common.json;
 using com.ibm.team.repository.common.exception;
-using com.ibm.team.repository.transport.client;
 using System.ComponentModel;
-using com.ibm.team.repository.common.query.ast;
 using Jazz.Client.Dialogs;
 using Jazz.Licensing;
-using com.ibm.team.repository.common.util;
 using com.ibm.team.foundation.common;
 
 namespace com.ibm.team.filesystem.client

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using com.ibm.team.filesystem.client.rest.parameters;
-using com.ibm.team.filesystem.client.util;
 using com.ibm.team.filesystem.rest.client.changeset;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.rest.client.corruption;
@@ -21,18 +20,13 @@ using com.ibm.team.foundation.dtos;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.repository;
-using com.ibm.team.repository.client.exceptionHandling;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.client.util;
-using com.ibm.team.repository.service.rest.client;
-using com.ibm.team.repository.service.rest.exceptions;
 using com.ibm.team.repository.service.rest.internalimpl;
 
 using LOG = com.ibm.team.repository.common.Log;
 using com.ibm.team.filesystem.client.resources;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common.events;
 using System.Windows.Threading;
 

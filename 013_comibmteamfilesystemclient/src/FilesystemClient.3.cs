@@ -10,7 +10,6 @@ namespace com.ibm.team.filesystem.client
 	using com.ibm.team.filesystem.rest.client.resource;
 	using com.ibm.team.filesystem.rest.client.changeset;
 	using com.ibm.team.filesystem.rest.client.sync;
-	using com.ibm.team.filesystem.rest.client.utils;
 
 	using com.ibm.team.repository.common;
 	using com.ibm.team.repository.client;
@@ -23,21 +22,16 @@ namespace com.ibm.team.filesystem.client
 	using com.ibm.team.scm.common;
 	using com.ibm.team.scm.rest.dto;
 	using com.ibm.team.filesystem.client.rest.parameters;
-	using com.ibm.team.foundation.client.rest;
 
 	using com.ibm.team.filesystem.service.rest;
 
 
-	using com.ibm.team.foundation.client.rest;
 
 	using com.ibm.team.filesystem.client.dilemma;
 	using com.ibm.team.filesystem.client.operations;
 	using com.ibm.team.foundation.core.io;
 	using com.ibm.team.scm.common.preferences;
-	using com.ibm.team.filesystem.service.rest.sandboxoperation;
-	using com.ibm.team.scm.common.threading;
 	using System.Collections.Concurrent;
-	using com.ibm.team.filesystem.client.@internal.utils;
 	using com.ibm.team.foundation.core.preferences;
 	using System.Runtime.Serialization.Json;
 

@@ -4,10 +4,8 @@ using System.Diagnostics;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.common.events;
 using com.ibm.team.filesystem.common.preferences;
-using com.ibm.team.filesystem.common.storages;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.RTC.NET.libraries.misc;
 using com.ibm.team.repository.common;
 
 namespace com.ibm.team.filesystem.client

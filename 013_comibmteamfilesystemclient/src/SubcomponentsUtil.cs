@@ -5,9 +5,7 @@ using System.Diagnostics;
 
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.query.ast;
 using com.ibm.team.scm;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common;
 using com.ibm.team.RTC.NET.diagnostic;
 

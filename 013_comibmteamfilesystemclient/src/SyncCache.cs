@@ -6,19 +6,12 @@ using System.Collections.Generic;
 using com.ibm.team.repository.common;
 using com.ibm.team.RTC.NET.diagnostic;
 using System.Linq;
-using com.ibm.team.filesystem.quicksandbox.core;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.client.rest;
 using com.ibm.team.scm.common;
-using com.ibm.team.filesystem.eclipse.core.extended.runtime;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.repository.common.query.ast;
-using com.ibm.team.foundation.core.@internal.jobs;
-using com.ibm.team.filesystem.client.csharp;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.core;
-using com.ibm.team.scm.client.csharp;
 
 
 

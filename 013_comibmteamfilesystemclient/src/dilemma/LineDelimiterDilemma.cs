@@ -13,7 +13,6 @@ using System;
 
 using System.Windows;
 using UI = com.ibm.team.filesystem.client.ui;
-using com.ibm.team.filesystem.client.internal_;
 using com.ibm.team.filesystem.client.internal_.dialogs;
 using System.IO;
 

@@ -4,7 +4,6 @@ using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.repository.transport.client;
 using System.Collections.Generic;
 using System.Windows;
 using UI = com.ibm.team.filesystem.client.ui;

@@ -1,7 +1,4 @@
 using com.ibm.team.filesystem.client.rest.parameters;
-using com.ibm.team.repository.transport.client;
-using com.ibm.team.repository.transport.client.integration;
-using com.ibm.team.repository.transport.client.integration.servicepublisher;
 
 namespace com.ibm.team.filesystem.client.dilemma
 {

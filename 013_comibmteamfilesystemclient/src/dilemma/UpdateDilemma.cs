@@ -1,7 +1,4 @@
 using com.ibm.team.filesystem.client.rest.parameters;
-using com.ibm.team.repository.transport.client;
-using com.ibm.team.repository.transport.client.integration;
-using com.ibm.team.repository.transport.client.integration.servicepublisher;
 using com.ibm.team.repository.common;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.client.operations;

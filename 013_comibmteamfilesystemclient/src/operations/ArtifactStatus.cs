@@ -1,8 +1,5 @@
-using com.ibm.team.filesystem.client.services;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.filesystem.rest.client.shares;
-using com.ibm.team.repository.transport.client;
 
 namespace com.ibm.team.filesystem.client.operations
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.filesystem.client.operations.events;
 
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.client.dilemma;

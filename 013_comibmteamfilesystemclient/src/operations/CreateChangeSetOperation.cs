@@ -7,7 +7,6 @@ using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.rest.client.changeset;
 using System;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.client.exceptions;
 
 namespace com.ibm.team.filesystem.client.operations
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.client.resources;
 using com.ibm.team.filesystem.rest.client.changeset;
-using com.ibm.team.filesystem.rest.client.sandbox;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.operations;

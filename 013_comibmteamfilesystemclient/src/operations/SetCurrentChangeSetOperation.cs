@@ -5,7 +5,6 @@ using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.client.resources;
 using com.ibm.team.filesystem.rest.client.sync;
-using com.ibm.team.filesystem.client.operations.events;
 
 namespace com.ibm.team.filesystem.client.operations
 {

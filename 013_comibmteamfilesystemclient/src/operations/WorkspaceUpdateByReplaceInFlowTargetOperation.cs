@@ -1,33 +1,18 @@
 using System;
 using System.Collections.Generic;
 
-using com.ibm.team.filesystem.rest.client.@base;
 using com.ibm.team.foundation.common.util;
-using com.ibm.team.foundation.common.text;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.util;
-using com.ibm.team.repository.common.query.ast;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.server;
-using com.ibm.team.server.common;
-using com.ibm.team.server.common.@internal;
 
 using com.ibm.team.filesystem.client.resources;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.foundation.client;
 using rest = com.ibm.team.filesystem.rest.client;
-using com.ibm.team.scm.client.@internal;
-using com.ibm.team.repository.client.service;
-using com.ibm.team.repository.transport.client;
 using com.ibm.team.repository.common.transport;
-using com.ibm.team.repository.common.model;
-using com.ibm.team.derived.client.util;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.@internal;
 using com.ibm.team.filesystem.rest.client.core;
 
 
