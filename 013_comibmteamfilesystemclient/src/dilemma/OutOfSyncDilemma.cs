@@ -6,7 +6,6 @@ using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.ui;
 using System.Collections.Generic;
 using System.Windows;
-using UI = com.ibm.team.filesystem.client.ui;
 
 namespace com.ibm.team.filesystem.client.dilemma
 {

@@ -33,6 +33,12 @@ namespace com.ibm.team.filesystem.client.resources {
             }
         }
         
+        internal static string ACCEPT_WARNING_CONFLICT {
+            get {
+                return ResourceManager.GetString("ACCEPT_WARNING_CONFLICT", resourceCulture);
+            }
+        }
+        
         internal static string AccessPermission_SetAccess {
             get {
                 return ResourceManager.GetString("AccessPermission_SetAccess", resourceCulture);
@@ -102,6 +108,36 @@ namespace com.ibm.team.filesystem.client.resources {
         internal static string CONFLICTS {
             get {
                 return ResourceManager.GetString("CONFLICTS", resourceCulture);
+            }
+        }
+        
+        internal static string CONFLICT_STATE_USE_PC_VIEW {
+            get {
+                return ResourceManager.GetString("CONFLICT_STATE_USE_PC_VIEW", resourceCulture);
+            }
+        }
+        
+        internal static string CONFLICT_STATE_USE_PC_VIEW_MessageId {
+            get {
+                return ResourceManager.GetString("CONFLICT_STATE_USE_PC_VIEW_MessageId", resourceCulture);
+            }
+        }
+        
+        internal static string CONFLICT_STATE_USE_PC_VIEW_UserAction {
+            get {
+                return ResourceManager.GetString("CONFLICT_STATE_USE_PC_VIEW_UserAction", resourceCulture);
+            }
+        }
+        
+        internal static string CONFLICT_STATE_USE_PC_VIEW_UserExplanation {
+            get {
+                return ResourceManager.GetString("CONFLICT_STATE_USE_PC_VIEW_UserExplanation", resourceCulture);
+            }
+        }
+        
+        internal static string CONFLICT_STATE_USE_Resolve_Menu_UserAction {
+            get {
+                return ResourceManager.GetString("CONFLICT_STATE_USE_Resolve_Menu_UserAction", resourceCulture);
             }
         }
         
@@ -1293,6 +1329,48 @@ namespace com.ibm.team.filesystem.client.resources {
             }
         }
         
+        internal static string OUT_OF_SYNC_WORKSPACE {
+            get {
+                return ResourceManager.GetString("OUT_OF_SYNC_WORKSPACE", resourceCulture);
+            }
+        }
+        
+        internal static string OUT_OF_SYNC_WORKSPACE_MessageId {
+            get {
+                return ResourceManager.GetString("OUT_OF_SYNC_WORKSPACE_MessageId", resourceCulture);
+            }
+        }
+        
+        internal static string OUT_OF_SYNC_WORKSPACE_RELOAD_COMPONENT_INSTRUCTION {
+            get {
+                return ResourceManager.GetString("OUT_OF_SYNC_WORKSPACE_RELOAD_COMPONENT_INSTRUCTION", resourceCulture);
+            }
+        }
+        
+        internal static string OUT_OF_SYNC_WORKSPACE_TITLE {
+            get {
+                return ResourceManager.GetString("OUT_OF_SYNC_WORKSPACE_TITLE", resourceCulture);
+            }
+        }
+        
+        internal static string OUT_OF_SYNC_WORKSPACE_USETAN {
+            get {
+                return ResourceManager.GetString("OUT_OF_SYNC_WORKSPACE_USETAN", resourceCulture);
+            }
+        }
+        
+        internal static string OUT_OF_SYNC_WORKSPACE_UserAction {
+            get {
+                return ResourceManager.GetString("OUT_OF_SYNC_WORKSPACE_UserAction", resourceCulture);
+            }
+        }
+        
+        internal static string OUT_OF_SYNC_WORKSPACE_UserExplanation {
+            get {
+                return ResourceManager.GetString("OUT_OF_SYNC_WORKSPACE_UserExplanation", resourceCulture);
+            }
+        }
+        
         internal static string OpenCompareEditor_progress {
             get {
                 return ResourceManager.GetString("OpenCompareEditor_progress", resourceCulture);
@@ -1530,6 +1608,18 @@ namespace com.ibm.team.filesystem.client.resources {
         internal static string TwoWayIncompleteArguments_Summary {
             get {
                 return ResourceManager.GetString("TwoWayIncompleteArguments_Summary", resourceCulture);
+            }
+        }
+        
+        internal static string USE_PC_VIEW_INSTRUCTIONS {
+            get {
+                return ResourceManager.GetString("USE_PC_VIEW_INSTRUCTIONS", resourceCulture);
+            }
+        }
+        
+        internal static string USE_TAN_Instructions {
+            get {
+                return ResourceManager.GetString("USE_TAN_Instructions", resourceCulture);
             }
         }
         
