@@ -194,6 +194,22 @@ public class FilesystemTests : IClassFixture<FilesystemTests.Daemons>
     }
 
     [Fact]
+    public void TheSyncViewRefreshIsSignalledOnTheChannelAfterACheckIn()
+    {
+        string sandbox = NewSandbox("refresh");
+        var connection = Connect(sandbox);
+        var client = Client(connection);
+        Load(client, sandbox, "_wsRefresh", "_stRefresh", "_cRefresh");
+        var refreshed = new System.Threading.ManualResetEvent(false);
+        connection.NotificationChannel.AddListener("SyncViewDTORefreshNotification", (sender, e) => refreshed.Set());
+        File.WriteAllText(Path.Combine(sandbox, "comp", "a.txt"), "one");
+
+        CheckIn(client, sandbox, Path.Combine(sandbox, "comp", "a.txt"), "first");
+
+        Assert.True(refreshed.WaitOne(10000));
+    }
+
+    [Fact]
     public void DeliverIsStoppedByPendingChangesWhenTheHandlerCancels()
     {
         string sandbox = NewSandbox("deliver");

@@ -138,8 +138,8 @@ namespace com.ibm.team.filesystem.client
         #endregion
         public static void LOG(String msg, TRACING level)
         {
-            // Only levels at or above TRACING.trace are written.
-            if (level >= TRACING.trace)
+            // Only levels at or above TRACE are written.
+            if (level >= TRACE)
             {
                 RTCTrace.Msg(TraceLevel.Info, msg);
             }

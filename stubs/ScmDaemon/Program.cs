@@ -1095,6 +1095,8 @@ namespace ScmDaemon
                     {
                         { "repositoryUrl", w.RepositoryUrl }, { "workspaceItemId", w.ItemId }, { "workspaceName", w.Name },
                         { "repositoryLoggedIn", logins.ContainsKey(w.RepositoryUrl ?? "") }, { "components", comps },
+                        { "targetIncomingWorkspaceItemId", w.FlowTargetId }, { "targetIncomingWorkspaceName", target?.Name }, { "targetIncomingRepositoryUrl", w.RepositoryUrl },
+                        { "targetOutgoingWorkspaceItemId", w.FlowTargetId }, { "targetOutgoingWorkspaceName", target?.Name }, { "targetOutgoingRepositoryUrl", w.RepositoryUrl },
                     });
                 }
             }

@@ -7,5 +7,7 @@ namespace com.ibm.team.filesystem.rest.client.changeset
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.changeset")]
     public class AddChangeRequestDTO : Value
     {
+        [DataMember(Name = "backLinkAdded", Order = 1)]
+        public bool BackLinkAdded { get; set; }
     }
 }

@@ -12,5 +12,11 @@ namespace com.ibm.team.filesystem.rest.client.core
 
         [DataMember(Name = "stateLoggedIn", Order = 2)]
         public bool StateLoggedIn { get; set; }
+
+        [DataMember(Name = "repositoryId", Order = 3)]
+        public string RepositoryId { get; set; }
+
+        [DataMember(Name = "contributorItemIdLoggedInContributor", Order = 4)]
+        public string ContributorItemIdLoggedInContributor { get; set; }
     }
 }

@@ -1,5 +1,6 @@
 using System.Runtime.Serialization;
 using com.ibm.team.repository.dtos;
+using com.ibm.team.filesystem.rest.client.core;
 
 namespace com.ibm.team.filesystem.rest.client.ignores
 {
@@ -7,5 +8,10 @@ namespace com.ibm.team.filesystem.rest.client.ignores
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.ignores")]
     public class IgnoredResourcesDTO : Value
     {
+        [DataMember(Name = "ignoredFiles", Order = 1)]
+        public PathDTO[] IgnoredFiles { get; set; }
+
+        [DataMember(Name = "ignoredFolders", Order = 2)]
+        public PathDTO[] IgnoredFolders { get; set; }
     }
 }

@@ -12,5 +12,11 @@ namespace com.ibm.team.filesystem.rest.client.locks
 
         [DataMember(Name = "teamLocks", Order = 2)]
         public StreamLockReportDTO[] TeamLocks { get; set; }
+
+        [DataMember(Name = "owners", Order = 3)]
+        public ContributorNameDTO[] Owners { get; set; }
+
+        [DataMember(Name = "lockedShareables", Order = 4)]
+        public LockedShareableDTO[] LockedShareables { get; set; }
     }
 }

@@ -9,5 +9,8 @@ namespace com.ibm.team.filesystem.rest.client.sync
     {
         [DataMember(Name = "workspaces", Order = 1)]
         public WorkspaceSyncDTO[] Workspaces { get; set; }
+
+        [DataMember(Name = "id", Order = 2)]
+        public int Id { get; set; }
     }
 }

@@ -7,5 +7,13 @@ namespace com.ibm.team.filesystem.rest.client.sync
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.sync")]
     public class SyncViewFiltersDTO : Value
     {
+        [DataMember(Name = "showAllBaselines", Order = 1)]
+        public bool ShowAllBaselines { get; set; }
+
+        [DataMember(Name = "maxNumberChangesShownInChangeSet", Order = 2)]
+        public int MaxNumberChangesShownInChangeSet { get; set; }
+
+        [DataMember(Name = "allFlowTargets", Order = 3)]
+        public bool AllFlowTargets { get; set; }
     }
 }

@@ -1,5 +1,6 @@
 using System.Runtime.Serialization;
 using com.ibm.team.repository.dtos;
+using com.ibm.team.filesystem.rest.client.core;
 
 namespace com.ibm.team.filesystem.rest.client.sync
 {
@@ -7,5 +8,7 @@ namespace com.ibm.team.filesystem.rest.client.sync
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.sync")]
     public class VerifyInSyncResultDTO : Value
     {
+        [DataMember(Name = "outOfSyncShares", Order = 1)]
+        public ShareDTO[] OutOfSyncShares { get; set; }
     }
 }

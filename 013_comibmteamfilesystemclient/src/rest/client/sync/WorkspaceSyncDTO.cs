@@ -18,5 +18,26 @@ namespace com.ibm.team.filesystem.rest.client.sync
 
         [DataMember(Name = "components", Order = 4)]
         public ComponentSyncDTO[] Components { get; set; }
+
+        [DataMember(Name = "repositoryId", Order = 5)]
+        public string RepositoryId { get; set; }
+
+        [DataMember(Name = "targetIncomingWorkspaceItemId", Order = 6)]
+        public string TargetIncomingWorkspaceItemId { get; set; }
+
+        [DataMember(Name = "targetIncomingWorkspaceName", Order = 7)]
+        public string TargetIncomingWorkspaceName { get; set; }
+
+        [DataMember(Name = "targetIncomingRepositoryUrl", Order = 8)]
+        public string TargetIncomingRepositoryUrl { get; set; }
+
+        [DataMember(Name = "targetOutgoingWorkspaceItemId", Order = 9)]
+        public string TargetOutgoingWorkspaceItemId { get; set; }
+
+        [DataMember(Name = "targetOutgoingWorkspaceName", Order = 10)]
+        public string TargetOutgoingWorkspaceName { get; set; }
+
+        [DataMember(Name = "targetOutgoingRepositoryUrl", Order = 11)]
+        public string TargetOutgoingRepositoryUrl { get; set; }
     }
 }
