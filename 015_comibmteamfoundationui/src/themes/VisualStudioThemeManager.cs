@@ -47,9 +47,9 @@ namespace com.ibm.team.foundation.ui.themes
 
         public Uri GetResourceDictionaryUri()
         {
-            // The pack URI names the UiUtils_VS assembly and the XAML path inside it. Renaming
-            // either breaks loading.
-            return new Uri("pack://application:,,,/Client;component/themes/ThemesResourceDictionary.xaml", UriKind.Absolute);
+            // The pack URI names the assembly and the XAML path inside it. Renaming either breaks
+            // loading.
+            return new Uri("pack://application:,,,/Client;component/015_comibmteamfoundationui/src/themes/ThemesResourceDictionary.xaml", UriKind.Absolute);
         }
 
         private ResourceDictionary resourceDictionary;
