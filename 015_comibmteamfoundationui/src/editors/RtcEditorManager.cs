@@ -111,7 +111,8 @@ namespace com.ibm.team.foundation.ui.editors
 
         private uint NextDocumentId()
         {
-            // Item ids of the hierarchy: kept clear of the reserved values at the top of the range.
+            // Item ids in the hierarchy the editors open in: counted up from 1, far below the ids
+            // the shell reserves at the top of the range (root, selection, nil).
             return (uint)Interlocked.Increment(ref lastDocumentId);
         }
     }
