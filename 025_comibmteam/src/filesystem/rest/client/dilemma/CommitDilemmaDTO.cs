@@ -4,10 +4,12 @@ using com.ibm.team.repository.dtos;
 namespace com.ibm.team.filesystem.rest.client.dilemma
 {
     /// <summary>
-    /// Problems met while checking in before an operation.
+    /// Problems met while checking in before an operation (e.g. files whose predecessor was deleted).
     /// </summary>
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.dilemma")]
     public class CommitDilemmaDTO : Value
     {
+        [DataMember(Name = "predecessorDeletedShareables", Order = 1)]
+        public com.ibm.team.filesystem.rest.client.core.ShareableDTO[] PredecessorDeletedShareables { get; set; }
     }
 }

@@ -1,0 +1,15 @@
+using System.Runtime.Serialization;
+using com.ibm.team.repository.dtos;
+
+namespace com.ibm.team.filesystem.rest.client.changeset
+{
+    /// <summary>
+    /// Result of creating a change set.
+    /// </summary>
+    [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.changeset")]
+    public class CreateResultDTO : Value
+    {
+        [DataMember(Name = "changeSetItemId", Order = 1)]
+        public string ChangeSetItemId { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+using System.Runtime.Serialization;
+using com.ibm.team.repository.dtos;
+
+namespace com.ibm.team.filesystem.rest.client.changeset
+{
+    /// <summary>
+    /// Result of undoing local changes, with the locks that could now be released.
+    /// </summary>
+    [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.changeset")]
+    public class UndoLocalChangesResultDTO : Value
+    {
+        [DataMember(Name = "cancelled", Order = 1)]
+        public bool Cancelled { get; set; }
+
+        [DataMember(Name = "outOfSyncShares", Order = 2)]
+        public com.ibm.team.filesystem.rest.client.core.ShareDTO[] OutOfSyncShares { get; set; }
+
+        [DataMember(Name = "locksToRelease", Order = 3)]
+        public com.ibm.team.filesystem.rest.client.locks.StreamLockReportDTO[] LocksToRelease { get; set; }
+    }
+}

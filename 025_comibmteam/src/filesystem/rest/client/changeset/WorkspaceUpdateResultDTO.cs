@@ -1,0 +1,36 @@
+using System.Runtime.Serialization;
+using com.ibm.team.repository.dtos;
+
+namespace com.ibm.team.filesystem.rest.client.changeset
+{
+    /// <summary>
+    /// Result of updating a workspace (accept, replace…), with the problems met.
+    /// </summary>
+    [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.changeset")]
+    public class WorkspaceUpdateResultDTO : Value
+    {
+        [DataMember(Name = "cancelled", Order = 1)]
+        public bool Cancelled { get; set; }
+
+        [DataMember(Name = "commitDilemma", Order = 2)]
+        public com.ibm.team.filesystem.rest.client.dilemma.CommitDilemmaDTO CommitDilemma { get; set; }
+
+        [DataMember(Name = "updateDilemma", Order = 3)]
+        public com.ibm.team.filesystem.rest.client.dilemma.UpdateDilemmaDTO UpdateDilemma { get; set; }
+
+        [DataMember(Name = "sandboxUpdateDilemma", Order = 4)]
+        public com.ibm.team.filesystem.rest.client.dilemma.SandboxUpdateDilemmaDTO SandboxUpdateDilemma { get; set; }
+
+        [DataMember(Name = "outOfSyncShares", Order = 5)]
+        public com.ibm.team.filesystem.rest.client.core.ShareDTO[] OutOfSyncShares { get; set; }
+
+        [DataMember(Name = "configurationsWithUncheckedInChanges", Order = 6)]
+        public com.ibm.team.filesystem.rest.client.core.ConfigurationWithUncheckedInChangesDTO[] ConfigurationsWithUncheckedInChanges { get; set; }
+
+        [DataMember(Name = "componentFlowAdditions", Order = 7)]
+        public com.ibm.team.filesystem.rest.client.core.ConfigurationDescriptorDTO[] ComponentFlowAdditions { get; set; }
+
+        [DataMember(Name = "componentFlowDeletions", Order = 8)]
+        public com.ibm.team.filesystem.rest.client.core.ConfigurationDescriptorDTO[] ComponentFlowDeletions { get; set; }
+    }
+}

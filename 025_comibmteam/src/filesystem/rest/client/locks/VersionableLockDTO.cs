@@ -1,0 +1,18 @@
+using System.Runtime.Serialization;
+using com.ibm.team.repository.dtos;
+
+namespace com.ibm.team.filesystem.rest.client.locks
+{
+    /// <summary>
+    /// A lock on one file or folder: the item and the contributor holding it.
+    /// </summary>
+    [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.locks")]
+    public class VersionableLockDTO : Value
+    {
+        [DataMember(Name = "versionableItemId", Order = 1)]
+        public string VersionableItemId { get; set; }
+
+        [DataMember(Name = "contributorItemId", Order = 2)]
+        public string ContributorItemId { get; set; }
+    }
+}
