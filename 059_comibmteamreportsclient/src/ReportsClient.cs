@@ -2,7 +2,6 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.service;
 using com.ibm.team.repository.service.rest;
-using com.ibm.team.repository.service.rest.client;
 using com.ibm.team.repository.service.rest.internalimpl;
 using com.ibm.team.reports.dto;
 using com.ibm.team.reports.rest;

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.repository.common.service;
 using com.ibm.team.repository.common;
 using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.common.provider;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.process.common;
 using com.ibm.team.process.common.wrapper;

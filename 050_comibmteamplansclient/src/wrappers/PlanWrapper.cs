@@ -36,8 +36,8 @@ namespace com.ibm.team.plans.client.wrappers
         /// </summary>
         public PlanWrapper(string repositoryURL, string label, string itemID, PlanType type, string owningPaId)
         {
-            Wrapper.AssertNotNullOrEmpty(repositoryURL, "Repository should not be null");
-            Wrapper.AssertNotNullOrEmpty(itemID, "ItemID should not be null");
+            Wrapper.AssertNotNullOrEmpty("Repository should not be null", repositoryURL);
+            Wrapper.AssertNotNullOrEmpty("ItemID should not be null", itemID);
             this.repositoryURL = repositoryURL;
             Label = label;
             ItemID = itemID;

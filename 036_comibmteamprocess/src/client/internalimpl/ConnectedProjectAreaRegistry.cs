@@ -128,7 +128,7 @@ namespace com.ibm.team.process.client.internalimpl {
                 if( new RepositoryComparer().Equals( projectArea.Parent, repository  ) ) {
                     // Logging out leaves the area connected rather than removed, and drops its
                     // cached team areas.
-                    projectArea.State = ProjectAreaState.CONNECTED;
+                    projectArea.State = ProjectAreaState.STATE_LOGGED_OUT;
                     projectArea.teamAreas.Clear();
                     updatedProjectAreas.Add( projectArea );
                 }
@@ -152,9 +152,9 @@ namespace com.ibm.team.process.client.internalimpl {
                     }
 
                     if( wCopy != null ) {
-                        // The fetched copy is marked ACTIVE before its state is copied onto the
+                        // The fetched copy is marked logged in before its state is copied onto the
                         // registered instance.
-                        wCopy.State = ProjectAreaState.ACTIVE;
+                        wCopy.State = ProjectAreaState.STATE_LOGGED_IN;
                         this.RefreshProjectAreaFromJazzRepository( wCopy, projectArea );
                         updatedProjectAreas.Add( projectArea );
                     }
@@ -166,8 +166,8 @@ namespace com.ibm.team.process.client.internalimpl {
         private void InitializeProjectArea( ProjectAreaWorkingCopy projArea ){
             ITeamRepository repo = projArea.Parent;
             // The server is queried only when logged in with valid authentication; otherwise the
-            // stored data is kept, marked CONNECTED.
-            if( repo.State == TeamRepositoryState.LOGGED_IN && repo.ErrorState == TeamRepositoryErrorState.AUTHENTICATION_VALID) {
+            // stored data is kept, marked logged out.
+            if( repo.State == TeamRepositoryState.LOGGED_IN && repo.ErrorState == TeamRepositoryErrorState.ERROR_STATE_NONE) {
                 try {
                     // projArea is replaced by the server copy, so the trace in the catch block
                     // still refers to the stored one.
@@ -179,10 +179,10 @@ namespace com.ibm.team.process.client.internalimpl {
                     // events.
                     return;
                 }
-                projArea.State = ProjectAreaState.ACTIVE;
+                projArea.State = ProjectAreaState.STATE_LOGGED_IN;
             }
             else {
-                projArea.State = ProjectAreaState.CONNECTED;
+                projArea.State = ProjectAreaState.STATE_LOGGED_OUT;
             }
             // AddProjectArea saves preferences again, so every loaded area is written back at
             // startup.
@@ -195,7 +195,7 @@ namespace com.ibm.team.process.client.internalimpl {
             
             // Only areas fetched from a logged-in repository also raise the logged-in event, after
             // the connected event.
-            if (projArea.State == ProjectAreaState.ACTIVE) {
+            if (projArea.State == ProjectAreaState.STATE_LOGGED_IN) {
                 process.common.events.ProcessEventMediator.DefaultInstance.RaiseProjectAreasLoggedIn(
                     new process.common.events.ProjectAreaOperationEventArgs(changedProjectAreaList));
             }

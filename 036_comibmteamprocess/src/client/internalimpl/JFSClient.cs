@@ -48,15 +48,15 @@ namespace com.ibm.team.process.client.internalimpl {
         }
 
         public String GetSecurityRootServiceURL(IProgressMonitor monitor) {
-            return GetServiceURI(JFSXMLParserUtil.JFSServiceNames.SECURITY_ROOT_SERVICE);
+            return GetServiceURI(JFSXMLParserUtil.JFSServiceNames.PROCESS_SECURITY);
         }
 
         public String GetProjectAreaServiceURL(IProgressMonitor monitor) {
-            return GetServiceURI(JFSXMLParserUtil.JFSServiceNames.PROJECT_AREA_ROOT_SERVICE);
+            return GetServiceURI(JFSXMLParserUtil.JFSServiceNames.PROJECT_AREA);
         }
 
         public String GetOperationServiceURL(IProgressMonitor monitor) {
-            JFSXMLParserUtil.JFSServiceNames serviceName = JFSXMLParserUtil.JFSServiceNames.OPERATION_ROOT_SERVICE;
+            JFSXMLParserUtil.JFSServiceNames serviceName = JFSXMLParserUtil.JFSServiceNames.OPERATION_SERVICE;
             string url = GetCachedData(serviceName);
             // A null or empty value means not cached, so a lookup that finds nothing is repeated
             // on every call.
@@ -73,7 +73,7 @@ namespace com.ibm.team.process.client.internalimpl {
         }
 
         public String GetOperationReportServiceURL(IProgressMonitor monitor) {
-            JFSXMLParserUtil.JFSServiceNames serviceName = JFSXMLParserUtil.JFSServiceNames.OPERATION_REPORTS_ROOT_SERVICE;
+            JFSXMLParserUtil.JFSServiceNames serviceName = JFSXMLParserUtil.JFSServiceNames.OPERATION_REPORT_SERVICE;
             string url = GetCachedData(serviceName);
             if (string.IsNullOrEmpty(url)) {
                 string uri = GetSecurityRootServiceURL(monitor);

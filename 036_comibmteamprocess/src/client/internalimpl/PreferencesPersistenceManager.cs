@@ -8,7 +8,6 @@ using com.ibm.team.foundation.core.preferences;
 using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.client.@internal;
 using com.ibm.team.foundation.core.tracing;
 
 using com.ibm.team.process.common;
@@ -312,9 +311,8 @@ namespace com.ibm.team.process.client.internalimpl
 
         private void RemoveTANFilterPreference(ProjectAreaWorkingCopy projectArea)
         {
-            // The lookup here uses the repository's id, while StoreTAFilter keys repository
-            // entries by URI.
-            String repositoryURI = projectArea.Parent.RepositoryId;
+            // StoreTAFilter keys repository entries by URI.
+            String repositoryURI = projectArea.Parent.ConnectionInfo.RepositoryURI;
             UserPreference repoPref = processPreferences.GetPreferences(REPOSITORY, repositoryURI);
             if (repoPref == null)
             {

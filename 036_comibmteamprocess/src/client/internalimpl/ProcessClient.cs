@@ -6,8 +6,6 @@ using com.ibm.team.process.client.resources;
 using com.ibm.team.process.common.wrapper;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.@internal.model;
-using Process.client;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -16,7 +14,6 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.repository;
 using com.ibm.team.vs.@internal.service.dto;
-using com.ibm.team.process.common.filter;
 
 
 namespace com.ibm.team.process.client.internalimpl
@@ -157,7 +154,7 @@ namespace com.ibm.team.process.client.internalimpl
             List<ProjectAreaWorkingCopy> loggedInProjectAreas = new List<ProjectAreaWorkingCopy>();
             foreach (ProjectAreaWorkingCopy projectArea in projectAreas)
             {
-                if (projectArea.State == ProjectAreaState.LOGGED_IN)
+                if (projectArea.State == ProjectAreaState.STATE_LOGGED_IN)
                 {
                     loggedInProjectAreas.Add(projectArea);
                 }
@@ -171,7 +168,7 @@ namespace com.ibm.team.process.client.internalimpl
             List<ProjectAreaWorkingCopy> loggedInProjectAreas = new List<ProjectAreaWorkingCopy>();
             foreach (ProjectAreaWorkingCopy projectArea in projectAreas)
             {
-                if (projectArea.State == ProjectAreaState.LOGGED_IN)
+                if (projectArea.State == ProjectAreaState.STATE_LOGGED_IN)
                 {
 
                     if (!hideArchived)
@@ -200,7 +197,7 @@ namespace com.ibm.team.process.client.internalimpl
         {
             foreach (ProjectAreaWorkingCopy projectArea in projectAreas)
             {
-                projectArea.State = ProjectAreaState.LOGGED_IN;
+                projectArea.State = ProjectAreaState.STATE_LOGGED_IN;
                 registry.AddProjectArea(projectArea);
             }
             ProcessEventMediator.DefaultInstance.RaiseProjectAreasConnected(new ProjectAreaOperationEventArgs(projectAreas));
@@ -292,7 +289,7 @@ namespace com.ibm.team.process.client.internalimpl
 
                 for (int index = 0; index < projectAreaDtos.Length; index++)
                 {
-                    ProjectAreaWorkingCopy processArea = new ProjectAreaWorkingCopy(repository, projectAreaDtos[index], ProjectAreaState.LOGGED_IN);
+                    ProjectAreaWorkingCopy processArea = new ProjectAreaWorkingCopy(repository, projectAreaDtos[index], ProjectAreaState.STATE_LOGGED_IN);
                     projectAreas.Add((ProjectAreaWorkingCopy)processArea);
                 }
 
@@ -355,7 +352,7 @@ namespace com.ibm.team.process.client.internalimpl
 
                 if (projectAreaDto != null)
                 {
-                    return new ProjectAreaWorkingCopy(repository, projectAreaDto, ProjectAreaState.LOGGED_IN);
+                    return new ProjectAreaWorkingCopy(repository, projectAreaDto, ProjectAreaState.STATE_LOGGED_IN);
                 }
 
                 // A null answer from the server is reported as an invalid-repository error rather
@@ -678,6 +675,35 @@ namespace com.ibm.team.process.client.internalimpl
             }
         }
 
+        public List<ContributorWorkingCopy> GetContributorsForTeamArea(ITeamRepository repository, String strUUID, IProgressMonitor monitor)
+        {
+            return GetMembers(GetTeamAreaByUUID(repository, strUUID, monitor), repository);
+        }
+
+        public List<ContributorWorkingCopy> GetContributorsForProjectAea(ITeamRepository repository, String strUUID, IProgressMonitor monitor)
+        {
+            return GetMembers(GetProjectAreaByUUID(repository, strUUID, monitor).DTO, repository);
+        }
+
+        /// <summary>
+        /// The members the server lists on a process area, as working copies of that repository.
+        /// </summary>
+        private static List<ContributorWorkingCopy> GetMembers(ProcessAreaDTO processArea, ITeamRepository repository)
+        {
+            List<ContributorWorkingCopy> members = new List<ContributorWorkingCopy>();
+            if (processArea != null && processArea.Members != null)
+            {
+                foreach (ContributorDTO dto in processArea.Members)
+                {
+                    members.Add(new ContributorWorkingCopy(dto.ItemId, repository)
+                    {
+                        UserId = dto.UserId, Name = dto.Name, EmailAddress = dto.EmailAddress, Archived = dto.Archived
+                    });
+                }
+            }
+            return members;
+        }
+
         public com.ibm.team.vs.@internal.service.dto.ProcessAreaDTO[] GetProcessAreasByUUID(
             ITeamRepository repository, List<string> projectAreaItemIds, List<string> teamAreaItemsIds,
             IProgressMonitor monitor)
@@ -797,9 +823,9 @@ namespace com.ibm.team.process.client.internalimpl
                 switch (searchField)
                 {
                     case ContributorSearchField.NAME: searchField2 = "name"; break;
-                    case ContributorSearchField.USERID: searchField2 = "userId"; break;
-                    case ContributorSearchField.EMAIL: searchField2 = "emailaddress"; break;
-                    case ContributorSearchField.DEFAULT: searchField2 = null; break;
+                    case ContributorSearchField.USER_ID: searchField2 = "userId"; break;
+                    case ContributorSearchField.EMAIL_ID: searchField2 = "emailaddress"; break;
+                    case ContributorSearchField.ALL_FIELDS: searchField2 = null; break;
                 }
 
                 // The user's wildcards * and ? are mapped to % and _, and the term is wrapped in %

@@ -6,7 +6,6 @@ using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.service.rest.@internal;
 using com.ibm.team.repository.service.rest.internalimpl;
-using com.ibm.team.repository.common.service;
 using com.ibm.team.repository.client;
 
 namespace com.ibm.team.process.client.internalimpl
