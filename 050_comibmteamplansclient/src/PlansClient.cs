@@ -421,9 +421,7 @@ namespace com.ibm.team.plans.client
                 "relatedToDevLine", devLineItemId, iterName, false, true, monitor);
 
             string rURL = repository.ConnectionInfo.RepositoryURI;
-            // The iteration ID is used as both the label and the item ID, because the iteration's
-            // real name is not used for the label here.
-            PlanWrapper iter = new PlanWrapper(rURL, iterItemId, iterItemId, PlanType.ITERATION, projectAreaId);
+            PlanWrapper iter = new PlanWrapper(rURL, iterName, iterItemId, PlanType.ITERATION, projectAreaId);
 
             if (null != results && null != results.Results)
             {
@@ -607,7 +605,7 @@ namespace com.ibm.team.plans.client
                     {
                         PlanWrapper plan = new PlanWrapper(repository.ConnectionInfo.RepositoryURI, planDto.Label,
                           planDto.ItemId, PlanWrapper.GetPlanType(planDto.PlanType), projectAreaItemId, 
-                          planDto.Owner, planDto.WebURL);
+                          planDto.IterationItemId, planDto.WebURL);
                         return plan;
                     }
                 }
