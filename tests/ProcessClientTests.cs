@@ -101,6 +101,7 @@ namespace Client.Tests
             Assert.Equal("Alice Example", Assert.Single(client.GetContributorsForTeamArea(repository, sub, null)).Name);
             ContributorWorkingCopy found2 = Assert.Single(client.GetContributors("ali*", ContributorSearchField.USER_ID, false, false, false, null, repository, null));
             Assert.Equal("Sub-team", Assert.Single(found2.ProcessAreas).Name);
+            Assert.Equal("alice@example.org", AdminClient.DefaultInstance.GetContributorByUUID(repository, alice, null).EmailAddress);
             Assert.Equal(new[] { "Team", "Sub-team" }, client.GetTeamAreasForUser(repository, "alice").Select(t => t.Name));
 
             ProjectAreaWorkingCopy saved = SavedProcessPrefs().LoadProjectAreasFromPreferences().Single(p => p.DTO.ItemId == alpha);
