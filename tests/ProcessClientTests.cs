@@ -99,8 +99,8 @@ namespace Client.Tests
             Assert.Equal("Team", root.Name);
             Assert.Equal("Sub-team", Assert.Single(client.GetTeamAreaHierarchyForTeamArea(root, null)).Name);
             Assert.Equal("Alice Example", Assert.Single(client.GetContributorsForTeamArea(repository, sub, null)).Name);
-            ContributorWorkingCopy found2 = Assert.Single(client.GetContributors("ali*", ContributorSearchField.USER_ID, false, false, false, null, repository, null));
-            Assert.Equal("Sub-team", Assert.Single(found2.ProcessAreas).Name);
+            ContributorWorkingCopy contributor = Assert.Single(client.GetContributors("ali*", ContributorSearchField.USER_ID, false, false, false, null, repository, null));
+            Assert.Equal("Sub-team", Assert.Single(contributor.ProcessAreas).Name);
             Assert.Equal("alice@example.org", AdminClient.DefaultInstance.GetContributorByUUID(repository, alice, null).EmailAddress);
             Assert.Equal(new[] { "Team", "Sub-team" }, client.GetTeamAreasForUser(repository, "alice").Select(t => t.Name));
 
@@ -232,41 +232,41 @@ namespace Client.Tests
             string old = reports.AddFolder(folder, "Old", "_pa");
             string burndown = reports.AddQuery(folder, "Burndown", "_report");
             reports.AddQuery(old, "Aged", "_report2");
-            ReportsClient client = ReportsClient.DefaultInstance;
+            ReportsClient reportsClient = ReportsClient.DefaultInstance;
 
-            Assert.True(client.CanSeeReports(repository, null));
-            Assert.Equal(new[] { "Shared Reports" }, client.GetRootFolders(repository, null).Select(f => f.Name));
-            var teamReports = Assert.Single(client.GetFolders(repository, root, "_pa", null));
+            Assert.True(reportsClient.CanSeeReports(repository, null));
+            Assert.Equal(new[] { "Shared Reports" }, reportsClient.GetRootFolders(repository, null).Select(f => f.Name));
+            var teamReports = Assert.Single(reportsClient.GetFolders(repository, root, "_pa", null));
             Assert.Equal("Team Reports", teamReports.Name);
-            var report = Assert.Single(client.GetReports(repository, teamReports.FolderUUID, "_pa", null));
+            var report = Assert.Single(reportsClient.GetReports(repository, teamReports.FolderUUID, "_pa", null));
             Assert.Equal(burndown, report.QueryUUID);
             Assert.Equal("_report", report.ReportUUID);
 
-            client.RenameFolder(repository, "Sprint Reports", folder, null);
-            client.RenameReport(repository, "Burndown 2", burndown, null);
-            client.SetReportAsDefault(repository, burndown, null);
-            client.DeleteFolder(repository, old, null);
-            Assert.Equal("Sprint Reports", Assert.Single(client.GetFolders(repository, root, "_pa", null)).Name);
-            Assert.Equal("Burndown 2", Assert.Single(client.GetReports(repository, folder, "_pa", null)).Name);
+            reportsClient.RenameFolder(repository, "Sprint Reports", folder, null);
+            reportsClient.RenameReport(repository, "Burndown 2", burndown, null);
+            reportsClient.SetReportAsDefault(repository, burndown, null);
+            reportsClient.DeleteFolder(repository, old, null);
+            Assert.Equal("Sprint Reports", Assert.Single(reportsClient.GetFolders(repository, root, "_pa", null)).Name);
+            Assert.Equal("Burndown 2", Assert.Single(reportsClient.GetReports(repository, folder, "_pa", null)).Name);
             Assert.Equal(burndown, reports.DefaultQuery("_report"));
             Assert.DoesNotContain("Aged", reports.QueryNames);
 
-            client.DeleteReport(repository, burndown, null);
-            Assert.Empty(client.GetReports(repository, folder, "_pa", null));
+            reportsClient.DeleteReport(repository, burndown, null);
+            Assert.Empty(reportsClient.GetReports(repository, folder, "_pa", null));
         }
 
         [Fact]
         public void ReportCallsTheServerRefusesFailAndCanSeeReportsSaysNo()
         {
             string root = reports.AddFolder(null, "Shared Reports", null, system: true);
-            ReportsClient client = ReportsClient.DefaultInstance;
+            ReportsClient reportsClient = ReportsClient.DefaultInstance;
 
-            Assert.ThrowsAny<TeamRepositoryException>(() => client.RenameFolder(repository, "Mine", root, null));
-            Assert.ThrowsAny<TeamRepositoryException>(() => client.DeleteReport(repository, "_missing", null));
+            Assert.ThrowsAny<TeamRepositoryException>(() => reportsClient.RenameFolder(repository, "Mine", root, null));
+            Assert.ThrowsAny<TeamRepositoryException>(() => reportsClient.DeleteReport(repository, "_missing", null));
             Assert.Equal(new[] { "Shared Reports" }, reports.FolderNames);
 
             repository.Logout();
-            Assert.False(client.CanSeeReports(repository, null));
+            Assert.False(reportsClient.CanSeeReports(repository, null));
         }
     }
 }
