@@ -3,10 +3,8 @@ using System.Collections.Generic;
 
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.json;
-using com.ibm.team.process.client.internalimpl.util;
 using com.ibm.team.process.common;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.smarturi;
 using com.ibm.team.workitem.client.resources;
 using com.ibm.team.workitem.common.expression;
 using com.ibm.team.workitem.common.expression.variables;
