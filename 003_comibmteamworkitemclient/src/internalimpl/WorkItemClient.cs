@@ -617,10 +617,11 @@ public List<OperationReportDTO> ResolveWorkItems(List<WorkItemSyncDTO> workItemS
 
         try
         {
-            string completeValue = null;
-            string resolutionValue = null;
             foreach (WorkItemSyncDTO workItemSyncDTO in workItemSyncDTOs)
             {
+                // Each item starts without an action or resolution of its own.
+                string completeValue = null;
+                string resolutionValue = null;
                 ProgressMonitorUtil.CheckCancel(monitor);
                 // Only attributes are requested, because the loop reads just the state group,
                 // ItemId and StateId.
