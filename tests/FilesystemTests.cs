@@ -1,0 +1,290 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using com.ibm.team.filesystem.client.rest.parameters;
+using com.ibm.team.filesystem.common;
+using com.ibm.team.filesystem.common.preferences;
+using com.ibm.team.filesystem.rest.client.sync;
+using com.ibm.team.filesystem.service.fsdaemon;
+using com.ibm.team.filesystem.service.rest;
+using com.ibm.team.foundation.core.client;
+using Xunit;
+
+// The filesystem daemon stream (008, 034): the daemon that 008 starts for a sandbox (the stand-in
+// in stubs/ScmDaemon, copied to <test dir>/scmtools/eclipse/scm.exe) and the sandbox jobs called
+// on it through 008's proxies with 034's parameters, as 013 calls them.
+public class FilesystemTests : IClassFixture<FilesystemTests.Daemons>
+{
+    // Ends the daemons the tests started (each registers under <SCM_CONFIG_DIRECTORY>/daemon-<pid>).
+    public class Daemons : IDisposable
+    {
+        public void Dispose()
+        {
+            foreach (string dir in Directory.GetDirectories(Path.Combine(Root, "daemons"), "daemon-*"))
+            {
+                try { Process.GetProcessById(int.Parse(Path.GetFileName(dir).Substring("daemon-".Length))).Kill(); } catch (Exception) { }
+            }
+        }
+    }
+
+    const string Repo = "https://localhost:9443/ccm";
+
+    class TestInstall : IApplicationInstallRegistry
+    {
+        public string ThirdPartyFolderPath { get { return AppDomain.CurrentDomain.BaseDirectory; } }
+        public string InstallBinPath { get { return AppDomain.CurrentDomain.BaseDirectory; } }
+        public string InstallPath { get { return AppDomain.CurrentDomain.BaseDirectory; } }
+        public string JREBinPath { get { return null; } }
+        public string HelpPath { get { return null; } }
+    }
+
+    class NoLanguage : ILanguageProvider
+    {
+        public string GetLanguage() { return null; }
+    }
+
+    class TestStore : IApplicationPreferencesStore
+    {
+        public string ApplicationDataFolder { get; } = "fsd-tests-" + Guid.NewGuid().ToString("N") + Path.DirectorySeparatorChar;
+        public string PreferencesSubFolder { get { return "prefs"; } }
+    }
+
+    static readonly string Root = Path.Combine(Path.GetTempPath(), "fsd-tests-" + Guid.NewGuid().ToString("N"));
+
+    static FilesystemTests()
+    {
+        Directory.CreateDirectory(Path.Combine(Root, "daemons"));
+        Environment.SetEnvironmentVariable("SCM_CONFIG_DIRECTORY", Path.Combine(Root, "daemons"));
+        if (ClientEnvironment.CurrentApplicationInstallRegistry == null)
+        {
+            ClientEnvironment.CurrentApplicationInstallRegistry = new TestInstall();
+        }
+        if (ClientEnvironment.CurrentLanguageProvider == null)
+        {
+            ClientEnvironment.CurrentLanguageProvider = new NoLanguage();
+        }
+        if (ClientEnvironment.CurrentApplicationPreferencesStore == null)
+        {
+            ClientEnvironment.CurrentApplicationPreferencesStore = new TestStore();
+        }
+    }
+
+    static string NewSandbox(string name)
+    {
+        string dir = Path.Combine(Root, name);
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    static DaemonConnection Connect(string sandbox)
+    {
+        var connection = new DaemonConnection(sandbox);
+        connection.Start(null);
+        return connection;
+    }
+
+    static IFilesystemRestClient Client(DaemonConnection connection)
+    {
+        return FSDaemonRestInvocationProxy.CreateDaemonProxy<IFilesystemRestClient>(connection);
+    }
+
+    static ParmsWorkspace Ws(string id)
+    {
+        return new ParmsWorkspace { repositoryUrl = Repo, workspaceItemId = id };
+    }
+
+    // A workspace flowing to a stream, with one component loaded into the sandbox.
+    static void Load(IFilesystemRestClient client, string sandbox, string workspace, string stream, string component)
+    {
+        client.postLogin(new ParmsLogin { repositoryUrl = Repo, userId = "alice", password = "secret" }, null);
+        client.postSetWorkspaceTarget(new ParmsWorkspaceTarget { activeWorkspace = Ws(workspace), targetWorkspace = Ws(stream) }, null);
+        client.postLoadCFA(new ParmsLoad
+        {
+            componentVersionablesToLoad = new[] { new ParmsLoadComponentVersionables { sandboxPath = sandbox, workspace = Ws(workspace), componentItemId = component, relativeLoadPath = "comp" } },
+        }, null);
+    }
+
+    static string CheckIn(IFilesystemRestClient client, string sandbox, string file, string comment)
+    {
+        var result = client.postCheckInChanges(new ParmsCheckInChanges
+        {
+            paths = new[] { new ParmsCheckInShareablesRequest { sandboxPath = sandbox, resourcesToCheckIn = new[] { file }, newChangeSetComment = comment } },
+        }, null);
+        Assert.False(result.Cancelled);
+        return Assert.Single(result.ChangeSetsCommitted);
+    }
+
+    [Fact]
+    public void DaemonIsStartedAndConnectedForASandbox()
+    {
+        string sandbox = NewSandbox("start");
+        var connection = new DaemonConnection(sandbox);
+        bool connected = false;
+        connection.Connected += (sender, e, monitor) => connected = connection.IsConnected;
+        connection.Start(null);
+
+        Assert.True(connected);
+        Assert.StartsWith("http://localhost:", connection.ConnectionInfo.BaseURI);
+        Assert.Matches("^[0-9A-F]{32}$", connection.ConnectionInfo.Key);
+
+        connection.Stop(null);
+        Assert.False(connection.IsConnected);
+    }
+
+    [Fact]
+    public void ARunningDaemonOfTheSandboxIsReachedInsteadOfANewOne()
+    {
+        string sandbox = NewSandbox("running");
+        string scm = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scmtools", "eclipse", "scm.exe");
+        var running = Process.Start(new ProcessStartInfo(scm, "daemon start \"" + sandbox + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
+        try
+        {
+            running.StandardOutput.ReadLine();
+            string key = running.StandardOutput.ReadLine().Substring("Key:".Length).Trim();
+
+            var connection = Connect(sandbox);
+
+            Assert.Equal(key, connection.ConnectionInfo.Key);
+        }
+        finally
+        {
+            running.Kill();
+        }
+    }
+
+    [Fact]
+    public void AWrongKeyIsRefused()
+    {
+        var connection = Connect(NewSandbox("key"));
+        string port = new Uri(connection.ConnectionInfo.BaseURI).Port.ToString();
+        var wrong = new FSDClientNotificationChannel(new FSDaemonConnectionInfo(port, new string('0', 32)));
+
+        var refused = Assert.Throws<System.Net.WebException>(() => wrong.Start());
+        Assert.Equal(System.Net.HttpStatusCode.Unauthorized, ((System.Net.HttpWebResponse)refused.Response).StatusCode);
+    }
+
+    [Fact]
+    public void LoadPutsTheComponentInTheSandboxAndTheSyncView()
+    {
+        string sandbox = NewSandbox("load");
+        var client = Client(Connect(sandbox));
+
+        Load(client, sandbox, "_wsLoad", "_stLoad", "_cLoad");
+
+        Assert.True(Directory.Exists(Path.Combine(sandbox, "comp")));
+        WorkspaceSyncDTO ws = client.getSyncView(null).Workspaces.Single(w => w.WorkspaceItemId == "_wsLoad");
+        Assert.Equal("_cLoad", ws.Components.Single().ComponentItemId);
+    }
+
+    [Fact]
+    public void CheckInTurnsLocalChangesIntoAnOutgoingChangeSet()
+    {
+        string sandbox = NewSandbox("checkin");
+        var client = Client(Connect(sandbox));
+        Load(client, sandbox, "_wsCheckIn", "_stCheckIn", "_cCheckIn");
+        File.WriteAllText(Path.Combine(sandbox, "comp", "a.txt"), "one");
+        Assert.Equal(1, client.getSyncStatus(null).NLocal);
+
+        CheckIn(client, sandbox, Path.Combine(sandbox, "comp", "a.txt"), "first");
+
+        SyncStatusDTO status = client.getSyncStatus(null);
+        Assert.Equal(0, status.NLocal);
+        Assert.Equal(1, status.NOutgoing);
+    }
+
+    [Fact]
+    public void DeliverIsStoppedByPendingChangesWhenTheHandlerCancels()
+    {
+        string sandbox = NewSandbox("deliver");
+        var client = Client(Connect(sandbox));
+        Load(client, sandbox, "_wsDeliver", "_stDeliver", "_cDeliver");
+        File.WriteAllText(Path.Combine(sandbox, "comp", "a.txt"), "one");
+        CheckIn(client, sandbox, Path.Combine(sandbox, "comp", "a.txt"), "first");
+        File.WriteAllText(Path.Combine(sandbox, "comp", "b.txt"), "pending");
+        var deliver = new ParmsDeliver
+        {
+            deliverWorkspaces = new[] { new ParmsDeliverWorkspace { sourceWorkspace = Ws("_wsDeliver"), targetWorkspace = Ws("_stDeliver") } },
+            pendingChangesDilemmaHandler = new ParmsPendingChangesDilemmaHandler { pendingChangesInstruction = "cancel" },
+        };
+
+        Assert.True(client.postDeliver(deliver, null).Cancelled);
+        Assert.Equal(1, client.getSyncStatus(null).NOutgoing);
+
+        deliver.pendingChangesDilemmaHandler.pendingChangesInstruction = "continue";
+        Assert.False(client.postDeliver(deliver, null).Cancelled);
+        Assert.Equal(0, client.getSyncStatus(null).NOutgoing);
+    }
+
+    [Fact]
+    public void AcceptBringsADeliveredChangeSetIntoAnotherSandbox()
+    {
+        string mine = NewSandbox("accept-mine"), theirs = NewSandbox("accept-theirs");
+        var me = Client(Connect(mine));
+        var other = Client(Connect(theirs));
+        Load(me, mine, "_wsAcceptMine", "_stAccept", "_cAccept");
+        Load(other, theirs, "_wsAcceptTheirs", "_stAccept", "_cAccept");
+        File.WriteAllText(Path.Combine(mine, "comp", "shared.txt"), "from me");
+        string changeSet = CheckIn(me, mine, Path.Combine(mine, "comp", "shared.txt"), "share");
+        me.postDeliver(new ParmsDeliver { deliverWorkspaces = new[] { new ParmsDeliverWorkspace { sourceWorkspace = Ws("_wsAcceptMine"), targetWorkspace = Ws("_stAccept") } } }, null);
+        Assert.Equal(1, other.getSyncStatus(null).NIncoming);
+
+        var result = other.postWorkspaceUpdate(new ParmsWorkspaceUpdate
+        {
+            workspaceAcceptDetailed = new[] { new ParmsWorkspaceAcceptDetailed { workspace = Ws("_wsAcceptTheirs"), sourceWorkspace = Ws("_stAccept"), changeSetItemIds = new[] { changeSet } } },
+        }, null);
+
+        Assert.False(result.Cancelled);
+        Assert.Equal("from me", File.ReadAllText(Path.Combine(theirs, "comp", "shared.txt")));
+        Assert.Equal(0, other.getSyncStatus(null).NIncoming);
+    }
+
+    [Fact]
+    public void UndoPutsBackTheLoadedContent()
+    {
+        string sandbox = NewSandbox("undo");
+        var client = Client(Connect(sandbox));
+        Load(client, sandbox, "_wsUndo", "_stUndo", "_cUndo");
+        string file = Path.Combine(sandbox, "comp", "a.txt");
+        File.WriteAllText(file, "kept");
+        CheckIn(client, sandbox, file, "base");
+        File.WriteAllText(file, "scratch");
+
+        client.postUndoLocalChanges(new ParmsUndoLocalChanges
+        {
+            undoRequests = new[] { new ParmsUndoLocalChangesRequest { sandboxPath = sandbox, workspace = Ws("_wsUndo"), componentItemId = "_cUndo" } },
+        }, null);
+
+        Assert.Equal("kept", File.ReadAllText(file));
+        Assert.Equal(0, client.getSyncStatus(null).NLocal);
+    }
+
+    [Fact]
+    public void LocksAreTakenAndReleased()
+    {
+        string sandbox = NewSandbox("locks");
+        var client = Client(Connect(sandbox));
+        Load(client, sandbox, "_wsLocks", "_stLocks", "_cLocks");
+        var file = new ParmsVersionable { itemId = "_fileLocked", versionableItemType = "file" };
+
+        var locked = client.postLockResources(new ParmsLockResources { locks = new[] { new ParmsLock { workspace = Ws("_stLocks"), componentItemId = "_cLocks", versionable = file } } }, null);
+        Assert.False(locked.Cancelled);
+        var mine = client.getLockedResources(null).UserLocks.Single(s => s.StreamItemId == "_stLocks");
+        Assert.Equal("_fileLocked", mine.ComponentLockReports.Single().VersionableLocks.Single().VersionableItemId);
+
+        client.postUnlockResources(new ParmsUnlockResources { locks = new[] { new ParmsUnlock { workspace = Ws("_stLocks"), componentItemId = "_cLocks", versionable = file } } }, null);
+        Assert.DoesNotContain(client.getLockedResources(null).UserLocks, s => s.StreamItemId == "_stLocks");
+    }
+
+    [Fact]
+    public void SandboxHistoryKeepsTheWorkspacesItTracks()
+    {
+        string sandbox = NewSandbox("history");
+        var history = SandboxHistoryPersistenceManager.DefaultInstance;
+        history.StoreSandboxHistoryEntry(new SandboxWorkingCopy(sandbox));
+        history.AddTrackedWorkspaceToSandbox(new TrackedWorkspaceData(sandbox, Repo, "_wsTracked"));
+
+        Assert.Contains(history.GetSandboxHistory(), s => s.DisplayName == sandbox);
+        Assert.Equal("_wsTracked", history.GetTrackedRepositoryWorkspacesForSandbox(sandbox, Repo).Single().WorkspaceId);
+    }
+}
