@@ -1,0 +1,432 @@
+// Stand-in SCM services of the repository server (registered on a RepositoryServer): the SCM
+// service (workspaces and streams: list, search by name, read, create, change components;
+// snapshots of a workspace) and the rich client service (components by owner in pages and by id,
+// snapshots by id, locks). It keeps the workspaces, streams and components created through it and
+// the components, snapshots and locks a test declares, and answers from them. Written from the
+// client's callers only.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+
+namespace Stubs
+{
+    public class ScmServices
+    {
+        public const string ScmService = "com.ibm.team.scm.common.internal.rest.IScmRestService";
+        public const string RichService = "com.ibm.team.scm.common.rest.IScmRichClientRestService";
+        private const string Scm = "com.ibm.team.scm";
+        private const string ScmRestDto = "com.ibm.team.scm.rest.dto";
+        private const string RichDto = "com.ibm.team.scm.rich.rest.dto";
+        private const string Repository = "com.ibm.team.repository";
+        private static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+
+        private readonly RepositoryServer server;
+        private readonly object stateLock = new object();
+        private readonly Dictionary<string, StoredWorkspace> workspaces = new Dictionary<string, StoredWorkspace>();
+        private readonly Dictionary<string, StoredComponent> components = new Dictionary<string, StoredComponent>();
+        private readonly Dictionary<string, StoredSnapshot> snapshots = new Dictionary<string, StoredSnapshot>();
+        private readonly List<StoredLock> locks = new List<StoredLock>();
+        private DateTime clock = new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+
+        public ScmServices(RepositoryServer server)
+        {
+            this.server = server;
+            server.RegisterService(ScmService, "Workspaces", call => ServiceAnswer.Value(WorkspaceList(Matching(call.Parameters))));
+            server.RegisterService(ScmService, "FetchWorkspaces", call => ServiceAnswer.Value(WorkspaceList(Matching(call.Parameters))));
+            server.RegisterService(ScmService, "WorkspacesByName", WorkspacesByName);
+            server.RegisterService(ScmService, "Workspace", call => call.HttpMethod == "POST" ? CreateWorkspace(call) : GetWorkspace(call));
+            server.RegisterService(ScmService, "PutWorkspace", PutWorkspace);
+            server.RegisterService(ScmService, "BaselineSets", BaselineSets);
+            server.RegisterService(RichService, "SearchComponents2", SearchComponents);
+            server.RegisterService(RichService, "GetComponents2", GetComponents);
+            server.RegisterService(RichService, "Snapshots", GetSnapshots);
+            server.RegisterService(RichService, "FindLocks", FindLocks);
+        }
+
+        /// <summary>Declares a component owned by a contributor or process area; returns its item id.</summary>
+        public string AddComponent(string name, string ownerNamespace, string ownerType, string ownerItemId)
+        {
+            lock (stateLock)
+            {
+                StoredComponent c = new StoredComponent
+                {
+                    ItemId = NewId("_c"), Name = name, OwnerNamespace = ownerNamespace, OwnerType = ownerType, OwnerId = ownerItemId,
+                    Modified = Tick(),
+                };
+                components[c.ItemId] = c;
+                return c.ItemId;
+            }
+        }
+
+        /// <summary>Declares a snapshot of a workspace or stream; returns its item id.</summary>
+        public string AddSnapshot(string workspaceItemId, string name)
+        {
+            lock (stateLock)
+            {
+                StoredSnapshot s = new StoredSnapshot { ItemId = NewId("_ss"), Name = name, WorkspaceId = workspaceItemId };
+                snapshots[s.ItemId] = s;
+                return s.ItemId;
+            }
+        }
+
+        /// <summary>Declares a lock a contributor holds on a versionable of a component in a stream.</summary>
+        public void AddLock(string streamItemId, string componentItemId, string contributorItemId, string versionableItemId)
+        {
+            lock (stateLock)
+            {
+                locks.Add(new StoredLock { StreamId = streamItemId, ComponentId = componentItemId, ContributorId = contributorItemId, VersionableId = versionableItemId });
+            }
+        }
+
+        /// <summary>The component ids of a workspace with the seed each was added from ("Type:id", or null).</summary>
+        public IDictionary<string, string> ComponentsOf(string workspaceItemId)
+        {
+            lock (stateLock)
+            {
+                StoredWorkspace ws;
+                return workspaces.TryGetValue(workspaceItemId, out ws) ? new Dictionary<string, string>(ws.Components) : null;
+            }
+        }
+
+        private ServiceAnswer CreateWorkspace(ServiceCall call)
+        {
+            NameValueCollection p = call.Parameters;
+            if (string.IsNullOrEmpty(p["name"]))
+            {
+                return ServiceAnswer.Error(400, "IllegalArgumentException", "A workspace needs a name");
+            }
+            bool stream = IsTrue(p["isStream"]);
+            if (stream && string.IsNullOrEmpty(p["processAreaId"]))
+            {
+                return ServiceAnswer.Error(400, "IllegalArgumentException", "A stream needs an owning process area");
+            }
+            lock (stateLock)
+            {
+                StoredWorkspace ws = new StoredWorkspace
+                {
+                    ItemId = NewId("_w"), StateId = NewId("_s"), Name = p["name"], Description = p["description"], Stream = stream,
+                    OwnerId = stream ? p["processAreaId"] : (string)server.ContributorObject(call.UserId)["itemId"],
+                    OwnerType = stream ? p["processAreaType"] : "Contributor",
+                };
+                workspaces[ws.ItemId] = ws;
+                return ServiceAnswer.Value(WorkspaceDto(ws));
+            }
+        }
+
+        private ServiceAnswer GetWorkspace(ServiceCall call)
+        {
+            lock (stateLock)
+            {
+                StoredWorkspace ws;
+                if (!workspaces.TryGetValue(call.Parameters["workspaceItemId"] ?? string.Empty, out ws))
+                {
+                    return ServiceAnswer.Error(404, "ItemNotFoundException", "No workspace " + call.Parameters["workspaceItemId"]);
+                }
+                return ServiceAnswer.Value(WorkspaceDto(ws));
+            }
+        }
+
+        /// <summary>
+        /// Applies the component commands ({cmd, componentItemId | name, seed, seedItemId}) to the
+        /// workspace whose current state id is given; a new state id follows.
+        /// </summary>
+        private ServiceAnswer PutWorkspace(ServiceCall call)
+        {
+            NameValueCollection p = call.Parameters;
+            lock (stateLock)
+            {
+                StoredWorkspace ws;
+                if (!workspaces.TryGetValue(p["itemId"] ?? string.Empty, out ws))
+                {
+                    return ServiceAnswer.Error(404, "ItemNotFoundException", "No workspace " + p["itemId"]);
+                }
+                if (p["stateId"] != ws.StateId)
+                {
+                    return ServiceAnswer.Error(409, "StaleDataException", "Workspace " + ws.Name + " was changed by someone else");
+                }
+                foreach (string command in p.GetValues("components") ?? new string[0])
+                {
+                    Dictionary<string, string> cmd = FlatObject(command);
+                    string componentId;
+                    cmd.TryGetValue("componentItemId", out componentId);
+                    string cmdName;
+                    cmd.TryGetValue("cmd", out cmdName);
+                    if (cmdName == "addComponent" && componentId == null && cmd.ContainsKey("name"))
+                    {
+                        StoredComponent created = new StoredComponent
+                        {
+                            ItemId = NewId("_c"), Name = cmd["name"], OwnerNamespace = Repository, OwnerType = "Contributor",
+                            OwnerId = (string)server.ContributorObject(call.UserId)["itemId"], Modified = Tick(),
+                        };
+                        components[created.ItemId] = created;
+                        componentId = created.ItemId;
+                    }
+                    if (componentId == null || !components.ContainsKey(componentId))
+                    {
+                        return ServiceAnswer.Error(400, "IllegalArgumentException", "No component in " + command);
+                    }
+                    if (cmdName == "addComponent")
+                    {
+                        string seed, seedId;
+                        cmd.TryGetValue("seed", out seed);
+                        cmd.TryGetValue("seedItemId", out seedId);
+                        if (seed != null && string.IsNullOrEmpty(seedId))
+                        {
+                            return ServiceAnswer.Error(400, "IllegalArgumentException", "A " + seed + " seed without its item id");
+                        }
+                        ws.Components[componentId] = seed == null ? null : seed + ":" + seedId;
+                    }
+                    else if (cmdName == "removeComponent")
+                    {
+                        ws.Components.Remove(componentId);
+                    }
+                    else
+                    {
+                        return ServiceAnswer.Error(400, "IllegalArgumentException", "Unknown command " + cmdName);
+                    }
+                }
+                ws.StateId = NewId("_s");
+                return ServiceAnswer.Value(WorkspaceDto(ws));
+            }
+        }
+
+        /// <summary>
+        /// Workspaces and/or streams whose name (or, with matchOwners, owner id) matches the filter:
+        /// "*" matches all, other text matches a part of the name, ignoring case.
+        /// </summary>
+        private ServiceAnswer WorkspacesByName(ServiceCall call)
+        {
+            NameValueCollection p = call.Parameters;
+            string filter = p["nameFilter"] ?? "*";
+            bool streams = IsTrue(p["matchStreams"]), plain = IsTrue(p["matchWorkspaces"]), owners = IsTrue(p["matchOwners"]);
+            int count;
+            if (!int.TryParse(p["count"], out count))
+            {
+                count = int.MaxValue;
+            }
+            lock (stateLock)
+            {
+                return ServiceAnswer.Value(WorkspaceList(workspaces.Values
+                    .Where(w => w.Stream ? streams : plain)
+                    .Where(w => filter == "*" || w.Name.IndexOf(filter, StringComparison.OrdinalIgnoreCase) >= 0 || (owners && w.OwnerId == filter))
+                    .Take(count).ToList()));
+            }
+        }
+
+        private ServiceAnswer BaselineSets(ServiceCall call)
+        {
+            string workspaceId = call.Parameters["workspaceItemId"];
+            lock (stateLock)
+            {
+                if (workspaceId == null || !workspaces.ContainsKey(workspaceId))
+                {
+                    return ServiceAnswer.Error(404, "ItemNotFoundException", "No workspace " + workspaceId);
+                }
+                return ServiceAnswer.Values(snapshots.Values.Where(s => s.WorkspaceId == workspaceId).Select(s => new JsonObject()
+                    .Typed(Scm, "BaselineSet").Add("itemId", s.ItemId).Add("name", s.Name)
+                    .Add("owner", Handle(Scm, "WorkspaceHandle", s.WorkspaceId))).ToList());
+            }
+        }
+
+        /// <summary>
+        /// Components of an owner (all when no owner is named), optionally by name pattern, in
+        /// pages of pageSize ordered by modification date, starting after lastComponentModifiedDate.
+        /// </summary>
+        private ServiceAnswer SearchComponents(ServiceCall call)
+        {
+            NameValueCollection p = call.Parameters;
+            int pageSize;
+            long after;
+            if (!int.TryParse(p["pageSize"], out pageSize) || pageSize <= 0)
+            {
+                return ServiceAnswer.Error(400, "IllegalArgumentException", "No page size");
+            }
+            long.TryParse(p["lastComponentModifiedDate"], out after);
+            string pattern = p["namePattern"];
+            bool exact = IsTrue(p["exact"]), ignoreCase = IsTrue(p["ignoreCase"]);
+            StringComparison comparison = ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
+            lock (stateLock)
+            {
+                List<StoredComponent> page = components.Values
+                    .Where(c => p["ownerItemId"] == null || (c.OwnerId == p["ownerItemId"] && c.OwnerType == p["ownerItemType"] && c.OwnerNamespace == p["ownerItemNamespace"]))
+                    .Where(c => string.IsNullOrEmpty(pattern) || (exact ? string.Equals(c.Name, pattern, comparison) : c.Name.IndexOf(pattern, comparison) >= 0))
+                    .Where(c => (long)(c.Modified - Epoch).TotalMilliseconds > after)
+                    .OrderBy(c => c.Modified).Take(pageSize).ToList();
+                return ServiceAnswer.Value(new JsonObject().Typed(RichDto, "ScmComponent2List").Add("components", page.Select(ComponentObject).ToList()));
+            }
+        }
+
+        private ServiceAnswer GetComponents(ServiceCall call)
+        {
+            bool skipMissing = IsTrue(call.Parameters["skipComponentsNotFound"]);
+            List<JsonObject> found = new List<JsonObject>();
+            lock (stateLock)
+            {
+                foreach (string id in call.Parameters.GetValues("componentItemIds") ?? new string[0])
+                {
+                    StoredComponent c;
+                    if (components.TryGetValue(id, out c))
+                    {
+                        found.Add(ComponentObject(c));
+                    }
+                    else if (!skipMissing)
+                    {
+                        return ServiceAnswer.Error(404, "ItemNotFoundException", "No component " + id);
+                    }
+                }
+            }
+            return ServiceAnswer.Value(new JsonObject().Typed(RichDto, "ScmComponent2List").Add("components", found));
+        }
+
+        private ServiceAnswer GetSnapshots(ServiceCall call)
+        {
+            lock (stateLock)
+            {
+                List<JsonObject> found = new List<JsonObject>();
+                foreach (string id in call.Parameters.GetValues("snapshotItemIds") ?? new string[0])
+                {
+                    StoredSnapshot s;
+                    if (!snapshots.TryGetValue(id, out s))
+                    {
+                        return ServiceAnswer.Error(404, "ItemNotFoundException", "No snapshot " + id);
+                    }
+                    found.Add(new JsonObject().Typed(RichDto, "ScmSnapshot").Add("itemId", s.ItemId).Add("name", s.Name));
+                }
+                return ServiceAnswer.Value(new JsonObject().Typed(RichDto, "ScmSnapshotList").Add("snapshots", found));
+            }
+        }
+
+        /// <summary>
+        /// The locks in the given streams (and components, when named), grouped by stream, then
+        /// component, then contributor.
+        /// </summary>
+        private ServiceAnswer FindLocks(ServiceCall call)
+        {
+            string[] streams = call.Parameters.GetValues("streamItemIds") ?? new string[0];
+            string[] comps = call.Parameters.GetValues("componentItemIds");
+            string[] versionables = call.Parameters.GetValues("versionableItemId");
+            lock (stateLock)
+            {
+                List<StoredLock> hits = locks.Where(l => streams.Contains(l.StreamId) && (comps == null || comps.Contains(l.ComponentId))
+                    && (versionables == null || versionables.Contains(l.VersionableId))).ToList();
+                List<JsonObject> perStream = hits.GroupBy(l => l.StreamId).Select(s => new JsonObject()
+                    .Typed(RichDto, "ScmWorkspaceLocks")
+                    .Add("workspace", Handle(Scm, "WorkspaceHandle", s.Key))
+                    .Add("componentLocks", s.GroupBy(l => l.ComponentId).Select(c => new JsonObject()
+                        .Typed(RichDto, "ScmComponentLocks")
+                        .Add("component", Handle(Scm, "ComponentHandle", c.Key))
+                        .Add("contributorLocks", c.GroupBy(l => l.ContributorId).Select(u => new JsonObject()
+                            .Typed(RichDto, "ScmContributorLocks")
+                            .Add("contributor", Handle(Repository, "ContributorHandle", u.Key))
+                            .Add("versionables", u.Select(l => Handle(Scm, "VersionableHandle", l.VersionableId)).ToList())).ToList())
+                        .Add("lockTime", 0)).ToList())).ToList();
+                return ServiceAnswer.Value(new JsonObject().Typed(RichDto, "ScmWorkspaceLocksResult").Add("workspaceLocksList", perStream).Add("isStale", false));
+            }
+        }
+
+        private List<StoredWorkspace> Matching(NameValueCollection p)
+        {
+            string[] ids = p.GetValues("workspaceItemIds");
+            lock (stateLock)
+            {
+                return workspaces.Values
+                    .Where(w => p["ownerItemId"] == null || (!w.Stream && w.OwnerId == p["ownerItemId"]))
+                    .Where(w => p["projectAreaItemId"] == null || (w.Stream && w.OwnerId == p["projectAreaItemId"]))
+                    .Where(w => ids == null || ids.Contains(w.ItemId))
+                    .ToList();
+            }
+        }
+
+        private JsonObject WorkspaceList(List<StoredWorkspace> found)
+        {
+            return new JsonObject().Typed(ScmRestDto, "WorkspaceListDTO").Add("items", found.Select(w => new JsonObject()
+                .Typed(ScmRestDto, "WorkspaceListItemDTO").Add("workspace", WorkspaceObject(w))).ToList());
+        }
+
+        private JsonObject WorkspaceDto(StoredWorkspace ws)
+        {
+            return new JsonObject().Typed(ScmRestDto, "WorkspaceDTO")
+                .Add("workspace", WorkspaceObject(ws))
+                .Add("components", ws.Components.Keys.Select(id => new JsonObject()
+                    .Typed(Scm, "Component").Add("itemId", id).Add("name", components[id].Name)).ToList());
+        }
+
+        private static JsonObject WorkspaceObject(StoredWorkspace ws)
+        {
+            return new JsonObject().Typed(Scm, "Workspace")
+                .Add("itemId", ws.ItemId).Add("stateId", ws.StateId).Add("name", ws.Name)
+                .Add("stream", ws.Stream).Add("description", ws.Description)
+                .Add("owner", ws.Stream ? Handle("com.ibm.team.process", ws.OwnerType == "TeamArea" ? "TeamAreaHandle" : "ProjectAreaHandle", ws.OwnerId)
+                    : Handle(Repository, "ContributorHandle", ws.OwnerId));
+        }
+
+        private static JsonObject ComponentObject(StoredComponent c)
+        {
+            return new JsonObject().Typed(RichDto, "ScmComponent2")
+                .Add("itemId", c.ItemId).Add("name", c.Name)
+                .Add("owner", new JsonObject().Typed(RichDto, "ScmHandle").Add("itemId", c.OwnerId).Add("itemType", c.OwnerType).Add("itemNamespace", c.OwnerNamespace))
+                .Add("dateModified", c.Modified.ToString("o", CultureInfo.InvariantCulture));
+        }
+
+        private static JsonObject Handle(string ns, string type, string itemId)
+        {
+            return new JsonObject().Typed(ns, type).Add("itemId", itemId);
+        }
+
+        /// <summary>The string, number, boolean and null members of a flat JSON object.</summary>
+        private static Dictionary<string, string> FlatObject(string json)
+        {
+            Dictionary<string, string> members = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(json ?? string.Empty, "\"((?:\\\\.|[^\"\\\\])*)\"\\s*:\\s*(?:\"((?:\\\\.|[^\"\\\\])*)\"|(null)|([^,}\\s]+))"))
+            {
+                members[Regex.Unescape(m.Groups[1].Value)] = m.Groups[3].Success ? null
+                    : m.Groups[2].Success ? Regex.Unescape(m.Groups[2].Value) : m.Groups[4].Value;
+            }
+            return members;
+        }
+
+        private DateTime Tick()
+        {
+            clock = clock.AddSeconds(1);
+            return clock;
+        }
+
+        private static string NewId(string prefix)
+        {
+            return prefix + Guid.NewGuid().ToString("N");
+        }
+
+        private static bool IsTrue(string flag)
+        {
+            bool value;
+            return flag != null && bool.TryParse(flag, out value) && value;
+        }
+
+        private class StoredWorkspace
+        {
+            public string ItemId, StateId, Name, Description, OwnerId, OwnerType;
+            public bool Stream;
+            // component id -> seed ("Type:id") or null
+            public readonly Dictionary<string, string> Components = new Dictionary<string, string>();
+        }
+
+        private class StoredComponent
+        {
+            public string ItemId, Name, OwnerNamespace, OwnerType, OwnerId;
+            public DateTime Modified;
+        }
+
+        private class StoredSnapshot
+        {
+            public string ItemId, Name, WorkspaceId;
+        }
+
+        private class StoredLock
+        {
+            public string StreamId, ComponentId, ContributorId, VersionableId;
+        }
+    }
+}
