@@ -19,6 +19,8 @@ using com.ibm.team.scm.rest.dto;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.common.rest;
 using com.ibm.team.foundation.json;
+// Both contracts declare a ParmsGetWorkspaces; the owner/project area/item id filters set here are the service one's.
+using ParmsGetWorkspaces = com.ibm.team.scm.service.rest.ParmsGetWorkspaces;
 
 using System.Diagnostics.CodeAnalysis;
 
@@ -265,12 +267,11 @@ namespace com.ibm.team.scm.client
         /// <returns>an xml array of workspaces</returns>
 	private WorkspaceListDTO GetWorkspacesAndStreamsBasedOnCriteria(ITeamRepository repository, string searchCriteria, bool matchWorkspaces, bool matchStreams, int? maxResults, IProgressMonitor monitor)
 	{
-		// The monitor is begun with MAX_THREADS_DEFAULT (10) units, but 10 + 80 + 10 units are
-		// reported against it. The monitor implementation decides how it treats the extra units.
+		// 100 units: 10 up front, 80 for the query and 10 in the finally block.
 		monitor = ProgressMonitorUtil.BeginWork(
 				monitor, 
 				ScmClientResources.GET_WORKSPACE_BY_CRITERIA, 
-				MAX_THREADS_DEFAULT);
+				100);
 			
 		try{
 			monitor.Worked(MAX_THREADS_DEFAULT);
@@ -558,8 +559,8 @@ namespace com.ibm.team.scm.client
         public WorkspaceDTO CreateStream(ITeamRepository repository, string ownerId, string ownerType,
                                          string streamName, string streamDescription, List<string> componentIds, Workspace seed, IProgressMonitor monitor)
         {
-	   // When there is no seed, an empty string is passed on rather than null.
-	   var seedItemId = string.Empty;
+	   // When there is no seed, null is passed on, so no seed is sent.
+	   string seedItemId = null;
 	   if (seed != null)
 		seedItemId = seed.ItemId;
             // The seed type is fixed to Workspace here. CreateStreamFromSnapshot passes Snapshot
