@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using com.ibm.team.foundation.core.client;
+
+namespace System.Runtime.CompilerServices
+{
+    [AttributeUsage(AttributeTargets.Method)]
+    internal sealed class ModuleInitializerAttribute : Attribute
+    {
+    }
+}
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// What a host sets before the client's code runs (the logger reads it on first use): the
+    /// preferences and logs of a test run go to a folder of their own under the application data.
+    /// </summary>
+    internal static class TestEnvironment
+    {
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Start()
+        {
+            ClientEnvironment.CurrentApplicationPreferencesStore = new TestPreferencesStore();
+        }
+    }
+
+    /// <summary>
+    /// A preferences store in a new folder: each instance is empty.
+    /// </summary>
+    public class TestPreferencesStore : IApplicationPreferencesStore
+    {
+        public string ApplicationDataFolder { get; } = "client-tests-" + Guid.NewGuid().ToString("N") + Path.DirectorySeparatorChar;
+
+        public string PreferencesSubFolder
+        {
+            get { return "prefs"; }
+        }
+    }
+}
