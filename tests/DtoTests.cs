@@ -1,6 +1,18 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using com.ibm.team.foundation.core.client;
+using com.ibm.team.foundation.core.preferences;
 using com.ibm.team.foundation.service.jsondeserializer;
+using com.ibm.team.repository.client;
+using com.ibm.team.repository.common;
+using com.ibm.team.repository.service.rest;
+using com.ibm.team.repository.service.rest.internalimpl;
 using com.ibm.team.scm;
 using com.ibm.team.scm.dto;
+using com.ibm.team.scm.rest.dto;
+using com.ibm.team.scm.service.rest;
+using Stubs;
 using Xunit;
 
 public class DtoTests
@@ -28,5 +40,42 @@ public class DtoTests
             "{\"_eQualifiedClassName\":\"com.ibm.team.scm.dto:WorkspaceLocks\",\"workspace\":{\"_eQualifiedClassName\":\"com.ibm.team.scm:WorkspaceHandle\",\"itemId\":\"_w1\"}}]}");
         var locks = Assert.IsType<WorkspaceLocks[]>(RegExDeserializer.DeserializeToDTO(typeof(WorkspaceLocks[]), json));
         Assert.Equal("_w1", Assert.Single(locks).Workspace.ItemId);
+    }
+
+    private class TempStore : IApplicationPreferencesStore
+    {
+        public string ApplicationDataFolder { get; } = "client-dto-tests-" + Guid.NewGuid().ToString("N") + Path.DirectorySeparatorChar;
+        public string PreferencesSubFolder { get { return "prefs"; } }
+    }
+
+    [Fact]
+    public void ScmServiceFetchesTheWorkspacesOfAnOwner()
+    {
+        ClientEnvironment.CurrentApplicationPreferencesStore = new TempStore();
+        using (var server = new RepositoryServer())
+        {
+            server.AddUser("bob", "pw");
+            ServiceCall received = null;
+            server.RegisterService("com.ibm.team.scm.common.internal.rest.IScmRestService", "Workspaces", call =>
+            {
+                received = call;
+                return ServiceAnswer.Value(new JsonObject().Typed("com.ibm.team.scm.rest.dto", "WorkspaceListDTO")
+                    .Add("items", new List<object> { new JsonObject().Typed("com.ibm.team.scm.rest.dto", "WorkspaceListItemDTO")
+                        .Add("workspace", new JsonObject().Typed("com.ibm.team.scm", "Workspace").Add("itemId", "_w1").Add("name", "Bob's work")) }));
+            });
+            ITeamRepository repository = TeamPlatform.GetTeamRepositoryClient().CreateNewRepositoryConnection(new TeamRepositoryConnectionInfo
+                { RepositoryURI = server.RepositoryUri, Name = "dto", LoginDisplayName = "bob", Password = "pw", ConnectionTimeout = 30 });
+            repository.Login(null);
+            IScmRestService scm = RepositoryRestServiceProxy.DefaultInstance
+                .GetServiceInterfaceManagerForRepository(repository).GetModeledRestServiceInterface<IScmRestService>();
+
+            WorkspaceListDTO list = scm.getWorkspaces(new com.ibm.team.scm.service.rest.ParmsGetWorkspaces { ownerItemId = "_bob" }, null);
+
+            Assert.Equal("GET", received.HttpMethod);
+            Assert.Equal("_bob", received.Parameters["ownerItemId"]);
+            Workspace workspace = Assert.Single(list.Items).Workspace;
+            Assert.Equal("_w1", workspace.ItemId);
+            Assert.Equal("Bob's work", workspace.Name);
+        }
     }
 }
