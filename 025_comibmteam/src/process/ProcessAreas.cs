@@ -16,6 +16,11 @@ namespace com.ibm.team.process
     {
     }
 
+    /// <summary>Handle of an access group (a read scope can defer to one).</summary>
+    public interface IAccessGroupHandle : IAuditableHandle
+    {
+    }
+
     [DataContract(Namespace = "com.ibm.team.process")]
     public class ProcessArea : Auditable, IProcessAreaHandle
     {
@@ -38,6 +43,16 @@ namespace com.ibm.team.process
 
     [DataContract(Namespace = "com.ibm.team.process")]
     public class TeamAreaHandle : AuditableHandle, ITeamAreaHandle
+    {
+    }
+
+    [DataContract(Namespace = "com.ibm.team.process")]
+    public class AccessGroup : Auditable, IAccessGroupHandle
+    {
+    }
+
+    [DataContract(Namespace = "com.ibm.team.process")]
+    public class AccessGroupHandle : AuditableHandle, IAccessGroupHandle
     {
     }
 }
