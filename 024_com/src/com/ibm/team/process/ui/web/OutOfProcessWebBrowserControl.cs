@@ -10,14 +10,8 @@ using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.json;
 using com.ibm.team.repository.common.exception;
-using com.ibm.team.repository.common.query;
 using com.ibm.team.repository.common.transport;
-using com.ibm.team.repository.common.@internal;
-using com.ibm.team.workitem.common.@internal;
-using com.ibm.team.foundation.core.collaboration;
-using com.ibm.team.repository.common.query.ast;
 using System.Windows.Interop;
 using System.Security.Principal;
 using System.Security.Cryptography.X509Certificates;
@@ -40,7 +34,6 @@ using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.process.ui.authentication;
 using Process = System.Diagnostics.Process;
 using com.ibm.team.process.ui.resources;
-using com.ibm.team.process.ui.eclipse;
 using com.ibm.team.process.ui.utils;
 
 namespace com.ibm.team.process.ui.web
