@@ -2,7 +2,8 @@
 // service (workspaces and streams: list, search by name, read, create, change components;
 // snapshots of a workspace) and the rich client service (components by owner in pages and by id,
 // snapshots by id, locks). It keeps the workspaces, streams and components created through it and
-// the components, snapshots and locks a test declares, and answers from them. Written from the
+// the components, snapshots, change sets (component history) and locks a test declares, and
+// answers from them. Written from the
 // client's callers only.
 using System;
 using System.Collections.Generic;
@@ -29,6 +30,7 @@ namespace Stubs
         private readonly Dictionary<string, StoredComponent> components = new Dictionary<string, StoredComponent>();
         private readonly Dictionary<string, StoredSnapshot> snapshots = new Dictionary<string, StoredSnapshot>();
         private readonly List<StoredLock> locks = new List<StoredLock>();
+        private readonly List<StoredChangeSet> changeSets = new List<StoredChangeSet>();
         private DateTime clock = new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
         public ScmServices(RepositoryServer server)
@@ -44,6 +46,9 @@ namespace Stubs
             server.RegisterService(RichService, "GetComponents2", GetComponents);
             server.RegisterService(RichService, "Snapshots", GetSnapshots);
             server.RegisterService(RichService, "FindLocks", FindLocks);
+            server.RegisterService(RichService, "ComponentHistory", ComponentHistory);
+            server.RegisterService(RichService, "GetChangeSets", GetChangeSets);
+            server.RegisterService(RichService, "Contributors", GetContributors);
         }
 
         /// <summary>Declares a component owned by a contributor or process area; returns its item id.</summary>
@@ -78,6 +83,24 @@ namespace Stubs
             lock (stateLock)
             {
                 locks.Add(new StoredLock { StreamId = streamItemId, ComponentId = componentItemId, ContributorId = contributorItemId, VersionableId = versionableItemId });
+            }
+        }
+
+        /// <summary>
+        /// Declares a change set delivered to a component of a workspace or stream by a
+        /// contributor (item id), after those declared before; returns its item id.
+        /// </summary>
+        public string AddChangeSet(string workspaceItemId, string componentItemId, string comment, string authorItemId)
+        {
+            lock (stateLock)
+            {
+                StoredChangeSet cs = new StoredChangeSet
+                {
+                    ItemId = NewId("_cs"), WorkspaceId = workspaceItemId, ComponentId = componentItemId, Comment = comment,
+                    AuthorId = authorItemId, Added = Tick(),
+                };
+                changeSets.Add(cs);
+                return cs.ItemId;
             }
         }
 
@@ -327,6 +350,66 @@ namespace Stubs
             }
         }
 
+        /// <summary>
+        /// The newest change sets of a component in a workspace (at most desiredPageSize), each
+        /// naming the one before it.
+        /// </summary>
+        private ServiceAnswer ComponentHistory(ServiceCall call)
+        {
+            NameValueCollection p = call.Parameters;
+            int pageSize;
+            if (!int.TryParse(p["desiredPageSize"], out pageSize) || pageSize <= 0)
+            {
+                return ServiceAnswer.Error(400, "IllegalArgumentException", "No page size");
+            }
+            lock (stateLock)
+            {
+                List<StoredChangeSet> history = changeSets.Where(c => c.WorkspaceId == p["contextItemId"] && c.ComponentId == p["componentItemId"]).ToList();
+                List<JsonObject> entries = new List<JsonObject>();
+                for (int i = history.Count - 1; i >= 0 && entries.Count < pageSize; i--)
+                {
+                    entries.Add(new JsonObject().Typed(RichDto, "ScmHistoryEntry")
+                        .Add("predecessorChangeSetIds", i > 0 ? new List<object> { history[i - 1].ItemId } : new List<object>())
+                        .Add("changeSetItemId", history[i].ItemId)
+                        .Add("dateAdded", history[i].Added.ToString("o", CultureInfo.InvariantCulture))
+                        .Add("addedById", history[i].AuthorId));
+                }
+                return ServiceAnswer.Value(new JsonObject().Typed(RichDto, "ScmComponentHistory")
+                    .Add("componentItemId", p["componentItemId"]).Add("historyEntries", entries));
+            }
+        }
+
+        private ServiceAnswer GetChangeSets(ServiceCall call)
+        {
+            lock (stateLock)
+            {
+                List<JsonObject> found = new List<JsonObject>();
+                foreach (string id in call.Parameters.GetValues("changeSetItemIds") ?? new string[0])
+                {
+                    StoredChangeSet cs = changeSets.FirstOrDefault(c => c.ItemId == id);
+                    if (cs == null)
+                    {
+                        return ServiceAnswer.Error(404, "ItemNotFoundException", "No change set " + id);
+                    }
+                    found.Add(new JsonObject().Typed(RichDto, "ScmChangeSet").Add("itemId", cs.ItemId).Add("comment", cs.Comment)
+                        .Add("componentItemId", cs.ComponentId).Add("authorId", cs.AuthorId));
+                }
+                return ServiceAnswer.Value(new JsonObject().Typed(RichDto, "ScmChangeSetList").Add("changeSets", found));
+            }
+        }
+
+        /// <summary>The contributors (of the sessions open on the server) with the given item ids.</summary>
+        private ServiceAnswer GetContributors(ServiceCall call)
+        {
+            string[] ids = call.Parameters.GetValues("contributorItemIds") ?? new string[0];
+            List<JsonObject> found = server.SessionUsers.Distinct().Select(server.ContributorObject)
+                .Where(c => c != null && ids.Contains((string)c["itemId"]))
+                .Select(c => new JsonObject().Typed(RichDto, "ScmContributor").Add("itemId", c["itemId"]).Add("userId", c["userId"])
+                    .Add("name", c["name"]).Add("emailAddress", c["emailAddress"]))
+                .ToList();
+            return ServiceAnswer.Value(new JsonObject().Typed(RichDto, "ScmContributorList").Add("contributors", found));
+        }
+
         private List<StoredWorkspace> Matching(NameValueCollection p)
         {
             string[] ids = p.GetValues("workspaceItemIds");
@@ -422,6 +505,12 @@ namespace Stubs
         private class StoredSnapshot
         {
             public string ItemId, Name, WorkspaceId;
+        }
+
+        private class StoredChangeSet
+        {
+            public string ItemId, WorkspaceId, ComponentId, Comment, AuthorId;
+            public DateTime Added;
         }
 
         private class StoredLock
