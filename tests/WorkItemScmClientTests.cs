@@ -9,6 +9,11 @@ using com.ibm.team.process.common;
 using com.ibm.team.repository;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
+using com.ibm.team.scm;
+using com.ibm.team.scm.client;
+using com.ibm.team.scm.common;
+using com.ibm.team.scm.rest.dto;
+using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.client.operations;
@@ -33,9 +38,16 @@ namespace Client.Tests
             public string PreferencesSubFolder { get { return "prefs"; } }
         }
 
+        private class HistoryOptions : IHistoryOptions
+        {
+            public int EntriesToShow { get; set; }
+            public bool ShowUndoneChanges { get; set; }
+        }
+
         private static readonly TempStore store = new TempStore();
         private readonly RepositoryServer server;
         private readonly WorkItemServices workItems;
+        private readonly ScmServices scm;
         private readonly ITeamRepository repository;
         private readonly ProjectAreaWorkingCopy projectArea;
 
@@ -45,6 +57,7 @@ namespace Client.Tests
             server = new RepositoryServer();
             server.AddUser("bob", "pw", "Bob Example", "bob@example.org");
             workItems = new WorkItemServices(server);
+            scm = new ScmServices(server);
             repository = TeamPlatform.GetTeamRepositoryClient().CreateNewRepositoryConnection(new TeamRepositoryConnectionInfo
             {
                 RepositoryURI = server.RepositoryUri,
@@ -168,6 +181,87 @@ namespace Client.Tests
             Assert.Equal(4, reports[1].Severity);
             Assert.Null(reports[1].WorkItem.Attributes);
             Assert.Null(new ChangeWorkItemAttributeOperation(new List<string> { item.ItemId }, "priority", null, repository).Run(null));
+        }
+        [Fact]
+        public void WorkspacesStreamsAndTheirComponents()
+        {
+            ScmClient client = ScmClient.DefaultInstance;
+            string core = scm.AddComponent("Core", "com.ibm.team.process", "ProjectArea", "_pa1");
+            string docs = scm.AddComponent("Docs", "com.ibm.team.process", "ProjectArea", "_pa1");
+
+            WorkspaceDTO workspace = client.CreateWorkspace(repository, "Bob's work", "mine", null, new List<string> { core }, null);
+            WorkspaceDTO stream = client.CreateStream(repository, "_pa1", "ProjectArea", "Main", null, new List<string> { core, docs }, null, null);
+
+            Assert.Equal(new[] { "Bob's work" }, client.GetCurrentContributorWorkspaces(repository, null).Select(w => w.Name));
+            Assert.Equal(new[] { "Main" }, client.GetStreamsForProjectArea(projectArea, null).Select(w => w.Name));
+            Assert.Equal(stream.Workspace.ItemId, Assert.Single(client.GetStreamsBasedOnCriteria(repository, "mai", null, null).Items).Workspace.ItemId);
+            Assert.Equal(new[] { core, docs }, client.GetComponentIdsByWorkspace(repository, stream.Workspace.ItemId, null));
+            Assert.Null(scm.ComponentsOf(stream.Workspace.ItemId)[core]);
+            Assert.Equal(new[] { "Core", "Docs" }, client.GetComponentsOwnedByProjectArea(repository, "_pa1", null).Select(c => c.Name));
+            Assert.Equal("Docs", client.GetComponent2ById(repository, docs, null).Name);
+
+            WorkspaceDTO grown = client.AddNewComponentToWorkspace(repository, workspace.Workspace, "Tests", null);
+            Assert.Equal(new[] { "Core", "Tests" }, client.GetComponentsByWorkspace(repository, workspace.Workspace.ItemId, null).Select(c => c.Name));
+            var e = Assert.Throws<TeamRepositoryException>(() => client.DeleteComponentFromWorkspace(repository, workspace.Workspace, core, null));
+            Assert.Equal(409, e.StatusCode);
+            client.DeleteComponentFromWorkspace(repository, grown.Workspace, core, null);
+            Assert.Single(scm.ComponentsOf(workspace.Workspace.ItemId));
+        }
+
+        [Fact]
+        public void SnapshotsBaselinesAndLocksOfAStream()
+        {
+            ScmClient client = ScmClient.DefaultInstance;
+            string core = scm.AddComponent("Core", "com.ibm.team.process", "ProjectArea", "_pa1");
+            string docs = scm.AddComponent("Docs", "com.ibm.team.process", "ProjectArea", "_pa1");
+            string streamId = client.CreateStream(repository, "_pa1", "ProjectArea", "Main", null, new List<string> { core, docs }, null, null).Workspace.ItemId;
+            string snapshot = scm.AddSnapshot(streamId, "Release 1");
+            string bob = TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(repository).ItemId;
+            scm.AddLock(streamId, core, bob, "_file1");
+
+            Assert.Equal("Release 1", client.GetSnapshot(repository, snapshot, null).Name);
+            Assert.Equal(new[] { "Release 1" }, client.GetBaselines(repository, streamId, null).Select(b => b.Name));
+            ScmWorkspaceLocks held = Assert.Single(client.FindLocksInComponent(repository, streamId, core, null).WorkspaceLocksList);
+            Assert.Equal(streamId, held.Workspace.ItemId);
+            ScmContributorLocks mine = Assert.Single(Assert.Single(held.ComponentLocks).ContributorLocks);
+            Assert.Equal(bob, mine.Contributor.ItemId);
+            Assert.Equal("_file1", Assert.Single(mine.Versionables).ItemId);
+            Assert.Empty(client.FindLocksInComponent(repository, streamId, docs, null).WorkspaceLocksList);
+            Assert.Throws<TeamRepositoryException>(() => client.GetWorkspace(repository, "_nowhere", null));
+        }
+
+        [Fact]
+        public void ComponentsAreReadPageAfterPage()
+        {
+            for (int i = 0; i < 600; i++)
+            {
+                scm.AddComponent("c" + i, "com.ibm.team.repository", "Contributor", "_owner");
+            }
+
+            List<ScmComponent> all = ScmClient.DefaultInstance.GetAllComponentsInRepository(repository, null);
+
+            Assert.Equal(600, all.Select(c => c.ItemId).Distinct().Count());
+            Assert.Equal(2, server.Requests.Count(r => r.Path.EndsWith("/SearchComponents2")));
+        }
+        [Fact]
+        public void TheHistoryOfAComponentWithWhoDeliveredIt()
+        {
+            ScmClient client = ScmClient.DefaultInstance;
+            client.HistoryOptions = new HistoryOptions { EntriesToShow = 2 };
+            string core = scm.AddComponent("Core", "com.ibm.team.process", "ProjectArea", "_pa1");
+            string streamId = client.CreateStream(repository, "_pa1", "ProjectArea", "Main", null, new List<string> { core }, null, null).Workspace.ItemId;
+            string bob = TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(repository).ItemId;
+            scm.AddChangeSet(streamId, core, "first", bob);
+            string second = scm.AddChangeSet(streamId, core, "second", bob);
+            string third = scm.AddChangeSet(streamId, core, "third", bob);
+
+            ScmHistoryEntry[] entries = client.GetComponentHistory(repository, streamId, core, null).HistoryEntries;
+            List<ScmChangeSetWithDetails> details = client.GetHistoryDetails(repository, entries, null);
+
+            Assert.Equal(new[] { third, second }, entries.Select(h => h.ChangeSetItemId));
+            Assert.Equal(new[] { "third", "second" }, details.Select(d => d.ScmChangeSet.Comment));
+            Assert.All(details, d => Assert.Equal("Bob Example", d.Creator.Name));
+            Assert.All(details, d => Assert.Equal("bob", d.AddedBy.UserId));
         }
     }
 }
