@@ -63,7 +63,7 @@ namespace com.ibm.team.process.ui.favorites
                         favoritesRoot = null;
                     }
 
-                    favoritesRoot = new TATreeItem(FavoritesResources.FavoritesRoot, TATreeItemType.QUERY_SCREEN, null);
+                    favoritesRoot = new TATreeItem(FavoritesResources.FavoritesRoot, TATreeItemType.FAVOURITES_ROOT, null);
                     items.Add(favoritesRoot);
                  
                     // Loading happens after the root joins the tree, so loaded children attach to
@@ -117,7 +117,7 @@ namespace com.ibm.team.process.ui.favorites
                     // The resolver icon is looked up before building the node, so the node can be
                     // created with an icon when one exists.
                     data.IconUri = FavoritesObjectResolverRegistry.DefaultInstance.GetIconUri(data);
-                    FavoritesTreeViewItem item = (data.IconUri!=null)? new FavoritesTreeViewItem(data.Name, TATreeItemType.FAVORITE_ITEM, data.IconUri, parent, data):new FavoritesTreeViewItem(data.Name, TATreeItemType.FAVORITE_ITEM, parent, data);
+                    FavoritesTreeViewItem item = (data.IconUri!=null)? new FavoritesTreeViewItem(data.Name, TATreeItemType.FAVOURITES_OBJECT, data.IconUri, parent, data):new FavoritesTreeViewItem(data.Name, TATreeItemType.FAVOURITES_OBJECT, parent, data);
                     parent.InsertBySortAttribute(item);
                     // The data is saved before the repository check, so the favorite stays stored
                     // even when the repository can't be reached.
@@ -170,7 +170,7 @@ namespace com.ibm.team.process.ui.favorites
                 }
                 lock (favoritesRoot)
                 {
-                    item = new FavoritesTreeViewItem(folderName, TATreeItemType.FAVORITE_FOLDER, TATreeItemUtil.GetIconUri(TATreeItemType.FAVORITE_FOLDER, null), parent, null);
+                    item = new FavoritesTreeViewItem(folderName, TATreeItemType.FAVOURITES_FOLDER, TATreeItemUtil.GetIconUri(TATreeItemType.FAVOURITES_FOLDER, null), parent, null);
                     parent.Add(item);
                 }
             }
@@ -185,7 +185,7 @@ namespace com.ibm.team.process.ui.favorites
         {
             foreach (FavoritesTreeViewItem treeItem in parent)
             {
-                if (treeItem.Type == TATreeItemType.FAVORITE_FOLDER && folderName.Equals(treeItem.Name))
+                if (treeItem.Type == TATreeItemType.FAVOURITES_FOLDER && folderName.Equals(treeItem.Name))
                 {
                     MessageDialog.Info((DependencyObject)null, FavoritesResources.PreventingDuplicates, FavoritesResources.DuplicateFolderMsg);
                     return true;

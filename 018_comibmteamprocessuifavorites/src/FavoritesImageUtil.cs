@@ -15,7 +15,7 @@ namespace com.ibm.team.process.ui.favorites
     {
         #region Constants
 
-        private static readonly String ASSEMBLY_PATH = "Favorites";
+        private static readonly String ASSEMBLY_PATH = "Client";
 
         public const String PACK_NAME = "pack://application:,,,/";
         private const String COMPONENT_RESOURCE_PATH = ";component/images/";

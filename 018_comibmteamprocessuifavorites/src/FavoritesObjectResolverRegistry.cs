@@ -226,7 +226,7 @@ namespace com.ibm.team.process.ui.favorites
                     if (childitem is FavoritesTreeViewItem)
                     {
                         FavoritesTreeViewItem item = childitem as FavoritesTreeViewItem;
-                        if (item.Type == TATreeItemType.FAVORITE_ITEM)
+                        if (item.Type == TATreeItemType.FAVOURITES_OBJECT)
                         {
                             WrapperData wrapperData = item.Handle as WrapperData;
                             if (wrapperData != null)
@@ -237,7 +237,7 @@ namespace com.ibm.team.process.ui.favorites
                                 }
                             }
                         }
-                        else if (item.Type == TATreeItemType.FAVORITE_FOLDER)
+                        else if (item.Type == TATreeItemType.FAVOURITES_FOLDER)
                         {
                             GetTreeItemsMapForRepositpry(repositoryId, childitem, typeTreeMap);
                         }
@@ -262,7 +262,7 @@ namespace com.ibm.team.process.ui.favorites
                     if (childitem is FavoritesTreeViewItem)
                     {
                         FavoritesTreeViewItem item = childitem as FavoritesTreeViewItem;
-                        if (item.Type == TATreeItemType.FAVORITE_ITEM)
+                        if (item.Type == TATreeItemType.FAVOURITES_OBJECT)
                         {
                             WrapperData wrapperData = item.Handle as WrapperData;
                             if (wrapperData != null)
@@ -282,7 +282,7 @@ namespace com.ibm.team.process.ui.favorites
                             }
 
                         }
-                        else if (item.Type == TATreeItemType.FAVORITE_FOLDER)
+                        else if (item.Type == TATreeItemType.FAVOURITES_FOLDER)
                         {
                             GetChildItems(childitem, typeTreeMap, checkRepository);
                         }

@@ -112,7 +112,7 @@ namespace com.ibm.team.process.ui.favorites
                     TATreeItemType type = item.Type;
                     switch (type)
                     {
-                        case TATreeItemType.FAVORITE_FOLDER:
+                        case TATreeItemType.FAVOURITES_FOLDER:
                             Dictionary<String, List<TreeItem>> childGrps = new Dictionary<String, List<TreeItem>>();
                             FavoritesObjectResolverRegistry.DefaultInstance.GetChildItems(item, childGrps, true);
                             var objs = childGrps.SelectMany(pair => pair.Value).Select((treeItem) =>
@@ -128,7 +128,7 @@ namespace com.ibm.team.process.ui.favorites
                                 dragObjects.Add(obj);
                             }
                             break;
-                        case TATreeItemType.FAVORITE_ITEM:
+                        case TATreeItemType.FAVOURITES_OBJECT:
                             RTCDragObject robj = FavoritesObjectResolverRegistry.DefaultInstance.GetDragObject(item.Handle as WrapperData);
                             if (robj == null)
                             {
@@ -156,9 +156,9 @@ namespace com.ibm.team.process.ui.favorites
             }
             Object selectedItem = selectItems[0];
 
-            // The favorites root is created with the QUERY_SCREEN type, which is how it is
+            // The favorites root is created with the FAVOURITES_ROOT type, which is how it is
             // recognized here.
-            if (selectedItem is TATreeItem && ((TATreeItem)selectedItem).Type == TATreeItemType.QUERY_SCREEN)
+            if (selectedItem is TATreeItem && ((TATreeItem)selectedItem).Type == TATreeItemType.FAVOURITES_ROOT)
             {
                 FavoritesMenuContributions.AddFavoritesRootMenuItems(e, treeView);
                 e.Handled = true;
@@ -167,11 +167,11 @@ namespace com.ibm.team.process.ui.favorites
             {
                 switch ((selectedItem as FavoritesTreeViewItem).Type)
                 {
-                    case TATreeItemType.FAVORITE_FOLDER:
+                    case TATreeItemType.FAVOURITES_FOLDER:
                         FavoritesMenuContributions.AddFavoritesFolderMenuItems(e, treeView);
                         e.Handled = true;
                         break;
-                    case TATreeItemType.FAVORITE_ITEM:
+                    case TATreeItemType.FAVOURITES_OBJECT:
                         FavoritesMenuContributions.AddFavoritesItemMenuItems(e, treeView);
                         e.Handled = true;
                         break;

@@ -47,12 +47,12 @@ namespace com.ibm.team.process.ui.favorites
         {
             switch (favoritesTreeViewItem.Type)
             {
-                case TATreeItemType.Folder:
+                case TATreeItemType.FAVOURITES_FOLDER:
                     favoritesTreeViewItem.GroupOrder = "1";
                     favoritesTreeViewItem.SortAttribute = favoritesTreeViewItem.GroupOrder + favoritesTreeViewItem.Name;
                     break;
 
-                case TATreeItemType.ProcessResource:
+                case TATreeItemType.FAVOURITES_OBJECT:
                     favoritesTreeViewItem.GroupOrder = "2";
                     favoritesTreeViewItem.SortAttribute = favoritesTreeViewItem.GroupOrder + favoritesTreeViewItem.Name;
                     break;

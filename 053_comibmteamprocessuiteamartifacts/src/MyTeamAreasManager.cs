@@ -126,7 +126,7 @@ namespace com.ibm.team.process.ui.teamartifacts
                     {
                         // Each team gets a lazy placeholder child before insertion, so its members
                         // are fetched only when the node is expanded.
-                        var rootItem = new TATreeItem(tArea.Name, TATreeItemType.TeamArea, myTeamAreas, tArea);
+                        var rootItem = new TATreeItem(tArea.Name, TATreeItemType.TEAM_AREA_OBJECT, myTeamAreas, tArea);
                         AddTeamAreaItemChildren(rootItem);
                         // Inserts in name order rather than appending, so the list stays sorted
                         // across repeated project-area additions.
@@ -171,7 +171,7 @@ namespace com.ibm.team.process.ui.teamartifacts
                     {
                         foreach (ContributorDTO contributor in ta.Members)
                         {
-                            TATreeItem item = new TATreeItem(contributor.Name, TATreeItemType.Contributor,parent);
+                            TATreeItem item = new TATreeItem(contributor.Name, TATreeItemType.CONTRIBUTOR_OBJECT,parent);
                             items.Add(item);
                             item.Handle = new ContributorWrapper(teamArea.RepositoryURL,
                                                                  contributor.Name,

@@ -143,7 +143,7 @@ namespace com.ibm.team.process.ui.teamartifacts
             // The node is created only once per tree build; later calls only refill its children.
             if (repoItem == null)
             {
-                repoItem = new TATreeItem(TeamArtifactsResources.REPOSITORY_CONNECTIONS_TITLE, TATreeItemType.REPOSITORY_CONNECTIONS, null, repoConnHandle);
+                repoItem = new TATreeItem(TeamArtifactsResources.REPOSITORY_CONNECTIONS_TITLE, TATreeItemType.REPOSITORY_CONNECTIONS_ROOT, null, repoConnHandle);
                 items.Add(repoItem);
             }
             PopulateRepoObjects();
@@ -198,7 +198,7 @@ namespace com.ibm.team.process.ui.teamartifacts
             if (repo.State != TeamRepositoryState.LOGGED_IN)
             {
                 Uri uri = ProcessImageCollection.GetImageUri("repository_rep.gif");
-                repoObj = new TATreeItem(repoDisplayName, TATreeItemType.REPOSITORY, uri, repoItem, repo, false);
+                repoObj = new TATreeItem(repoDisplayName, TATreeItemType.REPOSITORY_CONNECTIONS_OBJECT, uri, repoItem, repo, false);
 
                 // Check to see if the repository is in a logged out state but has an associated error
                 if (repo.ErrorState != TeamRepositoryErrorState.ERROR_STATE_NONE && repo.State == TeamRepositoryState.STATE_LOGGED_OUT)
@@ -209,7 +209,7 @@ namespace com.ibm.team.process.ui.teamartifacts
             else
             {
                 Uri uri = ProcessImageCollection.GetImageUri("repository_logged_in.gif");
-                repoObj = new TATreeItem(repoDisplayName, TATreeItemType.REPOSITORY, uri, repoItem, repo, true);
+                repoObj = new TATreeItem(repoDisplayName, TATreeItemType.REPOSITORY_CONNECTIONS_OBJECT, uri, repoItem, repo, true);
             }
 
             // Inserted in sort order rather than appended, so the repository list stays sorted as
@@ -233,7 +233,7 @@ namespace com.ibm.team.process.ui.teamartifacts
         {
             if (FeedItem == null)
             {
-                FeedItem = new TATreeItem(com.ibm.team.process.ui.teamartifacts.resources.TeamArtifactsResources.FEEDS_TITLE, TATreeItemType.FEEDS);
+                FeedItem = new TATreeItem(com.ibm.team.process.ui.teamartifacts.resources.TeamArtifactsResources.FEEDS_TITLE, TATreeItemType.FEEDS_ROOT);
                 items.Add(FeedItem);
             }
             PopulateFeedObjects(ref FeedItem);
@@ -271,7 +271,7 @@ namespace com.ibm.team.process.ui.teamartifacts
             if (myTeamAreas == null)                
             {
                 var rootFacade = new MyTeamAreaRootDummyHandle();
-                myTeamAreas = new TATreeItem(TeamArtifactsResources.MY_TEAM_AREAS_TITLE, TATreeItemType.ALL_MY_TEAM_AREAS, null, rootFacade);
+                myTeamAreas = new TATreeItem(TeamArtifactsResources.MY_TEAM_AREAS_TITLE, TATreeItemType.MY_TEAM_AREA_ROOT, null, rootFacade);
                 myTeamAreas.Add(new UnresolvedChildrenPlaceholderItem (myTeamAreas));
 
                 items.Add(myTeamAreas);

@@ -400,25 +400,25 @@ namespace com.ibm.team.process.ui.teamartifacts
                         {
                             ProjectAreaContextMenu.ExportContributorWrapper(e, tree);
                         }
-                        else if (treeNodeType == TATreeItemType.TEAM_REPOSITORY)
+                        else if (treeNodeType == TATreeItemType.REPOSITORY_CONNECTIONS_OBJECT)
                         {
                             RepositoryConnectionContextMenu.ExportContributorWrapper(e, tree);
 
                         }
-                        else if (treeNodeType == TATreeItemType.TEAM_REPOSITORY_ROOT)
+                        else if (treeNodeType == TATreeItemType.REPOSITORY_CONNECTIONS_ROOT)
                         {
                             RepositoryRootContextMenu.CreateRepositoryRootContextMenu(e, tree);
 
                         }
-                        else if (treeNodeType == TATreeItemType.TEAM_AREA_ROOT)
+                        else if (treeNodeType == TATreeItemType.MY_TEAM_AREA_ROOT)
                         {
                             MyTeamAreaRootContextMenu.CreateAcceptTeamInviteContextMenu(e, tree);
                         }
-                        else if (treeNodeType == TATreeItemType.ALL_TEAM_AREA)
+                        else if (treeNodeType == TATreeItemType.TEAM_AREA_OBJECT)
                         {
                             MyTeamAreaObjectContextMenu.ExportTeamAreaWrapper(e, tree);
                         }
-                        else if (treeNodeType == TATreeItemType.ALL_CONTRIBUTOR)
+                        else if (treeNodeType == TATreeItemType.CONTRIBUTOR_OBJECT)
                         {
                             ContributorObjectContextMenu.ExportContributorWrapper(e, tree);
                         }
@@ -612,7 +612,7 @@ namespace com.ibm.team.process.ui.teamartifacts
                 TATreeItem taTreeItem = (TATreeItem)selectedTreeItem;
                 TATreeItemType treeNodeType = taTreeItem.Type;
                 // these are currently the only taTreeItem types to support lazy load
-                if (treeNodeType == TATreeItemType.PROJECT_AREA || treeNodeType == TATreeItemType.MY_ALL_WORKAREAS)
+                if (treeNodeType == TATreeItemType.PROJECT_AREA || treeNodeType == TATreeItemType.MYWORKSPACES_ROOT)
                 {
                     taTreeItem.Clear();
                     taTreeItem.Add(new UnresolvedChildrenPlaceholderItem(taTreeItem));
@@ -670,7 +670,7 @@ namespace com.ibm.team.process.ui.teamartifacts
                             }
                         }
                         break;
-		                case TATreeItemType.MY_ALL_WORKAREAS:
+		                case TATreeItemType.MYWORKSPACES_ROOT:
 			                {
                                 return ProcessUIEventMediator.DefaultInstance.RaiseMyWorkspacesNodeExpandedEvent(parent, monitor);
                             }

@@ -32,7 +32,7 @@ namespace com.ibm.team.process.ui.favorites.handler
             TATreeItemType? selType = GetSelectedItemType(e.Parameter as TreeView);
             // A null type, meaning no selection or an unknown item class, falls into the disabled
             // branch.
-            if (selType == TATreeItemType.ElementTypeROOT || selType == TATreeItemType.ElementTypeWRAPPER || selType == TATreeItemType.ElementTypeFOLDER)
+            if (selType == TATreeItemType.FAVOURITES_ROOT || selType == TATreeItemType.FAVOURITES_OBJECT || selType == TATreeItemType.FAVOURITES_FOLDER)
             {
                 e.CanExecute = true;
             }
@@ -45,11 +45,11 @@ namespace com.ibm.team.process.ui.favorites.handler
         private static void CmdExecutedRefresh(object sender, ExecutedRoutedEventArgs e)
         {
             TATreeItemType? selType = GetSelectedItemType(e.Parameter as TreeView);
-            if (selType == TATreeItemType.ElementTypeROOT)
+            if (selType == TATreeItemType.FAVOURITES_ROOT)
             {
                 FavoritesDataManager.Instance.ReloadFavoritesTree();
             } 
-            else if (selType == TATreeItemType.ElementTypeWRAPPER)
+            else if (selType == TATreeItemType.FAVOURITES_OBJECT)
             {
                 FavoritesTreeViewItem fTWI = ((TreeView)e.Parameter).SelectedItem as FavoritesTreeViewItem;
                 if (fTWI != null && fTWI.Handle is WrapperData)
@@ -68,7 +68,7 @@ namespace com.ibm.team.process.ui.favorites.handler
                     }
                 }
             }
-            else if (selType == TATreeItemType.ElementTypeFOLDER)
+            else if (selType == TATreeItemType.FAVOURITES_FOLDER)
             {
                 FavoritesTreeViewItem cTi = ((TreeView)e.Parameter).SelectedItem as FavoritesTreeViewItem;
                 if (cTi != null)
@@ -93,7 +93,7 @@ namespace com.ibm.team.process.ui.favorites.handler
         private static void CmdCanExecuteNewFolder(object sender, CanExecuteRoutedEventArgs e)
         {
             TATreeItemType? selType = GetSelectedItemType(e.Parameter as TreeView);
-            if (selType == TATreeItemType.ElementTypeFOLDER || selType == TATreeItemType.ElementTypeROOT)
+            if (selType == TATreeItemType.FAVOURITES_FOLDER || selType == TATreeItemType.FAVOURITES_ROOT)
             {
                 e.CanExecute = true;
             }
@@ -126,7 +126,7 @@ namespace com.ibm.team.process.ui.favorites.handler
         private static void CmdCanExecuteDeleteItem(object sender, CanExecuteRoutedEventArgs e)
         {
             TATreeItemType? selType = GetSelectedItemType(e.Parameter as TreeView);
-            if (selType == TATreeItemType.ElementTypeFOLDER || selType == TATreeItemType.ElementTypeWRAPPER)
+            if (selType == TATreeItemType.FAVOURITES_FOLDER || selType == TATreeItemType.FAVOURITES_OBJECT)
             {
                 e.CanExecute = true;
             }
@@ -163,7 +163,7 @@ namespace com.ibm.team.process.ui.favorites.handler
         private static void CmdCanExecuteRenameFolder(object sender, CanExecuteRoutedEventArgs e)
         {
             TATreeItemType? selType = GetSelectedItemType(e.Parameter as TreeView);
-            if (selType == TATreeItemType.ElementTypeFOLDER)
+            if (selType == TATreeItemType.FAVOURITES_FOLDER)
             {
                 e.CanExecute = true;
             }

@@ -24,7 +24,7 @@ namespace com.ibm.team.process.ui.favorites.menu
                     Command = FavoritesCommands.AddToFavoritesCommand,
                     Header = FavoritesResources.AddToFavoritesMenu,
                     CommandBindings = { handler.Binding },
-                    MenuGroup = MenuGroup.ConnectorGroup8_MoveToNewTab,
+                    MenuGroup = MenuGroup.Utility,
                     Relevance = 3,
                     IsEnabled = true
                 };

@@ -28,7 +28,7 @@ namespace com.ibm.team.process.ui.favorites.menucontributions
             newFolderMenuItem.Command = FavoritesCommands.NewFavoritesFolderCommand;
             newFolderMenuItem.CommandParameter = selectedTreeView;
             newFolderMenuItem.Header = resources.FavoritesResources.NewFolderMenu;
-            newFolderMenuItem.MenuGroup = MenuGroup.Create;            
+            newFolderMenuItem.MenuGroup = MenuGroup.NEW;            
             newFolderMenuItem.CommandBindings.Add(FavoritesMenuItemHandlers.CreateNewFolderCommandBinding());            
             cmItems.Add(newFolderMenuItem);
 
@@ -71,7 +71,7 @@ namespace com.ibm.team.process.ui.favorites.menucontributions
             newFolderMenuItem.Command = FavoritesCommands.NewFavoritesFolderCommand;
             newFolderMenuItem.CommandParameter = selectedTreeView;
             newFolderMenuItem.Header = resources.FavoritesResources.NewFolderMenu;
-            newFolderMenuItem.MenuGroup = MenuGroup.Create;            
+            newFolderMenuItem.MenuGroup = MenuGroup.NEW;            
             newFolderMenuItem.CommandBindings.Add(FavoritesMenuItemHandlers.CreateNewFolderCommandBinding());
             cmItems.Add(newFolderMenuItem);
 
@@ -79,7 +79,7 @@ namespace com.ibm.team.process.ui.favorites.menucontributions
             renameFolderMenuItem.Command = FavoritesCommands.RenameFavoritesFolderCommand;
             renameFolderMenuItem.CommandParameter = selectedTreeView;
             renameFolderMenuItem.Header = resources.FavoritesResources.RenameMenu;
-            renameFolderMenuItem.MenuGroup = MenuGroup.Edit;
+            renameFolderMenuItem.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
             renameFolderMenuItem.CommandBindings.Add(FavoritesMenuItemHandlers.CreateRenameFolderCommandBinding());
             cmItems.Add(renameFolderMenuItem);
 

@@ -166,15 +166,15 @@ namespace com.ibm.team.process.ui.favorites.persistence
                 data.RepoURL = repository != null ? repository.ConnectionInfo.RepositoryURI : item.RepoURL;
                 data.IconUri = FavoritesObjectResolverRegistry.DefaultInstance.GetIconUri(data);
                 FavoritesTreeViewItem finalItem = data.IconUri != null ?
-                     new FavoritesTreeViewItem(data.Name, TATreeItemType.ProcessResource, data.IconUri, null, data) :
-                     new FavoritesTreeViewItem(data.Name, TATreeItemType.ProcessResource, null, data);
+                     new FavoritesTreeViewItem(data.Name, TATreeItemType.FAVOURITES_OBJECT, data.IconUri, null, data) :
+                     new FavoritesTreeViewItem(data.Name, TATreeItemType.FAVOURITES_OBJECT, null, data);
 
                 AddToTypeMap(finalItem, data, typeTreeMap);
                 return finalItem;
             }
             else if (item.NodeType == FavNodeType.FOLDER)
             {
-                return new FavoritesTreeViewItem(item.Name, TATreeItemType.Folder, TATreeItemUtil.GetIconUri(TATreeItemType.Folder), null, null);
+                return new FavoritesTreeViewItem(item.Name, TATreeItemType.FAVOURITES_FOLDER, TATreeItemUtil.GetIconUri(TATreeItemType.FAVOURITES_FOLDER), null, null);
             }
 
             return null;
@@ -226,7 +226,7 @@ namespace com.ibm.team.process.ui.favorites.persistence
                         if (childNode != null)
                         {
                             favNode.AddChild(childNode);
-                            if (taItem.Type == TATreeItemType.Folder)
+                            if (taItem.Type == TATreeItemType.FAVOURITES_FOLDER)
                             {
                                 CreateInfoTree(taItem, childNode);
                             }
@@ -308,7 +308,7 @@ namespace com.ibm.team.process.ui.favorites.persistence
             FavNodeInfo item = new FavNodeInfo
             (){
                 Name = treeNode.Name,
-                NodeType = treeNode.Type == TATreeItemType.Folder ? FavNodeType.FOLDER: FavNodeType.OBJECT
+                NodeType = treeNode.Type == TATreeItemType.FAVOURITES_FOLDER ? FavNodeType.FOLDER: FavNodeType.OBJECT
             };
 
             WrapperData data = treeNode.Handle as WrapperData;

@@ -37,7 +37,7 @@ namespace com.ibm.team.process.ui.favorites.ui
             
             // The root node wraps the model root as its Handle so that selecting it makes the
             // model root the destination.
-            favoritesRoot = new TreeItem(FavoritesResources.FavoritesRoot, TATreeItemUtil.GetIconUri(TATreeItemType.Root), null, FavoritesDataManager.Instance.GetRootTreeItem());
+            favoritesRoot = new TreeItem(FavoritesResources.FavoritesRoot, TATreeItemUtil.GetIconUri(TATreeItemType.FAVOURITES_ROOT), null, FavoritesDataManager.Instance.GetRootTreeItem());
             rootItems.Add(favoritesRoot);
             CreateFolderTree(favoritesRoot);
 
@@ -70,9 +70,9 @@ namespace com.ibm.team.process.ui.favorites.ui
         /// </summary>
         private void AddFolder(TreeItem treeItem, FavoritesTreeViewItem folderNode)
         {
-            if (treeItem != null && folderNode != null && folderNode.Type == TATreeItemType.Folder)
+            if (treeItem != null && folderNode != null && folderNode.Type == TATreeItemType.FAVOURITES_FOLDER)
             {
-                TreeItem childNode = new TreeItem(folderNode.Name, TATreeItemUtil.GetIconUri(TATreeItemType.Folder), treeItem, folderNode);
+                TreeItem childNode = new TreeItem(folderNode.Name, TATreeItemUtil.GetIconUri(TATreeItemType.FAVOURITES_FOLDER), treeItem, folderNode);
                 treeItem.Add(childNode);
 
                 foreach (TreeItem childItem in folderNode)
@@ -114,7 +114,7 @@ namespace com.ibm.team.process.ui.favorites.ui
                     FavoritesTreeViewItem addedToModel = FavoritesDataManager.Instance.AddFolderToFavoriteTree(newFolderName, selectedItem.Handle as TreeItem);
                     if(addedToModel != null)
                     {
-                        TreeItem newNode = new TreeItem(newFolderName, TATreeItemUtil.GetIconUri(TATreeItemType.Folder), selectedItem, addedToModel);
+                        TreeItem newNode = new TreeItem(newFolderName, TATreeItemUtil.GetIconUri(TATreeItemType.FAVOURITES_FOLDER), selectedItem, addedToModel);
                         selectedItem.Add(newNode);
                         TreeViewItem selectedTreeViewItem = CustomTreeView.ContainerFromItem(TreeView_DestinationsFolders, selectedItem);
                         if (selectedTreeViewItem != null)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using com.ibm.team.process.common.client.operations.execution;
 
 namespace com.ibm.team.process.ui.teamadvisor.events
 {

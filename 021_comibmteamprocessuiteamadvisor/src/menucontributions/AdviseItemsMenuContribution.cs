@@ -26,8 +26,8 @@ namespace com.ibm.team.process.ui.teamadvisor.menucontributions
             ContributedMenuItem item = new ContributedMenuItem();
             item.Header = TeamAdvisorResources.Remove_Menu;
             item.Icon = ImageUtil.GetImage(ImageUtil.REMOVE_OBJ);
-            item.MenuGroup = MenuGroup.ACTIONS_LOW;
-            // Relevance orders the item within the ACTIONS_LOW group.
+            item.MenuGroup = MenuGroup.ACTIONS;
+            // Relevance orders the item within the ACTIONS group.
             item.Relevance = 50;
             
             result.Add(item);

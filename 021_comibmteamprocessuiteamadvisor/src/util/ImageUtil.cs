@@ -12,7 +12,7 @@ namespace com.ibm.team.process.ui.teamadvisor.util
     /// </summary>
     class ImageUtil
     {
-        private const string ASSEMBLY_PATH = "TeamAdvisor";
+        private const string ASSEMBLY_PATH = "Client";
         public const string PACK_NAME = "pack://application:,,,/";
         public const string COMPONENT_RESOURCE_PATH = ";component/images/";
         private static readonly String IMAGE_PATH_PREFIX = PACK_NAME + ASSEMBLY_PATH + COMPONENT_RESOURCE_PATH;

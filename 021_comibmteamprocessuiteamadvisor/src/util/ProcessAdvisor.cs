@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using com.ibm.team.repository.client;
-using com.ibm.team.client.UiUtils.Dialogs.ErrorDialog;
 using com.ibm.team.foundation.core.data;
 using com.ibm.team.foundation.core.events;
 using com.ibm.team.process.ui.teamadvisor.data;

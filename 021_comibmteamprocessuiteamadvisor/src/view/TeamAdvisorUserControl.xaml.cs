@@ -7,6 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
+using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.data;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.registry;
@@ -465,7 +466,7 @@ namespace com.ibm.team.process.ui.teamadvisor.view
 
         private void helpButton_Click(object sender, RoutedEventArgs e)
         {
-            ProductHelpUtil.ShowRTCHelp(ProductHelpUtil.HelpPage.ADVISOR);
+            ProductHelpUtil.ShowRTCHelp(ProductHelpUtil.HelpPage.TEAM_ADVISOR);
         }
     }
 

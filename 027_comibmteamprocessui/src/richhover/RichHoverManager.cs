@@ -6,7 +6,7 @@ using com.ibm.team.foundation.ui.client;
 using com.ibm.team.process.ui.web;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.service.internalimpl;
+using com.ibm.team.repository.service.rest;
 using com.ibm.team.repository.service.rest.internalimpl;
 using com.ibm.team.repository.service.transport.http;
 using com.ibm.team.RTC.NET.diagnostic;
@@ -123,7 +123,7 @@ namespace com.ibm.team.process.ui.richhover
                     ITeamRepository repository = FindRepository(repoURL);
                     if (repository != null)
                     {
-                        ServiceFactoryAndTrackableService factoryService = RepositoryRestServiceProxy.DefaultInstance.GetServiceInterfaceManagerForRepository(repository);
+                        ServiceInterfaceManager factoryService = RepositoryRestServiceProxy.DefaultInstance.GetServiceInterfaceManagerForRepository(repository);
                         string result = factoryService.GetCompactRenderingInterface<ICompactRenderingContentService>().postCompactRender(sb.ToString());
                         if (!string.IsNullOrEmpty(result))
                         {
@@ -421,7 +421,7 @@ namespace com.ibm.team.process.ui.richhover
         private static String GetCompactRenderingData(ITeamRepository repo, String linkUrl)
         {
 
-            ServiceFactoryAndTrackableService factoryService = RepositoryRestServiceProxy.DefaultInstance.GetServiceInterfaceManagerForRepository(repo);
+            ServiceInterfaceManager factoryService = RepositoryRestServiceProxy.DefaultInstance.GetServiceInterfaceManagerForRepository(repo);
             ICompactRenderingContentService iCompactRenderingService = factoryService.GetCompactRenderingInterface<ICompactRenderingContentService>();
             String hoverData = iCompactRenderingService.postCompactRender(string.Format("uri={0}", linkUrl));
 

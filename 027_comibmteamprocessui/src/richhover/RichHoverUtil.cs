@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.foundation.json;
 using com.ibm.team.foundation.ui.client;
-using com.ibm.team.foundation.utils;
 using com.ibm.team.foundation.core.operationrunner;
 using System.Web;
 using com.ibm.team.repository.common;
@@ -14,11 +13,8 @@ using com.ibm.team.foundation.service;
 using com.ibm.team.repository.client;
 using com.ibm.team.process.ui.utils;
 using com.ibm.team.process.ui.web;
-using com.ibm.team.repository.service.internalimpl;
 using com.ibm.team.repository.service.rest.internalimpl;
 using com.ibm.team.RTC.NET.diagnostic;
-using RepositoryService.Compatibility;
-using com.ibm.team.repository.rest.serialization;
 using com.ibm.team.repository.service.transport.http;
 
 namespace com.ibm.team.process.ui.richhover

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.ServiceModel;
-using com.ibm.team.repository.common.schema.vs._internal;
 using System.Diagnostics;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.repository;

@@ -2,6 +2,7 @@ namespace com.ibm.team.process.ui.web
 {
     using System;
     using System.ComponentModel;
+    using mshtml;
     using System.Drawing;
     using System.Windows.Forms;
     using com.ibm.team.process.ui.authentication;
