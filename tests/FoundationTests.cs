@@ -61,16 +61,9 @@ namespace Client.Tests
             Assert.Throws<InvalidOperationException>(() => runner.Run((arg, m) => { throw new InvalidOperationException("bad"); }, "x", null));
         }
 
-        private class TempStore : IApplicationPreferencesStore
-        {
-            public string ApplicationDataFolder { get; } = "client-tests-" + Guid.NewGuid().ToString("N") + Path.DirectorySeparatorChar;
-            public string PreferencesSubFolder { get { return "prefs"; } }
-        }
-
         [Fact]
         public void PreferenceFileIsWrittenAndReadBack()
         {
-            ClientEnvironment.CurrentApplicationPreferencesStore = new TempStore();
             UserPreferences prefs = UserPreferences.GetCurrentPreferences("test.prefs");
             UserPreferences.SetPreference(prefs, "compare", "tool", "diff");
             var child = new UserPreference("repository", "r1");

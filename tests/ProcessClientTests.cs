@@ -34,11 +34,6 @@ namespace Client.Tests
 
         public ProcessClientTests()
         {
-            // The repository client keeps the preferences folder of its first use, and the
-            // repository tests read repository.prefs back from the folder of their own store:
-            // share that store.
-            ClientEnvironment.CurrentApplicationPreferencesStore = (IApplicationPreferencesStore)typeof(RepositoryTests)
-                .GetField("store", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
             server = new RepositoryServer();
             server.AddUser("alice", "s3cret");
             process.Register(server);

@@ -21,19 +21,10 @@ namespace Client.Tests
     /// </summary>
     public class RepositoryTests : IDisposable
     {
-        private class TempStore : IApplicationPreferencesStore
-        {
-            public string ApplicationDataFolder { get; } = "client-repo-tests-" + Guid.NewGuid().ToString("N") + Path.DirectorySeparatorChar;
-            public string PreferencesSubFolder { get { return "prefs"; } }
-        }
-
-        // The client is one per process and keeps the preferences folder of its first use.
-        private static readonly TempStore store = new TempStore();
         private readonly RepositoryServer server;
 
         public RepositoryTests()
         {
-            ClientEnvironment.CurrentApplicationPreferencesStore = store;
             server = new RepositoryServer();
             server.AddUser("alice", "s3cret", "Alice Example", "alice@example.org");
         }

@@ -40,16 +40,10 @@ namespace Client.Tests
             Assert.False(DragDropUtils.AreAllOfSameType(new object[] { new Base(), null }));
         }
     
-        private class TempStore : IApplicationPreferencesStore
-        {
-            public string ApplicationDataFolder { get; } = "client-uia-tests-" + Guid.NewGuid().ToString("N") + Path.DirectorySeparatorChar;
-            public string PreferencesSubFolder { get { return "prefs"; } }
-        }
 
         [Fact]
         public void DoNotAskAgainFollowsTheStoredChoice()
         {
-            ClientEnvironment.CurrentApplicationPreferencesStore = new TempStore();
             var checkbox = new DoNotAskAgainCheckbox("IgnoreAndRemove", "label");
             Assert.False(checkbox.DoNotShowAgain());
             UserPreferences prefs = UserPreferences.GetCurrentPreferences("dialogstore.prefs");
