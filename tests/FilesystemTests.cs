@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using com.ibm.team.filesystem.client.dilemma;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.common.preferences;
@@ -230,6 +231,38 @@ public class FilesystemTests : IClassFixture<FilesystemTests.Daemons>
         deliver.pendingChangesDilemmaHandler.pendingChangesInstruction = "continue";
         Assert.False(client.postDeliver(deliver, null).Cancelled);
         Assert.Equal(0, client.getSyncStatus(null).NOutgoing);
+    }
+
+    [Fact]
+    public void AnOutOfSyncSandboxIsStoppedWithPendingChangesAndReloadedWithout()
+    {
+        string first = NewSandbox("sync-first"), second = NewSandbox("sync-second");
+        var a = Client(Connect(first));
+        var b = Client(Connect(second));
+        Load(a, first, "_wsShared", "_stShared", "_cShared");
+        Load(b, second, "_wsShared", "_stShared", "_cShared");
+        File.WriteAllText(Path.Combine(first, "comp", "a.txt"), "from first");
+        CheckIn(a, first, Path.Combine(first, "comp", "a.txt"), "first");
+        ParmsOutOfSyncInstructions outOfSync = new OutOfSyncDilemma().Instruction;
+        string pending = Path.Combine(second, "comp", "b.txt");
+        File.WriteAllText(pending, "pending");
+
+        var stopped = b.postCheckInChanges(new ParmsCheckInChanges
+        {
+            paths = new[] { new ParmsCheckInShareablesRequest { sandboxPath = second, resourcesToCheckIn = new[] { pending } } },
+            outOfSyncInstructions = outOfSync,
+        }, null);
+        Assert.True(stopped.Cancelled);
+        Assert.Equal("_cShared", stopped.OutOfSyncShares.Single().ComponentItemId);
+
+        File.Delete(pending);
+        var delivered = b.postDeliver(new ParmsDeliver
+        {
+            deliverWorkspaces = new[] { new ParmsDeliverWorkspace { sourceWorkspace = Ws("_wsShared"), targetWorkspace = Ws("_stShared") } },
+            outOfSyncInstructions = outOfSync,
+        }, null);
+        Assert.False(delivered.Cancelled);
+        Assert.Equal("from first", File.ReadAllText(Path.Combine(second, "comp", "a.txt")));
     }
 
     [Fact]

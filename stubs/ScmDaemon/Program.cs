@@ -420,6 +420,7 @@ namespace ScmDaemon
         public class Loaded
         {
             public string RepositoryUrl, WorkspaceId, ComponentId, Root;
+            public List<string> Known = new List<string>();   // the workspace's change sets the sandbox holds
         }
 
         public class Sandbox
@@ -728,7 +729,8 @@ namespace ScmDaemon
                 UpdateSandbox(sandbox, sb =>
                 {
                     sb.Components.RemoveAll(x => x.ComponentId == r.Item4 && x.WorkspaceId == w.ItemId);
-                    sb.Components.Add(new Loaded { RepositoryUrl = w.RepositoryUrl, WorkspaceId = w.ItemId, ComponentId = r.Item4, Root = root });
+                    sb.Components.Add(new Loaded { RepositoryUrl = w.RepositoryUrl, WorkspaceId = w.ItemId, ComponentId = r.Item4, Root = root,
+                        Known = w.ChangeSets.Where(c => st.ChangeSets.TryGetValue(c, out var x) && x.ComponentId == r.Item4).ToList() });
                     foreach (var f in files)
                     {
                         string rel = Rel(root, f.Key);
@@ -774,6 +776,8 @@ namespace ScmDaemon
 
         static object CheckIn(Dictionary<string, List<string>> p)
         {
+            var outOfSync = HandleOutOfSync(p);
+            if (outOfSync != null) return outOfSync;
             var committed = new List<string>();
             foreach (var req in Objects(p, "paths"))
             {
@@ -838,7 +842,11 @@ namespace ScmDaemon
                     else cs.Changes.Add(new ChangeEntry { Path = relInComp, ItemId = c.ItemId, Before = c.Before, After = c.After });
                 }
             });
-            UpdateSandbox(sandbox, sb => sb.Current[l.ComponentId] = csId);
+            UpdateSandbox(sandbox, sb =>
+            {
+                sb.Current[l.ComponentId] = csId;
+                foreach (var x in sb.Components.Where(x => x.WorkspaceId == l.WorkspaceId && x.ComponentId == l.ComponentId && !x.Known.Contains(csId))) x.Known.Add(csId);
+            });
             return csId;
         }
 
@@ -873,12 +881,13 @@ namespace ScmDaemon
                 string csId = Str(u, "changeSetItemId");
                 var ids = Strs(u, "versionableItemIds");
                 ChangeSet cs = null;
+                bool removed = false;
                 UpdateStore(s =>
                 {
                     if (!s.ChangeSets.TryGetValue(csId, out cs)) return;
                     var undo = cs.Changes.Where(c => ids.Count == 0 || ids.Contains(c.ItemId)).ToList();
                     cs.Changes.RemoveAll(undo.Contains);
-                    if (cs.Changes.Count == 0) { s.ChangeSets.Remove(csId); Ws(s, wsParm).ChangeSets.Remove(csId); }
+                    if (cs.Changes.Count == 0) { s.ChangeSets.Remove(csId); Ws(s, wsParm).ChangeSets.Remove(csId); removed = true; }
                     cs = new ChangeSet { ComponentId = cs.ComponentId, Changes = undo };
                 });
                 if (cs == null) continue;
@@ -886,16 +895,68 @@ namespace ScmDaemon
                     UpdateSandbox(sandbox, sb =>
                     {
                         foreach (var l in sb.Components.Where(x => x.ComponentId == cs.ComponentId && x.WorkspaceId == Str(wsParm, "workspaceItemId")))
+                        {
+                            if (removed) l.Known.Remove(csId);
                             foreach (var c in cs.Changes)
                             {
                                 string rel = Rel(l.Root, c.Path);
                                 Write64(Full(sandbox, rel), c.Before);
                                 if (c.Before == null) sb.Base.Remove(rel); else sb.Base[rel] = c.Before;
                             }
+                        }
                     });
             }
             Notify("SyncViewDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "cancelled", false } };
+        }
+
+        // A loaded component is out of sync when its workspace holds other change sets than the
+        // sandbox does (another sandbox of the workspace changed it). The out-of-sync instructions
+        // say what to do, by whether the sandbox has pending changes: "load" reloads the component
+        // from the workspace; anything else (or none) stops the operation, naming the shares.
+        static Dictionary<string, object> HandleOutOfSync(Dictionary<string, List<string>> p)
+        {
+            var instructions = Objects(p, "outOfSyncInstructions").FirstOrDefault();
+            Store st = ReadStore();
+            var stopped = new List<Dictionary<string, object>>();
+            foreach (string sandbox in AllSandboxes())
+                UpdateSandbox(sandbox, sb =>
+                {
+                    foreach (var l in sb.Components)
+                    {
+                        if (!st.Workspaces.TryGetValue(WsKey(l.RepositoryUrl, l.WorkspaceId), out var w)) continue;
+                        var now = w.ChangeSets.Where(c => st.ChangeSets.TryGetValue(c, out var x) && x.ComponentId == l.ComponentId).ToList();
+                        if (now.Count == l.Known.Count && !now.Except(l.Known).Any()) continue;
+                        bool pending = LocalChanges(sandbox, sb, l).Count > 0;
+                        string todo = Str(instructions, pending ? "outOfSyncWithPendingChanges" : "outOfSyncNoPendingChanges");
+                        if (string.Equals(todo, "load", StringComparison.OrdinalIgnoreCase))
+                        {
+                            var files = Content(st, w, l.ComponentId, out var ids);
+                            foreach (string rel in sb.Base.Keys.Where(k => k.StartsWith(l.Root + "/")).ToList())
+                            {
+                                if (!files.ContainsKey(rel.Substring(l.Root.Length + 1))) { Write64(Full(sandbox, rel), null); sb.Base.Remove(rel); }
+                            }
+                            foreach (var f in files)
+                            {
+                                string rel = Rel(l.Root, f.Key);
+                                Write64(Full(sandbox, rel), f.Value);
+                                sb.Base[rel] = f.Value;
+                                sb.ItemIds[rel] = ids[f.Key];
+                            }
+                            l.Known = now;
+                        }
+                        else
+                        {
+                            stopped.Add(new Dictionary<string, object>
+                            {
+                                { "contextItemId", w.ItemId }, { "contextName", w.Name }, { "isWorkspaceContext", true },
+                                { "componentItemId", l.ComponentId }, { "componentName", w.Components.TryGetValue(l.ComponentId, out string n) ? n : l.ComponentId },
+                                { "sandboxPath", sandbox },
+                            });
+                        }
+                    }
+                });
+            return stopped.Count == 0 ? null : new Dictionary<string, object> { { "cancelled", true }, { "outOfSyncShares", stopped } };
         }
 
         // Pending local changes stop a deliver or an accept when the handler says "cancel".
@@ -911,6 +972,8 @@ namespace ScmDaemon
 
         static object Deliver(Dictionary<string, List<string>> p)
         {
+            var outOfSync = HandleOutOfSync(p);
+            if (outOfSync != null) return outOfSync;
             var pending = Objects(p, "pendingChangesDilemmaHandler").FirstOrDefault();
             if (Instruction(pending, "pendingChangesInstruction", "cancel") && PendingChanges())
             {
@@ -945,6 +1008,8 @@ namespace ScmDaemon
 
         static object Accept(Dictionary<string, List<string>> p)
         {
+            var outOfSync = HandleOutOfSync(p);
+            if (outOfSync != null) return outOfSync;
             var pending = Objects(p, "pendingChangesDilemmaHandler").FirstOrDefault();
             if (Instruction(pending, "pendingChangesInstruction", "cancel") && PendingChanges())
             {
@@ -983,6 +1048,8 @@ namespace ScmDaemon
                                     if (c.After == null) sb.Base.Remove(rel); else sb.Base[rel] = c.After;
                                     sb.ItemIds[rel] = c.ItemId;
                                 }
+                    foreach (var l in sb.Components.Where(x => touched.Any(w => w.ItemId == x.WorkspaceId)))
+                        l.Known.AddRange(accepted.Where(c => st.ChangeSets.TryGetValue(c, out var x) && x.ComponentId == l.ComponentId && !l.Known.Contains(c)));
                 });
             Notify("SyncViewDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "cancelled", false }, { "accepted", accepted } };
