@@ -7,5 +7,7 @@ namespace com.ibm.team.filesystem.rest.client.resource
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.resource")]
     public class ResourcesDTO : Value
     {
+        [DataMember(Name = "resourceProperties", Order = 1)]
+        public ResourcePropertiesDTO[] ResourceProperties { get; set; }
     }
 }

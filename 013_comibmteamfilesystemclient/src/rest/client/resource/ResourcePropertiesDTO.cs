@@ -1,0 +1,32 @@
+using System.Runtime.Serialization;
+using com.ibm.team.repository.dtos;
+using com.ibm.team.filesystem.rest.client.core;
+
+namespace com.ibm.team.filesystem.rest.client.resource
+{
+    /// <summary>Daemon reply (only the members the client reads).</summary>
+    [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.resource")]
+    public class ResourcePropertiesDTO : Value
+    {
+        [DataMember(Name = "fullPath", Order = 1)]
+        public string FullPath { get; set; }
+
+        [DataMember(Name = "shared", Order = 2)]
+        public bool Shared { get; set; }
+
+        [DataMember(Name = "ignored", Order = 3)]
+        public bool Ignored { get; set; }
+
+        [DataMember(Name = "share", Order = 4)]
+        public ShareDTO Share { get; set; }
+
+        [DataMember(Name = "itemId", Order = 5)]
+        public string ItemId { get; set; }
+
+        [DataMember(Name = "stateId", Order = 6)]
+        public string StateId { get; set; }
+
+        [DataMember(Name = "versionableItemType", Order = 7)]
+        public string VersionableItemType { get; set; }
+    }
+}
