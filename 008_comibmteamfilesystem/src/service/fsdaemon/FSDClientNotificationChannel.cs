@@ -23,6 +23,7 @@ namespace com.ibm.team.filesystem.service.fsdaemon
     {
         private const int POLL_WAIT = 5000;
         private const int POLL_TIMEOUT = POLL_WAIT + 10000;
+        private const int MAX_FAILURES = 3;
 
         private readonly FSDaemonConnectionInfo connectionInfo;
         private readonly Dictionary<string, EventHandler<NotificationEventArgs>> listeners =
@@ -92,11 +93,13 @@ namespace com.ibm.team.filesystem.service.fsdaemon
 
         private void Run()
         {
+            int failures = 0;
             while (active)
             {
                 try
                 {
                     JSONObject answer = Poll(POLL_WAIT);
+                    failures = 0;
                     JSONArray received = answer.Get("notifications") as JSONArray;
                     if (received != null)
                     {
@@ -114,8 +117,18 @@ namespace com.ibm.team.filesystem.service.fsdaemon
                 }
                 catch (Exception e)
                 {
-                    RTCTrace.Msg(TraceLevel.Warning, "FSDClientNotificationChannel: daemon at " + connectionInfo.BaseURI + " no longer answers: " + e.Message);
-                    active = false;
+                    // A refused connection means the daemon is gone; a slow or broken answer is
+                    // tried again a few times first.
+                    WebException we = e as WebException;
+                    if ((we != null && we.Status == WebExceptionStatus.ConnectFailure) || ++failures >= MAX_FAILURES)
+                    {
+                        RTCTrace.Msg(TraceLevel.Warning, "FSDClientNotificationChannel: daemon at " + connectionInfo.BaseURI + " no longer answers: " + e.Message);
+                        active = false;
+                    }
+                    else
+                    {
+                        Thread.Sleep(200);
+                    }
                 }
             }
         }
