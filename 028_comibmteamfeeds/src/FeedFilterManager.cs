@@ -232,9 +232,8 @@ namespace com.ibm.team.feeds
 
             }
 
-            // Unlike the scope check, the enabled count is not used: if inclusion filters exist
-            // but none is enabled, every bin fails.
-            if (InclusionFilters.Count == 0)
+            // As in the scope check, no enabled inclusion filter lets every bin pass.
+            if (InclusionFilters.Count == 0 || enabledCount == 0)
             {
                 return true;
             }

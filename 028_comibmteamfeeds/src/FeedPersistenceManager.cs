@@ -596,6 +596,7 @@ namespace com.ibm.team.feeds
                 switch (channel.Info.Level)
                 {
                     case Level.REPOSITORY:
+                    case Level.DEFAULT:
                         // Remove channel preference from Repository node
                         preference = repoNode.GetChildPreference(CHANNEL,
                                channel.getUrl());

@@ -110,7 +110,7 @@ namespace com.ibm.team.feeds {
         /// filterType takes the same group values as Group. Any other value, or no filter with that
         /// id, returns null; the id comparison is exact and case-sensitive.
         /// </summary>
-        public ItemViewerFilter GetFilterById(string id, int filterType) {
+        public ItemViewerFilter GetFilterById(string id, string filterType) {
             List<ItemViewerFilter> filters = null;
             if (filterType == ItemViewerFilter.GROUP_SCOPE) {
                 filters = scopeFilters;

@@ -1,13 +1,9 @@
 using com.ibm.team.feeds.rest;
-using com.ibm.team.foundation.common.service.rest;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.utils;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.exception;
-using com.ibm.team.repository.common.@internal.rest;
 using com.ibm.team.repository.service.rest.internalimpl;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.RTC.NET.diagnostic.internalimpl;
 using System;
 using System.Diagnostics;
 using System.IO;

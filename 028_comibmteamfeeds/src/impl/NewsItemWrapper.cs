@@ -167,8 +167,6 @@ namespace com.ibm.team.feeds.impl
 			String absolutePath = null;
 			if (handle != null)
 				absolutePath = FeedsUtils.CreateTempHtmlFile(handle.getDescription());
-			
-			absolutePath = "C:\\temp1.html";
 			NewsItemWrapper s = new NewsItemWrapper(this, FeedsLibraryResources.SUMMARY, NewsItemType.FRAME, absolutePath,
 			                                        null, false);
 			

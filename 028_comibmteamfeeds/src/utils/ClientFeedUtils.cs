@@ -5,7 +5,6 @@ using com.ibm.team.feeds.model;
 using com.ibm.team.repository;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.service.@internal.provisional;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.RTC.NET.diagnostic;
 
