@@ -15,7 +15,8 @@ namespace com.ibm.team.feeds
         private bool store;
         private Channel fChannel;
         private HashSet<string> readItems;
-        private CustomTreeView tree;
+        // Held as object so the feed events (raised by loads off any UI) load without WPF.
+        private object tree;
 
         /// <summary>
         /// Defaults the store flag to false.
@@ -78,7 +79,7 @@ namespace com.ibm.team.feeds
         {
             get
             {
-                return tree;
+                return tree as CustomTreeView;
             }
             set
             {

@@ -14,7 +14,7 @@ namespace com.ibm.team.feeds.impl
     public class ChannelImpl : Channel, ICloneable, IDisposable
     {
         private ChannelInfo info = new ChannelInfo();
-        private string title;
+        private string title = string.Empty;
         private string url;
         private string description;
         private string category;

@@ -1,0 +1,109 @@
+// Stand-in feed service of the repository server, for the tests. It keeps the events it is given
+// (each for a provider, e.g. "build" or "team", and for the query values that scope it, e.g.
+// user=alice or project_area_id=...), registers on a RepositoryServer the service the client's
+// feeds fetch (service/com.ibm.team.repository.common.internal.IFeedService?provider=...) and
+// answers each request with an RSS 2.0 document of the events that match its provider and scope,
+// changed after its "since" time, newest first, at most "maxResults". Written from the client's
+// callers only.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using System.Xml;
+
+namespace Stubs
+{
+    public class FeedServices
+    {
+        public const string FeedService = "com.ibm.team.repository.common.internal.IFeedService";
+        private const string SyndicationNamespace = "http://www.ibm.com/jazz/0.1.0/syndication";
+
+        private readonly object stateLock = new object();
+        private readonly List<FeedEvent> events = new List<FeedEvent>();
+
+        private class FeedEvent
+        {
+            public string Provider, Id, Title, Category, ItemId, Description;
+            public Dictionary<string, string> Scope;
+            public DateTime Updated;
+        }
+
+        /// <summary>
+        /// An event of the provider, seen by requests whose query carries the scope's values.
+        /// </summary>
+        public void AddEvent(string provider, IDictionary<string, string> scope, string id, string title, string category,
+            string itemId, DateTime updated, string description = "")
+        {
+            lock (stateLock)
+            {
+                events.Add(new FeedEvent
+                {
+                    Provider = provider, Scope = new Dictionary<string, string>(scope), Id = id, Title = title,
+                    Category = category, ItemId = itemId, Updated = updated.ToUniversalTime(), Description = description
+                });
+            }
+        }
+
+        public void Register(RepositoryServer server)
+        {
+            server.RegisterService(FeedService, string.Empty, Feed);
+        }
+
+        private ServiceAnswer Feed(ServiceCall call)
+        {
+            string provider = call.Parameters["provider"];
+            DateTime since;
+            if (!DateTime.TryParse(call.Parameters["since"], CultureInfo.InvariantCulture,
+                DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out since))
+            {
+                since = DateTime.MinValue;
+            }
+            int maxResults = int.MaxValue;
+            if (!string.IsNullOrEmpty(call.Parameters["maxResults"]))
+            {
+                maxResults = int.Parse(call.Parameters["maxResults"], CultureInfo.InvariantCulture);
+            }
+            List<FeedEvent> matching;
+            lock (stateLock)
+            {
+                matching = events
+                    .Where(e => e.Provider == provider && e.Updated > since
+                        && e.Scope.All(pair => call.Parameters[pair.Key] == pair.Value))
+                    .OrderByDescending(e => e.Updated)
+                    .Take(maxResults)
+                    .ToList();
+            }
+            return ServiceAnswer.Raw("application/rss+xml", Rss(provider, matching));
+        }
+
+        private static string Rss(string provider, List<FeedEvent> items)
+        {
+            StringBuilder text = new StringBuilder();
+            using (XmlWriter writer = XmlWriter.Create(text, new XmlWriterSettings { OmitXmlDeclaration = true }))
+            {
+                writer.WriteStartElement("rss");
+                writer.WriteAttributeString("version", "2.0");
+                writer.WriteAttributeString("xmlns", "syndication", null, SyndicationNamespace);
+                writer.WriteStartElement("channel");
+                writer.WriteElementString("title", provider);
+                writer.WriteElementString("link", "http://127.0.0.1/");
+                writer.WriteElementString("description", provider);
+                foreach (FeedEvent e in items)
+                {
+                    writer.WriteStartElement("item");
+                    writer.WriteElementString("guid", e.Id);
+                    writer.WriteElementString("title", e.Title);
+                    writer.WriteElementString("description", e.Description);
+                    writer.WriteElementString("category", e.Category);
+                    writer.WriteElementString("pubDate", e.Updated.ToString("r", CultureInfo.InvariantCulture));
+                    writer.WriteElementString("itemId", SyndicationNamespace, e.ItemId);
+                    writer.WriteEndElement();
+                }
+                writer.WriteEndElement();
+                writer.WriteEndElement();
+            }
+            return text.ToString();
+        }
+    }
+}
