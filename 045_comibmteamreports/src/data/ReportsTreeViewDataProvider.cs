@@ -3,14 +3,11 @@ namespace com.ibm.team.reports.data
     using System;
     using System.Collections.Generic;
 
-    using com.ibm.team.foundation.common.text;
     using com.ibm.team.foundation.core.operationrunner;
     using com.ibm.team.foundation.ui;
-    using com.ibm.team.foundation.ui.mappings;
     using com.ibm.team.process.common;
     using com.ibm.team.reports.client;
     using com.ibm.team.reports.client.wrappers;
-    using com.ibm.team.reports.preferences;
     using com.ibm.team.reports.resources;
     using com.ibm.team.reports.util;
 

@@ -32,7 +32,7 @@ namespace com.ibm.team.reports.menucontributions
                     Command = ReportsUICommands.OpenReport,
                     CommandParameter = selection.ParentView as TreeView,
                     Header = ReportsUIResources.Open_Menu,
-                    MenuGroup = MenuGroup.FIRST_IN_GROUP
+                    MenuGroup = MenuGroup.TOP_LEVEL
                 };
 
                 openReportItem.CommandBindings.Add(ReportsUICommandHandlers.CreateOpenReportCommandBinding());
@@ -52,7 +52,7 @@ namespace com.ibm.team.reports.menucontributions
 
                     setReportAsDefaultMenuItem.CommandBindings.Add(ReportsUICommandHandlers.CreateSetDefaultReportCommandBinding());
                     setReportAsDefaultMenuItem.Icon = ReportsImageCollection.GetImage(ReportsImageCollection.DEFAULT_REPORT);
-                    setReportAsDefaultMenuItem.MenuGroup = MenuGroup.LAST_IN_GROUP;
+                    setReportAsDefaultMenuItem.MenuGroup = MenuGroup.LOWEST_LEVEL;
                     // Relevance orders items within the same group: set default (110), then rename
                     // (100), then delete (80). Keep these values distinct so the order stays
                     // stable.
@@ -68,7 +68,7 @@ namespace com.ibm.team.reports.menucontributions
                     };
 
                     renameReportMenuItem.CommandBindings.Add(ReportsUICommandHandlers.CreateRenameReportCommandBinding());
-                    renameReportMenuItem.MenuGroup = MenuGroup.LAST_IN_GROUP;
+                    renameReportMenuItem.MenuGroup = MenuGroup.LOWEST_LEVEL;
                     renameReportMenuItem.Icon = ReportsImageCollection.GetImage(ReportsImageCollection.RENAME);
                     renameReportMenuItem.Relevance = 100;
                     result.Add(renameReportMenuItem);
@@ -83,7 +83,7 @@ namespace com.ibm.team.reports.menucontributions
 
                     deleteReportMenuItem.CommandBindings.Add(ReportsUICommandHandlers.CreateDeleteReportCommandBinding());
                     deleteReportMenuItem.Icon = ReportsImageCollection.GetImage(ReportsImageCollection.DELETE);
-                    deleteReportMenuItem.MenuGroup = MenuGroup.LAST_IN_GROUP;
+                    deleteReportMenuItem.MenuGroup = MenuGroup.LOWEST_LEVEL;
                     deleteReportMenuItem.Relevance = 80;
                     result.Add(deleteReportMenuItem);
                 }
@@ -99,7 +99,7 @@ namespace com.ibm.team.reports.menucontributions
                 };
 
                 copyURLReportItem.CommandBindings.Add(ReportsUICommandHandlers.CreateCopyURLCommandBinding());
-                copyURLReportItem.MenuGroup = MenuGroup.LAST_IN_GROUP_SEPARATOR;
+                copyURLReportItem.MenuGroup = MenuGroup.LOWEST_LEVEL;
                 result.Add(copyURLReportItem);
             }
         }  

@@ -42,7 +42,7 @@ namespace com.ibm.team.reports.menucontributions
                     Command = ReportsUICommands.Refresh,
                     CommandParameter = (selection.ParentView as TreeView),
                     Header = ReportsUIResources.Refresh_Menu,
-                    MenuGroup = MenuGroup.LAST_IN_GROUP_SEPARATOR,
+                    MenuGroup = MenuGroup.LOWEST_LEVEL,
                     Icon = ReportsImageCollection.GetImage(ReportsImageCollection.REFRESH)
                 };
 

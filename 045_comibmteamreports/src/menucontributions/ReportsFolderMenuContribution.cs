@@ -37,7 +37,7 @@ namespace com.ibm.team.reports.menucontributions
                     };
 
                     renameReportMenuItem.CommandBindings.Add(ReportsUICommandHandlers.CreateRenameFolderCommandBinding());
-                    renameReportMenuItem.MenuGroup = MenuGroup.LAST_IN_GROUP;
+                    renameReportMenuItem.MenuGroup = MenuGroup.LOWEST_LEVEL;
                     renameReportMenuItem.Icon = ReportsImageCollection.GetImage(ReportsImageCollection.RENAME);
                     // Uses the same relevance values as the report menu (rename 100, delete 80),
                     // so both menus order these actions the same way.
@@ -54,7 +54,7 @@ namespace com.ibm.team.reports.menucontributions
 
                     deleteReportMenuItem.CommandBindings.Add(ReportsUICommandHandlers.CreateDeleteFolderCommandBinding());
                     deleteReportMenuItem.Icon = ReportsImageCollection.GetImage(ReportsImageCollection.DELETE);
-                    deleteReportMenuItem.MenuGroup = MenuGroup.LAST_IN_GROUP;
+                    deleteReportMenuItem.MenuGroup = MenuGroup.LOWEST_LEVEL;
                     deleteReportMenuItem.Relevance = 80;
                     result.Add(deleteReportMenuItem);                    
                 }
@@ -65,7 +65,7 @@ namespace com.ibm.team.reports.menucontributions
                     Command = ReportsUICommands.Refresh,
                     CommandParameter = (selection.ParentView as TreeView),
                     Header = ReportsUIResources.Refresh_Menu,
-                    MenuGroup = MenuGroup.LAST_IN_GROUP_SEPARATOR,
+                    MenuGroup = MenuGroup.LOWEST_LEVEL,
                     Icon = ReportsImageCollection.GetImage(ReportsImageCollection.REFRESH)
                 };
 
