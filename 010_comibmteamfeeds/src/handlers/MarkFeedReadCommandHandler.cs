@@ -3,13 +3,10 @@ using System.Windows.Input;
 using com.ibm.team.feeds.model;
 using com.ibm.team.feeds.resources;
 using com.ibm.team.feeds.wrappers;
-using com.ibm.team.foundation.client.ui;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.process.common.advice;
 using Microsoft.VisualStudio.Shell;
 using com.ibm.team.process.client;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.common.status;
 
 namespace com.ibm.team.feeds.handlers
 {

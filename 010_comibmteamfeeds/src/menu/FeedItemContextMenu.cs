@@ -13,12 +13,12 @@ namespace com.ibm.team.feeds.menu
     class FeedItemContextMenu
     {
         /// <summary>
-        /// Builds and opens the context menu for one feed item in the tree. The wrapper is created
-        /// fresh on each right-click and passed along.
+        /// Builds and opens the context menu for one feed item in the tree. No wrapper is passed
+        /// along (the menu acts on the tree's selected item).
         /// </summary>
         internal static void CreateFeedItemContextMenu(object sender, ContextMenuEventArgs e, System.Windows.Controls.TreeView selectedTreeView)
         {
-            FeedItemObjectWrapper fWrapper = new FeedItemObjectWrapper();
+            FeedItemObjectWrapper fWrapper = null;
 
             FeedItemContextMenu.CreateContextMenu(sender, e, selectedTreeView, fWrapper);
         }
@@ -40,7 +40,7 @@ namespace com.ibm.team.feeds.menu
 
             // The separator splits Open from the feed actions below it, using the menu group from
             // the shared context-menu helper.
-            contextMenu.Items.Add(ContextMenuHelper.CreateSeparator(MenuGroup.GROUP6));
+            contextMenu.Items.Add(ContextMenuHelper.CreateSeparator(MenuGroup.ACTIONS));
 
             MenuItem menuItemMarkRead = new MenuItem();
             menuItemMarkRead.Command = FeedsCommands.MarkFeedRead;

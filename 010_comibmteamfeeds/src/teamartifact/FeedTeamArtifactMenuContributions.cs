@@ -44,7 +44,7 @@ namespace com.ibm.team.feeds.teamartifact
                         // left to other handlers.
                         switch (((TATreeItem)treeitem).Type)
                         {
-                            case TATreeItemType.REPO_FEED:
+                            case TATreeItemType.FEEDS_ROOT:
                                 FeedFolderContextMenu.CreateFeedFolderContextMenu(args, treeView);
                                 break;
                         }

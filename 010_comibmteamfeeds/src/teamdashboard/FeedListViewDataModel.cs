@@ -57,12 +57,12 @@ namespace com.ibm.team.feeds.teamdashboard
 
         #region Constructor
         /// <summary>
-        /// Starts at a 1-minute refresh interval whatever is passed. ShowRelationship stays false
-        /// with this constructor.
+        /// Starts at the refresh interval passed (minutes). ShowRelationship stays false with this
+        /// constructor.
         /// </summary>
         public FeedListViewDataModel(int refreshInterval, bool isNews)
         {
-            this.RefreshInterval = 1;         
+            this.RefreshInterval = refreshInterval;         
             this.FeedInputs = new WorkerThreadObservableCollection<FeedListViewInput>();           
             this.IsnewsSection = isNews;
             this.ShowInitialPage = false;
@@ -71,7 +71,7 @@ namespace com.ibm.team.feeds.teamdashboard
 
         public FeedListViewDataModel(int refreshInterval, List<PersistedEventChannelInfo> channels, List<PersistedFilterOptionsInfo> filters, bool isNews)
         {
-            this.RefreshInterval = 1;     
+            this.RefreshInterval = refreshInterval;     
             this.FeedInputs = new WorkerThreadObservableCollection<FeedListViewInput>();           
             this.IsnewsSection = isNews;
             this.ShowInitialPage = false;

@@ -63,7 +63,7 @@ namespace com.ibm.team.feeds.view
             tbox_max_age.Text = channel.getAgeLimit().ToString();
             tbox_max_items.Text = channel.getItemLimit().ToString();
 
-            checkbox_auto_update.IsChecked = !channel.isExplicitRefresh();
+            checkbox_auto_update.IsChecked = channel.IsAutoUpdate;
             checkbox_need_authentication.IsChecked = channel.ExternalAuthenticationNeeded;
 
             tbox_username.Text = channel.Username;

@@ -81,9 +81,8 @@ namespace com.ibm.team.feeds.view
 
         public override void CancelAction()
         {
-            // Cancel also goes through base.PerformAction. Nothing has been written to the channel
-            // at this point.
-            base.PerformAction();
+            // Nothing has been written to the channel at this point.
+            base.CancelAction();
         }
 
         /// <summary>

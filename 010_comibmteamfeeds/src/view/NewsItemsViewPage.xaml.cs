@@ -12,7 +12,6 @@ using com.ibm.team.feeds.view.labelprovider;
 using com.ibm.team.feeds.view.helper;
 using com.ibm.team.foundation.ui.filters;
 using com.ibm.team.foundation.ui.viewers;
-using com.ibm.team.foundation.ui.forms.javascript;
 using com.ibm.team.feeds.events;
 using System.Windows.Threading;
 using com.ibm.team.feeds.model;

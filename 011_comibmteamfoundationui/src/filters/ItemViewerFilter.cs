@@ -33,7 +33,7 @@ namespace com.ibm.team.foundation.ui.filters
 
         public string Group { get; private set; }
 
-        public bool IsEnabledByDefault { get; private set; }
+        public bool IsEnabledByDefault { get; set; }
 
         public Uri ImageUri { get; private set; }
 
