@@ -5,7 +5,6 @@ using System.IO.Pipes;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.ipc;
 using com.ibm.team.process.webui;
 using com.ibm.team.process.webui.winform;
@@ -22,15 +21,6 @@ namespace Client.Tests
     public class WebHostTests
     {
         private static readonly string ClientDll = typeof(WinFormsBrowserForm).Assembly.Location;
-
-        static WebHostTests()
-        {
-            // As the host's Main does before anything logs.
-            if (ClientEnvironment.CurrentApplicationPreferencesStore == null)
-            {
-                ClientEnvironment.CurrentApplicationPreferencesStore = new WinFormsApplicationPreferencesStore();
-            }
-        }
 
         [Fact]
         public void MainWithFewerThanSixArgumentsLogsItsErrorAndExits()
