@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using com.ibm.team.filesystem.rest.client.sync;
-using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.process.common;
 using com.ibm.team.repository;
@@ -32,19 +30,12 @@ namespace Client.Tests
     /// </summary>
     public class WorkItemScmClientTests : IDisposable
     {
-        private class TempStore : IApplicationPreferencesStore
-        {
-            public string ApplicationDataFolder { get; } = "client-wiscm-tests-" + Guid.NewGuid().ToString("N") + Path.DirectorySeparatorChar;
-            public string PreferencesSubFolder { get { return "prefs"; } }
-        }
-
         private class HistoryOptions : IHistoryOptions
         {
             public int EntriesToShow { get; set; }
             public bool ShowUndoneChanges { get; set; }
         }
 
-        private static readonly TempStore store = new TempStore();
         private readonly RepositoryServer server;
         private readonly WorkItemServices workItems;
         private readonly ScmServices scm;
@@ -53,7 +44,6 @@ namespace Client.Tests
 
         public WorkItemScmClientTests()
         {
-            ClientEnvironment.CurrentApplicationPreferencesStore = store;
             server = new RepositoryServer();
             server.AddUser("bob", "pw", "Bob Example", "bob@example.org");
             workItems = new WorkItemServices(server);
@@ -64,6 +54,7 @@ namespace Client.Tests
                 Name = "wiscm",
                 LoginDisplayName = "bob",
                 Password = "pw",
+                SavePassword = true,
                 ConnectionTimeout = 30,
             });
             repository.Login(null);
