@@ -88,12 +88,12 @@ namespace com.ibm.team.process.ui.handlers
 
         /// <summary>
         /// Enabled only when the selected tree node is a project area whose working copy is
-        /// INITIALIZED.
+        /// STATE_LOGGED_IN.
         /// </summary>
         protected override bool EvaluateCanExecute(object sender, CanExecuteRoutedEventArgs args)
         {
             ProjectAreaWorkingCopy paCopy = GetPAWC(args.Parameter);            
-            return paCopy != null && paCopy.State == ProjectAreaState.INITIALIZED;
+            return paCopy != null && paCopy.State == ProjectAreaState.STATE_LOGGED_IN;
         }
 
         /// <summary>

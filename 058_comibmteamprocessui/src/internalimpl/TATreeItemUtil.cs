@@ -10,7 +10,7 @@ namespace com.ibm.team.process.ui.internalimpl
         /// Maps a node kind to its icon under the process image collection; any kind not listed,
         /// including DEFAULT, falls back to the generic folder icon.
         /// </summary>
-        public static Uri GetIconUri(TATreeItemType type, Object handle)
+        public static Uri GetIconUri(TATreeItemType type, Object handle = null)
         {
             String icon = String.Empty;
             switch (type)

@@ -205,9 +205,9 @@ namespace com.ibm.team.process.ui.internalimpl
                 archived = true;
             }
 
-            // Any state other than INITIALIZED shows the uninitialized icon, whether or not the
+            // Any state other than STATE_LOGGED_IN shows the uninitialized icon, whether or not the
             // area is archived.
-            if (projectArea.State == com.ibm.team.process.common.ProjectAreaState.INITIALIZED)
+            if (projectArea.State == com.ibm.team.process.common.ProjectAreaState.STATE_LOGGED_IN)
             {
                 if (!archived)
                 {

@@ -10,10 +10,8 @@ namespace com.ibm.team.process.ui.usercontrols
 	using System.Windows.Input;
 	using com.ibm.team.repository.common;
 	using com.ibm.team.foundation.core.operationrunner;
-	using com.ibm.team.jface.ui.utils;
 	using com.ibm.team.process.common;
 	using com.ibm.team.process.common.wrapper;
-	using com.ibm.team.process.client.examples;
 	using com.ibm.team.process.ui.utils;
 	using com.ibm.team.process.ui.resources;
 	using com.ibm.team.process.client.internalimpl;
@@ -117,9 +115,7 @@ namespace com.ibm.team.process.ui.usercontrols
 				filteredResult = GetFilteredCachedContributors(searchCriteria);
 				matchingUsersListBox.DataContext = filteredResult;
 
-				// The found-count label is used only when nothing matched, so its count argument
-				// is always zero here.
-				if (filteredResult.Count == 0)
+				if (filteredResult.Count != 0)
 				{
 					matchingUsersLabel.Content = string.Format(ProcessUIResources.SearchUsers_MATCHING_FROM_HISTORY_FOUND_LABEL, filteredResult.Count);
 				}
@@ -310,6 +306,34 @@ namespace com.ibm.team.process.ui.usercontrols
 				                                                                               new OperationRunner<UserSearchParameters, List<ContributorWorkingCopy>>.RunCompleted(this.ShowUsers));
 		}
 
+		/// <summary>
+		/// Shows the server's matches (the runner's completion, on the UI thread); a failed search
+		/// is reported in a dialog, a cancelled one leaves the list as it was.
+		/// </summary>
+		private void ShowUsers(UserSearchParameters searchParms, List<ContributorWorkingCopy> result, bool isCanceled, Exception exception)
+		{
+			this.progressBar.Visibility = System.Windows.Visibility.Hidden;
+			if (isCanceled)
+			{
+				return;
+			}
+			if (exception != null)
+			{
+				com.ibm.team.foundation.ui.ExceptionHandler.Handle(this.parent, this.errorDialogTitle, ProcessUIResources.SearchUsers_ERROR_SEARCHING_USERS, exception);
+				return;
+			}
+			ObservableCollection<ContributorWorkingCopy> users = new ObservableCollection<ContributorWorkingCopy>(result ?? new List<ContributorWorkingCopy>());
+			matchingUsersListBox.DataContext = users;
+			if (users.Count != 0)
+			{
+				matchingUsersLabel.Content = string.Format(ProcessUIResources.SearchUsers_MATCHING_USERS_FOUND_LABEL, users.Count);
+			}
+			else
+			{
+				matchingUsersLabel.Content = ProcessUIResources.SearchUsers_MATCHING_USERS_LABEL;
+			}
+		}
+
 		private void CancelSearch()
 		{
 			if (this.runner != null)
@@ -337,7 +361,7 @@ namespace com.ibm.team.process.ui.usercontrols
 			{
 				monitor.Worked(5);
 				List<ContributorWorkingCopy> contributors = ProcessClient.DefaultInstance.GetContributors(searchParms.Text,
-																						ContributorSearchField.userName,
+																						ContributorSearchField.NAME,
 																						false,
 																						false,
 																						searchParms.HideArchivedUsers,

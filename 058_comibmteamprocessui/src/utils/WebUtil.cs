@@ -1,7 +1,6 @@
 using System;
 using System.Web;
 using System.Windows;
-using com.ibm.team.foundation.ui.webclient;
 using com.ibm.team.process.common;
 using com.ibm.team.process.common.wrapper;
 

@@ -18,5 +18,7 @@ namespace com.ibm.team.foundation.ui.usercontrols.expander
         void CollapseContent();
 
         void SetControlStatusChangeDelegate(DynamicContentExpanderItem.SetEmbeddedControlStatus statusDelegate);
+
+        void UpdatePreference(bool isUpdateChildrenTrue);
     }
 }

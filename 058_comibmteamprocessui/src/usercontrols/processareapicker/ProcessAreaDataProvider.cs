@@ -6,8 +6,6 @@ using com.ibm.team.process.common;
 using com.ibm.team.process.client;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.common.util;
-using com.ibm.team.repository.common.query;
-using com.ibm.team.process.common.query;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.process.ui.usercontrols.userteamareapicker;
 using com.ibm.team.process.ui.resources;

@@ -1,4 +1,3 @@
-using com.ibm.team.foundation.@internal.utils;
 using com.ibm.team.foundation.ui;
 using System;
 using System.Collections.Generic;
@@ -7,12 +6,8 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Documents;
 using com.ibm.team.process.common;
-using com.ibm.team.repository.@internal;
-using com.ibm.team.process.common.@internal;
 using com.ibm.team.process.client;
-using com.ibm.team.process.common.schema._internal;
 using System.ServiceModel;
-using com.ibm.team.repository.common.schema.vs._internal;
 using com.ibm.team.process.client.internalimpl;
 using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.foundation.ui.operationrunner;
