@@ -1,0 +1,267 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using com.ibm.team.filesystem.rest.client.sync;
+using com.ibm.team.foundation.core.client;
+using com.ibm.team.foundation.core.operationrunner;
+using com.ibm.team.process.common;
+using com.ibm.team.repository;
+using com.ibm.team.repository.client;
+using com.ibm.team.repository.common;
+using com.ibm.team.scm;
+using com.ibm.team.scm.client;
+using com.ibm.team.scm.common;
+using com.ibm.team.scm.rest.dto;
+using com.ibm.team.scm.rich.rest.dto;
+using com.ibm.team.vs.@internal.service.dto;
+using com.ibm.team.workitem.client.internalimpl;
+using com.ibm.team.workitem.client.operations;
+using com.ibm.team.workitem.client.util;
+using com.ibm.team.workitem.common.web;
+using com.ibm.team.workitem.query.rest.dto;
+using com.ibm.team.workitem.rest.dto;
+using Stubs;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// The work item client (003, 016) and the SCM client (043, 049) against the stand-in
+    /// repository server and its work item and SCM services.
+    /// </summary>
+    public class WorkItemScmClientTests : IDisposable
+    {
+        private class TempStore : IApplicationPreferencesStore
+        {
+            public string ApplicationDataFolder { get; } = "client-wiscm-tests-" + Guid.NewGuid().ToString("N") + Path.DirectorySeparatorChar;
+            public string PreferencesSubFolder { get { return "prefs"; } }
+        }
+
+        private class HistoryOptions : IHistoryOptions
+        {
+            public int EntriesToShow { get; set; }
+            public bool ShowUndoneChanges { get; set; }
+        }
+
+        private static readonly TempStore store = new TempStore();
+        private readonly RepositoryServer server;
+        private readonly WorkItemServices workItems;
+        private readonly ScmServices scm;
+        private readonly ITeamRepository repository;
+        private readonly ProjectAreaWorkingCopy projectArea;
+
+        public WorkItemScmClientTests()
+        {
+            ClientEnvironment.CurrentApplicationPreferencesStore = store;
+            server = new RepositoryServer();
+            server.AddUser("bob", "pw", "Bob Example", "bob@example.org");
+            workItems = new WorkItemServices(server);
+            scm = new ScmServices(server);
+            repository = TeamPlatform.GetTeamRepositoryClient().CreateNewRepositoryConnection(new TeamRepositoryConnectionInfo
+            {
+                RepositoryURI = server.RepositoryUri,
+                Name = "wiscm",
+                LoginDisplayName = "bob",
+                Password = "pw",
+                ConnectionTimeout = 30,
+            });
+            repository.Login(null);
+            projectArea = new ProjectAreaWorkingCopy(repository, new ProjectAreaDTO { ItemId = "_pa1", Name = "Project One" });
+        }
+
+        public void Dispose()
+        {
+            server.Dispose();
+        }
+
+        private static string ValueOf(WorkItemDTO workItem, string key)
+        {
+            return ((UIItemDTO)workItem.Attributes.Single(a => a.Key == key).Value).Id;
+        }
+
+        [Fact]
+        public void AWorkItemIsCreatedReadAndSaved()
+        {
+            WorkItemClient client = WorkItemClient.DefaultInstance;
+
+            WorkItemDTO fresh = client.GetNewWorkItem(projectArea, "defect", null);
+            Assert.Null(fresh.ItemId);
+            Assert.Equal("defect", ValueOf(fresh, "workItemType"));
+
+            OperationReportDTO created = client.SaveWorkItem(projectArea, "defect", null, new[] { "summary" }, new[] { "Crash" }, null, null, null, null);
+            string itemId = created.WorkItem.ItemId;
+            Assert.Equal(0, created.Severity);
+            Assert.Equal("defect", workItems.AttributesOf(itemId)["workItemType"]);
+
+            WorkItemDTO read = client.GetWorkItemById(created.WorkItem.Id.ToString(), repository, true, false, false, false, null);
+            Assert.Equal(itemId, read.ItemId);
+            Assert.Equal("Crash", ValueOf(read, "summary"));
+
+            OperationReportDTO saved = client.SaveWorkItem(itemId, read.StateId, repository, new[] { "summary" }, new[] { "Crash on start" }, null, null, null, null);
+            Assert.NotEqual(read.StateId, saved.WorkItem.StateId);
+            Assert.Equal("Crash on start", ValueOf(client.GetWorkItem(itemId, repository, true, false, false, false, null), "summary"));
+        }
+
+        [Fact]
+        public void SavingAnOutdatedStateIsRefusedByTheServer()
+        {
+            WorkItemClient client = WorkItemClient.DefaultInstance;
+            WorkItemDTO created = client.SaveWorkItem(projectArea, "task", null, new[] { "summary" }, new[] { "One" }, null, null, null, null).WorkItem;
+            client.SaveWorkItem(created.ItemId, created.StateId, repository, new[] { "summary" }, new[] { "Two" }, null, null, null, null);
+
+            var e = Assert.Throws<TeamRepositoryException>(() =>
+                client.SaveWorkItem(created.ItemId, created.StateId, repository, new[] { "summary" }, new[] { "Three" }, null, null, null, null));
+
+            Assert.Equal(409, e.StatusCode);
+            Assert.Equal("Two", workItems.AttributesOf(created.ItemId)["summary"]);
+        }
+
+        [Fact]
+        public void ValuesAndValueSetsComeFromTheProjectArea()
+        {
+            workItems.AddValue("severity", "major", "Major");
+            workItems.AddValue("severity", "minor", "Minor");
+            WorkItemClient client = WorkItemClient.DefaultInstance;
+
+            UIItemSetDTO set = Assert.Single(client.GetAllValues(projectArea, "defect", new[] { "severity" }, null, null));
+            Assert.Equal(new[] { "Major", "Minor" }, set.UiItems.Select(i => i.Label));
+            Assert.Equal(new[] { "major", "minor" }, client.GetValues(projectArea, "defect", "severity", null, null, null, null, null).Select(i => i.Id));
+            Assert.NotNull(client.getValueSet("severity", null, "defect", projectArea, "ma", null));
+            Assert.Throws<TeamRepositoryException>(() => client.getValueSet("priority", null, "defect", projectArea, null, null));
+            Assert.Throws<ArgumentException>(() => client.GetAllValues(null, "defect", new[] { "severity" }, null, null));
+        }
+
+        [Fact]
+        public void AQueryExpressionAndAWebLinkAreBuilt()
+        {
+            string json = QueryUtils.CreateMatchingWorkItemsExpression(new List<string> { "7", "9" }, projectArea).GetConditions().ToString(false);
+
+            Assert.Equal("{\"attributeExpressions\":[{\"attributeId\":\"projectArea\",\"operator\":\"is\",\"values\":[\"_pa1\"],\"variables\":[]}],"
+                + "\"termExpressions\":[{\"attributeExpressions\":["
+                + "{\"attributeId\":\"id\",\"operator\":\"is\",\"values\":[\"7\"],\"variables\":[]},"
+                + "{\"attributeId\":\"id\",\"operator\":\"is\",\"values\":[\"9\"],\"variables\":[]}],"
+                + "\"termExpressions\":[],\"similarityExpressions\":[],\"operator\":\"OR\"}],"
+                + "\"similarityExpressions\":[],\"operator\":\"AND\"}", json);
+            Assert.Equal(server.RepositoryUri + "resource/itemName/com.ibm.team.workitem.WorkItem/7",
+                WorkItemWebUrl.GetViewWorkItemWebUrl("7", repository).WebURL.ToString());
+        }
+
+        [Fact]
+        public void ResolvingUsesEachItemsOwnResolveActionAndSkipsClosedItems()
+        {
+            workItems.AddAction("resolve", "Resolve", "open", "closed", "fixed");
+            workItems.AddAction("start", "Start", "new", "inprogress");
+            WorkItemClient client = WorkItemClient.DefaultInstance;
+            WorkItemDTO open = client.SaveWorkItem(projectArea, "defect", null, new[] { "summary" }, new[] { "a" }, null, null, null, null).WorkItem;
+            workItems.InitialStateGroup = "new";
+            WorkItemDTO fresh = client.SaveWorkItem(projectArea, "defect", null, new[] { "summary" }, new[] { "b" }, null, null, null, null).WorkItem;
+            workItems.InitialStateGroup = "closed";
+            WorkItemDTO closed = client.SaveWorkItem(projectArea, "defect", null, new[] { "summary" }, new[] { "c" }, null, null, null, null).WorkItem;
+
+            List<OperationReportDTO> reports = client.ResolveWorkItems(new[] { open, fresh, closed }
+                .Select(w => new WorkItemSyncDTO { WorkItemItemId = w.ItemId }).ToList(), repository, new NullProgressMonitor());
+
+            Assert.Equal(2, reports.Count);
+            Assert.Equal("closed", workItems.StateGroupOf(open.ItemId));
+            Assert.Equal("fixed", workItems.AttributesOf(open.ItemId)["internalResolution"]);
+            Assert.Equal("new", workItems.StateGroupOf(fresh.ItemId));
+            Assert.Equal("0", workItems.AttributesOf(fresh.ItemId)["internalResolution"]);
+            Assert.False(workItems.AttributesOf(closed.ItemId).ContainsKey("internalResolution"));
+        }
+
+        [Fact]
+        public void ABulkChangeRefetchesOnlyTheItemsItChanged()
+        {
+            WorkItemDTO item = WorkItemClient.DefaultInstance.SaveWorkItem(projectArea, "task", null, new[] { "priority" }, new[] { "low" }, null, null, null, null).WorkItem;
+
+            OperationReportDTO[] reports = new ChangeWorkItemAttributeOperation(new List<string> { item.ItemId, "_gone" }, "priority", "high", repository).Run(null);
+
+            Assert.Equal("high", ValueOf(reports[0].WorkItem, "priority"));
+            Assert.Equal(4, reports[1].Severity);
+            Assert.Null(reports[1].WorkItem.Attributes);
+            Assert.Null(new ChangeWorkItemAttributeOperation(new List<string> { item.ItemId }, "priority", null, repository).Run(null));
+        }
+        [Fact]
+        public void WorkspacesStreamsAndTheirComponents()
+        {
+            ScmClient client = ScmClient.DefaultInstance;
+            string core = scm.AddComponent("Core", "com.ibm.team.process", "ProjectArea", "_pa1");
+            string docs = scm.AddComponent("Docs", "com.ibm.team.process", "ProjectArea", "_pa1");
+
+            WorkspaceDTO workspace = client.CreateWorkspace(repository, "Bob's work", "mine", null, new List<string> { core }, null);
+            WorkspaceDTO stream = client.CreateStream(repository, "_pa1", "ProjectArea", "Main", null, new List<string> { core, docs }, null, null);
+
+            Assert.Equal(new[] { "Bob's work" }, client.GetCurrentContributorWorkspaces(repository, null).Select(w => w.Name));
+            Assert.Equal(new[] { "Main" }, client.GetStreamsForProjectArea(projectArea, null).Select(w => w.Name));
+            Assert.Equal(stream.Workspace.ItemId, Assert.Single(client.GetStreamsBasedOnCriteria(repository, "mai", null, null).Items).Workspace.ItemId);
+            Assert.Equal(new[] { core, docs }, client.GetComponentIdsByWorkspace(repository, stream.Workspace.ItemId, null));
+            Assert.Null(scm.ComponentsOf(stream.Workspace.ItemId)[core]);
+            Assert.Equal(new[] { "Core", "Docs" }, client.GetComponentsOwnedByProjectArea(repository, "_pa1", null).Select(c => c.Name));
+            Assert.Equal("Docs", client.GetComponent2ById(repository, docs, null).Name);
+
+            WorkspaceDTO grown = client.AddNewComponentToWorkspace(repository, workspace.Workspace, "Tests", null);
+            Assert.Equal(new[] { "Core", "Tests" }, client.GetComponentsByWorkspace(repository, workspace.Workspace.ItemId, null).Select(c => c.Name));
+            var e = Assert.Throws<TeamRepositoryException>(() => client.DeleteComponentFromWorkspace(repository, workspace.Workspace, core, null));
+            Assert.Equal(409, e.StatusCode);
+            client.DeleteComponentFromWorkspace(repository, grown.Workspace, core, null);
+            Assert.Single(scm.ComponentsOf(workspace.Workspace.ItemId));
+        }
+
+        [Fact]
+        public void SnapshotsBaselinesAndLocksOfAStream()
+        {
+            ScmClient client = ScmClient.DefaultInstance;
+            string core = scm.AddComponent("Core", "com.ibm.team.process", "ProjectArea", "_pa1");
+            string docs = scm.AddComponent("Docs", "com.ibm.team.process", "ProjectArea", "_pa1");
+            string streamId = client.CreateStream(repository, "_pa1", "ProjectArea", "Main", null, new List<string> { core, docs }, null, null).Workspace.ItemId;
+            string snapshot = scm.AddSnapshot(streamId, "Release 1");
+            string bob = TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(repository).ItemId;
+            scm.AddLock(streamId, core, bob, "_file1");
+
+            Assert.Equal("Release 1", client.GetSnapshot(repository, snapshot, null).Name);
+            Assert.Equal(new[] { "Release 1" }, client.GetBaselines(repository, streamId, null).Select(b => b.Name));
+            ScmWorkspaceLocks held = Assert.Single(client.FindLocksInComponent(repository, streamId, core, null).WorkspaceLocksList);
+            Assert.Equal(streamId, held.Workspace.ItemId);
+            ScmContributorLocks mine = Assert.Single(Assert.Single(held.ComponentLocks).ContributorLocks);
+            Assert.Equal(bob, mine.Contributor.ItemId);
+            Assert.Equal("_file1", Assert.Single(mine.Versionables).ItemId);
+            Assert.Empty(client.FindLocksInComponent(repository, streamId, docs, null).WorkspaceLocksList);
+            Assert.Throws<TeamRepositoryException>(() => client.GetWorkspace(repository, "_nowhere", null));
+        }
+
+        [Fact]
+        public void ComponentsAreReadPageAfterPage()
+        {
+            for (int i = 0; i < 600; i++)
+            {
+                scm.AddComponent("c" + i, "com.ibm.team.repository", "Contributor", "_owner");
+            }
+
+            List<ScmComponent> all = ScmClient.DefaultInstance.GetAllComponentsInRepository(repository, null);
+
+            Assert.Equal(600, all.Select(c => c.ItemId).Distinct().Count());
+            Assert.Equal(2, server.Requests.Count(r => r.Path.EndsWith("/SearchComponents2")));
+        }
+        [Fact]
+        public void TheHistoryOfAComponentWithWhoDeliveredIt()
+        {
+            ScmClient client = ScmClient.DefaultInstance;
+            client.HistoryOptions = new HistoryOptions { EntriesToShow = 2 };
+            string core = scm.AddComponent("Core", "com.ibm.team.process", "ProjectArea", "_pa1");
+            string streamId = client.CreateStream(repository, "_pa1", "ProjectArea", "Main", null, new List<string> { core }, null, null).Workspace.ItemId;
+            string bob = TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(repository).ItemId;
+            scm.AddChangeSet(streamId, core, "first", bob);
+            string second = scm.AddChangeSet(streamId, core, "second", bob);
+            string third = scm.AddChangeSet(streamId, core, "third", bob);
+
+            ScmHistoryEntry[] entries = client.GetComponentHistory(repository, streamId, core, null).HistoryEntries;
+            List<ScmChangeSetWithDetails> details = client.GetHistoryDetails(repository, entries, null);
+
+            Assert.Equal(new[] { third, second }, entries.Select(h => h.ChangeSetItemId));
+            Assert.Equal(new[] { "third", "second" }, details.Select(d => d.ScmChangeSet.Comment));
+            Assert.All(details, d => Assert.Equal("Bob Example", d.Creator.Name));
+            Assert.All(details, d => Assert.Equal("bob", d.AddedBy.UserId));
+        }
+    }
+}
