@@ -99,9 +99,9 @@ namespace com.ibm.team.process.ui.teamartifacts.handlers
                 {
                     foreach (common.ProjectAreaWorkingCopy projectAreaWC in connectedWC)
                     {
-                        // Only project areas in the CONNECTED state are queried; others in the
+                        // Only project areas in the STATE_LOGGED_IN state are queried; others in the
                         // list are skipped.
-                        if (projectAreaWC.State.Equals(common.ProjectAreaState.CONNECTED))
+                        if (projectAreaWC.State.Equals(common.ProjectAreaState.STATE_LOGGED_IN))
                         {
                             myTeamAreas.AddRange(MyTeamAreasManager.Instance.GetMyTeamAreasForProjectArea(projectAreaWC.Parent, projectAreaWC.DTO.ItemId));
                         }

@@ -257,7 +257,7 @@ namespace com.ibm.team.process.ui.teamartifacts.handlers
 
                     try {
                         if (repo != null) {
-                            RepositoryConnectionInformationDilaog.ChangeConnectionProperties(sender as DependencyObject, repo);
+                            RepositoryConnectionPropertiesDialog.ChangeConnectionProperties(sender as DependencyObject, repo);
                         }
                     }
                     catch (Exception ex) {

@@ -277,7 +277,7 @@ namespace com.ibm.team.process.ui.dialogs
             // Checked last, so a badly formed address is reported only after every other field is
             // present.
             RepositoryParseResult parseResult = RepositoryUtils.ParseRepositoryURI(_repositoryURI, out hostName, out port);
-            if (parseResult != RepositoryParseResult.Valid)
+            if (parseResult != RepositoryParseResult.NO_ERROR)
             {
                 SetPageStatus(ProcessUIResources.TEAM_INVITE_NO_URI_ERROR, AcceptTeamInvitePageErrorID.INVALID_URI);
             }
