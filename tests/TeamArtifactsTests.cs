@@ -122,5 +122,13 @@ namespace Client.Tests
             Assert.True(hover.RequiresAuthentication);
             Assert.Null(hover.Title);
         }
+
+        [Fact]
+        public void SessionIdIsTakenFromAnyCookieOfTheHeader()
+        {
+            MethodInfo getJsessionId = typeof(RichHoverManager).GetMethod("GetJessionId", BindingFlags.NonPublic | BindingFlags.Static);
+            Assert.Equal("xyz", getJsessionId.Invoke(null, new object[] { "a=1; JSESSIONID=xyz; b=2" }));
+            Assert.Null(getJsessionId.Invoke(null, new object[] { "a=1" }));
+        }
     }
 }

@@ -375,14 +375,12 @@ namespace com.ibm.team.process.ui.teamartifacts {
             }
         }
 
-        // Despite the dashboard command's name, this handler gives it the accept team invitation
-        // label text.
         private static void menuTeamDashboard_BeforeQueryStatus(object sender, EventArgs e)
         {
             OleMenuCommand menu = sender as OleMenuCommand;
             if (menu != null)
             {
-                menu.Text = TeamArtifactsResources.ACCEPT_TEAM_INVITATION;
+                menu.Text = com.ibm.team.process.ui.teamdashboard.resources.TeamDashboardResources.ToolWindowTitle;
             }
         }
 

@@ -276,10 +276,7 @@ namespace com.ibm.team.process.ui.richhover
                         else if (string.Equals(argument.linkURL, responseUri))
                         {
                             proxyLinkUrl = GetProxyURL(argument.repoURL, argument.linkURL);
-                            // responseUri is passed for both output parameters, so whatever the
-                            // proxy reports as the OAuth URL replaces the response URI used by the
-                            // dialog below.
-                            requestResp = MakeRequest(repository, proxyLinkUrl, out responseHeader, out responseUri, out requestStatus, out responseUri, null);
+                            requestResp = MakeRequest(repository, proxyLinkUrl, out responseHeader, out responseUri, out requestStatus, out oAuthURL, null);
                             AddToProxyUriList(argument.OAuthToken);
                             useProxyUri = true;
                         }
@@ -664,7 +661,7 @@ namespace com.ibm.team.process.ui.richhover
                         {
                             // Returns the text after "JSESSIONID=" up to the next ';'; for "a=1;
                             // JSESSIONID=xyz; b=2" this gives "xyz".
-                            return item.Substring("JSESSIONID=".Length);
+                            return item.Trim().Substring("JSESSIONID=".Length);
                         }
                     }
                 }

@@ -42,8 +42,7 @@ namespace com.ibm.team.process.ui.teamartifacts.internalimpl
 				var window1 = serviceProvider.FindToolWindow(typeof(TeamArtifactToolWindow), 0, true);
 				if (window1 == null || (window1.Frame == null))
 				{
-					// The message is the resource key, not the localized text.
-					throw new System.Runtime.InteropServices.COMException("CanNotCreateWindow");
+					throw new System.Runtime.InteropServices.COMException(com.ibm.team.process.ui.teamartifacts.resources.TeamArtifactsResources.CanNotCreateWindow);
 				}
 				// Throws when the frame reports a failure HRESULT while showing.
 				Microsoft.VisualStudio.ErrorHandler.ThrowOnFailure(((IVsWindowFrame)window1.Frame).Show());
