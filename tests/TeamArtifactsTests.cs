@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.json;
 using com.ibm.team.foundation.ui;
@@ -20,17 +19,6 @@ namespace Client.Tests
     // the Team Advisor and the link hovers.
     public class TeamArtifactsTests
     {
-        private class TempStore : IApplicationPreferencesStore
-        {
-            public string ApplicationDataFolder { get; } = Path.Combine(Path.GetTempPath(), "teamart-tests-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
-            public string PreferencesSubFolder { get { return "prefs"; } }
-        }
-
-        public TeamArtifactsTests()
-        {
-            ClientEnvironment.CurrentApplicationPreferencesStore = new TempStore();
-        }
-
         // The tree's root node (TATreeItem) carries WPF font fields that Mono can't load, so the
         // save and load steps of PersistFavoriteData and LoadFromFile are called one by one on a
         // plain root: tree to info tree, file written, file read, info tree to tree.
