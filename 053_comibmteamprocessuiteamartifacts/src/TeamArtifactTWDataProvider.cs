@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Text;
 using System.Windows;
 using System.Windows.Threading;
-using com.ibm.team.foundation.common.process;
-using com.ibm.team.foundation.common.update;
 using com.ibm.team.process;
 using com.ibm.team.process.client;
 using com.ibm.team.process.common;
@@ -13,7 +11,6 @@ using com.ibm.team.process.common.events;
 using com.ibm.team.process.ui;
 using com.ibm.team.process.ui.events;
 using com.ibm.team.process.ui.internalimpl;
-using com.ibm.team.process.ui.SWT;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.events;
@@ -22,7 +19,6 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.feeds;
 using com.ibm.team.feeds.model;
 using com.ibm.team.feeds.events;
-using com.ibm.team.foundation.ui.aggregator;
 using com.ibm.team.process.ui.teamartifacts.resources;
 
 namespace com.ibm.team.process.ui.teamartifacts
@@ -1052,9 +1048,9 @@ namespace com.ibm.team.process.ui.teamartifacts
                 // determine changes
                 Uri imgdesc = ProcessImageCollection.GetImageUri("projectarea_obj.gif");
 
-                // A draft state takes precedence over archived, so a draft that is also archived
+                // An initial (not loaded) state takes precedence over archived, so such an area that is also archived
                 // still shows the uninitialized image.
-                if (pa.State == ProjectAreaState.DRAFT)
+                if (pa.State == ProjectAreaState.STATE_INITIAL)
                 {
                     imgdesc = ProcessImageCollection.GetImageUri("uninitialized_pa_obj.gif");
                 }

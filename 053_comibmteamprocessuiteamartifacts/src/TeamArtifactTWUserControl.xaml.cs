@@ -8,28 +8,18 @@ using System.Windows.Threading;
 using System.Diagnostics;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.feeds;
-using com.ibm.team.process.ui.dialogs.processareapicker;
 using com.ibm.team.process.client;
 using com.ibm.team.process.client.internalimpl;
 using com.ibm.team.process.ui.teamartifacts.resources;
-using com.ibm.team.process.client.compatibility;
-using com.ibm.team.process.ui.views;
-using com.ibm.team.process.ui.teamartifacts.launchers;
 using com.ibm.team.process.ui.events;
 using com.ibm.team.process.common;
 using com.ibm.team.process.ui.teamartifacts;
-using com.ibm.team.process.ui.views.mymembership;
-using com.ibm.team.process.ui.teamartifacts.drop;
 using com.ibm.team.process.ui.wizards;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.process.ui.internalimpl;
-using com.ibm.team.process.ui.processareaview;
 using System.ComponentModel;
 using com.ibm.team.repository;
 using com.ibm.team.repository.common.events;
-using com.ibm.team.process.client.services;
-using com.ibm.team.process.client.observers;
-using com.ibm.team.workitem.ui;
 using com.ibm.team.foundation.ui.util;
 using System.Windows.Input;
 using com.ibm.team.repository.common;
@@ -45,11 +35,6 @@ using com.ibm.team.process.ui.teamartifacts.contextmenus;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.process.ui.dialogs;
 using com.ibm.team.foundation.ui.dialogs;
-using com.ibm.team.workitem.ui.panels;
-using com.ibm.team.process.ui.panels.id;
-using com.ibm.team.foundation.client.ui;
-using com.ibm.team.repository.common.query;
-using com.ibm.team.workitem.ui.util;
 using com.ibm.team.vs.@internal.service.dto;
 using System.Threading;
 
@@ -150,8 +135,8 @@ namespace com.ibm.team.process.ui.teamartifacts
                 // The tree is reloaded in one of two ways. If the filter type was not MY_FILTER
                 // before, every connected project area is refreshed. If the type was already
                 // MY_FILTER, only the areas the dialog reported as changed are refreshed.
-                bool filterTypeChanged = !TAFilterType.MY_FILTER.Equals(filterManager.GetFilterType());
-                filterManager.SetFilterType(TAFilterType.MY_FILTER);
+                bool filterTypeChanged = !TAFilterType.CUSTOM.Equals(filterManager.GetFilterType());
+                filterManager.SetFilterType(TAFilterType.CUSTOM);
                 filterManager.SavePreference();
                 UpdateFilterMenuItems();
                 if (filterTypeChanged)
@@ -288,8 +273,8 @@ namespace com.ibm.team.process.ui.teamartifacts
         {
             TAFilterType filterType = filterManager.GetFilterType();
             MenuItem_All.IsChecked = TAFilterType.ALL.Equals(filterType);
-            MenuItem_MyProjectTeams.IsChecked = TAFilterType.MY_PROJECT_TEAMS.Equals(filterType);
-            MenuItem_MyFilter.IsChecked = TAFilterType.MY_FILTER.Equals(filterType);
+            MenuItem_MyProjectTeams.IsChecked = TAFilterType.MYTEAM.Equals(filterType);
+            MenuItem_MyFilter.IsChecked = TAFilterType.CUSTOM.Equals(filterType);
         }
 
         private void AssignDispatcherToFeed()
@@ -311,7 +296,7 @@ namespace com.ibm.team.process.ui.teamartifacts
 
                 TAFilterType existing_filter = filterManager.GetFilterType();
                 // Any tag other than ALL or MY_PROJECT_TEAMS is treated as MY_FILTER.
-                TAFilterType new_filter = isALL ? TAFilterType.ALL : (isMYPROJECTTEAMS ? TAFilterType.MY_PROJECT_TEAMS : TAFilterType.MY_FILTER);
+                TAFilterType new_filter = isALL ? TAFilterType.ALL : (isMYPROJECTTEAMS ? TAFilterType.MYTEAM : TAFilterType.CUSTOM);
 
                 // Picking the filter that is already active does nothing, so no reload happens.
                 if (!existing_filter.Equals(new_filter))
@@ -647,7 +632,7 @@ namespace com.ibm.team.process.ui.teamartifacts
                             // A project area that is not connected needs the user's credentials
                             // again. The login check is run synchronously on the UI thread with
                             // Invoke, so the state can be checked again once it returns.
-                            if (pa.State != ProjectAreaState.CONNECTED && Dispatcher != null)
+                            if (pa.State != ProjectAreaState.STATE_LOGGED_IN && Dispatcher != null)
                             {
                                 /*
                                  * At this point, the user needs to reenter his credential since the connection is no longer connected, 
@@ -663,7 +648,7 @@ namespace com.ibm.team.process.ui.teamartifacts
 
                                 // If the user did not reconnect, no children are returned.
                                 // Execution falls through to the Done call and null.
-                                if (pa.State == ProjectAreaState.CONNECTED)
+                                if (pa.State == ProjectAreaState.STATE_LOGGED_IN)
                                 {
                                     return ProcessUIEventMediator.DefaultInstance.RaiseProjectAreaNodeExpandedEvent(parent, monitor);
                                 }
