@@ -166,7 +166,6 @@ namespace com.ibm.team.process.ui.teamartifacts
                     monitor.Worked(10);
                     TeamAreaDTO ta = ProcessClient.DefaultInstance.GetTeamAreaByUUID(repository, teamArea.ItemId,
                         new SubProgressMonitor(monitor, 50));
-                    monitor.Worked(50);
                     if (ta != null && ta.Members != null)
                     {
                         foreach (ContributorDTO contributor in ta.Members)
