@@ -1,5 +1,4 @@
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.ui.editor.select_gap;
 
 namespace com.ibm.team.scm.ui
 {

@@ -1,7 +1,6 @@
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.service;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.service;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.wizards;
@@ -11,10 +10,7 @@ using com.ibm.team.scm.ui.util;
 using com.ibm.team.scm.ui.dialogs;
 using System.Windows;
 using com.ibm.team.filesystem.ui;
-using com.ibm.team.filesystem.cli.core.subcommands;
 using System.Windows.Controls;
-using com.ibm.team.filesystem.ui.dialogs;
-using com.ibm.team.scm.ui.popup;
 using System.Windows.Threading;
 
 

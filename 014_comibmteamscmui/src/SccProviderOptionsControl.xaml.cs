@@ -8,7 +8,6 @@ using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.ui.validations;
 using com.ibm.team.scm.ui.util;
 
 namespace com.ibm.team.scm.ui

@@ -13,11 +13,8 @@ using com.ibm.team.foundation.ui.wpf;
 
 using com.ibm.team.process.client;
 using com.ibm.team.process.ui.authentication;
-using com.ibm.team.repository.client.exceptions;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.registry;
-using com.ibm.team.repository.common.serialize;
 
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.client;

@@ -1,3 +1,4 @@
+using com.ibm.team.foundation.ui.wizards;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
@@ -5,7 +6,6 @@ using System.Windows.Controls;
 using com.ibm.team.filesystem.rest.client.resource;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.utils;
 
 namespace com.ibm.team.scm.ui
 {

@@ -4,10 +4,7 @@ using com.ibm.team.repository.common;
 using com.ibm.team.repository.service;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.service.@internal.rest.dto;
-using com.ibm.team.scm.ui.wizards.util;
 using System.Windows.Navigation;
-using com.ibm.team.scm.index.service;
-using com.ibm.team.scm.index.common;
 using com.ibm.team.process.client;
 using com.ibm.team.process.common;
 

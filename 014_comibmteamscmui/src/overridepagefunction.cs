@@ -1,3 +1,4 @@
+using com.ibm.team.foundation.ui.wizards;
 using System.Windows.Navigation;
 
 namespace com.ibm.team.scm.ui

@@ -600,26 +600,4 @@ namespace com.ibm.team.scm.ui {
         }
 
     }
-
-    public class WizardReturnEventArgs
-    {
-        private WizardResult result;
-        private object data;
-
-        public WizardReturnEventArgs(WizardResult result, object data)
-        {
-            this.result = result;
-            this.data = data;
-        }
-
-        public WizardResult Result
-        {
-            get { return result; }
-        }
-
-        public object Data
-        {
-            get { return data; }
-        }
-    }
 }

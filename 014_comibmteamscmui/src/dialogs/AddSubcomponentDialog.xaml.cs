@@ -8,12 +8,8 @@ using System.Windows.Documents;
 using System.ComponentModel;
 
 using com.ibm.team.repository.client;
-using com.ibm.team.scm.ui.viewmodel;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
-using com.ibm.team.scm.ui.factories;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.ui.usercontrols.progress;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.foundation.ui.wpf;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows;
 using System;
-using com.ibm.team.scm.DTOs;
 using com.ibm.team.process.common;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.common;

@@ -6,15 +6,10 @@ using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.ui.attributes;
-using com.ibm.team.diagnostic;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.attributes;
 using com.ibm.team.repository.common;
 using com.ibm.team.foundation.ui.dialogs;
-using com.ibm.team.scm.ui.utils;
 
-using com.ibm.team.progress;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.usercontrols;
 

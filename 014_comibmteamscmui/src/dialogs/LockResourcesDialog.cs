@@ -8,9 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 
 using com.ibm.team.foundation.ui.wpf;
-using com.ibm.team.repository.common.query;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.foundation.ui.usercontrols;
 using com.ibm.team.repository.client;
@@ -23,7 +21,6 @@ using System.Linq;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.client;
-using com.ibm.team.repository.common.model;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.rest.dto;
 using com.ibm.team.scm.client;

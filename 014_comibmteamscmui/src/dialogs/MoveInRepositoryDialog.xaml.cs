@@ -13,7 +13,6 @@ using com.ibm.team.repository.client;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.util;
-using com.ibm.team.scm.DTOs;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.ui.itemssources.filebrowser;
 using com.ibm.team.scm.rich.rest.dto;

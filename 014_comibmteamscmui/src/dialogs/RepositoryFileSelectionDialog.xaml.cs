@@ -2,16 +2,13 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.attributes;
 using com.ibm.team.foundation.ui.dialogs;
-using com.ibm.team.foundation.ui.ich;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.resources;
 using System.Windows.Controls.Primitives;
 using com.ibm.team.scm.ui.usercontrols.filebrowser;
-using com.ibm.team.scm.ui.attributes;
 
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.scm.ui.usercontrols;

@@ -1,17 +1,13 @@
 using System;
 using System.Windows;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.attributes;
 using com.ibm.team.foundation.ui.dialogs;
-using com.ibm.team.scm.ui.attributes;
 using com.ibm.team.scm.ui.itemssources.filebrowser;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.repository.common.util;
 
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.scm.ui.utils;
 using com.ibm.team.scm.ui.usercontrols;
 using com.ibm.team.scm.ui.usercontrols.filebrowser;
 

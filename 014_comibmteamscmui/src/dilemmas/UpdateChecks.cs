@@ -1,7 +1,6 @@
 using com.ibm.team.filesystem.client;
 using System.Collections.Generic;
 using System.Windows;
-using com.ibm.team.scm.client.dilemma;
 
 namespace com.ibm.team.scm.ui.dilemmas
 {

@@ -11,7 +11,6 @@ using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.client.util;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.events;
 using com.ibm.team.scm.dto2;

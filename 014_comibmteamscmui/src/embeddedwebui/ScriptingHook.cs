@@ -4,7 +4,6 @@ using System.Windows.Threading;
 
 using com.ibm.team.foundation.json;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.util;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.dto2;
 using com.ibm.team.filesystem.client.rest.parameters;

@@ -5,12 +5,9 @@ using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.@internal;
 
-using com.ibm.team.scm.ui.wizard.changeset;
 using com.ibm.team.process.common;
 using System;
 using com.ibm.team.process.client;
-using com.ibm.team.scm.ui.model;
-using com.ibm.team.process.common.advice;
 
 namespace com.ibm.team.scm.ui.graphicalbaseline
 {

@@ -4,14 +4,10 @@ using System.Windows.Controls;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.common.json;
-using com.ibm.team.repository.transport.client;
-using com.ibm.team.filesystem.client.rest.exceptions;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.filesystem.rest.client.locks;
 using com.ibm.team.filesystem.client;
-using core.shared.Utilities;
 
 namespace com.ibm.team.scm.ui.handlers
 {

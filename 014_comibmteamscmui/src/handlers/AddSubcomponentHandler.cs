@@ -15,7 +15,6 @@ using System.Windows;
 using com.ibm.team.foundation.ui.wpf;
 using System.Windows.Input;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.scm.common.dto;
 using System;
 using com.ibm.team.scm.ui.resources;
 using System.Windows.Controls;

@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 
-using com.ibm.team.filesystem.cli.core;
-using com.ibm.team.filesystem.cli.core.subcommands;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common.events;
 using com.ibm.team.scm.ui.resources;
 
@@ -21,7 +18,6 @@ using com.ibm.team.repository.common;
 using System.Windows;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.foundation.ui.client;
-using com.ibm.team.filesystem.client.util;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.client;

@@ -1,5 +1,4 @@
 using System;
-using com.ibm.team.foundation.integration.ui.item;
 using com.ibm.team.foundation.ui.client;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;

@@ -8,7 +8,6 @@ using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.io;
-using com.ibm.team.foundation.core.ruleengine;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.filesystem.client;

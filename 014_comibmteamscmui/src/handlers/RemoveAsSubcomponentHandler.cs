@@ -17,7 +17,6 @@ using com.ibm.team.scm.ui.commands;
 using com.ibm.team.scm.ui.operations;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.util;
-using com.ibm.team.scm.ui.wpf;
 using com.ibm.team.foundation.ui.util;
 
 namespace com.ibm.team.scm.ui.handlers

@@ -25,9 +25,6 @@ using System.Windows;
 using System.Windows.Controls;
 using core=com.ibm.team.foundation.core;
 using filesystem=com.ibm.team.filesystem.client;
-using com.ibm.team.scm.ui.configuration;
-using com.ibm.team.scm.ui.wpf.PendingChanges;
-using com.ibm.team.scm.ui.wpf;
 using com.ibm.team.foundation.ui.wpf;
 
 namespace com.ibm.team.scm.ui.handlers

@@ -1,17 +1,13 @@
 using System.Windows.Input;
 using com.ibm.team.foundation.core.operations;
-using com.ibm.team.foundation.ui.commands;
 using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.services;
-using com.ibm.team.repository.common.util;
 using com.ibm.team.scm.client;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.commands;
-using com.ibm.team.scm.ui.compare;
 using com.ibm.team.scm.ui.operations;
 using com.ibm.team.scm.ui.resources;
 using System.Windows.Controls;

@@ -4,7 +4,6 @@ using System.Windows.Input;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.foundation.core.ruleengine;
 using com.ibm.team.scm.ui.util;
 
 namespace com.ibm.team.scm.ui.handlers

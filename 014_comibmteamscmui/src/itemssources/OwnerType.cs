@@ -1,7 +1,6 @@
 using System;
 
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.management;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
 

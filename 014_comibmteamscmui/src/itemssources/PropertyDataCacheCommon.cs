@@ -5,14 +5,6 @@ using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.rest;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.content;
-using com.ibm.team.repository.common.json;
-using com.ibm.team.repository.common.compatibility;
-using com.ibm.team.repository.common.query;
-using com.ibm.team.repository.common.query.ast;
-using com.ibm.team.repository.common.services;
-using com.ibm.team.repository.common.services.query;
-using com.ibm.team.repository.common.util;
 using com.ibm.team.repository.client;
 using com.ibm.team.scm.client;
 using com.ibm.team.filesystem.client.registry;
@@ -21,15 +13,10 @@ using com.ibm.team.scm;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.repository;
 using com.ibm.team.repository.service;
-using com.ibm.team.repository.service.query;
-using com.ibm.team.repository.client.util;
-using com.ibm.team.repository.common.client;
 using com.ibm.team.repository.@internal;
 using com.ibm.team.scm;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common.@internal.rest.dto;
-using com.ibm.team.scm.common.query;
-using com.ibm.team.scm.common.rest.dto;
 
 using System;
 using System.Collections.Generic;
@@ -42,18 +29,9 @@ using System.Windows.Threading;
 
 using com.ibm.team.scm.ui.resources;
 
-using com.ibm.team.repository.common.model;
-using com.ibm.team.foundation.ui.logging;
 using com.ibm.team.foundation.ui.operationrunner;
-using com.ibm.team.scm.ui.commandlines;
-using com.ibm.team.scm.ui.itemssources.impl;
 using com.ibm.team.scm.ui.jazzproperties;
-using com.ibm.team.scm.ui.sandboxutils;
-using com.ibm.team.scm.ui.config;
-using com.ibm.team.scm.ui.utils;
-using com.ibm.team.scm.ui.mvvm;
 using com.ibm.team.foundation.common.util;
-using com.ibm.team.repository.transport.client.metadata;
 
 namespace com.ibm.team.scm.ui.itemssources
 {

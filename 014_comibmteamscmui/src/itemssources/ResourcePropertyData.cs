@@ -22,7 +22,6 @@ using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.common.rest;
 using com.ibm.team.repository;
 using System.Collections;
-using com.ibm.team.scm.ui.views;
 using com.ibm.team.scm.ui.resources;
 
 namespace com.ibm.team.scm.ui.itemssources

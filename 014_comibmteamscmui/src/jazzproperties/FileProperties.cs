@@ -2,7 +2,6 @@ using System.ComponentModel;
 using com.ibm.team.scm.ui.itemssources;
 using System;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.filesystem.client.util;
 using Microsoft.Win32;
 using System.Drawing.Design;
 

@@ -1,6 +1,5 @@
 using System.Runtime.InteropServices;
 
-using com.ibm.team.filesystem.client.extension;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.ui.itemssources;
 

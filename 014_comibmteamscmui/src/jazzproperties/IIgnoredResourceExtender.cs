@@ -1,5 +1,4 @@
 using System.Runtime.InteropServices;
-using com.ibm.team.foundation.core.rcp.resource.extender;
 
 namespace com.ibm.team.scm.ui.jazzproperties
 {

@@ -12,11 +12,9 @@ using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.client.dilemma;
 using com.ibm.team.scm.ui.handlers;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.filesystem.client.util;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.Messages;
 using System.Windows;
 using com.ibm.team.foundation.core.wrappers;
 

@@ -1,5 +1,4 @@
 using com.ibm.team.repository.common;
-using com.ibm.team.foundation.client;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.resources;

@@ -3,7 +3,6 @@ using com.ibm.team.scm.common;
 using com.ibm.team.scm.client;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.foundation.client;
 using com.ibm.team.foundation.common;
 using com.ibm.team.scm.ui.dilemmas;
 

@@ -1,9 +1,7 @@
 using System.ComponentModel;
 using System.Windows;
 using com.ibm.team.filesystem.rest.client.core;
-using com.ibm.team.foundation.common.util.http;
 using com.ibm.team.foundation.ui.labels;
-using com.ibm.team.repository.common.query;
 using com.ibm.team.scm.ui.resources;
 
 namespace com.ibm.team.scm.ui.searchdata

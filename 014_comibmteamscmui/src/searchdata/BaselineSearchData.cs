@@ -9,12 +9,9 @@ using com.ibm.team.foundation.ui.search.data;
 using com.ibm.team.foundation.ui.util;
 
 using com.ibm.team.scm.client;
-using com.ibm.team.scm.client.wrappers;
 using com.ibm.team.scm.service;
-using com.ibm.team.scm.ui.authentication;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.common.resources;
-using com.ibm.team.scm.common.searchdata;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.rich.rest.dto;
@@ -22,7 +19,6 @@ using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.service;
-using com.ibm.team.repository.service.client;
 using com.ibm.team.repository.dtos;
 
 using com.ibm.team.filesystem.client;

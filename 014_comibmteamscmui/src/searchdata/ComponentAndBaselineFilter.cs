@@ -1,5 +1,4 @@
 using com.ibm.team.filesystem.rest.client.core;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.rich.rest.dto;
 using System.Collections.Generic;
 

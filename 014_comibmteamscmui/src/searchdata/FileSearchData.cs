@@ -1,6 +1,5 @@
 using com.ibm.team.filesystem;
 using com.ibm.team.filesystem.client.registry;
-using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.wrappers;

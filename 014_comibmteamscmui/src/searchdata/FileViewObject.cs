@@ -1,6 +1,5 @@
 using com.ibm.team.filesystem;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.client.registry;
 using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.core.operationrunner;

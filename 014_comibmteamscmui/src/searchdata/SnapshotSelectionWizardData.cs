@@ -9,7 +9,6 @@ using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.scm.rich.rest.search.dto;
 
 
 namespace com.ibm.team.scm.ui.searchdata

@@ -6,7 +6,6 @@ using com.ibm.team.scm.ui.searchdata;
 using com.ibm.team.scm.ui.usercontrols.baselinepicker;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.scm.Impl.Baseline.Dto;
 
 namespace com.ibm.team.scm.ui.searchui
 {

@@ -11,7 +11,6 @@ using com.ibm.team.scm.rich.rest.dto;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
-using com.ibm.team.scm.Impl.Baseline.Dto;
 
 
 namespace com.ibm.team.scm.ui.searchui

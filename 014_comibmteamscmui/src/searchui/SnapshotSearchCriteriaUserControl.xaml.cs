@@ -11,7 +11,6 @@ using com.ibm.team.scm.ui.usercontrols;
 using com.ibm.team.scm.ui.itemssources;
 using com.ibm.team.scm.ui.searchdata;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.ui.tooltips;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.ui.usercontrols.workspacestreampicker;

@@ -6,13 +6,11 @@ using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.process.common;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.process.ui.dialogs;
-using com.ibm.team.process.ui.dialogs.processareapicker;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.ui.searchdata;
 using com.ibm.team.scm.ui.usercontrols;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.foundation.common.util.http;
 using System;
 using com.ibm.team.foundation.core.utils;
 

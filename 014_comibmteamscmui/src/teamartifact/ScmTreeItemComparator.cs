@@ -4,16 +4,13 @@ using System.Diagnostics;
 
 using com.ibm.team.repository.common;
 using com.ibm.team.process.common;
-using com.ibm.team.process.common.advice;
 using com.ibm.team.foundation.common;
 using com.ibm.team.foundation.ui;
 
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.client;
 
-using com.ibm.team.RTC.NET.ui;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.filesystem.client;
 

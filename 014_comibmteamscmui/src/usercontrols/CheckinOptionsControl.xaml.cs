@@ -1,6 +1,5 @@
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.ui.validations;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;

@@ -8,8 +8,6 @@ using com.ibm.team.filesystem.ui;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.resources;
 
-using com.ibm.team.foundation.ui.workbench;
-using com.ibm.team.foundation.ui.workbench.layout;
 using com.ibm.team.foundation.ui.operationrunner;
 
 using com.ibm.team.repository.client;
@@ -17,7 +15,6 @@ using com.ibm.team.repository.client;
 using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.foundation.ui.usercontrols;
 
-using com.ibm.team.foundation.core.monitor;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.io;
 

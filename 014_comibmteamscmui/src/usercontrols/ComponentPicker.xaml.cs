@@ -2,15 +2,12 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using com.ibm.team.foundation.core.monitor;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
-using com.ibm.team.foundation.ui.utils.wpf;
 using com.ibm.team.foundation.ui.wpf; // WPFUtil
 using com.ibm.team.process.common;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.util;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.ui.searchdata;
@@ -21,14 +18,10 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using com.ibm.team.foundation.core.monitor;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
-using com.ibm.team.foundation.ui.utils.wpf;
 using com.ibm.team.repository.common; // ITeamRepository
-using com.ibm.team.repository.common.query;
-using com.ibm.team.repository.common.query.ast;
 using com.ibm.team.scm.common;
 using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.process.common; // ContributorWorkingCopy

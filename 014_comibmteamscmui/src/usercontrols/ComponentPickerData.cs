@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.model;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.scm.ui.searchdata;
 

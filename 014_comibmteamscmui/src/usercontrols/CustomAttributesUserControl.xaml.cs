@@ -1,3 +1,4 @@
+using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.status;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.dialogs;
@@ -141,7 +142,7 @@ namespace com.ibm.team.scm.ui.usercontrols {
                 if (!Name.Equals(attribute.Name)) {
                     CustomAttributeData nameChangedAttribute = FindCustomAttributeByName(Name);
                     if (nameChangedAttribute != null) { // if CA already available with new name 
-                        ErrorDialog errorDialog = new ErrorDialog(new DependencyObject(), SCMUILibraryResources.EditCustomAttributeErrorTitle, new Status(Severity.Error, SCMUILibraryResources.EditCustomAttributeError));
+                        ErrorDialog errorDialog = new ErrorDialog(new DependencyObject(), SCMUILibraryResources.EditCustomAttributeErrorTitle, new Status(Severity.ERROR, SCMUILibraryResources.EditCustomAttributeError));
                         WPFUtil.ShowModalDialog(errorDialog);
                         return;
                     }

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.ui.validations;
 
 namespace com.ibm.team.scm.ui.usercontrols
 {

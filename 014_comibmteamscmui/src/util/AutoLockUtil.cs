@@ -2,7 +2,6 @@ namespace com.ibm.team.scm.ui.util
 {
     using System.Collections.Generic;
     using System.Windows;
-    using com.ibm.team.filesystem.common.wrappers;
     using com.ibm.team.filesystem.rest.client.locks;
     using com.ibm.team.scm.ui.dialogs;
 

@@ -6,7 +6,6 @@ namespace com.ibm.team.scm.ui.util
     using System.Text;
     using System.Windows;
     using com.ibm.team.filesystem.client.registry;
-    using com.ibm.team.filesystem.rest.common.exceptions;
     using com.ibm.team.foundation.core.operationrunner;
     using com.ibm.team.foundation.ui;
     using com.ibm.team.foundation.ui.dialogs;

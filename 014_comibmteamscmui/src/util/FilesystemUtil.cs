@@ -11,7 +11,6 @@ using com.ibm.team.filesystem.client.dilemma;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.common.exceptions;
-using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.rest.client.changeset;
 using com.ibm.team.filesystem.rest.client.ignores;
 using com.ibm.team.filesystem.rest.client.locks;

@@ -3,7 +3,6 @@ using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.scm.ui.usercontrols.workspacestreampicker;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.rest.parameters;
-using com.ibm.team.filesystem.rest.client.baseline.resource;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.service.rest;
@@ -16,7 +15,6 @@ using com.ibm.team.repository.service;
 using com.ibm.team.scm;
 using System;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.tool.messages;
 using com.ibm.team.scm.ui.resources;
 
 namespace com.ibm.team.scm.ui.util

@@ -10,7 +10,6 @@ using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.core.wrappers;
 
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.common.wrappers;
 
 namespace com.ibm.team.scm.ui.util
 {

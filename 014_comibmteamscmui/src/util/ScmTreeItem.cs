@@ -18,11 +18,9 @@ using System.Windows;
 using com.ibm.team.process.ui.dialogs;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.client.internalimpl;
-using com.ibm.team.repository.client.query;
 using com.ibm.team.scm.client;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.scm.client.util;
 using com.ibm.team.vs.@internal.service.dto;
 
 using RTCResources = global::Resources;

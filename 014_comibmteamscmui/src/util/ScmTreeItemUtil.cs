@@ -1,6 +1,5 @@
 using System.Windows;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.client.viz;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.resources;

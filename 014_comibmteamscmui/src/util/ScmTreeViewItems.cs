@@ -4,7 +4,6 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.process.ui;
 using System.Windows;
 using Dr=com.ibm.team.repository.common;
-using com.ibm.team.scm.ui.theme;
 using com.ibm.team.process.client;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.teamartifact.scmQuery;

@@ -6,7 +6,6 @@ using Dr = com.ibm.team.repository.common;
 
 using com.ibm.team.repository.client;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.repository.client.util;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.process.common;
 using com.ibm.team.filesystem.common;
@@ -16,10 +15,7 @@ using com.ibm.team.process.client;
 using System.Windows;
 using com.ibm.team.scm.client;
 using com.ibm.team.filesystem.client.rest.parameters;
-using com.ibm.team.process.client.util;
-using com.ibm.team.filesystem.client.rest.exceptions;
 using com.ibm.team.foundation.core.client;
-using com.ibm.team.repository.common.query.ast;
 using com.ibm.team.filesystem.common.exceptions;
 using com.ibm.team.scm.common;
 using com.ibm.team.filesystem.rest.client.share;

@@ -1,10 +1,11 @@
+using com.ibm.team.foundation.ui.wizards;
 using System.Windows;
 using System.Windows.Navigation;
 using com.ibm.team.foundation.ui.wpf;
 
 namespace com.ibm.team.scm.ui.wizards
 {
-    public partial class WizardMainDialogBox : NavigationWindow
+    public partial class WizardMainDialogBox : System.Windows.Navigation.NavigationWindow
     {
         public WizardMainDialogBox(DependencyObject parent, WizardData wizData)
         {

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.ui;
@@ -13,7 +12,6 @@ using com.ibm.team.repository.common;
 
 using com.ibm.team.scm.ui.events;
 using com.ibm.team.scm.ui.util;
-using com.ibm.team.scm.ui.viewData;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.scm.common.exceptions;
 

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Input;
 
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;

@@ -23,10 +23,7 @@ using com.ibm.team.repository;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.rest.client.resources;
 using com.ibm.team.filesystem.client.rest.parameters;
-using com.ibm.team.filesystem.rest.client.shared;
-using com.ibm.team.foundation.core.rest;
 using System.Windows.Threading;
 
 namespace com.ibm.team.scm.ui.filemenu.handlers {

@@ -1,9 +1,7 @@
-using com.ibm.team.filesystem.common.changehistory;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common.@internal;
 using com.ibm.team.scm.common.wrappers;
 using System;

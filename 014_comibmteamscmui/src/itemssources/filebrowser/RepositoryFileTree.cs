@@ -1,21 +1,15 @@
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.@internal;
-using com.ibm.team.foundation.common.text;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common.@internal;
 using com.ibm.team.scm.common.@internal.dto;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.scm.ui.actions;
-using com.ibm.team.scm.ui.actions.foundation;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.scm.ui.dialogs.@internal;
 using com.ibm.team.scm.ui.@internal;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.utils;
-using com.ibm.team.scm.utils.wrappers;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -25,7 +19,6 @@ using System.Windows;
 using com.ibm.team.RTC.NET.diagnostic;
 using System.Windows.Controls;
 using System.Collections.ObjectModel;
-using com.ibm.team.scm.ui.windows.foundation;
 
 namespace com.ibm.team.scm.ui.itemssources.filebrowser
 {

@@ -9,7 +9,6 @@ using com.ibm.team.scm;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.rest;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.foundation.core.exception;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.status;

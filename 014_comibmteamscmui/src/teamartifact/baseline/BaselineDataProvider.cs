@@ -13,14 +13,11 @@ using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.scm.common.wrappers.utils;
-using com.ibm.team.scm.Impl;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.teamartifact.container;
 using com.ibm.team.scm.ui.util;
 using System.Windows;
-using com.ibm.team.scm.Impl.Baseline.Dto;
 
 namespace com.ibm.team.scm.ui.teamartifact.baseline
 {

@@ -28,7 +28,6 @@ using com.ibm.team.repository.service.rest.internalimpl;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.foundation.ui.dialogs;
-using com.ibm.team.scm.ui.core.viewer;
 using com.ibm.team.scm.ui.teamartifact.container;
 using com.ibm.team.scm.ui.teamartifact.workspace;
 namespace com.ibm.team.scm.ui.teamartifact.changeset

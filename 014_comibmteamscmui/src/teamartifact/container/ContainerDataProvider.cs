@@ -37,7 +37,6 @@ using com.ibm.team.scm.ui.teamartifact.stream;
 using com.ibm.team.scm.ui.teamartifact.workspace;
 using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.process;
-using com.ibm.team.repository.client.util;
 
 namespace com.ibm.team.scm.ui.teamartifact.container
 {

@@ -10,7 +10,6 @@ using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.wpf;
-using com.ibm.team.files.common;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.scm.ui.searchdata;

@@ -3,7 +3,6 @@ using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.core;
 using com.ibm.team.foundation.ui.dragdrop;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.registry;

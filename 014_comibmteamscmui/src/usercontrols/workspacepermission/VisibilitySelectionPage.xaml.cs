@@ -10,8 +10,6 @@ using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
-using com.ibm.team.scm.client.service;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.wpf;

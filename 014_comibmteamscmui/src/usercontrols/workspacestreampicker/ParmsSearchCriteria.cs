@@ -11,7 +11,6 @@ using com.ibm.team.scm.common;
 using com.ibm.team.scm.rest.dto;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.ui.dialogs;
-using com.ibm.team.scm.ui.helpers;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.wizards;
 using System.Threading;

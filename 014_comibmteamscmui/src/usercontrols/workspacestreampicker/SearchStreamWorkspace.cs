@@ -4,8 +4,6 @@ using System.Windows.Input;
 using com.ibm.team.repository.common;
 using com.ibm.team.foundation.core.operationrunner;
 using System.Windows;
-using com.ibm.team.scm.client.dto;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.client;
 
 namespace com.ibm.team.scm.ui.usercontrols.workspacestreampicker

@@ -1,26 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using com.ibm.team.filesystem.ui.dialogs;
 using com.ibm.team.scm.common;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.scm.client;
 using com.ibm.team.filesystem.client.registry;
-using com.ibm.team.foundation.core.workitems;
 using com.ibm.team.repository;
-using com.ibm.team.repository.common.model;
 using com.ibm.team.foundation.core;
-using com.ibm.team.repository.service.query;
-using com.ibm.team.filesystem.client.rest.remoteAPI;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.repository.client.search;
 using System.Windows;
-using com.ibm.team.scm.client.dto;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.filesystem.rest.client.core;
-using com.ibm.team.filesystem.ide.ui;
 using com.ibm.team.scm.common.wrappers;
 
 namespace com.ibm.team.scm.ui.usercontrols.workspacestreampicker

@@ -5,8 +5,6 @@ using com.ibm.team.scm.ui.resources;
 
 namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
 {
-    public enum NewRepoWSTreeItemType { PROJECTAREA, STREAM, COMPONENT};
-
     /// <summary>
     /// Maps a tree item type to its icon. An unknown type passes an empty file name to the image
     /// lookup.

@@ -17,7 +17,6 @@ using com.ibm.team.foundation.ui.wizards;
 using Context = com.ibm.team.foundation.core.operationrunner.OperationRunner<
 		com.ibm.team.scm.ui.wizards.newrepositoryworkspace.NewWorkspaceWizardData, System.Object>;
 
-using com.ibm.team.repository.common.helper;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.registry;
 using com.ibm.team.filesystem.common;
@@ -25,11 +24,6 @@ using com.ibm.team.process.common;
 using com.ibm.team.repository;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.common.model;
-using com.ibm.team.repository.common.util;
-using com.ibm.team.repository.common.web;
-using com.ibm.team.process.rich.rest.dto;
-using com.ibm.team.process.rich.rest.utils;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.@internal.rest.dto;
@@ -41,7 +35,6 @@ using JazzAuthenticationUIPackage::com.ibm.team.process.ui.authentication;
 
 using com.ibm.team.scm.ui.resources;
 
-using com.ibm.team.scm.serviceability;
 using com.ibm.team.RTC.NET.diagnostic;
 
 namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace

@@ -17,8 +17,6 @@ using com.ibm.team.scm.common.preferences;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.repository;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.query.ast;
-using com.ibm.team.repository.common.query;
 
 
 

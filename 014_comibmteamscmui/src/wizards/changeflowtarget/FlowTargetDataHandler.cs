@@ -1,12 +1,10 @@
 using System.Collections.Generic;
-using com.ibm.team.filesystem.rest.client.performance;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.rest.dto;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.ui.util.rest;
 
 namespace com.ibm.team.scm.ui.wizards.changeflowtarget
 {

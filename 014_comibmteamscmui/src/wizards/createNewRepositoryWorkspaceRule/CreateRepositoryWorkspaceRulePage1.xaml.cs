@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.scm.common;
-using com.ibm.team.foundation.ui.widgets;
 using com.ibm.team.scm.ui.wizards.loadrepositoryworkspace;
 using com.ibm.team.scm.ui.wizards.newrepositoryworkspace;
 

@@ -6,7 +6,6 @@ using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.wizards.loadrepositoryworkspace;
 using System;
-using com.ibm.team.repository.client.util;
 
 namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
 {
@@ -18,7 +17,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
 		/// Returns false when the user declines; closeAll is true only when the user agreed to
 		/// disconnect a different copy file area.
 		/// </summary>
-		bool ContinueDisconnect(DependencyObject parent, string dialogTitle, string loadPath, out bool closeAll);
+		bool ContinueDisconnect(DependencyObject parent, string dialogTitle, string loadPath, ref bool closeAll);
 
 		/// <summary>
 		/// Null means validation failed with an error, false means the load must not go ahead yet,
@@ -38,7 +37,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
 			return SyncCache.Instance.GetCopyFileArea();
 		}
 
-		public bool ContinueDisconnect(DependencyObject parent, string dialogTitle, string loadPath, out bool closeAll)
+		public bool ContinueDisconnect(DependencyObject parent, string dialogTitle, string loadPath, ref bool closeAll)
 		{
 			closeAll = false;
 			string cfa = SyncCache.Instance.GetCopyFileArea();

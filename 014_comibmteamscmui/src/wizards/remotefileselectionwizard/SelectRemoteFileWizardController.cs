@@ -3,7 +3,6 @@ using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.foundation.core.transport;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.wizards;
 using com.ibm.team.repository.client.internalimpl;

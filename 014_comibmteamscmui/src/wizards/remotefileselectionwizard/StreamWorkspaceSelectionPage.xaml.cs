@@ -4,7 +4,6 @@ using com.ibm.team.foundation.ui.usercontrols;
 using com.ibm.team.foundation.ui.wizards;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client.internalimpl;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.ui.resources;
 using System.Windows.Controls;
 using com.ibm.team.scm.client;

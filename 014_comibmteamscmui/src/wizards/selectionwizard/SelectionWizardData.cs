@@ -5,27 +5,17 @@ using com.ibm.team.foundation.ui.usercontrols;
 using com.ibm.team.foundation.ui.wizards;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.query;
-using com.ibm.team.repository.common.query.ast;
-using com.ibm.team.repository.common.util;
 using com.ibm.team.scm.client;
-using com.ibm.team.scm.client.componenthierarchy;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common.@internal;
 using com.ibm.team.scm.ui.itemssources;
-using com.ibm.team.scm.ui.viewelements;
-using com.ibm.team.scm.ui.wizards.selectionwizard.select;
-using com.ibm.team.scm.ui.editor.contribution;
 using com.ibm.team.scm.ui.usercontrols;
-using com.ibm.team.scm.ui.usercontrols.acceptsupersede;
 using com.ibm.team.scm.ui.usercontrols.workspacestreampicker;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using UiUtils;
 
 namespace com.ibm.team.scm.ui.wizards.selectionwizard {
     /// <summary>

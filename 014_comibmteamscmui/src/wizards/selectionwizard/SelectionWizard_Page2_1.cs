@@ -12,7 +12,6 @@ using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.process.common;
 using com.ibm.team.process.ui.dialogs;
-using com.ibm.team.process.ui.dialogs.processareapicker;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository;

@@ -8,7 +8,6 @@ using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.itemssources;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.ui.utilities;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
