@@ -1,3 +1,4 @@
+using com.ibm.team.scm.ui.validations;
 using System;
 using System.IO;
 using System.Windows;

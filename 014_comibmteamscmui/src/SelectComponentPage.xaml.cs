@@ -1,3 +1,4 @@
+using com.ibm.team.foundation.ui.wizards;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -1,9 +1,9 @@
+using com.ibm.team.foundation.ui.wizards;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.ignores;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.service;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.service.@internal.rest.dto;
 using System.Windows.Navigation;
 using com.ibm.team.process.client;
 using com.ibm.team.process.common;

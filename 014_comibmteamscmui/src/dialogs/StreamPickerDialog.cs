@@ -1,3 +1,4 @@
+using com.ibm.team.foundation.ui.dialogs;
 using System;
 using System.Windows;
 using System.Windows.Controls;

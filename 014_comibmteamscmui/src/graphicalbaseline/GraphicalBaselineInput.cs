@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.@internal;
 
 using com.ibm.team.process.common;
 using System;

@@ -11,7 +11,6 @@ using com.ibm.team.repository.common.exception;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.events;
-using com.ibm.team.scm.common.@internal.rest.dto;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui.commands;
 using com.ibm.team.scm.ui.operations;

@@ -1,4 +1,3 @@
-using com.ibm.team.filesystem.client.@internal.rest;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.rest;
@@ -13,7 +12,6 @@ using com.ibm.team.scm;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.repository;
 using com.ibm.team.repository.service;
-using com.ibm.team.repository.@internal;
 using com.ibm.team.scm;
 using com.ibm.team.scm.client;
 

@@ -1,5 +1,4 @@
 using com.ibm.team.foundation.core.io;
-using com.ibm.team.filesystem.client.@internal.rest;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.rest;
@@ -13,10 +12,8 @@ using com.ibm.team.scm;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.repository;
 using com.ibm.team.repository.service;
-using com.ibm.team.repository.@internal;
 using com.ibm.team.scm;
 using com.ibm.team.scm.client;
-using com.ibm.team.scm.common.@internal.rest.dto;
 
 using System;
 using System.Collections.Generic;

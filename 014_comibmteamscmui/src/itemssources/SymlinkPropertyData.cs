@@ -1,4 +1,3 @@
-using com.ibm.team.filesystem.client.@internal;
 using com.ibm.team.filesystem.client.rest;
 
 using System;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.client.@internal;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.scm.common.wrappers;

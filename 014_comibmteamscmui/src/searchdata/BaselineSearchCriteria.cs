@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.process.common;
 using com.ibm.team.repository.common;
-using Nullable = com.ibm.team.foundation.common.util.http.Nullable;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.foundation.core.utils;
 using System;

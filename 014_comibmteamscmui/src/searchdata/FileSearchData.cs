@@ -1,3 +1,4 @@
+using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem;
 using com.ibm.team.filesystem.client.registry;
 using com.ibm.team.filesystem.rest.client.sync;

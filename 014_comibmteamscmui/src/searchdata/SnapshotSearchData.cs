@@ -15,7 +15,6 @@ using com.ibm.team.foundation.ui.search.data;
 using com.ibm.team.foundation.core.utils;
 using com.ibm.team.process.client;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.@internal.filesystem.client;
 
 namespace com.ibm.team.scm.ui.searchdata
 {

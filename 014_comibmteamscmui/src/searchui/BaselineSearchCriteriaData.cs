@@ -6,6 +6,8 @@ using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.scm.ui.searchdata;
+using com.ibm.team.scm.ui.itemssources;
+using OwnerType = com.ibm.team.scm.ui.searchdata.OwnerType;
 using System.Windows;
 using com.ibm.team.scm.rich.rest.dto;
 using System.ComponentModel;

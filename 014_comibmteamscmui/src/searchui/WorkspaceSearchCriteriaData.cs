@@ -6,6 +6,7 @@ using com.ibm.team.process.common;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.ui.itemssources;
 using com.ibm.team.scm.ui.searchdata;
+using OwnerType = com.ibm.team.scm.ui.searchdata.OwnerType;
 using com.ibm.team.scm.common;
 using System.Collections.Specialized;
 

@@ -1,3 +1,4 @@
+using com.ibm.team.scm.ui.validations;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.common;
 using System.Windows;

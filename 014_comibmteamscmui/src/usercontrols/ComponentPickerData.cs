@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;
-using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.scm.ui.searchdata;
 
 namespace com.ibm.team.scm.ui.usercontrols
@@ -57,9 +56,9 @@ namespace com.ibm.team.scm.ui.usercontrols
 
         public void setOwnedUserType(UserData ownedUser)
         {
-            // With no owner, the type becomes INVALID_TIMESTREAM, which makes GetComponents search
+            // With no owner, the type becomes UNKNOWN, which makes GetComponents search
             // the whole repository.
-            OwnedUserType = (ownedUser != null) ? ownedUser.Type : OwnerType.INVALID_TIMESTREAM;
+            OwnedUserType = (ownedUser != null) ? ownedUser.Type : OwnerType.UNKNOWN;
         }
 
         

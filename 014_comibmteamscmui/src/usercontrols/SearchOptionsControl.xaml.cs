@@ -1,3 +1,4 @@
+using com.ibm.team.scm.ui.validations;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;

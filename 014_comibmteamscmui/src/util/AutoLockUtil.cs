@@ -1,3 +1,4 @@
+using com.ibm.team.filesystem.common.wrappers;
 namespace com.ibm.team.scm.ui.util
 {
     using System.Collections.Generic;

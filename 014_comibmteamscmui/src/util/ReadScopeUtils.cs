@@ -13,7 +13,6 @@ using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.vs.@internal.service.dto;
 
 namespace com.ibm.team.scm.ui.util
 {

@@ -21,9 +21,7 @@ using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.scm.client;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.vs.@internal.service.dto;
 
-using RTCResources = global::Resources;
 using System.ComponentModel;
 
 namespace com.ibm.team.scm.ui.util

@@ -1,3 +1,4 @@
+using com.ibm.team.foundation.ui.wizards;
 namespace com.ibm.team.scm.ui.wizards
 {
     /// <summary>

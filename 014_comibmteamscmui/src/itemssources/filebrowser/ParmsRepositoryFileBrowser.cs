@@ -2,7 +2,6 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.@internal;
 using com.ibm.team.scm.common.wrappers;
 using System;
 namespace com.ibm.team.scm.ui.itemssources.filebrowser

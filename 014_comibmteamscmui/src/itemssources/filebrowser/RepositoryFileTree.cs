@@ -1,14 +1,9 @@
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.client.@internal;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.@internal;
-using com.ibm.team.scm.common.@internal.dto;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui.dialogs;
-using com.ibm.team.scm.ui.dialogs.@internal;
-using com.ibm.team.scm.ui.@internal;
 using com.ibm.team.scm.ui.resources;
 using System;
 using System.Collections.Generic;

@@ -35,7 +35,6 @@ using com.ibm.team.scm.ui.teamartifact.scmQuery;
 using com.ibm.team.scm.ui.teamartifact.snapshot;
 using com.ibm.team.scm.ui.teamartifact.stream;
 using com.ibm.team.scm.ui.teamartifact.workspace;
-using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.process;
 
 namespace com.ibm.team.scm.ui.teamartifact.container

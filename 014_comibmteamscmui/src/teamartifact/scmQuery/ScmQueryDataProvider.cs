@@ -24,7 +24,6 @@ using com.ibm.team.scm.ui.teamartifact.snapshot;
 using com.ibm.team.scm.ui.teamartifact.stream;
 using com.ibm.team.scm.ui.teamartifact.workspace;
 using com.ibm.team.scm.ui.util;
-using com.ibm.team.vs.@internal.service.dto;
 
 namespace com.ibm.team.scm.ui.teamartifact.scmQuery
 {

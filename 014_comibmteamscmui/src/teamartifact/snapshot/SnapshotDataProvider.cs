@@ -20,7 +20,6 @@ using com.ibm.team.repository.common;
 using Value = com.ibm.team.repository.dtos.Value;
 using com.ibm.team.process.common;
 using com.ibm.team.process.client.internalimpl;
-using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.scm.common.events;
 
 namespace com.ibm.team.scm.ui.teamartifact.snapshot {

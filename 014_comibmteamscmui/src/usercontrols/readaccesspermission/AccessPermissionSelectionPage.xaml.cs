@@ -11,7 +11,6 @@ using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.usercontrols.accessgrouppicker;
 using com.ibm.team.scm.ui.util;
-using com.ibm.team.vs.@internal.service.dto;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -14,8 +14,6 @@ using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.foundation.common.util;
-using com.ibm.team.scm.client.@internal;
-using com.ibm.team.scm.ui.@internal;
 using com.ibm.team.scm.ui.usercontrols.accessgrouppicker;
 using com.ibm.team.scm.ui.resources;
 

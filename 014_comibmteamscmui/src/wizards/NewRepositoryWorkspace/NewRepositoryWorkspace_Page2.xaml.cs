@@ -1,4 +1,3 @@
-extern alias JazzAuthenticationUIPackage;
 
 using System;
 using System.Collections.Generic;
@@ -26,12 +25,11 @@ using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.@internal.rest.dto;
 using com.ibm.team.scm.ui.itemssources;
 using com.ibm.team.scm.rich.rest.dto;
 
 using com.ibm.team.process.ui;
-using JazzAuthenticationUIPackage::com.ibm.team.process.ui.authentication;
+using com.ibm.team.process.ui.authentication;
 
 using com.ibm.team.scm.ui.resources;
 

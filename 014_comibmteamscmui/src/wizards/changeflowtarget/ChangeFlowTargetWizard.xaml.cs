@@ -1,3 +1,4 @@
+using com.ibm.team.foundation.ui.wizards;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.events;

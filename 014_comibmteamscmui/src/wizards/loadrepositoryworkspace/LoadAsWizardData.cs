@@ -1,3 +1,5 @@
+using com.ibm.team.foundation.ui.wizards;
+using com.ibm.team.filesystem.common.wrappers;
 using System;
 using System.Collections.Generic;
 using System.IO;

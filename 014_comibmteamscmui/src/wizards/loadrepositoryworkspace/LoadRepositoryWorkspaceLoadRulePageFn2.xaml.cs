@@ -1,3 +1,4 @@
+using com.ibm.team.foundation.ui.wizards;
 using System;
 using System.IO;
 using System.Windows;

@@ -1,9 +1,9 @@
+using com.ibm.team.foundation.ui.wizards;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.foundation.core.status;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.transport;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.@internal.rest.dto;
 using com.ibm.team.scm.ui.resources;
 using Microsoft.Win32;
 using System;

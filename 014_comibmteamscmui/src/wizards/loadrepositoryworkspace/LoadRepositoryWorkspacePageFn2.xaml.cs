@@ -1,3 +1,4 @@
+using com.ibm.team.foundation.ui.wizards;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.ui.resources;
 using System;

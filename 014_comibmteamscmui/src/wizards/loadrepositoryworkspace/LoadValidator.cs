@@ -14,7 +14,6 @@ using com.ibm.team.foundation.core.exception;
 using com.ibm.team.foundation.core.status;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.filesystem.client.@internal;
 using Component = com.ibm.team.scm.Component;
 using System.IO;
 using com.ibm.team.filesystem.client.rest;

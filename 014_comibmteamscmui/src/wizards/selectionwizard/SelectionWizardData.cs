@@ -7,7 +7,6 @@ using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.@internal;
 using com.ibm.team.scm.ui.itemssources;
 using com.ibm.team.scm.ui.usercontrols;
 using com.ibm.team.scm.ui.usercontrols.workspacestreampicker;

@@ -20,7 +20,6 @@ using com.ibm.team.scm.ui.itemssources;
 using com.ibm.team.scm.common;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.client;
-using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.util;
