@@ -117,10 +117,10 @@ namespace com.ibm.team.scm.ui
             SCMUILibraryResources.SCMUIConstants_add_component_label;
 
         public static readonly String DUPLICATE_STREAM_ACTION = 
-            SCMUILibraryResources.SCMUIConstants_duplicate_workspace_label;
+            SCMUILibraryResources.SCMUIConstants_duplicate_stream_label;
 
         public static readonly String DUPLICATE_WORKSPACE_ACTION = 
-            SCMUILibraryResources.SCMUIConstants_duplicate_stream_label;
+            SCMUILibraryResources.SCMUIConstants_duplicate_workspace_label;
 
         public static readonly String REFRESH_STREAM_ACTION = 
             SCMUILibraryResources.SCMUIConstants_refresh_stream_label;

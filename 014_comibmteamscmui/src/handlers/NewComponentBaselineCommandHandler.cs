@@ -76,18 +76,16 @@ namespace com.ibm.team.scm.ui.handlers
             {
                 CustomTreeView tParameterTreeview = (CustomTreeView)eParameter;
                 List<object> selItems = tParameterTreeview.GetSelectedItems();
+                compWCs.Clear();
                 foreach (object selItem in selItems)
                 {
                     if (selItem is ScmTreeItem)
                     {
                         ScmTreeItem scmItem = selItem as ScmTreeItem;
                         ComponentWorkingCopy compWc = scmItem.Handle as ComponentWorkingCopy;
-                        // The list is a field and is never cleared, so repeated executions keep
-                        // appending earlier selections; null handles are added too.
-                        compWCs.Add(compWc);
-
                         if (compWc != null)
                         {
+                            compWCs.Add(compWc);
                             TreeItem wsItemParent = scmItem.Parent;
                             // Conflict and incoming checks run only for components whose parent
                             // tree item is a workspace working copy.

@@ -77,9 +77,8 @@ namespace com.ibm.team.scm.ui.handlers
                 {
                     name = stream.DTO.Name;
                 }
-                // The failure text is formatted from a workspace action constant, with the stream
-                // name as its argument.
-                return string.Format(SCMUIConstants.RENAME_WORKSPACE_ACTION, name);
+                // A stream is a workspace: the workspace rename failure text, with the stream name.
+                return string.Format(SCMUILibraryResources.RENAME_WORKSPACE_FAILED_MESSAGE, name);
             }
         }
 

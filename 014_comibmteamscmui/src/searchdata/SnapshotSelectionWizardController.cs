@@ -81,7 +81,7 @@ namespace com.ibm.team.scm.ui.searchdata
         {
             // IsFinished is true only for Finish with at least one snapshot chosen. Any other
             // outcome clears the selection and leaves an empty, non-null list.
-            if (e.Result == WizardResult.FINISH && data.SelectedSnapshots != null  && data.SelectedSnapshots.Count > 0)
+            if (e.Result == WizardResult.Finished && data.SelectedSnapshots != null  && data.SelectedSnapshots.Count > 0)
             {
                 data.IsFinished = true;
             }

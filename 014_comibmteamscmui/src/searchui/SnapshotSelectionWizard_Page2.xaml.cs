@@ -222,9 +222,9 @@ namespace com.ibm.team.scm.ui.searchui {
                data.SelectedSnapshots.Add(item as SnapshotListDialogData);
             }
 
-            Controller.OnReturn(this, new WizardReturnEventArgs(WizardResult.Finish, data));
+            Controller.OnReturn(this, new WizardReturnEventArgs(WizardResult.Finished, data));
          } else {
-            Controller.OnReturn(this, new WizardReturnEventArgs(WizardResult.Cancel, data));
+            Controller.OnReturn(this, new WizardReturnEventArgs(WizardResult.Canceled, data));
          }
       }
 

@@ -109,7 +109,7 @@ namespace com.ibm.team.scm.ui.usercontrols
 			
 		
 			// The tool choice is written by reflection to the DataContext property named by
-			// SelectedValuePath (ToolName), because SelectedItem binds one-way.
+			// SelectedValuePath (Name), because SelectedItem binds one-way.
 			Type type = this.DataContext.GetType();
 			var prop = type.GetProperty(this.ToolsBox.SelectedValuePath);
 			prop.SetValue(this.DataContext, this.ToolsBox.SelectedValue, null);

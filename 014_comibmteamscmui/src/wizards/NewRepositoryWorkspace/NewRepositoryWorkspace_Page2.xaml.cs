@@ -307,7 +307,7 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
 
         private void OnClickFinishButton(object sender, RoutedEventArgs e)
         {
-            WizardResult retValue = WizardResult.Okay;
+            WizardResult retValue = WizardResult.Finished;
             Controller.OnReturn(this, new WizardReturnEventArgs(retValue, Controller.WizardData));
         }
 

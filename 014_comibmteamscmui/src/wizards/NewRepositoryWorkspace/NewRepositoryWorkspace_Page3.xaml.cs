@@ -210,7 +210,7 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
                     ScmPreferences.Instance.IsWorkspaceToBeLoadedAfterCreation = (bool)this.CheckBox_Load.IsChecked;
                 }
             }
-            this.Controller.OnReturn(this, new WizardReturnEventArgs(WizardResult.FINISH, this.Controller.WizardData));
+            this.Controller.OnReturn(this, new WizardReturnEventArgs(WizardResult.Finished, this.Controller.WizardData));
         }
 
         /// <summary>

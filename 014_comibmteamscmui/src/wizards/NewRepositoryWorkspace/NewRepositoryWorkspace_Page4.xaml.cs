@@ -139,7 +139,7 @@ namespace com.ibm.team.scm.ui.wizards.NewRepositoryWorkspace
         private void OnClickFinishButton(object sender, RoutedEventArgs e)
         {
                 Controller.OnReturn(this, new WizardReturnEventArgs(
-                                             com.ibm.team.foundation.ui.wizards.WizardResult.Finish,
+                                             com.ibm.team.foundation.ui.wizards.WizardResult.Finished,
                                              Controller.WizardData));
         }
     } // End Of Class 

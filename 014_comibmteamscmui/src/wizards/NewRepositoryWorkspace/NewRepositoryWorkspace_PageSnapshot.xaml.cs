@@ -61,7 +61,7 @@ namespace com.ibm.team.scm.ui.wizards.NewRepositoryWorkspace
         {
             // Finish hands back the shared wizard data unchanged; this page has already written
             // the chosen snapshot's baseline ids into it on selection.
-            Controller.OnReturn(this, new WizardReturnEventArgs(WizardResult.FINISHED, Controller.WizardData));
+            Controller.OnReturn(this, new WizardReturnEventArgs(WizardResult.Finished, Controller.WizardData));
         }
 
         private void FetchAndLoadResults(ISearchInput input)

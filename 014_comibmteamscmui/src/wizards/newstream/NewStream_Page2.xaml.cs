@@ -69,7 +69,7 @@ namespace com.ibm.team.scm.ui.wizards.newstream
 		public override void Finish()
 		{
 			this.Controller.OnReturn( 
-				this, new WizardReturnEventArgs( WizardResult.Finish, Controller.WizardData ) ); 
+				this, new WizardReturnEventArgs( WizardResult.Finished, Controller.WizardData ) ); 
 		}
 	}
 }

@@ -212,7 +212,7 @@ namespace com.ibm.team.scm.ui.wizards.remotefileselectionwizard
         /// </summary>
         internal protected void RunCompleted()
         {
-            this.OnReturn(this, new WizardReturnEventArgs(WizardResult.FINISH, WizardData));
+            this.OnReturn(this, new WizardReturnEventArgs(WizardResult.Finished, WizardData));
         }
 
         /// <summary>

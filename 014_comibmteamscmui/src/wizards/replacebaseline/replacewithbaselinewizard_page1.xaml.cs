@@ -81,7 +81,7 @@ namespace com.ibm.team.scm.ui.wizards.replacebaseline
 			ScmPreferences.Instance.ReplaceBaselineWithHierarchy = data.ReplaceWithHierarchy;
 
             DeRegisterActionDelegates();
-            Controller.OnReturn(this, new WizardReturnEventArgs(WizardResult.OK, this.Controller.WizardData));
+            Controller.OnReturn(this, new WizardReturnEventArgs(WizardResult.Finished, this.Controller.WizardData));
         }
 
         private void OnClickCancelButton(object sender, RoutedEventArgs a)
@@ -111,7 +111,7 @@ namespace com.ibm.team.scm.ui.wizards.replacebaseline
         {
             data.SelectedBaseline = baselinePicker.SelectedBaseline;
             DeRegisterActionDelegates();
-            Controller.OnReturn(this, new WizardReturnEventArgs(WizardResult.OK, this.Controller.WizardData));
+            Controller.OnReturn(this, new WizardReturnEventArgs(WizardResult.Finished, this.Controller.WizardData));
         }
 
         private void ChangeButtonEnablement()

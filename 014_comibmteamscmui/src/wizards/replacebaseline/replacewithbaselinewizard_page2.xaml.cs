@@ -43,7 +43,7 @@ namespace com.ibm.team.scm.ui.wizards.replacebaseline
             //Remember the user preference for the checkbox between sessions:
 			ScmPreferences.Instance.ReplaceBaselineWithHierarchy = data.ReplaceWithHierarchy;
 
-            Controller.OnReturn(this, new WizardReturnEventArgs(WizardResult.OK, this.Controller.WizardData));
+            Controller.OnReturn(this, new WizardReturnEventArgs(WizardResult.Finished, this.Controller.WizardData));
         }
 
         private void OnClickCancelButton(object sender, RoutedEventArgs a)

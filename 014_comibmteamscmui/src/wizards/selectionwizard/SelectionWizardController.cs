@@ -168,7 +168,7 @@ namespace com.ibm.team.scm.ui.wizards.selectionwizard
       // the error is reported and the wizard stays open.
       if (result)
       {
-        OnReturn(this, new WizardReturnEventArgs(WizardResult.SUCCESS, WizardData));
+        OnReturn(this, new WizardReturnEventArgs(WizardResult.Finished, WizardData));
       }
     }
 
