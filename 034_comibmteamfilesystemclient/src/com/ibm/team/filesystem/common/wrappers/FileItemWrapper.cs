@@ -95,5 +95,26 @@ namespace com.ibm.team.filesystem.common.wrappers
         {
             get { return componentWrapper.GetContextId(); }
         }
+
+        /// <summary>A file seen without a describing DTO (014's repository file browser).</summary>
+        public FileItemWrapper(ComponentWrapper componentWrapper, string fileItemId, string name, string fileItemStateId)
+            : this(componentWrapper, fileItemId, name, fileItemStateId, null)
+        {
+        }
+
+        public WorkspaceWrapper WorkspaceWrapper
+        {
+            get { return componentWrapper.WorkspaceWrapper; }
+        }
+
+        public string ComponentName
+        {
+            get { return componentWrapper.ComponentName; }
+        }
+
+        public string BaselineId
+        {
+            get { return componentWrapper.BaselineId; }
+        }
     }
 }
