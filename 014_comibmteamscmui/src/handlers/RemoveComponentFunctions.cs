@@ -11,7 +11,6 @@ using com.ibm.team.repository.common.exception;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.events;
-using com.ibm.team.scm.common.@internal.rest.dto;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui.commands;
 using com.ibm.team.scm.ui.operations;
@@ -25,9 +24,6 @@ using System.Windows;
 using System.Windows.Controls;
 using core=com.ibm.team.foundation.core;
 using filesystem=com.ibm.team.filesystem.client;
-using com.ibm.team.scm.ui.configuration;
-using com.ibm.team.scm.ui.wpf.PendingChanges;
-using com.ibm.team.scm.ui.wpf;
 using com.ibm.team.foundation.ui.wpf;
 
 namespace com.ibm.team.scm.ui.handlers

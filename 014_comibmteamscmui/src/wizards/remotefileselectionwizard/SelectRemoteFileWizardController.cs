@@ -3,7 +3,6 @@ using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.foundation.core.transport;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.wizards;
 using com.ibm.team.repository.client.internalimpl;
@@ -213,7 +212,7 @@ namespace com.ibm.team.scm.ui.wizards.remotefileselectionwizard
         /// </summary>
         internal protected void RunCompleted()
         {
-            this.OnReturn(this, new WizardReturnEventArgs(WizardResult.FINISH, WizardData));
+            this.OnReturn(this, new WizardReturnEventArgs(WizardResult.Finished, WizardData));
         }
 
         /// <summary>
