@@ -1,17 +1,13 @@
 using System.Windows.Input;
 using com.ibm.team.foundation.core.operations;
-using com.ibm.team.foundation.ui.commands;
 using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.services;
-using com.ibm.team.repository.common.util;
 using com.ibm.team.scm.client;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.commands;
-using com.ibm.team.scm.ui.compare;
 using com.ibm.team.scm.ui.operations;
 using com.ibm.team.scm.ui.resources;
 using System.Windows.Controls;
@@ -81,9 +77,8 @@ namespace com.ibm.team.scm.ui.handlers
                 {
                     name = stream.DTO.Name;
                 }
-                // The failure text is formatted from a workspace action constant, with the stream
-                // name as its argument.
-                return string.Format(SCMUIConstants.RENAME_WORKSPACE_ACTION, name);
+                // A stream is a workspace: the workspace rename failure text, with the stream name.
+                return string.Format(SCMUILibraryResources.RENAME_WORKSPACE_FAILED_MESSAGE, name);
             }
         }
 

@@ -1,3 +1,4 @@
+using com.ibm.team.filesystem.common.wrappers;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -9,7 +10,6 @@ using com.ibm.team.scm;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.rest;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.foundation.core.exception;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.status;

@@ -17,8 +17,6 @@ using com.ibm.team.scm.common.preferences;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.repository;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.query.ast;
-using com.ibm.team.repository.common.query;
 
 
 
@@ -212,7 +210,7 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
                     ScmPreferences.Instance.IsWorkspaceToBeLoadedAfterCreation = (bool)this.CheckBox_Load.IsChecked;
                 }
             }
-            this.Controller.OnReturn(this, new WizardReturnEventArgs(WizardResult.FINISH, this.Controller.WizardData));
+            this.Controller.OnReturn(this, new WizardReturnEventArgs(WizardResult.Finished, this.Controller.WizardData));
         }
 
         /// <summary>
