@@ -37,6 +37,28 @@ namespace com.ibm.team.foundation.ui.handlers
             get { return null; }
         }
 
+        /// <summary>
+        /// Runs the command with the parameter on the parent control (e.g. from a link rather
+        /// than a menu), when it can execute there; the binding is added to the control first.
+        /// </summary>
+        public void ExecuteCommandExplicitly(object parameter)
+        {
+            UIElement target = ParentControl as UIElement;
+            RoutedCommand routed = Command as RoutedCommand;
+            if (target == null || routed == null)
+            {
+                return;
+            }
+            if (!target.CommandBindings.Contains(Binding))
+            {
+                target.CommandBindings.Add(Binding);
+            }
+            if (routed.CanExecute(parameter, target))
+            {
+                routed.Execute(parameter, target);
+            }
+        }
+
         protected virtual void PerformExecute(object sender, ExecutedRoutedEventArgs args)
         {
         }
