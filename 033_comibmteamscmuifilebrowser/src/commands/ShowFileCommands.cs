@@ -1,6 +1,5 @@
 using System.Windows.Input;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.@internal;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.ui.filebrowser.resources;
 

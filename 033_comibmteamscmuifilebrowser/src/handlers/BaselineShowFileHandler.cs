@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Input;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.scm.client.wrappers;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui.filebrowser.resources;
 using com.ibm.team.scm.ui.handlers;

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Input;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.scm.client.wrappers;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui.filebrowser.resources;
 using com.ibm.team.scm.ui.handlers;

@@ -1,8 +1,6 @@
 using System.Windows.Input;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.scm.client.wrappers;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.@internal;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.ui.dialogs;

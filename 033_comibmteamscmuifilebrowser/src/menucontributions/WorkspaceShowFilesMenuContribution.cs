@@ -1,9 +1,7 @@
 using System.Windows.Automation;
 using System.Windows.Input;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.scm.client.wrappers;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.@internal;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.ui.dialogs;
