@@ -6,7 +6,6 @@ using com.ibm.team.foundation.json;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.repository.client;
-using com.ibm.team.scm.Repository;
 using com.ibm.team.scm.ui.editors;
 using com.ibm.team.scm.ui.resources;
 using System.Windows;
@@ -14,7 +13,6 @@ using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.scm.ui.usercontrols.workspacestreampicker;
 using com.ibm.team.repository.dtos;
-using com.ibm.team.repository.client.util;
 
 namespace com.ibm.team.scm.ui.embeddedwebui
 {

@@ -12,7 +12,6 @@ using com.ibm.team.repository.dtos;
 using com.ibm.team.repository.client;
 using com.ibm.team.scm.ui.editors;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.filesystem.ui.data;
 using com.ibm.team.filesystem.changeset.ui;
 using Microsoft.VisualStudio.Shell;
 using com.ibm.team.filesystem.rest.client.core;

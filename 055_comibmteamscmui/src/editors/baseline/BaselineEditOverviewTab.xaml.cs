@@ -6,7 +6,6 @@ using com.ibm.team.scm.ui.itemssources;
 using com.ibm.team.scm.ui.usercontrols;
 
 using com.ibm.team.scm.ui.usercontrols.baselinepicker;
-using com.ibm.team.scm.ui.@internal;
 using com.ibm.team.scm.ui.resources;
 
 

@@ -8,7 +8,6 @@ using jazz.common;
 
 using com.ibm.team.scm.common;
 using com.ibm.team.process.ui.utils;
-using com.ibm.team.process.ui.artifactaddins;
 using com.ibm.team.scm.ui.graphicalbaseline;
 using com.ibm.team.scm.ui.embeddedwebui;
 using com.ibm.team.RTC.NET.diagnostic;

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.process.client;
-using com.ibm.team.scm.common.util;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.ui.searchui;
@@ -13,7 +12,6 @@ using com.ibm.team.process.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.scm.client;
 using System.ComponentModel;
-using com.ibm.team.scm.client.compatibility;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.rich.rest.dto;
 

@@ -1,8 +1,6 @@
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.model;
 using com.ibm.team.scm.client;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.ui.resources;
 using System;
 using System.Windows;
@@ -12,25 +10,14 @@ using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.searchdata;
 using System.Collections.Concurrent;
-using com.ibm.team.repository.common.json;
-using com.ibm.team.repository.json2.service;
 using com.ibm.team.repository.client;
 using com.ibm.team.vs.@internal.service;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.scm.Internal;
 using com.ibm.team.process.common;
 using com.ibm.team.process.client;
-using com.ibm.team.process.common.json;
 using com.ibm.team.scm.common.rest;
-using com.ibm.team.scm.common.rest.parms;
-using com.ibm.team.foundation.core.rest;
 using com.ibm.team.repository.service;
-using com.ibm.team.filesystem.client.@internal.rest;
 using com.ibm.team.filesystem.common;
-using com.ibm.team.scm.common.utility;
-using com.ibm.team.scm.client.compatibility;
-using com.ibm.team.foundation.core.rest.dto;
-using com.ibm.team.process.client.compatibility;
 
 namespace com.ibm.team.scm.ui.editors.query {
     /// <summary>

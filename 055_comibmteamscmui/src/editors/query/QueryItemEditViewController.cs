@@ -28,7 +28,6 @@ using com.ibm.team.scm.ui.searchdata;
 using com.ibm.team.scm.ui.teamartifact.container;
 using com.ibm.team.scm.ui.teamartifact.scmQuery;
 using com.ibm.team.scm.ui.util;
-using com.ibm.team.vs.client;
 using com.ibm.team.vs.@internal.service.dto;
 using Microsoft.VisualStudio.Shell.Interop;
 

@@ -1,6 +1,5 @@
 using com.ibm.team.foundation.ui.editors;
 using com.ibm.team.repository.common;
-using com.ibm.team.scm.common.dto;
 using System.Windows;
 using System.Windows.Controls;
 

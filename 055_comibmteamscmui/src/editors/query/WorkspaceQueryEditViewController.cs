@@ -8,7 +8,6 @@ using com.ibm.team.foundation.ui.editors;
 using com.ibm.team.foundation.ui.resources;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.client;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.searchdata;

@@ -2,7 +2,6 @@ using com.ibm.team.foundation.ui.editors;
 using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.repository.common;
-using com.ibm.team.scm.common.dto;
 
 namespace com.ibm.team.scm.ui.editors.query
 {

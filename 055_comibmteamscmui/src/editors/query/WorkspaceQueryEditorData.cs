@@ -9,7 +9,6 @@ using com.ibm.team.repository.common;
 using com.ibm.team.process.common.wrapper;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.rest.dto;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.filesystem.client;

@@ -8,7 +8,6 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.repository.service;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.scm.ui.images;
 using com.ibm.team.scm.ui.usercontrols.workspacepermission;

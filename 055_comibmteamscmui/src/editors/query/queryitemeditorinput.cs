@@ -1,16 +1,11 @@
 using System;
 using System.Reflection.Emit;
 using System.Windows;
-using com.ibm.team.foundation.common.editor;
-using com.ibm.team.foundation.common.progress;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.service;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.ui.editors.query;
-using com.ibm.team.scm.ui.queryrunners;
-using com.ibm.team.scm.ui.usercontrols.querycontrols;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.process.common;
 using com.ibm.team.scm.ui.resources;

@@ -1,6 +1,5 @@
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.editors;
-using com.ibm.team.scm.ui.dependencies;
 
 using System.Diagnostics;
 using System.Windows;
@@ -26,7 +25,6 @@ using com.ibm.team.repository;
 using com.ibm.team.repository.dtos;
 using System;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.scm.ui.itemssources.snapshot;
 using FSparams = com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.client;
 

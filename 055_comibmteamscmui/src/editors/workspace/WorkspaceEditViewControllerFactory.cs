@@ -1,5 +1,4 @@
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.ui.itemssources.workspace;
 using System.Windows;
 using com.ibm.team.scm.common.wrappers;
 using EditOverviewTab = com.ibm.team.scm.ui.editors.workspace.WorkspaceEditOverviewTab;

@@ -3,27 +3,17 @@ using System.Diagnostics;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 
-using com.ibm.team.foundation.client.http.services;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.repository;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.query;
-using com.ibm.team.repository.common.query.ast;
-using com.ibm.team.repository.common.json;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.json;
 using com.ibm.team.repository.common.transport;
 
 using com.ibm.team.scm.ui.itemssources;
 
-using com.ibm.team.scm.ui.dto;
 using com.ibm.team.scm.client;
-using com.ibm.team.scm.client.internalimpl.ui;
-using com.ibm.team.scm.client.dto.ui;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.rest.client;
 using com.ibm.team.scm.rest.dto;
 
 using DTO = com.ibm.team.scm.common.dto;
@@ -32,7 +22,6 @@ using UiSchema = com.ibm.team.scm.ui.schema.scm;
 
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.scm.ui.dto.factory.ui;
 using com.ibm.team.scm.ui;
 using com.ibm.team.process.common;
 using com.ibm.team.process.client.internalimpl;

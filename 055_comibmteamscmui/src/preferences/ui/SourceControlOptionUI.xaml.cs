@@ -5,18 +5,14 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using com.ibm.team.scm.ui.validations;
 
 using com.ibm.team.scm.common.events;
-using com.ibm.team.RTC.NET.core.shell;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.RTC.NET.diagnostic;
 using System.Diagnostics;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.ui.win.preferences;
 using com.ibm.team.foundation.preference.ui;
 using com.ibm.team.foundation.preference.pages;
-using com.ibm.team.scm.ui.win;
 
 namespace com.ibm.team.scm.ui.preferences.ui
 {
