@@ -15,7 +15,6 @@ using com.ibm.team.scm.ui;
 using com.ibm.team.scm.ui.options;
 using com.ibm.team.scm.ui.preferences.pages;
 using com.ibm.team.scm.ui.historyview;
-using com.ibm.team.scm.ui.historyview.options;
 using com.ibm.team.scm.ui.historyview.view;
 using com.ibm.team.scm.ui.filebrowser;
 //others

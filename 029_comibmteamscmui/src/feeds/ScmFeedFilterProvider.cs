@@ -2,9 +2,7 @@ using System;
 
 using com.ibm.team.feeds;
 using com.ibm.team.feeds.events;
-using com.ibm.team.feeds.ui.events;
 using com.ibm.team.foundation.ui.filters;
-using com.ibm.team.scm.ui.feeds.resource;
 using com.ibm.team.scm.ui.feeds.filters;
 
 using UIResources = com.ibm.team.scm.ui.resources.ScmUIResources;

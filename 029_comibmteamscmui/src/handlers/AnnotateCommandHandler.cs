@@ -1,4 +1,3 @@
-using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.ui.historyview;

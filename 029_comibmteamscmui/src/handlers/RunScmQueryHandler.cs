@@ -2,7 +2,6 @@ using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.search;
-using com.ibm.team.filesystem.ui.searchdata;
 using com.ibm.team.filesystem.ui.searchui;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.common;

@@ -1,4 +1,3 @@
-using com.ibm.team.filesystem.ui.searchdata;
 using com.ibm.team.filesystem.ui.searchui;
 using com.ibm.team.foundation.ui.search;
 using com.ibm.team.repository.common;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Input;
 
-using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.repository.client.internalimpl;

@@ -4,25 +4,12 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 
-using com.ibm.team.feeds.client;
-using com.ibm.team.feeds.common;
-using com.ibm.team.feeds.model;
-using com.ibm.team.feeds.text;
 
-using com.ibm.team.foundation.ui.console;
-using com.ibm.team.foundation.ui.images;
-using com.ibm.team.foundation.ui.ide;
 using com.ibm.team.foundation.ui.operationrunner;
-using com.ibm.team.foundation.ui.soap;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.login;
-using com.ibm.team.repository.transport.client.tls;
 
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.notificationframework;
-using com.ibm.team.foundation.model;
-using com.ibm.team.foundation.ui.core;
-using com.ibm.team.foundation.utils;
 
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm;

@@ -5,7 +5,6 @@ using System.Windows.Threading;
 
 using com.ibm.team.feeds;
 using com.ibm.team.feeds.events;
-using com.ibm.team.feeds.model;
 using com.ibm.team.feeds.utils;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.repository.client.internalimpl;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using com.ibm.team.feeds;
-using com.ibm.team.feeds.model;
 using com.ibm.team.foundation.notificationframework;
 using com.ibm.team.scm.ui.feeds;
 

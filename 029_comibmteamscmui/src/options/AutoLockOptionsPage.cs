@@ -11,7 +11,6 @@ using com.ibm.team.scm.ui.resources;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.operationrunner;
 using System.Windows.Threading;
-using com.ibm.team.filesystem.client.rest.utils;
 using com.ibm.team.filesystem.client;
 using System.Windows.Forms;
 

@@ -9,7 +9,6 @@ using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.foundation.core.preferences;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
-using com.ibm.team.filesystem.ide.core;
 using com.ibm.team.scm.ui.usercontrols;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.util;

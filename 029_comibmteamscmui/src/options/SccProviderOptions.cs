@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Windows.Forms.Integration;
 using System.Drawing.Design;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.ide.core;
 using com.ibm.team.foundation.core.operationrunner;
 using System.Runtime.InteropServices;
 using System.Diagnostics;

@@ -7,7 +7,6 @@ using System.Windows.Forms.Integration;
 using com.ibm.team.RTC.NET.diagnostic;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
-using com.ibm.team.filesystem.ide.core;
 using com.ibm.team.scm.ui.usercontrols;
 using com.ibm.team.scm.common;
 

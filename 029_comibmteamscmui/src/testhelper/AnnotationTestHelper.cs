@@ -1,11 +1,7 @@
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.scm.client.workspace.resources;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.repository.common;
-using com.ibm.team.filesystem.common.wrappers;
-using com.ibm.team.filesystem.ide.ui.dialogs;
-using com.ibm.team.filesystem.client.oslc.model;
 
 namespace  com.ibm.team.scm.ui.testhelper
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using com.ibm.team.repository.common;
-using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.foundation.ui.handlers;
 
 namespace com.ibm.team.scm.ui.util

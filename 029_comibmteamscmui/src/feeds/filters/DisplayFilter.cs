@@ -1,6 +1,5 @@
 using System;
 
-using com.ibm.team.feeds.aggregator;
 using com.ibm.team.foundation.ui.filters;
 
 namespace com.ibm.team.scm.ui.feeds.filters

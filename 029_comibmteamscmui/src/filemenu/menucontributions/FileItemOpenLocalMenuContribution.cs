@@ -1,11 +1,6 @@
-using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.links.common.registry;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.common.model;
-using com.ibm.team.repository.common.util;
-using com.ibm.team.repository.configurationelement.links;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.filemenu.handlers;
 using System.IO;
@@ -15,23 +10,10 @@ using System.Windows.Input;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui.filebrowser.commands;
-using com.ibm.team.scm.ui.filesystem;
-using com.ibm.team.scm.ui.filesystem.manager;
-using com.ibm.team.scm.ui.media;
-using com.ibm.team.scm.ui.teamartifactlinks;
-using com.ibm.team.scm.ui.browser.fileitem;
 using System.Windows;
-using com.ibm.team.scm.ui.browser.actions;
-using com.ibm.team.scm.common.expansion.@internal.dto;
-using com.ibm.team.scm.ui.actions;
-using com.ibm.team.repository.client.linksprovider;
-using com.ibm.team.scm.common.expansion.@internal;
 using DTO = com.ibm.team.scm.common;
 using System.Windows.Controls;
 using com.ibm.team.scm.ui.util;
-using com.ibm.team.scm.ui.wizards.filesync;
-using com.ibm.team.foundation.core.results;
-using com.ibm.team.scm.ui.sandboxes.wrappers;
 using com.ibm.team.scm.ui.resources;
 
 namespace com.ibm.team.scm.ui.filemenu.menucontributions

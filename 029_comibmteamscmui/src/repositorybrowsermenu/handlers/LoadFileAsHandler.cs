@@ -11,7 +11,6 @@ using com.ibm.team.scm.ui.wizards.loadrepositoryworkspace;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.client;
 
-using com.ibm.team.filesystem.common.wrappers;
 
 
 using com.ibm.team.scm.rich.rest.dto;

@@ -11,7 +11,6 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
-using com.ibm.team.foundation.ui.model;
 using com.ibm.team.foundation.ui.registry;
 
 using com.ibm.team.scm.common.wrappers;
@@ -19,7 +18,6 @@ using com.ibm.team.scm.ui.repositorybrowsermenu.handlers;
 using com.ibm.team.scm.ui.filebrowser.commands;
 using com.ibm.team.scm.rich.rest.dto;
 
-using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.ui;
 
 

@@ -16,17 +16,9 @@ using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using com.ibm.team.foundation.common.services;
-using com.ibm.team.filesystem.common.client;
 using System.Windows.Automation;
-using com.ibm.team.foundation.common.serviceabilityAgent;
 using com.ibm.team.foundation.common.util;
-using com.ibm.team.scm.common.component;
-using com.ibm.team.scm.ui.view;
-using com.ibm.team.scm.ui.workbench;
 using com.ibm.team.scm.client;
-using com.ibm.team.filesystem.client.util;
-using com.ibm.team.scm.common.dto;
-using com.ibm.team.scm.ui.util.view;
 using ITeamRepository = com.ibm.team.repository.client.ITeamRepository;
 
 namespace com.ibm.team.scm.ui.teamartifact.Container

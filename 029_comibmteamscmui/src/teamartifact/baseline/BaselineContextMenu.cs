@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.foundation.ui.browser.actions;
-using com.ibm.team.foundation.ui.browser.views;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.model;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.repository.client;
 using com.ibm.team.scm.common.wrappers;
@@ -18,23 +15,7 @@ using System.Windows;
 using com.ibm.team.scm.ui.commands;
 using com.ibm.team.scm.ui.resources;
 using OpenBaselineCommand = com.ibm.team.scm.ui.browser.actions.baseline.OpenBaselineCommand;
-using com.ibm.team.scm.ui.teamartifact.family;
-using com.ibm.team.scm.common.dto;
-using com.ibm.team.scm.ui.family;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.ui.media;
-using com.ibm.team.scm.ui.filesystem;
-using com.ibm.team.repository.common.util;
-using com.ibm.team.scm.common.@internal.dto;
-using com.ibm.team.scm.ui.teamartifact.baselinesets;
-using com.ibm.team.scm.ui.browser.commands;
-using com.ibm.team.links.common.registry;
-using com.ibm.team.scm.common.@internal.rest.dto;
-using com.ibm.team.links.common.factory;
-using com.ibm.team.scm.ui.excludes;
-using com.ibm.team.scm.ui.views.repositorybrowser;
-using com.ibm.team.rtc.common.scm.common;
-using com.ibm.team.jazz.thirdparty.slf4j.sat;
 
 namespace com.ibm.team.scm.ui.teamartifact.baseline
 {

@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.foundation.ui.browser.actions;
-using com.ibm.team.foundation.ui.browser.views;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.model;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.repository.client;
 using com.ibm.team.scm.common.wrappers;
@@ -16,16 +13,8 @@ using System.Windows.Automation;
 using System.Windows;
 using com.ibm.team.scm.ui.commands;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.repository.client.util;
-using com.ibm.team.foundation.client.util;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.ui.actions.changeset;
-using com.ibm.team.scm.ui.delivery;
-using com.ibm.team.scm.ui.browser.actions.changeset;
-using com.ibm.team.repository.common.util;
-using com.ibm.team.repository.common.beans;
 using System.IO;
-using com.ibm.team.repository.client.links;
 using System.Linq;
 
 namespace com.ibm.team.scm.ui.teamartifact.changeset

@@ -1,13 +1,10 @@
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.model;
-using com.ibm.team.repository.common.query;
 using com.ibm.team.repository.common.transport;
 using com.ibm.team.repository.dtos;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dtos;
 using com.ibm.team.scm.ui.commands;
 using com.ibm.team.scm.ui.handlers;
 using com.ibm.team.scm.ui.resources;

@@ -4,12 +4,10 @@ using System.Windows.Controls;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.foundation.ui.search;
-using com.ibm.team.foundation.ui.widgets;
 using com.ibm.team.scm.ui.commands;
 using com.ibm.team.scm.ui.handlers;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.util;
-using com.ibm.team.scm.ui.widgets;
 namespace com.ibm.team.scm.ui.teamartifact.scmQuery
 {
 	/// <summary>
