@@ -3129,7 +3129,7 @@ namespace com.ibm.team.scm.ui
             return null;
         }
 
-        private string GetPathProperty(Project project, Configuration configuration, string property)
+        private string GetPathProperty(Project project, EnvDTE.Configuration configuration, string property)
         {
             try
             {
