@@ -3038,6 +3038,22 @@ namespace com.ibm.team.scm.ui
 		}
 
 		/// <summary>
+		/// Hooks the Reload Project, Add New Project and Add Existing Project commands, so that a
+		/// project reopened by a reload is not offered for sharing again (bReloading). The event
+		/// objects are kept in fields: DTE drops the handlers of one no longer referenced.
+		/// </summary>
+		public void InterceptProjectEvents(EnvDTE80.DTE2 dte2) {
+			EnvDTE.Events events = dte2.Events;
+			string std97 = VSConstants.GUID_VSStandardCommandSet97.ToString("B");
+			reloadProjectEvent = events.get_CommandEvents(std97, (int)VSConstants.VSStd97CmdID.ReloadProject);
+			reloadProjectEvent.BeforeExecute += OnReloadProjectBeforeExecute;
+			addNewProjectEvent = events.get_CommandEvents(std97, (int)VSConstants.VSStd97CmdID.AddNewProject);
+			addNewProjectEvent.BeforeExecute += OnAddNewProjectBeforeExecute;
+			addExistingProjectEvent = events.get_CommandEvents(std97, (int)VSConstants.VSStd97CmdID.AddExistingProject);
+			addExistingProjectEvent.BeforeExecute += OnAddExistingProjectBeforeExecute;
+		}
+
+		/// <summary>
 		/// Marks the start of a project reload.
 		/// </summary>
 		private void OnReloadProjectBeforeExecute(string guid, int id, object custIn, object custOut, ref bool cancel) {
