@@ -28,10 +28,8 @@ using com.ibm.team.repository;
 using com.ibm.team.repository.common.events;
 using com.ibm.team.repository.service;
 using com.ibm.team.repository.common;
-using com.ibm.team.scm.common.@internal.rest.dto;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.changeset.ui;
-using com.ibm.team.filesystem.rest.client.change;
 using com.ibm.team.filesystem.rest.client.locks;
 using com.ibm.team.filesystem.rest.client.resource;
 using com.ibm.team.filesystem.rest.client.sync;
@@ -57,7 +55,6 @@ using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.usercontrols;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.filesystem.ui;
-using com.ibm.team.filesystem.ui.usercontrols;
 using System.Threading;
 using com.ibm.team.filesystem.ui.util;
 using EnvDTE;
@@ -3038,6 +3035,22 @@ namespace com.ibm.team.scm.ui
 			}
 			cancelled = retCancelled;
 			return unSharedRoots;
+		}
+
+		/// <summary>
+		/// Hooks the Reload Project, Add New Project and Add Existing Project commands, so that a
+		/// project reopened by a reload is not offered for sharing again (bReloading). The event
+		/// objects are kept in fields: DTE drops the handlers of one no longer referenced.
+		/// </summary>
+		public void InterceptProjectEvents(EnvDTE80.DTE2 dte2) {
+			EnvDTE.Events events = dte2.Events;
+			string std97 = VSConstants.GUID_VSStandardCommandSet97.ToString("B");
+			reloadProjectEvent = events.get_CommandEvents(std97, (int)VSConstants.VSStd97CmdID.ReloadProject);
+			reloadProjectEvent.BeforeExecute += OnReloadProjectBeforeExecute;
+			addNewProjectEvent = events.get_CommandEvents(std97, (int)VSConstants.VSStd97CmdID.AddNewProject);
+			addNewProjectEvent.BeforeExecute += OnAddNewProjectBeforeExecute;
+			addExistingProjectEvent = events.get_CommandEvents(std97, (int)VSConstants.VSStd97CmdID.AddExistingProject);
+			addExistingProjectEvent.BeforeExecute += OnAddExistingProjectBeforeExecute;
 		}
 
 		/// <summary>
