@@ -30,7 +30,6 @@ using com.ibm.team.build.feeds;
 using com.ibm.team.feeds;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.build.menucontributions;
-using com.ibm.team.build.tooltips;
 using com.ibm.team.build.teamartifact;
 using com.ibm.team.build.commands;
 using com.ibm.team.build.notifications;

@@ -29,7 +29,6 @@ using com.ibm.team.foundation.ui.editors;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.util;
 using com.ibm.team.foundation.ui.wpf;
-using com.ibm.team.feeds.ui.wpf;
 using com.ibm.team.build.resources;
 using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.RTC.NET.diagnostic;
@@ -278,11 +277,9 @@ namespace com.ibm.team.build.commands
             {
                 switch (response.CheckingResult)
                 {
-                    // After an error is shown the method still returns true, so the request is
-                    // posted anyway.
                     case "ERROR":
                         HandleCheckingError(response, defintionID);
-                        return true;
+                        return false;
                     case "WARNING":
                         // Warnings let the user decide; the default answer is No.
                         return HandleCheckingWarning(response, defintionID);

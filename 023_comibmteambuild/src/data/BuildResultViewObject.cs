@@ -368,7 +368,6 @@ namespace com.ibm.team.build.data
             BuildResultWrapper wrapper = new BuildResultWrapper(RepositoryURL);
             wrapper.BuildDefinitonItemId = BuildDefItemId;
             wrapper.BuildDefinitonId = BuildDefId;
-            wrapper.BuildDefinitonId = Build;
             wrapper.Label = Label;
             wrapper.ItemId = ItemId;
             wrapper.BuildResultContributionsItemId = BuildResultContributionsItemId;

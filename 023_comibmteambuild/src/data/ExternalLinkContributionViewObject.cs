@@ -6,7 +6,6 @@ using com.ibm.team.build.client;
 using com.ibm.team.build.client.wrappers;
 using com.ibm.team.build.resources;
 using com.ibm.team.build.util;
-using com.ibm.team.foundation.ui.UiUtils;
 
 namespace com.ibm.team.build.data
 {

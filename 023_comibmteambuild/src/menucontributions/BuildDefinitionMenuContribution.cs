@@ -8,7 +8,6 @@ using com.ibm.team.build.resources;
 using com.ibm.team.build.ui;
 using com.ibm.team.build.util;
 
-using com.ibm.team.foundation.ui.panel;
 using com.ibm.team.foundation.ui.registry;
 
 namespace com.ibm.team.build.menucontributions

@@ -3,7 +3,6 @@ using com.ibm.team.build.data;
 using com.ibm.team.build.resources;
 using com.ibm.team.build.ui;
 using com.ibm.team.build.util;
-using com.ibm.team.foundation.ui.panel;
 using com.ibm.team.foundation.ui.registry;
 using System.Windows;
 using System.Windows.Controls;

@@ -4,7 +4,6 @@ using com.ibm.team.build.resources;
 using com.ibm.team.build.util;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.build.client.wrappers;
-using com.ibm.team.build.common;
 using System.Windows.Controls;
 using com.ibm.team.foundation.ui.registry;
 

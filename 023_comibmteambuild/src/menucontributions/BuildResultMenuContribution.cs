@@ -9,8 +9,6 @@ using com.ibm.team.build.resources;
 using com.ibm.team.build.ui;
 using com.ibm.team.build.util;
 
-using com.ibm.team.foundation.client.services;
-using com.ibm.team.foundation.ui.panel;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.foundation.ui.util;
 

@@ -12,9 +12,6 @@ using System.ComponentModel;
 using System.Reflection;
 using System.Text.RegularExpressions;
 
-using com.ibm.team.build.common.dto;
-using com.ibm.team.build.common.enums;
-using com.ibm.team.build.common.model;
 using com.ibm.team.build.client;
 using com.ibm.team.build.client.wrappers;
 using com.ibm.team.build.data;
@@ -327,9 +324,6 @@ namespace com.ibm.team.build.ui
                 BuildResultWrapper wrapper = new BuildResultWrapper(def.RepositoryURL);
                 wrapper.BuildDefinitonItemId = def.BuildDefItemId;
                 wrapper.BuildDefinitonId = def.BuildDefId;
-                // This second assignment overwrites the one above. BuildDefinitonId ends up
-                // holding the Build value.
-                wrapper.BuildDefinitonId = def.Build;
                 wrapper.Label = def.Label;
                 wrapper.ItemId = def.ItemId;
                 wrapper.BuildResultContributionsItemId = def.BuildResultContributionsItemId;

@@ -9,7 +9,6 @@ using System.Windows.Media;
 using com.ibm.team.build.client;
 using com.ibm.team.build.client.wrappers;
 using com.ibm.team.build.data;
-using com.ibm.team.build.@internal.ui;
 using com.ibm.team.build.resources;
 using com.ibm.team.build.ui;
 using com.ibm.team.foundation.core.operationrunner;

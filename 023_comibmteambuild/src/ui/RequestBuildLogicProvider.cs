@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using com.ibm.team.build.client;
 using com.ibm.team.build.client.wrappers;
 using com.ibm.team.build.data;
-using com.ibm.team.build.@internal.ui;
 using com.ibm.team.build.resources;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.client;

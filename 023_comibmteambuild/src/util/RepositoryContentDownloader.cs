@@ -5,7 +5,6 @@ using com.ibm.team.build.client.wrappers;
 using com.ibm.team.build.data;
 using com.ibm.team.build.resources;
 using com.ibm.team.build.teamartifact;
-using com.ibm.team.foundation.common.contents;
 using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;

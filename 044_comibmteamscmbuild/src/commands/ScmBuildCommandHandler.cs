@@ -8,7 +8,6 @@ using com.ibm.team.build.ui;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.core;
-using com.ibm.team.filesystem.ui.data;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.operationrunner;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using com.ibm.team.build.client;
 using com.ibm.team.build.client.wrappers;
-using com.ibm.team.build.common.indexing;
-using com.ibm.team.build.common.model;
 using com.ibm.team.build.data;
 using com.ibm.team.build.events;
 using com.ibm.team.build.ui.editors.buildresult;

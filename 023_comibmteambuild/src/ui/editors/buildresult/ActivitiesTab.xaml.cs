@@ -3,7 +3,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
 using System.Windows.Controls;
-using com.ibm.team.build.common.model;
 using com.ibm.team.build.resources;
 using com.ibm.team.build.data;
 using com.ibm.team.foundation.core.operationrunner;

@@ -3,12 +3,8 @@ using System.Collections.ObjectModel;
 using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
-using com.ibm.team.build.common.links;
-using com.ibm.team.build.ui.controls.links;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.operationrunner;
-using com.ibm.team.foundation.ui.wpf.controls;
-using com.ibm.team.foundation.ui.wpf.controls.datagrids;
 using com.ibm.team.RTC.NET.diagnostic;
 using System.Windows.Controls;
 

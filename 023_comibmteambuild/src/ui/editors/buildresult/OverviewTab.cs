@@ -3,9 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using com.ibm.team.build.data;
-using com.ibm.team.build.ui.action;
-using com.ibm.team.build.ui.controls;
-using com.ibm.team.foundation.ui.wpf.controls;
 using com.ibm.team.RTC.NET.diagnostic;
 
 namespace com.ibm.team.build.ui.editors.buildresult

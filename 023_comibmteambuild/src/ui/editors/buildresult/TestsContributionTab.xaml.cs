@@ -1,15 +1,11 @@
 using com.ibm.team.build.client.wrappers.tests;
-using com.ibm.team.build.common;
 using com.ibm.team.build.data;
 using com.ibm.team.build.events;
 using com.ibm.team.build.resources;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.foundation.process.drivingobject;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
-using com.ibm.team.process.common.workitem;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.workitem.common.internalpublished;
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -1,4 +1,3 @@
-using com.ibm.team.build.common;
 using com.ibm.team.build.data;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.process.ui.utils;

@@ -1,0 +1,457 @@
+using System;
+using System.Collections.Generic;
+using com.ibm.team.build.client.wrappers;
+using com.ibm.team.build.rest;
+using com.ibm.team.build.service.rest;
+using com.ibm.team.foundation.dtos.wrappers.build;
+using com.ibm.team.foundation.core.operationrunner;
+using com.ibm.team.repository;
+using com.ibm.team.repository.common;
+using com.ibm.team.repository.service.rest;
+using com.ibm.team.repository.service.rest.internalimpl;
+
+namespace com.ibm.team.build.client
+{
+    /// <summary>
+    /// The build views' one way to the server: every call goes through the build service
+    /// contracts (com.ibm.team.build.service.rest) over the repository's typed REST proxies, and
+    /// turns the DTOs into the wrappers the views use.
+    /// </summary>
+    public class BuildClient
+    {
+        /// <summary>Profile asking the server for the small form of records (lists, tree).</summary>
+        public const string REDUCED_PROFILE = "reduced";
+        public const string FULL_PROFILE = "full";
+
+        private static readonly BuildClient defaultInstance = new BuildClient();
+
+        public static BuildClient DefaultInstance
+        {
+            get { return defaultInstance; }
+        }
+
+        private static ServiceInterfaceManager Services(ITeamRepository repository)
+        {
+            return RepositoryRestServiceProxy.DefaultInstance.GetServiceInterfaceManagerForRepository(repository);
+        }
+
+        private static IBuildSystemRestService BuildSystem(ITeamRepository repository)
+        {
+            return Services(repository).GetBuildRestServiceInterface<IBuildSystemRestService>();
+        }
+
+        private static string RepositoryURL(ITeamRepository repository)
+        {
+            return repository.ConnectionInfo.ConnectURI;
+        }
+
+        private static string Id(IItemHandle handle)
+        {
+            return handle == null ? null : handle.ItemId;
+        }
+
+        #region Definitions, folders, engines
+
+        private static BuildDefinitionWrapper ToWrapper(ITeamRepository repository, BuildItemNamePairDTO pair, string projectAreaId)
+        {
+            BuildDefinitionWrapper wrapper = new BuildDefinitionWrapper(RepositoryURL(repository), pair.Name, Id(pair.Item), projectAreaId);
+            wrapper.OwningProcessArea = Id(pair.ProcessArea);
+            return wrapper;
+        }
+
+        private static void SplitChildren(ITeamRepository repository, string projectAreaId, BuildItemNamePairDTOArray children,
+            out IEnumerable<BuildDefinitionWrapper> definitions, out IEnumerable<BuildFolderWrapper> folders)
+        {
+            List<BuildDefinitionWrapper> defs = new List<BuildDefinitionWrapper>();
+            List<BuildFolderWrapper> dirs = new List<BuildFolderWrapper>();
+            if (children != null && children.Children != null)
+            {
+                foreach (BuildItemNamePairDTO pair in children.Children)
+                {
+                    if (pair == null || pair.Item == null)
+                    {
+                        continue;
+                    }
+                    // Folders are told from definitions by the item's type.
+                    if (pair.Item is BuildFolder || (pair.Item.TypeName != null && pair.Item.TypeName.EndsWith("BuildFolder", StringComparison.Ordinal)))
+                    {
+                        dirs.Add(new BuildFolderWrapper(RepositoryURL(repository), pair.Name, pair.Item.ItemId, projectAreaId));
+                    }
+                    else
+                    {
+                        defs.Add(ToWrapper(repository, pair, projectAreaId));
+                    }
+                }
+            }
+            definitions = defs;
+            folders = dirs;
+        }
+
+        /// <summary>
+        /// The definitions and folders at the top of a project area (the uncategorized folder).
+        /// </summary>
+        public void GetTopLevelDefinitions(ITeamRepository repository, string projectAreaId,
+            out IEnumerable<BuildDefinitionWrapper> definitions, out IEnumerable<BuildFolderWrapper> folders, IProgressMonitor monitor)
+        {
+            BuildDefinitionParms parms = new BuildDefinitionParms { projectAreaUUID = projectAreaId, includeChildTeamAreas = true, includeProcessAreaHandles = true };
+            SplitChildren(repository, projectAreaId, BuildSystem(repository).getchildren(parms), out definitions, out folders);
+        }
+
+        /// <summary>
+        /// The definitions and folders in a folder.
+        /// </summary>
+        public void GetChildrenOfBuildFolder(ITeamRepository repository, string projectAreaId, string folderId,
+            out IEnumerable<BuildDefinitionWrapper> definitions, out IEnumerable<BuildFolderWrapper> folders, IProgressMonitor monitor)
+        {
+            BuildDefinitionParms parms = new BuildDefinitionParms { projectAreaUUID = projectAreaId, includeChildTeamAreas = true, includeProcessAreaHandles = true };
+            IBuildResultContributionService service = Services(repository).GetBuildResultContributionServiceInterface<IBuildResultContributionService>();
+            SplitChildren(repository, projectAreaId, service.getChildren(folderId, parms), out definitions, out folders);
+        }
+
+        /// <summary>
+        /// The folders above a definition or folder, nearest first, as (item id, name) pairs.
+        /// </summary>
+        public List<KeyValuePair<string, string>> GetAncestors(ITeamRepository repository, string itemId, bool isFolder, IProgressMonitor monitor)
+        {
+            IBuildResultContributionService service = Services(repository).GetBuildResultContributionServiceInterface<IBuildResultContributionService>();
+            BuildItemNamePairDTOArray ancestors = isFolder ? service.getBuildFolderAncestors(itemId) : service.getBuildDefinitionAncestors(itemId);
+            List<KeyValuePair<string, string>> result = new List<KeyValuePair<string, string>>();
+            if (ancestors != null && ancestors.Children != null)
+            {
+                foreach (BuildItemNamePairDTO pair in ancestors.Children)
+                {
+                    result.Add(new KeyValuePair<string, string>(Id(pair.Item), pair.Name));
+                }
+            }
+            return result;
+        }
+
+        public BuildDefinition GetBuildDefinition(ITeamRepository repository, string definitionItemId)
+        {
+            IBuildSystemUrlService service = Services(repository).GetBuildUrlServiceInterface<IBuildSystemUrlService>();
+            return service.getDefiniton(new BuildDefintionParms { defintionUUID = definitionItemId });
+        }
+
+        private static BuildDefinitionStatusWrapper ToStatusWrapper(ITeamRepository repository, BuildDefinitionStatusRecordDTO record)
+        {
+            BuildDefinition definition = record.BuildDefinition;
+            string projectArea = record.ProcessArea != null ? record.ProcessArea.ProjectAreaItemId : null;
+            BuildDefinitionWrapper wrapper = new BuildDefinitionWrapper(RepositoryURL(repository), definition != null ? definition.Id : null,
+                definition != null ? definition.ItemId : null, projectArea);
+            wrapper.OwningProcessArea = record.ProcessArea != null ? record.ProcessArea.ItemId : null;
+            wrapper.LastStatus = record.LastCompletedBuildStatus;
+            return new BuildDefinitionStatusWrapper(wrapper, record.LastCompletedBuildStatus);
+        }
+
+        /// <summary>
+        /// The status records (definition and status of its last completed build) of the given
+        /// definitions, in the reduced profile.
+        /// </summary>
+        public List<BuildDefinitionStatusWrapper> GetBuildDefinitionStatusRecordsInReducedProfile(ITeamRepository repository, IList<string> definitionIds, IProgressMonitor monitor)
+        {
+            string[] ids = new string[definitionIds.Count];
+            definitionIds.CopyTo(ids, 0);
+            BuildDefinitionStatusRecordDTOArray records = BuildSystem(repository).getdefinitionstatusrecords(
+                new BuildDefinitionStatusRecordParm { profile = REDUCED_PROFILE, uuid = ids });
+            List<BuildDefinitionStatusWrapper> result = new List<BuildDefinitionStatusWrapper>();
+            if (records != null && records.StatusRecords != null)
+            {
+                foreach (BuildDefinitionStatusRecordDTO record in records.StatusRecords)
+                {
+                    result.Add(ToStatusWrapper(repository, record));
+                }
+            }
+            return result;
+        }
+
+        public BuildDefinitionStatusWrapper GetBuildDefinitionStatusRecordsInReducedProfile(ITeamRepository repository, string definitionId, IProgressMonitor monitor)
+        {
+            List<BuildDefinitionStatusWrapper> records = GetBuildDefinitionStatusRecordsInReducedProfile(repository, new List<string> { definitionId }, monitor);
+            return records.Count > 0 ? records[0] : null;
+        }
+
+        /// <summary>
+        /// The engines of a project area with their status.
+        /// </summary>
+        public List<BuildEngineWrapper> GetEngines(ITeamRepository repository, string projectAreaId)
+        {
+            BuildEngineStatusRecordsDTO records = BuildSystem(repository).getenginestatusrecords(
+                new BuildEngineStatusRecordsParm { projectAreaUUID = projectAreaId, profile = REDUCED_PROFILE });
+            List<BuildEngineWrapper> result = new List<BuildEngineWrapper>();
+            if (records != null && records.EngineStatusRecords != null)
+            {
+                foreach (BuildEngineStatusRecordDTO record in records.EngineStatusRecords)
+                {
+                    if (record.BuildEngine == null)
+                    {
+                        continue;
+                    }
+                    BuildEngineWrapper wrapper = new BuildEngineWrapper(RepositoryURL(repository));
+                    wrapper.ItemId = record.BuildEngine.ItemId;
+                    wrapper.Id = record.BuildEngine.Id;
+                    wrapper.OwningProjectArea = projectAreaId;
+                    wrapper.EngineStatus = record.MonitoringThresholdExceeded ? "WARNING" : (record.BuildEngine.Active ? "OK" : "INACTIVE");
+                    result.Add(wrapper);
+                }
+            }
+            return result;
+        }
+
+        public void MoveBuildDefinition(ITeamRepository repository, BuildDefinitionWrapper definition, string targetFolderId, IProgressMonitor monitor)
+        {
+            Move(repository, definition.ItemId, "com.ibm.team.build.BuildDefinition", targetFolderId);
+        }
+
+        public void MoveBuildDefinitionToUncategorized(ITeamRepository repository, BuildDefinitionWrapper definition, IProgressMonitor monitor)
+        {
+            Move(repository, definition.ItemId, "com.ibm.team.build.BuildDefinition", null);
+        }
+
+        public void MoveBuildFolder(ITeamRepository repository, BuildFolderWrapper folder, string targetFolderId, IProgressMonitor monitor)
+        {
+            Move(repository, folder.ItemId, "com.ibm.team.build.BuildFolder", targetFolderId);
+        }
+
+        public void MoveBuildFolderToUncategorized(ITeamRepository repository, BuildFolderWrapper folder, IProgressMonitor monitor)
+        {
+            Move(repository, folder.ItemId, "com.ibm.team.build.BuildFolder", null);
+        }
+
+        private static void Move(ITeamRepository repository, string itemId, string typeName, string targetFolderId)
+        {
+            IBuildResultPutService service = Services(repository).GetBuildResultPutServiceInterface<IBuildResultPutService>();
+            BuildItemMoveParms parms = new BuildItemMoveParms { items = new BuildMoveItem[] { new BuildMoveItem(itemId, typeName, null) } };
+            if (targetFolderId == null)
+            {
+                service.putBuildFolderUncategorized(parms);
+            }
+            else
+            {
+                service.putBuildFolder(targetFolderId, parms);
+            }
+        }
+
+        #endregion
+
+        #region Requests and results
+
+        /// <summary>
+        /// Asks the server whether a build of the definition can be requested now: "OK",
+        /// "WARNING" or "ERROR" with the reasons' codes.
+        /// </summary>
+        public BuildRequestCheckingResultDTO BuildRequestCheck(ITeamRepository repository, string definitionItemId)
+        {
+            return Services(repository).GetBuildRequestCheckServiceInterface<IBuildRequestCheckService>().getRequestCheck(definitionItemId);
+        }
+
+        private static BuildReqPropertyData[] ToRequestProperties(IEnumerable<BuildPropertyData> properties)
+        {
+            List<BuildReqPropertyData> result = new List<BuildReqPropertyData>();
+            if (properties != null)
+            {
+                foreach (BuildPropertyData p in properties)
+                {
+                    result.Add(new BuildReqPropertyData
+                    {
+                        name = p.Name,
+                        value = p.InternalValue ?? p.Value,
+                        description = p.Description,
+                        kind = p.Kind,
+                        genericEditAllowed = p.GenericEditAllowed,
+                        required = p.Required,
+                        hidden = p.Hidden
+                    });
+                }
+            }
+            return result.ToArray();
+        }
+
+        /// <summary>
+        /// Requests a build of the definition (its item id), with the properties changed and
+        /// removed for this request.
+        /// </summary>
+        public void PostBuildRequest(ITeamRepository repository, string definitionItemId, bool personalBuild,
+            IEnumerable<BuildPropertyData> newOrModifiedProperties, IEnumerable<BuildPropertyData> removedProperties)
+        {
+            BuildRequestData data = new BuildRequestData
+            {
+                definition = definitionItemId,
+                personalBuild = personalBuild,
+                allowDuplicateRequests = true,
+                newOrModifiedProperties = ToRequestProperties(newOrModifiedProperties),
+                deletedProperties = ToRequestProperties(removedProperties)
+            };
+            BuildSystem(repository).postrequests(new BuildRequestParms { requestData = data });
+        }
+
+        private static BuildResultWrapper ToWrapper(ITeamRepository repository, BuildResultRecordDTO record)
+        {
+            BuildResult result = record.BuildResult;
+            BuildResultWrapper wrapper = new BuildResultWrapper(RepositoryURL(repository));
+            if (result != null)
+            {
+                wrapper.ItemId = result.ItemId;
+                wrapper.Label = result.Label;
+                wrapper.BuildState = result.BuildState;
+                wrapper.BuildStatus = result.BuildStatus;
+                wrapper.StartTime = result.BuildStartTime;
+                wrapper.Duration = result.BuildTimeTaken;
+                wrapper.Tags = result.Tags;
+                wrapper.DeleteAllowed = result.DeleteAllowed;
+                wrapper.PersonalBuild = result.PersonalBuild;
+                wrapper.BuildResultContributionsItemId = Id(result.BuildResultContributions);
+                wrapper.BuildDefinitonItemId = Id(result.BuildDefinition);
+            }
+            if (record.BuildDefinition != null)
+            {
+                wrapper.BuildDefinitonItemId = record.BuildDefinition.ItemId;
+                wrapper.BuildDefinitonId = record.BuildDefinition.Id;
+            }
+            if (record.BuildEngine != null)
+            {
+                wrapper.BuildEngineId = record.BuildEngine.Id;
+            }
+            if (record.Requestor != null)
+            {
+                wrapper.Requestor = record.Requestor.Name;
+            }
+            wrapper.OwningProjectAreaUUID = Id(record.ProjectArea);
+            wrapper.PercentComplete = record.PercentComplete;
+            wrapper.IsScheduledBuild = record.ScheduledBuild;
+            wrapper.History = record.BuildCount;
+            if (record.CurrentBuildActivities != null && record.CurrentBuildActivities.Length > 0)
+            {
+                wrapper.CurrentActivity = record.CurrentBuildActivities[record.CurrentBuildActivities.Length - 1].Label;
+            }
+            if (record.BuildAverageData != null && BuildResultWrapper.InProgress(wrapper))
+            {
+                wrapper.EstimatedCompletion = wrapper.StartTime + record.BuildAverageData.AverageBuildTimeTaken;
+            }
+            return wrapper;
+        }
+
+        private static List<BuildResultWrapper> ToWrappers(ITeamRepository repository, BuildResultRecordDTOArray records)
+        {
+            List<BuildResultWrapper> result = new List<BuildResultWrapper>();
+            if (records != null && records.ResultRecords != null)
+            {
+                foreach (BuildResultRecordDTO record in records.ResultRecords)
+                {
+                    result.Add(ToWrapper(repository, record));
+                }
+            }
+            return result;
+        }
+
+        private static BuildResultsRecordsParms RecordsParms(string key, bool isDefinition, string[] ids, string profile)
+        {
+            return new BuildResultsRecordsParms
+            {
+                definitionUUID = isDefinition ? key : null,
+                engineUUID = isDefinition ? null : key,
+                uuid = ids,
+                profile = profile
+            };
+        }
+
+        /// <summary>
+        /// The item ids of the results of a definition (isDefinition) or of an engine, newest
+        /// first, without their records.
+        /// </summary>
+        public List<string> GetBuildResultItemIds(ITeamRepository repository, string key, bool isDefinition)
+        {
+            BuildResultArray results = BuildSystem(repository).getresults(new BuildResultsParms
+            {
+                definitionUUID = isDefinition ? key : null,
+                engineUUID = isDefinition ? null : key,
+                profile = REDUCED_PROFILE
+            });
+            List<string> ids = new List<string>();
+            if (results != null && results.BuildResults != null)
+            {
+                foreach (BuildResult result in results.BuildResults)
+                {
+                    ids.Add(result.ItemId);
+                }
+            }
+            return ids;
+        }
+
+        /// <summary>The records of the given results of a definition.</summary>
+        public List<BuildResultWrapper> GetBuildResultsWithReducedProfile(ITeamRepository repository, string definitionId, string[] resultIds)
+        {
+            return GetBuildResultsWithReducedProfile(repository, definitionId, resultIds, true);
+        }
+
+        /// <summary>The records of the given results of a definition or an engine.</summary>
+        public List<BuildResultWrapper> GetBuildResultsWithReducedProfile(ITeamRepository repository, string key, string[] resultIds, bool isDefinition)
+        {
+            return ToWrappers(repository, BuildSystem(repository).getresultrecords(RecordsParms(key, isDefinition, resultIds, REDUCED_PROFILE)));
+        }
+
+        /// <summary>The records of all results of a definition or an engine.</summary>
+        public List<BuildResultWrapper> GetBuildResultsWithReducedProfile(ITeamRepository repository, string key, bool isDefinition)
+        {
+            return ToWrappers(repository, BuildSystem(repository).getresultrecords(RecordsParms(key, isDefinition, null, REDUCED_PROFILE)));
+        }
+
+        /// <summary>
+        /// The full records of the given results of a definition.
+        /// </summary>
+        public static List<BuildResultWrapper> GetBuildResults(ITeamRepository repository, string definitionId, string[] resultIds, IProgressMonitor monitor)
+        {
+            return ToWrappers(repository, BuildSystem(repository).getresultrecords(RecordsParms(definitionId, true, resultIds, FULL_PROFILE)));
+        }
+
+        /// <summary>
+        /// One result with its full record, found by its item id alone.
+        /// </summary>
+        public BuildResultWrapper GetBuildResultWrapper(ITeamRepository repository, string resultId, IProgressMonitor monitor)
+        {
+            List<BuildResultWrapper> results = ToWrappers(repository, BuildSystem(repository).getresultrecords(RecordsParms(null, true, new string[] { resultId }, FULL_PROFILE)));
+            return results.Count > 0 ? results[0] : null;
+        }
+
+        /// <summary>The requests waiting in the queue of a project area.</summary>
+        public List<BuildResultWrapper> GetBuildQueue(ITeamRepository repository, string projectAreaId)
+        {
+            return ToWrappers(repository, BuildSystem(repository).getqueue(new BuildQueueParm { projectAreaUUID = projectAreaId, profile = REDUCED_PROFILE }));
+        }
+
+        /// <summary>What an engine is building and has waiting.</summary>
+        public List<BuildResultWrapper> GetBuildActivity(ITeamRepository repository, string engineId)
+        {
+            return ToWrappers(repository, BuildSystem(repository).getqueue(new BuildActivityParm { engineUUID = engineId, profile = REDUCED_PROFILE }));
+        }
+
+        private static void PutState(ITeamRepository repository, string resultId, string state)
+        {
+            Services(repository).GetBuildResultPutServiceInterface<IBuildResultPutService>().putBuildResult(resultId, new BuildStateParms { buildState = state });
+        }
+
+        /// <summary>Ends a running build as incomplete.</summary>
+        public void AbandonBuild(ITeamRepository repository, string resultId)
+        {
+            PutState(repository, resultId, BuildResultWrapper.STATE_INCOMPLETE);
+        }
+
+        /// <summary>Cancels a build that has not started.</summary>
+        public void CancelBuild(ITeamRepository repository, string resultId)
+        {
+            PutState(repository, resultId, BuildResultWrapper.STATE_CANCELED);
+        }
+
+        public void DeleteBuildResult(ITeamRepository repository, string resultId)
+        {
+            Services(repository).GetBuildResultDeleteServiceInterface<IBuildResultDeleteService>().deleteBuildResult(resultId);
+        }
+
+        /// <summary>Sets the tags of a result (comma separated).</summary>
+        public void TagBuildResult(ITeamRepository repository, string resultId, string tags)
+        {
+            Services(repository).GetBuildResultPutServiceInterface<IBuildResultPutService>().putBuildTag(resultId, new BuildTagParms { tags = tags, deleteAllowed = true });
+        }
+
+        #endregion
+    }
+}
