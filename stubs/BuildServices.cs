@@ -1,0 +1,242 @@
+// Stand-in build services of the repository server, for the tests. It keeps the build definitions,
+// engines (with the definitions they support), requests and results it is given or sent, registers
+// on a RepositoryServer the resource paths the client's build client calls (resource/virtual/build
+// ...: request check, request, results and result records, queue, state, tags, delete) and answers
+// each from what it holds. A request of a definition adds a pending result to it. Written from the
+// client's callers only.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web.Script.Serialization;
+
+namespace Stubs
+{
+    public class BuildServices
+    {
+        private const string Build = "com.ibm.team.build";
+        private const string BuildRest = "com.ibm.team.build.rest";
+
+        private readonly object stateLock = new object();
+        private readonly List<Definition> definitions = new List<Definition>();
+        private readonly List<Engine> engines = new List<Engine>();
+        private readonly List<Result> results = new List<Result>();
+        private int counter;
+
+        private class Definition
+        {
+            public string ItemId, Id, ProjectAreaId;
+        }
+
+        private class Engine
+        {
+            public string ItemId, Id;
+            public List<string> Supported = new List<string>();
+        }
+
+        public class Result
+        {
+            public string ItemId, DefinitionId, Label, State, Status, Tags, Requestor, ProjectAreaId;
+            public bool Personal;
+            public long StartTime, TimeTaken;
+            public Dictionary<string, string> Properties = new Dictionary<string, string>();
+        }
+
+        private string NewId(string prefix)
+        {
+            return "_" + prefix + (++counter);
+        }
+
+        /// <summary>A definition (id = its name) of a project area; returns its item id.</summary>
+        public string AddDefinition(string id, string projectAreaId)
+        {
+            lock (stateLock)
+            {
+                Definition d = new Definition { ItemId = NewId("def"), Id = id, ProjectAreaId = projectAreaId };
+                definitions.Add(d);
+                return d.ItemId;
+            }
+        }
+
+        /// <summary>An engine supporting the given definitions (item ids); returns its item id.</summary>
+        public string AddEngine(string id, params string[] supportedDefinitions)
+        {
+            lock (stateLock)
+            {
+                Engine e = new Engine { ItemId = NewId("eng"), Id = id };
+                e.Supported.AddRange(supportedDefinitions);
+                engines.Add(e);
+                return e.ItemId;
+            }
+        }
+
+        /// <summary>The results held, oldest first (copies of their state).</summary>
+        public IList<Result> Results
+        {
+            get { lock (stateLock) { return results.ToList(); } }
+        }
+
+        public void Register(RepositoryServer server)
+        {
+            server.RegisterResource("resource/virtual/build/definition", call => Locked(() => RequestCheck(call)));
+            server.RegisterResource("resource/virtual/build", call => Locked(() => BuildSystem(call)));
+            server.RegisterResource("resource/virtual/build/result", call => Locked(() => ResultCall(call)));
+        }
+
+        private ServiceAnswer Locked(Func<ServiceAnswer> f)
+        {
+            lock (stateLock)
+            {
+                return f();
+            }
+        }
+
+        private static ServiceAnswer NotFound(string what)
+        {
+            return ServiceAnswer.Error(404, "com.ibm.team.repository.common.ItemNotFoundException", what + " not found");
+        }
+
+        // definition/<itemId>/requestcheck
+        private ServiceAnswer RequestCheck(ServiceCall call)
+        {
+            string[] parts = call.MethodName.Split('/');
+            if (parts.Length != 2 || parts[1] != "requestcheck")
+            {
+                return NotFound(call.MethodName);
+            }
+            Definition d = definitions.FirstOrDefault(x => x.ItemId == parts[0]);
+            if (d == null)
+            {
+                return NotFound("Build definition " + parts[0]);
+            }
+            string result = "OK";
+            List<string> codes = new List<string>();
+            if (!engines.Any(e => e.Supported.Contains(d.ItemId)))
+            {
+                result = "ERROR";
+                codes.Add("NO_SUPPORT_ENGINES");
+            }
+            else if (results.Any(r => r.DefinitionId == d.ItemId && r.State == "NOT_STARTED"))
+            {
+                result = "WARNING";
+                codes.Add("REQUEST_ALREADY_IN_QUEUE");
+            }
+            return ServiceAnswer.Plain(new JsonObject().Typed(BuildRest, "BuildRequestCheckingResultDTO")
+                .Add("checkingResult", result).Add("errorCodes", codes.Cast<object>().ToList()).Add("buildDefinitionItemId", d.ItemId));
+        }
+
+        private ServiceAnswer BuildSystem(ServiceCall call)
+        {
+            switch (call.MethodName)
+            {
+                case "requests":
+                    return PostRequest(call);
+                case "results":
+                    return ServiceAnswer.Plain(Matching(call).Select(r => (object)ResultObject(r)).ToList());
+                case "resultrecords":
+                    return ServiceAnswer.Plain(Matching(call).Select(r => (object)Record(r)).ToList());
+                case "queue":
+                    return ServiceAnswer.Plain(results.Where(r => r.State == "NOT_STARTED" || r.State == "IN_PROGRESS")
+                        .Where(r => call.Parameters["projectAreaUUID"] == null || r.ProjectAreaId == call.Parameters["projectAreaUUID"])
+                        .Where(r => call.Parameters["engineUUID"] == null || engines.Any(e => e.ItemId == call.Parameters["engineUUID"] && e.Supported.Contains(r.DefinitionId)))
+                        .Select(r => (object)Record(r)).ToList());
+                default:
+                    return NotFound(call.MethodName);
+            }
+        }
+
+        private ServiceAnswer PostRequest(ServiceCall call)
+        {
+            // The body is the request data itself (the client sends its parameter's value).
+            Dictionary<string, object> data = new JavaScriptSerializer().DeserializeObject(call.Body ?? string.Empty) as Dictionary<string, object>;
+            string definitionId = data != null && data.ContainsKey("definition") ? data["definition"] as string : null;
+            Definition d = definitions.FirstOrDefault(x => x.ItemId == definitionId);
+            if (d == null)
+            {
+                return NotFound("Build definition " + definitionId);
+            }
+            Result r = new Result
+            {
+                ItemId = NewId("res"),
+                DefinitionId = d.ItemId,
+                ProjectAreaId = d.ProjectAreaId,
+                State = "NOT_STARTED",
+                Requestor = call.UserId,
+                Personal = data.ContainsKey("personalBuild") && data["personalBuild"] is bool && (bool)data["personalBuild"]
+            };
+            object[] props = data.ContainsKey("newOrModifiedProperties") ? data["newOrModifiedProperties"] as object[] : null;
+            foreach (Dictionary<string, object> p in (props ?? new object[0]).OfType<Dictionary<string, object>>())
+            {
+                r.Properties[(string)p["name"]] = p.ContainsKey("value") ? p["value"] as string : null;
+            }
+            results.Add(r);
+            return ServiceAnswer.Plain(null);
+        }
+
+        // Newest first; by definition or engine, narrowed to the item ids asked for.
+        private IEnumerable<Result> Matching(ServiceCall call)
+        {
+            string def = call.Parameters["definitionUUID"];
+            string engine = call.Parameters["engineUUID"];
+            string[] ids = call.Parameters.GetValues("uuid");
+            IEnumerable<Result> found = results.AsEnumerable().Reverse();
+            if (def != null)
+            {
+                found = found.Where(r => r.DefinitionId == def);
+            }
+            if (engine != null)
+            {
+                found = found.Where(r => engines.Any(e => e.ItemId == engine && e.Supported.Contains(r.DefinitionId)));
+            }
+            if (ids != null)
+            {
+                found = found.Where(r => ids.Contains(r.ItemId));
+            }
+            return found.ToList();
+        }
+
+        private JsonObject ResultObject(Result r)
+        {
+            return new JsonObject().Typed(Build, "BuildResult")
+                .Add("itemId", r.ItemId)
+                .Add("buildStatus", r.Status ?? "OK").Add("buildState", r.State).Add("label", r.Label)
+                .Add("buildTimeTaken", r.TimeTaken).Add("buildStartTime", r.StartTime)
+                .Add("buildDefinition", new JsonObject().Typed(Build, "BuildDefinitionHandle").Add("itemId", r.DefinitionId))
+                .Add("tags", r.Tags).Add("deleteAllowed", true).Add("personalBuild", r.Personal);
+        }
+
+        private JsonObject Record(Result r)
+        {
+            Definition d = definitions.First(x => x.ItemId == r.DefinitionId);
+            return new JsonObject().Typed(BuildRest, "BuildResultRecordDTO")
+                .Add("buildDefinition", new JsonObject().Typed(Build, "BuildDefinition").Add("itemId", d.ItemId).Add("id", d.Id))
+                .Add("requestor", new JsonObject().Typed("com.ibm.team.repository", "Contributor").Add("userId", r.Requestor).Add("name", r.Requestor))
+                .Add("buildResult", ResultObject(r));
+        }
+
+        // result/<itemId>[/buildstate]: PUT state or tags, DELETE the result.
+        private ServiceAnswer ResultCall(ServiceCall call)
+        {
+            string[] parts = call.MethodName.Split('/');
+            Result r = results.FirstOrDefault(x => x.ItemId == parts[0]);
+            if (r == null)
+            {
+                return NotFound("Build result " + parts[0]);
+            }
+            if (call.HttpMethod == "DELETE")
+            {
+                results.Remove(r);
+                return ServiceAnswer.Plain(null);
+            }
+            Dictionary<string, object> body = new JavaScriptSerializer().DeserializeObject(call.Body) as Dictionary<string, object> ?? new Dictionary<string, object>();
+            if (parts.Length > 1 && parts[1] == "buildstate" && body.ContainsKey("buildState"))
+            {
+                r.State = (string)body["buildState"];
+            }
+            else if (body.ContainsKey("tags"))
+            {
+                r.Tags = (string)body["tags"];
+            }
+            return ServiceAnswer.Plain(null);
+        }
+    }
+}

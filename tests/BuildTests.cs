@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using com.ibm.team.build.client;
+using com.ibm.team.build.client.wrappers;
+using com.ibm.team.foundation.core.client;
+using com.ibm.team.foundation.core.preferences;
+using com.ibm.team.repository.client;
+using com.ibm.team.repository.common;
+using Stubs;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// The build client against the stand-in repository server and its build services.
+    /// </summary>
+    public class BuildTests : IDisposable
+    {
+        private readonly RepositoryServer server;
+        private readonly BuildServices builds = new BuildServices();
+        private readonly ITeamRepository repository;
+
+        public BuildTests()
+        {
+            // Share the repository tests' store (the repository client keeps its first folder).
+            ClientEnvironment.CurrentApplicationPreferencesStore = (IApplicationPreferencesStore)typeof(RepositoryTests)
+                .GetField("store", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            server = new RepositoryServer();
+            server.AddUser("alice", "s3cret");
+            builds.Register(server);
+            repository = TeamPlatform.GetTeamRepositoryClient().CreateNewRepositoryConnection(new TeamRepositoryConnectionInfo
+            {
+                RepositoryURI = server.RepositoryUri, Name = "stub", LoginDisplayName = "alice", Password = "s3cret", ConnectionTimeout = 30,
+            });
+            repository.Login(null);
+        }
+
+        public void Dispose()
+        {
+            server.Dispose();
+        }
+
+        [Fact]
+        public void RequestedBuildIsReadBackAsItsPendingResult()
+        {
+            string def = builds.AddDefinition("nightly", "_pa1");
+            builds.AddEngine("engine1", def);
+            BuildClient client = BuildClient.DefaultInstance;
+
+            Assert.Equal("OK", client.BuildRequestCheck(repository, def).CheckingResult);
+            client.PostBuildRequest(repository, def, true,
+                new[] { new BuildPropertyData("target", "all", "what to build", false) }, new BuildPropertyData[0]);
+
+            List<string> ids = client.GetBuildResultItemIds(repository, def, true);
+            BuildResultWrapper result = Assert.Single(client.GetBuildResultsWithReducedProfile(repository, def, ids.ToArray()));
+            Assert.Equal(BuildResultWrapper.STATE_NOTSTARTED, result.BuildState);
+            Assert.True(BuildResultWrapper.IsPending(result));
+            Assert.True(result.PersonalBuild);
+            Assert.Equal("nightly", result.BuildDefinitonId);
+            Assert.Equal(def, result.BuildDefinitonItemId);
+            Assert.Equal("alice", result.Requestor);
+            Assert.Equal("all", builds.Results.Single().Properties["target"]);
+
+            // A second request of the same definition is only warned about.
+            var check = client.BuildRequestCheck(repository, def);
+            Assert.Equal("WARNING", check.CheckingResult);
+            Assert.Equal(new[] { "REQUEST_ALREADY_IN_QUEUE" }, check.ErrorCodes);
+        }
+
+        [Fact]
+        public void CancelTagAndDeleteReachTheResult()
+        {
+            string def = builds.AddDefinition("ci", "_pa1");
+            builds.AddEngine("engine1", def);
+            BuildClient client = BuildClient.DefaultInstance;
+            client.PostBuildRequest(repository, def, false, null, null);
+            string id = builds.Results.Single().ItemId;
+
+            client.CancelBuild(repository, id);
+            client.TagBuildResult(repository, id, "release,green");
+            BuildResultWrapper result = client.GetBuildResultWrapper(repository, id, null);
+            Assert.Equal(BuildResultWrapper.STATE_CANCELED, result.BuildState);
+            Assert.True(BuildResultWrapper.IsCompleted(result.BuildState));
+            Assert.Equal("release,green", result.Tags);
+
+            client.DeleteBuildResult(repository, id);
+            Assert.Empty(client.GetBuildResultItemIds(repository, def, true));
+        }
+    }
+}
