@@ -90,6 +90,12 @@ namespace Stubs
             }
         }
 
+        // Resource calls answer plain JSON, no service envelope; null gives an empty body.
+        private static ServiceAnswer Plain(object value)
+        {
+            return ServiceAnswer.Raw("text/json", value == null ? string.Empty : Json.Write(value));
+        }
+
         private static ServiceAnswer NotFound(string what)
         {
             return ServiceAnswer.Error(404, "com.ibm.team.repository.common.ItemNotFoundException", what + " not found");
@@ -120,7 +126,7 @@ namespace Stubs
                 result = "WARNING";
                 codes.Add("REQUEST_ALREADY_IN_QUEUE");
             }
-            return ServiceAnswer.Plain(new JsonObject().Typed(BuildRest, "BuildRequestCheckingResultDTO")
+            return Plain(new JsonObject().Typed(BuildRest, "BuildRequestCheckingResultDTO")
                 .Add("checkingResult", result).Add("errorCodes", codes.Cast<object>().ToList()).Add("buildDefinitionItemId", d.ItemId));
         }
 
@@ -131,11 +137,11 @@ namespace Stubs
                 case "requests":
                     return PostRequest(call);
                 case "results":
-                    return ServiceAnswer.Plain(Matching(call).Select(r => (object)ResultObject(r)).ToList());
+                    return Plain(Matching(call).Select(r => (object)ResultObject(r)).ToList());
                 case "resultrecords":
-                    return ServiceAnswer.Plain(Matching(call).Select(r => (object)Record(r)).ToList());
+                    return Plain(Matching(call).Select(r => (object)Record(r)).ToList());
                 case "queue":
-                    return ServiceAnswer.Plain(results.Where(r => r.State == "NOT_STARTED" || r.State == "IN_PROGRESS")
+                    return Plain(results.Where(r => r.State == "NOT_STARTED" || r.State == "IN_PROGRESS")
                         .Where(r => call.Parameters["projectAreaUUID"] == null || r.ProjectAreaId == call.Parameters["projectAreaUUID"])
                         .Where(r => call.Parameters["engineUUID"] == null || engines.Any(e => e.ItemId == call.Parameters["engineUUID"] && e.Supported.Contains(r.DefinitionId)))
                         .Select(r => (object)Record(r)).ToList());
@@ -169,7 +175,7 @@ namespace Stubs
                 r.Properties[(string)p["name"]] = p.ContainsKey("value") ? p["value"] as string : null;
             }
             results.Add(r);
-            return ServiceAnswer.Plain(null);
+            return Plain(null);
         }
 
         // Newest first; by definition or engine, narrowed to the item ids asked for.
@@ -225,7 +231,7 @@ namespace Stubs
             if (call.HttpMethod == "DELETE")
             {
                 results.Remove(r);
-                return ServiceAnswer.Plain(null);
+                return Plain(null);
             }
             Dictionary<string, object> body = new JavaScriptSerializer().DeserializeObject(call.Body) as Dictionary<string, object> ?? new Dictionary<string, object>();
             if (parts.Length > 1 && parts[1] == "buildstate" && body.ContainsKey("buildState"))
@@ -236,7 +242,7 @@ namespace Stubs
             {
                 r.Tags = (string)body["tags"];
             }
-            return ServiceAnswer.Plain(null);
+            return Plain(null);
         }
     }
 }

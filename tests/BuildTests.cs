@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using com.ibm.team.build.client;
 using com.ibm.team.build.client.wrappers;
-using com.ibm.team.foundation.core.client;
-using com.ibm.team.foundation.core.preferences;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using Stubs;
@@ -23,9 +21,6 @@ namespace Client.Tests
 
         public BuildTests()
         {
-            // Share the repository tests' store (the repository client keeps its first folder).
-            ClientEnvironment.CurrentApplicationPreferencesStore = (IApplicationPreferencesStore)typeof(RepositoryTests)
-                .GetField("store", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
             server = new RepositoryServer();
             server.AddUser("alice", "s3cret");
             builds.Register(server);
