@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.ibm.team.filesystem.rest.client.sync;
-using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.process.common;
 using com.ibm.team.repository;
@@ -45,10 +44,6 @@ namespace Client.Tests
 
         public WorkItemScmClientTests()
         {
-            // The repository client keeps the preferences folder of its first use, and the
-            // repository tests read repository.prefs back from their own store: share it.
-            ClientEnvironment.CurrentApplicationPreferencesStore = (IApplicationPreferencesStore)typeof(RepositoryTests)
-                .GetField("store", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
             server = new RepositoryServer();
             server.AddUser("bob", "pw", "Bob Example", "bob@example.org");
             workItems = new WorkItemServices(server);
