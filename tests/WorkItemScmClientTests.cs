@@ -134,6 +134,21 @@ namespace Client.Tests
                 + "{\"attributeId\":\"id\",\"operator\":\"is\",\"values\":[\"9\"],\"variables\":[]}],"
                 + "\"termExpressions\":[],\"similarityExpressions\":[],\"operator\":\"OR\"}],"
                 + "\"similarityExpressions\":[],\"operator\":\"AND\"}", json);
+            var stored = new EditableQueryDTO
+            {
+                Expression = new TermDTO
+                {
+                    Operator = "and",
+                    AttributeExpressions = new[] { new AttributeExpressionDTO { Attribute = new AttributeDTO { Id = "owner" }, Operator = new UIItemDTO { Id = "is" }, Variables = new[] { new VariableDTO { Id = "currentUser", Arguments = "" } } } },
+                },
+                Columns = new[] { new AttributeDTO { Id = "summary" } },
+                Sorting = new[] { new SortOrderDTO { Id = "id", Ascending = false } },
+            };
+            var statement = QueryUtils.CreateStatement(stored);
+            Assert.Equal("{\"attributeExpressions\":[{\"attributeId\":\"owner\",\"operator\":\"is\",\"values\":[],\"variables\":[{\"id\":\"currentUser\",\"arguments\":\"\"}]}],"
+                + "\"termExpressions\":[],\"similarityExpressions\":[],\"operator\":\"OR\"}", statement.GetConditions().ToString(false));
+            Assert.Equal(new[] { "summary" }, statement.SelectClause.Columns);
+            Assert.False(Assert.Single(statement.SortCriteria).IsAscending);
             Assert.Equal(server.RepositoryUri + "resource/itemName/com.ibm.team.workitem.WorkItem/7",
                 WorkItemWebUrl.GetViewWorkItemWebUrl("7", repository).WebURL.ToString());
         }
