@@ -135,8 +135,6 @@ namespace Client.Tests
         [Fact]
         public void ServerFeedIsFetchedThroughTheFeedServiceForTheUser()
         {
-            ClientEnvironment.CurrentApplicationPreferencesStore = (IApplicationPreferencesStore)typeof(RepositoryTests)
-                .GetField("store", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
             using (RepositoryServer server = new RepositoryServer())
             {
                 server.AddUser("alice", "s3cret");
