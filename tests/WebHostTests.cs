@@ -5,7 +5,12 @@ using System.IO.Pipes;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using System.Reflection;
+using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.ipc;
+using com.ibm.team.foundation.service.jsondeserializer;
+using com.ibm.team.process.ui.data;
+using com.ibm.team.process.ui.web;
 using com.ibm.team.process.webui;
 using com.ibm.team.process.webui.winform;
 using com.ibm.team.webui.winform.query;
@@ -58,30 +63,68 @@ namespace Client.Tests
             }
         }
 
+        private class TestInstall : IApplicationInstallRegistry
+        {
+            public string ThirdPartyFolderPath { get { return AppDomain.CurrentDomain.BaseDirectory; } }
+            public string InstallBinPath { get { return AppDomain.CurrentDomain.BaseDirectory; } }
+            public string InstallPath { get { return AppDomain.CurrentDomain.BaseDirectory; } }
+            public string JREBinPath { get { return null; } }
+            public string HelpPath { get { return null; } }
+        }
+
         [Fact]
-        public void FormReadsTheTitleTheParentWritesOnTheCustomPipe()
+        public void FormShowsTheTitleTheEditorControlSends()
+        {
+            if (ClientEnvironment.CurrentApplicationInstallRegistry == null)
+            {
+                ClientEnvironment.CurrentApplicationInstallRegistry = new TestInstall();
+            }
+            using (OutOfProcessWebBrowserControl editor = new OutOfProcessWebBrowserControl())
+            using (WinFormsBrowserForm form = new WinFormsBrowserForm())
+            {
+                // The key the editor puts on the host's command line.
+                string key = (string)typeof(OutOfProcessWebBrowserControl).GetField("pipeKey", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(editor);
+                form.Init(Process.GetCurrentProcess().Id.ToString(), key);
+                IntPtr handle = form.Handle;
+                editor.SetTitleText("Defect 42");
+                Stopwatch watch = Stopwatch.StartNew();
+                while (form.Text != "Defect 42" && watch.ElapsedMilliseconds < 10000)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(20);
+                }
+                Assert.Equal("Defect 42", form.Text);
+            }
+        }
+
+        [Fact]
+        public void LinkThePageOpensReachesTheEditorAsClickData()
         {
             string key = "t" + Guid.NewGuid().ToString("N");
-            using (WinFormsBrowserForm form = new WinFormsBrowserForm())
+            using (NamedPipeServerStream editor = new NamedPipeServerStream("doc_clicks" + key, PipeDirection.InOut, 1))
+            using (WorkItemBrowserForm form = new WorkItemBrowserForm())
             {
                 form.Init(Process.GetCurrentProcess().Id.ToString(), key);
                 IntPtr handle = form.Handle;
-                using (NamedPipeClientStream parent = new NamedPipeClientStream(".", "custom" + key, PipeDirection.InOut))
+                using (NamedPipeClientStream custom = new NamedPipeClientStream(".", "custom" + key, PipeDirection.InOut))
                 {
-                    parent.Connect(10000);
-                    RtcPipeStream stream = new RtcPipeStream(parent);
-                    stream.WriteString("##start##");
-                    stream.WriteString("titletext");
-                    stream.WriteString("Defect 42");
-                    stream.WriteString("##end##");
-                    Stopwatch watch = Stopwatch.StartNew();
-                    while (form.Text != "Defect 42" && watch.ElapsedMilliseconds < 10000)
+                    custom.Connect(10000);
+                    RtcPipeStream stream = new RtcPipeStream(custom);
+                    foreach (string part in new[] { "##start##", "repourl", "https://host:9443/ccm/", "##end##" })
                     {
-                        Application.DoEvents();
-                        Thread.Sleep(20);
+                        stream.WriteString(part);
                     }
+                    Thread.Sleep(500);
                 }
-                Assert.Equal("Defect 42", form.Text);
+                IScriptingMediator page = (IScriptingMediator)((WebBrowser)form.Controls[0]).ObjectForScripting;
+                page.RichClientOpenUrl("https://host:9443/ccm/resource/itemName/com.ibm.team.workitem.WorkItem/7");
+
+                Assert.True(Task.Run(() => editor.WaitForConnection()).Wait(10000));
+                WebLinkClickData click = (WebLinkClickData)Deserializer.ReadObject(new RtcPipeStream(editor).ReadString(), typeof(WebLinkClickData));
+                Assert.Equal("https://host:9443/ccm/", click.RepoUrl);
+                Assert.Equal("https://host:9443/ccm/resource/itemName/com.ibm.team.workitem.WorkItem/7", click.HrefLink);
+                Assert.False(click.InPlaceNavigation);
+                Assert.False(click.IsMenuClick);
             }
         }
 
