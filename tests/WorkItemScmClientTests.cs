@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.foundation.core.client;
@@ -32,19 +31,12 @@ namespace Client.Tests
     /// </summary>
     public class WorkItemScmClientTests : IDisposable
     {
-        private class TempStore : IApplicationPreferencesStore
-        {
-            public string ApplicationDataFolder { get; } = "client-wiscm-tests-" + Guid.NewGuid().ToString("N") + Path.DirectorySeparatorChar;
-            public string PreferencesSubFolder { get { return "prefs"; } }
-        }
-
         private class HistoryOptions : IHistoryOptions
         {
             public int EntriesToShow { get; set; }
             public bool ShowUndoneChanges { get; set; }
         }
 
-        private static readonly TempStore store = new TempStore();
         private readonly RepositoryServer server;
         private readonly WorkItemServices workItems;
         private readonly ScmServices scm;
@@ -53,7 +45,10 @@ namespace Client.Tests
 
         public WorkItemScmClientTests()
         {
-            ClientEnvironment.CurrentApplicationPreferencesStore = store;
+            // The repository client keeps the preferences folder of its first use, and the
+            // repository tests read repository.prefs back from their own store: share it.
+            ClientEnvironment.CurrentApplicationPreferencesStore = (IApplicationPreferencesStore)typeof(RepositoryTests)
+                .GetField("store", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
             server = new RepositoryServer();
             server.AddUser("bob", "pw", "Bob Example", "bob@example.org");
             workItems = new WorkItemServices(server);
@@ -64,6 +59,7 @@ namespace Client.Tests
                 Name = "wiscm",
                 LoginDisplayName = "bob",
                 Password = "pw",
+                SavePassword = true,
                 ConnectionTimeout = 30,
             });
             repository.Login(null);
