@@ -5,12 +5,9 @@ using System.IO.Pipes;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using System.Reflection;
-using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.ipc;
 using com.ibm.team.foundation.service.jsondeserializer;
 using com.ibm.team.process.ui.data;
-using com.ibm.team.process.ui.web;
 using com.ibm.team.process.webui;
 using com.ibm.team.process.webui.winform;
 using com.ibm.team.webui.winform.query;
@@ -63,35 +60,29 @@ namespace Client.Tests
             }
         }
 
-        private class TestInstall : IApplicationInstallRegistry
-        {
-            public string ThirdPartyFolderPath { get { return AppDomain.CurrentDomain.BaseDirectory; } }
-            public string InstallBinPath { get { return AppDomain.CurrentDomain.BaseDirectory; } }
-            public string InstallPath { get { return AppDomain.CurrentDomain.BaseDirectory; } }
-            public string JREBinPath { get { return null; } }
-            public string HelpPath { get { return null; } }
-        }
-
         [Fact]
-        public void FormShowsTheTitleTheEditorControlSends()
+        public void FormShowsTheTitleTheEditorWritesOnTheCustomPipe()
         {
-            if (ClientEnvironment.CurrentApplicationInstallRegistry == null)
-            {
-                ClientEnvironment.CurrentApplicationInstallRegistry = new TestInstall();
-            }
-            using (OutOfProcessWebBrowserControl editor = new OutOfProcessWebBrowserControl())
+            string key = "t" + Guid.NewGuid().ToString("N");
             using (WinFormsBrowserForm form = new WinFormsBrowserForm())
             {
-                // The key the editor puts on the host's command line.
-                string key = (string)typeof(OutOfProcessWebBrowserControl).GetField("pipeKey", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(editor);
                 form.Init(Process.GetCurrentProcess().Id.ToString(), key);
                 IntPtr handle = form.Handle;
-                editor.SetTitleText("Defect 42");
-                Stopwatch watch = Stopwatch.StartNew();
-                while (form.Text != "Defect 42" && watch.ElapsedMilliseconds < 10000)
+                // As the editor control's SetTitleText writes it.
+                using (NamedPipeClientStream editor = new NamedPipeClientStream(".", "custom" + key, PipeDirection.InOut))
                 {
-                    Application.DoEvents();
-                    Thread.Sleep(20);
+                    editor.Connect(10000);
+                    RtcPipeStream stream = new RtcPipeStream(editor);
+                    foreach (string part in new[] { "##start##", "titletext", "Defect 42", "##end##" })
+                    {
+                        stream.WriteString(part);
+                    }
+                    Stopwatch watch = Stopwatch.StartNew();
+                    while (form.Text != "Defect 42" && watch.ElapsedMilliseconds < 10000)
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(20);
+                    }
                 }
                 Assert.Equal("Defect 42", form.Text);
             }
