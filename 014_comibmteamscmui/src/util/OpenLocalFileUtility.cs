@@ -1,3 +1,4 @@
+using com.ibm.team.filesystem.common.wrappers;
 using System;
 using System.IO;
 using System.Windows;
@@ -10,7 +11,6 @@ using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.core.wrappers;
 
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.common.wrappers;
 
 namespace com.ibm.team.scm.ui.util
 {

@@ -1,4 +1,3 @@
-extern alias JazzAuthenticationUIPackage;
 
 using System;
 using System.Collections.Generic;
@@ -17,7 +16,6 @@ using com.ibm.team.foundation.ui.wizards;
 using Context = com.ibm.team.foundation.core.operationrunner.OperationRunner<
 		com.ibm.team.scm.ui.wizards.newrepositoryworkspace.NewWorkspaceWizardData, System.Object>;
 
-using com.ibm.team.repository.common.helper;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.registry;
 using com.ibm.team.filesystem.common;
@@ -25,23 +23,16 @@ using com.ibm.team.process.common;
 using com.ibm.team.repository;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.common.model;
-using com.ibm.team.repository.common.util;
-using com.ibm.team.repository.common.web;
-using com.ibm.team.process.rich.rest.dto;
-using com.ibm.team.process.rich.rest.utils;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.@internal.rest.dto;
 using com.ibm.team.scm.ui.itemssources;
 using com.ibm.team.scm.rich.rest.dto;
 
 using com.ibm.team.process.ui;
-using JazzAuthenticationUIPackage::com.ibm.team.process.ui.authentication;
+using com.ibm.team.process.ui.authentication;
 
 using com.ibm.team.scm.ui.resources;
 
-using com.ibm.team.scm.serviceability;
 using com.ibm.team.RTC.NET.diagnostic;
 
 namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
@@ -316,7 +307,7 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
 
         private void OnClickFinishButton(object sender, RoutedEventArgs e)
         {
-            WizardResult retValue = WizardResult.Okay;
+            WizardResult retValue = WizardResult.Finished;
             Controller.OnReturn(this, new WizardReturnEventArgs(retValue, Controller.WizardData));
         }
 

@@ -17,14 +17,10 @@ using com.ibm.team.foundation.ui.client;
 using com.ibm.team.foundation.ui.wizards;
 using com.ibm.team.repository.common;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.scm.Component_service;
-using com.ibm.team.scm.Workspace_service;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.rest.dto;
 using com.ibm.team.scm.rich.rest.dto;
-using com.ibm.team.scm.serviceability.registry;
 using com.ibm.team.scm.ui.itemssources;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.util;
@@ -172,7 +168,7 @@ namespace com.ibm.team.scm.ui.wizards.selectionwizard
       // the error is reported and the wizard stays open.
       if (result)
       {
-        OnReturn(this, new WizardReturnEventArgs(WizardResult.SUCCESS, WizardData));
+        OnReturn(this, new WizardReturnEventArgs(WizardResult.Finished, WizardData));
       }
     }
 
