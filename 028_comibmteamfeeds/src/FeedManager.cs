@@ -43,6 +43,7 @@ namespace com.ibm.team.feeds
                 if (instance == null)
                 {
                     instance = new FeedManager(FeedModel.DefaultInstance);
+                    FeedsEventMediator.DefaultInstance.FeedsInitialized += instance.LoadStartupChannels;
                 }
                 return instance;
             }
@@ -91,6 +92,25 @@ namespace com.ibm.team.feeds
                     return provider;
                 }
                 return new DefaultItemViewerLabelProvider();
+            }
+        }
+
+        /// <summary>
+        /// When the feeds start, the outside channels marked "load on startup" are loaded (the
+        /// repository channels load when their repository logs in).
+        /// </summary>
+        private void LoadStartupChannels(object sender, EventArgs e)
+        {
+            if (model == null)
+            {
+                return;
+            }
+            foreach (Channel channel in model.GetChannels().GetInternalContents().ToArray())
+            {
+                if (channel.IsExternalFeed && channel.IsLoadOnStartup)
+                {
+                    loadNews(channel);
+                }
             }
         }
 

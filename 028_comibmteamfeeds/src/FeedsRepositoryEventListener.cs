@@ -8,8 +8,8 @@ namespace com.ibm.team.feeds
 {
     /// <summary>
     /// Keeps the feeds in step with the repository connections: when a repository logs in its
-    /// channels are loaded again (server feeds need a logged-in repository); when a repository
-    /// is removed its channels and its feeds.prefs node go.
+    /// channels marked "load on startup" are loaded (server feeds need a logged-in repository);
+    /// when a repository is removed its channels and its feeds.prefs node go.
     /// </summary>
     public class FeedsRepositoryEventListener
     {
@@ -41,7 +41,10 @@ namespace com.ibm.team.feeds
         {
             foreach (Channel channel in ChannelsOf(e.repository.ConnectionInfo.RepositoryURI))
             {
-                FeedManager.getDefault().loadNews(channel);
+                if (channel.IsLoadOnStartup)
+                {
+                    FeedManager.getDefault().loadNews(channel);
+                }
             }
         }
 

@@ -132,7 +132,7 @@ namespace com.ibm.team.feeds.events
         //ChannelRemoved
         internal void OnChannelRemoved(ChannelEventArgs args)
         {
-            RTCTrace.Msg(TraceLevel.Verbose, "Firing Channel Added event for Feeds");
+            RTCTrace.Msg(TraceLevel.Verbose, "Firing Channel Removed event for Feeds");
             if (ChannelRemoved != null)
             {
                 Delegate[] d = ChannelRemoved.GetInvocationList();
