@@ -23,7 +23,7 @@ namespace com.ibm.team.scm.ui
         /// Must match the name of the assembly that embeds the images, or every pack URI built from
         /// the prefix resolves to nothing.
         /// </summary>
-        private static readonly string ASSEMBLY_PATH = "SCMSatResources"; //$NON-NLS-1$
+        private static readonly string ASSEMBLY_PATH = "Client"; //$NON-NLS-1$
         private const string COMPONENT_RESOURCE_PATH = ";component/images/"; //$NON-NLS-1$
         public const string FORWARD_SLASH = "/"; //$NON-NLS-1$
         public const string BACKWARD_SLASH = "\\"; //$NON-NLS-1$
