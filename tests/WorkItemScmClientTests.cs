@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using com.ibm.team.filesystem.rest.client.sync;
-using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.process.common;
 using com.ibm.team.repository;
@@ -32,19 +30,12 @@ namespace Client.Tests
     /// </summary>
     public class WorkItemScmClientTests : IDisposable
     {
-        private class TempStore : IApplicationPreferencesStore
-        {
-            public string ApplicationDataFolder { get; } = "client-wiscm-tests-" + Guid.NewGuid().ToString("N") + Path.DirectorySeparatorChar;
-            public string PreferencesSubFolder { get { return "prefs"; } }
-        }
-
         private class HistoryOptions : IHistoryOptions
         {
             public int EntriesToShow { get; set; }
             public bool ShowUndoneChanges { get; set; }
         }
 
-        private static readonly TempStore store = new TempStore();
         private readonly RepositoryServer server;
         private readonly WorkItemServices workItems;
         private readonly ScmServices scm;
@@ -53,7 +44,6 @@ namespace Client.Tests
 
         public WorkItemScmClientTests()
         {
-            ClientEnvironment.CurrentApplicationPreferencesStore = store;
             server = new RepositoryServer();
             server.AddUser("bob", "pw", "Bob Example", "bob@example.org");
             workItems = new WorkItemServices(server);
@@ -64,6 +54,7 @@ namespace Client.Tests
                 Name = "wiscm",
                 LoginDisplayName = "bob",
                 Password = "pw",
+                SavePassword = true,
                 ConnectionTimeout = 30,
             });
             repository.Login(null);
@@ -143,6 +134,21 @@ namespace Client.Tests
                 + "{\"attributeId\":\"id\",\"operator\":\"is\",\"values\":[\"9\"],\"variables\":[]}],"
                 + "\"termExpressions\":[],\"similarityExpressions\":[],\"operator\":\"OR\"}],"
                 + "\"similarityExpressions\":[],\"operator\":\"AND\"}", json);
+            var stored = new EditableQueryDTO
+            {
+                Expression = new TermDTO
+                {
+                    Operator = "and",
+                    AttributeExpressions = new[] { new AttributeExpressionDTO { Attribute = new AttributeDTO { Id = "owner" }, Operator = new UIItemDTO { Id = "is" }, Variables = new[] { new VariableDTO { Id = "currentUser", Arguments = "" } } } },
+                },
+                Columns = new[] { new AttributeDTO { Id = "summary" } },
+                Sorting = new[] { new SortOrderDTO { Id = "id", Ascending = false } },
+            };
+            var statement = QueryUtils.CreateStatement(stored);
+            Assert.Equal("{\"attributeExpressions\":[{\"attributeId\":\"owner\",\"operator\":\"is\",\"values\":[],\"variables\":[{\"id\":\"currentUser\",\"arguments\":\"\"}]}],"
+                + "\"termExpressions\":[],\"similarityExpressions\":[],\"operator\":\"OR\"}", statement.GetConditions().ToString(false));
+            Assert.Equal(new[] { "summary" }, statement.SelectClause.Columns);
+            Assert.False(Assert.Single(statement.SortCriteria).IsAscending);
             Assert.Equal(server.RepositoryUri + "resource/itemName/com.ibm.team.workitem.WorkItem/7",
                 WorkItemWebUrl.GetViewWorkItemWebUrl("7", repository).WebURL.ToString());
         }

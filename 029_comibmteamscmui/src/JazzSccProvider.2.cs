@@ -31,7 +31,6 @@ using com.ibm.team.scm.ui.notifications;
 using com.ibm.team.scm.ui.filemenu.menucontributions;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.filesystem.common;
-using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.scm.ui.repositorybrowsermenu.menucontributions;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.scm.common.wrappers;
@@ -52,10 +51,8 @@ using com.ibm.team.filesystem.ui;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.dtos;
-using com.ibm.team.filesystem.ui.commands;
 using System.Windows;
 using com.ibm.team.filesystem.common.events;
-using com.ibm.team.filesystem.ui.portui;
 using com.ibm.team.scm.ui.wizards.loadrepositoryworkspace;
 using com.ibm.team.filesystem.changeset.ui;
 using com.ibm.team.process.common.wrapper;
@@ -70,7 +67,6 @@ using com.ibm.team.scm.ui.teamartifact.component;
 using com.ibm.team.scm.ui.teamartifact.snapshot;
 using com.ibm.team.scm.ui.teamartifact.baseline;
 using com.ibm.team.scm.ui.teamartifact.changeset;
-using com.ibm.team.filesystem.ui.filters;
 using com.ibm.team.filesystem.changeset.handler;
 using com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus;
 using com.ibm.team.scm.ui.teamartifact.Container;
@@ -87,18 +83,15 @@ using com.ibm.team.filesystem.changesummary.view;
 using com.ibm.team.scm.ui.teamartifact.scmQuery;
 using com.ibm.team.filesystem.ui.sandboxexplorer.teamartifact;
 using com.ibm.team.feeds;
-using com.ibm.team.feeds.notifications;
 using com.ibm.team.scm.ui.feeds;
 using com.ibm.team.process.ui.favorites;
 using com.ibm.team.foundation.core.events;
 using com.ibm.team.filesystem.ui.sandboxexplorer;
-using com.ibm.team.filesystem.ui.sandboxexplorer.events;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.foundation.ui.search;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.scm.ui.historyview;
-using com.ibm.team.scm.ui.historyview.options;
 using com.ibm.team.scm.ui.historyview.view;
 using com.ibm.team.scm.ui.filebrowser;
 using com.ibm.team.scm.ui.filebrowser.menucontributions;
@@ -3136,7 +3129,7 @@ namespace com.ibm.team.scm.ui
             return null;
         }
 
-        private string GetPathProperty(Project project, Configuration configuration, string property)
+        private string GetPathProperty(Project project, EnvDTE.Configuration configuration, string property)
         {
             try
             {
