@@ -1,3 +1,4 @@
+using com.ibm.team.scm.common.searchdata;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
