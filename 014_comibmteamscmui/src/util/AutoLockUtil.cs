@@ -1,8 +1,8 @@
+using com.ibm.team.filesystem.common.wrappers;
 namespace com.ibm.team.scm.ui.util
 {
     using System.Collections.Generic;
     using System.Windows;
-    using com.ibm.team.filesystem.common.wrappers;
     using com.ibm.team.filesystem.rest.client.locks;
     using com.ibm.team.scm.ui.dialogs;
 
