@@ -1612,7 +1612,7 @@ namespace com.ibm.team.scm.ui
             }
             catch (ResourceNotSharedException)
             {
-                ShowMessageForUnsharedFile(ScmUIResources.CompareWithRemoteTitle);
+                ShowMessageForUnsharedFile(ScmUIResources.CHECKIN_TITLE);
             }
             if (files == null || files.Count == 0)
             {

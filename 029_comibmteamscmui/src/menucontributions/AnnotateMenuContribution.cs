@@ -87,7 +87,7 @@ namespace com.ibm.team.scm.ui.menucontributions
     }
 
     /// <summary>
-    /// Pending-changes and sandbox views count as local files. Every other case returns true.
+    /// Pending-changes and sandbox views count as local files, as do files of loaded components.
     /// </summary>
     private static bool IsRemoteFile(FileItemWrapper wrapper)
     {
@@ -107,8 +107,8 @@ namespace com.ibm.team.scm.ui.menucontributions
 
       if (wrapper.WorkspaceId != null)
       {
-        // The result of this call is discarded, so it has no effect on the value returned.
-        filesystem.client.SyncCache.Instance.IsLoadedComponent(wrapper.RepositoryURL, wrapper.WorkspaceId, wrapper.ComponentId);
+        // A file of a component loaded in a sandbox is local.
+        return !filesystem.client.SyncCache.Instance.IsLoadedComponent(wrapper.RepositoryURL, wrapper.WorkspaceId, wrapper.ComponentId);
       }
 
       return true;

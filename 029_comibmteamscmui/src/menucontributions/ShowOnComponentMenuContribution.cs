@@ -69,11 +69,9 @@ namespace com.ibm.team.scm.ui.menucontributions
             bool workspaceComponentSelected = selection.SelectedElements.Length == 1;
 
             ContributedMenuItem baselineHistoryItem = new com.ibm.team.scm.ui.historyview.menucontributions.BaselineHistoryMenuContribution(sccProvider).CreateMenuItem(selection.SelectedElements[0]);
-            // IsEnabled is set before the null check, so this line throws if the contribution
-            // returns no item. The other entries set it inside their null checks.
-            baselineHistoryItem.IsEnabled = workspaceComponentSelected;
             if (baselineHistoryItem != null)
             {
+                baselineHistoryItem.IsEnabled = workspaceComponentSelected;
                 mainItem.Items.Add(baselineHistoryItem);
             }
 

@@ -95,10 +95,10 @@ namespace com.ibm.team.scm.ui.notifications
         {
             public override bool IsSameTo(NotificationInfo other)
             {
-                // Returns false at once unless the other notification's Detail is a single
-                // NewsItem.
+                // Returns false at once unless the other notification's Detail is a list of
+                // news items, as DisplayPopup sets it.
                 object detail = other.Detail;
-                if (detail == null || !(detail is NewsItem))
+                if (detail == null || !(detail is IList<NewsItem>))
                 {
                     return false;
                 }

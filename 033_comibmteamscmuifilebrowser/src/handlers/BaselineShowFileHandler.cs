@@ -31,7 +31,7 @@ namespace com.ibm.team.scm.ui.filebrowser.handlers
             }
             catch (Exception e)
             {
-                ExceptionHandler.Handle(RepositoryBrowserResources.ShowRepositoryFiles, RepositoryBrowserResources.COULD_NOT_OPEN_REPOSITORY_FILES_FOR_BASELINE, e);
+                ExceptionHandler.Handle(RepositoryBrowserResources.ShowRepositoryFiles, string.Format(RepositoryBrowserResources.COULD_NOT_OPEN_REPOSITORY_FILES_FOR_BASELINE, baselineWrapper.Name), e);
             }
             // Set even after a failure so the routed command stops here rather than bubbling to
             // another binding.

@@ -31,7 +31,7 @@ namespace com.ibm.team.scm.ui.filebrowser.handlers
             }
             catch (Exception e)
             {
-                ExceptionHandler.Handle(RepositoryBrowserResources.ShowRepositoryFiles, RepositoryBrowserResources.COULD_NOT_OPEN_REPOSITORY_FILES_FOR_COMPONENT, e);
+                ExceptionHandler.Handle(RepositoryBrowserResources.ShowRepositoryFiles, string.Format(RepositoryBrowserResources.COULD_NOT_OPEN_REPOSITORY_FILES_FOR_COMPONENT, componentWrapper.ComponentName), e);
             }
             // Marked handled even after an error, which has already been reported, so the command
             // does not route further.

@@ -31,7 +31,7 @@ namespace com.ibm.team.scm.ui.filebrowser.handlers
             }
             catch (Exception e)
             {
-                ExceptionHandler.Handle(RepositoryBrowserResources.ShowRepositoryFiles, RepositoryBrowserResources.COULD_NOT_OPEN_REPOSITORY_FILES_FOR_SNAPSHOT, e);
+                ExceptionHandler.Handle(RepositoryBrowserResources.ShowRepositoryFiles, string.Format(RepositoryBrowserResources.COULD_NOT_OPEN_REPOSITORY_FILES_FOR_SNAPSHOT, snapshotWrapper.Name), e);
             }
             // Set after either outcome so no other binding also runs the command.
             args.Handled = true;

@@ -30,7 +30,7 @@ namespace com.ibm.team.scm.ui.filebrowser.handlers
             }
             catch (Exception e)
             {
-                ExceptionHandler.Handle(RepositoryBrowserResources.ShowRepositoryFiles, RepositoryBrowserResources.COULD_NOT_OPEN_REPOSITORY_FILES_FOR_WORKSPACE, e);
+                ExceptionHandler.Handle(RepositoryBrowserResources.ShowRepositoryFiles, string.Format(RepositoryBrowserResources.COULD_NOT_OPEN_REPOSITORY_FILES_FOR_WORKSPACE, workspaceWrapper.Name), e);
             }
             // Handled on both paths, keeping the routed command from reaching other bindings.
             args.Handled = true;

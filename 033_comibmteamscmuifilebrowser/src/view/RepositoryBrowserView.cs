@@ -264,7 +264,7 @@ namespace com.ibm.team.scm.ui.filebrowser.view
             // Only component inputs showing locks, from the same repository and stream as the
             // event, are updated.
             if (currentInput != null &&
-                currentInput.sourceItemType == RepositoryItemType.REPOSITORY_COMPONENT &&
+                currentInput.sourceItemType == RepositoryItemType.COMPONENT &&
                 currentInput.showLocks &&
               currentInput.RepositoryUri.Equals(e.Repository.ConnectionInfo.RepositoryURI) &&
               currentInput.WorkspaceId.Equals(e.StreamId))

@@ -223,10 +223,9 @@ namespace com.ibm.team.scm.ui.embeddedwebui
                 {
                     return new Dictionary<String, Object> { { KEY_SELECTED_CHANGE_SETS, changeSetIds }, { KEY_CONTAINING_WORKSPACE, containingWorkspace } };
                 }
-                // Without change sets, exactly one or two operations can be compared, but only a
-                // count of one gets past this check. A null result means the input was not
-                // compatible.
-                if (operations.Count != 1)
+                // Without change sets, exactly one or two operations can be compared. A null
+                // result means the input was not compatible.
+                if (operations.Count != 1 && operations.Count != 2)
                 {
                     return null;
                 }

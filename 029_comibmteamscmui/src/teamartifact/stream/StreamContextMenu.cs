@@ -169,7 +169,7 @@ namespace com.ibm.team.scm.ui.teamartifact.stream
                 unlockStreamMenuItem.Command = SCMUILibraryCommands.UnlockStream;
                 unlockStreamMenuItem.Header = ScmUIResources.UNLOCK_MENU;
                 unlockStreamMenuItem.CommandParameter = selectedTreeView;
-                unlockStreamMenuItem.Icon = SCMImageCollection.GetImage(SCMImageCollection.ACTION_LOCK_RESOURCE);
+                unlockStreamMenuItem.Icon = SCMImageCollection.GetImage(SCMImageCollection.ACTION_UNLOCK_RESOURCE);
                 unlockStreamMenuItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateUnlockStreamCommandBinding(selectedTreeView));
                 unlockStreamMenuItem.MenuGroup = MenuGroup.BUILD_DESIGN;
                 unlockStreamMenuItem.Relevance = 88;
