@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.InteropServices;
+using com.ibm.team.scm.ui;
+using Microsoft.VisualStudio.Shell;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// The source control package's registration (029): what its attributes write for the shell
+    /// to find the provider, its solution properties and its option pages.
+    /// </summary>
+    public class SccProviderTests
+    {
+        // Stands for the package type the attributes are put on (same GUID as JazzSccProvider).
+        [Guid("AC8810C5-F6E7-4145-83AA-FDFFF6F5506D")]
+        private class PackageType { }
+
+        // Keeps every key and value written, by full key path.
+        private class Context : RegistrationAttribute.RegistrationContext
+        {
+            public readonly Dictionary<string, Dictionary<string, object>> Keys = new Dictionary<string, Dictionary<string, object>>();
+            public override string ComponentPath => "";
+            public override Type ComponentType => typeof(PackageType);
+            public override string InprocServerPath => "";
+            public override string CodeBase => "";
+            public override string RootFolder => "";
+            public override RegistrationMethod RegistrationMethod => RegistrationMethod.CodeBase;
+            public override TextWriter Log => TextWriter.Null;
+            public override RegistrationAttribute.Key CreateKey(string name) => new K(this, name);
+            public override void RemoveKey(string name)
+            {
+                foreach (string k in new List<string>(Keys.Keys))
+                {
+                    if (k == name || k.StartsWith(name + "\\")) Keys.Remove(k);
+                }
+            }
+            public override void RemoveValue(string keyname, string valuename) { if (Keys.ContainsKey(keyname)) Keys[keyname].Remove(valuename); }
+            public override void RemoveKeyIfEmpty(string name) { }
+            public override string EscapePath(string str) => str;
+
+            private class K : RegistrationAttribute.Key
+            {
+                private readonly Context c; private readonly string name;
+                public K(Context c, string name) { this.c = c; this.name = name; if (!c.Keys.ContainsKey(name)) c.Keys[name] = new Dictionary<string, object>(); }
+                public override void Close() { }
+                public override RegistrationAttribute.Key CreateSubkey(string sub) => new K(c, name + "\\" + sub);
+                public override void SetValue(string valueName, object value) => c.Keys[name][valueName] = value;
+            }
+        }
+
+        [Fact]
+        public void SolutionPropertiesAreOwnedByThePackageUntilUnregistered()
+        {
+            Context context = new Context();
+            ProvideSolutionProps props = new ProvideSolutionProps("JazzSourceControlProviderSolutionProperties");
+
+            props.Register(context);
+            Assert.Equal("{ac8810c5-f6e7-4145-83aa-fdfff6f5506d}",
+                context.Keys["SolutionPersistence\\JazzSourceControlProviderSolutionProperties"][""]);
+
+            props.Unregister(context);
+            Assert.Empty(context.Keys);
+        }
+
+        [Fact]
+        public void ProviderIsRegisteredUnderItsUIContextWithServiceAndPackage()
+        {
+            Context context = new Context();
+            new com.ibm.team.scm.ui.ProvideSourceControlProviderAttribute("Jazz Source Control", "#100") { IsPublishSupported = true }.Register(context);
+
+            Dictionary<string, object> provider = context.Keys["SourceControlProviders\\{a2a26e11-f0af-4f12-a447-dcdbb6430f9b}"];
+            Assert.Equal("Jazz Source Control", provider[""]);
+            Assert.Equal("{a69d9113-a241-4239-9261-c3923cb03b97}", provider["Service"]);
+            Assert.Equal(1, provider["IsPublishSupported"]);
+            Dictionary<string, object> name = context.Keys["SourceControlProviders\\{a2a26e11-f0af-4f12-a447-dcdbb6430f9b}\\Name"];
+            Assert.Equal("#100", name[""]);
+            Assert.Equal("{ac8810c5-f6e7-4145-83aa-fdfff6f5506d}", name["Package"]);
+        }
+
+        [Fact]
+        public void OptionSubpageSitsUnderTheProviderPageAndShowsOnlyInItsContext()
+        {
+            Context context = new Context();
+            new ProvideOptionPageInCategoryAttribute(typeof(PackageType), "Source Control\\Jazz Source Control", "Sandbox", 114).Register(context);
+            ProvideToolsOptionsPageVisibilityAttribute visibility = new ProvideToolsOptionsPageVisibilityAttribute("Source Control", "Jazz Source Control", "A2A26E11-F0AF-4f12-A447-DCDBB6430F9B");
+            visibility.Register(context);
+
+            Dictionary<string, object> page = context.Keys["ToolsOptionsPages\\Source Control\\Jazz Source Control\\Sandbox"];
+            Assert.Equal("#114", page[""]);
+            Assert.Equal("{ac8810c5-f6e7-4145-83aa-fdfff6f5506d}", page["Package"]);
+            const string contexts = "ToolsOptionsPages\\Source Control\\Jazz Source Control\\VisibilityCmdUIContexts";
+            Assert.Equal(1, context.Keys[contexts]["{a2a26e11-f0af-4f12-a447-dcdbb6430f9b}"]);
+
+            visibility.Unregister(context);
+            Assert.Empty(context.Keys[contexts]);
+        }
+    }
+}
