@@ -76,7 +76,7 @@ namespace com.ibm.team.scm.ui.extender
                 var data = jazzproperties.PropertiesGetSetter.GetPropertiesWithProgress(strFullPath,
                                                                                         false, out isException);
                 cache = itemssources.PropertyDataCacheFactory.GetPropertyDataCache(strFullPath, data, false,
-                        jazzproperties.PROPERTIES_EDIT_MODE.RESOURCE_PROPERTIES);
+                        jazzproperties.PROPERTIES_EDIT_MODE.IN_PLACE);
             }
         }
 
@@ -174,7 +174,7 @@ namespace com.ibm.team.scm.ui.extender
             }
             // Replaces the cache entirely, so unapplied changes in the previous cache are dropped.
             cache = itemssources.PropertyDataCacheFactory.GetPropertyDataCache(fullPath, data, false,
-                          com.ibm.team.scm.ui.jazzproperties.PROPERTIES_EDIT_MODE.RESOURCE_PROPERTIES);
+                          com.ibm.team.scm.ui.jazzproperties.PROPERTIES_EDIT_MODE.IN_PLACE);
         }
 
 #region properties
