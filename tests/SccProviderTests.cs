@@ -2,15 +2,21 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
+using com.ibm.team.repository.client;
+using com.ibm.team.repository.common;
 using com.ibm.team.scm.ui;
+using com.ibm.team.scm.ui.editors.graphicalbaseline;
+using com.ibm.team.scm.ui.graphicalbaseline;
 using Microsoft.VisualStudio.Shell;
+using Stubs;
 using Xunit;
 
 namespace Client.Tests
 {
     /// <summary>
     /// The source control package's registration (029): what its attributes write for the shell
-    /// to find the provider, its solution properties and its option pages.
+    /// to find the provider, its solution properties and its option pages; and the graphical
+    /// baseline editor of 055 reopening with the history the user widened.
     /// </summary>
     public class SccProviderTests
     {
@@ -96,6 +102,28 @@ namespace Client.Tests
 
             visibility.Unregister(context);
             Assert.Empty(context.Keys[contexts]);
+        }
+
+        [Fact]
+        public void GraphicalBaselineEditorReopensWithTheHistoryTheUserWidened()
+        {
+            using (var server = new RepositoryServer())
+            {
+                server.AddUser("bob", "pw");
+                ITeamRepository repository = TeamPlatform.GetTeamRepositoryClient().CreateNewRepositoryConnection(new TeamRepositoryConnectionInfo
+                    { RepositoryURI = server.RepositoryUri, Name = "graph", LoginDisplayName = "bob", Password = "pw", ConnectionTimeout = 30 });
+                repository.Login(null);
+                string editor = server.RepositoryUri + "ShowGraphicalBaselines";
+
+                HistoryGraphManager first = new HistoryGraphManager(new GraphicalBaselineInput("_comp", "_s1", "Comp", repository));
+                Assert.Equal(editor + "#componentId=_comp&contextId=_s1", first.FormURL(new GraphicalBaselineInput("_comp", "_s1", "Comp", repository), false));
+                Assert.True(first.UpdateHistoryGraph(editor + "#componentId=_comp&contextId=_s1,_s0&depth=3", false));
+                first.PersistHistoryGraph();
+
+                HistoryGraphManager reopened = new HistoryGraphManager(new GraphicalBaselineInput("_comp", "_s2", "Comp", repository));
+                Assert.Equal(editor + "#componentId=_comp&contextId=_s1,_s0,_s2&depth=3",
+                    reopened.FormURL(new GraphicalBaselineInput("_comp", "_s2", "Comp", repository), false));
+            }
         }
     }
 }

@@ -3092,7 +3092,7 @@ namespace com.ibm.team.scm.ui
                             ConfigurationManager configurationManager = project.ConfigurationManager;
                             if (configurationManager != null)
                             {
-                                foreach (Configuration configuration in configurationManager)
+                                foreach (EnvDTE.Configuration configuration in configurationManager)
                                 {
                                     string outputPath = GetPathProperty(project, configuration, OUTPUT_PATH);
                                     if (!string.IsNullOrEmpty(outputPath) && ShouldAddToList(outputPaths, outputPath, parentdir, underdir))
