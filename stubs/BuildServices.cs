@@ -155,7 +155,8 @@ namespace Stubs
             // The body is the request data itself (the client sends its parameter's value).
             Dictionary<string, object> data = new JavaScriptSerializer().DeserializeObject(call.Body ?? string.Empty) as Dictionary<string, object>;
             string definitionId = data != null && data.ContainsKey("definition") ? data["definition"] as string : null;
-            Definition d = definitions.FirstOrDefault(x => x.ItemId == definitionId);
+            // The request names the definition by its id.
+            Definition d = definitions.FirstOrDefault(x => x.Id == definitionId);
             if (d == null)
             {
                 return NotFound("Build definition " + definitionId);

@@ -44,7 +44,7 @@ namespace Client.Tests
             BuildClient client = BuildClient.DefaultInstance;
 
             Assert.Equal("OK", client.BuildRequestCheck(repository, def).CheckingResult);
-            client.PostBuildRequest(repository, def, true,
+            client.PostBuildRequest(repository, "nightly", true,
                 new[] { new BuildPropertyData("target", "all", "what to build", false) }, new BuildPropertyData[0]);
 
             List<string> ids = client.GetBuildResultItemIds(repository, def, true);
@@ -69,7 +69,7 @@ namespace Client.Tests
             string def = builds.AddDefinition("ci", "_pa1");
             builds.AddEngine("engine1", def);
             BuildClient client = BuildClient.DefaultInstance;
-            client.PostBuildRequest(repository, def, false, null, null);
+            client.PostBuildRequest(repository, "ci", false, null, null);
             string id = builds.Results.Single().ItemId;
 
             client.CancelBuild(repository, id);

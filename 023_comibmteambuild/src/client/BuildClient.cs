@@ -109,21 +109,21 @@ namespace com.ibm.team.build.client
         }
 
         /// <summary>
-        /// The folders above a definition or folder, nearest first, as (item id, name) pairs.
+        /// A folder with the folders above it, nearest parent first.
         /// </summary>
-        public List<KeyValuePair<string, string>> GetAncestors(ITeamRepository repository, string itemId, bool isFolder, IProgressMonitor monitor)
+        public BuildFolderPathWrapper GetAncestors(ITeamRepository repository, BuildFolderWrapper folder, IProgressMonitor monitor)
         {
             IBuildResultContributionService service = Services(repository).GetBuildResultContributionServiceInterface<IBuildResultContributionService>();
-            BuildItemNamePairDTOArray ancestors = isFolder ? service.getBuildFolderAncestors(itemId) : service.getBuildDefinitionAncestors(itemId);
-            List<KeyValuePair<string, string>> result = new List<KeyValuePair<string, string>>();
+            BuildItemNamePairDTOArray ancestors = service.getBuildFolderAncestors(folder.ItemId);
+            List<BuildFolderWrapper> result = new List<BuildFolderWrapper>();
             if (ancestors != null && ancestors.Children != null)
             {
                 foreach (BuildItemNamePairDTO pair in ancestors.Children)
                 {
-                    result.Add(new KeyValuePair<string, string>(Id(pair.Item), pair.Name));
+                    result.Add(new BuildFolderWrapper(RepositoryURL(repository), pair.Name, Id(pair.Item), folder.OwningProjectArea));
                 }
             }
-            return result;
+            return new BuildFolderPathWrapper(folder, result);
         }
 
         public BuildDefinition GetBuildDefinition(ITeamRepository repository, string definitionItemId)
@@ -190,16 +190,18 @@ namespace com.ibm.team.build.client
                     wrapper.ItemId = record.BuildEngine.ItemId;
                     wrapper.Id = record.BuildEngine.Id;
                     wrapper.OwningProjectArea = projectAreaId;
-                    wrapper.EngineStatus = record.MonitoringThresholdExceeded ? "WARNING" : (record.BuildEngine.Active ? "OK" : "INACTIVE");
+                    wrapper.OwningProcessArea = record.ProcessArea != null ? record.ProcessArea.ItemId : null;
+                    wrapper.EngineStatus = record.MonitoringThresholdExceeded ? BuildEngineStatusType.ATTENTION_WARNING
+                        : (record.BuildEngine.Active ? BuildEngineStatusType.ACTIVE : BuildEngineStatusType.INACTIVE);
                     result.Add(wrapper);
                 }
             }
             return result;
         }
 
-        public void MoveBuildDefinition(ITeamRepository repository, BuildDefinitionWrapper definition, string targetFolderId, IProgressMonitor monitor)
+        public void MoveBuildDefinition(ITeamRepository repository, BuildDefinitionWrapper definition, BuildFolderWrapper target, IProgressMonitor monitor)
         {
-            Move(repository, definition.ItemId, "com.ibm.team.build.BuildDefinition", targetFolderId);
+            Move(repository, definition.ItemId, "com.ibm.team.build.BuildDefinition", target.ItemId);
         }
 
         public void MoveBuildDefinitionToUncategorized(ITeamRepository repository, BuildDefinitionWrapper definition, IProgressMonitor monitor)
@@ -207,9 +209,9 @@ namespace com.ibm.team.build.client
             Move(repository, definition.ItemId, "com.ibm.team.build.BuildDefinition", null);
         }
 
-        public void MoveBuildFolder(ITeamRepository repository, BuildFolderWrapper folder, string targetFolderId, IProgressMonitor monitor)
+        public void MoveBuildFolder(ITeamRepository repository, BuildFolderWrapper folder, BuildFolderWrapper target, IProgressMonitor monitor)
         {
-            Move(repository, folder.ItemId, "com.ibm.team.build.BuildFolder", targetFolderId);
+            Move(repository, folder.ItemId, "com.ibm.team.build.BuildFolder", target.ItemId);
         }
 
         public void MoveBuildFolderToUncategorized(ITeamRepository repository, BuildFolderWrapper folder, IProgressMonitor monitor)
@@ -267,15 +269,15 @@ namespace com.ibm.team.build.client
         }
 
         /// <summary>
-        /// Requests a build of the definition (its item id), with the properties changed and
-        /// removed for this request.
+        /// Requests a build of the definition (its id), with the properties changed and removed
+        /// for this request.
         /// </summary>
-        public void PostBuildRequest(ITeamRepository repository, string definitionItemId, bool personalBuild,
+        public void PostBuildRequest(ITeamRepository repository, string definitionId, bool personalBuild,
             IEnumerable<BuildPropertyData> newOrModifiedProperties, IEnumerable<BuildPropertyData> removedProperties)
         {
             BuildRequestData data = new BuildRequestData
             {
-                definition = definitionItemId,
+                definition = definitionId,
                 personalBuild = personalBuild,
                 allowDuplicateRequests = true,
                 newOrModifiedProperties = ToRequestProperties(newOrModifiedProperties),

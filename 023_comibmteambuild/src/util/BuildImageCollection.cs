@@ -11,7 +11,7 @@ namespace com.ibm.team.build.util
     public class BuildImageCollection
     {
         private const string COMPONENT_RESOURCE_PATH = ";component/images/";
-        private const string ASSEMBLY_PATH = "BuildUI";
+        private const string ASSEMBLY_PATH = "Client";
         
         public static string PACK_NAME = "pack://application:,,,/";
         private static readonly string IMAGE_PATH_PREFIX = PACK_NAME + ASSEMBLY_PATH + COMPONENT_RESOURCE_PATH;

@@ -13,7 +13,8 @@ namespace com.ibm.team.build.client.wrappers
         public string RepositoryURL { get; set; }
         public string ItemId { get; set; }
         public string Id { get; set; }
-        public string EngineStatus { get; set; }
+        public BuildEngineStatusType EngineStatus { get; set; }
+        public string OwningProcessArea { get; set; }
         public string OwningProjectArea { get; set; }
     }
 }
