@@ -47,8 +47,8 @@ namespace Client.Tests
             client.PostBuildRequest(repository, "nightly", true,
                 new[] { new BuildPropertyData("target", "all", "what to build", false) }, new BuildPropertyData[0]);
 
-            List<string> ids = client.GetBuildResultItemIds(repository, def, true);
-            BuildResultWrapper result = Assert.Single(client.GetBuildResultsWithReducedProfile(repository, def, ids.ToArray()));
+            string[] ids = client.GetBuildResultItemIds(repository, def, true).Select(r => r.ItemId).ToArray();
+            BuildResultWrapper result = Assert.Single(client.GetBuildResultsWithReducedProfile(repository, def, ids));
             Assert.Equal(BuildResultWrapper.STATE_NOTSTARTED, result.BuildState);
             Assert.True(BuildResultWrapper.IsPending(result));
             Assert.True(result.PersonalBuild);

@@ -42,7 +42,7 @@ namespace com.ibm.team.build.client
 
         private static string RepositoryURL(ITeamRepository repository)
         {
-            return repository.ConnectionInfo.ConnectURI;
+            return repository.ConnectionInfo.RepositoryURI;
         }
 
         private static string Id(IItemHandle handle)
@@ -75,7 +75,9 @@ namespace com.ibm.team.build.client
                     // Folders are told from definitions by the item's type.
                     if (pair.Item is BuildFolder || (pair.Item.TypeName != null && pair.Item.TypeName.EndsWith("BuildFolder", StringComparison.Ordinal)))
                     {
-                        dirs.Add(new BuildFolderWrapper(RepositoryURL(repository), pair.Name, pair.Item.ItemId, projectAreaId));
+                        BuildFolderWrapper folder = new BuildFolderWrapper(RepositoryURL(repository), pair.Name, pair.Item.ItemId, projectAreaId);
+                        folder.OwningProcessArea = Id(pair.ProcessArea);
+                        dirs.Add(folder);
                     }
                     else
                     {
@@ -132,15 +134,11 @@ namespace com.ibm.team.build.client
             return service.getDefiniton(new BuildDefintionParms { defintionUUID = definitionItemId });
         }
 
-        private static BuildDefinitionStatusWrapper ToStatusWrapper(ITeamRepository repository, BuildDefinitionStatusRecordDTO record)
+        private static BuildDefinitionStatusWrapper ToStatusWrapper(BuildDefinitionStatusRecordDTO record)
         {
             BuildDefinition definition = record.BuildDefinition;
-            string projectArea = record.ProcessArea != null ? record.ProcessArea.ProjectAreaItemId : null;
-            BuildDefinitionWrapper wrapper = new BuildDefinitionWrapper(RepositoryURL(repository), definition != null ? definition.Id : null,
-                definition != null ? definition.ItemId : null, projectArea);
-            wrapper.OwningProcessArea = record.ProcessArea != null ? record.ProcessArea.ItemId : null;
-            wrapper.LastStatus = record.LastCompletedBuildStatus;
-            return new BuildDefinitionStatusWrapper(wrapper, record.LastCompletedBuildStatus);
+            return new BuildDefinitionStatusWrapper(definition != null ? definition.ItemId : null, definition != null ? definition.Id : null,
+                record.LastCompletedBuildStatus);
         }
 
         /// <summary>
@@ -158,7 +156,7 @@ namespace com.ibm.team.build.client
             {
                 foreach (BuildDefinitionStatusRecordDTO record in records.StatusRecords)
                 {
-                    result.Add(ToStatusWrapper(repository, record));
+                    result.Add(ToStatusWrapper(record));
                 }
             }
             return result;
@@ -357,10 +355,10 @@ namespace com.ibm.team.build.client
         }
 
         /// <summary>
-        /// The item ids of the results of a definition (isDefinition) or of an engine, newest
-        /// first, without their records.
+        /// The results of a definition (isDefinition) or of an engine, newest first, holding only
+        /// their item ids; their records are fetched in batches by item id.
         /// </summary>
-        public List<string> GetBuildResultItemIds(ITeamRepository repository, string key, bool isDefinition)
+        public List<BuildResultWrapper> GetBuildResultItemIds(ITeamRepository repository, string key, bool isDefinition)
         {
             BuildResultArray results = BuildSystem(repository).getresults(new BuildResultsParms
             {
@@ -368,12 +366,12 @@ namespace com.ibm.team.build.client
                 engineUUID = isDefinition ? null : key,
                 profile = REDUCED_PROFILE
             });
-            List<string> ids = new List<string>();
+            List<BuildResultWrapper> ids = new List<BuildResultWrapper>();
             if (results != null && results.BuildResults != null)
             {
                 foreach (BuildResult result in results.BuildResults)
                 {
-                    ids.Add(result.ItemId);
+                    ids.Add(new BuildResultWrapper(RepositoryURL(repository)) { ItemId = result.ItemId });
                 }
             }
             return ids;
@@ -452,6 +450,14 @@ namespace com.ibm.team.build.client
         public void TagBuildResult(ITeamRepository repository, string resultId, string tags)
         {
             Services(repository).GetBuildResultPutServiceInterface<IBuildResultPutService>().putBuildTag(resultId, new BuildTagParms { tags = tags, deleteAllowed = true });
+        }
+
+        /// <summary>
+        /// Streams a content (log, artifact) of the repository to the reporter.
+        /// </summary>
+        public void GetContent(ITeamRepository repository, string contentId, IProgressMonitor monitor, IBytesReporter reporter)
+        {
+            Services(repository).GetContentDownloadProxy<IBuildFileContentRestService>().getcontent(contentId, monitor, reporter);
         }
 
         #endregion

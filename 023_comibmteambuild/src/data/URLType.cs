@@ -13,6 +13,6 @@ namespace com.ibm.team.build.data
     /// <summary>Called when a link of a build result is clicked.</summary>
     public delegate void URLClickHandler(URLItem item);
 
-    /// <summary>Called when an item of a build result editor tab is clicked.</summary>
-    public delegate void ClickHandler(object item);
+    /// <summary>Called when a contribution row of the build result editor is clicked.</summary>
+    public delegate void ClickHandler();
 }

@@ -21,7 +21,7 @@ namespace com.ibm.team.build.menucontributions
 			// Each menu item carries its own command binding, so the command runs without a
 			// binding higher in the visual tree.
 			actionMenuItemMove.CommandBindings.Add(BuildUICommandHandlers.CreateMoveBuildFolderCommandBinding());
-			actionMenuItemMove.MenuGroup = MenuGroup.CONTROL;
+			actionMenuItemMove.MenuGroup = MenuGroup.Manage;
 			menu.Items.Add(actionMenuItemMove);
 
             var refreshMenuItem = new ContributedMenuItem {
@@ -32,7 +32,7 @@ namespace com.ibm.team.build.menucontributions
                 Icon = BuildImageCollection.GetImage("refresh.gif")
             };
             refreshMenuItem.CommandBindings.Add(BuildUICommandHandlers.CreateRefreshBuildDefinitionChildFolderCommandBinding());
-            refreshMenuItem.MenuGroup = MenuGroup.CONTROL;
+            refreshMenuItem.MenuGroup = MenuGroup.Manage;
             // Refresh gets a relevance of 10, while Move keeps the default.
             refreshMenuItem.Relevance = 10;
             menu.Items.Add(refreshMenuItem);

@@ -30,7 +30,7 @@ namespace com.ibm.team.build.menucontributions
 
             // The separator is added to the Remove group so move and refresh are set apart from
             // the contributed items.
-            cm.Items.Add(ContextMenuHelper.CreateSeparator(MenuGroup.Remove));
+            cm.Items.Add(ContextMenuHelper.CreateSeparator(MenuGroup.OBJECT_MODIFICATION));
 
             // add move
             ContributedMenuItem moveItem = new ContributedMenuItem()
@@ -43,7 +43,7 @@ namespace com.ibm.team.build.menucontributions
     
             };
             moveItem.CommandBindings.Add(BuildUICommandHandlers.CreateMoveBuildDefinitionCommandBinding());
-            moveItem.MenuGroup = MenuGroup.Remove;
+            moveItem.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
             cm.Items.Add(moveItem);
 
             ContributedMenuItem refreshBuildDefinition = new ContributedMenuItem()
@@ -56,7 +56,7 @@ namespace com.ibm.team.build.menucontributions
             };
 
             refreshBuildDefinition.CommandBindings.Add(BuildUICommandHandlers.CreateRefreshBuildDefinitionCommandBinding());
-            refreshBuildDefinition.MenuGroup = MenuGroup.Remove;
+            refreshBuildDefinition.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
             cm.Items.Add(refreshBuildDefinition);
 
             // The tree view's Tag must hold the TreeViewItem the menu attaches to; the cast throws

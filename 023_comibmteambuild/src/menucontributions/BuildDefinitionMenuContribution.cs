@@ -73,7 +73,7 @@ namespace com.ibm.team.build.menucontributions
             requestBuild.CommandBindings.Add(BuildUICommandHandlers.CreateRequestBuildCommandBinding());
             // Request build is in its own ProcessUI group rather than Open, so it appears apart
             // from the viewing actions.
-            requestBuild.MenuGroup = MenuGroup.ProcessUI;
+            requestBuild.MenuGroup = MenuGroup.ACTIONS;
             requestBuild.Relevance = 10;
             result.Add(requestBuild);
 

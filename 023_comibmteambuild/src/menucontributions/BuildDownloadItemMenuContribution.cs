@@ -21,7 +21,7 @@ namespace com.ibm.team.build.menucontributions
 			var item = new ContributedMenuItem();
 		    item.SnapsToDevicePixels = true;
 		    item.Header = BuildUIResources.Copy_Menu;
-		    item.MenuGroup = MenuGroup.ACTION;
+		    item.MenuGroup = MenuGroup.ACTIONS;
 		    item.Relevance = 7;
 		    // Every item binds to the first selected element, so each is enabled only for a single
 		    // selection.
@@ -35,7 +35,7 @@ namespace com.ibm.team.build.menucontributions
             item = new ContributedMenuItem();
             item.SnapsToDevicePixels = true;
             item.Header = BuildUIResources.CopyURL_Menu;
-            item.MenuGroup = MenuGroup.ACTION;
+            item.MenuGroup = MenuGroup.ACTIONS;
             item.Relevance = 6;
             item.CommandParameter = selection.SelectedElements[0];
             item.SnapsToDevicePixels = true;
@@ -49,7 +49,7 @@ namespace com.ibm.team.build.menucontributions
             item = new ContributedMenuItem();
             item.SnapsToDevicePixels = true;
             item.Header = BuildUIResources.Open_Menu;
-            item.MenuGroup = MenuGroup.CONTROL;
+            item.MenuGroup = MenuGroup.Manage;
             item.Relevance = 6;
             item.CommandParameter = selection.SelectedElements[0];
             item.SnapsToDevicePixels = true;
@@ -61,7 +61,7 @@ namespace com.ibm.team.build.menucontributions
             item = new ContributedMenuItem();
             item.SnapsToDevicePixels = true;
             item.Header = BuildUIResources.Open_With_External_Menu;
-            item.MenuGroup = MenuGroup.CONTROL;
+            item.MenuGroup = MenuGroup.Manage;
             item.Relevance = 7;
             item.CommandParameter = selection.SelectedElements[0];
             item.SnapsToDevicePixels = true;

@@ -26,7 +26,7 @@ namespace com.ibm.team.build.menucontributions
             openBuilder.Header = BuildUIResources.Refresh_Menu;
             openBuilder.Icon = BuildImageCollection.GetImage("refresh.gif");
             openBuilder.CommandBindings.Add(BuildUICommandHandlers.CreateRefreshBuildsEngFolderCommandBinding());
-            openBuilder.MenuGroup = MenuGroup.Remove;
+            openBuilder.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
 
             cm.Items.Add(openBuilder);
 

@@ -49,7 +49,7 @@ namespace com.ibm.team.build.menucontributions
 
             // The separator is added to the Remove group so refresh is set apart from the two Open
             // items.
-            cm.Items.Add(ContextMenuHelper.CreateSeparator(MenuGroup.Remove));
+            cm.Items.Add(ContextMenuHelper.CreateSeparator(MenuGroup.OBJECT_MODIFICATION));
 
             ContributedMenuItem refreshBuildEngine = new ContributedMenuItem();
             refreshBuildEngine.SnapsToDevicePixels = true;
@@ -58,7 +58,7 @@ namespace com.ibm.team.build.menucontributions
             refreshBuildEngine.Header = BuildUIResources.Refresh_Menu;
             refreshBuildEngine.Icon = BuildImageCollection.GetImage("refresh.gif");
             refreshBuildEngine.CommandBindings.Add(BuildUICommandHandlers.CreateRefreshBuildEngineCommandBinding());
-            refreshBuildEngine.MenuGroup = MenuGroup.Remove;
+            refreshBuildEngine.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
 
             cm.Items.Add(refreshBuildEngine);
 

@@ -20,7 +20,7 @@ namespace com.ibm.team.build.menucontributions
 				Command = BuildUICommands.ShowBuildQueue,
 				CommandParameter = selectedTreeView,
 				Header = BuildUIResources.ShowBuildQueue_Menu,
-				MenuGroup = MenuGroup.GROUP1
+				MenuGroup = MenuGroup.TOP_LEVEL
 			};
 
 

@@ -33,7 +33,7 @@ namespace com.ibm.team.build.menucontributions
             // than acting on only the first.
             ContributedMenuItem abandonBuild = new ContributedMenuItem();
             abandonBuild.Header = BuildUIResourceUtil.AbandonBuild_Menu;
-            abandonBuild.MenuGroup = MenuGroup.Properties;
+            abandonBuild.MenuGroup = MenuGroup.LOWEST_LEVEL;
             abandonBuild.SnapsToDevicePixels = true;
             // Relevance orders items within a group; here abandon (220) sits above cancel (210).
             abandonBuild.Relevance = 220;
@@ -48,7 +48,7 @@ namespace com.ibm.team.build.menucontributions
             ContributedMenuItem cancelBuild = new ContributedMenuItem();
             cancelBuild.Header = BuildUIResourceUtil.CancelBuild_Menu;
             cancelBuild.Icon = BuildImageCollection.GetImage(BuildImageCollection.CANCEL_BUILD);
-            cancelBuild.MenuGroup = MenuGroup.Properties;
+            cancelBuild.MenuGroup = MenuGroup.LOWEST_LEVEL;
             cancelBuild.SnapsToDevicePixels = true;
             cancelBuild.Relevance = 210;
             cancelBuild.IsEnabled = selection.Count == 1;
@@ -61,7 +61,7 @@ namespace com.ibm.team.build.menucontributions
             ContributedMenuItem deleteBuildResult = new ContributedMenuItem();
             deleteBuildResult.Header = BuildUIResourceUtil.DeleteBuildResult_Menu;
             deleteBuildResult.Icon = BuildImageCollection.GetImage(BuildImageCollection.DELETE_BUILD);
-            deleteBuildResult.MenuGroup = MenuGroup.Remove;
+            deleteBuildResult.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
             deleteBuildResult.SnapsToDevicePixels = true;
             // Delete (194) and tag (195) share the Remove group, so tag sorts just ahead of
             // delete; the copy items at 7 and 6 fall to the bottom of that group.
@@ -75,7 +75,7 @@ namespace com.ibm.team.build.menucontributions
 
             ContributedMenuItem tagBuildResult = new ContributedMenuItem();
             tagBuildResult.Header = BuildUIResourceUtil.TagBuildResult_Menu;
-            tagBuildResult.MenuGroup = MenuGroup.Remove;
+            tagBuildResult.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
             tagBuildResult.SnapsToDevicePixels = true;
             tagBuildResult.Relevance = 195;
             tagBuildResult.IsEnabled = selection.Count == 1;
@@ -119,7 +119,7 @@ namespace com.ibm.team.build.menucontributions
             ContributedMenuItem copyBuild = new ContributedMenuItem();
             copyBuild.SnapsToDevicePixels = true;
             copyBuild.Header = BuildUIResources.Copy_Menu;
-            copyBuild.MenuGroup = MenuGroup.Remove;
+            copyBuild.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
             copyBuild.Relevance = 7;
             // Copy acts on one result only, hence element 0 and the single-selection enable rule.
             copyBuild.CommandParameter = selection.SelectedElements[0];
@@ -132,7 +132,7 @@ namespace com.ibm.team.build.menucontributions
             ContributedMenuItem copyBuildUrl = new ContributedMenuItem();
             copyBuildUrl.SnapsToDevicePixels = true;
             copyBuildUrl.Header = BuildUIResources.CopyURL_Menu;
-            copyBuildUrl.MenuGroup = MenuGroup.Remove;
+            copyBuildUrl.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
             copyBuildUrl.Relevance = 6;
             copyBuildUrl.CommandParameter = selection.SelectedElements[0];
             copyBuildUrl.SnapsToDevicePixels = true;
@@ -160,7 +160,7 @@ namespace com.ibm.team.build.menucontributions
             ContributedMenuItem item = new ContributedMenuItem();
             item.SnapsToDevicePixels = true;
             item.Header = BuildUIResources.Copy_Menu;
-            item.MenuGroup = MenuGroup.Remove;
+            item.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
             // Relevance 7 and 6 mirror the build result copy items, so the two copy entries keep
             // the same order.
             item.Relevance = 7;
@@ -174,7 +174,7 @@ namespace com.ibm.team.build.menucontributions
             item = new ContributedMenuItem();
             item.SnapsToDevicePixels = true;
             item.Header = BuildUIResources.CopyURL_Menu;
-            item.MenuGroup = MenuGroup.Remove;
+            item.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
             item.Relevance = 6;
             item.CommandParameter = selection.SelectedElements[0];
             item.SnapsToDevicePixels = true;

@@ -29,7 +29,7 @@ namespace com.ibm.team.build.menucontributions
             refreshBuildFolder.Header = BuildUIResources.Refresh_Menu;
             refreshBuildFolder.Icon = BuildImageCollection.GetImage("refresh.gif");
             refreshBuildFolder.CommandBindings.Add(BuildUICommandHandlers.CreateRefreshBuildsFolderCommandBinding());
-            refreshBuildFolder.MenuGroup = MenuGroup.Remove;
+            refreshBuildFolder.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
 
             cm.Items.Add(refreshBuildFolder);
 

@@ -71,7 +71,7 @@ namespace com.ibm.team.build.teamartifact
                         // of offline repositories keep their last data.
                         if (repo != null && repo.State == repository.common.TeamRepositoryState.CONNECTED)
                         {
-                            BuildUICommandHandlers.RefreshBuildDefinition(wrapper as BuildDefinitionWrapper, null, tItem);
+                            BuildUICommandHandlers.RefreshBuildDefinition(wrapper as BuildDefinitionWrapper, (System.Windows.Threading.Dispatcher)null, tItem);
                         }
 
                     }

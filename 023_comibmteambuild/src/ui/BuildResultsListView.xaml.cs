@@ -223,7 +223,7 @@ namespace com.ibm.team.build.ui
         #region Input Event Handlers
         private void helpButton_Click(object sender, RoutedEventArgs e)
         {
-            ProductHelpUtil.ShowRTCHelp(ProductHelpUtil.HelpPage.BuildResultsLinkPage);
+            ProductHelpUtil.ShowRTCHelp(ProductHelpUtil.HelpPage.BUILD);
         }
         /// <summary>
         /// Sets headers to the list columns.

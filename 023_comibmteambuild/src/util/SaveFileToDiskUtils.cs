@@ -19,7 +19,7 @@ namespace com.ibm.team.build.util
         {
             string downloadedFileName = string.Empty;
             var inputDialg = new InputDialog(parent, BuildUIResources.FileName, BuildUIResources.FileNameForSave, string.Empty);
-            bool? saveClicked = inputDialg.ShowModalDialog();
+            bool? saveClicked = WPFUtil.ShowModalDialog(inputDialg);
             if (saveClicked.HasValue && saveClicked.Equals(true))
             {
                 downloadedFileName = inputDialg.Result;

@@ -37,7 +37,7 @@ namespace com.ibm.team.workitem.build.menucontributions
                 /// **********
                 ContributedMenuItem itemMenu = new ContributedMenuItem();
                 itemMenu.Header = WorkItemUIResourceUtil.AssociateWorkItem_Menu;
-                itemMenu.MenuGroup = MenuGroup.OpenGroup;
+                itemMenu.MenuGroup = MenuGroup.OPEN;
                 itemMenu.SnapsToDevicePixels = true;
                 itemMenu.Relevance = 10;
 

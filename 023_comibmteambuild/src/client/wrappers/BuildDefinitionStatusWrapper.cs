@@ -1,18 +1,20 @@
 namespace com.ibm.team.build.client.wrappers
 {
     /// <summary>
-    /// The status record of a build definition: the definition and the status of its last
-    /// completed build.
+    /// The status record of a build definition: its item id, its id (Name) and the status of its
+    /// last completed build.
     /// </summary>
     public class BuildDefinitionStatusWrapper
     {
-        public BuildDefinitionStatusWrapper(BuildDefinitionWrapper definition, string lastCompletedBuildStatus)
+        public BuildDefinitionStatusWrapper(string buildDefinitionUuid, string name, string lastStatus)
         {
-            Definition = definition;
-            LastCompletedBuildStatus = lastCompletedBuildStatus;
+            BuildDefinitionUuid = buildDefinitionUuid;
+            Name = name;
+            LastStatus = lastStatus;
         }
 
-        public BuildDefinitionWrapper Definition { get; private set; }
-        public string LastCompletedBuildStatus { get; private set; }
+        public string BuildDefinitionUuid { get; private set; }
+        public string Name { get; private set; }
+        public string LastStatus { get; private set; }
     }
 }

@@ -1,16 +1,23 @@
+using com.ibm.team.foundation.core.wrappers;
+
 namespace com.ibm.team.build.client.wrappers
 {
     /// <summary>
     /// A build engine: item id, id (name), the project area it belongs to and its status.
     /// </summary>
-    public class BuildEngineWrapper
+    public class BuildEngineWrapper : Wrapper
     {
         public BuildEngineWrapper(string repositoryURL)
         {
-            RepositoryURL = repositoryURL;
+            this.repositoryURL = repositoryURL;
         }
 
-        public string RepositoryURL { get; set; }
+        private readonly string repositoryURL;
+
+        public override string RepositoryURL
+        {
+            get { return repositoryURL; }
+        }
         public string ItemId { get; set; }
         public string Id { get; set; }
         public BuildEngineStatusType EngineStatus { get; set; }

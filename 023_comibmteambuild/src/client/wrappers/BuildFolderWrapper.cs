@@ -1,21 +1,30 @@
+using com.ibm.team.foundation.core.wrappers;
+
 namespace com.ibm.team.build.client.wrappers
 {
     /// <summary>
-    /// A folder of build definitions: item id, name and the project area it belongs to.
+    /// A folder of build definitions: item id, id (its name), the project area and process area
+    /// it belongs to.
     /// </summary>
-    public class BuildFolderWrapper
+    public class BuildFolderWrapper : Wrapper
     {
-        public BuildFolderWrapper(string repositoryURL, string name, string itemId, string owningProjectArea)
+        public BuildFolderWrapper(string repositoryURL, string id, string itemId, string owningProjectArea)
         {
-            RepositoryURL = repositoryURL;
-            Name = name;
+            this.repositoryURL = repositoryURL;
+            Id = id;
             ItemId = itemId;
             OwningProjectArea = owningProjectArea;
         }
 
-        public string RepositoryURL { get; set; }
+        private readonly string repositoryURL;
+
+        public override string RepositoryURL
+        {
+            get { return repositoryURL; }
+        }
         public string ItemId { get; set; }
-        public string Name { get; set; }
+        public string Id { get; set; }
+        public string OwningProcessArea { get; set; }
         public string OwningProjectArea { get; set; }
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 
+using com.ibm.team.foundation.core.wrappers;
+
 namespace com.ibm.team.build.client.wrappers
 {
     /// <summary>
@@ -8,7 +10,7 @@ namespace com.ibm.team.build.client.wrappers
     /// milliseconds), the previous build and the contributions. Filled by BuildClient from the
     /// result records of the build service, or from the rows of a results list.
     /// </summary>
-    public class BuildResultWrapper
+    public class BuildResultWrapper : Wrapper
     {
         public const string STATE_NOTSTARTED = "NOT_STARTED";
         public const string STATE_INPROGRESS = "IN_PROGRESS";
@@ -18,12 +20,17 @@ namespace com.ibm.team.build.client.wrappers
 
         public BuildResultWrapper(string repositoryURL)
         {
-            RepositoryURL = repositoryURL;
+            this.repositoryURL = repositoryURL;
             BuildResultContributionWrappers = new List<BuildResultContributionWrapper>();
             BuildResultProperties = new List<BuildPropertyData>();
         }
 
-        public string RepositoryURL { get; set; }
+        private readonly string repositoryURL;
+
+        public override string RepositoryURL
+        {
+            get { return repositoryURL; }
+        }
         public string ItemId { get; set; }
         public bool PersonalBuild { get; set; }
         public string BuildResultContributionsItemId { get; set; }
@@ -52,6 +59,11 @@ namespace com.ibm.team.build.client.wrappers
         public static bool IsCompleted(string state)
         {
             return STATE_COMPLETED.Equals(state) || STATE_INCOMPLETE.Equals(state) || STATE_CANCELED.Equals(state);
+        }
+
+        public static bool IsCompleted(BuildResultWrapper wrapper)
+        {
+            return wrapper != null && IsCompleted(wrapper.BuildState);
         }
 
         public static bool IsPending(BuildResultWrapper wrapper)

@@ -1,6 +1,7 @@
 using System.Windows.Input;
+using com.ibm.team.build.ui;
 
-namespace com.ibm.team.build.ui
+namespace com.ibm.team.build.resources
 {
     /// <summary>
     /// The routed commands of the build menus (tree nodes, result lists, editor lists); the
