@@ -1,3 +1,4 @@
+using com.ibm.team.foundation.ui.wizards;
 namespace com.ibm.team.scm.ui {
     #region Using Directives
 
@@ -599,27 +600,5 @@ namespace com.ibm.team.scm.ui {
             }
         }
 
-    }
-
-    public class WizardReturnEventArgs
-    {
-        private WizardResult result;
-        private object data;
-
-        public WizardReturnEventArgs(WizardResult result, object data)
-        {
-            this.result = result;
-            this.data = data;
-        }
-
-        public WizardResult Result
-        {
-            get { return result; }
-        }
-
-        public object Data
-        {
-            get { return data; }
-        }
     }
 }

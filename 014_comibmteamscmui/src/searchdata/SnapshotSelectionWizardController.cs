@@ -2,8 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Collections.ObjectModel;
-using com.ibm.scm.rich.rest.client;
-using com.ibm.scm.rich.rest.client.search;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.core.utils;
@@ -12,7 +10,6 @@ using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.search;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.ui.searchdata;
 using com.ibm.team.scm.ui.searchui;
@@ -84,7 +81,7 @@ namespace com.ibm.team.scm.ui.searchdata
         {
             // IsFinished is true only for Finish with at least one snapshot chosen. Any other
             // outcome clears the selection and leaves an empty, non-null list.
-            if (e.Result == WizardResult.FINISH && data.SelectedSnapshots != null  && data.SelectedSnapshots.Count > 0)
+            if (e.Result == WizardResult.Finished && data.SelectedSnapshots != null  && data.SelectedSnapshots.Count > 0)
             {
                 data.IsFinished = true;
             }

@@ -6,12 +6,13 @@ using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.scm.ui.searchdata;
+using com.ibm.team.scm.ui.itemssources;
+using OwnerType = com.ibm.team.scm.ui.searchdata.OwnerType;
 using System.Windows;
 using com.ibm.team.scm.rich.rest.dto;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
-using com.ibm.team.scm.Impl.Baseline.Dto;
 
 
 namespace com.ibm.team.scm.ui.searchui
