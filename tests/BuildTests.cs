@@ -44,11 +44,11 @@ namespace Client.Tests
             BuildClient client = BuildClient.DefaultInstance;
 
             Assert.Equal("OK", client.BuildRequestCheck(repository, def).CheckingResult);
-            client.PostBuildRequest(repository, def, true,
+            client.PostBuildRequest(repository, "nightly", true,
                 new[] { new BuildPropertyData("target", "all", "what to build", false) }, new BuildPropertyData[0]);
 
-            List<string> ids = client.GetBuildResultItemIds(repository, def, true);
-            BuildResultWrapper result = Assert.Single(client.GetBuildResultsWithReducedProfile(repository, def, ids.ToArray()));
+            string[] ids = client.GetBuildResultItemIds(repository, def, true).Select(r => r.ItemId).ToArray();
+            BuildResultWrapper result = Assert.Single(client.GetBuildResultsWithReducedProfile(repository, def, ids));
             Assert.Equal(BuildResultWrapper.STATE_NOTSTARTED, result.BuildState);
             Assert.True(BuildResultWrapper.IsPending(result));
             Assert.True(result.PersonalBuild);
@@ -69,7 +69,7 @@ namespace Client.Tests
             string def = builds.AddDefinition("ci", "_pa1");
             builds.AddEngine("engine1", def);
             BuildClient client = BuildClient.DefaultInstance;
-            client.PostBuildRequest(repository, def, false, null, null);
+            client.PostBuildRequest(repository, "ci", false, null, null);
             string id = builds.Results.Single().ItemId;
 
             client.CancelBuild(repository, id);
