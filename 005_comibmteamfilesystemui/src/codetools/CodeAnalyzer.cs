@@ -7,7 +7,8 @@ namespace com.ibm.team.filesystem.ui.codetools
 
     using com.ibm.team.filesystem.client;
     using com.ibm.team.filesystem.ui.util;
-    using com.ibm.team.foundation.core.data;
+    using com.ibm.team.foundation.core;
+using com.ibm.team.foundation.core.data;
     using com.ibm.team.repository.common;
     using com.ibm.team.repository.client.internalimpl;
     using com.ibm.team.filesystem.ui.resources;

@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Windows;
 using System.Xml;
 using com.ibm.team.filesystem.ui.resources;
+using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.data;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;

@@ -1,19 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using com.ibm.team.build.common.client.dto;
-using com.ibm.team.build.@internal.common;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.dilemma;
-using com.ibm.team.filesystem.ui.searchui;
 using com.ibm.team.foundation.core;
-using com.ibm.team.foundation.core.client.dto;
 using com.ibm.team.foundation.core.data;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.utils;
 using com.ibm.team.foundation.ui.dragdrop;
-using com.ibm.team.repository.common.model;
-using com.ibm.team.repository.common.query;
 using Microsoft.VisualStudio.Shell.Interop;
 
 namespace com.ibm.team.filesystem.ui.util

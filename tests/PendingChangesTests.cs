@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using com.ibm.team.filesystem.ui.codetools;
+using com.ibm.team.foundation.core.data;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// The deliver pre-check's test run: the precondition's tool element read into the tool's
+    /// config, the tool run, and its console output turned into the advice that stops a deliver.
+    /// </summary>
+    public class PendingChangesTests
+    {
+        private const string NUNIT = "com.ibm.team.scm.vsclient.nunit";
+
+        private static string ToolHome(string script)
+        {
+            string home = Path.Combine(Path.GetTempPath(), "pc-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(home);
+            string tool = Path.Combine(home, "nunit-console.exe");
+            File.WriteAllText(tool, "#!/bin/sh\n" + script + "\n");
+            Process.Start("chmod", "+x \"" + tool + "\"").WaitForExit();
+            return home;
+        }
+
+        [Fact]
+        public void FailedTestRunBecomesAdviceWithTheToolOutput()
+        {
+            string home = ToolHome("echo \"Tests run: 3, Failures: 1\"\necho \"Failed: CalcTest.Adds\"\nexit 1");
+            ToolConfigData config = CodeToolFactory.DefaultInstance.GetConfigData(NUNIT, false,
+                "<tool id=\"" + NUNIT + "\" home=\"" + home + "\" testfile=\"" + Path.Combine(home, "calc.nunit") + "\"/>");
+
+            Assert.Equal("NUnit", config.ToolName);
+            Assert.False(config.IsOverrulable);
+
+            List<SubOperationData> advice = CodeToolFactory.DefaultInstance.Analyse(config, NUNIT);
+
+            SubOperationData failed = Assert.Single(advice);
+            Assert.Contains("Failed: CalcTest.Adds", failed.Problem);
+            Assert.Contains("Tests run: 3, Failures: 1", failed.Problem);
+            Assert.StartsWith("<nunit_run_failed_error", failed.Data);
+        }
+
+        [Fact]
+        public void PassingTestRunGivesNoAdvice()
+        {
+            string home = ToolHome("exit 0");
+            ToolConfigData config = CodeToolFactory.DefaultInstance.GetConfigData(NUNIT, true, "<tool id=\"" + NUNIT + "\" home=\"" + home + "\"/>");
+
+            Assert.Null(CodeToolFactory.DefaultInstance.Analyse(config, NUNIT));
+        }
+
+        [Fact]
+        public void MissingToolGivesNotFoundAdviceAndUnknownToolNoConfig()
+        {
+            string home = Path.Combine(Path.GetTempPath(), "pc-tests-none-" + Guid.NewGuid().ToString("N"));
+            ToolConfigData config = CodeToolFactory.DefaultInstance.GetConfigData(NUNIT, true, "<tool id=\"" + NUNIT + "\" home=\"" + home + "\"/>");
+
+            SubOperationData notFound = Assert.Single(CodeToolFactory.DefaultInstance.Analyse(config, NUNIT));
+            Assert.Equal("AnalysisToolNotFoundMsg", notFound.Problem);
+            Assert.Null(CodeToolFactory.DefaultInstance.GetConfigData("com.example.unknown", true, "<tool/>"));
+        }
+    }
+}
