@@ -2,7 +2,6 @@ using System;
 using System.Windows.Controls;
 using Microsoft.VisualStudio.Shell;
 using System.Runtime.InteropServices;
-using com.ibm.team.filesystem.ui.portui;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.filesystem.ui.resources;
 

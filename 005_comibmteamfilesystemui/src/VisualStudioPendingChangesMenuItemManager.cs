@@ -8,7 +8,6 @@ using System.Linq;
 using com.ibm.team.filesystem.ui.handlers;
 using System.Windows.Controls;
 using com.ibm.team.filesystem.ui.resources;
-using com.ibm.team.filesystem.ui.handlers.port;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.scm.ui;
 

@@ -1,14 +1,8 @@
 using com.ibm.team.filesystem.common;
-using com.ibm.team.filesystem.ui.alert;
-using com.ibm.team.foundation.client.ui.handlers;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.resources;
-using com.ibm.team.repository.common.model;
 using com.ibm.team.scm.ui.historyview.commands;
 using com.ibm.team.scm.ui.historyview.menucontributions;
-using com.ibm.team.ui.handlers;
-using com.ibm.team.ui.@internal.commands;
-using com.ibm.team.workitem.ide.ui.handlers;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,11 +1,7 @@
-using com.ibm.team.filesystem.ui.dialogs;
 using com.ibm.team.foundation.core.events;
-using com.ibm.team.foundation.core.extensionpoints;
 using com.ibm.team.foundation.ui.dialogs;
-using com.ibm.team.repository.client.events;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.events;
-using com.ibm.team.repository.common.exceptions;
 using System.Windows;
 using System.Windows.Threading;
 

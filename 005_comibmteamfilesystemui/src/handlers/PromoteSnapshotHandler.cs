@@ -18,7 +18,6 @@ using com.ibm.team.scm.ui.wizards;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
-using com.ibm.team.filesystem.ui.searchdata;
 using System;
 
 namespace com.ibm.team.filesystem.ui.handlers

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel.Design;
-using com.ibm.team.filesystem.ui.searchdata;
 using com.ibm.team.filesystem.ui.searchui;
 using com.ibm.team.foundation.ui.search;
 using com.ibm.team.foundation.ui.search.handlers;

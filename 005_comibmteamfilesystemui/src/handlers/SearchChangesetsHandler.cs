@@ -5,11 +5,9 @@ using com.ibm.team.foundation.ui.search.handlers;
 using com.ibm.team.foundation.ui.search;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.common.query.dto;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.service.rest;
 using com.ibm.team.scm.ui;
-using com.ibm.team.filesystem.ui.searchdata;
 using Microsoft.VisualStudio.Shell;
 
 namespace com.ibm.team.filesystem.ui.handlers {

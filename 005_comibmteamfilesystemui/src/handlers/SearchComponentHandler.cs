@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel.Design;
 using System.Windows;
-using com.ibm.team.filesystem.ui.searchdata;
 using com.ibm.team.filesystem.ui.searchui;
 using com.ibm.team.foundation.ui.search;
 using com.ibm.team.foundation.ui.search.data;

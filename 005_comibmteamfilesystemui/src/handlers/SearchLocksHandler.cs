@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.Design;
 using System.Diagnostics.CodeAnalysis;
-using com.ibm.team.filesystem.ui.searchdata;
 using com.ibm.team.filesystem.ui.searchui;
 using com.ibm.team.foundation.ui.search;
 using com.ibm.team.foundation.ui.search.handlers;

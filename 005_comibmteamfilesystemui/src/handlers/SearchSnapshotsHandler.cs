@@ -1,4 +1,3 @@
-using com.ibm.team.filesystem.ui.searchdata;
 using com.ibm.team.filesystem.ui.searchui;
 using com.ibm.team.foundation.ui.search;
 using com.ibm.team.foundation.ui.search.data;
@@ -6,7 +5,6 @@ using com.ibm.team.foundation.ui.search.handlers;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.query.dto;
 using System;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.ui.searchdata;

@@ -1,11 +1,10 @@
 using System.Windows.Input;
-using com.ibm.team.filesystem.rest.client.search;
-using com.ibm.team.filesystem.ui.searchdata;
 using com.ibm.team.filesystem.ui.searchui;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.ui.search;
 using com.ibm.team.foundation.ui.search.data;
 using com.ibm.team.foundation.ui.search.handlers;
+using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.common;

@@ -7,7 +7,6 @@ using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.foundation.ui.search;
 using com.ibm.team.filesystem.ui.handlers;
 using com.ibm.team.filesystem.ui.searchui;
-using com.ibm.team.filesystem.ui.searchdata;
 
 namespace com.ibm.team.filesystem.ui.menucontributions
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Controls;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.ui.searchdata;
 using com.ibm.team.filesystem.ui.searchui;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.process.common.wrapper;

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using com.ibm.team.filesystem.ui.resources;
-using com.ibm.team.filesystem.ui.searchdata;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.process.common;

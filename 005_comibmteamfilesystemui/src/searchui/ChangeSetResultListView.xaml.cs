@@ -7,11 +7,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
-using com.ibm.team.filesystem.rest.client.dtos.interfaces.dataobjects;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui.resources;
-using com.ibm.team.filesystem.ui.searchdata;
-using com.ibm.team.filesystem.ui.views;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.wrappers;
@@ -27,7 +24,6 @@ using com.ibm.team.scm;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.events;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.scm.team_advisor.models;
 
 namespace com.ibm.team.filesystem.ui.searchui
 {

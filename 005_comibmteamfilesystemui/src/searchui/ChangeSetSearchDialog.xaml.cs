@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.filesystem.ui.resources;
-using com.ibm.team.filesystem.ui.searchdata;
 using com.ibm.team.foundation.ui.validationrules;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.process.common;

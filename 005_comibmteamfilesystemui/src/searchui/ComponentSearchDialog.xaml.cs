@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using com.ibm.team.filesystem.common.@internal.rest.parameters;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.foundation.ui.dialogs;
@@ -13,14 +12,12 @@ using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.process.common;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.process.ui.dialogs;
-using com.ibm.team.process.ui.dialogs.processareapicker;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.ui.searchdata;
 using com.ibm.team.vs.@internal.service;
 using com.ibm.team.vs.@internal.service.dto;
-using com.ibm.team.process.workingcopies;
 
 namespace com.ibm.team.filesystem.ui.searchui {
     /// <summary>

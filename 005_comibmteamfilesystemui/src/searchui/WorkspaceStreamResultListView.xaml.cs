@@ -15,7 +15,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.foundation.ui.dragdrop;
-using com.ibm.team.filesystem.ui.searchdata;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.foundation.ui;
 

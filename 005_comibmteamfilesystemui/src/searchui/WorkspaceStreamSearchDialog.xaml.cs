@@ -3,7 +3,6 @@ using System.Windows;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.ui.searchdata;
-using com.ibm.team.filesystem.ui.searchdata;
 using com.ibm.team.scm.ui.searchui;
 
 namespace com.ibm.team.filesystem.ui.searchui

@@ -1,11 +1,7 @@
-using com.ibm.irm.integration.common.PCNotification;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.dilemma;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.filesystem.ui.resources;
-using com.ibm.team.filesystem.ui.sandboxexplorer.events;
-using com.ibm.team.filesystem.ui.sharingui;
-using com.ibm.team.foundation.client;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.dragdrop;
 using com.ibm.team.foundation.ui.wizards;

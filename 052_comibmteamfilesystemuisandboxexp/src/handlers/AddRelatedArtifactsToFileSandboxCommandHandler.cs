@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 
 using com.ibm.team.filesystem.common.wrappers;
-using com.ibm.team.filesystem.ui.sandboxexplorer.commands;
 using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
 using com.ibm.team.scm.ui.handlers;
 using com.ibm.team.RTC.NET.diagnostic;

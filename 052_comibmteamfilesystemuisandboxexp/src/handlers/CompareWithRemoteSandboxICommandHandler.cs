@@ -4,8 +4,6 @@ using System.Windows.Input;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.common.wrappers;
-using com.ibm.team.filesystem.ui.sandboxexplorer.commands;
-using com.ibm.team.filesystem.ui.sandboxexplorer.events;
 using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
 using com.ibm.team.filesystem.ui.sandboxexplorer.util;
 using com.ibm.team.foundation.common.util;

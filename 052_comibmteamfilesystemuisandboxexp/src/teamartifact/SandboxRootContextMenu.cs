@@ -1,4 +1,3 @@
-using com.ibm.team.filesystem.ui.sandboxexplorer.commands;
 using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
 using com.ibm.team.foundation.ui;
 using System.Windows.Controls;

@@ -1,11 +1,9 @@
 namespace com.ibm.team.scm.ui.historyview.menucontributions
 {
-    using com.ibm.team.foundation.ui.handlers.repository;
     using com.ibm.team.foundation.ui.registry;
     using com.ibm.team.filesystem.common.wrappers;
     using System.IO;
     using com.ibm.team.foundation.ui.handlers;
-    using com.ibm.team.foundation.client.ui.handlers;
     using Packages;
     using com.ibm.team.scm.ui.historyview.handlers;
     using ContributeToResources;
