@@ -5,7 +5,6 @@ using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.common.events;
 using com.ibm.team.filesystem.common.@internal.events;
 using com.ibm.team.filesystem.ui;
-using com.ibm.team.filesystem.ui.events;
 using com.ibm.team.filesystem.ui.handlers;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.foundation.core.operationrunner;
@@ -14,9 +13,7 @@ using com.ibm.team.foundation.ui.events;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.scm.workitem;
 using com.ibm.team.scm.workitem.util;
-using com.ibm.team.workitem.common.events;
 using com.ibm.team.workitem.ui.events;
-using com.ibm.team.workitem.ui.workitemhistory.currentwork;
 
 namespace com.ibm.team.scm.workitem.handlers
 {

@@ -6,7 +6,6 @@ using System.Windows.Input;
 using com.ibm.team.filesystem.changeset.handler;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.RTC.NET.ui.util;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.workitem.locatechangeset;

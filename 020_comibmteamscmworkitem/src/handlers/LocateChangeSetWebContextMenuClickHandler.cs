@@ -6,23 +6,17 @@ using com.ibm.team.process.client;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.login;
-using com.ibm.team.workitem.common.model;
 using com.ibm.team.scm.workitem.operations;
 using com.ibm.team.scm.workitem.commands;
 using System.Windows.Threading;
-using com.ibm.team.workitem.rest.client;
-using com.ibm.team.workitem.ui.operationhandlers;
-using com.ibm.team.workitem.ui.wrappers;
 using com.ibm.team.scm.workitem.locatechangeset;
-using com.ibm.team.workitem.common.wrapper;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.process.common;
-using com.ibm.team.workitem.ui.rest.client;
 using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.repository.common;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.workitem.ui.editors.utils;
+using com.ibm.team.workitem.ui.wrappers;
+using com.ibm.team.workitem.common.wrapper;
 
 namespace com.ibm.team.scm.workitem.handlers
 {

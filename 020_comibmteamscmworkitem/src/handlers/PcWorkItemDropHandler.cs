@@ -8,8 +8,8 @@ using com.ibm.team.process.ui.authentication;
 using com.ibm.team.repository.common;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.workitem.ui.events;
 using com.ibm.team.workitem.ui.wrappers;
+using com.ibm.team.workitem.ui.events;
 
 namespace com.ibm.team.scm.workitem.handlers
 {

@@ -15,14 +15,12 @@ using com.ibm.team.process.ui.teamadvisor.util;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.workitem.util;
-using com.ibm.team.workitem.ui.dialogs.workitemselection;
-using com.ibm.team.workitem.ui.explorer.attributes;
 using System.Windows.Threading;
 using Microsoft.VisualStudio.Shell;
 using com.ibm.team.scm.ui;
-using com.ibm.team.workitem.ui.explorer;
+using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.workitem.ui.wrappers;
-using com.ibm.team.workitem.ui.operationhandlers;
+using com.ibm.team.workitem.ui.dialogs.workitemselection;
 
 
 namespace com.ibm.team.scm.workitem.handlers

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 
 using System.Windows.Threading;
-using com.ibm.team.filesystem.ui.commands;
 using com.ibm.team.process.ui.events;
 using com.ibm.team.workitem.common.wrapper;
-using com.ibm.team.workitem.ui.operationhandlers;
 using com.ibm.team.workitem.ui.wrappers;
 
 namespace com.ibm.team.scm.workitem.handlers

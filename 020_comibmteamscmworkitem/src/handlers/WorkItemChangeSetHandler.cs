@@ -12,9 +12,9 @@ using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.workitem.searchdata;
+using Microsoft.VisualStudio.Shell;
 using com.ibm.team.workitem.common.wrapper;
 using com.ibm.team.workitem.ui.explorer.attributes;
-using Microsoft.VisualStudio.Shell;
 
 namespace com.ibm.team.scm.workitem.handlers {
     /// <summary>

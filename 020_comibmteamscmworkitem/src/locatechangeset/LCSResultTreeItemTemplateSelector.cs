@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using com.ibm.team.workitem.common.model;
 
 namespace com.ibm.team.scm.workitem.locatechangeset
 {

@@ -5,18 +5,11 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.labels;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.search.data;
-using com.ibm.team.foundation.ui.utils;
 using com.ibm.team.scm.client;
-using com.ibm.team.scm.client.contributor;
-using com.ibm.team.scm.client.dto;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common.@internal.rest.dto;
-using com.ibm.team.scm.common.rest.copyfileareas;
-using com.ibm.team.scm.common.rest.service;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.workitem.wizards;
-using com.ibm.team.workitem.ui.utils;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -26,7 +19,7 @@ using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.workitems.hierarchy;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.scm;
-using com.ibm.team.workitem.common.model;
+using com.ibm.team.workitem.ui.utils;
 
 namespace com.ibm.team.scm.workitem.locatechangeset
 {

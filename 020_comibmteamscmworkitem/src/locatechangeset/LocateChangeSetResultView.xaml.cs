@@ -7,14 +7,11 @@ using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.search;
 using com.ibm.team.foundation.ui.search.data;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common.@internal.rest.dto;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.workitem.wizards;
 using com.ibm.team.scm.client;
-using com.ibm.team.scm.common.rest.service;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.foundation.ui.uiutil;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -24,7 +21,6 @@ using System.Windows.Input;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.workitems.hierarchy;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.workitem.common.model;
 
 
 namespace com.ibm.team.scm.workitem.locatechangeset

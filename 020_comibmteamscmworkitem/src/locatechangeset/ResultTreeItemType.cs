@@ -1,26 +1,18 @@
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.workitem.common.wrapper;
 using com.ibm.team.repository.common;
-using com.ibm.team.workitem.ui.wrappers;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.login;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.workitem.common.model;
-using com.ibm.team.workitem.ui.dialogs;
 using System.Windows;
 using com.ibm.team.scm.workitem.operations;
 using System.Windows.Threading;
 using com.ibm.team.filesystem.ui;
-using com.ibm.team.repository.client.login.model;
-using com.ibm.team.workitem.ui.utils;
 using System.Windows.Controls;
 using com.ibm.team.foundation.core;
-using com.ibm.team.process.common.client;
-using com.ibm.team.foundation.ui.utils;
-using com.ibm.team.npx.ui.mywork;
-using com.ibm.team.workitem.ui.handlers;
+using com.ibm.team.workitem.common.wrapper;
+using com.ibm.team.workitem.ui.wrappers;
+using com.ibm.team.workitem.ui.utils;
 
 namespace com.ibm.team.scm.workitem.locatechangeset
 {

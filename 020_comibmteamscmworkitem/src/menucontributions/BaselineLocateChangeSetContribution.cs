@@ -4,9 +4,9 @@ using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.workitem.commands;
 using com.ibm.team.scm.workitem.handlers;
-using com.ibm.team.workitem.ui.utils;
 using System.Collections.Generic;
 using System.Windows.Input;
+using com.ibm.team.workitem.ui.utils;
 
 namespace com.ibm.team.scm.workitem.menucontributions
 {

@@ -1,7 +1,7 @@
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.foundation.ui.contributionloader;
-using com.ibm.team.workitem.common.wrapper;
 using com.ibm.team.scm.workitem.handlers;
+using com.ibm.team.workitem.common.wrapper;
 
 namespace com.ibm.team.scm.workitem.menucontributions {
     /// <summary>

@@ -9,13 +9,12 @@ using com.ibm.team.scm.workitem.commands;
 using com.ibm.team.scm.workitem.handlers;
 using com.ibm.team.scm.workitem.operations;
 using com.ibm.team.scm.workitem.util;
-using com.ibm.team.workitem.ui.projectareaselection;
-using com.ibm.team.workitem.ui.utils;
-using com.ibm.team.workitem.ui.wrappers;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Windows.Automation;
+using com.ibm.team.workitem.ui.wrappers;
+using com.ibm.team.workitem.ui.utils;
 
 namespace com.ibm.team.scm.workitem.menucontributions
 {

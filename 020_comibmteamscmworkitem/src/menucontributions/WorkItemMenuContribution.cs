@@ -5,15 +5,13 @@ using System.Windows.Controls;
 using com.ibm.team.scm.ui;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.scm.common;
-using com.ibm.team.workitem.common.wrapper;
 using com.ibm.team.foundation.ui.contributionloader;
-using com.ibm.team.workitem.ui.extensions;
-using com.ibm.team.workitem.ui.utils;
-using com.ibm.team.filesystem.ui.commands;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.scm.workitem.util;
 using com.ibm.team.scm.workitem.handlers;
 using com.ibm.team.scm.workitem.commands;
+using com.ibm.team.workitem.common.wrapper;
+using com.ibm.team.workitem.ui.utils;
 
 namespace com.ibm.team.scm.workitem.menucontributions
 {

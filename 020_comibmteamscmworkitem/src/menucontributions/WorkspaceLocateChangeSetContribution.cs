@@ -5,10 +5,10 @@ using com.ibm.team.scm.ui;
 using com.ibm.team.scm.workitem.commands;
 using com.ibm.team.scm.workitem.handlers;
 using com.ibm.team.scm.workitem.locatechangeset;
-using com.ibm.team.workitem.ui.utils;
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
+using com.ibm.team.workitem.ui.utils;
 
 namespace com.ibm.team.scm.workitem.menucontributions
 {

@@ -1,24 +1,20 @@
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.client.rest;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.service.rest;
-using com.ibm.team.filesystem.ui.searchdata;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.labels;
 using com.ibm.team.foundation.ui.search.data;
 using com.ibm.team.repository.common;
 using com.ibm.team.workitem.client.internalimpl;
-using com.ibm.team.workitem.common.wrapper;
-using com.ibm.team.workitem.rest.dto.enumconfigdtos;
 using com.ibm.team.workitem.rest.dto;
-using com.ibm.team.workitem.rest.fields.provider;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using com.ibm.team.scm.ui;
+using com.ibm.team.workitem.common.wrapper;
 
 namespace com.ibm.team.scm.workitem.searchdata
 {

@@ -40,11 +40,6 @@ using com.ibm.team.scm.ui.searchdata;
 using com.ibm.team.scm.ui.usercontrols.workspacestreampicker;
 using com.ibm.team.scm.workitem.locatechangeset;
 using com.ibm.team.scm.workitem.operations;
-using com.ibm.team.workitem.common.wrapper;
-using com.ibm.team.workitem.ui;
-using com.ibm.team.workitem.ui.dialogs.workitemselection;
-using com.ibm.team.workitem.ui.explorer.attributes;
-using com.ibm.team.workitem.ui.utils;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -54,6 +49,10 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
+using com.ibm.team.workitem.common.wrapper;
+using com.ibm.team.workitem.ui.explorer.attributes;
+using com.ibm.team.workitem.ui.utils;
+using com.ibm.team.workitem.ui.dialogs.workitemselection;
 
 namespace com.ibm.team.scm.workitem.wizards
 {

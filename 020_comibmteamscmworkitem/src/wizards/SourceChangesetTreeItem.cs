@@ -1,5 +1,4 @@
 using System;
-using com.ibm.team.filesystem.ui.changes.viewmodel;
 using com.ibm.team.foundation.ui;
 
 namespace com.ibm.team.scm.workitem.wizards

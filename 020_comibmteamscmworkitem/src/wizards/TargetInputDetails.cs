@@ -8,7 +8,6 @@ using com.ibm.team.scm.ui.searchdata;
 using com.ibm.team.scm.workitem.locatechangeset;
 using com.ibm.team.foundation.ui.dragdrop;
 using com.ibm.team.repository.service;
-using com.ibm.team.workitem.common;
 using com.ibm.team.build.client.wrappers;
 
 namespace com.ibm.team.scm.workitem.wizards

@@ -5,7 +5,6 @@ using com.ibm.team.foundation.ui.labels;
 using com.ibm.team.repository.service;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui;
-using com.ibm.team.workitem.common;
 using com.ibm.team.build.client.wrappers;
 using System;
 using System.Collections.Generic;

@@ -6,8 +6,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
 
-using com.ibm.team.filesystem.ui.events;
-using com.ibm.team.filesystem.ui.data;
 
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.operationrunner;

@@ -5,13 +5,9 @@ using System.Windows.Input;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.workitem.client;
-using com.ibm.team.foundation.client;
 
 using com.ibm.team.filesystem.common.@internal;
 using com.ibm.team.scm.common;
-using com.ibm.team.workitem.ui.wrappers;
-using com.ibm.team.foundation.common.advice;
-using com.ibm.team.foundation.common;
 
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.operations;
@@ -34,13 +30,10 @@ using com.ibm.team.scm.client;
 using com.ibm.team.filesystem.ui.handlers;
 using com.ibm.team.process.ui.dialogs;
 using com.ibm.team.scm.workitem.commands;
-using com.ibm.team.scm.client.rest;
-using com.ibm.team.foundation.ui.editors.inputs;
-using com.ibm.team.scm.ui.compare.editor;
 using com.ibm.team.filesystem.workitems.rest;
-using com.ibm.team.workitem.ui.workitemhistory.currentwork;
 using com.ibm.team.scm.workitem.wizards;
 using com.ibm.team.scm.workitem.operations;
+using com.ibm.team.workitem.ui.wrappers;
 
 
 	/// <summary>

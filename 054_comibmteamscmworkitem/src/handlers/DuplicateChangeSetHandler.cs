@@ -16,7 +16,6 @@ using com.ibm.team.scm.workitem.commands;
 using com.ibm.team.scm.workitem.operations;
 using com.ibm.team.scm.workitem.wizards;
 using com.ibm.team.workitem.ui.wrappers;
-using com.ibm.team.workitem.ui.workitemhistory.currentwork;
 
 using drawing = System.Drawing;
 

@@ -12,7 +12,6 @@ namespace com.ibm.team.scm.workitem.handlers
     using com.ibm.team.scm.ui.operationparms;
     using com.ibm.team.scm.workitem.commands;
     using com.ibm.team.scm.workitem.operations;
-    using com.ibm.team.workitem.common.model;
     using com.ibm.team.scm.ui;
     using com.ibm.team.filesystem.common.wrappers;
 

@@ -13,13 +13,12 @@ using com.ibm.team.scm.workitem.commands;
 using com.ibm.team.scm.workitem.operations;
 using com.ibm.team.scm.workitem.wizards;
 using com.ibm.team.workitem.client.internalimpl;
-using com.ibm.team.workitem.ui;
-using com.ibm.team.workitem.ui.utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
+using com.ibm.team.workitem.ui.utils;
 
 namespace com.ibm.team.scm.workitem.handlers
 {

@@ -1,11 +1,11 @@
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.workitem.common.wrapper;
-using com.ibm.team.workitem.ui.events;
-using com.ibm.team.workitem.ui.wrappers;
 using System;
 using System.Collections.Generic;
+using com.ibm.team.workitem.common.wrapper;
+using com.ibm.team.workitem.ui.wrappers;
+using com.ibm.team.workitem.ui.events;
 
 namespace com.ibm.team.scm.workitem.handlers
 {

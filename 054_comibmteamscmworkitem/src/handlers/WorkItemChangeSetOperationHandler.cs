@@ -14,23 +14,20 @@ using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.scm.workitem.operations;
 using com.ibm.team.scm.workitem.util;
 using com.ibm.team.scm.common.events;
-using com.ibm.team.workitem.ui.utils;
-using com.ibm.team.workitem.ui.dialogs.workitemselection;
-using com.ibm.team.workitem.ui.events;
-using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.foundation.ui.dialogs;
-using com.ibm.team.workitem.ui;
-using com.ibm.team.workitem.ui.projectareaselection;
 using com.ibm.team.process.common;
 using com.ibm.team.scm.workitem.commands;
-using com.ibm.team.workitem.ui.dialogs.lightweightworkitemeditor;
 using com.ibm.team.foundation.ui.util;
-using com.ibm.team.workitem.ui.wrappers;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.ui;
+using com.ibm.team.workitem.ui.explorer.attributes;
+using com.ibm.team.workitem.ui.wrappers;
+using com.ibm.team.workitem.ui.utils;
+using com.ibm.team.workitem.ui.dialogs.workitemselection;
+using com.ibm.team.workitem.ui.events;
 
 namespace com.ibm.team.scm.workitem.handlers
 {

@@ -10,7 +10,6 @@ using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.changeset;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.rest.dto;
-using com.ibm.team.process.common.advice;
 using com.ibm.team.process.common;
 
 	/// <summary>

@@ -8,7 +8,6 @@ using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.filesystem.common;
-using com.ibm.team.process.common.advice;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.workitem.client.internalimpl;

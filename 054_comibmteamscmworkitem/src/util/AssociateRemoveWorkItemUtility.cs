@@ -10,16 +10,16 @@ namespace com.ibm.team.scm.workitem.util
 	using com.ibm.team.scm.ui.util;
 	using com.ibm.team.scm.workitem.resources;
 	using com.ibm.team.workitem.common.query;
-	using com.ibm.team.workitem.common.wrapper;
-	using com.ibm.team.workitem.ui.dialogs.workitemselection;
-	using com.ibm.team.workitem.ui.explorer.attributes;
-	using com.ibm.team.workitem.ui.utils;
-	using com.ibm.team.workitem.ui.wrappers;
 	using System;
 	using System.Collections.Generic;
 	using System.Diagnostics;
 	using System.Linq;
 	using System.Windows;
+	using com.ibm.team.workitem.common.wrapper;
+	using com.ibm.team.workitem.ui.explorer.attributes;
+	using com.ibm.team.workitem.ui.wrappers;
+	using com.ibm.team.workitem.ui.utils;
+	using com.ibm.team.workitem.ui.dialogs.workitemselection;
 
 	/// <summary>
 	/// Entry points for linking, showing and unlinking work items on outgoing change sets. Each

@@ -5,16 +5,11 @@ using System.Windows;
 
 using com.ibm.team.filesystem.client;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.foundation.core.process.utils;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.handlers;
-using com.ibm.team.links.common.service;
 using com.ibm.team.process.common;
-using com.ibm.team.process.common.util;
-using com.ibm.team.process.ui.selection;
 using com.ibm.team.repository.client;
-using com.ibm.team.workitem.ui.explorer.attributes;
 
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.ui.operationparms;
@@ -22,6 +17,7 @@ using com.ibm.team.scm.ui.util;
 using com.ibm.team.scm.workitem.data;
 using com.ibm.team.scm.workitem.handlers;
 using com.ibm.team.scm.workitem.resources;
+using com.ibm.team.workitem.ui.explorer.attributes;
 
 namespace com.ibm.team.scm.workitem.util
 {

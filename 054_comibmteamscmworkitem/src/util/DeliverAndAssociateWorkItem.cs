@@ -8,7 +8,6 @@ using com.ibm.team.scm.ui.operationparms;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.scm.workitem.data;
 using com.ibm.team.scm.workitem.resources;
-using com.ibm.team.workitem.common.model;
 using com.ibm.team.workitem.common.query;
 using System;
 using System.Collections.Generic;

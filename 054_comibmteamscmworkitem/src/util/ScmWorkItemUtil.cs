@@ -9,10 +9,6 @@ using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.filesystem.common.wrappers;
-using com.ibm.team.workitem.ui.explorer.attributes;
-using com.ibm.team.workitem.ui.dialogs.workitemselection;
-using com.ibm.team.workitem.ui.events;
-using com.ibm.team.workitem.ui.wrappers;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
@@ -33,9 +29,12 @@ using com.ibm.team.filesystem.rest.client.share;
 using com.ibm.team.filesystem.rest.client.resource;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.events;
-using com.ibm.team.filesystem.ui.UsercontrolHelpers;
 using com.ibm.team.scm.ui.operationparms;
 using com.ibm.team.filesystem.ui;
+using com.ibm.team.workitem.ui.explorer.attributes;
+using com.ibm.team.workitem.ui.wrappers;
+using com.ibm.team.workitem.ui.dialogs.workitemselection;
+using com.ibm.team.workitem.ui.events;
 
 namespace com.ibm.team.scm.workitem.util
 {

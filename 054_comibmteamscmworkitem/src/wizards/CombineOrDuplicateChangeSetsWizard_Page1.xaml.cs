@@ -1,10 +1,10 @@
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.foundation.ui.wizards;
 using com.ibm.team.scm.common;
-using com.ibm.team.workitem.ui.utils;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
+using com.ibm.team.workitem.ui.utils;
 
 namespace com.ibm.team.scm.workitem.wizards
 {

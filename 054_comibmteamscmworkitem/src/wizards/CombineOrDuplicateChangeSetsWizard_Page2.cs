@@ -14,17 +14,14 @@ using com.ibm.team.process.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.workitem.common.query;
-using com.ibm.team.workitem.ui.explorer.attributes;
-using com.ibm.team.workitem.ui.wizards.newworkitem;
-using com.ibm.team.workitem.ui.dialogs.lightweightworkitemcreator;
-using com.ibm.team.workitem.ui;
 using com.ibm.team.workitem.query.rest.dto;
-using com.ibm.team.workitem.ui.dialogs.workitemselection;
 
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.workitem.wizards;
 using com.ibm.team.scm.common.wrappers;
+using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.workitem.ui.utils;
+using com.ibm.team.workitem.ui.dialogs.workitemselection;
 
 namespace com.ibm.team.scm.workitem.wizards
 {

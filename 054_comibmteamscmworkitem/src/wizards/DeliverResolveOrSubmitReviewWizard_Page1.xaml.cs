@@ -10,19 +10,16 @@ using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.repository.client;
 using com.ibm.team.process.common;
 using com.ibm.team.workitem.query.rest.dto;
-using com.ibm.team.workitem.ui;
-using com.ibm.team.workitem.ui.wizards.newworkitem;
 using com.ibm.team.scm.workitem.util;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
-using com.ibm.team.workitem.ui.dialogs.lightweightworkitemcreator;
-using com.ibm.team.workitem.ui.dialogs.workitemselection;
-using com.ibm.team.workitem.ui.explorer.attributes;
-using com.ibm.team.workitem.ui.utils;
 
 using System.Web;
 using com.ibm.team.foundation.ui.wpf;
+using com.ibm.team.workitem.ui.explorer.attributes;
+using com.ibm.team.workitem.ui.utils;
+using com.ibm.team.workitem.ui.dialogs.workitemselection;
 
 
 namespace com.ibm.team.scm.workitem.wizards

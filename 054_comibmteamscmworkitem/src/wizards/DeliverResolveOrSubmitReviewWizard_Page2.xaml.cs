@@ -2,7 +2,6 @@ using com.ibm.team.filesystem.client;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.client;
-using com.ibm.team.foundation.ui.language;
 using com.ibm.team.foundation.ui.usercontrols;
 using com.ibm.team.foundation.ui.wizards;
 using com.ibm.team.foundation.ui.wpf;
@@ -14,8 +13,6 @@ using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.ui.usercontrols.workspacestreampicker;
 using com.ibm.team.scm.workitem.resources;
-using com.ibm.team.workitem.ui;
-using com.ibm.team.workitem.ui.utils;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -26,6 +23,7 @@ using System.Windows.Documents;
 using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
+using com.ibm.team.workitem.ui.utils;
 
 namespace com.ibm.team.scm.workitem.wizards
 {

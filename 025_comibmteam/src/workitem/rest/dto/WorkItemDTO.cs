@@ -23,5 +23,8 @@ namespace com.ibm.team.workitem.rest.dto
 
         [DataMember(Name = "linkTypes", Order = 5)]
         public LinkTypeDTO[] LinkTypes { get; set; }
+
+        [DataMember(Name = "locationUri", Order = 6)]
+        public string LocationUri { get; set; }
     }
 }

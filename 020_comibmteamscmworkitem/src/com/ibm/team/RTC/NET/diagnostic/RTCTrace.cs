@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Reflection;
-using com.ibm.team.repository.client.login.viewmodel;
-using com.ibm.team.repository.client.login.model;
 using com.ibm.team.foundation.core.tracing;
 
 namespace com.ibm.team.RTC.NET.diagnostic

@@ -1,0 +1,6 @@
+namespace com.ibm.team.foundation.ui.dialogs
+{
+    public interface ICheckedSelectionDialogData
+    {
+    }
+}
