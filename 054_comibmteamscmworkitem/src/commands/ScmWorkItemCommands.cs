@@ -16,11 +16,7 @@ namespace com.ibm.team.scm.workitem.commands
 		public static RoutedUICommand OpenWorkItems = new RoutedUICommand(WorkItemUIResourceUtil.OpenWorkItems, "OpenWorkItems", typeof(ScmWorkItemCommands));   //$NON-NLS-1$    
 		public static RoutedUICommand QuickEditWorkItem = new RoutedUICommand(WorkItemUIResourceUtil.QuickEditWorkItem_Menu, "QuickEdit", typeof(ScmWorkItemCommands));   //$NON-NLS-1$	
 		public static RoutedUICommand AssociateWorkItem = new RoutedUICommand(FilesystemUIResourceUtil.AssociateWorkItem_Menu, "AssociateWorkItem", typeof(ScmWorkItemCommands));   //$NON-NLS-1$
-		/// <summary>
-		/// Remove uses the resolve menu text, so its visible label matches ResolveWorkItem, and
-		/// only the command name tells them apart.
-		/// </summary>
-		public static RoutedUICommand RemoveWorkItem = new RoutedUICommand(FilesystemUIResourceUtil.ResolveWorkItemCommand_Menu, "RemoveWorkItem", typeof(ScmWorkItemCommands));   //$NON-NLS-1$
+		public static RoutedUICommand RemoveWorkItem = new RoutedUICommand(FilesystemUIResourceUtil.RemoveWorkItem_Menu, "RemoveWorkItem", typeof(ScmWorkItemCommands));   //$NON-NLS-1$
 		public static RoutedUICommand ResolveWorkItem = new RoutedUICommand(FilesystemUIResourceUtil.ResolveWorkItemCommand_Menu, "ResolveWorkItem", typeof(ScmWorkItemCommands));   //$NON-NLS-1$
 		/// <summary>
 		/// The display text of this command is the literal SimpleOpenWorkItem rather than a

@@ -171,10 +171,9 @@ namespace com.ibm.team.scm.workitem.handlers
 				{
 					if (ConfirmWorkItems(changeSetDataList, ScmWorkItemCommands.QuickEditWorkItem.Name))
 					{
-						// The picker is shown only when showRemoveWISelDialog is false, that is,
-						// in the overview. GetWorkItems returns null if the picker is cancelled,
-						// and the count check below then skips the editors.
-						List<String> workItemsIDsToQuickEdit = GetWorkItems(changeSetDataList, !showRemoveWISelDialog);
+						// The picker is shown outside the overview. GetWorkItems returns null if
+						// the picker is cancelled, and the count check below then skips the editors.
+						List<String> workItemsIDsToQuickEdit = GetWorkItems(changeSetDataList, showRemoveWISelDialog);
 
 						List<ProjectAreaWorkingCopy> projectAreasToSearch = ProjectAreaPicker.GetAllConnectedProjectAreas(repository, false);
 						if (null != projectAreasToSearch && 0 < projectAreasToSearch.Count)

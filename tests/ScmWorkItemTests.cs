@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using com.ibm.team.filesystem.common.wrappers;
+using com.ibm.team.filesystem.rest.client.sync;
+using com.ibm.team.foundation.core.operationrunner;
+using com.ibm.team.process.common;
+using com.ibm.team.repository.client;
+using com.ibm.team.repository.common;
+using com.ibm.team.scm.workitem.operations;
+using com.ibm.team.vs.@internal.service.dto;
+using com.ibm.team.workitem.client.internalimpl;
+using com.ibm.team.workitem.rest.dto;
+using Stubs;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// The work items of change sets (054): opening them as web links and resolving them, through
+    /// 054's operations against the stand-in repository server and its work item services.
+    /// </summary>
+    public class ScmWorkItemTests : IDisposable
+    {
+        private readonly RepositoryServer server;
+        private readonly WorkItemServices workItems;
+        private readonly ITeamRepository repository;
+        private readonly ProjectAreaWorkingCopy projectArea;
+
+        public ScmWorkItemTests()
+        {
+            server = new RepositoryServer();
+            server.AddUser("bob", "pw", "Bob Example", "bob@example.org");
+            workItems = new WorkItemServices(server);
+            repository = TeamPlatform.GetTeamRepositoryClient().CreateNewRepositoryConnection(new TeamRepositoryConnectionInfo
+            {
+                RepositoryURI = server.RepositoryUri,
+                Name = "wilinks",
+                LoginDisplayName = "bob",
+                Password = "pw",
+                SavePassword = true,
+                ConnectionTimeout = 30,
+            });
+            repository.Login(null);
+            projectArea = new ProjectAreaWorkingCopy(repository, new ProjectAreaDTO { ItemId = "_pa1", Name = "Project One" });
+        }
+
+        public void Dispose()
+        {
+            server.Dispose();
+        }
+
+        private WorkItemDTO NewWorkItem(string summary)
+        {
+            return WorkItemClient.DefaultInstance.SaveWorkItem(projectArea, "defect", null, new[] { "summary" }, new[] { summary }, null, null, null, null).WorkItem;
+        }
+
+        private PcWorkItemWrapper Linked(string repositoryURL, WorkItemDTO workItem)
+        {
+            return new PcWorkItemWrapper(repositoryURL, "_ws1", null, new WorkItemSyncDTO { Id = workItem.Id, WorkItemItemId = workItem.ItemId, Label = workItem.Id + ": x" });
+        }
+
+        [Fact]
+        public void TheWorkItemsOfAChangeSetOpenAsWebLinks()
+        {
+            WorkItemDTO saved = NewWorkItem("Crash");
+
+            var operation = new CreateWorkItemURIOperation(new List<WorkItemData>
+            {
+                new WorkItemData(server.RepositoryUri, 0, saved.ItemId, "Crash"),
+                new WorkItemData(server.RepositoryUri, "workitem/57"),
+            });
+
+            Assert.True(operation.Run(new NullProgressMonitor()));
+            Assert.Equal(new[]
+            {
+                new Uri(server.RepositoryUri + "resource/itemName/com.ibm.team.workitem.WorkItem/" + saved.Id),
+                new Uri(server.RepositoryUri + "resource/workitem/57"),
+            }, operation.WorkItemUri);
+            Assert.Equal(new[] { saved.Id, 57 }, operation.WorkItemIdList);
+        }
+
+        [Fact]
+        public void TheWorkItemsOfAChangeSetAreResolved()
+        {
+            workItems.AddAction("resolve", "Resolve", "open", "closed", "fixed");
+            WorkItemDTO saved = NewWorkItem("Crash");
+
+            var operation = new ResolveWorkItemOperation(new List<PcWorkItemWrapper> { Linked(server.RepositoryUri, saved) });
+
+            Assert.True(operation.Run(new NullProgressMonitor()));
+            Assert.Single(operation.Result);
+            Assert.Equal("closed", workItems.StateGroupOf(saved.ItemId));
+            Assert.Equal("fixed", workItems.AttributesOf(saved.ItemId)["internalResolution"]);
+        }
+
+        [Fact]
+        public void WorkItemsOfTwoRepositoriesAreNotResolvedTogether()
+        {
+            workItems.AddAction("resolve", "Resolve", "open", "closed", "fixed");
+            WorkItemDTO saved = NewWorkItem("Crash");
+
+            var operation = new ResolveWorkItemOperation(new List<PcWorkItemWrapper>
+            {
+                Linked(server.RepositoryUri, saved),
+                Linked("https://elsewhere.example.org/ccm/", saved),
+            });
+
+            Assert.False(operation.Run(new NullProgressMonitor()));
+            Assert.Null(operation.Result);
+            Assert.Equal("open", workItems.StateGroupOf(saved.ItemId));
+        }
+    }
+}
