@@ -1,3 +1,4 @@
+using com.ibm.team.foundation.ui.dialogs;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -7,11 +8,8 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.query;
-using com.ibm.team.repository.common.query.ast;
 using com.ibm.team.scm.ui.usercontrols.workspacestreampicker;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.foundation.core.operationrunner;

@@ -7,18 +7,14 @@ using com.ibm.team.scm.common;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.client.internalimpl;
-using com.ibm.team.repository.client.util;
 using com.ibm.team.scm.client;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.repository.dtos;
-using com.ibm.scm.rich.rest.client;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.foundation.ui.search.data;
 using com.ibm.team.foundation.core.utils;
 using com.ibm.team.process.client;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.@internal.filesystem.client;
 
 namespace com.ibm.team.scm.ui.searchdata
 {

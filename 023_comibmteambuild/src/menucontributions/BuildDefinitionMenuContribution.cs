@@ -8,7 +8,6 @@ using com.ibm.team.build.resources;
 using com.ibm.team.build.ui;
 using com.ibm.team.build.util;
 
-using com.ibm.team.foundation.ui.panel;
 using com.ibm.team.foundation.ui.registry;
 
 namespace com.ibm.team.build.menucontributions
@@ -74,7 +73,7 @@ namespace com.ibm.team.build.menucontributions
             requestBuild.CommandBindings.Add(BuildUICommandHandlers.CreateRequestBuildCommandBinding());
             // Request build is in its own ProcessUI group rather than Open, so it appears apart
             // from the viewing actions.
-            requestBuild.MenuGroup = MenuGroup.ProcessUI;
+            requestBuild.MenuGroup = MenuGroup.ACTIONS;
             requestBuild.Relevance = 10;
             result.Add(requestBuild);
 

@@ -3,7 +3,6 @@ using com.ibm.team.build.data;
 using com.ibm.team.build.resources;
 using com.ibm.team.build.ui;
 using com.ibm.team.build.util;
-using com.ibm.team.foundation.ui.panel;
 using com.ibm.team.foundation.ui.registry;
 using System.Windows;
 using System.Windows.Controls;
@@ -27,7 +26,7 @@ namespace com.ibm.team.build.menucontributions
             openBuilder.Header = BuildUIResources.Refresh_Menu;
             openBuilder.Icon = BuildImageCollection.GetImage("refresh.gif");
             openBuilder.CommandBindings.Add(BuildUICommandHandlers.CreateRefreshBuildsDefFolderCommandBinding());
-            openBuilder.MenuGroup = MenuGroup.Remove;
+            openBuilder.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
 
             cm.Items.Add(openBuilder);
 

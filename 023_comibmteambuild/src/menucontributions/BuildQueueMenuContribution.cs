@@ -4,7 +4,6 @@ using com.ibm.team.build.resources;
 using com.ibm.team.build.util;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.build.client.wrappers;
-using com.ibm.team.build.common;
 using System.Windows.Controls;
 using com.ibm.team.foundation.ui.registry;
 
@@ -21,7 +20,7 @@ namespace com.ibm.team.build.menucontributions
 				Command = BuildUICommands.ShowBuildQueue,
 				CommandParameter = selectedTreeView,
 				Header = BuildUIResources.ShowBuildQueue_Menu,
-				MenuGroup = MenuGroup.GROUP1
+				MenuGroup = MenuGroup.TOP_LEVEL
 			};
 
 

@@ -7,8 +7,6 @@ using com.ibm.team.build.data;
 using com.ibm.team.build.resources;
 using com.ibm.team.build.util;
 
-using com.ibm.team.foundation.client.services;
-using com.ibm.team.foundation.ui.panel;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.foundation.ui.util;
 
@@ -31,7 +29,7 @@ namespace com.ibm.team.build.menucontributions
             refreshBuildFolder.Header = BuildUIResources.Refresh_Menu;
             refreshBuildFolder.Icon = BuildImageCollection.GetImage("refresh.gif");
             refreshBuildFolder.CommandBindings.Add(BuildUICommandHandlers.CreateRefreshBuildsFolderCommandBinding());
-            refreshBuildFolder.MenuGroup = MenuGroup.Remove;
+            refreshBuildFolder.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
 
             cm.Items.Add(refreshBuildFolder);
 

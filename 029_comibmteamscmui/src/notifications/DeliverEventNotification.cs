@@ -4,25 +4,12 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 
-using com.ibm.team.feeds.client;
-using com.ibm.team.feeds.common;
-using com.ibm.team.feeds.model;
-using com.ibm.team.feeds.text;
 
-using com.ibm.team.foundation.ui.console;
-using com.ibm.team.foundation.ui.images;
-using com.ibm.team.foundation.ui.ide;
 using com.ibm.team.foundation.ui.operationrunner;
-using com.ibm.team.foundation.ui.soap;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.login;
-using com.ibm.team.repository.transport.client.tls;
 
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.notificationframework;
-using com.ibm.team.foundation.model;
-using com.ibm.team.foundation.ui.core;
-using com.ibm.team.foundation.utils;
 
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm;
@@ -108,10 +95,10 @@ namespace com.ibm.team.scm.ui.notifications
         {
             public override bool IsSameTo(NotificationInfo other)
             {
-                // Returns false at once unless the other notification's Detail is a single
-                // NewsItem.
+                // Returns false at once unless the other notification's Detail is a list of
+                // news items, as DisplayPopup sets it.
                 object detail = other.Detail;
-                if (detail == null || !(detail is NewsItem))
+                if (detail == null || !(detail is IList<NewsItem>))
                 {
                     return false;
                 }

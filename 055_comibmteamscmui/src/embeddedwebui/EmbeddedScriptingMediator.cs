@@ -25,7 +25,6 @@ using com.ibm.team.filesystem.service.rest;
 using com.ibm.team.scm.common;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.scm.client;
-using com.ibm.team.filesystem.ui.data;
 using com.ibm.team.scm;
 using com.ibm.team.scm.dto2;
 using com.ibm.team.scm.common.wrappers;
@@ -37,7 +36,6 @@ using com.ibm.team.filesystem.changeset.ui;
 using com.ibm.team.filesystem.changesummary.ui;
 using com.ibm.team.filesystem.changesummary.view;
 using com.ibm.team.filesystem.changesummary.util;
-using com.ibm.team.filesystem.changeset.ui.part;
 using com.ibm.team.scm.ui.filebrowser;
 using System.Drawing;
 using com.ibm.team.foundation.ui.dialogs;
@@ -225,10 +223,9 @@ namespace com.ibm.team.scm.ui.embeddedwebui
                 {
                     return new Dictionary<String, Object> { { KEY_SELECTED_CHANGE_SETS, changeSetIds }, { KEY_CONTAINING_WORKSPACE, containingWorkspace } };
                 }
-                // Without change sets, exactly one or two operations can be compared, but only a
-                // count of one gets past this check. A null result means the input was not
-                // compatible.
-                if (operations.Count != 1)
+                // Without change sets, exactly one or two operations can be compared. A null
+                // result means the input was not compatible.
+                if (operations.Count != 1 && operations.Count != 2)
                 {
                     return null;
                 }

@@ -10,14 +10,10 @@ using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
-using com.ibm.team.scm.client.service;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.foundation.common.util;
-using com.ibm.team.scm.client.@internal;
-using com.ibm.team.scm.ui.@internal;
 using com.ibm.team.scm.ui.usercontrols.accessgrouppicker;
 using com.ibm.team.scm.ui.resources;
 

@@ -1,3 +1,5 @@
+using com.ibm.team.foundation.ui.wizards;
+using com.ibm.team.filesystem.common.wrappers;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -5,12 +7,10 @@ using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.common;
-using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.ui.resources;
