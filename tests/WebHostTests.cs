@@ -6,6 +6,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using com.ibm.team.foundation.core.ipc;
+using com.ibm.team.foundation.service.jsondeserializer;
+using com.ibm.team.process.ui.data;
 using com.ibm.team.process.webui;
 using com.ibm.team.process.webui.winform;
 using com.ibm.team.webui.winform.query;
@@ -59,21 +61,22 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void FormReadsTheTitleTheParentWritesOnTheCustomPipe()
+        public void FormShowsTheTitleTheEditorWritesOnTheCustomPipe()
         {
             string key = "t" + Guid.NewGuid().ToString("N");
             using (WinFormsBrowserForm form = new WinFormsBrowserForm())
             {
                 form.Init(Process.GetCurrentProcess().Id.ToString(), key);
                 IntPtr handle = form.Handle;
-                using (NamedPipeClientStream parent = new NamedPipeClientStream(".", "custom" + key, PipeDirection.InOut))
+                // As the editor control's SetTitleText writes it.
+                using (NamedPipeClientStream editor = new NamedPipeClientStream(".", "custom" + key, PipeDirection.InOut))
                 {
-                    parent.Connect(10000);
-                    RtcPipeStream stream = new RtcPipeStream(parent);
-                    stream.WriteString("##start##");
-                    stream.WriteString("titletext");
-                    stream.WriteString("Defect 42");
-                    stream.WriteString("##end##");
+                    editor.Connect(10000);
+                    RtcPipeStream stream = new RtcPipeStream(editor);
+                    foreach (string part in new[] { "##start##", "titletext", "Defect 42", "##end##" })
+                    {
+                        stream.WriteString(part);
+                    }
                     Stopwatch watch = Stopwatch.StartNew();
                     while (form.Text != "Defect 42" && watch.ElapsedMilliseconds < 10000)
                     {
@@ -82,6 +85,37 @@ namespace Client.Tests
                     }
                 }
                 Assert.Equal("Defect 42", form.Text);
+            }
+        }
+
+        [Fact]
+        public void LinkThePageOpensReachesTheEditorAsClickData()
+        {
+            string key = "t" + Guid.NewGuid().ToString("N");
+            using (NamedPipeServerStream editor = new NamedPipeServerStream("doc_clicks" + key, PipeDirection.InOut, 1))
+            using (WorkItemBrowserForm form = new WorkItemBrowserForm())
+            {
+                form.Init(Process.GetCurrentProcess().Id.ToString(), key);
+                IntPtr handle = form.Handle;
+                using (NamedPipeClientStream custom = new NamedPipeClientStream(".", "custom" + key, PipeDirection.InOut))
+                {
+                    custom.Connect(10000);
+                    RtcPipeStream stream = new RtcPipeStream(custom);
+                    foreach (string part in new[] { "##start##", "repourl", "https://host:9443/ccm/", "##end##" })
+                    {
+                        stream.WriteString(part);
+                    }
+                    Thread.Sleep(500);
+                }
+                IScriptingMediator page = (IScriptingMediator)((WebBrowser)form.Controls[0]).ObjectForScripting;
+                page.RichClientOpenUrl("https://host:9443/ccm/resource/itemName/com.ibm.team.workitem.WorkItem/7");
+
+                Assert.True(Task.Run(() => editor.WaitForConnection()).Wait(10000));
+                WebLinkClickData click = (WebLinkClickData)Deserializer.ReadObject(new RtcPipeStream(editor).ReadString(), typeof(WebLinkClickData));
+                Assert.Equal("https://host:9443/ccm/", click.RepoUrl);
+                Assert.Equal("https://host:9443/ccm/resource/itemName/com.ibm.team.workitem.WorkItem/7", click.HrefLink);
+                Assert.False(click.InPlaceNavigation);
+                Assert.False(click.IsMenuClick);
             }
         }
 

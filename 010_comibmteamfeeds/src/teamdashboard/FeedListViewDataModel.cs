@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Documents;
-using com.ibm.team.foundation.ui.providers;
 using com.ibm.team.feeds.aggregator;
 using com.ibm.team.feeds.impl;
 using com.ibm.team.feeds.news.impl;
@@ -11,23 +10,16 @@ using com.ibm.team.feeds.view.labelprovider;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.services.query;
-using com.ibm.team.repository.common.query.ast;
-using com.ibm.team.repository.common.query.index;
-using com.ibm.team.repository.common.query.index.ast;
 using com.ibm.team.feeds.model;
 using com.ibm.team.feeds.text;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.foundation.ui.filters;
-using com.ibm.team.repository.common.service;
 using com.ibm.team.feeds.utils;
 using com.ibm.team.feeds.resources;
 using com.ibm.team.feeds.events;
 using com.ibm.team.process.ui.teamdashboard.events;
 using com.ibm.team.foundation.core.preferences;
 using com.ibm.team.process.ui.teamdashboard;
-using com.ibm.team.repository.common.web.util;
-using com.ibm.team.workitem.common.query.@internal;
 using com.ibm.team.foundation.ui.util;
 using com.ibm.team.foundation.ui;
 
@@ -57,12 +49,12 @@ namespace com.ibm.team.feeds.teamdashboard
 
         #region Constructor
         /// <summary>
-        /// Starts at a 1-minute refresh interval whatever is passed. ShowRelationship stays false
-        /// with this constructor.
+        /// Starts at the refresh interval passed (minutes). ShowRelationship stays false with this
+        /// constructor.
         /// </summary>
         public FeedListViewDataModel(int refreshInterval, bool isNews)
         {
-            this.RefreshInterval = 1;         
+            this.RefreshInterval = refreshInterval;         
             this.FeedInputs = new WorkerThreadObservableCollection<FeedListViewInput>();           
             this.IsnewsSection = isNews;
             this.ShowInitialPage = false;
@@ -71,7 +63,7 @@ namespace com.ibm.team.feeds.teamdashboard
 
         public FeedListViewDataModel(int refreshInterval, List<PersistedEventChannelInfo> channels, List<PersistedFilterOptionsInfo> filters, bool isNews)
         {
-            this.RefreshInterval = 1;     
+            this.RefreshInterval = refreshInterval;     
             this.FeedInputs = new WorkerThreadObservableCollection<FeedListViewInput>();           
             this.IsnewsSection = isNews;
             this.ShowInitialPage = false;
