@@ -92,6 +92,7 @@ using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.foundation.ui.search;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.scm.ui.historyview;
+using com.ibm.team.scm.ui.historyview.options;
 using com.ibm.team.scm.ui.historyview.view;
 using com.ibm.team.scm.ui.filebrowser;
 using com.ibm.team.scm.ui.filebrowser.menucontributions;

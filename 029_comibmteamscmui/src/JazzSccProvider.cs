@@ -15,6 +15,7 @@ using com.ibm.team.scm.ui;
 using com.ibm.team.scm.ui.options;
 using com.ibm.team.scm.ui.preferences.pages;
 using com.ibm.team.scm.ui.historyview;
+using com.ibm.team.scm.ui.historyview.options;
 using com.ibm.team.scm.ui.historyview.view;
 using com.ibm.team.scm.ui.filebrowser;
 //others
@@ -31,6 +32,7 @@ using System.Globalization;
 using Microsoft.VisualStudio;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.filesystem.client;
+using com.ibm.team.scm.client;
 using com.ibm.team.filesystem.common.events;
 using com.ibm.team.filesystem.rest.client.resource;
 using com.ibm.team.foundation.core.events;
@@ -82,6 +84,14 @@ namespace com.ibm.team.scm.ui
             }
 
             InitializeProvider();
+            // The option pages (ProvideOptionPageInCategory) are the options ScmClient works with.
+            ScmClient scmClient = ScmClient.DefaultInstance;
+            scmClient.ScmOptions = GetSccProviderOptions();
+            scmClient.CheckinOptions = GetCheckinOptions();
+            scmClient.VersionIdentifierOptions = GetVersionIdentifierOptions();
+            scmClient.HistoryOptions = GetHistoryOptions();
+            scmClient.AutoLockOptions = GetAutoLockOptions();
+            scmClient.SearchOptions = GetSearchOptions();
             InitializeExtender();
             RegisterCommands();
             RegisterPendingChangesFilters();
