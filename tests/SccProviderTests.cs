@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Text;
+using Microsoft.VisualStudio.OLE.Interop;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.ui;
@@ -123,6 +125,50 @@ namespace Client.Tests
                 HistoryGraphManager reopened = new HistoryGraphManager(new GraphicalBaselineInput("_comp", "_s2", "Comp", repository));
                 Assert.Equal(editor + "#componentId=_comp&contextId=_s1,_s0,_s2&depth=3",
                     reopened.FormURL(new GraphicalBaselineInput("_comp", "_s2", "Comp", repository), false));
+            }
+        }
+
+        // The shell's options stream: a COM IStream kept in memory.
+        private class ComStream : IStream
+        {
+            public readonly MemoryStream Data = new MemoryStream();
+            public void Read(byte[] pv, uint cb, out uint pcbRead) { pcbRead = (uint)Data.Read(pv, 0, (int)cb); }
+            public void Write(byte[] pv, uint cb, out uint pcbWritten) { Data.Write(pv, 0, (int)cb); pcbWritten = cb; }
+            public void Seek(LARGE_INTEGER dlibMove, uint dwOrigin, ULARGE_INTEGER[] plibNewPosition)
+            {
+                long at = Data.Seek(dlibMove.QuadPart, (SeekOrigin)dwOrigin);
+                if (plibNewPosition != null) plibNewPosition[0].QuadPart = (ulong)at;
+            }
+            public void SetSize(ULARGE_INTEGER libNewSize) { Data.SetLength((long)libNewSize.QuadPart); }
+            public void CopyTo(IStream pstm, ULARGE_INTEGER cb, ULARGE_INTEGER[] pcbRead, ULARGE_INTEGER[] pcbWritten) { throw new NotSupportedException(); }
+            public void Commit(uint grfCommitFlags) { }
+            public void Revert() { }
+            public void LockRegion(ULARGE_INTEGER libOffset, ULARGE_INTEGER cb, uint dwLockType) { }
+            public void UnlockRegion(ULARGE_INTEGER libOffset, ULARGE_INTEGER cb, uint dwLockType) { }
+            public void Stat(Microsoft.VisualStudio.OLE.Interop.STATSTG[] pstatstg, uint grfStatFlag) { pstatstg[0].cbSize.QuadPart = (ulong)Data.Length; }
+            public void Clone(out IStream ppstm) { throw new NotSupportedException(); }
+        }
+
+        [Fact]
+        public void OfflineProjectsSurviveTheSolutionOptionsStream()
+        {
+            ComStream shellStream = new ComStream();
+            using (BinaryWriter writer = new BinaryWriter(new DataStreamFromComStream(shellStream), Encoding.UTF8, true))
+            {
+                writer.Write(2);
+                writer.Write("A.csproj");
+                writer.Write("Dir\\B.vbproj");
+            }
+
+            shellStream.Data.Position = 0;
+            DataStreamFromComStream stream = new DataStreamFromComStream(shellStream);
+            Assert.Equal(4L + 1 + 8 + 1 + 12, stream.Length);
+            using (BinaryReader reader = new BinaryReader(stream, Encoding.UTF8, true))
+            {
+                Assert.Equal(2, reader.ReadInt32());
+                Assert.Equal("A.csproj", reader.ReadString());
+                Assert.Equal("Dir\\B.vbproj", reader.ReadString());
+                Assert.Throws<EndOfStreamException>(() => reader.ReadString());
             }
         }
     }
