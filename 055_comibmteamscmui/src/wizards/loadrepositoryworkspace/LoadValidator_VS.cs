@@ -36,10 +36,6 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
                 {
                     CloseFileAreaAndRelated(new SubProgressMonitor(monitor, 50));
                 }
-                if (this.data.closeFileAreasAndSolution)
-                {
-                    SandboxUtil_VS.CloseFileAreasAndSolution(null, ScmUILibraryCommonMessages.Operation_disconnecting_sandbox);
-                }
                 // The load folder must exist before validation; CreateDirectory does nothing when
                 // it already exists.
                 Directory.CreateDirectory(data.LoadPath);
