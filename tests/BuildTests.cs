@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using com.ibm.team.build.client;
 using com.ibm.team.build.client.wrappers;
+using com.ibm.team.build.feeds;
+using com.ibm.team.feeds;
+using com.ibm.team.feeds.model;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using Stubs;
@@ -81,6 +84,20 @@ namespace Client.Tests
 
             client.DeleteBuildResult(repository, id);
             Assert.Empty(client.GetBuildResultItemIds(repository, def, true));
+        }
+
+        [Fact]
+        public void SubscribingToADefinitionAddsItsBuildFeed()
+        {
+            string def = builds.AddDefinition("nightly", "_pa1");
+            BuildDefinitionWrapper wrapper = new BuildDefinitionWrapper(repository.ConnectionInfo.RepositoryURI, "nightly", def, "_pa1");
+
+            Channel channel = BuildFeedConfigurer.DefaultInstance.AddBuildDefinitionFeed("nightly", wrapper);
+
+            Assert.StartsWith(repository.ConnectionInfo.RepositoryURI + "service/" + FeedsConstants.FEED_SERVICE_NAME + "?provider=build&", channel.getUrl());
+            Assert.Contains("buildDefinitionUUID=" + def + "&user=", channel.getUrl());
+            Assert.Same(channel, FeedManager.getDefault().getChannel(channel.getUrl()));
+            Assert.Equal(repository.ConnectionInfo.RepositoryURI, channel.Info.RepositoryId);
         }
     }
 }
