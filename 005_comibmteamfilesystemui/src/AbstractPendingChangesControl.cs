@@ -1,0 +1,155 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using com.ibm.team.foundation.ui.registry;
+
+namespace com.ibm.team.filesystem.ui
+{
+    /// <summary>The files of the given paths that lie outside the projects open in the host.</summary>
+    public delegate IList<string> FilterProjectsDelegate(IList<string> files);
+
+    /// <summary>Unloads the host's projects held in these project files.</summary>
+    public delegate void UnloadProjectsDelegate(IList<string> projectFiles);
+
+    /// <summary>Reloads the host's projects held in these project files.</summary>
+    public delegate void ReloadProjectsDelegate(IList<string> projectFiles);
+
+    /// <summary>Shares the host's projects held in these project files.</summary>
+    public delegate void ShareProjectsDelegate(IList<string> projectFiles);
+
+    /// <summary>
+    /// Which pending changes the view shows: all of them, or only the outgoing, incoming or
+    /// suspended ones.
+    /// </summary>
+    public enum PendingChangesViewMode
+    {
+        FULL,
+        OUTGOING,
+        INCOMING,
+        SUSPENDED
+    }
+
+    /// <summary>
+    /// The Pending Changes view as the other parts see it: the tree of workspaces, components,
+    /// change sets and changes under one root, the selection and visible nodes, the context menu
+    /// contributed for the selected node types, the search over the tree, and the view mode
+    /// (full, outgoing, incoming, suspended). The host's control draws it.
+    /// </summary>
+    public abstract class AbstractPendingChangesControl : UserControl, INotifyPropertyChanged
+    {
+        private string searchInputText;
+        private PendingChangesViewMode viewMode = PendingChangesViewMode.FULL;
+
+        /// <summary>The root of the tree; its children are the workspaces (or sandbox domains).</summary>
+        protected readonly PCTreeItem treeItemRoots = new PCTreeItem(string.Empty, PCTreeItemType.RootElement, null, null);
+
+        /// <summary>Workspace id to repository URL of the workspaces the view shows; locked when read.</summary>
+        protected readonly Dictionary<string, string> WkspRepoSet = new Dictionary<string, string>();
+
+        /// <summary>The nodes the last search found, and the one shown (-1 before the first).</summary>
+        protected List<PCTreeItem> searchResult;
+
+        protected int currentIndexOfSearchResult = -1;
+
+        /// <summary>The tree item the context menu was opened on.</summary>
+        protected TreeViewItem contextTreeViewItem;
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>The tree control that shows the pending changes.</summary>
+        public TreeView PCTreeView { get; protected set; }
+
+        /// <summary>What the tree binds to: the root whose children are shown.</summary>
+        public PCTreeItem ViewDataContext
+        {
+            get { return treeItemRoots; }
+        }
+
+        public PendingChangesViewMode ViewMode
+        {
+            get { return viewMode; }
+        }
+
+        /// <summary>The text typed in the search box.</summary>
+        public string SearchInputText
+        {
+            get { return searchInputText; }
+            set
+            {
+                searchInputText = value;
+                OnPropertyChanged("SearchInputText");
+            }
+        }
+
+        protected void OnPropertyChanged(string propertyName)
+        {
+            PropertyChangedEventHandler handler = PropertyChanged;
+            if (handler != null)
+            {
+                handler(this, new PropertyChangedEventArgs(propertyName));
+            }
+        }
+
+        public abstract ContributedMenuItem[] GetContributedMenu(FrameworkElement element, HashSet<PCTreeItemType> types, List<PCTreeItem> selectedTreeItems);
+
+        public abstract void RefreshView();
+
+        public abstract void InformUserNoItemsToShowForSandbox(string sandbox);
+
+        public abstract void ShowInformationMessage();
+
+        public abstract void ShowPendingChanges();
+
+        public abstract List<PCTreeItem> GetSelectedItems();
+
+        public abstract List<PCTreeItem> GetVisibleNodes();
+
+        public abstract string GetSearchText();
+
+        public abstract void SetDataContext(PCTreeItem dataContext);
+
+        protected abstract void HandleWorkItemUrl(DependencyObject w, string URL);
+
+        protected abstract void ClearSearchResult(bool clearSearchText);
+
+        protected abstract void LoadSearchResult(string searchText, List<PCTreeItem> result);
+
+        /// <summary>The view is shown: its tree is bound to the root.</summary>
+        protected void OnPendingChangesLoaded()
+        {
+            SetDataContext(treeItemRoots);
+        }
+
+        protected void FullViewSelected()
+        {
+            SelectViewMode(PendingChangesViewMode.FULL);
+        }
+
+        protected void ShowOutgoingSelected()
+        {
+            SelectViewMode(PendingChangesViewMode.OUTGOING);
+        }
+
+        protected void ShowIncomingSelected()
+        {
+            SelectViewMode(PendingChangesViewMode.INCOMING);
+        }
+
+        protected void ShowSuspendedSelected()
+        {
+            SelectViewMode(PendingChangesViewMode.SUSPENDED);
+        }
+
+        /// <summary>A new mode is kept and the view computed again for it.</summary>
+        private void SelectViewMode(PendingChangesViewMode mode)
+        {
+            if (viewMode != mode)
+            {
+                viewMode = mode;
+                OnPropertyChanged("ViewMode");
+                RefreshView();
+            }
+        }
+    }
+}
