@@ -2,7 +2,7 @@ namespace com.ibm.team.filesystem.ui
 {
     /// <summary>
     /// What the host sets for the filesystem UI at its start: the Pending Changes view's commands,
-    /// the view's provider, the sandbox helper and the deliver checks.
+    /// the view's provider, the port editor's provider, the sandbox helper and the deliver checks.
     /// </summary>
     public static class FilesystemClientUIEnvironment
     {
@@ -13,6 +13,8 @@ namespace com.ibm.team.filesystem.ui
         public static ISandboxHelper CurrentSandboxHelper { get; set; }
 
         public static IDeliverContext CurrentDeliverContext { get; set; }
+
+        public static IPortEditorViewProvider PortEditorViewProvider { get; set; }
 
         /// <summary>The Pending Changes view, when the host's provider has one.</summary>
         public static AbstractPendingChangesControl CurrentPendingChangesView
