@@ -283,9 +283,7 @@ namespace com.ibm.team.filesystem.ui.core
                 }
 
                 child.BuildErrorCount = 0;
-                // An existing color, including the red error color, is kept; the default is set
-                // only when the color is null.
-                child.DisplayNameColor = child.DisplayNameColor ?? child.DefaultDisplayNameColor;
+                child.DisplayNameColor = child.DefaultDisplayNameColor;
                 if (child.Type == PCTreeItemType.COMPONENT)
                 {
                     child.Overlay4 = null;

@@ -11,11 +11,8 @@ namespace com.ibm.team.filesystem.ui.handlers
     {
         private readonly List<PCTreeItem> treeitems;
 
-        /// <summary>
-        /// Binds to SuspendChangeSetsCommand even though this handler delivers.
-        /// </summary>
         public ExternalDeliverHandler( AbstractPendingChangesControl control, List<PCTreeItem> changeSets )
-            : base( control, FilesystemClientUIEnvironment.CurrentPendingChangesCommandsProvider.SuspendChangeSetsCommand )
+            : base( control, FilesystemClientUIEnvironment.CurrentPendingChangesCommandsProvider.DeliverCommand )
         {
             treeitems = changeSets;
         }

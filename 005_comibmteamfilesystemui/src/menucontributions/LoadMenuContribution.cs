@@ -55,9 +55,7 @@ namespace com.ibm.team.filesystem.ui.menucontributions
             {
                 // context menu
                 workspaceWrapper = ((object[])selection.SelectedElements)[0] as WorkspaceWrapper;
-                // A workspace shown outside a LIST view clears enabled, and the Load items are
-                // disabled only when enabled is still true and a component change blocks them, so
-                // this clears that disable.
+                // A workspace shown outside a LIST view clears enabled, which disables the Load items.
                 if (workspaceWrapper != null
                     && workspaceWrapper.ViewHint != WrapperViewContext.LIST)
                     // not allow load a new workspace based on a stream
@@ -136,7 +134,7 @@ namespace com.ibm.team.filesystem.ui.menucontributions
             loadMenuItem.Icon = FilesystemImageCollection.GetImage(FilesystemImageCollection.ACTION_LOAD_WS);
             loadMenuItem.SnapsToDevicePixels = true;
 
-            if (enabled && !canContributeLoadAs)
+            if (!enabled || !canContributeLoadAs)
                 loadMenuItem.IsEnabled = false;
             
             AutomationProperties.SetAutomationId(loadMenuItem, "RtcNetFS_LoadWorkspaceMenu");
@@ -154,7 +152,7 @@ namespace com.ibm.team.filesystem.ui.menucontributions
                 loadMenuItem.CommandBindings.Add(handler2.Binding);
                 loadMenuItem.Icon = SCMImageCollection.GetImage("load_as.gif");
                 loadMenuItem.SnapsToDevicePixels = true;
-                if (enabled && !canContributeLoadAs)
+                if (!enabled || !canContributeLoadAs)
                     loadMenuItem.IsEnabled = false;
 
                 result.Add(loadMenuItem);

@@ -225,11 +225,11 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                     FileSystemInfo info = wrapper.Handle; ;
                     if (info is DirectoryInfo && !Directory.Exists(info.FullName))
                     {
-                        MessageDialog.Warn(selectedTreeView, SandboxExplorerResources.FOLDER_DOES_NOT_EXIST_TITLE, SandboxExplorerResources.FOLDER_DOES_NOT_EXIST_WARNING);
+                        MessageDialog.Warn(selectedTreeView, SandboxExplorerResources.FOLDER_DOES_NOT_EXIST_TITLE, string.Format(SandboxExplorerResources.FOLDER_DOES_NOT_EXIST_WARNING, info.FullName));
                     }
                     else if (info is FileInfo && !File.Exists(info.FullName))
                     {
-                        MessageDialog.Warn(selectedTreeView, SandboxExplorerResources.FILE_DOES_NOT_EXIST_TITLE, SandboxExplorerResources.FILE_DOES_NOT_EXIST_WARNING);
+                        MessageDialog.Warn(selectedTreeView, SandboxExplorerResources.FILE_DOES_NOT_EXIST_TITLE, string.Format(SandboxExplorerResources.FILE_DOES_NOT_EXIST_WARNING, info.FullName));
                     }
 
                     if (info is DirectoryInfo)

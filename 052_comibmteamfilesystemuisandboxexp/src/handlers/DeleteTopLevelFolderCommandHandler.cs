@@ -84,7 +84,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
         {
             get
             {
-                return String.Format(SandboxExplorerResources.DELETE_FROM_REPOSITORY_FAILED_MESSAGE);
+                return String.Format(SandboxExplorerResources.DELETE_FROM_REPOSITORY_FAILED_MESSAGE, sandbox);
             }
         }
 

@@ -65,7 +65,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers {
 
 		protected override string ErrorMessage
 		{
-			get { return String.Format(SandboxExplorerResources.JAZZ_PROPERTIES_ERROR, new Object[] { }); }
+			get { return String.Format(SandboxExplorerResources.JAZZ_PROPERTIES_ERROR, sandbox); }
 		}
 	}
 }

@@ -74,7 +74,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
         {
             get
             {
-                return string.Format(SandboxExplorerResources.UNLOCK_FAILED_MESSAGE);
+                return string.Format(SandboxExplorerResources.UNLOCK_FAILED_MESSAGE, sandbox);
             }
         }
     }
