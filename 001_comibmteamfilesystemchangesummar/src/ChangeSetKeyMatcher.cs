@@ -7,7 +7,6 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.search.events;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.common.preferences;
-using rDTO = com.ibm.team.foundation.core.dto;
 using com.ibm.team.process.ui.events;
 using com.ibm.team.scm.common;
 namespace com.ibm.team.filesystem.changesummary

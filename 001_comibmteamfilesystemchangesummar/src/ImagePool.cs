@@ -6,7 +6,6 @@ using System.Windows;
 using System.Diagnostics;
 using com.ibm.team.RTC.NET.diagnostic;
 
-using rUtils = com.ibm.team.filesystem.ui.explorers.utils.UiUtils;
 
 namespace com.ibm.team.filesystem.changesummary
 {

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.ibm.team.filesystem.changesummary.util;
-using com.ibm.team.filesystem.changesummary.cache;
 using com.ibm.team.filesystem.changesummary.resources;
 using com.ibm.team.scm.rich.rest.dto;
-using com.ibm.team.repository.common.util;
 using com.ibm.team.foundation.ui.labels;
 using com.ibm.team.filesystem.changesummary.view;
 
@@ -360,10 +358,8 @@ namespace com.ibm.team.filesystem.changesummary.data
 
             //Get change sets sort by timestamp
             ScmConsolidatedChangeInfo[] changeSets = parseResult.ItemId2SortedChangeSetsMap[ItemId];
-            // The capacity is read from changeSets.Length before the null check below, so a null
-            // array throws here.
             List<ChangeSummaryReviewEntry> reviewEntries =
-                new List<ChangeSummaryReviewEntry>(changeSets.Length);
+                new List<ChangeSummaryReviewEntry>(changeSets != null ? changeSets.Length : 0);
 
             if (changeSets != null && changeSets.Length > 0)
             {

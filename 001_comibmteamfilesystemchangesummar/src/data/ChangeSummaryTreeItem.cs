@@ -54,7 +54,7 @@ namespace com.ibm.team.filesystem.changesummary.data {
             set
             {
                 m_name = value;
-                OnPropertyChanged("Path");
+                OnPropertyChanged("Name");
             }
         }
 

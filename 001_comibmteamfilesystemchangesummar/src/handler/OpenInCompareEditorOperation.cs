@@ -1,19 +1,15 @@
-using com.ibm.team.foundation.ui.preferences.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.client;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.filesystem.changesummary.data;
 using com.ibm.team.scm.rich.rest.dto;
-using com.ibm.team.scm.client.operations;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.changesummary.view;
 using com.ibm.team.filesystem.changesummary.resources;
 using com.ibm.team.filesystem.changesummary.util;
-using com.ibm.team.filesystem.changesummary.cache;
 using com.ibm.team.scm.common.wrappers;
 
 namespace com.ibm.team.filesystem.changesummary.handler

@@ -8,9 +8,7 @@ using System.Windows.Media;
 
 using com.ibm.team.filesystem.changesummary.data;
 using com.ibm.team.filesystem.ui;
-using com.ibm.team.filesystem.ui.controls.mergediagram;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.json;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.merges;
 using com.ibm.team.RTC.NET.diagnostic;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Threading;
 using com.ibm.team.filesystem.changesummary.handler;
-using com.ibm.team.filesystem.changesummary.model;
 using com.ibm.team.filesystem.changesummary.resources;
 using com.ibm.team.filesystem.rest.client;
 using com.ibm.team.filesystem.rest.client.core;
@@ -11,11 +10,8 @@ using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.rich.rest.dto;
 using System.Diagnostics;
-using com.ibm.team.repository.common.query.ast;
-using static com.ibm.team.scm.common.IScmConstants;
 
 namespace com.ibm.team.filesystem.changesummary.util
 {

@@ -416,6 +416,8 @@ namespace com.ibm.team.filesystem.changesummary.view
             {
                 if (String.IsNullOrEmpty(m_dataModel.RepositoryURI)) {
                     diagnostics.Msg(System.Diagnostics.TraceLevel.Error, "ChangeSummaryContentControl.ShowChangeSummary(): Invalid input or null repository");
+                    m_state = State.READY;
+                    m_csView.Cursor = null;
                     return false;
                 }
 
@@ -423,6 +425,8 @@ namespace com.ibm.team.filesystem.changesummary.view
                 if (!ChangeSummaryUtil.ValidateRepositoryConnection(Dispatcher, m_dataModel.RepositoryURI, out repository)) //Early exit, if validation fails.
                 {
                     diagnostics.Msg(System.Diagnostics.TraceLevel.Error, "ChangeSummaryContentControl.ShowChangeSummary(): Error validating repository");
+                    m_state = State.READY;
+                    m_csView.Cursor = null;
                     return false;
                 }
 
@@ -1054,6 +1058,7 @@ namespace com.ibm.team.filesystem.changesummary.view
             ITeamRepository repository = null;
             if (!ChangeSummaryUtil.ValidateRepositoryConnection(Dispatcher, m_dataModel.RepositoryURI, out repository)) {
                 diagnostics.Msg(System.Diagnostics.TraceLevel.Error, "ChangeSummaryContentControl.ShowAllChanges(): Error validating repository");
+                m_showAll = false;
                 return;
             }
 
@@ -1748,7 +1753,7 @@ namespace com.ibm.team.filesystem.changesummary.view
                 System.Collections.IList selectedItemsCol = (sender as ListView).SelectedItems;
                 // The context menu is built from the current selection of the list each time it
                 // opens.
-                if (selectedItemsCol == null || selectedItemsCol.Count < 0) {
+                if (selectedItemsCol == null || selectedItemsCol.Count <= 0) {
                     return;
                 }
 

@@ -14,21 +14,16 @@ using com.ibm.team.RTC.NET.diagnostic;
 
 using System.Diagnostics.CodeAnalysis;
 
-using com.ibm.team.scm.ui.info;
-using com.ibm.team.scm.ui.filesystem;
 
 using com.ibm.team.filesystem.changesummary.resources;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.wpf;
-using com.ibm.team.filesystem.changesummary.construct;
 using com.ibm.team.scm.ui;
 
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.filesystem.changeset.data;
-using com.ibm.team.scm.common.outputBuilders;
 using com.ibm.team.filesystem.changesummary.util;
-using com.ibm.team.filesystem.common.json;
 using com.ibm.team.foundation.ui.dialogs;
 using System.Windows.Threading;
 using com.ibm.team.foundation.ui.util;
@@ -120,7 +115,7 @@ namespace com.ibm.team.filesystem.changesummary.view
                 RTCTrace.Msg(System.Diagnostics.TraceLevel.Error, "ChangeSummaryView.ShowChangeSummary(): Number of change-sets beyond maximum limit");
                 WPFUtil.ShowModalDialog(new BasicMessageDialog(this, 
                                                           ChangeSummaryViewResources.TooManyChangeSets_Title,
-                                                          string.Format(ChangeSummaryViewResources.TooManyChangesets_Message, csWrappers.Length, ChangeSummaryUtil.MAX_CHANGE_SETS_ALLOWED), 
+                                                          string.Format(ChangeSummaryViewResources.TooManyChangesets_Message, ChangeSummaryUtil.MAX_CHANGE_SETS_ALLOWED, csWrappers.Length), 
                                                           System.Drawing.SystemIcons.Error, 
                                                           new MessageBoxResult[]{MessageBoxResult.OK}, 
                                                           MessageBoxResult.OK));

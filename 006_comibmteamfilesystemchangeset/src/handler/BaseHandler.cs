@@ -1,30 +1,21 @@
+using com.ibm.team.filesystem.ui.commands;
 using system=System;
 using System.Windows.Input;
 using com.ibm.team.foundation.ui.handlers;
-using com.ibm.team.scm.ui.controls;
 using com.ibm.team.scm.ui.handlers;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.filesystem.ui.data;
 using com.ibm.team.scm.ui.commands;
-using com.ibm.team.scm.ui.wrapper;
-using com.ibm.team.filesystem.changeset.jazz;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.filesystem.changeset.ui;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.scm.rich.rest.dto;
-using com.ibm.team.filesystem.ui.compare;
-using com.ibm.team.scm.ui.compare;
 using com.ibm.team.filesystem.changeset.resources;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using System.Windows.Controls;
-using com.ibm.team.filesystem.ui.viewlets;
-using com.ibm.team.foundation.ui.composites;
-using com.ibm.team.foundation.client;
 using com.ibm.team.filesystem.ui.usercontrols;
-using com.ibm.team.filesystem.ui.dialogs;
-using com.ibm.team.filesystem.ui.commands;
 
 namespace com.ibm.team.filesystem.changeset.handler
 {

@@ -1,6 +1,6 @@
+using com.ibm.team.filesystem.ui.commands;
 using com.ibm.team.filesystem.changeset.resources;
 using com.ibm.team.filesystem.ui;
-using com.ibm.team.filesystem.ui.commands;
 using com.ibm.team.filesystem.ui.data;
 using com.ibm.team.filesystem.ui.usercontrols;
 using com.ibm.team.foundation.core.operationrunner;
@@ -42,7 +42,7 @@ namespace com.ibm.team.filesystem.changeset.handler {
 			// The menu item carries this handler's own binding, so it runs and enables through
 			// PerformExecute and EvaluateCanExecute.
 			item.CommandBindings.Add(Binding);
-			item.MenuGroup = MenuGroup.SelectStateAndResources;
+			item.MenuGroup = MenuGroup.Manage;
 			// Ordering weight inside the SelectStateAndResources menu group.
 			item.Relevance = 8;
 			return item;
@@ -106,7 +106,7 @@ namespace com.ibm.team.filesystem.changeset.handler {
 				VersionableInfo v = new VersionableInfo();
 				v.ItemID = change.VersionableItemId;
 				v.Type = change.VersionableItemType;
-				v.TypeNamespace = change.VersionableName;
+				v.TypeNamespace = "com.ibm.team.filesystem";
 
 				args.versionables = new List<VersionableInfo>();
 				args.versionables.Add(v);

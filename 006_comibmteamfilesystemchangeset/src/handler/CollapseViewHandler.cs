@@ -1,6 +1,6 @@
+using com.ibm.team.filesystem.ui.commands;
 using com.ibm.team.filesystem.changeset.ui;
 using System.Windows.Input;
-using com.ibm.team.filesystem.ui.commands;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.filesystem.changeset.resources;
 using System;

@@ -1,3 +1,4 @@
+using com.ibm.team.filesystem.ui.commands;
 using System;
 using System.Windows.Input;
 using com.ibm.team.filesystem.changeset.ui;
@@ -5,7 +6,6 @@ using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.ui;
-using com.ibm.team.filesystem.ui.commands;
 using com.ibm.team.filesystem.ui.data;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.foundation.core.operationrunner;
@@ -22,7 +22,6 @@ using System.Diagnostics;
 using System.Windows;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.filesystem.changeset.resources;
-using com.ibm.team.filesystem.ui.icons;
 
 namespace com.ibm.team.filesystem.changeset.handler
 {
@@ -561,8 +560,7 @@ namespace com.ibm.team.filesystem.changeset.handler
             if (resultBaselineDTO != null && resultBaselineDTO.TotalEntries != 0 && resultBaselineDTO.BaselinesInRepository != null)
             {
                 int index = -1;
-                // The loop is bounded by TotalEntries and not by the array's own length.
-                for (int i = 0; i < resultBaselineDTO.TotalEntries; i++)
+                for (int i = 0; i < resultBaselineDTO.BaselinesInRepository.Length; i++)
                 {
                     if (resultBaselineDTO.BaselinesInRepository[i].ItemId.Equals(currentBaslineID))
                     {
@@ -608,12 +606,12 @@ namespace com.ibm.team.filesystem.changeset.handler
         {
             if (isCancelled)
             {
-                resultBaselineDTO = null;
+                currentBaselineInWorkspace = null;
                 return;
             }
             if (error != null)
             {
-                resultBaselineDTO = null;
+                currentBaselineInWorkspace = null;
                 ExceptionHandler.Handle(ChangeSetExplorerResources.ChangeSets, ChangeSetExplorerResources.ErrorInCompare, error);
                 return;
             }

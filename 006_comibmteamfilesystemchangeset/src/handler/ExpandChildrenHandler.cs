@@ -1,5 +1,6 @@
 namespace com.ibm.team.filesystem.changeset.handler
 {
+    using com.ibm.team.filesystem.ui.commands;
     using System;
     using System.Collections.Generic;
     using System.Windows;
@@ -7,9 +8,7 @@ namespace com.ibm.team.filesystem.changeset.handler
     using System.Windows.Input;
     using com.ibm.team.filesystem.changeset.resources;
     using com.ibm.team.filesystem.ui.data;
-    using com.ibm.team.filesystem.ui.commands;
     using com.ibm.team.foundation.ui.handlers;
-    using com.ibm.team.scm.common.dto;
     using com.ibm.team.filesystem.ui.usercontrols;
 
     /// <summary>

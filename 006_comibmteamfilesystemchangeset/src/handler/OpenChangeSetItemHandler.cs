@@ -7,7 +7,6 @@ namespace com.ibm.team.filesystem.changeset.handler
     using com.ibm.team.foundation.core.wrappers;
     using com.ibm.team.foundation.ui;
     using com.ibm.team.scm.common.wrappers;
-    using com.ibm.team.filesystem.ui.events;
     using com.ibm.team.filesystem.changeset.data;
     using com.ibm.team.filesystem.changeset.ui;
 

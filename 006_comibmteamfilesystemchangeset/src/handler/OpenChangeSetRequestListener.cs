@@ -6,7 +6,6 @@ namespace com.ibm.team.filesystem.changeset.handler
 
     using com.ibm.team.filesystem.changeset.ui;
     using com.ibm.team.filesystem.changeset.data;
-    using com.ibm.team.filesystem.ui.events;
     using com.ibm.team.filesystem.ui.data;
 
     /// <summary>

@@ -13,7 +13,6 @@ namespace com.ibm.team.filesystem.changeset.handler
     using com.ibm.team.foundation.ui.operationrunner;
     using com.ibm.team.scm.common;
     using com.ibm.team.scm.common.wrappers;
-    using com.ibm.team.filesystem.ui.events;
     using com.ibm.team.filesystem.changeset.data;
     using com.ibm.team.filesystem.changeset.ui;
 
@@ -65,7 +64,7 @@ namespace com.ibm.team.filesystem.changeset.handler
             // Stays null when the check is cancelled or fails, because the completion callback
             // returns early in both cases.
             bool? foundRelatedChanges = null;
-            new OperationRunner<string[], bool>(new ProgressMonitorDialog(null, ChangeSetExplorerResources.LoadingChangeSets) { IsBlocking = true })
+            new OperationRunner<string[], bool>(new ProgressMonitorDialog(null, ChangeSetExplorerResources.LoadingChangeSets)) { IsBlocking = true }
                 .Run(
                     delegate(string[] changeSets, IProgressMonitor monitor)
                     {

@@ -1,11 +1,11 @@
 namespace com.ibm.team.filesystem.changeset.handler
 {
+    using com.ibm.team.filesystem.ui.commands;
     using System;
     using System.Windows;
     using System.Windows.Input;
     using com.ibm.team.filesystem.changeset.resources;
     using com.ibm.team.filesystem.ui.data;
-    using com.ibm.team.filesystem.ui.commands;
     using com.ibm.team.filesystem.changeset.ui;
 
     /// <summary>

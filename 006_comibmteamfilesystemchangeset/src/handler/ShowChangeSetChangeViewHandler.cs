@@ -1,5 +1,6 @@
 namespace com.ibm.team.filesystem.changeset.handler
 {
+    using com.ibm.team.filesystem.ui.commands;
     using System;
     using System.Windows;
     using System.Windows.Input;
@@ -8,7 +9,6 @@ namespace com.ibm.team.filesystem.changeset.handler
     using com.ibm.team.filesystem.ui.data;
     using com.ibm.team.foundation.ui;
     using com.ibm.team.filesystem.ui;
-    using com.ibm.team.filesystem.ui.commands;
     using com.ibm.team.filesystem.changeset.ui;
 
     /// <summary>

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using com.ibm.team.filesystem.changeset.ui.menu;
+using ChangeLog = com.ibm.team.filesystem.changeset.ui.menu.ChangeLog;
 using com.ibm.team.foundation.core.preferences;
 namespace com.ibm.team.filesystem.changeset.persistence {
 	/// <summary>

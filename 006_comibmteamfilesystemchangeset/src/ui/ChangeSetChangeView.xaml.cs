@@ -10,7 +10,6 @@ using com.ibm.team.filesystem.changeset.ui.menu;
 using com.ibm.team.filesystem.changeset.resources;
 using com.ibm.team.scm.common.events;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.process.search.ui;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui.usercontrols;
 using com.ibm.team.filesystem.ui.data;

@@ -7,7 +7,6 @@ using System.Diagnostics;
 using com.ibm.team.filesystem.ui.data;
 using com.ibm.team.filesystem.ui.usercontrols;
 using com.ibm.team.filesystem.rest.client.sync;
-using com.ibm.team.process.search.ui;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.process.ui.events;
@@ -18,6 +17,7 @@ using com.ibm.team.filesystem.changeset.resources;
 using com.ibm.team.filesystem.changeset.handler;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.foundation.ui;
+using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.foundation.ui.search.events;
 using com.ibm.team.foundation.ui.search.data;
 
@@ -32,6 +32,9 @@ namespace com.ibm.team.filesystem.changeset.ui
 
 			public ChangeSetDisplay(IChangeSetExplorerViewProvider changeSetExplorerViewProvider) {
 				this.viewProvider = changeSetExplorerViewProvider;
+				SearchResultsEventMediator.DefaultInstance.SearchViewItemDoubleClicked += new EventHandler<SearchResultsEventArgument>(SearchResultMouseDoubleClick);
+				WebBrowserEventMediator.DefaultInstance.AddClickListener(new EventHandler<WebBrowserEventArgument>(WebBrowserChangeSetLinkClicked), new ChangeSetKeyMatcher());
+				OpenUrlListenerRegistry.DefaultInstance.Register(this);
 			}
 
 			/**

@@ -1,3 +1,4 @@
+using com.ibm.team.filesystem.ui.commands;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -10,7 +11,6 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.client;
 using com.ibm.team.foundation.ui.labels;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.filesystem.ui.data;
 using com.ibm.team.foundation.core;
 using System.Collections.Generic;
@@ -18,15 +18,11 @@ using com.ibm.team.scm.client;
 using com.ibm.team.repository.client;
 using System.Windows.Input;
 using System.Windows.Threading;
-using com.ibm.team.repository.common.exceptions;
 using System.Diagnostics.CodeAnalysis;
 using System.Diagnostics;
 using com.ibm.team.scm.ui;
-using com.ibm.team.filesystem.ui.commands;
 using com.ibm.team.filesystem.changeset.data;
-using com.ibm.team.filesystem.compat;
 using System.Threading;
-using com.ibm.team.filesystem.changeset.@internal;
 
 namespace com.ibm.team.filesystem.changeset.ui
 {
@@ -370,6 +366,36 @@ namespace com.ibm.team.filesystem.changeset.ui
             {
                 monitor.Done();
             }
+        }
+
+        /// <summary>
+        /// Runs on the UI thread before ShowChangeSets goes on: keeps the new provider (the old
+        /// input was released by WorkerRun, so a failed or cancelled run leaves none) and shows
+        /// the change set page, or the initial page when there is nothing to show.
+        /// </summary>
+        private void WorkerCompleted(ChangeSetConfigInput input, RawChangeSetDataProvider result, bool isCancelled, Exception error)
+        {
+            rawDataProvider = null;
+            if (isCancelled)
+            {
+                this.Cursor = null;
+                return;
+            }
+            if (error != null)
+            {
+                this.Cursor = null;
+                SetActiveViewPage(ChangeSetPageRegistry.INITIAL_PAGE);
+                ExceptionHandler.HandleException(this, ChangeSetExplorerResources.ExploreChangeSets, ChangeSetExplorerResources.ErrorOpenChangesets, error);
+                return;
+            }
+            if (result == null || String.IsNullOrEmpty(result.InputUUID))
+            {
+                this.Cursor = null;
+                SetActiveViewPage(ChangeSetPageRegistry.INITIAL_PAGE);
+                return;
+            }
+            rawDataProvider = result;
+            SetActiveViewPage(ChangeSetPageRegistry.CHANGESET_VIEW);
         }
 
         /// <summary>

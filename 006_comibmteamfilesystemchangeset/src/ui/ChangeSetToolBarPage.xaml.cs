@@ -1,6 +1,6 @@
+using com.ibm.team.filesystem.ui.commands;
 using System.Windows.Controls;
 using com.ibm.team.filesystem.changeset.resources;
-using com.ibm.team.filesystem.ui.commands;
 using com.ibm.team.foundation.ui.util;
 using System.Windows.Threading;
 using com.ibm.team.RTC.NET.diagnostic;
@@ -48,7 +48,7 @@ namespace com.ibm.team.filesystem.changeset.ui
 
         private void helpButton_Click(object sender, RoutedEventArgs e)
         {
-            ProductHelpUtil.ShowRTCHelp(ProductHelpUtil.HelpPage.PT_CHANGESET_EXPLORER);
+            ProductHelpUtil.ShowRTCHelp(ProductHelpUtil.HelpPage.CHANGE_EXPLORER);
         }
 
         private void SetCommandBindings()

@@ -46,10 +46,10 @@ namespace com.ibm.team.scm.ui.historyview.commands {
                 (ScmUIHistoryViewResources.HistoryCommands_show_baselines_label, "ShowBaselinesHistory", typeof(HistoryCommands));
 
         public static RoutedUICommand CompareWithPrevious = new RoutedUICommand
-                (global::ScmUILibraryCommonMessages.CompareWithPrevious, "CompareWithPrevious", typeof(HistoryCommands));
+                (com.ibm.team.scm.ui.ScmUILibraryCommonMessages.CompareWithPrevious, "CompareWithPrevious", typeof(HistoryCommands));
         
         public static RoutedUICommand CompareWithLocal = new RoutedUICommand
-                (global::ScmUILibraryCommonMessages.CompareWithLocal, "CompareWithLocal", typeof(HistoryCommands));
+                (com.ibm.team.scm.ui.ScmUILibraryCommonMessages.CompareWithLocal, "CompareWithLocal", typeof(HistoryCommands));
 
         public static RoutedUICommand CompareWithOther = new RoutedUICommand
                 (ScmUIHistoryViewResources.HistoryCommands_compare_with_others_label, "CompareWithOther", typeof(HistoryCommands));

@@ -1,27 +1,24 @@
 namespace com.ibm.team.scm.ui.historyview.handlers
 {
-	using global::System;
-	using global::System.Collections.Generic;
-	using global::System.Windows.Input;
-	using global::com.ibm.team.foundation.core.operations;
-	using global::com.ibm.team.foundation.core.operationrunner;
-	using global::com.ibm.team.foundation.json;
-	using global::com.ibm.team.foundation.ui.dialogs;
-	using global::com.ibm.team.foundation.ui.handlers;
-	using global::com.ibm.team.foundation.ui.wpf;
-	using global::com.ibm.team.RTC.NET.Interop;
-	using global::com.ibm.team.RTC.NET.diagnostic;
-	using global::com.ibm.team.filesystem.client;
-	using global::com.ibm.team.filesystem.client.rest.parameters;
-	using global::com.ibm.team.filesystem.common.wrappers;
-	using global::com.ibm.team.filesystem.rest.client.core;
-	using global::com.ibm.team.filesystem.rest.client.sync;
-	using global::com.ibm.team.local.service;
-	using global::com.ibm.team.repository.common;
-	using global::com.ibm.team.scm.ui.historyview.commands;
-	using global::com.ibm.team.scm.ui.historyview.view.handlers;
-	using global::com.ibm.team.scm.ui.historyview.view;
-	using global::com.ibm.team.scm.ui.historyview.view.inputs;
+	using System;
+	using System.Collections.Generic;
+	using System.Windows.Input;
+	using com.ibm.team.foundation.core.operations;
+	using com.ibm.team.foundation.core.operationrunner;
+	using com.ibm.team.foundation.json;
+	using com.ibm.team.foundation.ui.dialogs;
+	using com.ibm.team.foundation.ui.handlers;
+	using com.ibm.team.foundation.ui.wpf;
+	using com.ibm.team.RTC.NET.diagnostic;
+	using com.ibm.team.filesystem.client;
+	using com.ibm.team.filesystem.client.rest.parameters;
+	using com.ibm.team.filesystem.common.wrappers;
+	using com.ibm.team.filesystem.rest.client.core;
+	using com.ibm.team.filesystem.rest.client.sync;
+	using com.ibm.team.repository.common;
+	using com.ibm.team.scm.ui.historyview.commands;
+	using com.ibm.team.scm.ui.historyview.view;
+	using com.ibm.team.scm.ui.historyview.view.inputs;
 	
 	/// <summary>
 	/// Deletes one stored state of a file after the user confirms; if the server reports other

@@ -1,15 +1,13 @@
 namespace com.ibm.team.scm.ui.historyview.handlers
 {
-	using global::com.ibm.team.foundation.core.operations;
-	using global::com.ibm.team.foundation.core.operationrunner;
-	using global::com.ibm.team.foundation.core.wrappers;
-	using global::com.ibm.team.filesystem.client;
-	using global::com.ibm.team.filesystem.client.rest.parameters;
-	using global::com.ibm.team.filesystem.common.wrappers;
-	using global::com.ibm.team.local.service;
-	using global::com.ibm.team.repository.dtos;
-	using global::com.ibm.team.scm.common.wrappers;
-	using global::com.ibm.team.scm.ui.wrappers.builders;
+	using com.ibm.team.foundation.core.operations;
+	using com.ibm.team.foundation.core.operationrunner;
+	using com.ibm.team.foundation.core.wrappers;
+	using com.ibm.team.filesystem.client;
+	using com.ibm.team.filesystem.client.rest.parameters;
+	using com.ibm.team.filesystem.common.wrappers;
+	using com.ibm.team.repository.dtos;
+	using com.ibm.team.scm.common.wrappers;
 	
 	/// <summary>
 	/// Posts a single delete-content request for one file state, passing the force flag through.

@@ -4,11 +4,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Windows.Controls;
 using System.Windows.Media;
-using com.ibm.team.foundation.ui.jazzui;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
-using com.ibm.team.scm.common.@internal;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.ui.merges;
 using com.ibm.team.foundation.common.util;
@@ -18,7 +15,6 @@ using com.ibm.team.scm.ui.historyview.view.inputs;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.exception;
 using com.ibm.team.scm;
-using com.ibm.team.scm.client.util;
 using UUID = System.UInt32;
 
 namespace com.ibm.team.scm.ui.historyview.merges

@@ -11,12 +11,10 @@ namespace com.ibm.team.scm.ui.historyview.view
     using System.Windows.Media;
 
     using com.ibm.team.foundation.core.wrappers;
-    using com.ibm.team.process.common.shortcuts;
     using com.ibm.team.scm.client;
     using com.ibm.team.scm.ui.usercontrols;
     using com.ibm.team.scm.ui.util;
     using com.ibm.team.scm.common.wrappers;
-    using com.ibm.team.scm.ui.model;
     using com.ibm.team.scm.rich.rest.dto;
     using com.ibm.team.foundation.core.client;
     using com.ibm.team.scm.ui.historyview.usercontrols.embeddedwebui;

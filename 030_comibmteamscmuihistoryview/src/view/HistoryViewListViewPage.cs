@@ -20,14 +20,10 @@ using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.scm.client;
-using com.ibm.team.scm.common.utils;
 using com.ibm.team.scm.common.events;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.rich.rest.dto;
-using com.ibm.team.repository.rich.transport.services;
-using com.ibm.team.repository.rich.services.dto.helpers;
 using com.ibm.team.scm.rich.rest.dto;
-using com.ibm.team.scm.client.services;
 using com.ibm.team.scm.ui.historyview.view.inputs;
 using com.ibm.team.foundation.ui.dragdrop;
 using com.ibm.team.RTC.NET.diagnostic;
@@ -268,6 +264,34 @@ namespace com.ibm.team.scm.ui.historyview.view
 			// The actual worker run
 			arg.ComputeHistoryEntries(monitor);
 			return null;
+		}
+
+		/// <summary>
+		/// Back on the UI thread: the input's entries go into the list, the list page is shown
+		/// with the count, the refresh time and the back list are updated, and listeners hear
+		/// that the entries are in. A cancelled or failed load goes back to the initial page.
+		/// </summary>
+		private void WorkerCompleted(IHistoryInput input, object result, bool isCanceled, Exception error)
+		{
+			historyView.Cursor = null;
+			if (isCanceled)
+			{
+				historyView.SetActiveViewPage(HistoryViewPageRegistry.INITIAL_PAGE);
+				return;
+			}
+			if (error != null)
+			{
+				historyView.SetActiveViewPage(HistoryViewPageRegistry.INITIAL_PAGE);
+				ExceptionHandler.HandleException(historyView, ScmUIHistoryViewResources.HistoryViewListViewPage_progress_title, error.Message, error);
+				return;
+			}
+			historyListView.DataContext = input.HistoryEntries ?? new ObservableCollection<HistoryViewItem>();
+			CheckVersionIdPreference();
+			historyView.SetActiveViewPage(HistoryViewPageRegistry.LIST_VIEW_PAGE);
+			historyView.SetLabelContent(input.HistoryEntries != null ? input.HistoryEntries.Count : 0, input.Description);
+			historyView.UpdateRefreshTimeStamp(DateTime.Now);
+			historyView.UpdateToolbarBackList();
+			historyView.RaiseEntriesPopulated();
 		}
 
 		/// <summary>
@@ -535,6 +559,38 @@ namespace com.ibm.team.scm.ui.historyview.view
 					return new ChangeSetHistoryResult(history, contentStatus);
 				},
 			                             changeSetId, ComputeChangeSetHistoryCompleted);
+		}
+
+		/// <summary>
+		/// Fills the change set history panel with the computed states; a cancelled or failed
+		/// computation leaves it empty.
+		/// </summary>
+		private void ComputeChangeSetHistoryCompleted(string changeSetId, ChangeSetHistoryResult result, bool isCanceled, Exception error)
+		{
+			ClearChangeSetHistoryView();
+			if (isCanceled)
+			{
+				return;
+			}
+			if (error != null)
+			{
+				ExceptionHandler.HandleException(historyView, ScmUIHistoryViewResources.ChangeSetHistoryProgressMessage, error.Message, error);
+				return;
+			}
+			if (result == null || result.IntermediateHistory == null)
+			{
+				return;
+			}
+			ObservableCollection<IntermediateChangeSetStateViewItem> items = changeSetHistoryView.DataContext as ObservableCollection<IntermediateChangeSetStateViewItem>;
+			if (items == null)
+			{
+				items = new ObservableCollection<IntermediateChangeSetStateViewItem>();
+				changeSetHistoryView.DataContext = items;
+			}
+			foreach (IntermediateChangeSetStateViewItem item in historyView.ChangeSetHistoryProvider.GetIntermediateChangeSetEntries(result.IntermediateHistory, result.ContentStatus))
+			{
+				items.Add(item);
+			}
 		}
 
 		private void OnChangeSetHistoryContextMenu(object sender, ContextMenuEventArgs e)

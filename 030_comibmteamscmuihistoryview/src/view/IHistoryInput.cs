@@ -1,7 +1,6 @@
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.repository.common;
-using com.ibm.team.scm.ui.UIUtils;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using com.ibm.team.scm.rich.rest.dto;

@@ -14,6 +14,7 @@ using com.ibm.team.filesystem.changesummary.view;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.registry;
+using com.ibm.team.filesystem.ui;
 using com.ibm.team.scm.common.wrappers;
 
 namespace com.ibm.team.filesystem.changesummary.ui.menu

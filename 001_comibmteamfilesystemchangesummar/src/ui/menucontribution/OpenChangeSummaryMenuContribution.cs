@@ -8,7 +8,6 @@ using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.filesystem.changesummary.util;
 using com.ibm.team.repository.common;
 using com.ibm.team.filesystem.rest.client.core;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.foundation.core.wrappers;
 

@@ -1,9 +1,9 @@
+using com.ibm.team.filesystem.ui.commands;
 using System;
 using com.ibm.team.filesystem.changeset.handler;
 using com.ibm.team.filesystem.changeset.resources;
 using System.Windows.Input;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.filesystem.ui.commands;
 using System.Windows.Controls;
 using com.ibm.team.scm.ui;
 using System.Collections.Generic;

@@ -10,7 +10,6 @@ using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.exception;
 using com.ibm.team.scm;
 using com.ibm.team.scm.client;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.ui.embeddedwebui;

@@ -7,7 +7,6 @@ using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.rest.client.sync;
-using com.ibm.team.foundation.common.util.nls;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.dtos;
 using com.ibm.team.foundation.ui.labels;

@@ -5,7 +5,6 @@ using System.Text;
 using System.Web;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.wrappers;
-using com.ibm.team.foundation.ui.datetime;
 using com.ibm.team.foundation.ui.labels;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.foundation.ui.util;

@@ -8,7 +8,6 @@ using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.rich.rest.dto;
 
