@@ -1612,7 +1612,7 @@ namespace com.ibm.team.scm.ui
             }
             catch (ResourceNotSharedException)
             {
-                ShowMessageForUnsharedFile(ScmUIResources.CompareWithRemoteTitle);
+                ShowMessageForUnsharedFile(ScmUIResources.CHECKIN_TITLE);
             }
             if (files == null || files.Count == 0)
             {
@@ -3092,7 +3092,7 @@ namespace com.ibm.team.scm.ui
                             ConfigurationManager configurationManager = project.ConfigurationManager;
                             if (configurationManager != null)
                             {
-                                foreach (Configuration configuration in configurationManager)
+                                foreach (EnvDTE.Configuration configuration in configurationManager)
                                 {
                                     string outputPath = GetPathProperty(project, configuration, OUTPUT_PATH);
                                     if (!string.IsNullOrEmpty(outputPath) && ShouldAddToList(outputPaths, outputPath, parentdir, underdir))
