@@ -14,6 +14,7 @@ using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.scm.workitem;
 using com.ibm.team.scm.workitem.util;
 using com.ibm.team.workitem.ui.events;
+using com.ibm.team.filesystem.ui.events;
 
 namespace com.ibm.team.scm.workitem.handlers
 {

@@ -11,6 +11,7 @@ using com.ibm.team.scm.workitem.operations;
 using System.Collections.Generic;
 using System.Windows.Automation;
 using com.ibm.team.workitem.ui.utils;
+using com.ibm.team.workitem.ui.projectareaselection;
 
 
 namespace com.ibm.team.scm.workitem.menucontributions

@@ -15,6 +15,7 @@ using System.Diagnostics;
 using System.Windows.Automation;
 using com.ibm.team.workitem.ui.wrappers;
 using com.ibm.team.workitem.ui.utils;
+using com.ibm.team.workitem.ui.projectareaselection;
 
 namespace com.ibm.team.scm.workitem.menucontributions
 {

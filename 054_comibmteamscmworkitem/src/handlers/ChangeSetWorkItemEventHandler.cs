@@ -16,6 +16,7 @@ using utils = com.ibm.team.workitem.ui.utils;
 using com.ibm.team.scm.workitem.util;
 using com.ibm.team.scm.workitem.resources;
 using com.ibm.team.foundation.ui;
+using com.ibm.team.filesystem.ui.events;
 
 namespace com.ibm.team.scm.workitem.handlers
 {

@@ -28,6 +28,7 @@ using com.ibm.team.workitem.ui.wrappers;
 using com.ibm.team.workitem.ui.utils;
 using com.ibm.team.workitem.ui.dialogs.workitemselection;
 using com.ibm.team.workitem.ui.events;
+using com.ibm.team.workitem.ui.projectareaselection;
 
 namespace com.ibm.team.scm.workitem.handlers
 {
