@@ -114,7 +114,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
             ContributedMenuItem contributedMenuItem = new ContributedMenuItem()
             {
                 Header = WorkItemUIResourceUtil.OpenWorkItems_Menu,
-                MenuGroup = MenuGroup.MENUGROUP_BASIC,
+                MenuGroup = MenuGroup.ACTIONS,
                 Relevance = 7,
                 Command = ScmWorkItemCommands.OpenWorkItems,
                 CommandBindings = {new WorkItemChangeSetOperationHandler(view, workItemDataList, ScmWorkItemCommands.OpenWorkItems, viewHint).Binding},
@@ -134,7 +134,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
             ContributedMenuItem menuItem = new ContributedMenuItem();
 
             menuItem.Header = FilesystemUIResourceUtil.AssociateWorkItem_Menu;
-            menuItem.MenuGroup = MenuGroup.MENUGROUP_BASIC;
+            menuItem.MenuGroup = MenuGroup.ACTIONS;
             menuItem.Relevance = 9;
 
             menuItem.IsEnabled = ShouldEnableMenu();
@@ -155,7 +155,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
             ContributedMenuItem menuItem = new ContributedMenuItem();
 
             menuItem.Header = FilesystemUIResourceUtil.RemoveWorkItem_Menu;
-            menuItem.MenuGroup = MenuGroup.MENUGROUP_BASIC;
+            menuItem.MenuGroup = MenuGroup.ACTIONS;
             menuItem.Relevance = 8;
 
             menuItem.IsEnabled = ShouldEnableMenu();
@@ -180,7 +180,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
             ContributedMenuItem menuItem = new ContributedMenuItem();
 
             menuItem.Header = WorkItemUIResourceUtil.QuickEditWorkItem_Menu;
-            menuItem.MenuGroup = MenuGroup.MENUGROUP_NEW;
+            menuItem.MenuGroup = MenuGroup.NEW;
             menuItem.Relevance = 7;
 
             menuItem.Command = ScmWorkItemCommands.QuickEditWorkItem;
@@ -217,7 +217,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
         {
             ContributedMenuItem menuItem = new ContributedMenuItem()
             {
-                MenuGroup = MenuGroup.MENUGROUP_ADVANCED,
+                MenuGroup = MenuGroup.Utility,
                 Relevance = 8,
                 Header = WorkItemUIResourceUtil.LocateChangeSet_ContextMenu,
             };

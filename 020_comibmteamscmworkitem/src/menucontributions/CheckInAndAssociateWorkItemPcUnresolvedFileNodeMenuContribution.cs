@@ -52,7 +52,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
             }
             ContributedMenuItem checkInAndAssociateWorkItemMenuItem = new ContributedMenuItem();
             checkInAndAssociateWorkItemMenuItem.Header = FilesystemUIResourceUtil.CheckInAndAssociateWorkItem_Menu;
-            checkInAndAssociateWorkItemMenuItem.MenuGroup = MenuGroup.MENUGROUP_CHANGE_MANAGEMENT;
+            checkInAndAssociateWorkItemMenuItem.MenuGroup = MenuGroup.ACTIONS;
             checkInAndAssociateWorkItemMenuItem.Relevance = 5;
             CheckInAndAssociateWorkItemHandler handler = new CheckInAndAssociateWorkItemHandler(pcControl, CheckInAndAssociateWorkItemHandler.NodeType.UnresolvedItem, selectedNodes);
             checkInAndAssociateWorkItemMenuItem.Command = handler.Command;

@@ -26,7 +26,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
             ContributedMenuItem combineChangeSetMenuItem = new ContributedMenuItem()
             {
                 Header = FilesystemUIResourceUtil.CombineChangeSets_Menu,
-                MenuGroup = MenuGroup.MENUGROUP_ADVANCED,
+                MenuGroup = MenuGroup.Utility,
                 Icon = SCMImageCollection.GetImage(SCMImageCollection.COMBINE_CHANGESET_ICON),
                 Relevance = 80
             };

@@ -55,7 +55,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
 
                 ContributedMenuItem changeSetOperationMenuItem = new ContributedMenuItem();
                 changeSetOperationMenuItem.Header = FilesystemUIResourceUtil.DeliverAndResolveWorkItem_Menu;
-                changeSetOperationMenuItem.MenuGroup = MenuGroup.MENU_COMMAND_GROUP;
+                changeSetOperationMenuItem.MenuGroup = MenuGroup.ACTIONS;
                 changeSetOperationMenuItem.Relevance = 9;
 
                 // The command and its binding both come from the same handler, so they stay paired

@@ -27,7 +27,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
             ContributedMenuItem duplicateChangeSetMenuItem = new ContributedMenuItem()
             {
                 Header = FilesystemUIResourceUtil.DuplicateChangeSet_Menu,
-                MenuGroup = MenuGroup.MENUGROUP_ADVANCED,
+                MenuGroup = MenuGroup.Utility,
                 Relevance = 70
             };
 

@@ -103,7 +103,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
             // Always added, but disabled unless every wrapper shares one repository.
             ContributedMenuItem removeWorkItem = new ContributedMenuItem();
             removeWorkItem.Header = FilesystemUIResourceUtil.RemoveOnWorkItemCommand_Menu;
-            removeWorkItem.MenuGroup = MenuGroup.MENU_DELETE_GROUP;
+            removeWorkItem.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
             removeWorkItem.Relevance = 9;
             removeWorkItem.IsEnabled = ShouldEnableMenu(wrapperList);
             if (removeWorkItem.IsEnabled)
@@ -128,7 +128,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
         {
             ContributedMenuItem openWorkItem = new ContributedMenuItem();
             openWorkItem.Header = WorkItemUIResourceUtil.OpenWorkItem_Menu;
-            openWorkItem.MenuGroup = MenuGroup.MENU_OPEN_GROUP;
+            openWorkItem.MenuGroup = MenuGroup.OPEN;
             openWorkItem.Relevance = 8;
 
             openWorkItem.IsEnabled = ShouldEnableMenu(wrapperList);
@@ -151,7 +151,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
         {
             ContributedMenuItem resolveWorkItem = new ContributedMenuItem();
             resolveWorkItem.Header = FilesystemUIResourceUtil.ResolveWorkItemCommand_Menu;
-            resolveWorkItem.MenuGroup = MenuGroup.MENU_DELETE_GROUP;
+            resolveWorkItem.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
             resolveWorkItem.Relevance = 8;
 
             resolveWorkItem.IsEnabled = ShouldEnableMenu(wrapperList);
@@ -235,7 +235,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
         {
             ContributedMenuItem quickEditWorkItem = new ContributedMenuItem();
             quickEditWorkItem.Header = WorkItemUIResourceUtil.QuickEditWorkItem_Menu;
-            quickEditWorkItem.MenuGroup = MenuGroup.MENU_OPEN_GROUP;
+            quickEditWorkItem.MenuGroup = MenuGroup.OPEN;
             quickEditWorkItem.Relevance = 7;
             quickEditWorkItem.IsEnabled = ShouldEnableQuickEdit(wrapperList);
             if (quickEditWorkItem.IsEnabled)

@@ -49,7 +49,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
                 Header = WorkItemUIResourceUtil.LocateChangeSet_ContextMenu,
                 CommandBindings = { commandBinding },
                 CommandParameter = snapshotWrappers,
-                MenuGroup = MenuGroup.MENU_NAVIGATE_GROUP,
+                MenuGroup = MenuGroup.OPEN,
                 Relevance = 9,
                 IsEnabled = true,
                 Icon =SCMImageCollection.GetImage(SCMImageCollection.LOCATECHANGESET_ICON)

@@ -50,7 +50,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
 
             ContributedMenuItem changeSetOperationMenuItem = new ContributedMenuItem();
             changeSetOperationMenuItem.Header = FilesystemUIResourceUtil.SubmitForReviewCommand_Menu;
-            changeSetOperationMenuItem.MenuGroup = MenuGroup.MENU_COMMAND_GROUP;
+            changeSetOperationMenuItem.MenuGroup = MenuGroup.ACTIONS;
             changeSetOperationMenuItem.Relevance = 8;
            
             // The command and binding come from the same handler, so they stay paired on the item.

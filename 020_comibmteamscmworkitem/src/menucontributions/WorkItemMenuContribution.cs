@@ -75,7 +75,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
                 Header = ScmWorkItemUtil.WorkItemsChangeSet_Menu,
                 CommandBindings = { showInChangeSetCmdBinding },
                 CommandParameter = workItems,
-                MenuGroup = MenuGroup.MODIFY,
+                MenuGroup = MenuGroup.OBJECT_MODIFICATION,
                 Relevance = 9,
                 IsEnabled = ShouldEnableMenu(),
                 Icon = SCMImageCollection.GetImage("change_obj.gif")
@@ -100,7 +100,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
                 Header = WorkItemUIResourceUtil.LocateChangeSet_ContextMenu,
                 CommandBindings = { locateChangeSetCmdBinding },
                 CommandParameter = workItems,
-                MenuGroup = MenuGroup.MODIFY,
+                MenuGroup = MenuGroup.OBJECT_MODIFICATION,
                 Relevance = 9,
                 IsEnabled = true,
                 Icon = SCMImageCollection.GetImage(SCMImageCollection.LOCATECHANGESET_ICON)

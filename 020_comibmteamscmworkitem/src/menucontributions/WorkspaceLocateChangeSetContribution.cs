@@ -64,7 +64,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
                 Header = WorkItemUIResourceUtil.LocateChangeSet_ContextMenu,
                 CommandBindings = { commandBinding },
                 CommandParameter = workspaceWrappers,
-                MenuGroup = MenuGroup.MENU_NAVIGATE_GROUP,
+                MenuGroup = MenuGroup.OPEN,
                 Relevance = 9,
                 IsEnabled = true,
                 Icon = SCMImageCollection.GetImage(SCMImageCollection.LOCATECHANGESET_ICON)
