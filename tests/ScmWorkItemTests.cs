@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.foundation.core.operationrunner;
@@ -8,6 +9,7 @@ using com.ibm.team.process.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.workitem.operations;
+using com.ibm.team.scm.workitem.util;
 using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.rest.dto;
@@ -109,6 +111,17 @@ namespace Client.Tests
             Assert.False(operation.Run(new NullProgressMonitor()));
             Assert.Null(operation.Result);
             Assert.Equal("open", workItems.StateGroupOf(saved.ItemId));
+        }
+
+        [Fact]
+        public void DeliverAsksForWorkItemsWhenAnOutgoingChangeSetHasNone()
+        {
+            var linked = new OutgoingFileSyncInformation { workItemInfos = new[] { new WorkItemInfo("_wi1", "1", "Crash") } };
+            var bare = new OutgoingFileSyncInformation { workItemInfos = new WorkItemInfo[0] };
+
+            Assert.True(ScmWorkItemUtil.ShouldAskForNewWorkItems(new[] { linked, bare }));
+            Assert.True(ScmWorkItemUtil.ShouldAskForNewWorkItems(new[] { new OutgoingFileSyncInformation() }));
+            Assert.False(ScmWorkItemUtil.ShouldAskForNewWorkItems(new[] { linked }));
         }
     }
 }
