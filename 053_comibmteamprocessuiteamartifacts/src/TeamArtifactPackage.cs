@@ -31,7 +31,6 @@ using com.ibm.team.feeds.notifications;
 using com.ibm.team.feeds.resources;
 using com.ibm.team.feeds.teamartifact;
 using com.ibm.team.feeds.teamdashboard;
-using com.ibm.team.plans.teamartifact;
 using com.ibm.team.process.common.wrapper;
 using com.ibm.team.process.ui;
 using com.ibm.team.process.ui.authentication;
@@ -50,6 +49,7 @@ using com.ibm.team.process.ui.teamdashboard;
 using com.ibm.team.process.ui.teamdashboard.view;
 using com.ibm.team.process.ui.utils;
 using com.ibm.team.process.ui.web;
+using com.ibm.team.plans.teamartifact;
 using com.ibm.team.reports.teamartifact;
 using com.ibm.team.repository.common.wrapper;
 using com.ibm.team.RTC.NET.diagnostic;
@@ -564,7 +564,7 @@ namespace com.ibm.team.process.ui.teamartifacts {
 
         private void ShowRTCHelp(object sender, EventArgs e)
         {
-            ProductHelpUtil.ShowRTCHelp(ProductHelpUtil.HelpPage.TOP_LEVEL);
+            ProductHelpUtil.ShowRTCHelp(ProductHelpUtil.HelpPage.MAIN_PAGE);
         }
 
         private void menuHelpGroup_BeforeQueryStatus(Object sender, EventArgs e)

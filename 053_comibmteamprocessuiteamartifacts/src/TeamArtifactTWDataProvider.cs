@@ -229,7 +229,7 @@ namespace com.ibm.team.process.ui.teamartifacts
         {
             if (FeedItem == null)
             {
-                FeedItem = new TATreeItem(com.ibm.team.process.ui.teamartifacts.resources.TeamArtifactsResources.FEEDS_TITLE, TATreeItemType.FEEDS_ROOT);
+                FeedItem = new TATreeItem(com.ibm.team.process.ui.teamartifacts.resources.TeamArtifactsResources.FEEDS_TITLE, TATreeItemType.FEEDS_ROOT, null);
                 items.Add(FeedItem);
             }
             PopulateFeedObjects(ref FeedItem);

@@ -98,7 +98,7 @@ namespace com.ibm.team.process.ui.teamartifacts
 
         private void helpButton_Click(object sender, RoutedEventArgs e)
         {
-            ProductHelpUtil.ShowRTCHelp(ProductHelpUtil.HelpPage.DASHBOARD);
+            ProductHelpUtil.ShowRTCHelp(ProductHelpUtil.HelpPage.MAIN_PAGE);
         }
 
         private void filterButton_Click(object sender, RoutedEventArgs e)

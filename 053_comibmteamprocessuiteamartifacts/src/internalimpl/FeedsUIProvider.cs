@@ -3,9 +3,7 @@ using com.ibm.team.process.ui.teamartifacts;
 namespace com.ibm.team.process.ui.teamartifacts.internalimpl
 {
 	using System.ComponentModel.Design;
-	using com.ibm.team.process.ui.feed.view;
 using Microsoft.VisualStudio.Shell;
-using com.ibm.team.process.ui.feeds.feed;
 	using Microsoft.VisualStudio.Shell.Interop;
 
 	using VS = Microsoft.VisualStudio;

@@ -3,7 +3,6 @@ namespace com.ibm.team.process.ui.teamartifacts.internalimpl
 {
 	using System.Collections.Generic;
 	using com.ibm.team.process.ui.web;
-	using com.ibm.team.process.ui.feeds.feed;
 using Microsoft.VisualStudio.Shell;
 using com.ibm.team.foundation.core.client;
 	using com.ibm.team.foundation.core.utils;
