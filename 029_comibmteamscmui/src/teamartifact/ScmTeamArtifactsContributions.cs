@@ -602,7 +602,7 @@ namespace com.ibm.team.scm.ui.teamartifact
             {
                 switch (((TATreeItem)obj).Type)
                 {
-                    case TATreeItemType.MY_WORKSPACES:
+                    case TATreeItemType.MYWORKSPACES_ROOT:
                         MyWorkspacesContextMenu.CreateMyWorkspacesContextMenu(e, treeView);
                         break;
                     case TATreeItemType.SANDBOX_ROOT:
@@ -753,7 +753,7 @@ namespace com.ibm.team.scm.ui.teamartifact
                 {
                     if (MyWorkspaceItem == null)
                     {
-                        MyWorkspaceItem = new TATreeItem(ScmUILibraryCommonMessages.My_Source_Control_Title, TATreeItemType.MY_WORKSPACES, null, myWorkspacesDummyHandle);
+                        MyWorkspaceItem = new TATreeItem(ScmUILibraryCommonMessages.My_Source_Control_Title, TATreeItemType.MYWORKSPACES_ROOT, null, myWorkspacesDummyHandle);
                         MyWorkspaceItem.Add(new UnresolvedChildrenPlaceholderItem(MyWorkspaceItem));
                     }
                     items.Add(MyWorkspaceItem);
