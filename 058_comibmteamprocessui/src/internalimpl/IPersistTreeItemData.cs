@@ -1,8 +1,8 @@
 namespace com.ibm.team.process.ui.internalimpl
 {
     /// <summary>
-    /// Marks a contributed Team Artifacts node that keeps its children when it is collapsed: the
-    /// tree does not drop and recompute them as it does for other recalculable nodes.
+    /// Marks a Team Artifacts node whose children are kept on collapse (not recomputed on the next
+    /// expand), though its type would otherwise have them recalculated.
     /// </summary>
     public interface IPersistTreeItemData
     {

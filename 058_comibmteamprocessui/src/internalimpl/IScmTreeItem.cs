@@ -1,8 +1,8 @@
 namespace com.ibm.team.process.ui.internalimpl
 {
     /// <summary>
-    /// Marks a source control node contributed to the Team Artifacts tree; the tree shows it with
-    /// the ScmNodeDataTemplate.
+    /// Marks a Team Artifacts node contributed by source control; the tree shows it with its SCM
+    /// node template.
     /// </summary>
     public interface IScmTreeItem
     {
