@@ -1,6 +1,5 @@
 using com.ibm.team.process.common;
 using com.ibm.team.repository.common;
-using com.ibm.team.vs.@internal.service.common;
 using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.scm.common.resources;
 

@@ -15,6 +15,7 @@ using com.ibm.team.scm;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.rest.dto;
+using ComponentDTO = com.ibm.team.filesystem.rest.client.core.ComponentDTO;
 
 namespace com.ibm.team.filesystem.client {
 

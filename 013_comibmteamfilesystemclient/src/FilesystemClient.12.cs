@@ -1,9 +1,7 @@
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.client.resources;
 using System.Collections;
-using Jazz.Client;
 using com.ibm.team.foundation.core.operationrunner;
-using Jazz.Contribution;
 using System.Collections.Generic;
 using com.ibm.team.process.common;
 using com.ibm.team.scm.common;
@@ -18,11 +16,8 @@ using com.ibm.team.scm.common.editors;
 using com.ibm.team.filesystem.service.rest;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.rest.client.sync;
-using Jazz.Repository.Client.Operations.DataContract;
 using com.ibm.team.repository.common.exception;
 using System.ComponentModel;
-using Jazz.Client.Dialogs;
-using Jazz.Licensing;
 using com.ibm.team.foundation.common;
 
 namespace com.ibm.team.filesystem.client

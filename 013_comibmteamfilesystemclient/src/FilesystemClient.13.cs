@@ -10,6 +10,7 @@ using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.rest.client.corruption;
 using com.ibm.team.filesystem.rest.client.locks;
 using com.ibm.team.filesystem.rest.client.resource;
+using com.ibm.team.filesystem.rest.client.share;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.rest;
 using com.ibm.team.filesystem.service.rest;
@@ -24,7 +25,6 @@ using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.service.rest.internalimpl;
 
-using LOG = com.ibm.team.repository.common.Log;
 using com.ibm.team.filesystem.client.resources;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.events;
@@ -123,7 +123,7 @@ namespace com.ibm.team.filesystem.client
            String listenerKey, bool addListener, IProgressMonitor monitor)
         {
             // The progress label depends on whether the client is online.
-            String label = ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.ONLINE) ? FilesystemClientResources.REGISTERING_CORRUPTION_WORKAREA_LISTENER : FilesystemClientResources.REGISTERING_CORRUPTION_LISTENER;
+            String label = ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.CLIENT_SCM) ? FilesystemClientResources.REGISTERING_CORRUPTION_WORKAREA_LISTENER : FilesystemClientResources.REGISTERING_CORRUPTION_LISTENER;
             monitor = ProgressMonitorUtil.BeginWork(monitor, label, 10);
             try
             {

@@ -11,7 +11,6 @@ using com.ibm.team.scm;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.rich.rest.dto;
-using status = com.ibm.team.scm.common.dto.ISubscriberStatus;
 using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.dtos;
 using com.ibm.team.filesystem.service.rest;
@@ -32,12 +31,8 @@ using RestClient = com.ibm.team.filesystem.rest.client;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.rest.client.resource;
 using com.ibm.team.foundation.core.io;
-using FilesystemService = com.ibm.team.filesystem.service.@internal.FilesystemService;
 using com.ibm.team.filesystem.client.dilemma;
 using com.ibm.team.filesystem.rest.client.sync;
-using FileUpdaterUpdateList = com.ibm.team.filesystem.client.takepayloadpolicy.persistence.FileUpdaterUpdateList;
-using UpdateItemPayload = com.ibm.team.filesystem.client.takepayloadpolicy.persistence.UpdateItemPayload;
-using LatestFriendInfo = com.ibm.team.filesystem.client.load.LatestFriendInfo;
 
 namespace com.ibm.team.filesystem.client 
 {

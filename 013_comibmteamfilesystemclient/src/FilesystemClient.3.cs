@@ -6,6 +6,7 @@ namespace com.ibm.team.filesystem.client
 	using com.ibm.team.filesystem.client.resources;
 
 	using com.ibm.team.filesystem.rest.client.core;
+	using com.ibm.team.filesystem.rest.client.patch;
 	using com.ibm.team.filesystem.rest.client.share;
 	using com.ibm.team.filesystem.rest.client.resource;
 	using com.ibm.team.filesystem.rest.client.changeset;
@@ -21,6 +22,7 @@ namespace com.ibm.team.filesystem.client
 	using com.ibm.team.scm.client;
 	using com.ibm.team.scm.common;
 	using com.ibm.team.scm.rest.dto;
+	using ComponentDTO = com.ibm.team.filesystem.rest.client.core.ComponentDTO;
 	using com.ibm.team.filesystem.client.rest.parameters;
 
 	using com.ibm.team.filesystem.service.rest;
@@ -173,7 +175,7 @@ namespace com.ibm.team.filesystem.client
 			// In service mode the progress label is about the work area, and otherwise about the
 			// copy file area. The request itself is the same in both cases.
 			string op =
-				ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.Service) ? FilesystemClientResources.SyncCache_operation_set_workarea : FilesystemClientResources.SyncCache_operation_set_cfa;
+				ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.CLIENT_SCM) ? FilesystemClientResources.SyncCache_operation_set_workarea : FilesystemClientResources.SyncCache_operation_set_cfa;
 
 			monitor = ProgressMonitorUtil.BeginWork(monitor, op, 10);
 			try

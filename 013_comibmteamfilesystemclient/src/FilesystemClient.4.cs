@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using com.ibm.team.filesystem.client.rest.parameters;
 using SysDiag = System.Diagnostics;
 using CFS = com.ibm.team.filesystem.client;
-using CFSD = com.ibm.team.filesystem.common.dtos;
 using FSS = com.ibm.team.filesystem.service.rest;
 using CFD = com.ibm.team.filesystem.client.dilemma;
 using com.ibm.team.filesystem.client.rest;

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.rest.parameters;
+using ParmsGetWorkspace = com.ibm.team.filesystem.client.rest.parameters.ParmsGetWorkspace;
 using com.ibm.team.filesystem.client.resources;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.rest.client;
@@ -26,7 +27,6 @@ using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.scm.service.rest;
 using com.ibm.team.vs.@internal.service.dto;
-using Common.Rest.Client.Request;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.repository.common;
 

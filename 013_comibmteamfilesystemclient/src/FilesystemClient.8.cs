@@ -19,6 +19,7 @@ namespace com.ibm.team.filesystem.client
     using com.ibm.team.scm.dto;
     using com.ibm.team.repository;
     using com.ibm.team.foundation.core.status;
+    using com.ibm.team.foundation.core;
 
     public partial class FilesystemClient
     {

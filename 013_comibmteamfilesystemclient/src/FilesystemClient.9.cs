@@ -515,7 +515,7 @@ namespace com.ibm.team.filesystem.client
         {
             // The label depends on the client's mode of operation. The 100 units are split as 10 +
             // 80 for the disconnect + 10 in finally.
-            var processLabelText = ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.RESPONSE) ? FilesystemClientResources.SyncCache_operation_disconnect_workarea : FilesystemClientResources.SyncCache_operation_disconnect_cfa;
+            var processLabelText = ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.CLIENT_SCM) ? FilesystemClientResources.SyncCache_operation_disconnect_workarea : FilesystemClientResources.SyncCache_operation_disconnect_cfa;
             monitor = ProgressMonitorUtil.BeginWork(monitor, processLabelText, 100);
             try
             {

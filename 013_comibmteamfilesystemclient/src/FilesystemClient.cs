@@ -8,6 +8,7 @@ namespace com.ibm.team.filesystem.client {
     using com.ibm.team.filesystem.client.resources;
     using com.ibm.team.filesystem.rest.client.core;
     using com.ibm.team.filesystem.rest.client.resource;
+    using com.ibm.team.filesystem.rest.client.load;
     using com.ibm.team.filesystem.rest.client.sync;
     using com.ibm.team.filesystem.service.rest;
     using com.ibm.team.foundation.core.io;

@@ -4,6 +4,7 @@ using com.ibm.team.filesystem.rest.client.resource;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.status;
+using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.dtos;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;

@@ -8,6 +8,7 @@ namespace com.ibm.team.foundation.core
         OK,
         INFO,
         WARNING,
-        ERROR
+        ERROR,
+        CANCEL
     }
 }

@@ -52,7 +52,7 @@ namespace com.ibm.team.filesystem.client
                 projectDir = projectFilepath.Remove(projectFilepath.LastIndexOf(Path.AltDirectorySeparatorChar));
             }
             SyncCache_Common.LOG("SyncCache_VS.RegisterSccProject " + projectFilename  + ", "+ pszSccProjectName
-                + ", " + pszSccAuxPath + ", " + pszSccLocalPath + ", " + pszProvider, TRACING.INFO);
+                + ", " + pszSccAuxPath + ", " + pszSccLocalPath + ", " + pszProvider, TRACING.events);
 
             // path2Projects is shared with UnregisterSccProject, so every access happens under the
             // same lock.
@@ -83,7 +83,7 @@ namespace com.ibm.team.filesystem.client
         // Unregisters a project, or the solution if pscp2Project is null
         public void UnregisterSccProject(IVsSccProject2 pscp2Project)
         {
-            SyncCache_Common.LOG("SyncCache_VS.UnregisterSccProject " + pscp2Project, TRACING.INFO);
+            SyncCache_Common.LOG("SyncCache_VS.UnregisterSccProject " + pscp2Project, TRACING.events);
 
             bool changed = false;
             lock (this)
@@ -114,7 +114,7 @@ namespace com.ibm.team.filesystem.client
                 }
                 else
                 {
-                    SyncCache_Common.LOG("SyncCache_VS.UnregisterSccProject - project to unregister is unknown " + pscp2Project, TRACING.INFO);
+                    SyncCache_Common.LOG("SyncCache_VS.UnregisterSccProject - project to unregister is unknown " + pscp2Project, TRACING.events);
                 }
             }
 
@@ -163,7 +163,7 @@ namespace com.ibm.team.filesystem.client
             // Without a sandbox every resource reports an empty status, so nothing appears shared.
             if (Sandbox == null)
             {
-                LOG("SyncCache_VS.GetSyncStatus " + resourcePath + ": no cfa/daemon running yet ", TRACING.INFO);
+                LOG("SyncCache_VS.GetSyncStatus " + resourcePath + ": no cfa/daemon running yet ", TRACING.events);
                 return new SyncInfo_VS(); // no sharing clients until sandbox is set to a valid value
             }
             // transform path into sandbox-relative path
@@ -225,12 +225,12 @@ namespace com.ibm.team.filesystem.client
                             syncInfo.Locked = IsLocked(syncInfo, resourcePath);
                         }
                     }
-                    LOG("SyncCache_VS.GetSyncStatus " + resourcePath + ": " + syncInfo, TRACING.INFO);
+                    LOG("SyncCache_VS.GetSyncStatus " + resourcePath + ": " + syncInfo, TRACING.events);
                 }
             } catch (Exception ex) {
                 // Any failure is logged and the partly filled status is still returned, so callers
                 // never get an exception.
-                LOG("SyncCache_VS.GetSyncStatus Exception " + ex, TRACING.SEVERE);
+                LOG("SyncCache_VS.GetSyncStatus Exception " + ex, TRACING.events);
             }
             return syncInfo;
         }

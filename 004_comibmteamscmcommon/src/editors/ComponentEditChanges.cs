@@ -3,7 +3,6 @@ using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;
 using com.ibm.team.vs.@internal.service;
 using com.ibm.team.vs.@internal.service.dto;
-using com.ibm.team.vs.common;
 using System.Collections.Generic;
 
 namespace com.ibm.team.scm.common.editors

@@ -3,7 +3,6 @@ using com.ibm.team.repository.common;
 using com.ibm.team.repository.dtos;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.rest.client.sync;
-using com.ibm.team.vs.@internal.service.common;
 
 namespace com.ibm.team.scm.common.wrappers 
 {

@@ -12,8 +12,6 @@ using com.ibm.team.filesystem.client.resources;
 using System;
 
 using System.Windows;
-using UI = com.ibm.team.filesystem.client.ui;
-using com.ibm.team.filesystem.client.internal_.dialogs;
 using System.IO;
 
 namespace com.ibm.team.filesystem.client.dilemma

@@ -1,6 +1,5 @@
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.filesystem.client.internal_.dialogs;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.foundation.ui.wpf;

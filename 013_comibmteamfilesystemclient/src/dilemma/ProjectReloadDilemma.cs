@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using com.ibm.team.filesystem.client.rest.parameters;
-using com.ibm.team.filesystem.client.internal_.dialogs;
 using com.ibm.team.filesystem.client.operations;
 using System.Windows;
 

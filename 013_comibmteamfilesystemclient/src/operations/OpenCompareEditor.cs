@@ -64,7 +64,7 @@ namespace com.ibm.team.filesystem.client.operations
 				// The comparison is against the local file only when the change set exists, is
 				// active, its component is loaded, and the change is not a move. In every other
 				// case the compare is between the two repository states of the change.
-				if (a.changeSetArtifact.artifactStatus == ChangeSetArtifact.Status.EXISTS
+				if (a.changeSetArtifact.artifactStatus == ArtifactStatus.Outgoing
 					&& a.changeSetArtifact.changeSet.IsActive 
 					&& a.changeSetArtifact.componentArtifact.component.Loaded
 					&& !a.change.MoveType)

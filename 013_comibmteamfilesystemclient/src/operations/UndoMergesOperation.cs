@@ -56,11 +56,11 @@ namespace com.ibm.team.filesystem.client.operations
                     // Linear search keeps the first-seen order of change sets; if a change set
                     // somehow appeared twice in the list, the last match would win.
                     int existingIndex = -1;
-                    foreach (ParmsUndoChanges parms in parmsChanges)
+                    foreach (ParmsUndoChanges existing in parmsChanges)
                     {
-                        if (changeArtifact.changeSetArtifact.changeSet.ChangeSetItemId.Equals(parms.changeSetItemId))
+                        if (changeArtifact.changeSetArtifact.changeSet.ChangeSetItemId.Equals(existing.changeSetItemId))
                         {
-                            existingIndex = parmsChanges.IndexOf(parms);
+                            existingIndex = parmsChanges.IndexOf(existing);
                         }
                     }
                     if (existingIndex != -1)

@@ -1,3 +1,4 @@
+using com.ibm.team.repository;
 using com.ibm.team.filesystem.client.resources;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.common.wrappers;

@@ -9,7 +9,7 @@ using com.ibm.team.scm.common;
 
 using com.ibm.team.filesystem.client.resources;
 using com.ibm.team.filesystem.client.rest.parameters;
-using rest = com.ibm.team.filesystem.rest.client;
+using restclient = com.ibm.team.filesystem.rest.client;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.common.transport;
 using com.ibm.team.repository.common;
@@ -262,13 +262,13 @@ namespace com.ibm.team.filesystem.client.operations
             {
                 foreach (WorkspaceArtifact wa in workpaceArtifactList)
                 {
-                    rest.sync.WorkspaceSyncDTO workspace = wa.contextWorkspace;
+                    restclient.sync.WorkspaceSyncDTO workspace = wa.contextWorkspace;
                     if(workspace != null)
                     { 
-                        rest.sync.ComponentSyncDTO[] components = workspace.Components;
+                        restclient.sync.ComponentSyncDTO[] components = workspace.Components;
                         if(components != null && components.Length != 0)
                         {
-                            foreach(rest.sync.ComponentSyncDTO component in components)
+                            foreach(restclient.sync.ComponentSyncDTO component in components)
                             {
                                 var cssList = component.IncomingBaselines;
                                 if(cssList != null && cssList.Length != 0)

@@ -10,7 +10,7 @@ using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.filesystem.client.resources;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.foundation.core.operationrunner;
-using rest = com.ibm.team.filesystem.rest.client;
+using restclient = com.ibm.team.filesystem.rest.client;
 using com.ibm.team.repository.common.transport;
 using com.ibm.team.repository.common;
 using com.ibm.team.filesystem.rest.client.core;
@@ -82,9 +82,9 @@ namespace com.ibm.team.filesystem.client.operations
                     {
                         // Only wrappers that describe a sync workspace are sent; others are
                         // skipped.
-                        if (wc.@DescribingDTO != null && wc.DescribingDTO is rest.sync.WorkspaceSyncDTO)
+                        if (wc.@DescribingDTO != null && wc.DescribingDTO is restclient.sync.WorkspaceSyncDTO)
                         {
-                            rest.sync.WorkspaceSyncDTO describingDTO = wc.DescribingDTO as rest.sync.WorkspaceSyncDTO;
+                            restclient.sync.WorkspaceSyncDTO describingDTO = wc.DescribingDTO as restclient.sync.WorkspaceSyncDTO;
                             ParmsWorkspaceReplaceWithWorkspace parmsReplaceWorkspace = new ParmsWorkspaceReplaceWithWorkspace();
                             parmsReplaceWorkspace.workspace = new ParmsWorkspace();
                             // The target is the outgoing flow target and the source is this
@@ -104,10 +104,10 @@ namespace com.ibm.team.filesystem.client.operations
                     {
                         // A component entry needs both its own sync DTO and its parent
                         // workspace's, since the source is the parent workspace.
-                        if (cc.@DescribingDTO != null && cc.DescribingDTO is rest.sync.ComponentSyncDTO && cc.WorkspaceWrapper != null && cc.WorkspaceWrapper.DescribingDTO != null && cc.WorkspaceWrapper.DescribingDTO is rest.sync.WorkspaceSyncDTO)
+                        if (cc.@DescribingDTO != null && cc.DescribingDTO is restclient.sync.ComponentSyncDTO && cc.WorkspaceWrapper != null && cc.WorkspaceWrapper.DescribingDTO != null && cc.WorkspaceWrapper.DescribingDTO is restclient.sync.WorkspaceSyncDTO)
                         {
-                            rest.sync.ComponentSyncDTO describingDTO = cc.DescribingDTO as rest.sync.ComponentSyncDTO;
-                            rest.sync.WorkspaceSyncDTO describingDTOParent = cc.WorkspaceWrapper.DescribingDTO as rest.sync.WorkspaceSyncDTO;
+                            restclient.sync.ComponentSyncDTO describingDTO = cc.DescribingDTO as restclient.sync.ComponentSyncDTO;
+                            restclient.sync.WorkspaceSyncDTO describingDTOParent = cc.WorkspaceWrapper.DescribingDTO as restclient.sync.WorkspaceSyncDTO;
                             ParmsWorkspaceReplaceWithWorkspace parmsReplaceWorkspace = new ParmsWorkspaceReplaceWithWorkspace();
                             parmsReplaceWorkspace.workspace = new ParmsWorkspace();
                             parmsReplaceWorkspace.workspace.repositoryUrl = describingDTO.TargetOutgoingRepositoryUrl;

@@ -91,9 +91,9 @@ namespace com.ibm.team.filesystem.client.registry
             try
             {
                 monitor.Worked(10);
-                // The clear and fetch run only when the state is ARCHIVED. In any other state the
+                // The clear and fetch run only when the state is STATE_LOGGED_IN. In any other state the
                 // cache is left as it is and an empty list is returned, not the cached streams.
-                if (projectArea.State == ProjectAreaState.ARCHIVED)
+                if (projectArea.State == ProjectAreaState.STATE_LOGGED_IN)
                 {
                     streamList.Clear();
                     componentsByStream.Clear();
@@ -117,7 +117,7 @@ namespace com.ibm.team.filesystem.client.registry
             try
             {
                 monitor.Worked(10);    
-                if (projectArea.State == ProjectAreaState.ARCHIVED)
+                if (projectArea.State == ProjectAreaState.STATE_LOGGED_IN)
                 {
                     // The cache entry is dropped before the refetch. If the refetch throws, the
                     // stream is left with an empty entry rather than its old components.
@@ -288,7 +288,7 @@ namespace com.ibm.team.filesystem.client.registry
                 // Streams are fetched here only once per instance, and only while the project area
                 // state is ARCHIVED. fetchedStreams is never reset in this class, so later calls
                 // return the cached list even if it is empty; use RefreshStreams to fetch again.
-                if (!fetchedStreams && projectArea.State == ProjectAreaState.ARCHIVED)  //if stream has not been updated, fetch and place in cache
+                if (!fetchedStreams && projectArea.State == ProjectAreaState.STATE_LOGGED_IN)  //if stream has not been updated, fetch and place in cache
                 { 
                     FetchStreamsForProjectArea(new SubProgressMonitor(monitor, 80), false);
                 }

@@ -7,5 +7,7 @@ namespace com.ibm.team.filesystem.rest.client.changeset
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.changeset")]
     public class CreateResultDTO : Value
     {
+        [DataMember(Name = "changeSetItemId", Order = 1)]
+        public string ChangeSetItemId { get; set; }
     }
 }

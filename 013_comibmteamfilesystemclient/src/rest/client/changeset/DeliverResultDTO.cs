@@ -13,5 +13,8 @@ namespace com.ibm.team.filesystem.rest.client.changeset
 
         [DataMember(Name = "outOfSyncShares", Order = 2)]
         public ShareDTO[] OutOfSyncShares { get; set; }
+
+        [DataMember(Name = "locksWereHeld", Order = 3)]
+        public com.ibm.team.filesystem.rest.client.locks.VersionableLockDTO[] LocksWereHeld { get; set; }
     }
 }

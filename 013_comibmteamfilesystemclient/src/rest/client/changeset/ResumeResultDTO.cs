@@ -7,5 +7,7 @@ namespace com.ibm.team.filesystem.rest.client.changeset
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.changeset")]
     public class ResumeResultDTO : Value
     {
+        [DataMember(Name = "cancelled", Order = 1)]
+        public bool Cancelled { get; set; }
     }
 }

@@ -13,5 +13,11 @@ namespace com.ibm.team.filesystem.rest.client.changeset
 
         [DataMember(Name = "outOfSyncShares", Order = 2)]
         public ShareDTO[] OutOfSyncShares { get; set; }
+
+        [DataMember(Name = "componentFlowAdditions", Order = 3)]
+        public ConfigurationDescriptorDTO[] ComponentFlowAdditions { get; set; }
+
+        [DataMember(Name = "componentFlowDeletions", Order = 4)]
+        public ConfigurationDescriptorDTO[] ComponentFlowDeletions { get; set; }
     }
 }

@@ -7,5 +7,7 @@ namespace com.ibm.team.filesystem.rest.client.conflict
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.conflict")]
     public class AutoResolveLocalConflictsResultDTO : Value
     {
+        [DataMember(Name = "cancelled", Order = 1)]
+        public bool Cancelled { get; set; }
     }
 }

@@ -7,5 +7,7 @@ namespace com.ibm.team.filesystem.rest.client.core
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.core")]
     public class ContentTransferDTO : Value
     {
+        [DataMember(Name = "maxThreads", Order = 1)]
+        public int MaxThreads { get; set; }
     }
 }

@@ -7,5 +7,7 @@ namespace com.ibm.team.filesystem.rest.client.corruption
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.corruption")]
     public class RebuildCopyFileAreaDTO : Value
     {
+        [DataMember(Name = "ignoredErrors", Order = 1)]
+        public bool IgnoredErrors { get; set; }
     }
 }

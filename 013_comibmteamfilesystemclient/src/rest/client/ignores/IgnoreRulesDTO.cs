@@ -7,5 +7,7 @@ namespace com.ibm.team.filesystem.rest.client.ignores
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.ignores")]
     public class IgnoreRulesDTO : Value
     {
+        [DataMember(Name = "rules", Order = 1)]
+        public IgnoreRuleDTO[] Rules { get; set; }
     }
 }

@@ -7,5 +7,7 @@ namespace com.ibm.team.filesystem.rest.client.load
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.load")]
     public class LoadFileOperationResultDTO : Value
     {
+        [DataMember(Name = "fileResults", Order = 1)]
+        public LoadFileResultDTO[] FileResults { get; set; }
     }
 }

@@ -1,5 +1,6 @@
 using System.Runtime.Serialization;
 using com.ibm.team.repository.dtos;
+using com.ibm.team.filesystem.rest.client.core;
 
 namespace com.ibm.team.filesystem.rest.client.load
 {
@@ -7,5 +8,7 @@ namespace com.ibm.team.filesystem.rest.client.load
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.load")]
     public class SandboxPathsResultDTO : Value
     {
+        [DataMember(Name = "paths", Order = 1)]
+        public ShareableDTO[] Paths { get; set; }
     }
 }

@@ -7,5 +7,7 @@ namespace com.ibm.team.filesystem.rest.client.patch
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.patch")]
     public class AbortCurrentPatchResultDTO : Value
     {
+        [DataMember(Name = "cancelled", Order = 1)]
+        public bool Cancelled { get; set; }
     }
 }

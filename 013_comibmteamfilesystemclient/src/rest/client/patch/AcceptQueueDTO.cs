@@ -1,5 +1,6 @@
 using System.Runtime.Serialization;
 using com.ibm.team.repository.dtos;
+using com.ibm.team.filesystem.rest.client.core;
 
 namespace com.ibm.team.filesystem.rest.client.patch
 {
@@ -7,5 +8,10 @@ namespace com.ibm.team.filesystem.rest.client.patch
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.patch")]
     public class AcceptQueueDTO : Value
     {
+        [DataMember(Name = "currentPatch", Order = 1)]
+        public CurrentPatchDTO CurrentPatch { get; set; }
+
+        [DataMember(Name = "acceptQueue", Order = 2)]
+        public ChangeSetSourceDTO[] AcceptQueue { get; set; }
     }
 }

@@ -28,5 +28,8 @@ namespace com.ibm.team.filesystem.rest.client.resource
 
         [DataMember(Name = "versionableItemType", Order = 7)]
         public string VersionableItemType { get; set; }
+
+        [DataMember(Name = "path", Order = 8)]
+        public ShareableDTO Path { get; set; }
     }
 }

@@ -1,5 +1,6 @@
 using System.Runtime.Serialization;
 using com.ibm.team.repository.dtos;
+using com.ibm.team.filesystem.rest.client.core;
 
 namespace com.ibm.team.filesystem.rest.client.share
 {
@@ -7,5 +8,7 @@ namespace com.ibm.team.filesystem.rest.client.share
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.share")]
     public class FindShareablesDTO : Value
     {
+        [DataMember(Name = "results", Order = 1)]
+        public FindShareableDTO[] Results { get; set; }
     }
 }

@@ -11,5 +11,8 @@ namespace com.ibm.team.filesystem.rest.client.core
     {
         [DataMember(Name = "componentItemId", Order = 1)]
         public string ComponentItemId { get; set; }
+
+        [DataMember(Name = "connection", Order = 2)]
+        public ConnectionDescriptorDTO Connection { get; set; }
     }
 }

@@ -1,0 +1,11 @@
+using System.Runtime.Serialization;
+using com.ibm.team.repository.dtos;
+
+namespace com.ibm.team.filesystem.rest.client.ignores
+{
+    /// <summary>Daemon reply: one ignore rule (only the members the client reads).</summary>
+    [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.ignores")]
+    public class IgnoreRuleDTO : Value
+    {
+    }
+}
