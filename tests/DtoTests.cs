@@ -42,16 +42,9 @@ public class DtoTests
         Assert.Equal("_w1", Assert.Single(locks).Workspace.ItemId);
     }
 
-    private class TempStore : IApplicationPreferencesStore
-    {
-        public string ApplicationDataFolder { get; } = "client-dto-tests-" + Guid.NewGuid().ToString("N") + Path.DirectorySeparatorChar;
-        public string PreferencesSubFolder { get { return "prefs"; } }
-    }
-
     [Fact]
     public void ScmServiceFetchesTheWorkspacesOfAnOwner()
     {
-        ClientEnvironment.CurrentApplicationPreferencesStore = new TempStore();
         using (var server = new RepositoryServer())
         {
             server.AddUser("bob", "pw");
