@@ -17,6 +17,12 @@ namespace com.ibm.team.foundation.ui.operationrunner
 
         private readonly object updateLock = new object();
 
+        /// <summary>Disables nothing while the operation runs.</summary>
+        public EmbeddedProgressViewer(TextBlock label, bool showSubTasks)
+            : this(label, showSubTasks, null)
+        {
+        }
+
         public EmbeddedProgressViewer(TextBlock label, bool showSubTasks, UIElement elementToDisable)
         {
             this.label = label;

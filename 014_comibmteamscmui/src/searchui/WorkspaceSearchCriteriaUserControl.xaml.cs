@@ -1,3 +1,4 @@
+using com.ibm.team.process.ui.dialogs.processareapicker;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;

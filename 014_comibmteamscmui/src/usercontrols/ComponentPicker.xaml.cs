@@ -262,7 +262,7 @@ namespace com.ibm.team.scm.ui.usercontrols
             else
             {
                 // Start the new background query
-                this.PerformSearch(this.TextBox_SearchString.Text, this.data, this.Block_Progress);
+                PerformSearch(this.TextBox_SearchString.Text, this.data, this.Block_Progress);
             }
 
         }

@@ -1,3 +1,4 @@
+using com.ibm.team.vs.@internal.service.dto;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,5 @@
+using com.ibm.team.vs.@internal.service.dto;
+using com.ibm.team.process.ui.dialogs.processareapicker;
 using com.ibm.team.foundation.ui.usercontrols;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.process.client;

@@ -1,3 +1,5 @@
+using com.ibm.team.vs.@internal.service.dto;
+using com.ibm.team.process.ui.dialogs.processareapicker;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
