@@ -5,10 +5,10 @@ using com.ibm.team.scm.ui;
 using com.ibm.team.scm.workitem.commands;
 using com.ibm.team.scm.workitem.handlers;
 using com.ibm.team.scm.workitem.locatechangeset;
-using com.ibm.team.workitem.ui.utils;
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
+using com.ibm.team.workitem.ui.utils;
 
 namespace com.ibm.team.scm.workitem.menucontributions
 {
@@ -64,7 +64,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
                 Header = WorkItemUIResourceUtil.LocateChangeSet_ContextMenu,
                 CommandBindings = { commandBinding },
                 CommandParameter = workspaceWrappers,
-                MenuGroup = MenuGroup.MENU_NAVIGATE_GROUP,
+                MenuGroup = MenuGroup.OPEN,
                 Relevance = 9,
                 IsEnabled = true,
                 Icon = SCMImageCollection.GetImage(SCMImageCollection.LOCATECHANGESET_ICON)

@@ -6,8 +6,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
 
-using com.ibm.team.filesystem.ui.events;
-using com.ibm.team.filesystem.ui.data;
 
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.operationrunner;
@@ -18,6 +16,7 @@ using utils = com.ibm.team.workitem.ui.utils;
 using com.ibm.team.scm.workitem.util;
 using com.ibm.team.scm.workitem.resources;
 using com.ibm.team.foundation.ui;
+using com.ibm.team.filesystem.ui.events;
 
 namespace com.ibm.team.scm.workitem.handlers
 {
