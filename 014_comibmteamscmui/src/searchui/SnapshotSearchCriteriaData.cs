@@ -10,6 +10,7 @@ using com.ibm.team.scm.common.wrappers;
 
 using com.ibm.team.scm.ui.itemssources;
 using com.ibm.team.scm.ui.searchdata;
+using OwnerType = com.ibm.team.scm.ui.searchdata.OwnerType;
 using com.ibm.team.scm.ui.searchui;
 
 namespace com.ibm.team.scm.ui.searchui {
@@ -218,7 +219,7 @@ namespace com.ibm.team.scm.ui.searchui {
          if (selectedOwner == null || selectedOwner.IsAnyLocationNode){
             return null;
          }
-         return new OwnerFilter(selectedOwner.ItemID, selectedOwner.Name, null, selectedOwner.IsStream ? OwnerType.Stream : OwnerType.Workspace);
+         return new OwnerFilter(selectedOwner.ItemID, selectedOwner.Name, null, selectedOwner.IsStream ? OwnerType.STREAM : OwnerType.WORKSPACE);
       }
 
       public SnapshotSearchCriteriaData() {
