@@ -1,3 +1,5 @@
+using com.ibm.team.filesystem.common.wrappers;
+using com.ibm.team.feeds.notifications;
 using System;
 using System.Runtime.InteropServices;
 using System.ComponentModel.Design;

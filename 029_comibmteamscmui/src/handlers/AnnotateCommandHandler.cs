@@ -1,3 +1,4 @@
+using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.ui.historyview;

@@ -1,3 +1,5 @@
+using com.ibm.team.feeds.model;
+using com.ibm.team.feeds.text;
 using System;
 using System.Collections.Generic;
 using System.Windows;

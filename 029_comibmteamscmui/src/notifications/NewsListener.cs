@@ -1,3 +1,4 @@
+using com.ibm.team.feeds.model;
 using System;
 using System.Collections.Generic;
 using System.Linq;

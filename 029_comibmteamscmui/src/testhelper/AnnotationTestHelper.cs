@@ -1,3 +1,4 @@
+using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.scm.ui.dialogs;

@@ -1,3 +1,4 @@
+using com.ibm.team.filesystem.common.wrappers;
 using System;
 using System.Windows;
 using System.IO;

@@ -1,3 +1,4 @@
+using com.ibm.team.feeds.aggregator;
 using System;
 
 using com.ibm.team.foundation.ui.filters;

@@ -1,3 +1,4 @@
+using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.repository.client;

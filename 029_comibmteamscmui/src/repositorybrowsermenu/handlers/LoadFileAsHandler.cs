@@ -1,3 +1,4 @@
+using com.ibm.team.filesystem.common.wrappers;
 using System.Windows;
 
 using com.ibm.team.repository.common;

@@ -19,7 +19,7 @@ using com.ibm.team.foundation.common.services;
 using System.Windows.Automation;
 using com.ibm.team.foundation.common.util;
 using com.ibm.team.scm.client;
-using ITeamRepository = com.ibm.team.repository.client.ITeamRepository;
+using ITeamRepository = com.ibm.team.repository.common.ITeamRepository;
 
 namespace com.ibm.team.scm.ui.teamartifact.Container
 {

@@ -1,3 +1,4 @@
+using com.ibm.team.process.ui.dialogs.processareapicker;
 using System;
 using System.Collections;
 using System.Collections.Generic;

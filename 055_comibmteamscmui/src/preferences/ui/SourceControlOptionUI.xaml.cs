@@ -1,3 +1,4 @@
+using com.ibm.team.scm.ui.validations;
 using com.ibm.team.scm.common.preferences;
 using com.ibm.team.scm.ui.preferences;
 using System.Linq;
