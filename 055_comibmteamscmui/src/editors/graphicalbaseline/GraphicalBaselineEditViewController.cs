@@ -8,6 +8,7 @@ using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.VisualStudio;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.ui.resources;
+using com.ibm.team.foundation.ui.editors;
 
 namespace com.ibm.team.scm.ui.editors.graphicalbaseline
 {
