@@ -11,6 +11,7 @@ using com.ibm.team.scm.workitem.operations;
 using System.Collections.Generic;
 using System.Windows.Automation;
 using com.ibm.team.workitem.ui.utils;
+using com.ibm.team.workitem.ui.projectareaselection;
 
 
 namespace com.ibm.team.scm.workitem.menucontributions
@@ -113,7 +114,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
             ContributedMenuItem contributedMenuItem = new ContributedMenuItem()
             {
                 Header = WorkItemUIResourceUtil.OpenWorkItems_Menu,
-                MenuGroup = MenuGroup.MENUGROUP_BASIC,
+                MenuGroup = MenuGroup.ACTIONS,
                 Relevance = 7,
                 Command = ScmWorkItemCommands.OpenWorkItems,
                 CommandBindings = {new WorkItemChangeSetOperationHandler(view, workItemDataList, ScmWorkItemCommands.OpenWorkItems, viewHint).Binding},
@@ -133,7 +134,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
             ContributedMenuItem menuItem = new ContributedMenuItem();
 
             menuItem.Header = FilesystemUIResourceUtil.AssociateWorkItem_Menu;
-            menuItem.MenuGroup = MenuGroup.MENUGROUP_BASIC;
+            menuItem.MenuGroup = MenuGroup.ACTIONS;
             menuItem.Relevance = 9;
 
             menuItem.IsEnabled = ShouldEnableMenu();
@@ -154,7 +155,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
             ContributedMenuItem menuItem = new ContributedMenuItem();
 
             menuItem.Header = FilesystemUIResourceUtil.RemoveWorkItem_Menu;
-            menuItem.MenuGroup = MenuGroup.MENUGROUP_BASIC;
+            menuItem.MenuGroup = MenuGroup.ACTIONS;
             menuItem.Relevance = 8;
 
             menuItem.IsEnabled = ShouldEnableMenu();
@@ -179,7 +180,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
             ContributedMenuItem menuItem = new ContributedMenuItem();
 
             menuItem.Header = WorkItemUIResourceUtil.QuickEditWorkItem_Menu;
-            menuItem.MenuGroup = MenuGroup.MENUGROUP_NEW;
+            menuItem.MenuGroup = MenuGroup.NEW;
             menuItem.Relevance = 7;
 
             menuItem.Command = ScmWorkItemCommands.QuickEditWorkItem;
@@ -216,7 +217,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
         {
             ContributedMenuItem menuItem = new ContributedMenuItem()
             {
-                MenuGroup = MenuGroup.MENUGROUP_ADVANCED,
+                MenuGroup = MenuGroup.Utility,
                 Relevance = 8,
                 Header = WorkItemUIResourceUtil.LocateChangeSet_ContextMenu,
             };
