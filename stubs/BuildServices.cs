@@ -1,7 +1,8 @@
 // Stand-in build services of the repository server, for the tests. It keeps the build definitions,
 // engines (with the definitions they support), requests and results it is given or sent, registers
 // on a RepositoryServer the resource paths the client's build client calls (resource/virtual/build
-// ...: request check, request, results and result records, queue, state, tags, delete) and answers
+// ...: definition, request check, request, results and result records, queue, state, tags, delete)
+// and answers
 // each from what it holds. A request of a definition adds a pending result to it. Written from the
 // client's callers only.
 using System;
@@ -25,6 +26,7 @@ namespace Stubs
         private class Definition
         {
             public string ItemId, Id, ProjectAreaId;
+            public Dictionary<string, string> Properties = new Dictionary<string, string>();
         }
 
         private class Engine
@@ -46,12 +48,17 @@ namespace Stubs
             return "_" + prefix + (++counter);
         }
 
-        /// <summary>A definition (id = its name) of a project area; returns its item id.</summary>
-        public string AddDefinition(string id, string projectAreaId)
+        /// <summary>A definition (id = its name) of a project area, with its build properties (name,
+        /// value); returns its item id.</summary>
+        public string AddDefinition(string id, string projectAreaId, IDictionary<string, string> properties = null)
         {
             lock (stateLock)
             {
                 Definition d = new Definition { ItemId = NewId("def"), Id = id, ProjectAreaId = projectAreaId };
+                foreach (KeyValuePair<string, string> p in properties ?? new Dictionary<string, string>())
+                {
+                    d.Properties[p.Key] = p.Value;
+                }
                 definitions.Add(d);
                 return d.ItemId;
             }
@@ -101,18 +108,24 @@ namespace Stubs
             return ServiceAnswer.Error(404, "com.ibm.team.repository.common.ItemNotFoundException", what + " not found");
         }
 
-        // definition/<itemId>/requestcheck
+        // definition/<itemId> (the definition with its properties) and definition/<itemId>/requestcheck
         private ServiceAnswer RequestCheck(ServiceCall call)
         {
             string[] parts = call.MethodName.Split('/');
-            if (parts.Length != 2 || parts[1] != "requestcheck")
-            {
-                return NotFound(call.MethodName);
-            }
             Definition d = definitions.FirstOrDefault(x => x.ItemId == parts[0]);
             if (d == null)
             {
                 return NotFound("Build definition " + parts[0]);
+            }
+            if (parts.Length == 1)
+            {
+                return Plain(new JsonObject().Typed(Build, "BuildDefinition").Add("itemId", d.ItemId).Add("id", d.Id)
+                    .Add("properties", d.Properties.Select(p => (object)new JsonObject().Typed(Build, "BuildProperty")
+                        .Add("name", p.Key).Add("value", p.Value).Add("genericEditAllowed", true)).ToList()));
+            }
+            if (parts.Length != 2 || parts[1] != "requestcheck")
+            {
+                return NotFound(call.MethodName);
             }
             string result = "OK";
             List<string> codes = new List<string>();

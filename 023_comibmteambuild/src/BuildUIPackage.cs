@@ -147,7 +147,7 @@ namespace com.ibm.team.build
             object result;
             // The result is unboxed to bool only after the call returned S_OK, so a failed query
             // never reaches the cast.
-            if (shellService != null && shellService.GetProperty((int)__VSSPROPID3.VSSPROPID_IsInCommandLineMode, out result) == VSConstants.S_OK && (bool)result)
+            if (shellService != null && shellService.GetProperty((int)__VSSPROPID.VSSPROPID_IsInCommandLineMode, out result) == VSConstants.S_OK && (bool)result)
             {
                 // Silent ourselves; the shell is in command-line mode. There's not much we can do in this situation anyways,
                 // since running the IDE requires the existence of windows we can't create.
