@@ -76,7 +76,7 @@ namespace com.ibm.team.build.data
 			set
 			{
                 _testCount = value;
-                OnPropertyChanged("TestsCount");
+                OnPropertyChanged("TestCount");
 
 			}
 		}

@@ -19,9 +19,7 @@ namespace com.ibm.team.build.menucontributions
     {
         public override void CreateMenuItems(Selection selection, ICollection<ContributedMenuItem> result)
         {
-            // The early return needs both a foreign type and a count other than 1; a single
-            // element of any type, or many definitions, still gets these items.
-            if (!selection.AreAllOfType(typeof(BuildDefinitionWrapper)) && selection.Count != 1)
+            if (!selection.AreAllOfType(typeof(BuildDefinitionWrapper)) || selection.Count != 1)
             {
                 return;
             }

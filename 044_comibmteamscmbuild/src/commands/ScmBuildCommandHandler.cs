@@ -253,10 +253,9 @@ namespace com.ibm.team.scm.build.commands
                     return;
                 }
 
-                // The progress dialog uses the NewStreamFromBuild title even though this is the
-                // new-workspace action. The worker is shared with the new-stream command.
+                // The worker is shared with the new-stream command.
                 new OperationRunner<BuildResultWrapper, BaselineSet>(
-                new ProgressMonitorDialog(null, BuildUIResourceUtil.NewStreamFromBuild))
+                new ProgressMonitorDialog(null, BuildUIResourceUtil.NewWorksapceFromBuild))
                 .Run(
                     new OperationRunner<BuildResultWrapper, BaselineSet>.RunWithProgress(WorkerRunGetBuildSnapshot),
                     wrapper,
@@ -1094,7 +1093,7 @@ namespace com.ibm.team.scm.build.commands
 
                 // Get streams and flows until an input stream is found.
                 new OperationRunner<BuildResultWrapper, ChangeSetConfigInput>(
-                new ProgressMonitorDialog(null, BuildUIResourceUtil.NewStreamFromBuild))
+                new ProgressMonitorDialog(null, BuildUIResourceUtil.CompareWithLatestInStream))
                .Run(
                     new OperationRunner<BuildResultWrapper, ChangeSetConfigInput>.RunWithProgress(WorkerRunBuildStream),
                     wrapper,
