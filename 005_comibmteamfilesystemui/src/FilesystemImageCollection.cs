@@ -1,0 +1,52 @@
+using System;
+using System.Windows.Controls;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using com.ibm.team.RTC.NET.diagnostic;
+
+namespace com.ibm.team.filesystem.ui
+{
+    /// <summary>
+    /// The filesystem UI's images, named by their path in the assembly (e.g.
+    /// "images\\snapshot_obj.gif"), as pack URIs, image sources or WPF images.
+    /// </summary>
+    public static class FilesystemImageCollection
+    {
+        private const string IMAGE_PATH_PREFIX = "pack://application:,,,/Client;component/";
+
+        /// <summary>The pack URI of the image; null when the name makes no URI.</summary>
+        public static Uri GetImageUri(string iconPath)
+        {
+            try
+            {
+                return new Uri(IMAGE_PATH_PREFIX + iconPath.Replace('\\', '/'), UriKind.Absolute);
+            }
+            catch (Exception e)
+            {
+                RTCTrace.Msg(System.Diagnostics.TraceLevel.Warning, e.ToString());
+                return null;
+            }
+        }
+
+        public static ImageSource GetImageSource(string iconPath)
+        {
+            return new BitmapImage(GetImageUri(iconPath));
+        }
+
+        /// <summary>An image control showing the image; null when it can't be loaded.</summary>
+        public static Image GetImage(string iconPath)
+        {
+            try
+            {
+                Image image = new Image();
+                image.Source = GetImageSource(iconPath);
+                return image;
+            }
+            catch (Exception e)
+            {
+                RTCTrace.Msg(System.Diagnostics.TraceLevel.Warning, e.ToString());
+                return null;
+            }
+        }
+    }
+}
