@@ -54,5 +54,67 @@ namespace com.ibm.team.filesystem.ui
                 GetOutgoingChanges(dilemma, child as PCTreeItem);
             }
         }
+        /// <summary>True when one of the nodes is a change set without a comment.</summary>
+        public static bool AreThereChangeSetsWithNoComment(IEnumerable<PCTreeItem> treeItems)
+        {
+            foreach (PCTreeItem item in treeItems)
+            {
+                ChangeSetSyncDTO changeSet = item.Handle as ChangeSetSyncDTO;
+                if (changeSet != null && string.IsNullOrEmpty(changeSet.ChangeSetComment))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>True when one of the nodes is a completed (no longer active) change set.</summary>
+        public static bool AreThereCompleteChangeSets(IEnumerable<PCTreeItem> treeItems)
+        {
+            foreach (PCTreeItem item in treeItems)
+            {
+                ChangeSetSyncDTO changeSet = item.Handle as ChangeSetSyncDTO;
+                if (changeSet != null && !changeSet.IsActive)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>True when all the nodes lie under one workspace of the tree.</summary>
+        public static bool AreUnderOneWorkspace(IEnumerable<PCTreeItem> treeItems)
+        {
+            return AreUnderOne(treeItems, item =>
+            {
+                WorkspaceSyncDTO workspace = item.FindHandleOfType<WorkspaceSyncDTO>();
+                return workspace == null ? null : workspace.WorkspaceItemId;
+            });
+        }
+
+        /// <summary>True when all the nodes lie under one component of one workspace.</summary>
+        public static bool AreUnderOneComponent(IEnumerable<PCTreeItem> treeItems)
+        {
+            return AreUnderOneWorkspace(treeItems) && AreUnderOne(treeItems, item =>
+            {
+                ComponentSyncDTO component = item.FindHandleOfType<ComponentSyncDTO>();
+                return component == null ? null : component.ComponentItemId;
+            });
+        }
+
+        private static bool AreUnderOne(IEnumerable<PCTreeItem> treeItems, System.Func<PCTreeItem, string> idOf)
+        {
+            string first = null;
+            foreach (PCTreeItem item in treeItems)
+            {
+                string id = idOf(item);
+                if (id == null || (first != null && id != first))
+                {
+                    return false;
+                }
+                first = id;
+            }
+            return first != null;
+        }
     }
 }
