@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using com.ibm.team.build.client;
 using com.ibm.team.build.client.wrappers;
+using com.ibm.team.build.feeds;
+using com.ibm.team.feeds;
+using com.ibm.team.feeds.model;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using Stubs;
@@ -44,11 +47,11 @@ namespace Client.Tests
             BuildClient client = BuildClient.DefaultInstance;
 
             Assert.Equal("OK", client.BuildRequestCheck(repository, def).CheckingResult);
-            client.PostBuildRequest(repository, def, true,
+            client.PostBuildRequest(repository, "nightly", true,
                 new[] { new BuildPropertyData("target", "all", "what to build", false) }, new BuildPropertyData[0]);
 
-            List<string> ids = client.GetBuildResultItemIds(repository, def, true);
-            BuildResultWrapper result = Assert.Single(client.GetBuildResultsWithReducedProfile(repository, def, ids.ToArray()));
+            string[] ids = client.GetBuildResultItemIds(repository, def, true).Select(r => r.ItemId).ToArray();
+            BuildResultWrapper result = Assert.Single(client.GetBuildResultsWithReducedProfile(repository, def, ids));
             Assert.Equal(BuildResultWrapper.STATE_NOTSTARTED, result.BuildState);
             Assert.True(BuildResultWrapper.IsPending(result));
             Assert.True(result.PersonalBuild);
@@ -69,7 +72,7 @@ namespace Client.Tests
             string def = builds.AddDefinition("ci", "_pa1");
             builds.AddEngine("engine1", def);
             BuildClient client = BuildClient.DefaultInstance;
-            client.PostBuildRequest(repository, def, false, null, null);
+            client.PostBuildRequest(repository, "ci", false, null, null);
             string id = builds.Results.Single().ItemId;
 
             client.CancelBuild(repository, id);
@@ -81,6 +84,20 @@ namespace Client.Tests
 
             client.DeleteBuildResult(repository, id);
             Assert.Empty(client.GetBuildResultItemIds(repository, def, true));
+        }
+
+        [Fact]
+        public void SubscribingToADefinitionAddsItsBuildFeed()
+        {
+            string def = builds.AddDefinition("nightly", "_pa1");
+            BuildDefinitionWrapper wrapper = new BuildDefinitionWrapper(repository.ConnectionInfo.RepositoryURI, "nightly", def, "_pa1");
+
+            Channel channel = BuildFeedConfigurer.DefaultInstance.AddBuildDefinitionFeed("nightly", wrapper);
+
+            Assert.StartsWith(repository.ConnectionInfo.RepositoryURI + "service/" + FeedsConstants.FEED_SERVICE_NAME + "?provider=build&", channel.getUrl());
+            Assert.Contains("buildDefinitionUUID=" + def + "&user=", channel.getUrl());
+            Assert.Same(channel, FeedManager.getDefault().getChannel(channel.getUrl()));
+            Assert.Equal(repository.ConnectionInfo.RepositoryURI, channel.Info.RepositoryId);
         }
     }
 }

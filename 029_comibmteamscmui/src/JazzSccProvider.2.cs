@@ -92,6 +92,7 @@ using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.foundation.ui.search;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.scm.ui.historyview;
+using com.ibm.team.scm.ui.historyview.options;
 using com.ibm.team.scm.ui.historyview.view;
 using com.ibm.team.scm.ui.filebrowser;
 using com.ibm.team.scm.ui.filebrowser.menucontributions;
@@ -1612,7 +1613,7 @@ namespace com.ibm.team.scm.ui
             }
             catch (ResourceNotSharedException)
             {
-                ShowMessageForUnsharedFile(ScmUIResources.CompareWithRemoteTitle);
+                ShowMessageForUnsharedFile(ScmUIResources.CHECKIN_TITLE);
             }
             if (files == null || files.Count == 0)
             {
@@ -3092,7 +3093,7 @@ namespace com.ibm.team.scm.ui
                             ConfigurationManager configurationManager = project.ConfigurationManager;
                             if (configurationManager != null)
                             {
-                                foreach (Configuration configuration in configurationManager)
+                                foreach (EnvDTE.Configuration configuration in configurationManager)
                                 {
                                     string outputPath = GetPathProperty(project, configuration, OUTPUT_PATH);
                                     if (!string.IsNullOrEmpty(outputPath) && ShouldAddToList(outputPaths, outputPath, parentdir, underdir))

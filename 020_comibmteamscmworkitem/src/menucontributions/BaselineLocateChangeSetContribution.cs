@@ -4,9 +4,9 @@ using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.workitem.commands;
 using com.ibm.team.scm.workitem.handlers;
-using com.ibm.team.workitem.ui.utils;
 using System.Collections.Generic;
 using System.Windows.Input;
+using com.ibm.team.workitem.ui.utils;
 
 namespace com.ibm.team.scm.workitem.menucontributions
 {
@@ -51,7 +51,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
                 Header = WorkItemUIResourceUtil.LocateChangeSet_ContextMenu,
                 CommandBindings = { commandBinding },
                 CommandParameter = baselineWrappers,
-                MenuGroup = MenuGroup.MENU_NAVIGATE_GROUP,
+                MenuGroup = MenuGroup.OPEN,
                 Relevance = 9,
                 IsEnabled = true,
                 Icon = SCMImageCollection.GetImage(SCMImageCollection.LOCATECHANGESET_ICON)

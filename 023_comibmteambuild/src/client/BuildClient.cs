@@ -42,7 +42,7 @@ namespace com.ibm.team.build.client
 
         private static string RepositoryURL(ITeamRepository repository)
         {
-            return repository.ConnectionInfo.ConnectURI;
+            return repository.ConnectionInfo.RepositoryURI;
         }
 
         private static string Id(IItemHandle handle)
@@ -75,7 +75,9 @@ namespace com.ibm.team.build.client
                     // Folders are told from definitions by the item's type.
                     if (pair.Item is BuildFolder || (pair.Item.TypeName != null && pair.Item.TypeName.EndsWith("BuildFolder", StringComparison.Ordinal)))
                     {
-                        dirs.Add(new BuildFolderWrapper(RepositoryURL(repository), pair.Name, pair.Item.ItemId, projectAreaId));
+                        BuildFolderWrapper folder = new BuildFolderWrapper(RepositoryURL(repository), pair.Name, pair.Item.ItemId, projectAreaId);
+                        folder.OwningProcessArea = Id(pair.ProcessArea);
+                        dirs.Add(folder);
                     }
                     else
                     {
@@ -109,21 +111,21 @@ namespace com.ibm.team.build.client
         }
 
         /// <summary>
-        /// The folders above a definition or folder, nearest first, as (item id, name) pairs.
+        /// A folder with the folders above it, nearest parent first.
         /// </summary>
-        public List<KeyValuePair<string, string>> GetAncestors(ITeamRepository repository, string itemId, bool isFolder, IProgressMonitor monitor)
+        public BuildFolderPathWrapper GetAncestors(ITeamRepository repository, BuildFolderWrapper folder, IProgressMonitor monitor)
         {
             IBuildResultContributionService service = Services(repository).GetBuildResultContributionServiceInterface<IBuildResultContributionService>();
-            BuildItemNamePairDTOArray ancestors = isFolder ? service.getBuildFolderAncestors(itemId) : service.getBuildDefinitionAncestors(itemId);
-            List<KeyValuePair<string, string>> result = new List<KeyValuePair<string, string>>();
+            BuildItemNamePairDTOArray ancestors = service.getBuildFolderAncestors(folder.ItemId);
+            List<BuildFolderWrapper> result = new List<BuildFolderWrapper>();
             if (ancestors != null && ancestors.Children != null)
             {
                 foreach (BuildItemNamePairDTO pair in ancestors.Children)
                 {
-                    result.Add(new KeyValuePair<string, string>(Id(pair.Item), pair.Name));
+                    result.Add(new BuildFolderWrapper(RepositoryURL(repository), pair.Name, Id(pair.Item), folder.OwningProjectArea));
                 }
             }
-            return result;
+            return new BuildFolderPathWrapper(folder, result);
         }
 
         public BuildDefinition GetBuildDefinition(ITeamRepository repository, string definitionItemId)
@@ -132,15 +134,11 @@ namespace com.ibm.team.build.client
             return service.getDefiniton(new BuildDefintionParms { defintionUUID = definitionItemId });
         }
 
-        private static BuildDefinitionStatusWrapper ToStatusWrapper(ITeamRepository repository, BuildDefinitionStatusRecordDTO record)
+        private static BuildDefinitionStatusWrapper ToStatusWrapper(BuildDefinitionStatusRecordDTO record)
         {
             BuildDefinition definition = record.BuildDefinition;
-            string projectArea = record.ProcessArea != null ? record.ProcessArea.ProjectAreaItemId : null;
-            BuildDefinitionWrapper wrapper = new BuildDefinitionWrapper(RepositoryURL(repository), definition != null ? definition.Id : null,
-                definition != null ? definition.ItemId : null, projectArea);
-            wrapper.OwningProcessArea = record.ProcessArea != null ? record.ProcessArea.ItemId : null;
-            wrapper.LastStatus = record.LastCompletedBuildStatus;
-            return new BuildDefinitionStatusWrapper(wrapper, record.LastCompletedBuildStatus);
+            return new BuildDefinitionStatusWrapper(definition != null ? definition.ItemId : null, definition != null ? definition.Id : null,
+                record.LastCompletedBuildStatus);
         }
 
         /// <summary>
@@ -158,7 +156,7 @@ namespace com.ibm.team.build.client
             {
                 foreach (BuildDefinitionStatusRecordDTO record in records.StatusRecords)
                 {
-                    result.Add(ToStatusWrapper(repository, record));
+                    result.Add(ToStatusWrapper(record));
                 }
             }
             return result;
@@ -190,16 +188,18 @@ namespace com.ibm.team.build.client
                     wrapper.ItemId = record.BuildEngine.ItemId;
                     wrapper.Id = record.BuildEngine.Id;
                     wrapper.OwningProjectArea = projectAreaId;
-                    wrapper.EngineStatus = record.MonitoringThresholdExceeded ? "WARNING" : (record.BuildEngine.Active ? "OK" : "INACTIVE");
+                    wrapper.OwningProcessArea = record.ProcessArea != null ? record.ProcessArea.ItemId : null;
+                    wrapper.EngineStatus = record.MonitoringThresholdExceeded ? BuildEngineStatusType.ATTENTION_WARNING
+                        : (record.BuildEngine.Active ? BuildEngineStatusType.ACTIVE : BuildEngineStatusType.INACTIVE);
                     result.Add(wrapper);
                 }
             }
             return result;
         }
 
-        public void MoveBuildDefinition(ITeamRepository repository, BuildDefinitionWrapper definition, string targetFolderId, IProgressMonitor monitor)
+        public void MoveBuildDefinition(ITeamRepository repository, BuildDefinitionWrapper definition, BuildFolderWrapper target, IProgressMonitor monitor)
         {
-            Move(repository, definition.ItemId, "com.ibm.team.build.BuildDefinition", targetFolderId);
+            Move(repository, definition.ItemId, "com.ibm.team.build.BuildDefinition", target.ItemId);
         }
 
         public void MoveBuildDefinitionToUncategorized(ITeamRepository repository, BuildDefinitionWrapper definition, IProgressMonitor monitor)
@@ -207,9 +207,9 @@ namespace com.ibm.team.build.client
             Move(repository, definition.ItemId, "com.ibm.team.build.BuildDefinition", null);
         }
 
-        public void MoveBuildFolder(ITeamRepository repository, BuildFolderWrapper folder, string targetFolderId, IProgressMonitor monitor)
+        public void MoveBuildFolder(ITeamRepository repository, BuildFolderWrapper folder, BuildFolderWrapper target, IProgressMonitor monitor)
         {
-            Move(repository, folder.ItemId, "com.ibm.team.build.BuildFolder", targetFolderId);
+            Move(repository, folder.ItemId, "com.ibm.team.build.BuildFolder", target.ItemId);
         }
 
         public void MoveBuildFolderToUncategorized(ITeamRepository repository, BuildFolderWrapper folder, IProgressMonitor monitor)
@@ -267,15 +267,15 @@ namespace com.ibm.team.build.client
         }
 
         /// <summary>
-        /// Requests a build of the definition (its item id), with the properties changed and
-        /// removed for this request.
+        /// Requests a build of the definition (its id), with the properties changed and removed
+        /// for this request.
         /// </summary>
-        public void PostBuildRequest(ITeamRepository repository, string definitionItemId, bool personalBuild,
+        public void PostBuildRequest(ITeamRepository repository, string definitionId, bool personalBuild,
             IEnumerable<BuildPropertyData> newOrModifiedProperties, IEnumerable<BuildPropertyData> removedProperties)
         {
             BuildRequestData data = new BuildRequestData
             {
-                definition = definitionItemId,
+                definition = definitionId,
                 personalBuild = personalBuild,
                 allowDuplicateRequests = true,
                 newOrModifiedProperties = ToRequestProperties(newOrModifiedProperties),
@@ -355,10 +355,10 @@ namespace com.ibm.team.build.client
         }
 
         /// <summary>
-        /// The item ids of the results of a definition (isDefinition) or of an engine, newest
-        /// first, without their records.
+        /// The results of a definition (isDefinition) or of an engine, newest first, holding only
+        /// their item ids; their records are fetched in batches by item id.
         /// </summary>
-        public List<string> GetBuildResultItemIds(ITeamRepository repository, string key, bool isDefinition)
+        public List<BuildResultWrapper> GetBuildResultItemIds(ITeamRepository repository, string key, bool isDefinition)
         {
             BuildResultArray results = BuildSystem(repository).getresults(new BuildResultsParms
             {
@@ -366,12 +366,12 @@ namespace com.ibm.team.build.client
                 engineUUID = isDefinition ? null : key,
                 profile = REDUCED_PROFILE
             });
-            List<string> ids = new List<string>();
+            List<BuildResultWrapper> ids = new List<BuildResultWrapper>();
             if (results != null && results.BuildResults != null)
             {
                 foreach (BuildResult result in results.BuildResults)
                 {
-                    ids.Add(result.ItemId);
+                    ids.Add(new BuildResultWrapper(RepositoryURL(repository)) { ItemId = result.ItemId });
                 }
             }
             return ids;
@@ -450,6 +450,14 @@ namespace com.ibm.team.build.client
         public void TagBuildResult(ITeamRepository repository, string resultId, string tags)
         {
             Services(repository).GetBuildResultPutServiceInterface<IBuildResultPutService>().putBuildTag(resultId, new BuildTagParms { tags = tags, deleteAllowed = true });
+        }
+
+        /// <summary>
+        /// Streams a content (log, artifact) of the repository to the reporter.
+        /// </summary>
+        public void GetContent(ITeamRepository repository, string contentId, IProgressMonitor monitor, IBytesReporter reporter)
+        {
+            Services(repository).GetContentDownloadProxy<IBuildFileContentRestService>().getcontent(contentId, monitor, reporter);
         }
 
         #endregion
