@@ -137,6 +137,7 @@ namespace com.ibm.team.filesystem.changesummary.handler
                                                                                input2.AfterStateId, afterPathHint,
                                                                                com.ibm.team.filesystem.client.operations.OpenCompareEditor.Options.UseExternalEditor,
                                                                                new SubProgressMonitor(monitor, 6));
+                    return true;
                 }
                 finally
                 {
@@ -150,7 +151,7 @@ namespace com.ibm.team.filesystem.changesummary.handler
                                               "Both the review entires should be for the same file item");
             }
 
-            // Every path returns false, including after the editor was opened.
+            // Only an opened editor counts as success.
             return false;
         }
     }

@@ -94,8 +94,8 @@ namespace com.ibm.team.filesystem.changesummary.handler
                     // Either path can come back null when the model has no context, an id is
                     // missing, the repository is not connected, or the component cannot be
                     // resolved.
-                    initialPath = GetFileVersionablePath(reviewEntry, itemId, initialStateId, monitor);
-                    finalPath = GetFileVersionablePath(reviewEntry, itemId, finalStateId, monitor);
+                    initialPath = GetFileVersionablePath(reviewEntry, itemId, initialStateId, new SubProgressMonitor(monitor, 0));
+                    finalPath = GetFileVersionablePath(reviewEntry, itemId, finalStateId, new SubProgressMonitor(monitor, 0));
 
                     OpenCompareEditor.OpenOnRawChange(this.repositoryUri, workspaceId, itemId, initialStateId,
                         initialPath, finalStateId, finalPath, this.openInExternalEditor,

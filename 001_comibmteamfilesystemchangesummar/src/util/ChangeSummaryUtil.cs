@@ -1235,7 +1235,7 @@ namespace com.ibm.team.filesystem.changesummary.util
 
                 // Since an FileItem can move freely across directories, we will not be aware of its name in the forked workspace when the pending changes
                 // are baselined. So, on the right (i.e. merge) side of the diff, we will always end up with the name from initial state.
-                String apexName = itemEntry.SourceName ?? itemEntry.Name;
+                String apexName = String.IsNullOrEmpty(itemEntry.SourceName) ? itemEntry.Name : itemEntry.SourceName;
                 String afterStateId = itemEntry.EstimatedFinalState;
                 String stackedName = itemEntry.Name;
 

@@ -157,14 +157,14 @@ namespace com.ibm.team.scm.ui.historyview.standalone
         public void ShowHistory(String title, com.ibm.team.scm.ui.historyview.view.IHistoryInput  input)
         {      
           
-            // Every call adds another LabelContentSet handler to the same reused view, so the
-            // title handler runs once per earlier call.
+            // The reused view keeps one LabelContentSet handler: it is taken off before it is added.
             RunOp(delegate()
              {
                  SetTitle(title);
                  HistoryView view = GetHistoryView();
                  if (view != null)
                  {
+                     view.LabelContentSet -= new EventHandler<LabelContentArgs>(view_LabelContentSet);
                      view.LabelContentSet += new EventHandler<LabelContentArgs>(view_LabelContentSet);
                      view.ShowHistory(input);
                  }

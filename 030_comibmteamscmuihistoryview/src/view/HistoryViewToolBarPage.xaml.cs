@@ -44,14 +44,14 @@ namespace com.ibm.team.scm.ui.historyview.view
 
 			SetCommandBindings();
 
-			this.refreshBtnImage.Source = ImagePool.GetImageSource("refresh.gif", "EnabledIcons/");
-			this.backInHistoryImage.Source = ImagePool.GetImageSource("back.gif", "EnabledIcons/");
-			this.inCurrentIncomingFlowTargetImage.Source = ImagePool.GetImageSource("flow_incoming.gif", "EnabledIcons/");
-			this.inCurrentOutgoingFlowTargetImage.Source = ImagePool.GetImageSource("flow_outgoing.gif", "EnabledIcons/");
-			this.isComponentImage.Source = ImagePool.GetImageSource("histstream.gif", "EnabledIcons/");
-			this.allInRepositoryImage.Source = ImagePool.GetImageSource("histrepo.gif", "EnabledIcons/");
-			this.historyGraphImage.Source = ImagePool.GetImageSource("graphical_baselines.gif", "EnabledIcons/");
-			this.pinInputImage.Source = ImagePool.GetImageSource("pin.gif", "EnabledIcons/");
+			this.refreshBtnImage.Source = ImagePool.GetImage("refresh.gif", "EnabledIcons/").Source;
+			this.backInHistoryImage.Source = ImagePool.GetImage("back.gif", "EnabledIcons/").Source;
+			this.inCurrentIncomingFlowTargetImage.Source = ImagePool.GetImage("flow_incoming.gif", "EnabledIcons/").Source;
+			this.inCurrentOutgoingFlowTargetImage.Source = ImagePool.GetImage("flow_outgoing.gif", "EnabledIcons/").Source;
+			this.isComponentImage.Source = ImagePool.GetImage("histstream.gif", "EnabledIcons/").Source;
+			this.allInRepositoryImage.Source = ImagePool.GetImage("histrepo.gif", "EnabledIcons/").Source;
+			this.historyGraphImage.Source = ImagePool.GetImage("graphical_baselines.gif", "EnabledIcons/").Source;
+			this.pinInputImage.Source = ImagePool.GetImage("pin.gif", "EnabledIcons/").Source;
 			this.pinInputImage.ToolTip = ScmUIHistoryViewResources.Tooltip_PinHistoryView;
 			// The controller is given BACK_MENULIST_LIMIT (15) as the size bound for the back
 			// list.
@@ -272,7 +272,7 @@ namespace com.ibm.team.scm.ui.historyview.view
 				// menu item without an icon.
 				if (CanShowChangeSetHistory && IsChangeSetHistoryShown)
 				{
-					return ImagePool.GetImageSource("checked.gif", "Objects/");
+					return ImagePool.GetImage("checked.gif", "Objects/").Source;
 				}
 				return null;
 			}
