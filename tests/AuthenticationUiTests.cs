@@ -6,26 +6,31 @@ using System.Reflection;
 using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.preferences;
 using com.ibm.team.process.ui.authentication;
+using com.ibm.team.repository.common;
 using Xunit;
 
 namespace Client.Tests
 {
     /// <summary>
-    /// The connection page's history of recent values (connectionpage.prefs).
+    /// The connection page: its history of recent values (connectionpage.prefs) and its URI checks.
     /// </summary>
     public class AuthenticationUiTests
     {
-        private class TempStore : IApplicationPreferencesStore
+        [Theory]
+        [InlineData("https://host.example.org:9443/ccm", RepositoryParseResult.NO_ERROR, "host.example.org", 9443)]
+        [InlineData("http://host/jazz", RepositoryParseResult.NO_ERROR, "host", -1)]
+        [InlineData("ftp://host:21/ccm", RepositoryParseResult.INVALID_URI, null, -1)]
+        [InlineData("https:/host:9443/ccm", RepositoryParseResult.INVALID_HOST_PART, null, -1)]
+        public void TheConnectionPageChecksTheRepositoryUri(string uri, RepositoryParseResult expected, string host, int port)
         {
-            public string ApplicationDataFolder { get; } = Path.Combine(Path.GetTempPath(), "uib-auth-tests-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
-
-            public string PreferencesSubFolder { get { return "prefs"; } }
-        }
-
-        public AuthenticationUiTests()
-        {
-            if (ClientEnvironment.CurrentApplicationPreferencesStore == null)
-                ClientEnvironment.CurrentApplicationPreferencesStore = new TempStore();
+            string parsedHost;
+            int parsedPort;
+            Assert.Equal(expected, RepositoryUtils.ParseRepositoryURI(uri, out parsedHost, out parsedPort));
+            if (expected == RepositoryParseResult.NO_ERROR)
+            {
+                Assert.Equal(host, parsedHost);
+                Assert.Equal(port, parsedPort);
+            }
         }
 
         // The readers are internal to the page; the test calls them as the page does.
