@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.dilemma;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.common;
@@ -10,11 +11,14 @@ using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.service.fsdaemon;
 using com.ibm.team.filesystem.service.rest;
 using com.ibm.team.foundation.core.client;
+using com.ibm.team.repository.client;
+using com.ibm.team.repository.common;
 using Xunit;
 
 // The filesystem daemon stream (008, 034): the daemon that 008 starts for a sandbox (the stand-in
 // in stubs/ScmDaemon, copied to <test dir>/scmtools/eclipse/scm.exe) and the sandbox jobs called
-// on it through 008's proxies with 034's parameters, as 013 calls them.
+// on it with 034's parameters: load, check-in, deliver and accept through 013's FilesystemClient as
+// the program calls them, the rest through 008's proxies.
 public class FilesystemTests : IClassFixture<FilesystemTests.Daemons>
 {
     // Ends the daemons the tests started (each registers under <SCM_CONFIG_DIRECTORY>/daemon-<pid>).
@@ -29,7 +33,9 @@ public class FilesystemTests : IClassFixture<FilesystemTests.Daemons>
         }
     }
 
-    const string Repo = "https://localhost:9443/ccm";
+    static readonly ITeamRepository Repository = TeamPlatform.GetTeamRepositoryClient().CreateNewRepositoryConnection(
+        new TeamRepositoryConnectionInfo { RepositoryURI = "https://localhost:9443/ccm", Name = "fs", LoginDisplayName = "alice" });
+    static readonly string Repo = Repository.ConnectionInfo.RepositoryURI;
 
     class TestInstall : IApplicationInstallRegistry
     {
@@ -90,6 +96,12 @@ public class FilesystemTests : IClassFixture<FilesystemTests.Daemons>
         return FSDaemonRestInvocationProxy.CreateDaemonProxy<IFilesystemRestClient>(connection);
     }
 
+    // The sandbox's client as 013 reaches it: its copy file area and the daemon started for it.
+    static IFilesystemRestClient Client(string sandbox)
+    {
+        return FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(sandbox, null);
+    }
+
     static ParmsWorkspace Ws(string id)
     {
         return new ParmsWorkspace { repositoryUrl = Repo, workspaceItemId = id };
@@ -100,15 +112,13 @@ public class FilesystemTests : IClassFixture<FilesystemTests.Daemons>
     {
         client.postLogin(new ParmsLogin { repositoryUrl = Repo, userId = "alice", password = "secret" }, null);
         client.postSetWorkspaceTarget(new ParmsWorkspaceTarget { activeWorkspace = Ws(workspace), targetWorkspace = Ws(stream) }, null);
-        client.postLoadCFA(new ParmsLoad
-        {
-            componentVersionablesToLoad = new[] { new ParmsLoadComponentVersionables { sandboxPath = sandbox, workspace = Ws(workspace), componentItemId = component, relativeLoadPath = "comp" } },
-        }, null);
+        FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, Repository, workspace,
+            new[] { new FilesystemClient.FoldersInComponent(component, new[] { "_root" + component }) }, false, false, "comp", null);
     }
 
     static string CheckIn(IFilesystemRestClient client, string sandbox, string file, string comment)
     {
-        var result = client.postCheckInChanges(new ParmsCheckInChanges
+        var result = FilesystemClient.DefaultInstance.CheckInChanges(sandbox, new ParmsCheckInChanges
         {
             paths = new[] { new ParmsCheckInShareablesRequest { sandboxPath = sandbox, resourcesToCheckIn = new[] { file }, newChangeSetComment = comment } },
         }, null);
@@ -169,7 +179,7 @@ public class FilesystemTests : IClassFixture<FilesystemTests.Daemons>
     public void LoadPutsTheComponentInTheSandboxAndTheSyncView()
     {
         string sandbox = NewSandbox("load");
-        var client = Client(Connect(sandbox));
+        var client = Client(sandbox);
 
         Load(client, sandbox, "_wsLoad", "_stLoad", "_cLoad");
 
@@ -182,7 +192,7 @@ public class FilesystemTests : IClassFixture<FilesystemTests.Daemons>
     public void CheckInTurnsLocalChangesIntoAnOutgoingChangeSet()
     {
         string sandbox = NewSandbox("checkin");
-        var client = Client(Connect(sandbox));
+        var client = Client(sandbox);
         Load(client, sandbox, "_wsCheckIn", "_stCheckIn", "_cCheckIn");
         File.WriteAllText(Path.Combine(sandbox, "comp", "a.txt"), "one");
         Assert.Equal(1, client.getSyncStatus(null).NLocal);
@@ -214,7 +224,7 @@ public class FilesystemTests : IClassFixture<FilesystemTests.Daemons>
     public void DeliverIsStoppedByPendingChangesWhenTheHandlerCancels()
     {
         string sandbox = NewSandbox("deliver");
-        var client = Client(Connect(sandbox));
+        var client = Client(sandbox);
         Load(client, sandbox, "_wsDeliver", "_stDeliver", "_cDeliver");
         File.WriteAllText(Path.Combine(sandbox, "comp", "a.txt"), "one");
         CheckIn(client, sandbox, Path.Combine(sandbox, "comp", "a.txt"), "first");
@@ -225,11 +235,11 @@ public class FilesystemTests : IClassFixture<FilesystemTests.Daemons>
             pendingChangesDilemmaHandler = new ParmsPendingChangesDilemmaHandler { pendingChangesInstruction = "cancel" },
         };
 
-        Assert.True(client.postDeliver(deliver, null).Cancelled);
+        Assert.True(FilesystemClient.DefaultInstance.Deliver(sandbox, deliver, null).Cancelled);
         Assert.Equal(1, client.getSyncStatus(null).NOutgoing);
 
         deliver.pendingChangesDilemmaHandler.pendingChangesInstruction = "continue";
-        Assert.False(client.postDeliver(deliver, null).Cancelled);
+        Assert.False(FilesystemClient.DefaultInstance.Deliver(sandbox, deliver, null).Cancelled);
         Assert.Equal(0, client.getSyncStatus(null).NOutgoing);
     }
 
@@ -269,16 +279,16 @@ public class FilesystemTests : IClassFixture<FilesystemTests.Daemons>
     public void AcceptBringsADeliveredChangeSetIntoAnotherSandbox()
     {
         string mine = NewSandbox("accept-mine"), theirs = NewSandbox("accept-theirs");
-        var me = Client(Connect(mine));
-        var other = Client(Connect(theirs));
+        var me = Client(mine);
+        var other = Client(theirs);
         Load(me, mine, "_wsAcceptMine", "_stAccept", "_cAccept");
         Load(other, theirs, "_wsAcceptTheirs", "_stAccept", "_cAccept");
         File.WriteAllText(Path.Combine(mine, "comp", "shared.txt"), "from me");
         string changeSet = CheckIn(me, mine, Path.Combine(mine, "comp", "shared.txt"), "share");
-        me.postDeliver(new ParmsDeliver { deliverWorkspaces = new[] { new ParmsDeliverWorkspace { sourceWorkspace = Ws("_wsAcceptMine"), targetWorkspace = Ws("_stAccept") } } }, null);
+        FilesystemClient.DefaultInstance.Deliver(mine, new ParmsDeliver { deliverWorkspaces = new[] { new ParmsDeliverWorkspace { sourceWorkspace = Ws("_wsAcceptMine"), targetWorkspace = Ws("_stAccept") } } }, null);
         Assert.Equal(1, other.getSyncStatus(null).NIncoming);
 
-        var result = other.postWorkspaceUpdate(new ParmsWorkspaceUpdate
+        var result = FilesystemClient.DefaultInstance.WorkspaceUpdate(new ParmsWorkspaceUpdate
         {
             workspaceAcceptDetailed = new[] { new ParmsWorkspaceAcceptDetailed { workspace = Ws("_wsAcceptTheirs"), sourceWorkspace = Ws("_stAccept"), changeSetItemIds = new[] { changeSet } } },
         }, null);

@@ -488,6 +488,16 @@ namespace ScmDaemon
             lock (sandboxes) return sandboxes.ToList();
         }
 
+        // The sandboxes of every daemon registered in the daemon directory: an accept reaches each
+        // sandbox that loads the updated workspace, whichever daemon it was handed to.
+        static IEnumerable<string> RegisteredSandboxes()
+        {
+            var all = new HashSet<string>(AllSandboxes());
+            foreach (string dir in Directory.GetDirectories(daemonDir, "daemon-*"))
+                try { all.UnionWith(File.ReadAllLines(Path.Combine(dir, "sandboxes"))); } catch (IOException) { }
+            return all;
+        }
+
         // The file content of one component of a workspace: its change sets applied in order.
         static Dictionary<string, string> Content(Store s, Workspace w, string componentId, out Dictionary<string, string> itemIds)
         {
@@ -1035,7 +1045,7 @@ namespace ScmDaemon
                 }
             });
             Store st = ReadStore();
-            foreach (string sandbox in AllSandboxes())
+            foreach (string sandbox in RegisteredSandboxes())
                 UpdateSandbox(sandbox, sb =>
                 {
                     foreach (var l in sb.Components.Where(x => touched.Any(w => w.ItemId == x.WorkspaceId)))
