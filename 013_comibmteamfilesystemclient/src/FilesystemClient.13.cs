@@ -452,8 +452,7 @@ namespace com.ibm.team.filesystem.client
         {
             try
             {
-                // The monitor is started with 2 ticks, but the two sub-monitors ask for 8 and 2.
-                monitor = ProgressMonitorUtil.BeginWork(monitor, FilesystemClientResources.OperationIsInProgress, 2);
+                monitor = ProgressMonitorUtil.BeginWork(monitor, FilesystemClientResources.OperationIsInProgress, 10);
                 List<StringMatcher> patterns = new List<StringMatcher>();
                 String flowTargetWorkspaceId = null;
                 WorkspaceDetailsDTO wsDTO = GetWorkspaceDetails(repo.ConnectionInfo.RepositoryURI, dto.Share.ContextItemId, 
