@@ -27,17 +27,8 @@ namespace Client.Tests
             }
         }
 
-        private class TempStore : IApplicationPreferencesStore
-        {
-            public string ApplicationDataFolder { get; } = Path.Combine(Path.GetTempPath(), "uib-tests-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
-
-            public string PreferencesSubFolder { get { return "prefs"; } }
-        }
-
         private static RecordingNotifier Register(string prefix)
         {
-            if (ClientEnvironment.CurrentApplicationPreferencesStore == null)
-                ClientEnvironment.CurrentApplicationPreferencesStore = new TempStore();
             EventCategory category = new EventCategory(prefix + ".cat", "Cat");
             new EventType(category, prefix + ".type", "Type");
             NotificationManager.Instance.AddEventCategory(category);
