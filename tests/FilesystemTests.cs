@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.dilemma;
+using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.common.preferences;
@@ -244,11 +246,11 @@ public class FilesystemTests : IClassFixture<FilesystemTests.Daemons>
     }
 
     [Fact]
-    public void AnOutOfSyncSandboxIsStoppedWithPendingChangesAndReloadedWithout()
+    public void AnOutOfSyncSandboxStopsTheCheckInOperationWithPendingChangesAndIsReloadedWithout()
     {
         string first = NewSandbox("sync-first"), second = NewSandbox("sync-second");
-        var a = Client(Connect(first));
-        var b = Client(Connect(second));
+        var a = Client(first);
+        var b = Client(second);
         Load(a, first, "_wsShared", "_stShared", "_cShared");
         Load(b, second, "_wsShared", "_stShared", "_cShared");
         File.WriteAllText(Path.Combine(first, "comp", "a.txt"), "from first");
@@ -257,13 +259,9 @@ public class FilesystemTests : IClassFixture<FilesystemTests.Daemons>
         string pending = Path.Combine(second, "comp", "b.txt");
         File.WriteAllText(pending, "pending");
 
-        var stopped = b.postCheckInChanges(new ParmsCheckInChanges
-        {
-            paths = new[] { new ParmsCheckInShareablesRequest { sandboxPath = second, resourcesToCheckIn = new[] { pending } } },
-            outOfSyncInstructions = outOfSync,
-        }, null);
-        Assert.True(stopped.Cancelled);
-        Assert.Equal("_cShared", stopped.OutOfSyncShares.Single().ComponentItemId);
+        var checkIn = new CheckInOperation(new List<WorkspaceArtifact> { new WorkspaceArtifact(second, b.getSyncView(null).Workspaces.Single(w => w.WorkspaceItemId == "_wsShared")) }, null, null, "pending");
+        Assert.False(checkIn.Run(null));
+        Assert.Equal("_cShared", checkIn.Result.OutOfSyncShares.Single().ComponentItemId);
 
         File.Delete(pending);
         var delivered = b.postDeliver(new ParmsDeliver
