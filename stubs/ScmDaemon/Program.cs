@@ -698,7 +698,8 @@ namespace ScmDaemon
             foreach (string path in p.TryGetValue("pathsToResolve", out var l) ? l : new List<string>())
             {
                 string sb = SandboxOf(path);
-                paths.Add(new Dictionary<string, object> { { "sandboxPath", sb }, { "path", path } });
+                var segments = sb == null ? new string[0] : Normalize(path).Substring(Normalize(sb).Length).Split(new[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries);
+                paths.Add(new Dictionary<string, object> { { "sandboxPath", sb }, { "relativePath", new Dictionary<string, object> { { "segments", segments } } } });
             }
             return new Dictionary<string, object> { { "paths", paths } };
         }
