@@ -112,7 +112,7 @@ namespace Client.Tests
             using (var server = new RepositoryServer())
             {
                 server.AddUser("bob", "pw");
-                ITeamRepository repository = TeamPlatform.GetTeamRepositoryClient().CreateNewRepositoryConnection(new TeamRepositoryConnectionInfo
+                ITeamRepository repository = new com.ibm.team.repository.client.internalimpl.TeamRepositoryClient("scc-provider-tests.prefs").CreateNewRepositoryConnection(new TeamRepositoryConnectionInfo
                     { RepositoryURI = server.RepositoryUri, Name = "graph", LoginDisplayName = "bob", Password = "pw", ConnectionTimeout = 30 });
                 repository.Login(null);
                 string editor = server.RepositoryUri + "ShowGraphicalBaselines";
