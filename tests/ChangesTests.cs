@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using com.ibm.team.filesystem.changeset.data;
+using com.ibm.team.filesystem.changeset.ui.menu.ChangeLog;
+using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.changesummary.data;
 using com.ibm.team.filesystem.changesummary.util;
 using com.ibm.team.filesystem.changesummary.view;
@@ -9,7 +12,8 @@ namespace Client.Tests
 {
     /// <summary>
     /// Change Summary: the server's consolidated-changes report (and its parent path report)
-    /// parsed and built into the view's tree data.
+    /// parsed and built into the view's tree data. Change Explorer: the change log options the
+    /// user picks turned into the daemon's change log request.
     /// </summary>
     public class ChangesTests
     {
@@ -74,6 +78,48 @@ namespace Client.Tests
             ScmConsolidatedChangesReport report = new ScmConsolidatedChangesReport { Reports = new[] { Component("_bad", 2), Component("_good", 1) } };
             ConsolidatedChangeSetsParseResult result = new ConsolidatedChangeSetsReportParser().ParseConsolidatedChangesReport(report);
             Assert.Equal(new[] { "_good" }, result.ComponentId2ConsolidatedChangesComponentReportMap.Keys);
+        }
+
+        [Fact]
+        public void ChangeLogOptionsBecomeTheChangeLogRequest()
+        {
+            ChangeLogParms options = new ChangeLogParms();
+            options.IncludeBaselines = false;
+            options.IncludeBaselinesCreator = true;
+            options.IncludeChangeSets = true;
+            options.IncludeChangeSetsCreator = true;
+            options.ShowChildWorkItems = true;
+            options.IncludeFSChanges = true;
+            options.IncludeVersionIds = true;
+            options.ReRootDepth = Depth.Components;
+            options.ShowTargets = ChangeLogParms.FlowDirection.Both;
+            options.ContributorName = "{name}";
+
+            ParmsChangeLogCE parms = ChangeLogUtils.SetChangeLogParms("_input", options);
+
+            Assert.Equal("_input", parms.inputID);
+            Assert.False(parms.showBaselineCreator);
+            Assert.True(parms.showChangeSetCreator);
+            Assert.True(parms.showChangeSetWorkItems && parms.showChangeSetOslcLinks);
+            Assert.True(parms.showVersionables && parms.includePaths && parms.showVersionIDs && parms.showFullVersionIDs);
+            Assert.Equal("clentry_component", parms.workitemRerootDepth);
+            Assert.Equal("incoming_outgoing", parms.flowDirection);
+            Assert.True(parms.showDirectionNodes && parms.includeDirection);
+            Assert.Equal("{name}", parms.contribFormat);
+        }
+
+        [Fact]
+        public void OneDirectionChangeLogHasNoDirectionNodes()
+        {
+            ChangeLogParms options = new ChangeLogParms();
+            options.ReRootDepth = Depth.Disabled;
+            options.ShowTargets = ChangeLogParms.FlowDirection.Incoming;
+
+            ParmsChangeLogCE parms = ChangeLogUtils.SetChangeLogParms("_input", options);
+
+            Assert.Equal("incoming", parms.flowDirection);
+            Assert.False(parms.showDirectionNodes || parms.includeDirection);
+            Assert.Null(parms.workitemRerootDepth);
         }
     }
 }
