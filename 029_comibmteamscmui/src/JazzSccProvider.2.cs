@@ -480,6 +480,8 @@ namespace com.ibm.team.scm.ui
             registry.AddContextMenuContribution(typeof(SandboxItemWrapper), new SandboxItemHistoryMenuContribution(this));
             registry.AddContextMenuContribution(typeof(SymbolicLinkItemWrapper), new SymlinkHistoryMenuContribution(this));
             registry.AddContextMenuContribution(typeof(ChangeSetWrapper), new ShowInHistoryMenuContribution(this));
+            registry.AddContextMenuContribution(typeof(FileItemWrapper), new com.ibm.team.scm.ui.historyview.menucontributions.LoadFileMenuContribution());
+            registry.AddContextMenuContribution(typeof(ChangeSetWrapper), new com.ibm.team.scm.ui.historyview.menucontributions.OpenChangeSetInWebMenuContribution());
             registry.AddContextMenuContribution(typeof(SandboxItemWrapper), new SandboxExplorerContextMenu());
             registry.AddContextMenuContribution(typeof(SandboxWorkingCopy), new SandboxContextMenu());
             registry.AddContextMenuContribution(typeof(ChangeSetWrapper), new OpenChangeSetMenuContribution(this));
