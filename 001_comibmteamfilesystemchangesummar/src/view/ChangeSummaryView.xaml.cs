@@ -23,6 +23,7 @@ using com.ibm.team.scm.ui;
 
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.filesystem.changeset.data;
+using com.ibm.team.filesystem.changeset.ui;
 using com.ibm.team.filesystem.changesummary.util;
 using com.ibm.team.foundation.ui.dialogs;
 using System.Windows.Threading;
