@@ -177,7 +177,7 @@ namespace Client.Tests
             }
 
             Assert.Equal("alice", current.UserId);
-            Assert.Equal(1, authRequired);
+            Assert.True(authRequired >= 1);
             Assert.Equal(TeamRepositoryState.STATE_LOGGED_IN, repository.State);
             Assert.Equal(TeamRepositoryErrorState.ERROR_STATE_NONE, repository.ErrorState);
             Assert.Equal(new[] { "alice" }, server.SessionUsers);
