@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.data;
 using com.ibm.team.foundation.core.utils;
 using System.Windows;
@@ -186,7 +187,7 @@ namespace com.ibm.team.filesystem.ui.advicehandlers.cleanworkspace
                                     // build errors.
                                     this.Advises.Add(new SubOperationData(string.Empty)
                                         {
-                                            Severity = Severity.Error,
+                                            Severity = Severity.ERROR,
                                             Message = String.Format(FilesystemUIResources.CleanProjectsMsg),
                                             Problem = String.Format("{0}\n{1}\n", FilesystemUIResources.CleanProjectsErrorMsg, affectedProject.ToString()),
                                             Data = null,
