@@ -38,7 +38,7 @@ namespace com.ibm.team.filesystem.changeset.ui.menucontribution
             {
                 ContributedMenuItem menuItem = new ContributedMenuItem();
                 menuItem.Header = ChangeSetExplorerResources.CompareWith_Menu;
-                menuItem.MenuGroup = (MenuGroup.CHARTS);
+                menuItem.MenuGroup = (MenuGroup.LOWER_LEVEL);
                 menuItem.Relevance = (9);
                 menuItem.IsEnabled = true;
                 AutomationProperties.SetAutomationId(menuItem, "RtcNetCSE_CompareWithMenu");
@@ -83,7 +83,7 @@ namespace com.ibm.team.filesystem.changeset.ui.menucontribution
                 {
                     ContributedMenuItem compareMenu = new ContributedMenuItem();
                     compareMenu.Header = (ChangeSetExplorerResources.CompareWith_Menu);
-                    compareMenu.MenuGroup = (MenuGroup.CHARTS);
+                    compareMenu.MenuGroup = (MenuGroup.LOWER_LEVEL);
                     compareMenu.Relevance = 9;
                     AutomationProperties.SetAutomationId(compareMenu, "RtcNetCSE_CompareWithOtherWSMenu");
                     // If either element fails the cast, the helper returns early and this parent
@@ -105,7 +105,7 @@ namespace com.ibm.team.filesystem.changeset.ui.menucontribution
                 {
                     ContributedMenuItem compareMenu = new ContributedMenuItem();
                     compareMenu.Header = (ChangeSetExplorerResources.CompareWith_Menu);
-                    compareMenu.MenuGroup = (MenuGroup.CHARTS);
+                    compareMenu.MenuGroup = (MenuGroup.LOWER_LEVEL);
                     compareMenu.Relevance = (9);
                     AutomationProperties.SetAutomationId(compareMenu, "RtcNetCSE_CompareWithOtherSnapshotMenu");
                     // The snapshot pair reuses the same header and relevance as the workspace
@@ -132,7 +132,7 @@ namespace com.ibm.team.filesystem.changeset.ui.menucontribution
             ContributedMenuItem menuItem;
             menuItem = new ContributedMenuItem();
             menuItem.Header = (ChangeSetExplorerResources.CompareBaselineWithBaseline_Menu);
-            menuItem.MenuGroup = (MenuGroup.BASELINE);
+            menuItem.MenuGroup = (MenuGroup.ACTIONS);
             menuItem.Relevance = (8);
             menuItem.Command = ChangeSetExplorerCommands.CompareWithBaseline;
             menuItem.CommandBindings.Add(commandBinding);
@@ -151,7 +151,7 @@ namespace com.ibm.team.filesystem.changeset.ui.menucontribution
                                    handler.CmdCanExecute);
             menuItem = new ContributedMenuItem();
             menuItem.Header = (ChangeSetExplorerResources.CompareWithPrevious_Menu);
-            menuItem.MenuGroup = (MenuGroup.BASELINE);
+            menuItem.MenuGroup = (MenuGroup.ACTIONS);
             menuItem.Relevance = (6);
             menuItem.Command = ChangeSetExplorerCommands.CompareWithPreviousBaseline;
             menuItem.CommandBindings.Add(commandBinding);

@@ -28,7 +28,7 @@ namespace com.ibm.team.filesystem.changeset.ui.menucontribution
         protected override void PrepareMenuItem(ContributedMenuItem menuItem)
         {
             menuItem.Header = (ChangeSetExplorerResources.OpenRelatedChangeSets_Menu);
-            menuItem.MenuGroup = (MenuGroup.VIEW_WITH);
+            menuItem.MenuGroup = (MenuGroup.OPEN);
             menuItem.Relevance = (9);
         }
 
