@@ -8,7 +8,10 @@ namespace com.ibm.team.filesystem.workitems.rest
     [DataContract(Namespace = "com.ibm.team.filesystem.workitems.rest")]
     public class CombineChangeSetsResultDTO : Value
     {
-        [DataMember(Name = "outOfSyncShares", Order = 1)]
+        [DataMember(Name = "cancelled", Order = 1)]
+        public bool Cancelled { get; set; }
+
+        [DataMember(Name = "outOfSyncShares", Order = 2)]
         public ShareDTO[] OutOfSyncShares { get; set; }
     }
 }
