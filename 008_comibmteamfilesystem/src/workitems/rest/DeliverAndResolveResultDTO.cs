@@ -5,7 +5,7 @@ namespace com.ibm.team.filesystem.workitems.rest
 {
     /// <summary>Daemon reply of a work item operation on change sets (only the members the client reads).</summary>
     [DataContract(Namespace = "com.ibm.team.filesystem.workitems.rest")]
-    public class DeliverAndResolveResultDTO : Value
+    public class DeliverAndResolveResultDTO : com.ibm.team.filesystem.rest.client.changeset.DeliverResultDTO
     {
     }
 }
