@@ -25,7 +25,7 @@ using com.ibm.team.filesystem.client.rest.parameters;
 
 namespace com.ibm.team.scm.ui.itemssources.filebrowser
 {
-    public class RepositoryItemViewModel : com.ibm.team.scm.ui.itemssources.TreeItemViewModel
+    public class RepositoryItemViewModel : TreeItemViewModel
     {
         private const string FILE_TYPE = "com.ibm.team.filesystem.FileItem";
         private const string FOLDER_TYPE = "com.ibm.team.scm.Folder";

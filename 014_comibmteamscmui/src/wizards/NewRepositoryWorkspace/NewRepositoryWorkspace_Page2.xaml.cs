@@ -13,6 +13,7 @@ using System.Xml.Serialization;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.wizards;
+using com.ibm.team.foundation.core.operationrunner;
 using Context = com.ibm.team.foundation.core.operationrunner.OperationRunner<
 		com.ibm.team.scm.ui.wizards.newrepositoryworkspace.NewWorkspaceWizardData, System.Object>;
 
