@@ -17,7 +17,6 @@ namespace com.ibm.team.scm.ui.historyview.view
     using com.ibm.team.scm.common.wrappers;
     using com.ibm.team.scm.rich.rest.dto;
     using com.ibm.team.foundation.core.client;
-    using com.ibm.team.scm.ui.historyview.usercontrols.embeddedwebui;
 
     /// <summary>
     ///     Wrapper class for a history entry to implement INotifyPropertyChanged
