@@ -44,7 +44,7 @@ namespace com.ibm.team.filesystem.changesummary.handler
             mi.Header = ChangeSummaryViewResources.OpenInChangeSummaryView_Menu;
             mi.Icon = ImagePool.GetImage("change_summary.gif");
             mi.CommandParameter = null;
-            mi.MenuGroup = MenuGroup.FILE_OPEN;
+            mi.MenuGroup = MenuGroup.OPEN;
             // Relevance 9 places this entry among the open handlers by alphabetic order of their
             // titles.
             mi.Relevance = 9; // relevance is based on alphabetic ordering of the show open handler titles

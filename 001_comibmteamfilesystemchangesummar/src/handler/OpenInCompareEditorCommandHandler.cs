@@ -178,7 +178,7 @@ namespace com.ibm.team.filesystem.changesummary.handler
                 Header = this.ActionTitle,
                 Icon = null,
                 CommandParameter = null,
-                MenuGroup = MenuGroup.OpenItemCommands,
+                MenuGroup = MenuGroup.OPEN,
                 Relevance = 0,
             };
 

@@ -126,9 +126,9 @@ namespace com.ibm.team.filesystem.changeset.handler {
 			// Runs the permission lookup through the progress viewer, with the completion callback
 			// as a separate step, rather than doing the work inside this method.
 			new OperationRunner<List<ReadAccessHandlerArguments>, List<ScmVersionablePermissionsResult>>(viewer).Run(
-				OperationRunner<List<ReadAccessHandlerArguments>, List<ScmVersionablePermissionsResult>>.RunWithProgress(AccessPermissionHandler.HandleAccessOperationMultipleSelectionRun),
+				new OperationRunner<List<ReadAccessHandlerArguments>, List<ScmVersionablePermissionsResult>>.RunWithProgress(AccessPermissionHandler.HandleAccessOperationMultipleSelectionRun),
 				argsList,
-				OperationRunner<List<ReadAccessHandlerArguments>, List<ScmVersionablePermissionsResult>>.RunCompleted(AccessPermissionHandler.HandleAccessOperationMultipleSelectionRunCompleted));
+				new OperationRunner<List<ReadAccessHandlerArguments>, List<ScmVersionablePermissionsResult>>.RunCompleted(AccessPermissionHandler.HandleAccessOperationMultipleSelectionRunCompleted));
 		}
 
 		/// <summary>
