@@ -22,6 +22,9 @@ namespace Client.Tests
         internal static void Start()
         {
             ClientEnvironment.CurrentApplicationPreferencesStore = new TestPreferencesStore();
+            // The stand-ins, daemons' notification channels and background loads of a whole run
+            // each hold a pool thread; more from the start keeps the pool from starving.
+            System.Threading.ThreadPool.SetMinThreads(64, 64);
         }
     }
 
