@@ -53,12 +53,6 @@ public class FilesystemTests : IClassFixture<FilesystemTests.Daemons>
         public string GetLanguage() { return null; }
     }
 
-    class TestStore : IApplicationPreferencesStore
-    {
-        public string ApplicationDataFolder { get; } = "fsd-tests-" + Guid.NewGuid().ToString("N") + Path.DirectorySeparatorChar;
-        public string PreferencesSubFolder { get { return "prefs"; } }
-    }
-
     static readonly string Root = Path.Combine(Path.GetTempPath(), "fsd-tests-" + Guid.NewGuid().ToString("N"));
 
     static FilesystemTests()
@@ -72,10 +66,6 @@ public class FilesystemTests : IClassFixture<FilesystemTests.Daemons>
         if (ClientEnvironment.CurrentLanguageProvider == null)
         {
             ClientEnvironment.CurrentLanguageProvider = new NoLanguage();
-        }
-        if (ClientEnvironment.CurrentApplicationPreferencesStore == null)
-        {
-            ClientEnvironment.CurrentApplicationPreferencesStore = new TestStore();
         }
     }
 
