@@ -1,3 +1,5 @@
+using com.ibm.team.filesystem.client.operations;
+using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.ui;
 
@@ -14,6 +16,8 @@ namespace com.ibm.team.filesystem.ui
         private bool selected;
         private int buildErrorCount;
         private string displayNameColor;
+        private string overlay1;
+        private string overlay2;
         private string overlay4;
 
         public PCTreeItem(string name, PCTreeItemType type, PCTreeItem parent, object handle)
@@ -61,10 +65,96 @@ namespace com.ibm.team.filesystem.ui
             set { displayNameColor = value; OnPropertyChanged("DisplayNameColor"); }
         }
 
+        /// <summary>The overlay image drawn at the top left (its path, e.g. "images\\chng-plus_ovr.gif").</summary>
+        public string Overlay1
+        {
+            get { return overlay1; }
+            set { overlay1 = value; OnPropertyChanged("Overlay1"); }
+        }
+
+        /// <summary>The overlay image drawn at the bottom left (e.g. "images\\current_ovr.gif").</summary>
+        public string Overlay2
+        {
+            get { return overlay2; }
+            set { overlay2 = value; OnPropertyChanged("Overlay2"); }
+        }
+
         public string Overlay4
         {
             get { return overlay4; }
             set { overlay4 = value; OnPropertyChanged("Overlay4"); }
+        }
+
+        /// <summary>
+        /// The operation artifact of the node, built up its ancestry: a workspace node gives a
+        /// WorkspaceArtifact in its sandbox, a component node a ComponentArtifact of its workspace, a
+        /// baseline or change set node a BaselineArtifact/ChangeSetArtifact of its component (incoming,
+        /// suspended or outgoing as the component lists it). Null for any other node, or when an
+        /// ancestor is missing.
+        /// </summary>
+        public PendingChangesArtifact ToArtifact()
+        {
+            string cfa = handlers.AbstractPendingChangesHandler.GetSandbox(this);
+            WorkspaceSyncDTO workspace = Handle as WorkspaceSyncDTO;
+            if (workspace != null)
+            {
+                return cfa == null ? null : new WorkspaceArtifact(cfa, workspace);
+            }
+            PCTreeItem componentNode = FindNodeWithHandle<ComponentSyncDTO>();
+            if (componentNode == null)
+            {
+                return null;
+            }
+            ComponentSyncDTO component = (ComponentSyncDTO)componentNode.Handle;
+            WorkspaceSyncDTO contextWorkspace = componentNode.FindHandleOfType<WorkspaceSyncDTO>();
+            if (contextWorkspace == null || cfa == null)
+            {
+                return null;
+            }
+            ComponentArtifact componentArtifact = new ComponentArtifact(new WorkspaceArtifact(cfa, contextWorkspace), component);
+            if (componentNode == this)
+            {
+                return componentArtifact;
+            }
+            BaselineSyncDTO baseline = Handle as BaselineSyncDTO;
+            if (baseline != null)
+            {
+                ArtifactStatus status = Contains(component.IncomingBaselines, baseline) ? ArtifactStatus.Incoming : ArtifactStatus.Outgoing;
+                return new BaselineArtifact(componentArtifact, baseline, status);
+            }
+            ChangeSetSyncDTO changeSet = Handle as ChangeSetSyncDTO;
+            if (changeSet != null)
+            {
+                ArtifactStatus status = ArtifactStatus.Outgoing;
+                if (Contains(component.IncomingChangeSetsAfterBasis, changeSet))
+                {
+                    status = ArtifactStatus.Incoming;
+                }
+                else if (Contains(component.Suspended, changeSet))
+                {
+                    status = ArtifactStatus.Suspended;
+                }
+                return new ChangeSetArtifact(componentArtifact, changeSet, status);
+            }
+            return null;
+        }
+
+        private static bool Contains<T>(T[] array, T item) where T : class
+        {
+            return array != null && System.Array.IndexOf(array, item) >= 0;
+        }
+
+        /// <summary>The nearest node, this one or an ancestor, whose handle is a T.</summary>
+        private PCTreeItem FindNodeWithHandle<T>() where T : class
+        {
+            for (PCTreeItem item = this; item != null; item = item.Parent)
+            {
+                if (item.Handle is T)
+                {
+                    return item;
+                }
+            }
+            return null;
         }
 
         /// <summary>

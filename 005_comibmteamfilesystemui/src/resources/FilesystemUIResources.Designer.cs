@@ -123,6 +123,12 @@ namespace com.ibm.team.filesystem.ui.resources {
             }
         }
         
+        public static string DeliverChangeSetsWithNoCommentQuestion {
+            get {
+                return ResourceManager.GetString("DeliverChangeSetsWithNoCommentQuestion", resourceCulture);
+            }
+        }
+        
         public static string DeliverMsg {
             get {
                 return ResourceManager.GetString("DeliverMsg", resourceCulture);
