@@ -12,6 +12,14 @@ namespace com.ibm.team.filesystem.ui
     /// </summary>
     public static class FilesystemImageCollection
     {
+        /// <summary>
+        /// The load and unload workspace actions' images; their file names are not known, so each
+        /// names itself (GetImage then gives null and the menu item shows no icon).
+        /// </summary>
+        public const string ACTION_LOAD_WS = "ACTION_LOAD_WS";
+
+        public const string ACTION_UNLOAD_WS = "ACTION_UNLOAD_WS";
+
         private const string IMAGE_PATH_PREFIX = "pack://application:,,,/Client;component/";
 
         /// <summary>The pack URI of the image; null when the name makes no URI.</summary>

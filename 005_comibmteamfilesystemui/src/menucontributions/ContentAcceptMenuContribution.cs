@@ -42,7 +42,7 @@ namespace com.ibm.team.filesystem.ui.menucontributions
 
 			ContributedMenuItem menuItem = new ContributedMenuItem();
 			menuItem.Header = FilesystemUIResources.Accept_Menu;
-			menuItem.MenuGroup = MenuGroup.STANDARD_EDIT_GROUP;
+			menuItem.MenuGroup = MenuGroup.EDITING;
 			menuItem.Icon = FilesystemImageCollection.GetImage("images\\accept_action.gif");
 			menuItem.Relevance = 5;
 

@@ -21,7 +21,7 @@ namespace com.ibm.team.filesystem.ui.menucontributions
 
 			ContributedMenuItem newStreamFromSnapshotMenu = new ContributedMenuItem();
 			newStreamFromSnapshotMenu.Header = FilesystemUIResources.NewStreamFromSnapshot_Menu;
-			newStreamFromSnapshotMenu.MenuGroup = MenuGroup.CREATE_GROUP;
+			newStreamFromSnapshotMenu.MenuGroup = MenuGroup.NEW;
 			newStreamFromSnapshotMenu.Icon = SCMImageCollection.GetImage("new_strm_pal16.gif");
 			newStreamFromSnapshotMenu.Relevance = 150;
 
@@ -43,7 +43,7 @@ namespace com.ibm.team.filesystem.ui.menucontributions
 
 			ContributedMenuItem newRepositoryFromSnapshotMenu = new ContributedMenuItem();
 			newRepositoryFromSnapshotMenu.Header = FilesystemUIResources.NewRepositoryWorksapceFromSanpshot_Menu;
-			newRepositoryFromSnapshotMenu.MenuGroup = MenuGroup.CREATE_GROUP;
+			newRepositoryFromSnapshotMenu.MenuGroup = MenuGroup.NEW;
 			newRepositoryFromSnapshotMenu.Icon = SCMImageCollection.GetImage("new_wrksp_pal16.gif");
 			// 151 keeps this item right after the new-stream item at 150 in the same group.
 			newRepositoryFromSnapshotMenu.Relevance = 151;

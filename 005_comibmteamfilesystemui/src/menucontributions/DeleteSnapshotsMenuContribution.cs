@@ -27,7 +27,7 @@ namespace com.ibm.team.filesystem.ui.menucontributions
 
 			ContributedMenuItem menu_item = new ContributedMenuItem();
 			menu_item.Header = FilesystemUIResources.SnapshotDelete_Menu;
-			menu_item.MenuGroup = MenuGroup.STANDARD_EDIT_GROUP;
+			menu_item.MenuGroup = MenuGroup.EDITING;
 			menu_item.Relevance = 8;
 
 			// Delete works on exactly one snapshot. A multiple selection shows the item disabled

@@ -126,7 +126,7 @@ namespace com.ibm.team.filesystem.ui.menucontributions
             LoadWorkspaceHandler handler = new LoadWorkspaceHandler(workspaceWrapper, componentIds, FilesystemClientUIEnvironment.CurrentPendingChangesCommandsProvider.LoadWorkspaceCommand);
             ContributedMenuItem loadMenuItem = new ContributedMenuItem();
             loadMenuItem.Header = FilesystemUIResources.Load_Menu;
-            loadMenuItem.MenuGroup = MenuGroup.LOAD;
+            loadMenuItem.MenuGroup = MenuGroup.EDITING;
             // Relevance 9 puts Load above Load As at 8 and Unload at 7 in the LOAD group.
             loadMenuItem.Relevance = 9;
             loadMenuItem.Command = handler.Command;
@@ -146,7 +146,7 @@ namespace com.ibm.team.filesystem.ui.menucontributions
                 LoadComponentAsHandler handler2 = new LoadComponentAsHandler(((object[])selection.SelectedElements)[0] as ComponentWrapper);
                 loadMenuItem = new ContributedMenuItem();
                 loadMenuItem.Header = FilesystemUIResources.LoadAs_Menu;
-                loadMenuItem.MenuGroup = MenuGroup.LOAD;
+                loadMenuItem.MenuGroup = MenuGroup.EDITING;
                 loadMenuItem.Relevance = 8;
                 loadMenuItem.Command = handler2.Command;
                 loadMenuItem.CommandBindings.Add(handler2.Binding);

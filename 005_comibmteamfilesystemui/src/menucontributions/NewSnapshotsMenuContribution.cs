@@ -47,7 +47,7 @@ namespace com.ibm.team.filesystem.ui.menucontributions
 			ContributedMenuItem menu_item = new ContributedMenuItem
 			{
 				Header = FilesystemUIResources.NewSnapshot_Menu,
-				MenuGroup = MenuGroup.CREATE_GROUP,
+				MenuGroup = MenuGroup.NEW,
 				Relevance = 19,
                 Icon = FilesystemImageCollection.GetImage("images\\create_snapshot.gif")
 			};

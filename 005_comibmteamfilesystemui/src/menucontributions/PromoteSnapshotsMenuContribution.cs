@@ -27,7 +27,7 @@ namespace com.ibm.team.filesystem.ui.menucontributions
 
 			ContributedMenuItem menu_item = new ContributedMenuItem();
 			menu_item.Header = FilesystemUIResources.SnapshotPromote_Menu;
-			menu_item.MenuGroup = MenuGroup.STANDARD_EDIT_GROUP;
+			menu_item.MenuGroup = MenuGroup.EDITING;
 			menu_item.Relevance = 9;
 
 			// Promote takes every selected snapshot, unlike delete, which is limited to one.

@@ -31,7 +31,7 @@ namespace com.ibm.team.filesystem.ui.menucontributions
 				Command = handler.Command,
 				Header = FilesystemUIResources.ShowSnapshots_Menu,
 				CommandBindings = { handler.Binding },
-				MenuGroup = MenuGroup.STANDARD_OPEN_GROUP,
+				MenuGroup = MenuGroup.OPEN,
 				Relevance = 8,
 				Icon = SCMImageCollection.GetImage("snapshot_obj.gif")
 			};

@@ -81,7 +81,7 @@ namespace com.ibm.team.filesystem.ui.menucontributions
             unloadMenuItem.Command = unloadComponentHandler.Command;
             unloadMenuItem.Header = FilesystemUIResources.Unload_Menu;
             unloadMenuItem.CommandBindings.Add(unloadComponentHandler.Binding);
-            unloadMenuItem.MenuGroup = MenuGroup.LOAD;
+            unloadMenuItem.MenuGroup = MenuGroup.EDITING;
             unloadMenuItem.Relevance = 7;
             unloadMenuItem.Icon = FilesystemImageCollection.GetImage(FilesystemImageCollection.ACTION_UNLOAD_WS);
             unloadMenuItem.SnapsToDevicePixels = true;

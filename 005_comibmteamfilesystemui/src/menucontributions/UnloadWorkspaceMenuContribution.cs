@@ -43,7 +43,7 @@ namespace com.ibm.team.filesystem.ui.menucontributions
 			item.Command = handler.Command;
 			item.Header = FilesystemUIResources.Unload_Menu;
 			item.CommandBindings.Add(handler.Binding);
-			item.MenuGroup = MenuGroup.MANAGE_DEBUGGING_GROUP;
+			item.MenuGroup = MenuGroup.Manage;
 			item.Relevance = 7;
 			item.Icon = FilesystemImageCollection.GetImage(FilesystemImageCollection.ACTION_UNLOAD_WS);
 			item.SnapsToDevicePixels = true;

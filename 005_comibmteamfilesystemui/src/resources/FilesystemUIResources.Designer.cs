@@ -129,6 +129,42 @@ namespace com.ibm.team.filesystem.ui.resources {
             }
         }
         
+        public static string UnloadWorkspaceWarning {
+            get {
+                return ResourceManager.GetString("UnloadWorkspaceWarning", resourceCulture);
+            }
+        }
+        
+        public static string UnloadWorkspaceAndComponentHandler_UnloadComponentWarning {
+            get {
+                return ResourceManager.GetString("UnloadWorkspaceAndComponentHandler_UnloadComponentWarning", resourceCulture);
+            }
+        }
+        
+        public static string UnloadWorkspaceAndComponentHandler_UnloadComponentsWarning {
+            get {
+                return ResourceManager.GetString("UnloadWorkspaceAndComponentHandler_UnloadComponentsWarning", resourceCulture);
+            }
+        }
+        
+        public static string UnloadWorkspaceAndComponentHandler_DeleteFolderWarning {
+            get {
+                return ResourceManager.GetString("UnloadWorkspaceAndComponentHandler_DeleteFolderWarning", resourceCulture);
+            }
+        }
+        
+        public static string UnloadWorkspaceAndComponentHandler_UnresolvedChangesWarning {
+            get {
+                return ResourceManager.GetString("UnloadWorkspaceAndComponentHandler_UnresolvedChangesWarning", resourceCulture);
+            }
+        }
+        
+        public static string NewSnapshotNamePrompt {
+            get {
+                return ResourceManager.GetString("NewSnapshotNamePrompt", resourceCulture);
+            }
+        }
+        
         public static string DeliverMsg {
             get {
                 return ResourceManager.GetString("DeliverMsg", resourceCulture);
