@@ -287,6 +287,48 @@ public class FilesystemTests : IClassFixture<FilesystemTests.Daemons>
     }
 
     [Fact]
+    public void ARenamedFileReachesTheOtherSandboxUnderItsNewName()
+    {
+        string mine = NewSandbox("rename-mine"), theirs = NewSandbox("rename-theirs");
+        Load(Client(mine), mine, "_wsRenameMine", "_stRename", "_cRename");
+        Load(Client(theirs), theirs, "_wsRenameTheirs", "_stRename", "_cRename");
+        File.WriteAllText(Path.Combine(mine, "comp", "old.txt"), "text");
+        CheckIn(Client(mine), mine, Path.Combine(mine, "comp", "old.txt"), "add");
+
+        FilesystemClient.DefaultInstance.Rename(mine, Path.Combine(mine, "comp", "old.txt"), Path.Combine(mine, "comp", "new.txt"), null);
+        string changeSet = CheckIn(Client(mine), mine, Path.Combine(mine, "comp"), "rename");
+        FilesystemClient.DefaultInstance.Deliver(mine, new ParmsDeliver { deliverWorkspaces = new[] { new ParmsDeliverWorkspace { sourceWorkspace = Ws("_wsRenameMine"), targetWorkspace = Ws("_stRename") } } }, null);
+        FilesystemClient.DefaultInstance.WorkspaceUpdate(new ParmsWorkspaceUpdate
+        {
+            workspaceAcceptDetailed = new[] { new ParmsWorkspaceAcceptDetailed { workspace = Ws("_wsRenameTheirs"), sourceWorkspace = Ws("_stRename") } },
+        }, null);
+
+        Assert.False(File.Exists(Path.Combine(theirs, "comp", "old.txt")));
+        Assert.Equal("text", File.ReadAllText(Path.Combine(theirs, "comp", "new.txt")));
+    }
+
+    [Fact]
+    public void SubcomponentsAreAddedUnderTheirParentAndRemovedAgain()
+    {
+        string sandbox = NewSandbox("subcomponents");
+        var client = Client(sandbox);
+        Load(client, sandbox, "_wsSub", "_stSub", "_cParent");
+        FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, Repository, "_wsSub",
+            new[] { new FilesystemClient.FoldersInComponent("_cChild", new[] { "_root_cChild" }) }, false, false, "child", null);
+        var workspace = new com.ibm.team.scm.Workspace { ItemId = "_wsSub", Properties = new com.ibm.team.scm.Property[0] };
+
+        var tree = FilesystemClient.DefaultInstance.AddSubcomponents(Repository, workspace, "_cParent", new[] { "_cChild" }, null);
+
+        var parent = Assert.Single(tree);
+        Assert.Equal("_cParent", parent.ItemId);
+        Assert.Equal("_cChild", Assert.Single(SubcomponentsUtil.GetAllChildComponents(parent, false)).ItemId);
+
+        tree = FilesystemClient.DefaultInstance.RemoveAsSubcomponent(Repository, workspace, "_cParent", new[] { "_cChild" }, null);
+
+        Assert.Equal(new[] { "_cChild", "_cParent" }, tree.Select(c => c.ItemId).OrderBy(x => x));
+    }
+
+    [Fact]
     public void UndoPutsBackTheLoadedContent()
     {
         string sandbox = NewSandbox("undo");

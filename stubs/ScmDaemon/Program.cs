@@ -403,6 +403,7 @@ namespace ScmDaemon
             public string RepositoryUrl, ItemId, Name, FlowTargetId;
             public Dictionary<string, string> Components = new Dictionary<string, string>();
             public List<string> ChangeSets = new List<string>();
+            public Dictionary<string, List<string>> Subcomponents = new Dictionary<string, List<string>>(); // parent component -> its subcomponents
         }
 
         public class LockEntry
@@ -573,6 +574,7 @@ namespace ScmDaemon
             { "CheckInChanges", "changeset:CheckInResultDTO" }, { "UndoLocalChanges", "changeset:UndoLocalChangesResultDTO" },
             { "UndoCheckedInChanges", "changeset:UndoCheckedInChangesResultDTO" }, { "Deliver", "changeset:DeliverResultDTO" },
             { "WorkspaceUpdate", "changeset:WorkspaceUpdateResultDTO" },
+            { "PutWorkspace", "workspace:PutWorkspaceResultDTO" },
             { "LockResources", "locks:LockResourcesResultDTO" }, { "UnlockResources", "locks:UnlockResourcesResultDTO" }, { "LockedResources", "locks:LockedResourcesDTO" },
         };
 
@@ -676,6 +678,8 @@ namespace ScmDaemon
                     case "UnlockResources": return LockOrUnlock(p, false);
                     case "LockedResources": return LockedResources();
                     case "SandboxPaths": return SandboxPaths(p);
+                    case "MoveResources": return Move(p);
+                    case "PutWorkspace": return PutWorkspace(p);
                 }
             }
             throw new NotFound(service + "/" + method + " is not kept by this stand-in daemon");
@@ -1064,6 +1068,62 @@ namespace ScmDaemon
                 });
             Notify("SyncViewDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "cancelled", false }, { "accepted", accepted } };
+        }
+
+        // Moves (and renames) files in the sandbox; the moved file keeps its item id, so the next
+        // check-in records it as the same versionable at its new path.
+        static object Move(Dictionary<string, List<string>> p)
+        {
+            foreach (var m in Objects(p, "moves"))
+            {
+                string sandbox = SandboxOf(Str(m, "sandboxPath"));
+                Func<string, string> rel = x => (Path.IsPathRooted(x) ? Normalize(x).Substring(sandbox.Length) : x).Replace('\\', '/').Trim('/');
+                string from = rel(Str(m, "source")), to = rel(Str(m, "dest"));
+                Directory.CreateDirectory(Path.GetDirectoryName(Full(sandbox, to)));
+                File.Move(Full(sandbox, from), Full(sandbox, to));
+                UpdateSandbox(sandbox, sb => { if (sb.ItemIds.TryGetValue(from, out string id)) sb.ItemIds[to] = id; });
+            }
+            Notify("SyncViewDTORefreshNotification", null, null);
+            return null;
+        }
+
+        // Renames a workspace and changes its component hierarchy; answers the workspace's
+        // components and hierarchy as they stand afterwards.
+        static object PutWorkspace(Dictionary<string, List<string>> p)
+        {
+            Workspace w = null;
+            var change = Objects(p, "componentHierarchyChanges").FirstOrDefault();
+            UpdateStore(s =>
+            {
+                w = Ws(s, Objects(p, "workspace").FirstOrDefault());
+                if (One(p, "name") != null) w.Name = One(p, "name");
+                string parent = Str(change, "parentComponentUuid");
+                if (parent == null) return;
+                if (!w.Subcomponents.TryGetValue(parent, out var subs)) w.Subcomponents[parent] = subs = new List<string>();
+                foreach (string c in Strs(change, "subcomponentsToAddUuids")) if (!subs.Contains(c)) subs.Add(c);
+                subs.RemoveAll(Strs(change, "subcomponentsToRemoveUuids").Contains);
+            });
+            const string core = "com.ibm.team.filesystem.rest.client.core:";
+            Func<string, List<string>, Dictionary<string, object>> tree = null;
+            tree = (c, path) => Typed(core + "ComponentHierarchyDTO", new Dictionary<string, object>
+            {
+                { "componentItemId", c }, { "name", w.Components.TryGetValue(c, out string n) ? n : c }, { "accessible", true },
+                { "inWorkspace", w.Components.ContainsKey(c) }, { "inCycle", path.Contains(c) }, { "ancestorPath", path },
+                { "subcomponents", path.Contains(c) || !w.Subcomponents.TryGetValue(c, out var subs) ? new List<object>()
+                    : subs.Select(x => (object)tree(x, path.Concat(new[] { c }).ToList())).ToList() },
+            });
+            var components = w.Components.Select(c => (object)Typed(core + "WorkspaceComponentDTO", new Dictionary<string, object>
+            {
+                { "itemId", c.Key }, { "name", c.Value }, { "rootFolder", c.Value },
+                { "owner", Typed("com.ibm.team.repository:ContributorHandle", new Dictionary<string, object> { { "itemId", logins.Values.FirstOrDefault() } }) },
+                { "readScope", Typed(core + "ReadScopeDTO", new Dictionary<string, object> { { "readScope", "public_scope" } }) },
+                { "baseline", Typed(core + "BaselineDTO", new Dictionary<string, object> { { "itemId", c.Key + "-initial" }, { "id", 1 }, { "name", "Initial Baseline" }, { "componentItemId", c.Key } }) },
+            })).ToList();
+            var roots = w.Components.Keys.Where(c => !w.Subcomponents.Values.Any(l => l.Contains(c))).Select(c => (object)tree(c, new List<string>())).ToList();
+            return new Dictionary<string, object> { { "cancelled", false }, { "workspace", Typed(core + "WorkspaceDetailsDTO", new Dictionary<string, object>
+            {
+                { "itemId", w.ItemId }, { "name", w.Name }, { "repositoryURL", w.RepositoryUrl }, { "components", components }, { "componentHierarchies", roots },
+            }) } };
         }
 
         static object LockOrUnlock(Dictionary<string, List<string>> p, bool lockIt)
