@@ -18,7 +18,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
     /// Process-wide login and session manager. It keeps separate session maps for virtual and real
     /// endpoints, keyed by repository.
     /// </summary>
-    public class RepositoryRestServiceProxy : IRepositoryRemoteService, SRepositoryRemoteService, IRestTransportService, SRestTransportService
+    public class RepositoryRestServiceProxy : IRepositoryRemoteService, SRepositoryRemoteService, IRestTransportService, SRestTransportService, IRepositoryRestServiceProxy
     {
         private static class RequestData 
         {
