@@ -2,7 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using com.ibm.team.filesystem.client.operations;
+using com.ibm.team.filesystem.rest.client.sync;
+using com.ibm.team.filesystem.ui;
 using com.ibm.team.filesystem.ui.codetools;
+using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.foundation.core.data;
 using Xunit;
 
@@ -62,6 +66,53 @@ namespace Client.Tests
             SubOperationData notFound = Assert.Single(CodeToolFactory.DefaultInstance.Analyse(config, NUNIT));
             Assert.Equal("AnalysisToolNotFoundMsg", notFound.Problem);
             Assert.Null(CodeToolFactory.DefaultInstance.GetConfigData("com.example.unknown", true, "<tool/>"));
+        }
+
+        // A workspace node in a sandbox, a component node under it and a change set node under
+        // that, as the pending changes tree holds them.
+        private static PCTreeItem ChangeSetNode(ComponentSyncDTO component, ChangeSetSyncDTO changeSet)
+        {
+            WorkspaceSyncDTO workspace = new WorkspaceSyncDTO { WorkspaceItemId = "ws1", Components = new[] { component } };
+            PCTreeItem ws = new PCTreeItem("ws", PCTreeItemType.Workspace, null, workspace) { CFA = "/sandbox" };
+            PCTreeItem comp = new PCTreeItem("comp", PCTreeItemType.COMPONENT, ws, component);
+            ws.Add(comp);
+            PCTreeItem cs = new PCTreeItem("cs", PCTreeItemType.CHANGESET, comp, changeSet);
+            comp.Add(cs);
+            return cs;
+        }
+
+        [Fact]
+        public void SelectedChangeSetBecomesArtifactOfItsComponentAndSandbox()
+        {
+            ChangeSetSyncDTO changeSet = new ChangeSetSyncDTO { ChangeSetItemId = "cs1" };
+            ComponentSyncDTO component = new ComponentSyncDTO { ComponentItemId = "c1", Suspended = new[] { changeSet } };
+
+            ChangeSetArtifact artifact = ChangeSetNode(component, changeSet).ToArtifact() as ChangeSetArtifact;
+
+            Assert.NotNull(artifact);
+            Assert.Equal("/sandbox", artifact.cfa);
+            Assert.Same(component, artifact.componentArtifact.component);
+            Assert.Equal("ws1", artifact.componentArtifact.workspaceArtifact.contextWorkspace.WorkspaceItemId);
+            Assert.Equal(ArtifactStatus.Suspended, artifact.artifactStatus);
+        }
+
+        [Fact]
+        public void UnresolvedFolderChecksInItsLocalChangesAndConflictsAreSeen()
+        {
+            LocalChangeSyncDTO change = new LocalChangeSyncDTO { Name = "a.cs", Path = "/a.cs" };
+            UnresolvedFolderSyncDTO folder = new UnresolvedFolderSyncDTO { LocalChanges = new[] { change, change } };
+            ComponentSyncDTO component = new ComponentSyncDTO { ComponentItemId = "c1", Unresolved = new[] { folder } };
+            PCTreeItem folderNode = ChangeSetNode(component, new ChangeSetSyncDTO { ChangeSetItemId = "cs1" }).Parent;
+            PCTreeItem unresolved = new PCTreeItem("folder", PCTreeItemType.FOLDER, folderNode, folder);
+            folderNode.Add(unresolved);
+
+            CheckInArtifact checkIn = TreeItemsToArtifactsUtil.TreeItemToCheckInArtifact(new List<PCTreeItem> { unresolved }, null, true);
+
+            Assert.Equal(new[] { change }, checkIn.localChanges);
+            Assert.True(checkIn.newChangeSet);
+            Assert.False(TreeItemsUtil.AreThereConflicts(new[] { unresolved }));
+            folder.LocalConflicts = new[] { new LocalConflictSyncDTO() };
+            Assert.True(TreeItemsUtil.AreThereConflicts(new[] { unresolved }));
         }
     }
 }

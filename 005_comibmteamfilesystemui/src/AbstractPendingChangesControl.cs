@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using com.ibm.team.filesystem.rest.client.sync;
+using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.registry;
 
 namespace com.ibm.team.filesystem.ui
@@ -114,6 +116,58 @@ namespace com.ibm.team.filesystem.ui
         protected abstract void ClearSearchResult(bool clearSearchText);
 
         protected abstract void LoadSearchResult(string searchText, List<PCTreeItem> result);
+
+        /// <summary>
+        /// The change set nodes of the tree linked to the work item: with ACTIVE the active change
+        /// sets that are not suspended, with SUSPEND_ACTIVE the suspended ones (a change set is
+        /// suspended when its component lists it so); empty for any other type.
+        /// </summary>
+        public List<PCTreeItem> GetChangeSetsAssociatedWithWorkitem(string workItemItemId, PCTreeItemType type)
+        {
+            List<PCTreeItem> result = new List<PCTreeItem>();
+            if (!string.IsNullOrEmpty(workItemItemId) && (type == PCTreeItemType.ACTIVE || type == PCTreeItemType.SUSPEND_ACTIVE))
+            {
+                CollectChangeSetsOfWorkItem(treeItemRoots, workItemItemId, type == PCTreeItemType.SUSPEND_ACTIVE, result);
+            }
+            return result;
+        }
+
+        private static void CollectChangeSetsOfWorkItem(PCTreeItem node, string workItemItemId, bool suspended, List<PCTreeItem> result)
+        {
+            ChangeSetSyncDTO changeSet = node.Handle as ChangeSetSyncDTO;
+            if (changeSet != null && !result.Contains(node) && IsLinkedTo(changeSet, workItemItemId))
+            {
+                ComponentSyncDTO component = node.FindHandleOfType<ComponentSyncDTO>();
+                bool isSuspended = component != null && component.Suspended != null && System.Array.IndexOf(component.Suspended, changeSet) >= 0;
+                if (suspended ? isSuspended : (changeSet.IsActive && !isSuspended))
+                {
+                    result.Add(node);
+                }
+            }
+            foreach (TreeItem child in node)
+            {
+                PCTreeItem childItem = child as PCTreeItem;
+                if (childItem != null)
+                {
+                    CollectChangeSetsOfWorkItem(childItem, workItemItemId, suspended, result);
+                }
+            }
+        }
+
+        private static bool IsLinkedTo(ChangeSetSyncDTO changeSet, string workItemItemId)
+        {
+            if (changeSet.WorkItems != null)
+            {
+                foreach (WorkItemSyncDTO workItem in changeSet.WorkItems)
+                {
+                    if (workItem != null && workItemItemId == workItem.WorkItemItemId)
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
 
         /// <summary>The view is shown: its tree is bound to the root.</summary>
         protected void OnPendingChangesLoaded()

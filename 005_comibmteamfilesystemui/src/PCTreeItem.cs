@@ -94,7 +94,7 @@ namespace com.ibm.team.filesystem.ui
         /// </summary>
         public PendingChangesArtifact ToArtifact()
         {
-            string cfa = handlers.AbstractPendingChangesHandler.GetSandbox(this);
+            string cfa = GetSandbox();
             WorkspaceSyncDTO workspace = Handle as WorkspaceSyncDTO;
             if (workspace != null)
             {
@@ -135,6 +135,19 @@ namespace com.ibm.team.filesystem.ui
                     status = ArtifactStatus.Suspended;
                 }
                 return new ChangeSetArtifact(componentArtifact, changeSet, status);
+            }
+            return null;
+        }
+
+        /// <summary>The copy file area of this node or of its nearest ancestor that has one; null when none has.</summary>
+        public string GetSandbox()
+        {
+            for (PCTreeItem node = this; node != null; node = node.Parent)
+            {
+                if (!string.IsNullOrEmpty(node.CFA))
+                {
+                    return node.CFA;
+                }
             }
             return null;
         }

@@ -2,7 +2,9 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
 using com.ibm.team.foundation.core.operations;
+using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.foundation.ui.handlers;
+using com.ibm.team.foundation.ui.registry;
 
 namespace com.ibm.team.filesystem.ui.handlers
 {
@@ -18,7 +20,7 @@ namespace com.ibm.team.filesystem.ui.handlers
         }
 
         /// <summary>The Pending Changes view the handler was made for; null for other parents.</summary>
-        protected AbstractPendingChangesControl PendingChangesControl
+        protected AbstractPendingChangesControl PCControl
         {
             get { return ParentControl as AbstractPendingChangesControl; }
         }
@@ -50,6 +52,38 @@ namespace com.ibm.team.filesystem.ui.handlers
                 return;
             }
             RunOperationWithProgressViewer(operation);
+        }
+
+        /// <summary>
+        /// The context menu item of the handler: its title, command and binding.
+        /// </summary>
+        public virtual ContributedMenuItem GetContributedMenuItem()
+        {
+            ContributedMenuItem item = new ContributedMenuItem();
+            item.Header = ActionTitle;
+            item.Command = Command;
+            item.CommandBindings.Add(Binding);
+            item.MenuGroup = MenuGroup.ACTIONS;
+            return item;
+        }
+
+        /// <summary>The change set artifacts of the nodes that are change sets (other nodes are skipped).</summary>
+        protected static List<ChangeSetArtifact> ToChangeSetArtifacts(IEnumerable<PCTreeItem> items)
+        {
+            List<ChangeSetArtifact> artifacts = new List<ChangeSetArtifact>();
+            if (items == null)
+            {
+                return artifacts;
+            }
+            foreach (PCTreeItem item in items)
+            {
+                ChangeSetArtifact artifact = item == null ? null : item.ToArtifact() as ChangeSetArtifact;
+                if (artifact != null)
+                {
+                    artifacts.Add(artifact);
+                }
+            }
+            return artifacts;
         }
 
         /// <summary>
@@ -87,14 +121,7 @@ namespace com.ibm.team.filesystem.ui.handlers
         /// <summary>The copy file area of the node or its nearest ancestor that has one.</summary>
         public static string GetSandbox(PCTreeItem item)
         {
-            for (PCTreeItem node = item; node != null; node = node.Parent)
-            {
-                if (!string.IsNullOrEmpty(node.CFA))
-                {
-                    return node.CFA;
-                }
-            }
-            return null;
+            return item == null ? null : item.GetSandbox();
         }
     }
 }

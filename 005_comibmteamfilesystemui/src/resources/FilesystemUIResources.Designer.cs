@@ -165,6 +165,18 @@ namespace com.ibm.team.filesystem.ui.resources {
             }
         }
         
+        public static string Suspend_Menu {
+            get {
+                return ResourceManager.GetString("Suspend_Menu", resourceCulture);
+            }
+        }
+        
+        public static string Resume_Menu {
+            get {
+                return ResourceManager.GetString("Resume_Menu", resourceCulture);
+            }
+        }
+        
         public static string DeliverMsg {
             get {
                 return ResourceManager.GetString("DeliverMsg", resourceCulture);
