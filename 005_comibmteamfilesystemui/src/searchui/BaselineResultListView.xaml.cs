@@ -18,6 +18,7 @@ using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.foundation.ui.search;
 using com.ibm.team.foundation.ui.search.data;
+using com.ibm.team.scm.common.searchdata;
 using com.ibm.team.scm.common.wrappers;
 
 namespace com.ibm.team.filesystem.ui.searchui
