@@ -5,6 +5,7 @@ using com.ibm.team.process.ui.authentication;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.client;
+using com.ibm.team.scm;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.searchdata;
 using System;

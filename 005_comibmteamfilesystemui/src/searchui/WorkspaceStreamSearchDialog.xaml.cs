@@ -72,11 +72,11 @@ namespace com.ibm.team.filesystem.ui.searchui
             // Workspaces only maps to WORKSPACES and both maps to ALL; any other combination,
             // including neither, falls to STREAMS.
             if (searchWorkspaces && !searchStreams)
-                criteria.Type = WorkspaceSearchCriteria.SearchType.WORKSPACES;
+                criteria.Type = WorkspaceSearchCriteria.SearchType.WORKSPACE;
             else if (searchWorkspaces && searchStreams)
-                criteria.Type = WorkspaceSearchCriteria.SearchType.ALL;
+                criteria.Type = WorkspaceSearchCriteria.SearchType.BOTH;
             else
-                criteria.Type = WorkspaceSearchCriteria.SearchType.STREAMS;
+                criteria.Type = WorkspaceSearchCriteria.SearchType.STREAM;
 
             criteriaPane.SetInitialInput(repository, criteria);
             UpdateControls();
