@@ -125,13 +125,13 @@ namespace com.ibm.team.scm.workitem.handlers
                             int wiidNumber = -1;
                             if (url.Contains("/resource/itemOid/com.ibm.team.workitem.WorkItem/"))
                             {
-                                WorkItemURIUtil.GetItemIdFromUrl(url, "/resource/itemOid/com.ibm.team.workitem.WorkItem/", out wiid);
+                                WorkItemURIUtil.GetItemIdFromUrl(url, "/resource/itemOid/com.ibm.team.workitem.WorkItem/", ref wiid);
                             }
                             else if (url.Contains("/resource/itemName/com.ibm.team.workitem.WorkItem/"))
                             {
 
                                 String wiidNumStr = null;
-                                WorkItemURIUtil.GetItemIdFromUrl(url, "/resource/itemName/com.ibm.team.workitem.WorkItem/", out wiidNumStr);
+                                WorkItemURIUtil.GetItemIdFromUrl(url, "/resource/itemName/com.ibm.team.workitem.WorkItem/", ref wiidNumStr);
                                 if (wiidNumStr != null)
                                 {
                                     int parsedWiidNumStr;

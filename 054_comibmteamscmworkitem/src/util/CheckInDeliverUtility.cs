@@ -239,7 +239,7 @@ namespace com.ibm.team.scm.workitem.util
             // these cannot happen in the ui context
             if (ClientEnvironment.ClientContext == ClientContext.ECLIPSE_CLIENT)
             {
-                if (ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.MODE_GUI))
+                if (ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.GUI))
                 {
                     // get the old comment
                     if (null != outgoingChangeSetInfo[0])

@@ -96,7 +96,7 @@ namespace com.ibm.team.scm.workitem.util
                             WorkItemSummary[] newWorkItemsToAssociate = null;
                             // Work items are requested only in the UI client running in GUI mode;
                             // otherwise the deliver goes ahead with null.
-                            if(ClientEnvironment.ClientContext == ClientContext.UI)
+                            if(ClientEnvironment.ClientContext == ClientContext.VisualStudio)
                                 {
                                 if(ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.GUI))
                                     {

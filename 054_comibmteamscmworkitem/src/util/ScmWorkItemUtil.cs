@@ -44,6 +44,38 @@ namespace com.ibm.team.scm.workitem.util
   /// </summary>
   public class ScmWorkItemUtil
   {
+    /// <summary>
+    /// The project area that owns the workspace or stream: its owner when that is a project area,
+    /// the project area of its owning team area, else (a user's own workspace) null.
+    /// </summary>
+    public static com.ibm.team.process.common.ProjectAreaWorkingCopy GetOwnerProjectArea(string repositoryUrl, string workspaceItemId, IProgressMonitor monitor)
+    {
+      monitor = ProgressMonitorUtil.BeginWork(monitor, string.Empty, 100);
+      try
+      {
+        ITeamRepository repository = TeamPlatform.GetTeamRepositoryClient().GetTeamRepository(repositoryUrl);
+        var details = FilesystemClient.DefaultInstance.GetWorkspaceDetails(repositoryUrl, workspaceItemId, false, false, false, false, new SubProgressMonitor(monitor, 50));
+        if (details == null || details.Owner == null || details.Owner.TypeName == null)
+        {
+          return null;
+        }
+        var process = com.ibm.team.process.client.internalimpl.ProcessClient.GetInstance();
+        if (details.Owner.TypeName.EndsWith("ProjectArea"))
+        {
+          return process.GetProjectAreaByUUID(repository, details.Owner.ItemId, new SubProgressMonitor(monitor, 50));
+        }
+        if (details.Owner.TypeName.EndsWith("TeamArea"))
+        {
+          return process.GetProjectAreaForTeamArea(repository, details.Owner.ItemId, new SubProgressMonitor(monitor, 50));
+        }
+        return null;
+      }
+      finally
+      {
+        monitor.Done();
+      }
+    }
+
 
     #region ScmWorkItemLibraryResources
 

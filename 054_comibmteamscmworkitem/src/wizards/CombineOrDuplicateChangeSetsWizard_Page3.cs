@@ -15,6 +15,7 @@ using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.workitem.ui.utils;
+using com.ibm.team.workitem.ui;
 using com.ibm.team.workitem.ui.dialogs.workitemselection;
 
 namespace com.ibm.team.scm.workitem.wizards

@@ -24,6 +24,7 @@ using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using com.ibm.team.workitem.ui.utils;
+using com.ibm.team.workitem.ui;
 
 namespace com.ibm.team.scm.workitem.wizards
 {
@@ -593,7 +594,7 @@ namespace com.ibm.team.scm.workitem.wizards
 			    this.data.CodeReviewTargetStreamId =  targetStream.streamId;
 		    }
 
-            Controller.OnReturn(this, new WizardReturnEventArgs(com.ibm.team.foundation.ui.wizards.WizardResult.Finish, data));
+            Controller.OnReturn(this, new WizardReturnEventArgs(com.ibm.team.foundation.ui.wizards.WizardResult.Finished, data));
         }
 
         private long GetDueDate()

@@ -13,5 +13,9 @@ namespace com.ibm.team.filesystem.workitems.rest
 
         [DataMember(Name = "outOfSyncShares", Order = 2)]
         public ShareDTO[] OutOfSyncShares { get; set; }
+
+        /// <summary>The change sets were combined but the work item could not be linked.</summary>
+        [DataMember(Name = "workItemLinkFailed", Order = 3)]
+        public bool WorkItemLinkFailed { get; set; }
     }
 }

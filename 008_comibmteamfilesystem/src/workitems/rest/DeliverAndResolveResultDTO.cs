@@ -7,5 +7,7 @@ namespace com.ibm.team.filesystem.workitems.rest
     [DataContract(Namespace = "com.ibm.team.filesystem.workitems.rest")]
     public class DeliverAndResolveResultDTO : com.ibm.team.filesystem.rest.client.changeset.DeliverResultDTO
     {
+        [DataMember(Name = "workItemResult", Order = 1)]
+        public WorkItemResultDTO WorkItemResult { get; set; }
     }
 }

@@ -10,5 +10,14 @@ namespace com.ibm.team.filesystem.workitems.rest
     {
         [DataMember(Name = "outOfSyncShares", Order = 1)]
         public ShareDTO[] OutOfSyncShares { get; set; }
+
+        [DataMember(Name = "cancelled", Order = 2)]
+        public bool Cancelled { get; set; }
+
+        [DataMember(Name = "workItemResult", Order = 3)]
+        public WorkItemResultDTO WorkItemResult { get; set; }
+
+        [DataMember(Name = "configurationsWithUncheckedInChanges", Order = 4)]
+        public ConfigurationWithUncheckedInChangesDTO[] ConfigurationsWithUncheckedInChanges { get; set; }
     }
 }

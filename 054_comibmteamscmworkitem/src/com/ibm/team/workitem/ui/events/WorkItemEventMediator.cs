@@ -1,4 +1,5 @@
 using System;
+using com.ibm.team.workitem.ui.wrappers;
 
 namespace com.ibm.team.workitem.ui.events
 {
@@ -18,6 +19,20 @@ namespace com.ibm.team.workitem.ui.events
         public event EventHandler<EventArgs> OnAddtoWorkItemHistoryEvent;
 
         public event EventHandler<EventArgs> OnUpdateWorkItemHistoryEvent;
+
+        /// <summary>
+        /// Work items were saved; the sender is the array of their history wrappers.
+        /// </summary>
+        public event EventHandler OnWorkItemModified;
+
+        public void RaiseOnWorkItemModified(WorkItemHistoryWrapper[] workItems)
+        {
+            EventHandler handler = OnWorkItemModified;
+            if (handler != null)
+            {
+                handler(workItems, EventArgs.Empty);
+            }
+        }
 
         public void RaiseOnAddtoWorkItemHistoryEvent(object sender, EventArgs args)
         {

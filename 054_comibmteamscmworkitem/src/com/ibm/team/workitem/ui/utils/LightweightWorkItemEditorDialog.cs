@@ -11,6 +11,8 @@ using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.workitem.ui.dialogs.workitemselection;
+using com.ibm.team.workitem.ui.events;
+using com.ibm.team.workitem.ui.wrappers;
 
 namespace com.ibm.team.workitem.ui.utils
 {
@@ -110,7 +112,9 @@ namespace com.ibm.team.workitem.ui.utils
             }
             try
             {
-                WorkItemClient.DefaultInstance.SaveWorkItem(workItem.ItemId, workItem.StateId, context.ProjectArea.Parent, new[] { "summary" }, new[] { summary.Text }, null, null, null, new NullProgressMonitor());
+                ITeamRepository repository = context.ProjectArea.Parent;
+                WorkItemClient.DefaultInstance.SaveWorkItem(workItem.ItemId, workItem.StateId, repository, new[] { "summary" }, new[] { summary.Text }, null, null, null, new NullProgressMonitor());
+                WorkItemEventMediator.DefaultInstance.RaiseOnWorkItemModified(new[] { new WorkItemHistoryWrapper(workItem.ItemId, summary.Text, workItem.Id, repository) });
             }
             catch (Exception e)
             {

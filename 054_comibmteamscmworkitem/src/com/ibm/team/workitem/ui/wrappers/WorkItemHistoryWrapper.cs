@@ -1,5 +1,6 @@
 using com.ibm.team.process.common;
 using com.ibm.team.repository.common;
+using com.ibm.team.workitem.common.wrapper;
 
 namespace com.ibm.team.workitem.ui.wrappers
 {
@@ -7,14 +8,11 @@ namespace com.ibm.team.workitem.ui.wrappers
     /// A work item as the recent work item history keeps it: the repository it lives in, its item
     /// id, number and summary, and the attributes copied from its summary when it is updated.
     /// </summary>
-    public class WorkItemHistoryWrapper
+    public class WorkItemHistoryWrapper : WorkItemWrapper
     {
         public WorkItemHistoryWrapper(string repositoryURL, string itemId, string summary, int id, ITeamRepository repository)
+            : base(repositoryURL, itemId, summary, id)
         {
-            RepositoryURL = repositoryURL;
-            ItemId = itemId;
-            Summary = summary;
-            Id = id;
             Repository = repository;
         }
 
@@ -26,13 +24,15 @@ namespace com.ibm.team.workitem.ui.wrappers
         {
         }
 
-        public string RepositoryURL { get; private set; }
+        public string ItemId
+        {
+            get { return WorkItemItemID; }
+        }
 
-        public string ItemId { get; private set; }
-
-        public string Summary { get; private set; }
-
-        public int Id { get; private set; }
+        public int Id
+        {
+            get { return WorkItemID; }
+        }
 
         public ITeamRepository Repository { get; private set; }
 
