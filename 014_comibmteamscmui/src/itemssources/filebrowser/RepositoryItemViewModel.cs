@@ -1,3 +1,4 @@
+using com.ibm.team.foundation.core;
 using com.ibm.team.filesystem.common.wrappers;
 using System;
 using System.Collections.Generic;
@@ -370,7 +371,7 @@ namespace com.ibm.team.scm.ui.itemssources.filebrowser
 
         private FolderWrapper GetFolderWrapper()
         {
-            var result = new FolderWrapper(GetComponentWrapper(), ItemId, ResourceHandle as Folder);
+            var result = new FolderWrapper(GetComponentWrapper(), ItemId, ResourceHandle as Folder, null);
             result.ViewHint = WrapperViewContext.CHANGE_SETS;
             return result;
         }
@@ -472,7 +473,7 @@ namespace com.ibm.team.scm.ui.itemssources.filebrowser
             {
                 // With no workspace wrapper in the input, a placeholder wrapper is made whose name
                 // is the DUMMY constant.
-                wr = new WorkspaceWrapper(input.repository.ConnectionInfo.RepositoryURI, input.WorkspaceId, DUMMY, null);
+                wr = new WorkspaceWrapper(input.repository.ConnectionInfo.RepositoryURI, input.WorkspaceId, DUMMY, null, null, false);
                 wr.ViewHint = WrapperViewContext.CHANGE_SETS;
             }
             return wr;
@@ -1004,7 +1005,7 @@ namespace com.ibm.team.scm.ui.itemssources.filebrowser
 
                             var componentWrapper = new ComponentWrapper(input.RepositoryUri, baseline.ComponentItemId,
                                 baseline.ComponentName,
-                           input.WorkspaceId);
+                           input.WorkspaceId, null);
 
                             componentWrapper.ViewHint = WrapperViewContext.CHANGE_SETS;
                             parmsBaseline.Baseline = new BaselineWrapper(componentWrapper, baseline.Id, baseline.ItemId, baseline.Name,null, baseline);

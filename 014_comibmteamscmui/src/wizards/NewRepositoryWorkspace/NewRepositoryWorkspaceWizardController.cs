@@ -287,7 +287,7 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
                 {
                     // Repository failures, such as from adding to the container, get a plain error
                     // dialog under the add-to-container title.
-                    ErrorDialog errorDialog = new ErrorDialog(new System.Windows.DependencyObject(), ScmUILibraryCommonMessages.Add_To_Container_Error_Title, new com.ibm.team.foundation.core.status.Status(com.ibm.team.foundation.core.status.Severity.ERROR, error.Message));
+                    ErrorDialog errorDialog = new ErrorDialog(new System.Windows.DependencyObject(), ScmUILibraryCommonMessages.Add_To_Container_Error_Title, new com.ibm.team.foundation.core.status.Status(com.ibm.team.foundation.core.Severity.ERROR, error.Message));
                     WPFUtil.ShowModalDialog(errorDialog);
                 }
                 else

@@ -1,3 +1,4 @@
+using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.ui.wizards;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.foundation.core.status;

@@ -1,3 +1,4 @@
+using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.ui.wizards;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.ui.resources;
@@ -57,7 +58,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
 			PendingChildrenComputer pendingChildrenComputer = new PendingChildrenComputer(this.Dispatcher);
             pendingChildrenComputer.ChildrenProviders += new PendingChildrenComputer.GetChildrenInBackground(PopulateInBackground);
             pendingChildrenComputer.ChildrenAdded += new EventHandler(ChildrenAdded);
-            this.root = new TreeItem("Root");
+            this.root = new TreeItem("Root", null, null);
             // The placeholder makes the pending-children computer fetch the top level for the
             // root.
             root.Add(new UnresolvedChildrenPlaceholderItem(root));
@@ -65,7 +66,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
             // The tree starts filling only after the subfolder control has loaded the workspace
             // data. The expand handler is hooked up at the same time, so expansions before then
             // fetch nothing.
-            this._SubFolderControl.PopulateWorkspaceData(data, new EmbeddedProgressViewer(this._StatusMessage), new Action(() =>
+            this._SubFolderControl.PopulateWorkspaceData(data, new EmbeddedProgressViewer(this._StatusMessage, true), new Action(() =>
             {
                 pendingChildrenComputer.StartPendingChildrenComputation(root);
                 this.AddHandler(TreeViewItem.ExpandedEvent, new RoutedEventHandler(pendingChildrenComputer.OnNodeExpanded));

@@ -1,3 +1,4 @@
+using com.ibm.team.foundation.core;
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -112,7 +113,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
 				List<FilesystemClient.FoldersInComponent> foldersInComponents = new List<FilesystemClient.FoldersInComponent>();
 				foreach (ShareDTO share in result.OutOfSyncShares)
 				{
-					ShareURI shareURI = share.Path;
+					PathDTO shareURI = share.Path;
 					// Each path segment of a share becomes its own problem entry and its own
 					// folder to load, all under that share's component and root.
 					foreach (string path in shareURI.Segments)

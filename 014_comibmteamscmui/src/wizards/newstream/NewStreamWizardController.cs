@@ -1,3 +1,4 @@
+using com.ibm.team.foundation.core;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -92,7 +92,7 @@ namespace com.ibm.team.scm.ui.wizards.remotefileselectionwizard
         public override void Finish()
         {
             TopStackPanel.ClearError();
-            OperationRunner<RemoteFileSelectionData, WorkspaceDTO> runner = new OperationRunner<RemoteFileSelectionData, WorkspaceDTO>();
+            OperationRunner<RemoteFileSelectionData, WorkspaceDTO> runner = new OperationRunner<RemoteFileSelectionData, WorkspaceDTO>(null);
             runner.Run(GetWorkspaceInfo, data, GetWorkspaceInfoCompleted);
         }
 

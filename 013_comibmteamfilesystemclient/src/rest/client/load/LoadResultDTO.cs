@@ -7,5 +7,7 @@ namespace com.ibm.team.filesystem.rest.client.load
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.load")]
     public class LoadResultDTO : Value
     {
+        [DataMember(Name = "sandboxUpdateDilemma", Order = 1)]
+        public com.ibm.team.filesystem.rest.client.dilemma.SandboxUpdateDilemmaDTO SandboxUpdateDilemma { get; set; }
     }
 }
