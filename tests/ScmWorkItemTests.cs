@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using com.ibm.team.filesystem.client.rest.parameters;
+using com.ibm.team.filesystem.service.fsdaemon;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.rest.client.sync;
@@ -10,6 +13,7 @@ using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.workitem.operations;
 using com.ibm.team.scm.workitem.util;
+using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.rest.dto;
@@ -122,6 +126,46 @@ namespace Client.Tests
             Assert.True(ScmWorkItemUtil.ShouldAskForNewWorkItems(new[] { linked, bare }));
             Assert.True(ScmWorkItemUtil.ShouldAskForNewWorkItems(new[] { new OutgoingFileSyncInformation() }));
             Assert.False(ScmWorkItemUtil.ShouldAskForNewWorkItems(new[] { linked }));
+        }
+            [Fact]
+        public void AWorkItemAssociatedWithAChangeSetIsLinkedToIt()
+        {
+            // The daemon stand-in and its directory as the filesystem tests set them up.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(FilesystemTests).TypeHandle);
+            string sandbox = Path.Combine(Environment.GetEnvironmentVariable("SCM_CONFIG_DIRECTORY"), "..", "associate");
+            Directory.CreateDirectory(sandbox);
+            sandbox = Path.GetFullPath(sandbox);
+            var client = FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(sandbox, null);
+            try
+            {
+                string repo = server.RepositoryUri;
+                client.postLogin(new ParmsLogin { repositoryUrl = repo, userId = "bob", password = "pw" }, null);
+                client.postSetWorkspaceTarget(new ParmsWorkspaceTarget
+                {
+                    activeWorkspace = new ParmsWorkspace { repositoryUrl = repo, workspaceItemId = "_wsAssoc" },
+                    targetWorkspace = new ParmsWorkspace { repositoryUrl = repo, workspaceItemId = "_stAssoc" },
+                }, null);
+                FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, repository, "_wsAssoc",
+                    new[] { new FilesystemClient.FoldersInComponent("_cAssoc", new[] { "_rootAssoc" }) }, false, false, "comp", null);
+                File.WriteAllText(Path.Combine(sandbox, "comp", "a.txt"), "one");
+                string changeSet = FilesystemClient.DefaultInstance.CheckInChanges(sandbox, new ParmsCheckInChanges
+                {
+                    paths = new[] { new ParmsCheckInShareablesRequest { sandboxPath = sandbox, resourcesToCheckIn = new[] { Path.Combine(sandbox, "comp", "a.txt") }, newChangeSetComment = "fix" } },
+                }, null).ChangeSetsCommitted.Single();
+                WorkItemDTO saved = NewWorkItem("Crash");
+
+                var operation = new AddWorkItemsOperation(new List<ChangeSetData> { new ChangeSetData(repo, "_wsAssoc", changeSet, null) },
+                    new List<WorkItemSummary> { new WorkItemSummary { ItemId = saved.ItemId, Id = saved.Id } });
+
+                Assert.True(operation.Run(new NullProgressMonitor()));
+                var outgoing = client.getSyncView(null).Workspaces.Single(w => w.WorkspaceItemId == "_wsAssoc")
+                    .Components.SelectMany(c => c.OutgoingChangeSetsAfterBasis).Single(c => c.ChangeSetItemId == changeSet);
+                Assert.Equal(new[] { saved.ItemId }, outgoing.WorkItems.Select(w => w.WorkItemItemId));
+            }
+            finally
+            {
+                FSServiceInterfaceManager.DefaultInstance.Disconnect(sandbox, null);
+            }
         }
     }
 }

@@ -6,7 +6,7 @@
 //  - per sandbox: <sandbox>/.jazz5/stub-daemon-state.json (loaded components, the base content of
 //    each loaded file, the current change set);
 //  - shared by all daemons: <daemon directory>/repository/store.json (workspaces, their flow
-//    targets, change sets and locks), where the daemon directory is the one 008's DaemonUtils reads
+//    targets, change sets with the work items linked to them, and locks), where the daemon directory is the one 008's DaemonUtils reads
 //    (SCM_CONFIG_DIRECTORY, else %LOCALAPPDATA%/jazz-scm/daemons, else ~/.jazz-scm/daemons).
 // It also registers itself there as 008 expects (<dir>/<id>/sandboxes, location, alivelock, lock).
 // Notifications (refresh keys, request progress) are kept in a queue that /notifications hands out.
@@ -396,6 +396,7 @@ namespace ScmDaemon
             public string ItemId, ComponentId, Comment, Author;
             public bool Active;
             public List<ChangeEntry> Changes = new List<ChangeEntry>();
+            public List<string> WorkItems = new List<string>(); // item ids of the linked work items
         }
 
         public class Workspace
@@ -680,6 +681,24 @@ namespace ScmDaemon
                     case "SandboxPaths": return SandboxPaths(p);
                     case "MoveResources": return Move(p);
                     case "PutWorkspace": return PutWorkspace(p);
+                }
+            }
+            else if (service.EndsWith(".IFileSystemWorkItemRestClient"))
+            {
+                switch (method)
+                {
+                    case "AddWorkItem":
+                    case "RemoveWorkItem":
+                        UpdateStore(s =>
+                        {
+                            string id = One(p, "changeSetId") ?? "";
+                            if (!s.ChangeSets.TryGetValue(id, out ChangeSet cs)) throw new Exception("No change set " + id);
+                            string workItem = One(p, "workItemItemId");
+                            cs.WorkItems.Remove(workItem);
+                            if (method == "AddWorkItem") cs.WorkItems.Add(workItem);
+                        });
+                        Notify("SyncViewDTORefreshNotification", null, null);
+                        return null;
                 }
             }
             throw new NotFound(service + "/" + method + " is not kept by this stand-in daemon");
@@ -1188,6 +1207,7 @@ namespace ScmDaemon
             {
                 { "changeSetItemId", cs.ItemId }, { "componentItemId", cs.ComponentId }, { "changeSetComment", cs.Comment },
                 { "authorContributorName", cs.Author }, { "isActive", cs.Active },
+                { "workItems", (cs.WorkItems ?? new List<string>()).Select(w => new Dictionary<string, object> { { "workItemItemId", w } }).ToList() },
                 { "changes", new List<object> { new Dictionary<string, object> { { "path", "" }, { "changes", cs.Changes.Select(c => new Dictionary<string, object> {
                     { "pathHint", c.Path }, { "versionableItemId", c.ItemId }, { "versionableItemType", "file" },
                     { "addType", c.Before == null }, { "deleteType", c.After == null }, { "modifyType", c.Before != null && c.After != null }, { "contentChange", true } }).ToList() } } } },
