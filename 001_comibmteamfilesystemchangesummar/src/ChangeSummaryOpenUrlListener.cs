@@ -15,6 +15,7 @@ using com.ibm.team.scm;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.wrappers;
+using com.ibm.team.scm.common.preferences;
 using rTM = com.ibm.team.repository.client;
 using rCommon = com.ibm.team.repository.common;
 using System.Windows;

@@ -34,7 +34,7 @@ namespace com.ibm.team.foundation.ui.operationrunner
         private bool updatePending;
 
         private EventHandler CancelHandler { get; set; }
-        private bool IsBlocking { get; set; }
+        public bool IsBlocking { get; set; }
 
         private readonly object finishLock = new object();
         private readonly object updateLock = new object();

@@ -19,7 +19,8 @@ using System.Runtime.CompilerServices;
                                    SEARCH, BUILD, WORKITEMS,
                                    SANDBOX_EXPLORER, PENDING_CHANGES,
                                    RFB, HISTORY, CHANGE_EXPLORER,TEAM_ADVISOR,
-                                   CLIENT_SERVER_CONNECTION_ERROR,WINDOWS_EXPLORER, NONE};
+                                   CLIENT_SERVER_CONNECTION_ERROR,WINDOWS_EXPLORER, NONE,
+                                   COMPARING_CHANGESETSANDSNAPSHOTS_2};
         
                 /// <summary>
                 /// Prefers the local help.exe launcher when it is in HelpPath, and otherwise falls

@@ -7,5 +7,12 @@ namespace com.ibm.team.filesystem.rest.client.core
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.core")]
     public class SubComponentInfoDTO : Value
     {
+        /// <summary>Ids of the components added as subcomponents between the two states.</summary>
+        [DataMember(Name = "subComponentsAdded", Order = 1)]
+        public string[] SubComponentsAdded { get; set; }
+
+        /// <summary>Ids of the components removed as subcomponents between the two states.</summary>
+        [DataMember(Name = "subComponentsRemoved", Order = 2)]
+        public string[] SubComponentsRemoved { get; set; }
     }
 }

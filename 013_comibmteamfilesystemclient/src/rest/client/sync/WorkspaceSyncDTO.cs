@@ -39,5 +39,9 @@ namespace com.ibm.team.filesystem.rest.client.sync
 
         [DataMember(Name = "targetOutgoingRepositoryUrl", Order = 11)]
         public string TargetOutgoingRepositoryUrl { get; set; }
+
+        /// <summary>True when the synced workspace is a stream.</summary>
+        [DataMember(Name = "stream", Order = 12)]
+        public bool IsStream { get; set; }
     }
 }
