@@ -1,14 +1,15 @@
 using System;
 using System.ComponentModel;
 using com.ibm.team.filesystem.rest.client.sync;
-using com.ibm.team.foundation.ui.search.data;
 using com.ibm.team.repository.dtos;
 
-namespace com.ibm.team.filesystem.ui.searchui
+namespace com.ibm.team.foundation.ui.search.data
 {
     /// <summary>
     /// One change set row in search results and work item change set lists. A refresh replaces
     /// the DTO and the shown values of an existing row, so the shown values notify their change.
+    /// Here because this namespace is the one all its callers (005 search results, 020 work item
+    /// change sets) import.
     /// </summary>
     public class ChangesetViewObject : ISearchResultObject, INotifyPropertyChanged
     {
