@@ -61,6 +61,12 @@ namespace com.ibm.team.foundation.ui.editors
         /// </summary>
         public object Wrapper { get; private set; }
 
+        /// <summary>
+        /// The dispatcher of the thread the editor was laid out on; editors that lay themselves out
+        /// set it in LayoutEditor.
+        /// </summary>
+        protected Dispatcher CurrentDispatcher { get; set; }
+
         public bool IsEditorDirty
         {
             get { return editor != null && editor.Dirty; }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using com.ibm.team.build.client.wrappers;
+using com.ibm.team.build.client.wrappers.compilation;
+using com.ibm.team.build.client.wrappers.tests;
 using com.ibm.team.build.rest;
 using com.ibm.team.build.service.rest;
 using com.ibm.team.foundation.dtos.wrappers.build;
@@ -300,6 +302,7 @@ namespace com.ibm.team.build.client
                 wrapper.DeleteAllowed = result.DeleteAllowed;
                 wrapper.PersonalBuild = result.PersonalBuild;
                 wrapper.BuildResultContributionsItemId = Id(result.BuildResultContributions);
+                wrapper.BuildActivitiesItemId = Id(result.BuildActivities);
                 wrapper.BuildDefinitonItemId = Id(result.BuildDefinition);
             }
             if (record.BuildDefinition != null)
@@ -316,6 +319,16 @@ namespace com.ibm.team.build.client
                 wrapper.Requestor = record.Requestor.Name;
             }
             wrapper.OwningProjectAreaUUID = Id(record.ProjectArea);
+            // The properties the build ran with are those of its request's definition instance.
+            if (record.BuildRequests != null && record.BuildRequests.Length > 0 && record.BuildRequests[0] != null
+                && record.BuildRequests[0].BuildDefinitionInstance != null && record.BuildRequests[0].BuildDefinitionInstance.Properties != null)
+            {
+                foreach (BuildProperty property in record.BuildRequests[0].BuildDefinitionInstance.Properties)
+                {
+                    wrapper.BuildResultProperties.Add(new BuildPropertyData(property.Name, property.Value, property.Description,
+                        property.Hidden, property.Kind, property.GenericEditAllowed, property.Required));
+                }
+            }
             wrapper.PercentComplete = record.PercentComplete;
             wrapper.IsScheduledBuild = record.ScheduledBuild;
             wrapper.History = record.BuildCount;
@@ -458,6 +471,415 @@ namespace com.ibm.team.build.client
         public void GetContent(ITeamRepository repository, string contentId, IProgressMonitor monitor, IBytesReporter reporter)
         {
             Services(repository).GetContentDownloadProxy<IBuildFileContentRestService>().getcontent(contentId, monitor, reporter);
+        }
+
+        #endregion
+            #region Contributions, activities, tests, compile, work items
+
+        private static IBuildSystemUrlService Urls(ITeamRepository repository)
+        {
+            return Services(repository).GetBuildUrlServiceInterface<IBuildSystemUrlService>();
+        }
+
+        private static string ContentId(com.ibm.team.repository.Content content)
+        {
+            return content == null || content.ContentId == null ? string.Empty : content.ContentId;
+        }
+
+        /// <summary>
+        /// The contributions of a result (its contributions item), each with its type, label,
+        /// component, content and properties.
+        /// </summary>
+        public List<BuildResultContributionWrapper> GetBuildResultContributions(ITeamRepository repository, string contributionsItemId, IProgressMonitor monitor)
+        {
+            List<BuildResultContributionWrapper> result = new List<BuildResultContributionWrapper>();
+            if (string.IsNullOrEmpty(contributionsItemId))
+            {
+                return result;
+            }
+            BuildResultContributions contributions = Urls(repository).getBuildResultContributions(new BuildResultContributionParms { contributionsID = contributionsItemId });
+            if (contributions == null || contributions.Contributions == null)
+            {
+                return result;
+            }
+            foreach (BuildResultContribution contribution in contributions.Contributions)
+            {
+                if (contribution == null)
+                {
+                    continue;
+                }
+                BuildResultContributionWrapper wrapper = new BuildResultContributionWrapper(RepositoryURL(repository))
+                {
+                    ExtendedContributionTypeId = contribution.ExtendedContributionTypeId,
+                    Label = contribution.Label,
+                    ComponentName = contribution.ComponentName,
+                    Status = contribution.ContributionStatus,
+                    TimeTaken = contribution.TimeTaken,
+                    ItemId = Id(contribution.ExtendedContribution),
+                    ContentId = contribution.ExtendedContributionData == null ? null : contribution.ExtendedContributionData.ContentId
+                };
+                if (contribution.ExtendedContributionProperties != null)
+                {
+                    foreach (ContributionProperty property in contribution.ExtendedContributionProperties)
+                    {
+                        if (property != null && property.Name != null)
+                        {
+                            wrapper.Properties[property.Name] = property.Value;
+                        }
+                    }
+                }
+                result.Add(wrapper);
+            }
+            return result;
+        }
+
+        /// <summary>The contributions of the given type, in their order.</summary>
+        public List<BuildResultContributionWrapper> FilterBuildResultContributions(List<BuildResultContributionWrapper> contributions, string type, IProgressMonitor monitor)
+        {
+            List<BuildResultContributionWrapper> result = new List<BuildResultContributionWrapper>();
+            if (contributions != null)
+            {
+                foreach (BuildResultContributionWrapper contribution in contributions)
+                {
+                    if (contribution != null && type != null && type.Equals(contribution.ExtendedContributionTypeId))
+                    {
+                        result.Add(contribution);
+                    }
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// A result with its full record, its contributions and the properties it ran with.
+        /// </summary>
+        public BuildResultWrapper GetBuildResultWrapperWithContributions(ITeamRepository repository, string resultId, IProgressMonitor monitor)
+        {
+            BuildResultWrapper wrapper = GetBuildResultWrapper(repository, resultId, monitor);
+            if (wrapper != null)
+            {
+                wrapper.BuildResultContributionWrappers = GetBuildResultContributions(repository, wrapper.BuildResultContributionsItemId, monitor);
+            }
+            return wrapper;
+        }
+
+        /// <summary>
+        /// The activities of a result, each with its parent's id (the activity listing it as a
+        /// child).
+        /// </summary>
+        public List<BuildActivityWrapper> GetBuildActivities(ITeamRepository repository, string activitiesItemId, IProgressMonitor monitor)
+        {
+            List<BuildActivityWrapper> result = new List<BuildActivityWrapper>();
+            if (string.IsNullOrEmpty(activitiesItemId))
+            {
+                return result;
+            }
+            BuildActivities activities = Urls(repository).getBuildActivities(new BuildResultActivitiesParams { buildResultActivitiesUUID = activitiesItemId });
+            if (activities == null || activities.Activities == null)
+            {
+                return result;
+            }
+            Dictionary<string, string> parents = new Dictionary<string, string>();
+            foreach (BuildActivity activity in activities.Activities)
+            {
+                if (activity != null && activity.ChildActivityIds != null)
+                {
+                    foreach (BuildActivityId child in activity.ChildActivityIds)
+                    {
+                        if (child != null && child.Id != null)
+                        {
+                            parents[child.Id] = activity.UniqueId;
+                        }
+                    }
+                }
+            }
+            foreach (BuildActivity activity in activities.Activities)
+            {
+                if (activity == null)
+                {
+                    continue;
+                }
+                string parent;
+                parents.TryGetValue(activity.UniqueId ?? string.Empty, out parent);
+                result.Add(new BuildActivityWrapper
+                {
+                    Id = activity.UniqueId,
+                    ParentId = parent,
+                    Label = activity.Label,
+                    StartTime = activity.StartTime,
+                    Duration = activity.TimeTaken,
+                    // An activity still running has taken no time yet.
+                    IsComplete = activity.TimeTaken > 0
+                });
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// The JUnit results of a result by component: the counts the server sums per component,
+        /// and the test suite contributions of that component among the result's contributions.
+        /// </summary>
+        public List<JUnitTestComponentWrapper> GetBuildResultJUnitComponents(ITeamRepository repository, BuildResultWrapper resultWrapper, IProgressMonitor monitor)
+        {
+            Dictionary<string, JUnitTestComponentWrapper> byName = new Dictionary<string, JUnitTestComponentWrapper>();
+            List<JUnitTestComponentWrapper> result = new List<JUnitTestComponentWrapper>();
+            foreach (BuildResultContributionWrapper contribution in FilterBuildResultContributions(resultWrapper.BuildResultContributionWrappers, BuildResultContributionType.JUnit, monitor))
+            {
+                string name = string.IsNullOrEmpty(contribution.ComponentName) ? NO_COMPONENT : contribution.ComponentName;
+                JUnitTestComponentWrapper component;
+                if (!byName.TryGetValue(name, out component))
+                {
+                    component = new JUnitTestComponentWrapper { ComponentName = name };
+                    byName[name] = component;
+                    result.Add(component);
+                }
+                component.ItemIds.Add(contribution.ItemId);
+                component.TimeTaken += contribution.TimeTaken;
+            }
+            if (result.Count == 0 || string.IsNullOrEmpty(resultWrapper.BuildResultContributionsItemId))
+            {
+                return result;
+            }
+            BuildTestComponentDTOArray counts = Services(repository).GetBuildResultContributionServiceInterface<IBuildResultContributionService>()
+                .getComponents(resultWrapper.BuildResultContributionsItemId);
+            if (counts != null && counts.Components != null)
+            {
+                foreach (JUnitComponentDTO dto in counts.Components)
+                {
+                    JUnitTestComponentWrapper component;
+                    if (dto != null && byName.TryGetValue(string.IsNullOrEmpty(dto.Name) ? NO_COMPONENT : dto.Name, out component))
+                    {
+                        component.TestCount = dto.TestCount;
+                        component.ErrorCount = dto.ErrorCount;
+                        component.FailureCount = dto.FailureCount;
+                    }
+                }
+            }
+            return result;
+        }
+
+        /// <summary>The server's name of the component of results that belong to none.</summary>
+        public const string NO_COMPONENT = "no component";
+
+        public List<JUnitTestSuiteContributionWrapper> GetBuildResultJUnitTestSuiteContributions(ITeamRepository repository, List<string> suiteItemIds, IProgressMonitor monitor)
+        {
+            List<JUnitTestSuiteContributionWrapper> result = new List<JUnitTestSuiteContributionWrapper>();
+            foreach (string id in suiteItemIds)
+            {
+                JUnitTestSuiteContribution suite = Urls(repository).getJUnitTestSuiteContribution(new BuildResultJUnitContributionParams { JUnitContributionUUID = id });
+                if (suite == null)
+                {
+                    continue;
+                }
+                JUnitTestSuiteContributionWrapper wrapper = new JUnitTestSuiteContributionWrapper
+                {
+                    ItemId = id,
+                    TestContributionName = suite.TestSuiteClassName,
+                    TestContributionLabel = string.Empty,
+                    TestCount = suite.TestCount,
+                    ErrorCount = suite.ErrorCount,
+                    FailureCount = suite.FailureCount
+                };
+                if (suite.TestClasses != null)
+                {
+                    foreach (IJUnitTestClassHandle testClass in suite.TestClasses)
+                    {
+                        wrapper.JUnitTestClassItemIds.Add(Id(testClass));
+                    }
+                }
+                result.Add(wrapper);
+            }
+            return result;
+        }
+
+        public List<JUnitTestClassWrapper> GetBuildResultJUnitTestClassWrappers(ITeamRepository repository, List<string> testClassItemIds, IProgressMonitor monitor)
+        {
+            List<JUnitTestClassWrapper> result = new List<JUnitTestClassWrapper>();
+            foreach (string id in testClassItemIds)
+            {
+                JUnitTestClass testClass = Urls(repository).getJUnitTestClass(new BuildResultJUnitTestClassParams { JUnitTestClassUUID = id });
+                if (testClass == null)
+                {
+                    continue;
+                }
+                JUnitTestClassWrapper wrapper = new JUnitTestClassWrapper
+                {
+                    ItemId = id,
+                    TestClassName = testClass.ClassName,
+                    TestCount = testClass.TestCount,
+                    ErrorCount = testClass.ErrorCount,
+                    FailureCount = testClass.FailureCount,
+                    TimeTaken = testClass.TimeTaken,
+                    RunOrder = testClass.Ordinal
+                };
+                if (testClass.TestCases != null)
+                {
+                    foreach (JUnitTestCase testCase in testClass.TestCases)
+                    {
+                        wrapper.TestCaseWrappers.Add(new JUnitTestCaseWrapper
+                        {
+                            Name = testCase.Name,
+                            Error = testCase.Error,
+                            Failure = testCase.Failure,
+                            TimeTaken = testCase.TimeTaken,
+                            RunOrder = testCase.Ordinal,
+                            ErrorContentId = ContentId(testCase.ErrorData),
+                            FailureContentId = ContentId(testCase.FailureData)
+                        });
+                    }
+                }
+                result.Add(wrapper);
+            }
+            return result;
+        }
+
+        /// <summary>A content of the repository as text (UTF-8).</summary>
+        public string GetContentString(ITeamRepository repository, string contentId)
+        {
+            BytesCollector collector = new BytesCollector();
+            GetContent(repository, contentId, new NullProgressMonitor(), collector);
+            return System.Text.Encoding.UTF8.GetString(collector.Bytes.ToArray());
+        }
+
+        private sealed class BytesCollector : IBytesReporter
+        {
+            public readonly List<byte> Bytes = new List<byte>();
+
+            public bool ReportBytes(byte[] reportedBytes, out Exception exp)
+            {
+                exp = null;
+                if (reportedBytes != null)
+                {
+                    Bytes.AddRange(reportedBytes);
+                }
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// The compile results of a result, one per compile contribution (component), with their
+        /// packages, sources and problems.
+        /// </summary>
+        public List<CompileComponentWrapper> GetBuildResultCompileContributions(ITeamRepository repository, BuildResultWrapper resultWrapper, IProgressMonitor monitor)
+        {
+            List<CompileComponentWrapper> result = new List<CompileComponentWrapper>();
+            if (string.IsNullOrEmpty(resultWrapper.BuildResultContributionsItemId))
+            {
+                return result;
+            }
+            BuildCompileContributionDTOArray contributions = Services(repository).GetBuildResultContributionServiceInterface<IBuildResultContributionService>()
+                .getContributions(resultWrapper.BuildResultContributionsItemId);
+            if (contributions == null || contributions.Contributions == null)
+            {
+                return result;
+            }
+            foreach (CompileContributionDTO dto in contributions.Contributions)
+            {
+                if (dto == null || dto.CompileContribution == null)
+                {
+                    continue;
+                }
+                CompileContribution contribution = Urls(repository).getCompileContribution(new BuildResultCompileContributionParams { CompilationContributionUUID = dto.CompileContribution.ItemId });
+                if (contribution == null)
+                {
+                    continue;
+                }
+                CompileComponentWrapper component = new CompileComponentWrapper
+                {
+                    ItemId = dto.CompileContribution.ItemId,
+                    ComponentName = string.IsNullOrEmpty(dto.ComponentName) ? NO_COMPONENT : dto.ComponentName,
+                    Label = dto.Label,
+                    ErrorCount = contribution.ErrorCount,
+                    WarningCount = contribution.WarningCount
+                };
+                AddPackages(repository, contribution.CompilePackages, component.PackageWrappers);
+                result.Add(component);
+            }
+            return result;
+        }
+
+        private static void AddPackages(ITeamRepository repository, ICompilePackageHandle[] handles, List<CompilePackageWrapper> into)
+        {
+            if (handles == null)
+            {
+                return;
+            }
+            foreach (ICompilePackageHandle handle in handles)
+            {
+                if (handle == null)
+                {
+                    continue;
+                }
+                CompilePackage package = Urls(repository).getCompilePackage(new BuildResultCompilePackageParams { CompilePackageUUID = handle.ItemId });
+                if (package == null)
+                {
+                    continue;
+                }
+                CompilePackageWrapper wrapper = new CompilePackageWrapper
+                {
+                    ItemId = handle.ItemId,
+                    PackageName = package.PackageName,
+                    ErrorCount = package.ErrorCount,
+                    WarningCount = package.WarningCount
+                };
+                if (package.CompileSources != null)
+                {
+                    foreach (CompileSource source in package.CompileSources)
+                    {
+                        CompileSourceWrapper sourceWrapper = new CompileSourceWrapper
+                        {
+                            FileName = source.SourceName,
+                            FilePath = source.SourcePath,
+                            ErrorCount = source.ErrorCount,
+                            WarningCount = source.WarningCount
+                        };
+                        AddProblems(source.Errors, sourceWrapper.ErrorsWrappers, true);
+                        AddProblems(source.Warnings, sourceWrapper.WarningsWrappers, false);
+                        wrapper.SourceWrappers.Add(sourceWrapper);
+                    }
+                }
+                AddPackages(repository, package.SubCompilePackages, wrapper.SubPackageWrappers);
+                into.Add(wrapper);
+            }
+        }
+
+        private static void AddProblems(CompileProblem[] problems, List<CompileProblemWrapper> into, bool isError)
+        {
+            if (problems == null)
+            {
+                return;
+            }
+            foreach (CompileProblem problem in problems)
+            {
+                into.Add(new CompileProblemWrapper { LineNumber = problem.LineNumber, MessageText = problem.MessageText, SourceText = problem.SourceText, IsError = isError });
+            }
+        }
+
+        private List<string> GetWorkItemUrls(ITeamRepository repository, string resultId, string type, IProgressMonitor monitor)
+        {
+            List<string> urls = new List<string>();
+            BuildResultWrapper wrapper = GetBuildResultWrapperWithContributions(repository, resultId, monitor);
+            if (wrapper == null)
+            {
+                return urls;
+            }
+            foreach (BuildResultContributionWrapper contribution in FilterBuildResultContributions(wrapper.BuildResultContributionWrappers, type, monitor))
+            {
+                urls.Add(contribution.GetUrlPropVal());
+            }
+            return urls;
+        }
+
+        /// <summary>The URLs of the work items whose changes the build included.</summary>
+        public List<string> GetWorkItemsIncludedInBuild(ITeamRepository repository, string resultId, IProgressMonitor monitor)
+        {
+            return GetWorkItemUrls(repository, resultId, BuildResultContributionType.WorkItemIncluded, monitor);
+        }
+
+        /// <summary>The URLs of the work items reported against the build.</summary>
+        public List<string> GetWorkItemsReportedInBuild(ITeamRepository repository, string resultId, IProgressMonitor monitor)
+        {
+            return GetWorkItemUrls(repository, resultId, BuildResultContributionType.WorkItemReported, monitor);
         }
 
         #endregion

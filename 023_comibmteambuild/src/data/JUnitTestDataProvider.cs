@@ -6,6 +6,7 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.build.client.wrappers.tests;
 using com.ibm.team.build.client.wrappers;
 using com.ibm.team.repository.client;
+using com.ibm.team.repository.common;
 using com.ibm.team.build.client;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.build.resources;

@@ -90,5 +90,8 @@ namespace com.ibm.team.repository
     [DataContract(Namespace = "com.ibm.team.repository")]
     public class Content : Value
     {
+        /// <summary>The id the content is fetched by (resource/content/&lt;id&gt;).</summary>
+        [DataMember(Name = "contentId", Order = 1)]
+        public string ContentId { get; set; }
     }
 }

@@ -34,6 +34,7 @@ namespace com.ibm.team.build.client.wrappers
         public string ItemId { get; set; }
         public bool PersonalBuild { get; set; }
         public string BuildResultContributionsItemId { get; set; }
+        public string BuildActivitiesItemId { get; set; }
         public string BuildDefinitonItemId { get; set; }
         public string BuildDefinitonId { get; set; }
         public string Label { get; set; }

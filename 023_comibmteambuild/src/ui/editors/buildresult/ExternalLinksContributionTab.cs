@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using com.ibm.team.build.data;
 using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
@@ -136,7 +138,7 @@ namespace com.ibm.team.build.ui.editors.buildresult
                              _displayTab = false;
                              return;
                          }
-                         ReadOnlyCollection<ExternalLinkDTO> links_list = BeData.ExternalLinkViewObject.Links;
+                         List<URLItem> links_list = BeData.ExternalLinkViewObject.Links;
 
                          ctrl.Initialize(links_list);
                          

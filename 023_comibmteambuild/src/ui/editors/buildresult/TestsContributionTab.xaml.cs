@@ -1,3 +1,4 @@
+using com.ibm.team.build.client.wrappers;
 using com.ibm.team.build.client.wrappers.tests;
 using com.ibm.team.build.data;
 using com.ibm.team.build.events;
