@@ -855,6 +855,33 @@ namespace com.ibm.team.build.client
             }
         }
 
+        /// <summary>
+        /// The snapshot of a build, from its contributions (by the contributions item's id); null
+        /// when the build took none.
+        /// </summary>
+        public BuildSnapshotWrapper GetBuildSnapshotWrapper(ITeamRepository repository, string contributionsItemId)
+        {
+            return GetBuildSnapshotWrapper(repository, GetBuildResultContributions(repository, contributionsItemId, new NullProgressMonitor()), new NullProgressMonitor());
+        }
+
+        /// <summary>The snapshot among a build's contributions, with its baseline set; null when none.</summary>
+        public BuildSnapshotWrapper GetBuildSnapshotWrapper(ITeamRepository repository, List<BuildResultContributionWrapper> contributions, IProgressMonitor monitor)
+        {
+            List<BuildResultContributionWrapper> snapshots = FilterBuildResultContributions(contributions, BuildResultContributionType.SNAPSHOT, monitor);
+            if (snapshots.Count == 0 || string.IsNullOrEmpty(snapshots[0].ItemId))
+            {
+                return null;
+            }
+            BuildSnapshotWrapper wrapper = new BuildSnapshotWrapper(RepositoryURL(repository)) { ItemId = snapshots[0].ItemId, Label = snapshots[0].Label };
+            com.ibm.team.scm.BaselineSet snapshot = Urls(repository).getBuildSnapshot(new BuildSnapshotParms { snapshotItemID = wrapper.ItemId });
+            if (snapshot != null)
+            {
+                wrapper.Name = snapshot.Name;
+                wrapper.OwningWorkspaceItemId = Id(snapshot.Owner);
+            }
+            return wrapper;
+        }
+
         private List<string> GetWorkItemUrls(ITeamRepository repository, string resultId, string type, IProgressMonitor monitor)
         {
             List<string> urls = new List<string>();

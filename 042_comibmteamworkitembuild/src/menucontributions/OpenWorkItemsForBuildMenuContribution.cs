@@ -51,6 +51,16 @@ namespace com.ibm.team.workitem.build.menucontributions
                 itemMenu.CommandParameter = selection.SelectedElements[0];
 
                 result.Add(itemMenu);
+
+                // The show-work-items entries (included in / reported against the build) under
+                // their own parent item.
+                ContributedMenuItem showMenu = new ContributedMenuItem();
+                showMenu.Header = WorkItemUIResourceUtil.ShowWorkItems;
+                showMenu.MenuGroup = MenuGroup.OPEN;
+                showMenu.SnapsToDevicePixels = true;
+                showMenu.Relevance = 10;
+                AddMenuItems(showMenu, selection);
+                result.Add(showMenu);
             }
         }
 
