@@ -1,8 +1,8 @@
 // Stand-in build services of the repository server, for the tests. It keeps the build definitions,
 // engines (with the definitions they support), requests and results it is given or sent, registers
 // on a RepositoryServer the resource paths the client's build client calls (resource/virtual/build
-// ...: definition, request check, request, results and result records, queue, state, tags, delete)
-// and answers
+// ...: definition, request check, request, results and result records, queue, state, tags, delete;
+// resource/itemOid/com.ibm.team.build.BuildResultContributions: a result's contributions) and answers
 // each from what it holds. A request of a definition adds a pending result to it. Written from the
 // client's callers only.
 using System;
@@ -41,6 +41,27 @@ namespace Stubs
             public bool Personal;
             public long StartTime, TimeTaken;
             public Dictionary<string, string> Properties = new Dictionary<string, string>();
+            public List<Contribution> Contributions = new List<Contribution>();
+        }
+
+        public class Contribution
+        {
+            public string Type, Label, ComponentName, ItemId;
+            public Dictionary<string, string> Properties = new Dictionary<string, string>();
+        }
+
+        /// <summary>Adds a contribution (type id, label, properties) to a result.</summary>
+        public void AddContribution(string resultItemId, string type, string label, IDictionary<string, string> properties)
+        {
+            lock (stateLock)
+            {
+                Contribution c = new Contribution { Type = type, Label = label };
+                foreach (KeyValuePair<string, string> p in properties ?? new Dictionary<string, string>())
+                {
+                    c.Properties[p.Key] = p.Value;
+                }
+                results.First(r => r.ItemId == resultItemId).Contributions.Add(c);
+            }
         }
 
         private string NewId(string prefix)
@@ -87,6 +108,7 @@ namespace Stubs
             server.RegisterResource("resource/virtual/build/definition", call => Locked(() => RequestCheck(call)));
             server.RegisterResource("resource/virtual/build", call => Locked(() => BuildSystem(call)));
             server.RegisterResource("resource/virtual/build/result", call => Locked(() => ResultCall(call)));
+            server.RegisterResource("resource/itemOid/com.ibm.team.build.BuildResultContributions", call => Locked(() => Contributions(call)));
         }
 
         private ServiceAnswer Locked(Func<ServiceAnswer> f)
@@ -221,7 +243,29 @@ namespace Stubs
                 .Add("buildStatus", r.Status ?? "OK").Add("buildState", r.State).Add("label", r.Label)
                 .Add("buildTimeTaken", r.TimeTaken).Add("buildStartTime", r.StartTime)
                 .Add("buildDefinition", new JsonObject().Typed(Build, "BuildDefinitionHandle").Add("itemId", r.DefinitionId))
-                .Add("tags", r.Tags).Add("deleteAllowed", true).Add("personalBuild", r.Personal);
+                .Add("tags", r.Tags).Add("deleteAllowed", true).Add("personalBuild", r.Personal)
+                .Add("buildResultContributions", new JsonObject().Typed(Build, "BuildResultContributionsHandle").Add("itemId", ContributionsId(r)));
+        }
+
+        // A result's contributions item is named after the result.
+        private static string ContributionsId(Result r)
+        {
+            return "_contribs" + r.ItemId;
+        }
+
+        // itemOid/com.ibm.team.build.BuildResultContributions/<contributions item id>
+        private ServiceAnswer Contributions(ServiceCall call)
+        {
+            Result r = results.FirstOrDefault(x => ContributionsId(x) == call.MethodName);
+            if (r == null)
+            {
+                return NotFound("Build result contributions " + call.MethodName);
+            }
+            return Plain(new JsonObject().Typed(Build, "BuildResultContributions").Add("itemId", ContributionsId(r))
+                .Add("contributions", r.Contributions.Select(c => (object)new JsonObject().Typed(Build, "BuildResultContribution")
+                    .Add("label", c.Label).Add("extendedContributionTypeId", c.Type).Add("componentName", c.ComponentName)
+                    .Add("extendedContributionProperties", c.Properties.Select(p => (object)new JsonObject().Typed(Build, "ContributionProperty")
+                        .Add("name", p.Key).Add("value", p.Value)).ToList())).ToList()));
         }
 
         private JsonObject Record(Result r)

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using com.ibm.team.build.client;
 using com.ibm.team.build.client.wrappers;
+using com.ibm.team.build.data;
+using com.ibm.team.build.ui.editors.buildresult;
+using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.build.feeds;
 using com.ibm.team.feeds;
 using com.ibm.team.feeds.model;
@@ -98,6 +101,26 @@ namespace Client.Tests
             Assert.Contains("buildDefinitionUUID=" + def + "&user=", channel.getUrl());
             Assert.Same(channel, FeedManager.getDefault().getChannel(channel.getUrl()));
             Assert.Equal(repository.ConnectionInfo.RepositoryURI, channel.Info.RepositoryId);
+        }
+            [Fact]
+        public void WorkItemsReportedAgainstABuildFillTheResultEditorsWorkItemList()
+        {
+            string def = builds.AddDefinition("nightly", "_pa1");
+            builds.AddEngine("engine1", def);
+            BuildClient.DefaultInstance.PostBuildRequest(repository, "nightly", false, null, null);
+            string id = builds.Results.Single().ItemId;
+            string workItem = repository.ConnectionInfo.RepositoryURI + "resource/itemName/com.ibm.team.workitem.WorkItem/12";
+            builds.AddContribution(id, BuildResultContributionType.WorkItemReported, "12: crash", new Dictionary<string, string> { { "url", workItem } });
+            builds.AddContribution(id, BuildResultContributionType.Log, "build.log", null);
+
+            Assert.Equal(new[] { workItem }, BuildClient.DefaultInstance.GetWorkItemsReportedInBuild(repository, id, new NullProgressMonitor()));
+            BuildResultEditorData data = new BuildResultEditorData(null);
+            data.InitializeBuildResultWrapper(repository.ConnectionInfo.RepositoryURI, id, new NullProgressMonitor());
+            data.SetWorkItemContributionData(null, data.RefetchBuildResultWrapper(new NullProgressMonitor()));
+            URLItem item = Assert.Single(data.WorkItemReportedViewObj.WorkItemsList);
+            Assert.Equal("12: crash", item.Name);
+            Assert.Equal(workItem, item.URL);
+            Assert.Null(data.WorkItemIncludedViewObj);
         }
     }
 }
