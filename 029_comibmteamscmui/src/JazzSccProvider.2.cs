@@ -89,6 +89,7 @@ using com.ibm.team.scm.ui.feeds;
 using com.ibm.team.process.ui.favorites;
 using com.ibm.team.foundation.core.events;
 using com.ibm.team.filesystem.ui.sandboxexplorer;
+using com.ibm.team.filesystem.ui.sandboxexplorer.events;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.foundation.ui.search;

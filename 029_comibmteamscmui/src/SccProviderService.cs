@@ -2828,7 +2828,7 @@ namespace com.ibm.team.scm.ui
 
 		public int GetCustomGlyphList(
 			uint BaseIndex,
-			out uint pdwImageListHandle) 
+			out IntPtr pdwImageListHandle) 
 		{
 			// The image list is built on the first call only. customSccGlyphBaseIndex keeps that
 			// first BaseIndex, and later values are ignored.
@@ -2847,7 +2847,7 @@ namespace com.ibm.team.scm.ui
 				customSccGlyphsImageList.Images.AddStrip(stripImage);
 			}
 
-			pdwImageListHandle = (uint)(int)customSccGlyphsImageList.Handle;
+			pdwImageListHandle = customSccGlyphsImageList.Handle;
 
 			return (int)VSConstants.S_OK;
 		}

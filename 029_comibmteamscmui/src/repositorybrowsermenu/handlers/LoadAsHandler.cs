@@ -21,7 +21,6 @@ using com.ibm.team.process.ui.authentication;
 
 using com.ibm.team.repository.client;
 
-using VSColorThemes.enums;
 
 
 

@@ -19,7 +19,6 @@ using com.ibm.team.process.ui.authentication;
 
 using com.ibm.team.repository.client;
 
-using VSColorThemes.enums;
 
 
 

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Diagnostics;
 
-using jazz.common;
 
 using com.ibm.team.scm.common;
 using com.ibm.team.process.ui.utils;

@@ -9,7 +9,6 @@ using com.ibm.team.scm.rich.rest.dto;
 
 using EditOverviewTab = com.ibm.team.scm.ui.editors.snapshot.SnapshotEditOverviewTab;
 using EditorData = com.ibm.team.scm.ui.editors.snapshot.SnapshotEditorData;
-using UiUtil = com.ibm.team.scm.ui.WsSetupUiUtil;
 using com.ibm.team.scm.ui.resources;
 using System.Collections.Generic;
 using com.ibm.team.foundation.core.operationrunner;

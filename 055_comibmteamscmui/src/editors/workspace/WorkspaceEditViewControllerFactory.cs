@@ -3,7 +3,6 @@ using System.Windows;
 using com.ibm.team.scm.common.wrappers;
 using EditOverviewTab = com.ibm.team.scm.ui.editors.workspace.WorkspaceEditOverviewTab;
 using EditorData = com.ibm.team.scm.ui.editors.workspace.WorkspaceEditorData;
-using UiUtil = com.ibm.team.scm.ui.WsSetupUiUtil;
 using com.ibm.team.foundation.ui.editors;
 
 namespace com.ibm.team.scm.ui.editors.workspace

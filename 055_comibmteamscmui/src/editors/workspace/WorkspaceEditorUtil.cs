@@ -16,9 +16,6 @@ using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.rest.dto;
 
-using DTO = com.ibm.team.scm.common.dto;
-using QUERY = com.ibm.team.repository.common.query.ast;
-using UiSchema = com.ibm.team.scm.ui.schema.scm;
 
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.foundation.core.operationrunner;
