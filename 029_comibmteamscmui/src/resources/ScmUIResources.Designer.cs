@@ -1944,6 +1944,41 @@ namespace com.ibm.team.scm.ui.resources {
                 return ResourceManager.GetString("WORKSPACE_QUERY_CAPTION", resourceCulture);
             }
         }
+        internal static string RESUME_MENU {
+            get {
+                return ResourceManager.GetString("RESUME_MENU", resourceCulture);
+            }
+        }
+        
+        internal static string DISCARD_MENU {
+            get {
+                return ResourceManager.GetString("DISCARD_MENU", resourceCulture);
+            }
+        }
+        
+        internal static string REVERSE_MENU {
+            get {
+                return ResourceManager.GetString("REVERSE_MENU", resourceCulture);
+            }
+        }
+        
+        internal static string TRANSFER_LOCKS_MENU {
+            get {
+                return ResourceManager.GetString("TRANSFER_LOCKS_MENU", resourceCulture);
+            }
+        }
+        
+        internal static string REPLACE_IN_FLOW_TARGET_MENU {
+            get {
+                return ResourceManager.GetString("REPLACE_IN_FLOW_TARGET_MENU", resourceCulture);
+            }
+        }
+        
+        internal static string REPLACE_WITH_MENU {
+            get {
+                return ResourceManager.GetString("REPLACE_WITH_MENU", resourceCulture);
+            }
+        }
     }
 }
 

@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using System.Windows.Threading;
+using com.ibm.team.filesystem.client.operations;
+using com.ibm.team.filesystem.common.wrappers;
+using com.ibm.team.foundation.ui.registry;
+using com.ibm.team.scm.ui.resources;
+
+namespace com.ibm.team.scm.ui.menucontributions
+{
+    /// <summary>
+    /// Unlock on repository files: their locks are released (questions come on the view's
+    /// dispatcher).
+    /// </summary>
+    public class UnlockResourcesMenuContribution : MenuContribution
+    {
+        public override void CreateMenuItems(Selection selection, ICollection<ContributedMenuItem> result)
+        {
+            List<FileItemWrapper> files = OperationMenuCommandHandler.SelectedAll<FileItemWrapper>(selection);
+            if (files == null)
+            {
+                return;
+            }
+            Dispatcher dispatcher = selection.ParentView != null ? selection.ParentView.Dispatcher : Dispatcher.CurrentDispatcher;
+            result.Add(OperationMenuCommandHandler.CreateMenuItem(selection, ScmUIResources.UNLOCK_MENU, MenuGroup.OBJECT_MODIFICATION, 29,
+                () => new UnlockResourcesOperation(dispatcher, files)));
+        }
+    }
+}
