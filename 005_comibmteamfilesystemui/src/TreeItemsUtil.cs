@@ -157,38 +157,6 @@ namespace com.ibm.team.filesystem.ui
             });
         }
 
-        /// <summary>
-        /// True when a workspace holding one of the nodes has unresolved conflicts (a component's
-        /// unresolved folder lists conflicts or local conflicts).
-        /// </summary>
-        public static bool AreThereConflicts(IEnumerable<PCTreeItem> treeItems)
-        {
-            foreach (PCTreeItem item in treeItems)
-            {
-                WorkspaceSyncDTO workspace = item == null ? null : item.FindHandleOfType<WorkspaceSyncDTO>();
-                if (workspace == null || workspace.Components == null)
-                {
-                    continue;
-                }
-                foreach (ComponentSyncDTO component in workspace.Components)
-                {
-                    if (component == null || component.Unresolved == null)
-                    {
-                        continue;
-                    }
-                    foreach (UnresolvedFolderSyncDTO folder in component.Unresolved)
-                    {
-                        if ((folder.Conflicts != null && folder.Conflicts.Length > 0)
-                            || (folder.LocalConflicts != null && folder.LocalConflicts.Length > 0))
-                        {
-                            return true;
-                        }
-                    }
-                }
-            }
-            return false;
-        }
-
         private static bool AreUnderOne(IEnumerable<PCTreeItem> treeItems, System.Func<PCTreeItem, string> idOf)
         {
             string first = null;
