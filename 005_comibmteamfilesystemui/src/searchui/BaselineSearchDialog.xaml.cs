@@ -398,7 +398,7 @@ namespace com.ibm.team.filesystem.ui.searchui
 
                 foreach (ContributorWorkingCopy contrib in contribList)
                 {
-                    creatorUserData.Add(new UserData(contrib.ItemId, contrib.Name, contrib.UserId, OwnerType.USER));
+                    creatorUserData.Add(new UserData(contrib.ItemId, contrib.Name, contrib.UserId, com.ibm.team.scm.ui.searchdata.OwnerType.CONTRIBUTOR));
                 }
                 AddUserSelections();
             }
