@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui;
@@ -97,7 +98,7 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void UnresolvedFolderChecksInItsLocalChangesAndConflictsAreSeen()
+        public void UnresolvedFolderChecksInItsLocalChangesAndItsConflictsMarkTheWorkspace()
         {
             LocalChangeSyncDTO change = new LocalChangeSyncDTO { Name = "a.cs", Path = "/a.cs" };
             UnresolvedFolderSyncDTO folder = new UnresolvedFolderSyncDTO { LocalChanges = new[] { change, change } };
@@ -110,9 +111,49 @@ namespace Client.Tests
 
             Assert.Equal(new[] { change }, checkIn.localChanges);
             Assert.True(checkIn.newChangeSet);
-            Assert.False(TreeItemsUtil.AreThereConflicts(new[] { unresolved }));
-            folder.LocalConflicts = new[] { new LocalConflictSyncDTO() };
-            Assert.True(TreeItemsUtil.AreThereConflicts(new[] { unresolved }));
+            SyncViewDTO view = new SyncViewDTO { Workspaces = new[] { new WorkspaceSyncDTO { WorkspaceItemId = "ws1", Components = new[] { component } } } };
+            PCTreeItem root = new PCTreeItem(string.Empty, PCTreeItemType.RootElement, null, null);
+            PendingChangesTreeBuilder.BuildTree(root, view, "/sandbox", PendingChangesViewMode.FULL);
+            Assert.False(TreeItemsUtil.AreThereConflicts(new[] { (PCTreeItem)root[0] }));
+            folder.LocalConflicts = new[] { new LocalConflictSyncDTO { Name = "b.cs" } };
+            PendingChangesTreeBuilder.BuildTree(root, view, "/sandbox", PendingChangesViewMode.FULL);
+            Assert.True(TreeItemsUtil.AreThereConflicts(new[] { (PCTreeItem)root[0] }));
+        }
+            [Fact]
+        public void SyncViewBecomesTreeOfWorkspaceComponentAndModeGroups()
+        {
+            LocalChangeSyncDTO edit = new LocalChangeSyncDTO { Name = "a.cs", Path = "/src/a.cs", TargetVersionableItemId = "_f1" };
+            ChangeSetSyncDTO outgoing = new ChangeSetSyncDTO
+            {
+                ChangeSetItemId = "_cs1", ChangeSetComment = "fix",
+                Changes = new[] { new ChangeFolderSyncDTO { Changes = new[] { new ChangeSyncDTO { PathHint = "/src/b.cs" } } } }
+            };
+            ComponentSyncDTO component = new ComponentSyncDTO
+            {
+                ComponentItemId = "_c1", ComponentName = "Core",
+                Unresolved = new[] { new UnresolvedFolderSyncDTO { LocalChanges = new[] { edit } } },
+                OutgoingChangeSetsAfterBasis = new[] { outgoing },
+                IncomingChangeSetsAfterBasis = new[] { new ChangeSetSyncDTO { ChangeSetItemId = "_cs2" } }
+            };
+            SyncViewDTO view = new SyncViewDTO { Workspaces = new[] { new WorkspaceSyncDTO { RepositoryUrl = "https://repo/ccm", WorkspaceItemId = "_ws1", WorkspaceName = "Dev", Components = new[] { component, new ComponentSyncDTO { ComponentItemId = "_c2", ComponentName = "Quiet" } } } } };
+            PCTreeItem root = new PCTreeItem(string.Empty, PCTreeItemType.RootElement, null, null);
+
+            PendingChangesTreeBuilder.BuildTree(root, view, "/sandbox", PendingChangesViewMode.OUTGOING);
+
+            PCTreeItem workspace = Assert.IsType<PCTreeItem>(Assert.Single(root));
+            Assert.Equal("/sandbox", workspace.CFA);
+            PCTreeItem core = Assert.IsType<PCTreeItem>(Assert.Single(workspace));
+            Assert.Equal(new[] { PCTreeItemType.IncomingChangeSet, PCTreeItemType.Outgoing }, core.Select(n => ((PCTreeItem)n).Type).ToArray());
+            PCTreeItem change = (PCTreeItem)core[0][0];
+            Assert.Equal("a.cs", change.Name);
+            Assert.Equal("_f1", ((com.ibm.team.filesystem.common.wrappers.FileItemWrapper)change.Wrapper).FileItemId);
+            PCTreeItem changeSet = (PCTreeItem)core[1][0];
+            Assert.Same(outgoing, changeSet.Handle);
+            Assert.Equal("b.cs", changeSet[0].Name);
+            Assert.Equal(ArtifactStatus.Outgoing, ((ChangeSetArtifact)changeSet.ToArtifact()).artifactStatus);
+
+            PendingChangesTreeBuilder.BuildTree(root, view, "/sandbox", PendingChangesViewMode.INCOMING);
+            Assert.Equal(PCTreeItemType.Incoming, ((PCTreeItem)Assert.Single(root[0][0])).Type);
         }
     }
 }

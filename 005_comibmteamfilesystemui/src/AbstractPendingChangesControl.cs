@@ -169,6 +169,12 @@ namespace com.ibm.team.filesystem.ui
             return false;
         }
 
+        /// <summary>Rebuilds the tree as the input asks (in the background, then on the UI thread).</summary>
+        public void Refresh(PendingChangesRefreshInput input)
+        {
+            new PendingChangesRefreshManager(this).Update(input);
+        }
+
         /// <summary>The view is shown: its tree is bound to the root.</summary>
         protected void OnPendingChangesLoaded()
         {

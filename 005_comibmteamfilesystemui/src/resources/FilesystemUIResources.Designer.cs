@@ -177,6 +177,30 @@ namespace com.ibm.team.filesystem.ui.resources {
             }
         }
         
+        public static string Unresolved {
+            get {
+                return ResourceManager.GetString("Unresolved", resourceCulture);
+            }
+        }
+        
+        public static string Outgoing {
+            get {
+                return ResourceManager.GetString("Outgoing", resourceCulture);
+            }
+        }
+        
+        public static string Incoming {
+            get {
+                return ResourceManager.GetString("Incoming", resourceCulture);
+            }
+        }
+        
+        public static string Suspended {
+            get {
+                return ResourceManager.GetString("Suspended", resourceCulture);
+            }
+        }
+        
         public static string DeliverMsg {
             get {
                 return ResourceManager.GetString("DeliverMsg", resourceCulture);
