@@ -67,6 +67,67 @@ namespace com.ibm.team.filesystem.ui.handlers
             return item;
         }
 
+        /// <summary>
+        /// The nodes an action of the view's toolbar acts on (the command parameter is a command
+        /// source): every workspace of the tree; otherwise the selected nodes.
+        /// </summary>
+        protected List<PCTreeItem> TargetItems(ExecutedRoutedEventArgs ea)
+        {
+            AbstractPendingChangesControl control = PCControl;
+            if (control == null)
+            {
+                return new List<PCTreeItem>();
+            }
+            if (ea != null && ea.Parameter != null && ea.Parameter.GetType().IsEnum)
+            {
+                return control.GetVisibleNodes();
+            }
+            return control.GetSelectedItems();
+        }
+
+        /// <summary>
+        /// Sorts the artifacts of the nodes: a workspace node gives its workspace, a component node
+        /// or a group under a component its component, a baseline or change set node of the wanted
+        /// status its baseline or change set; other nodes give nothing. Each artifact once.
+        /// </summary>
+        protected static void CollectArtifacts(IEnumerable<PCTreeItem> items, ArtifactStatus wanted, List<WorkspaceArtifact> workspaces,
+            List<ComponentArtifact> components, List<BaselineArtifact> baselines, List<ChangeSetArtifact> changeSets)
+        {
+            foreach (PCTreeItem item in items)
+            {
+                PCTreeItem node = item;
+                if (node.Handle == null && node.Parent != null && node.Parent.Handle is com.ibm.team.filesystem.rest.client.sync.ComponentSyncDTO)
+                {
+                    node = node.Parent;
+                }
+                PendingChangesArtifact artifact = node.ToArtifact();
+                if (artifact is WorkspaceArtifact)
+                {
+                    AddOnce(workspaces, (WorkspaceArtifact)artifact);
+                }
+                else if (artifact is ComponentArtifact)
+                {
+                    AddOnce(components, (ComponentArtifact)artifact);
+                }
+                else if (artifact is BaselineArtifact && ((BaselineArtifact)artifact).artifactStatus == wanted)
+                {
+                    AddOnce(baselines, (BaselineArtifact)artifact);
+                }
+                else if (artifact is ChangeSetArtifact && ((ChangeSetArtifact)artifact).artifactStatus == wanted)
+                {
+                    AddOnce(changeSets, (ChangeSetArtifact)artifact);
+                }
+            }
+        }
+
+        private static void AddOnce<T>(List<T> list, T artifact)
+        {
+            if (!list.Contains(artifact))
+            {
+                list.Add(artifact);
+            }
+        }
+
         /// <summary>The change set artifacts of the nodes that are change sets (other nodes are skipped).</summary>
         protected static List<ChangeSetArtifact> ToChangeSetArtifacts(IEnumerable<PCTreeItem> items)
         {

@@ -201,6 +201,36 @@ namespace com.ibm.team.filesystem.ui.resources {
             }
         }
         
+        public static string OpenInCompareEditor_Menu {
+            get {
+                return ResourceManager.GetString("OpenInCompareEditor_Menu", resourceCulture);
+            }
+        }
+        
+        public static string OpenInExternalCompareTool_Menu {
+            get {
+                return ResourceManager.GetString("OpenInExternalCompareTool_Menu", resourceCulture);
+            }
+        }
+        
+        public static string CheckInAll_Menu {
+            get {
+                return ResourceManager.GetString("CheckInAll_Menu", resourceCulture);
+            }
+        }
+        
+        public static string CheckIn_Menu {
+            get {
+                return ResourceManager.GetString("CheckIn_Menu", resourceCulture);
+            }
+        }
+        
+        public static string Deliver_Menu {
+            get {
+                return ResourceManager.GetString("Deliver_Menu", resourceCulture);
+            }
+        }
+        
         public static string DeliverMsg {
             get {
                 return ResourceManager.GetString("DeliverMsg", resourceCulture);
