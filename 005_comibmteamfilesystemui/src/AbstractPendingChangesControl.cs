@@ -41,6 +41,13 @@ namespace com.ibm.team.filesystem.ui
     public abstract class AbstractPendingChangesControl : UserControl, INotifyPropertyChanged
     {
         private string searchInputText;
+        private string filterButtonImage;
+
+        /// <summary>Whether the sandbox has updates scheduled that the cache does not hold yet (the caption says so).</summary>
+        protected bool scheduledUpdates;
+
+        /// <summary>Keeps the occurrences of one item in the tree in step (set by the control that shows the tree).</summary>
+        protected SyncViewSameOccurrences sameOccurrences;
         private PendingChangesViewMode viewMode = PendingChangesViewMode.FULL;
 
         /// <summary>The root of the tree; its children are the workspaces (or sandbox domains).</summary>
@@ -82,6 +89,146 @@ namespace com.ibm.team.filesystem.ui
                 searchInputText = value;
                 OnPropertyChanged("SearchInputText");
             }
+        }
+
+        /// <summary>The image of the filter button (the path of the image in the assembly).</summary>
+        public string FilterButtonImage
+        {
+            get { return filterButtonImage; }
+            set
+            {
+                filterButtonImage = value;
+                OnPropertyChanged("FilterButtonImage");
+            }
+        }
+
+        /// <summary>
+        /// The view's caption: the sandbox's sync state as the cache describes it; empty while
+        /// updates are scheduled and not in the cache yet, or when there is no sandbox.
+        /// </summary>
+        public string Caption
+        {
+            get
+            {
+                if (scheduledUpdates || client.SyncCache.Instance.CurrentSyncCache == null)
+                {
+                    return string.Empty;
+                }
+                return client.SyncCache.Instance.GetSyncViewDescription();
+            }
+        }
+
+        /// <summary>Tells the host the caption changed (it reads Caption again).</summary>
+        protected void UpdateCaption()
+        {
+            OnPropertyChanged("Caption");
+        }
+
+        /// <summary>
+        /// Finds the nodes whose name contains the search text (any case), the tree's order, and
+        /// shows the first; a new search starts from a cleared result.
+        /// </summary>
+        protected void FilterPendingChanges()
+        {
+            string text = GetSearchText();
+            ClearSearchResult(false);
+            if (string.IsNullOrEmpty(text))
+            {
+                return;
+            }
+            List<PCTreeItem> result = new List<PCTreeItem>();
+            FindNodes(treeItemRoots, text, result);
+            LoadSearchResult(text, result);
+        }
+
+        private static void FindNodes(PCTreeItem node, string text, List<PCTreeItem> result)
+        {
+            foreach (TreeItem child in node)
+            {
+                PCTreeItem item = child as PCTreeItem;
+                if (item == null)
+                {
+                    continue;
+                }
+                if (item.Name != null && item.Name.IndexOf(text, System.StringComparison.OrdinalIgnoreCase) >= 0)
+                {
+                    result.Add(item);
+                }
+                FindNodes(item, text, result);
+            }
+        }
+
+        /// <summary>
+        /// F2 on a node: a component is renamed in its repository to the name the user enters, then
+        /// the view refreshed; other nodes are not renamed here.
+        /// </summary>
+        protected void EditNode(TreeViewItem treeViewItem)
+        {
+            PCTreeItem item = treeViewItem == null ? null : treeViewItem.DataContext as PCTreeItem;
+            ComponentSyncDTO component = item == null ? null : item.Handle as ComponentSyncDTO;
+            WorkspaceSyncDTO workspace = item == null ? null : item.FindHandleOfType<WorkspaceSyncDTO>();
+            if (component == null || workspace == null)
+            {
+                return;
+            }
+            foundation.ui.dialogs.InputDialog dialog = new foundation.ui.dialogs.InputDialog(this, resources.FilesystemUIResources.RenameComponent_Title, resources.FilesystemUIResources.RenameComponent_Prompt, component.ComponentName);
+            if (foundation.ui.wpf.WPFUtil.ShowModalDialog(dialog) != true || string.IsNullOrEmpty(dialog.Result) || dialog.Result == component.ComponentName)
+            {
+                return;
+            }
+            com.ibm.team.repository.common.ITeamRepository teamRepository = com.ibm.team.repository.client.internalimpl.TeamRepositoryClient.DefaultInstance.GetTeamRepository(workspace.RepositoryUrl);
+            string newName = dialog.Result;
+            foundation.core.operationrunner.IProgressViewer viewer = foundation.ui.client.ClientUIEnvironment.CurrentClientUIProvider.GetStatusViewer(this, resources.FilesystemUIResources.RenameComponent_Title);
+            new foundation.core.operationrunner.OperationRunner<string, object>(viewer).Run(
+                (name, monitor) => { client.FilesystemClient.DefaultInstance.RenameComponent(teamRepository, component.ComponentItemId, name, monitor); return null; },
+                newName,
+                (name, result, cancelled, error) =>
+                {
+                    if (error != null)
+                    {
+                        foundation.ui.ExceptionHandler.Handle(resources.FilesystemUIResources.RenameComponent_Title, error.Message, error);
+                    }
+                    else if (!cancelled)
+                    {
+                        RefreshView();
+                    }
+                });
+        }
+
+        /// <summary>The most changes a change set shows before the rest are hidden; the daemon keeps it.</summary>
+        protected void SetMaxChangesInChangesetFilter(int maxChanges)
+        {
+            foundation.core.operationrunner.IProgressViewer viewer = foundation.ui.client.ClientUIEnvironment.CurrentClientUIProvider.GetStatusViewer(this, string.Empty);
+            new foundation.core.operationrunner.OperationRunner<object, object>(viewer).Run(
+                (max, monitor) => { client.FilesystemClient.DefaultInstance.SetMaxChangesInChangesets((int)max, monitor); return null; },
+                maxChanges,
+                (max, result, cancelled, error) =>
+                {
+                    if (error == null && !cancelled)
+                    {
+                        RefreshView();
+                    }
+                });
+        }
+
+        /// <summary>Whether the tree groups change sets by work item (this view groups by component: no).</summary>
+        public bool IsGroupByWorkitemContext()
+        {
+            return false;
+        }
+
+        /// <summary>Whether the tree groups outgoing change sets by work item (no, as above).</summary>
+        public bool IsGroupByOutgoingWorkitemContext()
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// What may be dropped on the tree: files (copied), nothing else.
+        /// </summary>
+        protected void OnDragOver(DragEventArgs e)
+        {
+            e.Effects = e.Data != null && e.Data.GetDataPresent(DataFormats.FileDrop) ? DragDropEffects.Copy : DragDropEffects.None;
         }
 
         protected void OnPropertyChanged(string propertyName)

@@ -20,6 +20,9 @@ namespace com.ibm.team.filesystem.ui
 
         public const string ACTION_UNLOAD_WS = "ACTION_UNLOAD_WS";
 
+        /// <summary>The filter button's image when the view's tree is shown; its file name is not known either.</summary>
+        public const string FILTER_BUTTON_ENABLED = "FILTER_BUTTON_ENABLED";
+
         private const string IMAGE_PATH_PREFIX = "pack://application:,,,/Client;component/";
 
         /// <summary>The pack URI of the image; null when the name makes no URI.</summary>

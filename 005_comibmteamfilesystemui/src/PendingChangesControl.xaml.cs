@@ -225,7 +225,7 @@ namespace com.ibm.team.filesystem.ui
 
         private void helpButton_Click(object sender, RoutedEventArgs e)
         {
-            ProductHelpUtil.ShowRTCHelp(ProductHelpUtil.HelpPage.SCM);
+            ProductHelpUtil.ShowRTCHelp(ProductHelpUtil.HelpPage.PENDING_CHANGES);
         }
 
         private void filterButton_Click(object sender, RoutedEventArgs e)
@@ -333,7 +333,7 @@ namespace com.ibm.team.filesystem.ui
         private void OnSyncViewEventHandlerMain(Object sender, SyncEventsMediator.SyncViewEventArgs e)
         {
             // Perform any UI updates for nested joins and concurrent changes
-            SyncCache.LOG("PendingChangesControl.OnSyncViewEventHandlerMain - refreshing pending changes view", TRACING.DEBUG);
+            SyncCache.LOG("PendingChangesControl.OnSyncViewEventHandlerMain - refreshing pending changes view", TRACING.all);
 
             // ComputeChanges.NONE means the view is rebuilt from the cache without asking the
             // server for changes again.
@@ -356,7 +356,7 @@ namespace com.ibm.team.filesystem.ui
         // Runs on the UI thread
         private void OnScheduledUpdatesEventHandlerMain(Object sender, SyncEventsMediator.ScheduledUpdatesEventArgs e)
         {
-            SyncCache.LOG("PendingChangesControl.OnScheduledUpdatesEventHandlerMain - refreshing pending changes view", TRACING.DEBUG);
+            SyncCache.LOG("PendingChangesControl.OnScheduledUpdatesEventHandlerMain - refreshing pending changes view", TRACING.all);
 
             // This is stored before UpdateCaption so the caption shows the pending scheduled
             // updates. A full tree refresh happens only when locked resources change what is
@@ -1052,7 +1052,7 @@ namespace com.ibm.team.filesystem.ui
         // 2. show build errors, this should only cause certain changes to nodes instead of full refresh.
         private void ScmPreferencesChanged(object sender, ScmPreferencesEventArgs e)
         {
-            if (e.PreferenceType == ScmPreferenceType.DecoratePCWithBuildErrors)
+            if (e.PreferenceType == ScmPreferenceType.DECORATE_BUILD_ERRORS_IN_PC)
             {
                 if (e.Value)
                 {
@@ -1068,11 +1068,11 @@ namespace com.ibm.team.filesystem.ui
             {
                 RefreshView();
             }
-            else if(e.PreferenceType == ScmPreferenceType.RefreshSandboxAndRemoteChangesInPC)
+            else if(e.PreferenceType == ScmPreferenceType.REFRESH_SANDBOX_AND_REMOTE_CHANGES_IN_PC)
             {
                 this.SetRefreshButtonPreference();
             }
-            else if (e.PreferenceType == ScmPreferenceType.MaxChangesInChangeset)
+            else if (e.PreferenceType == ScmPreferenceType.MAX_CANGES_IN_CHANGESET)
             {
                 SetMaxChangesInChangesetFilter(ScmPreferences.Instance.MaxChangesInChangeset);
             }

@@ -123,6 +123,113 @@ namespace com.ibm.team.filesystem.ui
             }
         }
 
+        /// <summary>
+        /// The paths (the new one for a move) of the repository changes under the nodes: the files
+        /// an accept of them writes into the sandbox. Empty for no nodes.
+        /// </summary>
+        public static IList<string> GetIncomingFileList(IEnumerable<PCTreeItem> treeItems)
+        {
+            List<string> files = new List<string>();
+            if (treeItems != null)
+            {
+                foreach (PCTreeItem item in treeItems)
+                {
+                    AddChangePaths(item, files);
+                }
+            }
+            return files;
+        }
+
+        private static void AddChangePaths(PCTreeItem item, List<string> files)
+        {
+            if (item == null)
+            {
+                return;
+            }
+            ChangeSyncDTO change = item.Handle as ChangeSyncDTO;
+            if (change != null)
+            {
+                string path = string.IsNullOrEmpty(change.NewPathHint) ? change.PathHint : change.NewPathHint;
+                if (!string.IsNullOrEmpty(path) && !files.Contains(path))
+                {
+                    files.Add(path);
+                }
+            }
+            foreach (TreeItem child in item)
+            {
+                AddChangePaths(child as PCTreeItem, files);
+            }
+        }
+
+        /// <summary>
+        /// Whether the component (every component of the workspace when none is given) flows to the
+        /// workspace's own incoming and outgoing targets, so a hierarchy can be delivered or accepted
+        /// as one.
+        /// </summary>
+        public static bool AreHierarchicalChildrenFlowingHomogenously(WorkspaceSyncDTO workspace, ComponentSyncDTO component)
+        {
+            foreach (ComponentSyncDTO each in ComponentsOf(workspace, component))
+            {
+                if ((each.TargetOutgoingWorkspaceItemId != null && each.TargetOutgoingWorkspaceItemId != workspace.TargetOutgoingWorkspaceItemId)
+                    || (each.TargetIncomingWorkspaceItemId != null && each.TargetIncomingWorkspaceItemId != workspace.TargetIncomingWorkspaceItemId))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>Whether an outgoing change set of the component(s) adds or removes subcomponents.</summary>
+        public static bool HasOutgoingHierarchy(WorkspaceSyncDTO workspace, ComponentSyncDTO component)
+        {
+            foreach (ComponentSyncDTO each in ComponentsOf(workspace, component))
+            {
+                if (ChangesHierarchy(each.OutgoingChangeSetsAfterBasis))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>Whether an incoming change set of the component(s) adds or removes subcomponents.</summary>
+        public static bool HasIncomingHierarchy(WorkspaceSyncDTO workspace, ComponentSyncDTO component)
+        {
+            foreach (ComponentSyncDTO each in ComponentsOf(workspace, component))
+            {
+                if (ChangesHierarchy(each.IncomingChangeSetsAfterBasis))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        private static IEnumerable<ComponentSyncDTO> ComponentsOf(WorkspaceSyncDTO workspace, ComponentSyncDTO component)
+        {
+            if (component != null)
+            {
+                return new[] { component };
+            }
+            return workspace == null || workspace.Components == null ? new ComponentSyncDTO[0] : workspace.Components;
+        }
+
+        private static bool ChangesHierarchy(ChangeSetSyncDTO[] changeSets)
+        {
+            if (changeSets != null)
+            {
+                foreach (ChangeSetSyncDTO changeSet in changeSets)
+                {
+                    if (changeSet != null && ((changeSet.SubComponentsAdded != null && changeSet.SubComponentsAdded.Length > 0)
+                        || (changeSet.SubComponentsRemoved != null && changeSet.SubComponentsRemoved.Length > 0)))
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
+
         /// <summary>True when one of the nodes is a completed (no longer active) change set.</summary>
         public static bool AreThereCompleteChangeSets(IEnumerable<PCTreeItem> treeItems)
         {

@@ -56,7 +56,7 @@ namespace com.ibm.team.filesystem.ui
             ExpandChildrenHandler expandChildren = new ExpandChildrenHandler(control);
             item.Command = expandChildren.Command;
             item.CommandBindings.Add(expandChildren.Binding);
-            item.MenuGroup = MenuGroup.LAST_GROUP;
+            item.MenuGroup = MenuGroup.LOWEST_LEVEL;
             item.Relevance = 0;
             return item;
         }
@@ -164,7 +164,7 @@ namespace com.ibm.team.filesystem.ui
                                 // group with relevance 9.
                                 ContributedMenuItem newSubmenu = new ContributedMenuItem();
                                 ((HeaderedItemsControl)newSubmenu).Header = FilesystemUIResources.NewMenuItem;
-                                newSubmenu.MenuGroup = MenuGroup.FIRST_GROUP;
+                                newSubmenu.MenuGroup = MenuGroup.TOP_LEVEL;
                                 newSubmenu.Relevance = 9;
                                 newSubmenu.Items.Add(new NewChangeSetHandler(control).GetContributedMenuItem());
                                 newSubmenu.Items.Add(new NewBaselineHandler(control).GetContributedMenuItem());

@@ -14,6 +14,10 @@ namespace com.ibm.team.scm.common.preferences
 		CHECK_IN_CHANGES_BEFORE_UPLOAD,
 		SHOW_COMPONENT_CURRENT_BASELINE,
 		MAX_CANGES_IN_CHANGESET,
-		SHOW_COMPONENT_HIERARCHY
+		SHOW_COMPONENT_HIERARCHY,
+		// Named so by the Pending Changes view, which rebuilds its tree when one of them changes.
+		DisplayChangeSetsPerFlowTarget,
+		FilterOutgoingEvents,
+		FilterIncomingEvents
 	}
 }

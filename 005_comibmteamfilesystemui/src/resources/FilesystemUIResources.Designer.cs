@@ -231,6 +231,18 @@ namespace com.ibm.team.filesystem.ui.resources {
             }
         }
         
+        public static string RenameComponent_Title {
+            get {
+                return ResourceManager.GetString("RenameComponent_Title", resourceCulture);
+            }
+        }
+        
+        public static string RenameComponent_Prompt {
+            get {
+                return ResourceManager.GetString("RenameComponent_Prompt", resourceCulture);
+            }
+        }
+        
         public static string DeliverMsg {
             get {
                 return ResourceManager.GetString("DeliverMsg", resourceCulture);
