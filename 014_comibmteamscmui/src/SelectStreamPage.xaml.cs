@@ -273,7 +273,7 @@ namespace com.ibm.team.scm.ui
 
 		private void cancelButton_Click(object sender, RoutedEventArgs e)
 		{
-			WizardReturnEventArgs returnValue = new WizardReturnEventArgs(WizardResult.Canceled);
+			WizardReturnEventArgs returnValue = new WizardReturnEventArgs(WizardResult.Canceled, null);
 			OverrideOnReturn(new System.Windows.Navigation.ReturnEventArgs<WizardReturnEventArgs>(returnValue));
 		}
 

@@ -18,13 +18,13 @@ namespace com.ibm.team.foundation.ui.registry
         EDITING,
         /// <summary>Change the object: rename, move, delete (MODIFY, Modification, Manipulation, MANIPULATION, REORGANIZE, DELETE, MENU_DELETE_GROUP, Remove, TaskModificationGroup).</summary>
         OBJECT_MODIFICATION,
-        /// <summary>Other actions on the object (ACTION, Action, MENU_COMMAND_GROUP, GROUP_STANDARD_ACTIONS, COMPARE, Compare, MENUGROUP_BASIC, MENUGROUP_CHANGE_MANAGEMENT, Review, Ignore, IGNORE_MENU, BASELINE, SCM_BASELINE).</summary>
+        /// <summary>Other actions on the object (ACTION, Action, MENU_COMMAND_GROUP, GROUP_STANDARD_ACTIONS, COMPARE, Compare, MENUGROUP_BASIC, MENUGROUP_CHANGE_MANAGEMENT, Review, Ignore, IGNORE_MENU, BASELINE, SCM_BASELINE, FIVE, MiddleGroup).</summary>
         ACTIONS,
         /// <summary>Administration (ADMIN, Administration, Management, MANAGE_DEBUGGING_GROUP, CONTROL, BUILD_DESIGN).</summary>
         Manage,
         /// <summary>Helpers (ADDITIONS, CommonAdditions, MENUGROUP_ADVANCED, Advanced, Star, Note).</summary>
         Utility,
-        /// <summary>Beyond the object: subscribe, refresh (ACTIONS_LOW, teamContext2, postCommitActions).</summary>
+        /// <summary>Beyond the object: subscribe, refresh (ACTIONS_LOW, teamContext2, postCommitActions, TEAM).</summary>
         Global,
         /// <summary>Related objects (RELATED, Relationships, ComponentChanges, CHARTS).</summary>
         LOWER_LEVEL,

@@ -222,7 +222,7 @@ namespace com.ibm.team.scm.ui.dialogs {
             // for names missing from the cache.
             bool found = false;
             foreach (KeyValuePair<string, HashSet<string>> pair in Contributor2LockKeys) {
-                string contributorName = cache.GetContributorName(pair.Key, ref found);
+                string contributorName = cache.GetContributorName(pair.Key, out found);
                 if (!found) {
                     // lookup user name online if not in cache
                     TeamRepositoryClient repository = TeamRepositoryClient.DefaultInstance;

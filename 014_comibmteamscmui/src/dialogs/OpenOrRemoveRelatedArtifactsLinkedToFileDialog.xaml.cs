@@ -90,7 +90,7 @@ namespace com.ibm.team.scm.ui.dialogs
             /*
              * Tree root     
              */
-            rootItem = new TreeItem(ROOT_NODE);
+            rootItem = new TreeItem(ROOT_NODE, null, null);
             // The placeholder gives the root an expandable child so its real children are computed
             // lazily.
             rootItem.Add(new UnresolvedChildrenPlaceholderItem(rootItem));
@@ -485,7 +485,7 @@ namespace com.ibm.team.scm.ui.dialogs
             }
 
             OslcFileLinkDTO link = item.Handle as OslcFileLinkDTO;
-            ClipboardUtils.CopyToClipboardAsText(link.RelatedArtifactUri);
+            ClipboardUtils.CopyToClipboardAsText(link.RelatedArtifactUrl);
         }
 
         private void OnGlobalContextChanged(object sender, SelectionChangedEventArgs e)
@@ -620,7 +620,7 @@ namespace com.ibm.team.scm.ui.dialogs
                 {
                     foreach (OslcFileLinkDTO artifact in relatedArtifacts)
                     {
-                        urls.Add(artifact.RelatedArtifactUri);
+                        urls.Add(artifact.RelatedArtifactUrl);
                     }
                 }
 
@@ -696,7 +696,7 @@ namespace com.ibm.team.scm.ui.dialogs
                         OslcFileLinkDTO linkFetched = link.Handle as OslcFileLinkDTO;
 
                         CompactRenderingRepresentationDTO linkPreview = null;
-                        String relatedArtifact = linkFetched.RelatedArtifactUri;
+                        String relatedArtifact = linkFetched.RelatedArtifactUrl;
 
                         if (relatedArtifact != null)
                         {

@@ -66,7 +66,7 @@ namespace com.ibm.team.scm.ui.handlers
             item.Header = SCMUIConstants.CHANGE_ACCESS_CONTROL_ACTION;
             item.Icon = null;
             item.CommandParameter = arg;
-            item.MenuGroup = MenuGroup.FIVE;
+            item.MenuGroup = MenuGroup.ACTIONS;
             item.Relevance = 8;
             if (ValidateInputArgs(arg))
             {

@@ -21,5 +21,8 @@ namespace com.ibm.team.scm.ui.handlers
         public string changeAccess_ScopeVisibility;
         public string changeAccess_ScopeItemID;
         public bool changeAccess_IncludeChildrenTrue;
+
+        /// <summary>Whether a folder is among the versionables (set while their permissions are fetched).</summary>
+        public bool IsFolderSelected;
     }
 }

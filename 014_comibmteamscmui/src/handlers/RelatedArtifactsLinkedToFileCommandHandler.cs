@@ -7,6 +7,7 @@ using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.process.ui.utils;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.scm.ui.resources;
+using com.ibm.team.scm.dto2;
 using com.ibm.team.scm.ui.util;
 using System;
 using System.Collections.Generic;
@@ -643,7 +644,7 @@ namespace com.ibm.team.scm.ui.handlers
                     // Each removal names both the relationship and the artifact, so only that
                     // exact link on this file is removed.
                     param.oslcRelationshipUri = entry.OslcRelationshipUri;
-                    param.relatedArtifactUri = entry.RelatedArtifactUri;
+                    param.relatedArtifactUri = entry.RelatedArtifactUrl;
                     removeList.Add(param);
                 }
 
@@ -661,7 +662,7 @@ namespace com.ibm.team.scm.ui.handlers
                 foreach (OslcFileLinkDTO entry in dialog.SelectedArtifacts)
                 {
                     // Open does no server update; each selected artifact is opened in turn.
-                    OpenArtifactUtil.OpenArtifact(null, entry.RelatedArtifactUri);
+                    OpenArtifactUtil.OpenArtifact(null, entry.RelatedArtifactUrl);
                 }
             }
         }

@@ -23,11 +23,13 @@ using System.Drawing;
 using System.Windows;
 using System.Windows.Controls;
 using core=com.ibm.team.foundation.core;
-using filesystem=com.ibm.team.filesystem.client;
 using com.ibm.team.foundation.ui.wpf;
 
 namespace com.ibm.team.scm.ui.handlers
 {
+    // Inside the namespace, so that it is found before the namespace com.ibm.team.filesystem.
+    using filesystem=com.ibm.team.filesystem.client;
+
     /// <summary>
     /// Shared helpers for removing components from workspaces or streams: confirmation dialogs,
     /// unloading, deleting and refresh events. The counter fields are expected to be set by the

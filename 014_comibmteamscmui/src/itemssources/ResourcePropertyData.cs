@@ -256,7 +256,7 @@ namespace com.ibm.team.scm.ui.itemssources
                 repository = TeamRepositoryClient.DefaultInstance.GetTeamRepository(RepositoryURI);
                 // If no flow target info comes back, the share defaults stay in place, IsLocked
                 // stays false and IsDeleted keeps its earlier value.
-                if (FilesystemClient.DefaultInstance.GetFlowTargetInfo(repository, resourcePath, SandboxPath, WorkspaceId, ComponentId, ref tIncomingRepoUri, ref usesCommonFlowTable, ref incomingWorkspaceId, ref incomingRepoURI, ref outgoingRepoURI, ref outgoingUsesCommonFlowTable, ref outgoingWorkspaceId, ref outgoingFlowId, new SubProgressMonitor(monitor, 20)))
+                if (FilesystemClient.DefaultInstance.GetFlowTargetInfo(repository, resourcePath, SandboxPath, WorkspaceId, ComponentId, out tIncomingRepoUri, out usesCommonFlowTable, out incomingWorkspaceId, out incomingRepoURI, out outgoingRepoURI, out outgoingUsesCommonFlowTable, out outgoingWorkspaceId, out outgoingFlowId, new SubProgressMonitor(monitor, 20)))
                 {
                     // Locks are searched in the outgoing target workspace, not in the local
                     // workspace.

@@ -31,7 +31,7 @@ namespace com.ibm.team.scm.ui.menucontributions
             result.Icon = SCMImageCollection.GetImage("baseline_obj.gif");
             result.CommandBindings.Add(handler.Binding);
 
-            result.MenuGroup = MenuGroup.SCM_BASELINE;
+            result.MenuGroup = MenuGroup.ACTIONS;
             return result;        
         }
     }

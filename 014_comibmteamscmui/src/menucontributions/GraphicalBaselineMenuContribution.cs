@@ -49,7 +49,7 @@ namespace com.ibm.team.scm.ui.menucontributions
             // The component is passed both to the handler and as the command parameter.
             resultItem.CommandParameter = component;
             resultItem.Icon = SCMImageCollection.GetImage("graphical_baselines.gif");
-            resultItem.MenuGroup = MenuGroup.TEAM;
+            resultItem.MenuGroup = MenuGroup.Global;
             resultItem.Relevance = 104;
 
             resultItem.CommandBindings.Add(handler.Binding);

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.foundation.ui.registry;
+using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui.commands;
 using com.ibm.team.scm.ui.handlers;
@@ -97,11 +98,11 @@ namespace com.ibm.team.scm.ui.menucontributions
             ContributedMenuItem removeFromIgnoreList = new ContributedMenuItem();
 
             addToIgnoreList.Header = SCMUILibraryResources.Ignore_Menu;
-            addToIgnoreList.MenuGroup = MenuGroup.IGNORE_MENU;
+            addToIgnoreList.MenuGroup = MenuGroup.ACTIONS;
             addToIgnoreList.Relevance = 9;
 
             removeFromIgnoreList.Header = SCMUILibraryResources.AddToIgnore_Menu;
-            removeFromIgnoreList.MenuGroup = MenuGroup.IGNORE_MENU;
+            removeFromIgnoreList.MenuGroup = MenuGroup.ACTIONS;
             removeFromIgnoreList.Icon = SCMImageCollection.GetImage(SCMImageCollection.ADD_TO_IGNORELIST_OVR);
             removeFromIgnoreList.Relevance = 8;
 

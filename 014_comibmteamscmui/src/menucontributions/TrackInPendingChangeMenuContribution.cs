@@ -49,7 +49,7 @@ namespace com.ibm.team.scm.ui.menucontributions
                 item.Command = command;
                 TrackInPendingChangeCommandHandler trackInPCHandler = new TrackInPendingChangeCommandHandler(selection.ParentView, command, workspace);
                 item.CommandBindings.Add(trackInPCHandler.Binding);
-                item.MenuGroup = MenuGroup.MiddleGroup;
+                item.MenuGroup = MenuGroup.ACTIONS;
                 item.Relevance = 50;
             }
             // Null when the selection is not a workspace, so nothing is added.

@@ -86,7 +86,7 @@ namespace com.ibm.team.scm.ui.menucontributions
 			menuItem.Header = SCMUILibraryResources.RemoveFromIgnore_Menu;
 
 			menuItem.Icon = SCMImageCollection.GetImage(SCMImageCollection.REMOVE_IGNORELIST_OVR);
-			menuItem.MenuGroup = MenuGroup.MiddleGroup;
+			menuItem.MenuGroup = MenuGroup.ACTIONS;
 			// Lower relevance than Track in Pending Changes (50) within the same menu group.
 			menuItem.Relevance = 9;
 

@@ -123,7 +123,7 @@ namespace com.ibm.team.scm.ui.searchui
             OwnerFilter owner = sc.Owner;
             if (owner != null)
             {
-                LocationData data = new LocationData(owner.ItemId, owner.Name, owner.Type.Equals(OwnerType.STREAM));
+                LocationData data = new LocationData(owner.ItemId, owner.Name, owner.Type.Equals(searchdata.OwnerType.STREAM));
                 ownedByCombo.SelectedIndex = this.dataContext.InsertAndSelectLocationData(data);
             }
 

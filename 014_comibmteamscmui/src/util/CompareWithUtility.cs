@@ -88,7 +88,7 @@ namespace com.ibm.team.scm.ui.util
 			                             		BasicMessageDialogWithDetails noAccessPrompt = new BasicMessageDialogWithDetails(
 			                             			null,
 			                             			SCMUILibraryResources.CompareWithPrevious,
-			                             			new MessageDetails(SCMUILibraryResources.AccessPermission_CompareInaccessibleFile, MessageId.CRRTC8539E),
+			                             			new MessageDetails(SCMUILibraryResources.AccessPermission_CompareInaccessibleFile, MessageId.CRRTC8539E, null, null),
 			                             			System.Drawing.SystemIcons.Error,
 			                             			BasicMessageDialog.OK, MessageBoxResult.OK);
 			                             		WPFUtil.ShowModalDialog(noAccessPrompt);

@@ -316,7 +316,7 @@ namespace com.ibm.team.scm.ui.util
                     }
 
                     // Login check
-                    FilesystemUtil.DoLoginOperation(sandbox, topLevelFolders, SCMUILibraryResources.REFRESH_REMOTE_CHANGES, delegate
+                    FilesystemUtil.DoLoginOperation(sandbox, topLevelFolders, SCMUILibraryResources.REFRESH_REMOTE_CHANGES, (System.Threading.ThreadStart)delegate
                     {
                         // This runs only after the login operation succeeds. The whole remote
                         // refresh depends on that check.
@@ -370,7 +370,7 @@ namespace com.ibm.team.scm.ui.util
             // The mode is read on every call and is not cached. The dialog title and the message
             // in one operation are read separately, so they could disagree if the mode changed in
             // between.
-            return ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.BasicMode);
+            return ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.CLIENT_SCM);
         }
     }
 

@@ -1329,7 +1329,7 @@ namespace com.ibm.team.scm.ui.util
                                string userAction = "";
                                // Disconnected mode gets its own action text, and the Pending
                                // Changes hints are left out.
-                               if (ClientEnvironment.ModeOfOperation.Equals(core.client.ModeOfOperation.Disconnected))
+                               if (ClientEnvironment.ModeOfOperation.Equals(core.client.ModeOfOperation.CLIENT_SCM))
                                {
                                    userAction = FilesystemClientCommonMessages.CONFLICT_STATE_USE_UserAction_BASIC_MODE;
                                }
@@ -2098,7 +2098,7 @@ namespace com.ibm.team.scm.ui.util
                 BaselineSyncInformation[] bsInfos = null;
 
                 SyncCache.Instance.GetIncomingBaselinesInformation(componentIds,
-                                                                    ref bsInfos,
+                                                                    out bsInfos,
                                                                     new SubProgressMonitor(monitor, 70));
 
                 return bsInfos;
@@ -2508,7 +2508,7 @@ namespace com.ibm.team.scm.ui.util
                                     {
                                         // The "in sync" message names a work area in disconnected
                                         // mode and a sandbox otherwise.
-                                        string message = ClientEnvironment.ModeOfOperation.Equals(core.client.ModeOfOperation.Disconnected) ?
+                                        string message = ClientEnvironment.ModeOfOperation.Equals(core.client.ModeOfOperation.CLIENT_SCM) ?
                                         string.Format(SCMUILibraryResources.SandboxIsInSync, SCMUILibraryResources.WORK_AREA) :
                                         string.Format(SCMUILibraryResources.SandboxIsInSync, SCMUILibraryResources.SANDBOX);
                                         MessageDialog.Info(SCMUILibraryResources.RELOAD_OUTOFSYNC_RESOURCES, message);

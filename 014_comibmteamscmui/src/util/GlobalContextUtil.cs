@@ -13,6 +13,7 @@ using com.ibm.team.process.ui.authentication;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.ui.gc;
 using com.ibm.team.scm.ui.resources;
+using com.ibm.team.filesystem.rest.client.core;
 
 namespace com.ibm.team.scm.ui.util
 {

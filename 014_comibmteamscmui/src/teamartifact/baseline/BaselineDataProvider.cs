@@ -173,7 +173,7 @@ namespace com.ibm.team.scm.ui.teamartifact.baseline
                 // On failure the error dialog is parented to the node's handle; the tree is not
                 // changed.
                 ErrorDialog errorDlg =
-                    new ErrorDialog(baselineNode.Handle as DependencyObject, SCMUILibraryResources.Error_Title, new com.ibm.team.foundation.core.status.Status(com.ibm.team.foundation.core.status.Severity.ERROR, exception.Message));
+                    new ErrorDialog(baselineNode.Handle as DependencyObject, SCMUILibraryResources.Error_Title, new com.ibm.team.foundation.core.status.Status(com.ibm.team.foundation.core.Severity.ERROR, exception.Message));
                 WPFUtil.ShowModalDialog(errorDlg);
             }
             else

@@ -462,7 +462,7 @@ namespace com.ibm.team.scm.ui.teamartifact.changeset
             {
                 RTCTrace.Msg(TraceLevel.Error, (Object)exception);
 
-                ErrorDialog error = new ErrorDialog(null, SCMUILibraryResources.ERROR_CREATING_SUSPENDED_CHANGESETS, new com.ibm.team.foundation.core.status.Status(com.ibm.team.foundation.core.status.Severity.Error, exception.Message));
+                ErrorDialog error = new ErrorDialog(null, SCMUILibraryResources.ERROR_CREATING_SUSPENDED_CHANGESETS, new com.ibm.team.foundation.core.status.Status(com.ibm.team.foundation.core.Severity.ERROR, exception.Message));
                 WPFUtil.ShowModalDialog(error);
                 return;
             }
@@ -521,7 +521,7 @@ namespace com.ibm.team.scm.ui.teamartifact.changeset
             {
                 RTCTrace.Msg(TraceLevel.Error, (Object)exception);
 
-                ErrorDialog error = new ErrorDialog(null, SCMUILibraryResources.ERROR_CREATING_SUSPENDED_CHANGESETS, new com.ibm.team.foundation.core.status.Status(com.ibm.team.foundation.core.status.Severity.Error, exception.Message));
+                ErrorDialog error = new ErrorDialog(null, SCMUILibraryResources.ERROR_CREATING_SUSPENDED_CHANGESETS, new com.ibm.team.foundation.core.status.Status(com.ibm.team.foundation.core.Severity.ERROR, exception.Message));
                 WPFUtil.ShowModalDialog(error);
                 return;
             }

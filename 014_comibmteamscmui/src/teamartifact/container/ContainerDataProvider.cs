@@ -795,7 +795,7 @@ namespace com.ibm.team.scm.ui.teamartifact.container
                 // Only TeamRepositoryException is shown in a dialog; it returns an empty list. Any
                 // other exception reaches the caller.
                 ErrorDialog dialog = new ErrorDialog(parentNode.Handle as DependencyObject, SCMUILibraryResources.Error_Title,
-                    new Status(Severity.ERROR, e.Message));
+                    new Status(com.ibm.team.foundation.core.Severity.ERROR, e.Message));
                 WPFUtil.ShowModalDialog(dialog);
                 return containerList;
             }

@@ -209,6 +209,32 @@ namespace com.ibm.team.scm.ui.teamartifact.scmQuery
             return queryResults;
         }
 
+        /// <summary>
+        /// Runs a stream query (at most 1024 results, as for snapshots and baselines) and builds
+        /// stream nodes for the workspaces it returns, with an info node when the cap was reached.
+        /// </summary>
+        private List<TreeItem> getWorkspacesForQuery(ScmTreeItem queryItem, IProgressMonitor monitor)
+        {
+            List<TreeItem> queries = new List<TreeItem>();
+            ScmQueryItemWrapper queryItemWrapper = queryItem.Handle as ScmQueryItemWrapper;
+            WorkspaceSearchCriteria searchCriteria = new WorkspaceSearchCriteria(queryItemWrapper.Criteria as ScmWorkspaceQueryCriteria);
+            ITeamRepository repo = TeamRepositoryClient.DefaultInstance.GetTeamRepository(queryItemWrapper.RepositoryURL);
+
+            ParmsRunQuery queryParms = new ParmsRunQuery();
+            queryParms.criteria = searchCriteria.GetCriteriaString();
+            queryParms.resultType = "com.ibm.team.scm.Workspace";
+            queryParms.maxResultSize = 1024;
+            List<Object> results = runQueryHelper(queryParms, repo, new SubProgressMonitor(monitor, 30));
+            List<com.ibm.team.scm.Workspace> streams = results.OfType<com.ibm.team.scm.Workspace>().ToList();
+            queries.AddRange(ContainerDataProvider.DefaultInstance.createStreamNodesHelper(streams, queryItem, repo, new SubProgressMonitor(monitor, 70)));
+
+            if (streams.Count >= 1024)
+            {
+                queries.Add(createMoreItemsInfoNode(queryItem));
+            }
+            return queries;
+        }
+
         private List<TreeItem> getBaselinesForQuery(ScmTreeItem queryItem, IProgressMonitor monitor)
         {
             List<TreeItem> queries = new List<TreeItem>();

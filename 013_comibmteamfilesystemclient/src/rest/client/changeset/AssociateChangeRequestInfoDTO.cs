@@ -7,5 +7,10 @@ namespace com.ibm.team.filesystem.rest.client.changeset
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.changeset")]
     public class AssociateChangeRequestInfoDTO : Value
     {
+        [DataMember(Name = "projectLinkTargetServiceUrl", Order = 1)]
+        public string ProjectLinkTargetServiceUrl { get; set; }
+
+        [DataMember(Name = "projectLinkLabel", Order = 2)]
+        public string ProjectLinkLabel { get; set; }
     }
 }

@@ -15,6 +15,6 @@ namespace com.ibm.team.filesystem.rest.client.changeset
         public ShareDTO[] OutOfSyncShares { get; set; }
 
         [DataMember(Name = "locksWereHeld", Order = 3)]
-        public com.ibm.team.filesystem.rest.client.locks.VersionableLockDTO[] LocksWereHeld { get; set; }
+        public com.ibm.team.filesystem.rest.client.locks.StreamLockReportDTO[] LocksWereHeld { get; set; }
     }
 }

@@ -13,5 +13,7 @@ namespace com.ibm.team.filesystem.rest.client.changeset
 
         [DataMember(Name = "outOfSyncShares", Order = 2)]
         public ShareDTO[] OutOfSyncShares { get; set; }
+        [DataMember(Name = "locksToRelease", Order = 3)]
+        public com.ibm.team.filesystem.rest.client.locks.StreamLockReportDTO[] LocksToRelease { get; set; }
     }
 }

@@ -19,5 +19,16 @@ namespace com.ibm.team.filesystem.rest.client.changeset
 
         [DataMember(Name = "componentFlowDeletions", Order = 4)]
         public ConfigurationDescriptorDTO[] ComponentFlowDeletions { get; set; }
+        [DataMember(Name = "commitDilemma", Order = 5)]
+        public com.ibm.team.filesystem.rest.client.dilemma.CommitDilemmaDTO CommitDilemma { get; set; }
+
+        [DataMember(Name = "configurationsWithUncheckedInChanges", Order = 6)]
+        public com.ibm.team.filesystem.rest.client.core.ConfigurationWithUncheckedInChangesDTO[] ConfigurationsWithUncheckedInChanges { get; set; }
+
+        [DataMember(Name = "sandboxUpdateDilemma", Order = 7)]
+        public com.ibm.team.filesystem.rest.client.dilemma.SandboxUpdateDilemmaDTO SandboxUpdateDilemma { get; set; }
+
+        [DataMember(Name = "updateDilemma", Order = 8)]
+        public com.ibm.team.filesystem.rest.client.dilemma.UpdateDilemmaDTO UpdateDilemma { get; set; }
     }
 }

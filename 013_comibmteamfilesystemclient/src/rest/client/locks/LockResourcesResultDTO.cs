@@ -12,5 +12,7 @@ namespace com.ibm.team.filesystem.rest.client.locks
 
         [DataMember(Name = "currentUserDoesntOwnLocks", Order = 2)]
         public LockEntryDTO[] CurrentUserDoesntOwnLocks { get; set; }
+        [DataMember(Name = "incomingChangesToLockedFiles", Order = 3)]
+        public com.ibm.team.filesystem.rest.client.core.ShareableDTO[] IncomingChangesToLockedFiles { get; set; }
     }
 }

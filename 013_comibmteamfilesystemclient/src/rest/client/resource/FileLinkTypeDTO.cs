@@ -7,5 +7,16 @@ namespace com.ibm.team.filesystem.rest.client.resource
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.resource")]
     public class FileLinkTypeDTO : Value
     {
+        [DataMember(Name = "linkTypeID", Order = 1)]
+        public string LinkTypeID { get; set; }
+
+        [DataMember(Name = "linkTypeInstance", Order = 2)]
+        public string LinkTypeInstance { get; set; }
+
+        [DataMember(Name = "linkTypeIcon", Order = 3)]
+        public string LinkTypeIcon { get; set; }
+
+        [DataMember(Name = "linkTypeLabel", Order = 4)]
+        public string LinkTypeLabel { get; set; }
     }
 }

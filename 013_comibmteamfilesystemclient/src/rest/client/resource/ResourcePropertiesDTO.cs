@@ -31,5 +31,31 @@ namespace com.ibm.team.filesystem.rest.client.resource
 
         [DataMember(Name = "path", Order = 8)]
         public ShareableDTO Path { get; set; }
+        [DataMember(Name = "dirty", Order = 9)]
+        public bool Dirty { get; set; }
+
+        [DataMember(Name = "local", Order = 10)]
+        public bool Local { get; set; }
+
+        [DataMember(Name = "remote", Order = 11)]
+        public bool Remote { get; set; }
+
+        [DataMember(Name = "userProperties", Order = 12)]
+        public com.ibm.team.repository.dtos.Property[] UserProperties { get; set; }
+
+        [DataMember(Name = "symlinkProperties", Order = 13)]
+        public SymlinkPropertiesDTO SymlinkProperties { get; set; }
+
+        [DataMember(Name = "fileProperties", Order = 14)]
+        public FilePropertiesDTO FileProperties { get; set; }
+
+        [DataMember(Name = "remotePath", Order = 15)]
+        public com.ibm.team.filesystem.rest.client.core.PathDTO RemotePath { get; set; }
+
+        [DataMember(Name = "permissionsContext", Order = 16)]
+        public PermissionsContextDTO PermissionsContext { get; set; }
+
+        [DataMember(Name = "ignoreReason", Order = 17)]
+        public com.ibm.team.filesystem.rest.client.ignores.IgnoreRulesDTO IgnoreReason { get; set; }
     }
 }

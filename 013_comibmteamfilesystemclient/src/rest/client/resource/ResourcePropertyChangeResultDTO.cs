@@ -7,5 +7,7 @@ namespace com.ibm.team.filesystem.rest.client.resource
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.resource")]
     public class ResourcePropertyChangeResultDTO : Value
     {
+        [DataMember(Name = "mimeTypeFailures", Order = 1)]
+        public MimeTypeErrorDTO[] MimeTypeFailures { get; set; }
     }
 }

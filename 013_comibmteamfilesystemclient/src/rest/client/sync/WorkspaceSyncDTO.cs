@@ -39,5 +39,13 @@ namespace com.ibm.team.filesystem.rest.client.sync
 
         [DataMember(Name = "targetOutgoingRepositoryUrl", Order = 11)]
         public string TargetOutgoingRepositoryUrl { get; set; }
+        [DataMember(Name = "targetIncomingWorkspaceType", Order = 12)]
+        public string TargetIncomingWorkspaceType { get; set; }
+
+        [DataMember(Name = "targetOutgoingWorkspaceType", Order = 13)]
+        public string TargetOutgoingWorkspaceType { get; set; }
+
+        [DataMember(Name = "flowTargetHierarchies", Order = 14)]
+        public com.ibm.team.filesystem.rest.client.core.ComponentHierarchyDTO[] FlowTargetHierarchies { get; set; }
     }
 }

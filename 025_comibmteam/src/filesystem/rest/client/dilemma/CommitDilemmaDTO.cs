@@ -11,5 +11,16 @@ namespace com.ibm.team.filesystem.rest.client.dilemma
     {
         [DataMember(Name = "predecessorDeletedShareables", Order = 1)]
         public com.ibm.team.filesystem.rest.client.core.ShareableDTO[] PredecessorDeletedShareables { get; set; }
+        [DataMember(Name = "brokenLinks", Order = 2)]
+        public com.ibm.team.filesystem.rest.client.resource.SymlinkWarningDTO[] BrokenLinks { get; set; }
+
+        [DataMember(Name = "nonInteroperableLinks", Order = 3)]
+        public com.ibm.team.filesystem.rest.client.resource.SymlinkWarningDTO[] NonInteroperableLinks { get; set; }
+
+        [DataMember(Name = "encodingFailures", Order = 4)]
+        public com.ibm.team.filesystem.rest.client.resource.EncodingErrorDTO[] EncodingFailures { get; set; }
+
+        [DataMember(Name = "lineDelimiterFailures", Order = 5)]
+        public com.ibm.team.filesystem.rest.client.resource.LineDelimiterErrorDTO[] LineDelimiterFailures { get; set; }
     }
 }

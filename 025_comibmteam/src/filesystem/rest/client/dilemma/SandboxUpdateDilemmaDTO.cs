@@ -12,5 +12,7 @@ namespace com.ibm.team.filesystem.rest.client.dilemma
     {
         [DataMember(Name = "deletedContentShareables", Order = 1)]
         public ShareableDTO[] DeletedContentShareables { get; set; }
+        [DataMember(Name = "backedUpToShed", Order = 2)]
+        public com.ibm.team.filesystem.rest.client.core.ShareableDTO[] BackedUpToShed { get; set; }
     }
 }
