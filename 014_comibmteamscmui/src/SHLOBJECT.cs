@@ -29,12 +29,13 @@ namespace com.ibm.team.scm.ui
     /// <summary>
     /// Wrapper for SHFILEINFO structure so it can be passed to PInvoke calls
     /// </summary>
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
     public struct SHFILEINFO
     {
         /// <summary>Handle to the icon that represents the file. You are responsible for destroying this handle with DestroyIcon when you no longer need it.</summary>
         public IntPtr hIcon;
         /// <summary>Index of the icon image within the system image list.</summary>
-        public IntPtr iIcon;
+        public int iIcon;
         /// <summary>Array of values that indicates the attributes of the file object. For information about these values, see the IShellFolder::GetAttributesOf method.</summary>
         public uint dwAttributes;
         /// <summary>String containing the name of the file as it appears in the Microsoft Windows Shell, or the path and file name of the file that contains the icon representing the file.</summary>

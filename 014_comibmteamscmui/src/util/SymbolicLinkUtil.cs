@@ -15,6 +15,7 @@ namespace com.ibm.team.scm.ui.util
         private const UInt32 FSCTL_GET_REPARSE_POINT = 0x900a8;
         private const UInt32 IO_REPARSE_TAG_SYMLINK = 0xA000000C;
         private const int MAXIMUM_REPARSE_DATA_BUFFER_SIZE = 1024 * 16;
+        private static readonly IntPtr INVALID_HANDLE_VALUE = new IntPtr(-1);
 
         /// <summary>
         /// Returns the print name of a symlink's reparse data, or null if the path is empty, cannot
@@ -29,10 +30,9 @@ namespace com.ibm.team.scm.ui.util
                 IntPtr h = Win32.CreateFile(path, FileAccess.Read, FileShare.ReadWrite,
                     0, FileMode.Open, FILE_FLAG_BACKUP_SEMANTICS | FILE_FLAG_OPEN_REPARSE_POINT, IntPtr.Zero);
 
-                // Failure is judged from the last Win32 error rather than from the returned
-                // handle.
+                // Failure is judged from the returned handle; the last Win32 error only says why.
                 int lastError = Marshal.GetLastWin32Error();
-                if (lastError != 0)
+                if (h == INVALID_HANDLE_VALUE)
                 {
                     RTCTrace.Msg(TraceLevel.Info, "FindTargetForSymlink:: Failed to open file " + path + " : errorcode " + lastError);
                     Win32.CloseHandle(h);
@@ -44,12 +44,11 @@ namespace com.ibm.team.scm.ui.util
                 bool ret = Win32.DeviceIoControl(h, FSCTL_GET_REPARSE_POINT, IntPtr.Zero, 0,
                     out outBuffer, (UInt32) MAXIMUM_REPARSE_DATA_BUFFER_SIZE, out outBufferSize, IntPtr.Zero);
 
-                // The handle is closed before the last error is read, so that error may reflect
-                // CloseHandle rather than DeviceIoControl.
+                // Failure is judged from the call's result; its error is read before CloseHandle.
+                lastError = Marshal.GetLastWin32Error();
                 Win32.CloseHandle(h);
 
-                lastError = Marshal.GetLastWin32Error();
-                if (lastError != 0)
+                if (!ret)
                 {
                     RTCTrace.Msg(TraceLevel.Info, "FindTargetForSymlink:: Failed to get Reparse Data Buffer for file " + path + " : errorcode " + lastError);
                     return null;
