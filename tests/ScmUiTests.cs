@@ -1,3 +1,5 @@
+using com.ibm.team.filesystem.rest.client.core;
+using com.ibm.team.filesystem.rest.client.ignores;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.ui.resources;
@@ -47,6 +49,26 @@ namespace Client.Tests
             Assert.Equal(SCMUILibraryResources.SCMUIConstants_duplicate_stream_label, SCMUIConstants.DUPLICATE_STREAM_ACTION);
             Assert.Equal(SCMUILibraryResources.SCMUIConstants_duplicate_workspace_label, SCMUIConstants.DUPLICATE_WORKSPACE_ACTION);
             Assert.Equal("SCMUIConstants_duplicate_stream_label", SCMUIConstants.DUPLICATE_STREAM_ACTION);
+        }
+
+        [Fact]
+        public void IgnoreRuleShowsItsPatternScopeAndComponentPath()
+        {
+            JazzIgnoreRuleDTO recursive = new JazzIgnoreRuleDTO
+            {
+                Pattern = "*.obj",
+                Scope = "directory-recursive",
+                Path = new PathDTO { Segments = new[] { "src", "bin" } },
+            };
+            Pattern pattern = new Pattern(recursive);
+            Assert.Equal("*.obj", pattern.Name);
+            Assert.Equal(SCMUILibraryResources.GLOBAL_SCOPE, pattern.DisplayScope);
+            char separator = System.IO.Path.AltDirectorySeparatorChar; // '/' on Windows
+            Assert.Equal(separator + "src" + separator + "bin", pattern.Location);
+            Assert.Null(pattern.Directory);
+
+            recursive.Scope = "directory";
+            Assert.Equal(SCMUILibraryResources.LOCAL_SCOPE, new Pattern(recursive).DisplayScope);
         }
     }
 }
