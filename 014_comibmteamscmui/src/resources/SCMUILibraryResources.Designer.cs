@@ -2817,6 +2817,12 @@ namespace com.ibm.team.scm.ui.resources {
             }
         }
         
+        public static string ORPHANED_SNAPSHOTS_USE_FOR_ALL {
+            get {
+                return ResourceManager.GetString("ORPHANED_SNAPSHOTS_USE_FOR_ALL", resourceCulture);
+            }
+        }
+        
         public static string ORPHANED_SNAPSHOTS_TITLE {
             get {
                 return ResourceManager.GetString("ORPHANED_SNAPSHOTS_TITLE", resourceCulture);
