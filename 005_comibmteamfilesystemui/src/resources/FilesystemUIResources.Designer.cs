@@ -165,6 +165,42 @@ namespace com.ibm.team.filesystem.ui.resources {
             }
         }
         
+        public static string Suspend_Menu {
+            get {
+                return ResourceManager.GetString("Suspend_Menu", resourceCulture);
+            }
+        }
+        
+        public static string Resume_Menu {
+            get {
+                return ResourceManager.GetString("Resume_Menu", resourceCulture);
+            }
+        }
+        
+        public static string Unresolved {
+            get {
+                return ResourceManager.GetString("Unresolved", resourceCulture);
+            }
+        }
+        
+        public static string Outgoing {
+            get {
+                return ResourceManager.GetString("Outgoing", resourceCulture);
+            }
+        }
+        
+        public static string Incoming {
+            get {
+                return ResourceManager.GetString("Incoming", resourceCulture);
+            }
+        }
+        
+        public static string Suspended {
+            get {
+                return ResourceManager.GetString("Suspended", resourceCulture);
+            }
+        }
+        
         public static string DeliverMsg {
             get {
                 return ResourceManager.GetString("DeliverMsg", resourceCulture);

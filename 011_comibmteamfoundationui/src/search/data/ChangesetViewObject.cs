@@ -48,6 +48,9 @@ namespace com.ibm.team.foundation.ui.search.data
 
         public string ChangeSetID { get; private set; }
 
+        /// <summary>The workspace the change set was found in; null when the search had none.</summary>
+        public string WorkspaceItemId { get; set; }
+
         public IconType Icon { get { return icon; } }
 
         public void SetIcon(IconType iconType)
