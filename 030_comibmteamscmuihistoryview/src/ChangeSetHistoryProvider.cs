@@ -239,7 +239,7 @@ namespace com.ibm.team.scm.ui.historyview {
             ContributedMenuItem compareFile = new ContributedMenuItem();
             compareFile.Command = HistoryCommands.CompareWithOther;
             compareFile.Header = HistoryCommands.CompareWithOther.Text;
-            compareFile.MenuGroup = MenuGroup.COMPARE;
+            compareFile.MenuGroup = MenuGroup.ACTIONS;
             if (selection.Count == 2 && oneDeepestSelectedItem != null && otherDeepestSelectedItem != null) {
                 string[] stateIds;
                 string[] header;

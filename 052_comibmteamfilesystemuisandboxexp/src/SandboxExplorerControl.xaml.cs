@@ -15,7 +15,6 @@ using com.ibm.team.filesystem.ui.sandboxexplorer.events;
 using com.ibm.team.filesystem.ui.sandboxexplorer.handlers;
 using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
 using com.ibm.team.filesystem.ui.util;
-using com.ibm.team.scm.ui.components;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.ui.commands;
 using com.ibm.team.scm.ui.dialogs;
@@ -27,7 +26,6 @@ using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.foundation.ui.colors;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.registry;
 using Microsoft.VisualStudio.Shell;
@@ -379,7 +377,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer
             }
 
             //check if all selected items are of same type
-            IUiSelection selection = Selection.Create(treeView, handleList);
+            Selection selection = Selection.Create(treeView, handleList);
             // A mixed selection of different handle types returns an empty list, so the context
             // menu sees nothing selected rather than a partial set.
             if (!selection.AreAllOfSameType())
@@ -396,7 +394,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer
 
         private void helpButton_Click(object sender, RoutedEventArgs e)
         {
-            ProductHelpUtil.ShowRTCHelp(ProductHelpUtil.HelpPage.SANDBOX);
+            ProductHelpUtil.ShowRTCHelp(ProductHelpUtil.HelpPage.SANDBOX_EXPLORER);
         }
         
         private void CollapseAllNodes(object sender, RoutedEventArgs e)

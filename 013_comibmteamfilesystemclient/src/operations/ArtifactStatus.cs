@@ -10,6 +10,10 @@ namespace com.ibm.team.filesystem.client.operations
 	{
 		Outgoing,
 		Incoming,
-		Suspended
+		Suspended,
+		// The Sandbox Explorer asks the changed children of an item by these two as well: all of
+		// them (None) or the shared ones (SHARED).
+		None,
+		SHARED
 	}
 }

@@ -48,7 +48,7 @@ namespace com.ibm.team.scm.ui.historyview.handlers
                 // A null copy file area is reported as an error saying that no solution is open.
                 if (copyFileArea == null)
                 {
-                    throw new CoreException(new Status(Severity.Error, ScmUIHistoryViewResources.ComparingWithLocalFile_error_nosolution_open), null);
+                    throw new CoreException(new Status(Severity.ERROR, ScmUIHistoryViewResources.ComparingWithLocalFile_error_nosolution_open), null);
                 }
 
                 ITeamRepository repository = TeamPlatform.GetTeamRepositoryClient().GetTeamRepository(repositoryURL);
@@ -74,7 +74,7 @@ namespace com.ibm.team.scm.ui.historyview.handlers
                     ChangeSyncDTO change = client.FindChangeForFile(dtos[0], fileItem.FileItemId);
                     if (change == null)
                     {
-                        throw new CoreException(new Status(Severity.Error, ScmUIHistoryViewResources.ComparingWithLocalFile_error_nostate), null);
+                        throw new CoreException(new Status(Severity.ERROR, ScmUIHistoryViewResources.ComparingWithLocalFile_error_nostate), null);
                     }
                 }
 
@@ -89,7 +89,7 @@ namespace com.ibm.team.scm.ui.historyview.handlers
                 // failure.
                 if (string.IsNullOrEmpty(pathHint))
                 {
-                    throw new CoreException(new Status(Severity.Warning, string.Format(ScmUIHistoryViewResources.CompareFileWithLocalHandler_NotLoadedDialogMessage, fileItem.Name)), null);
+                    throw new CoreException(new Status(Severity.WARNING, string.Format(ScmUIHistoryViewResources.CompareFileWithLocalHandler_NotLoadedDialogMessage, fileItem.Name)), null);
                 }
                 else
                 {

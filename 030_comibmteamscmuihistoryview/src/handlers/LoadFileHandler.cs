@@ -4,6 +4,7 @@ using System.Windows.Input;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.rest.client.load;
+using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.exception;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.operations;

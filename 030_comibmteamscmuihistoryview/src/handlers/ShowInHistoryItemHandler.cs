@@ -49,7 +49,7 @@ namespace com.ibm.team.scm.ui.historyview.handlers
             ContributedMenuItem contributedMenuItem = new ContributedMenuItem();
             contributedMenuItem.Header = ScmUIHistoryViewResources.HistoryCommands_show_in_history_label;
             contributedMenuItem.CommandParameter = null;
-            contributedMenuItem.MenuGroup = MenuGroup.GROUP1;
+            contributedMenuItem.MenuGroup = MenuGroup.TOP_LEVEL;
             contributedMenuItem.Relevance = 7;
 
             // A change set without a workspace id has no component history to show, so the menu

@@ -40,7 +40,7 @@ namespace com.ibm.team.scm.ui.historyview.menucontributions
                 Command = HistoryCommands.ShowBaselines,
                 Header = ScmUIHistoryViewResources.ShowBaselines_Menu,
                 CommandBindings = { handler.Binding },
-                MenuGroup = MenuGroup.DEFAULT,
+                MenuGroup = MenuGroup.TOP_LEVEL,
                 Relevance = 8,
                 Icon = ImagePool.GetImage("baseline_obj.gif", "Objects/")
             };

@@ -57,7 +57,7 @@ namespace com.ibm.team.scm.ui.historyview.menucontributions {
             ContributedMenuItem item = new ContributedMenuItem {
                 Command = HistoryCommands.ShowHistoryView,
                 Header = ScmUIHistoryViewResources.ShowHistory_Menu,
-                MenuGroup = MenuGroup.VIEW,
+                MenuGroup = MenuGroup.OPEN,
                 Relevance = 9,
                 Icon = ImagePool.GetImage("historyview.gif", "EnabledIcons/"),
             };

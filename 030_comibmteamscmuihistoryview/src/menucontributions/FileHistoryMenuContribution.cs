@@ -50,7 +50,7 @@ namespace com.ibm.team.scm.ui.historyview.menucontributions {
             return new ContributedMenuItem {
                 Command = HistoryCommands.ShowHistoryView,
                 Header = ScmUIHistoryViewResources.ShowHistory_Menu,
-                MenuGroup = MenuGroup.VIEW,
+                MenuGroup = MenuGroup.OPEN,
                 Relevance = 9,
                 Icon = ImagePool.GetImage("historyview.gif", "EnabledIcons/"),
                 CommandBindings = { commandHandler.Binding }

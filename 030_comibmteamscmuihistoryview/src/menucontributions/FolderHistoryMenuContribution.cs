@@ -40,7 +40,7 @@ namespace com.ibm.team.scm.ui.historyview.menucontributions
                 Command = HistoryCommands.ShowHistoryView,
                 Header = ScmUIHistoryViewResources.ShowHistory_Menu,
                 CommandBindings = { handler.Binding },
-                MenuGroup = MenuGroup.DEFAULT,
+                MenuGroup = MenuGroup.TOP_LEVEL,
                 Relevance = 9,
                 IsEnabled = (wrapper.ContextTypeId != "ChangeHistory"),
                 Icon = ImagePool.GetImage("historyview.gif", "EnabledIcons/")

@@ -30,7 +30,7 @@ namespace com.ibm.team.scm.ui.historyview.menucontributions {
             {
                 Command = HistoryCommands.LoadFile,
                 Header = ScmUIHistoryViewResources.LoadFile_Menu,
-                MenuGroup = MenuGroup.FILE,
+                MenuGroup = MenuGroup.OPEN,
                 Relevance = 8
             };
             item.CommandBindings.Add(handler.Binding);

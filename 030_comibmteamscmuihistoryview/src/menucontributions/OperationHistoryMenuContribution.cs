@@ -71,7 +71,7 @@ namespace com.ibm.team.scm.ui.historyview.menucontributions {
             if (commandHandler != null) {
                 item.CommandBindings.Add(commandHandler.Binding);
             }
-            item.MenuGroup = MenuGroup.VIEW;
+            item.MenuGroup = MenuGroup.OPEN;
             item.Relevance = 9;
             item.Icon = ImagePool.GetImage("histstream.gif", "EnabledIcons/");
             return item;

@@ -30,7 +30,7 @@ namespace com.ibm.team.scm.ui.historyview.menucontributions {
                 Command = HistoryCommands.ShowHistoryView,
                 Header = ScmUIHistoryViewResources.ShowHistory_Menu,
                 CommandBindings = { handler.Binding },
-                MenuGroup = MenuGroup.VIEW,
+                MenuGroup = MenuGroup.OPEN,
                 Relevance = 9,
                 Icon = ImagePool.GetImage("historyview.gif", "EnabledIcons/")
             };

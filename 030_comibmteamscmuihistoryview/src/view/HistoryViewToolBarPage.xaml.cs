@@ -128,7 +128,7 @@ namespace com.ibm.team.scm.ui.historyview.view
 		/// <param name="e"></param>
 		private void helpButton_Click(object sender, System.Windows.RoutedEventArgs e)
 		{
-			ProductHelpUtil.ShowRTCHelp(ProductHelpUtil.HelpPage.TIMELINE_VIEW);
+			ProductHelpUtil.ShowRTCHelp(ProductHelpUtil.HelpPage.HISTORY);
 		}
 
 		/// <summary>

@@ -13,13 +13,13 @@ using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.filesystem.client;
+using com.ibm.team.filesystem.rest.client.resource;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.scm.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.scm.ui;
 using System.IO.Packaging;
-using com.ibm.team.scm.client.dto;
 using com.ibm.team.filesystem.ui.sandboxexplorer.util;
 
 namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
@@ -168,7 +168,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                 // neither share nor disconnect.
                 if (AllAreUnshared(selectedObjects))
                 {
-                    ContributedMenuItem shareMenuItem = CreateShareMenuItem(selectedTreeView, ShareTypes.Folders);
+                    ContributedMenuItem shareMenuItem = CreateShareMenuItem(selectedTreeView, ShareTypes.FOLDER);
                     result.Add(shareMenuItem);
                 }
                 else if (AllAreShared(selectedObjects))
@@ -192,7 +192,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
             // Jazz folder Context menu display for siblings files
             if (AllAreFiles(selectedObjects) && AllAreSiblings(selectedObjects) && AllAreUnshared(selectedObjects))
             {
-                ContributedMenuItem shareMenuItem = CreateShareMenuItem(selectedTreeView, ShareTypes.Files);
+                ContributedMenuItem shareMenuItem = CreateShareMenuItem(selectedTreeView, ShareTypes.FILE);
                 result.Add(shareMenuItem);
             }
 
@@ -328,7 +328,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                     // so it runs on the UI thread during menu construction. It runs only after the
                     // file, shared and same-share-root checks have passed, because &&
                     // short-circuits.
-                    ResourceProperties props = FilesystemClient.DefaultInstance.GetResourceProperties(sandboxRoot, path, new NullProgressMonitor());
+                    ResourcePropertiesDTO props = FilesystemClient.DefaultInstance.GetResourceProperties(sandboxRoot, path, new NullProgressMonitor());
                     if (props.Dirty)
                     {
                         continue;
@@ -1060,10 +1060,10 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
             ContributedMenuItem item = new ContributedMenuItem()
             {
                 Command = SandboxExplorerCommands.ShareInRepository,
-                Header = (shareType == ShareTypes.Files) ? SandboxExplorerResources.SHARE_FILES_MENU : SandboxExplorerResources.SHARE_FOLDERS_IN_JAZZ_MENU,
+                Header = (shareType == ShareTypes.FILE) ? SandboxExplorerResources.SHARE_FILES_MENU : SandboxExplorerResources.SHARE_FOLDERS_IN_JAZZ_MENU,
                 CommandParameter = selectedTreeView,
                 CommandBindings = { SandboxExplorerCommandHandlers.CreateShareCommandBinding(selectedTreeView, shareType) },
-                MenuGroup = MenuGroup.Management,
+                MenuGroup = MenuGroup.Manage,
                 Relevance = 70,
                 IsEnabled = true,
                 Icon = SCMImageCollection.GetImage(SCMImageCollection.SHARE_OVR),
@@ -1083,7 +1083,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                 CommandParameter = selectedTreeView,
                 CommandBindings = { SandboxExplorerCommandHandlers.CreateCheckInCommandBinding(selectedTreeView) },
                 IsEnabled = true,
-                MenuGroup = MenuGroup.Action,
+                MenuGroup = MenuGroup.ACTIONS,
                 Relevance = 4,
                 Icon = SCMImageCollection.GetImage(SCMImageCollection.ACTION_CHECK_IN_RESOURCE),
             };
@@ -1099,7 +1099,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                 CommandParameter = selectedTreeView,
                 CommandBindings = { SandboxExplorerCommandHandlers.CreateDeliverCommandBinding(selectedTreeView) },
                 IsEnabled = true,
-                MenuGroup = MenuGroup.Action,
+                MenuGroup = MenuGroup.ACTIONS,
                 Relevance = 2,
                 Icon = SCMImageCollection.GetImage(SCMImageCollection.ACTION_DELIVER_RESOURCE),
             };
@@ -1115,7 +1115,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                 CommandParameter = selectedTreeView,
                 CommandBindings = { SandboxExplorerCommandHandlers.CreateAcceptCommandBinding(selectedTreeView) },
                 IsEnabled = true,
-                MenuGroup = MenuGroup.Action,
+                MenuGroup = MenuGroup.ACTIONS,
                 Relevance = 1,
                 Icon = SCMImageCollection.GetImage(SCMImageCollection.ACCEPT_OVR),
             };
@@ -1131,7 +1131,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                 CommandParameter = selectedTreeView,
                 CommandBindings = { SandboxExplorerCommandHandlers.CreateUndoCommandBinding(selectedTreeView) },
                 IsEnabled = true,
-                MenuGroup = MenuGroup.Action,
+                MenuGroup = MenuGroup.ACTIONS,
                 Relevance = 3,
                 Icon = SCMImageCollection.GetImage(SCMImageCollection.UNDO_OVR),
             };
@@ -1147,7 +1147,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                 Header = SandboxExplorerResources.COMPARE_WITH_MENU,
                 CommandParameter = selectedTreeView,
                 IsEnabled = true,
-                MenuGroup = MenuGroup.Compare,
+                MenuGroup = MenuGroup.ACTIONS,
                 Relevance = 1
             };
 
@@ -1158,7 +1158,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                 CommandParameter = selectedTreeView,
                 IsEnabled = true,
             };
-            item.MenuGroup = MenuGroup.Compare;
+            item.MenuGroup = MenuGroup.ACTIONS;
             item.Relevance = 1;
             item.Items.Add(remote);
             // Each submenu entry carries its own binding, so the commands resolve from the child
@@ -1172,7 +1172,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                 CommandParameter = selectedTreeView,
                 IsEnabled = true,
             };
-            item.MenuGroup = MenuGroup.Compare;
+            item.MenuGroup = MenuGroup.ACTIONS;
             item.Relevance = 1;
             item.Items.Add(prev);
             prev.CommandBindings.Add(SandboxExplorerCommandHandlers.CreateCompareWithPreviousCommandBinding(selectedTreeView));
@@ -1193,7 +1193,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                 CommandBindings = { SandboxExplorerCommandHandlers.CreateLockCommandBinding(selectedTreeView) },
                 IsEnabled = true,
                 Icon = SCMImageCollection.GetImage(SCMImageCollection.ACTION_LOCK_RESOURCE),
-                MenuGroup = MenuGroup.Lock,
+                MenuGroup = MenuGroup.EDITING,
                 Relevance = 9,
             };
             return item;
@@ -1209,7 +1209,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                 CommandBindings = { SandboxExplorerCommandHandlers.CreateUnlockCommandBinding(selectedTreeView) },
                 IsEnabled = true,
                 Icon = SCMImageCollection.GetImage(SCMImageCollection.ACTION_UNLOCK_RESOURCE),
-                MenuGroup = MenuGroup.Lock,
+                MenuGroup = MenuGroup.EDITING,
                 Relevance = 8,
             };
             return item;
@@ -1224,7 +1224,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                 CommandParameter = selectedTreeView,
                 CommandBindings = { SandboxExplorerCommandHandlers.CreateAddToIgnoreListCommandBinding(selectedTreeView) },
                 IsEnabled = true,
-                MenuGroup = MenuGroup.Ignore,
+                MenuGroup = MenuGroup.ACTIONS,
                 Relevance = 3,
                 Icon = SCMImageCollection.GetImage(SCMImageCollection.ADD_TO_IGNORELIST_OVR),
             };
@@ -1240,7 +1240,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                 CommandParameter = selectedTreeView,
                 CommandBindings = { SandboxExplorerCommandHandlers.CreateRemoveFromIgnoreListCommandBinding(selectedTreeView) },
                 IsEnabled = true,
-                MenuGroup = MenuGroup.Ignore,
+                MenuGroup = MenuGroup.ACTIONS,
                 Relevance = 2,
                 Icon = SCMImageCollection.GetImage(SCMImageCollection.REMOVE_IGNORELIST_OVR),
             };
@@ -1259,7 +1259,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                 Header = SandboxExplorerResources.MOVE_IN_REPOSITORY_MENU,
                 CommandParameter = selectedTreeView,
                 CommandBindings = { SandboxExplorerCommandHandlers.CreateMoveInRepositoryCommandBinding(selectedTreeView) },
-                MenuGroup = MenuGroup.Manipulation,
+                MenuGroup = MenuGroup.OBJECT_MODIFICATION,
                 Relevance = 160,
                 IsEnabled = allowRepoOperations,
                 Icon = SCMImageCollection.GetImage(SCMImageCollection.MOVE_GENERIC_OVR),
@@ -1279,7 +1279,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                 Header = SandboxExplorerResources.MOVE_MENU,
                 CommandParameter = selectedTreeView,
                 CommandBindings = { SandboxExplorerCommandHandlers.CreateMoveFileOrFolderCommandBinding(selectedTreeView) },
-                MenuGroup = MenuGroup.Manipulation,
+                MenuGroup = MenuGroup.OBJECT_MODIFICATION,
                 Relevance = 150,
                 IsEnabled = true,
                 Icon = SCMImageCollection.GetImage(SCMImageCollection.MOVE_GENERIC_OVR),
@@ -1304,7 +1304,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
             }
             item.CommandParameter = selectedTreeView;
             item.CommandBindings.Add(SandboxExplorerCommandHandlers.CreateRenameFileOrFolderCommandBinding(selectedTreeView));
-            item.MenuGroup = MenuGroup.Manipulation;
+            item.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
             item.Relevance = 100;
             item.IsEnabled = allowRepoOperations;
             item.Icon = SCMImageCollection.GetImage(SCMImageCollection.RENAME_OVR);
@@ -1319,7 +1319,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                 Header = SandboxExplorerResources.DELETE_MENU,
                 CommandParameter = selectedTreeView,
                 CommandBindings = { SandboxExplorerCommandHandlers.CreateDeleteFromSandboxCommandBinding(selectedTreeView) },
-                MenuGroup = MenuGroup.Manipulation,
+                MenuGroup = MenuGroup.OBJECT_MODIFICATION,
                 Relevance = 120,
                 IsEnabled = true,
                 Icon = SCMImageCollection.GetImage("delete_edit.gif"),
@@ -1339,7 +1339,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                 Header = SandboxExplorerResources.DeleteFromRepository_Menu,
                 CommandParameter = selectedTreeView,
                 CommandBindings = { SandboxExplorerCommandHandlers.CreateDeleteFileOrFolderCommandBinding(selectedTreeView) },
-                MenuGroup = MenuGroup.Manipulation,
+                MenuGroup = MenuGroup.OBJECT_MODIFICATION,
                 Relevance = 90,
                 IsEnabled = allowRepoOperations,
                 Icon = SCMImageCollection.GetImage("delete_edit.gif")
@@ -1360,7 +1360,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                 CommandParameter = selectedTreeView,
                 CommandBindings = { SandboxExplorerCommandHandlers.CreateJazzPropertiesCommandBinding(selectedTreeView) },
                 IsEnabled = true,
-                MenuGroup = MenuGroup.Property,
+                MenuGroup = MenuGroup.LOWEST_LEVEL,
                 Icon = SCMImageCollection.GetImage(SCMImageCollection.PROPERTIES_OVER),
                 Relevance = 50,
             };
@@ -1378,7 +1378,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                 Header = SandboxExplorerResources.Refresh_Menu,
                 CommandParameter = selectedTreeView,
                 CommandBindings = { SandboxExplorerCommandHandlers.CreateRefreshFileOrFolderCommandBinding(selectedTreeView) },
-                MenuGroup = MenuGroup.Property,
+                MenuGroup = MenuGroup.LOWEST_LEVEL,
                 Relevance = 40,
                 Icon = SCMImageCollection.GetImage("refresh_co.gif"),
             };
@@ -1396,7 +1396,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                 Header = SandboxExplorerResources.DISCONNECT_PROJECTS_FROM_JAZZ_MENU,
                 CommandParameter = selectedTreeView,
                 CommandBindings = { SandboxExplorerCommandHandlers.CreateDisconnectCommandBinding(selectedTreeView) },
-                MenuGroup = MenuGroup.Star,
+                MenuGroup = MenuGroup.Utility,
                 Relevance = 69,
                 IsEnabled = true,
                 Icon = SCMImageCollection.GetImage(SCMImageCollection.DISCONNECT_OVR),
@@ -1416,7 +1416,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                 Header = SandboxExplorerResources.SANDBOX_OPEN_IN_WIN_EXPLORER_MENU,
                 CommandParameter = selectedTreeView,
                 CommandBindings = { SandboxExplorerCommandHandlers.CreateOpenInWindowsExplorerCommandBinding(selectedTreeView) },
-                MenuGroup = MenuGroup.Navigation,
+                MenuGroup = MenuGroup.OPEN,
                 Relevance = 85
             };
             return item;
@@ -1434,7 +1434,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                 Header = SandboxExplorerResources.OpenRelatedArtifactsLinkedToFile,
                 CommandParameter = selectedTreeView,
                 IsEnabled = true,
-                MenuGroup = MenuGroup.Relationships,
+                MenuGroup = MenuGroup.LOWER_LEVEL,
                 Relevance = 3,
                 CommandBindings = { SandboxExplorerCommandHandlers.CreateOpenRelatedArtifactsLinkedToFileCommandBinding(selectedTreeView) }
             };
@@ -1449,7 +1449,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                 Header = SandboxExplorerResources.AddRelatedArtifactsToFile,
                 CommandParameter = selectedTreeView,
                 IsEnabled = true,
-                MenuGroup = MenuGroup.Relationships,
+                MenuGroup = MenuGroup.LOWER_LEVEL,
                 Relevance = 2,
                 CommandBindings = { SandboxExplorerCommandHandlers.CreateAddRelatedArtifactsToFileCommandBinding(selectedTreeView) }
             };
@@ -1464,7 +1464,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                 Header = SandboxExplorerResources.RemoveRelatedArtifactsLinkedToFile,
                 CommandParameter = selectedTreeView,
                 IsEnabled = true,
-                MenuGroup = MenuGroup.Relationships,
+                MenuGroup = MenuGroup.LOWER_LEVEL,
                 Relevance = 1,
                 CommandBindings = { SandboxExplorerCommandHandlers.CreateRemoveRelatedArtifactsLinkedToFileCommandBinding(selectedTreeView) }
             };

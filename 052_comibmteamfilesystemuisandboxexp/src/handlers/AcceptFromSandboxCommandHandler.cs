@@ -72,7 +72,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers {
                 // the list empty, and this index then throws.
                 ap.shareDir = SandboxUtil.GetShareRoot(ap.versionables[0]);
                 // Pending local changes on the accepted items are overwritten.
-                ap.acceptScmPrefs = new AcceptScmPreferences(true, AcceptScmPreferences.PendingChangesOption.OVERWRITE);
+                ap.acceptScmPrefs = new AcceptScmPreferences(true, AcceptScmPreferences.PendingChangesOption.DontCheckin);
                 ap.sandbox = sandbox;
 
                 CommandHandler acceptVersionablesHandler = new AcceptVersionablesHandler(ap);

@@ -1,4 +1,5 @@
 using System;
+using com.ibm.team.filesystem.ui.sandboxexplorer.commands;
 using System.Windows.Controls;
 using System.Windows.Input;
 

@@ -1,4 +1,5 @@
 using System.Windows.Controls;
+using com.ibm.team.filesystem.ui.sandboxexplorer.commands;
 using System.Windows.Input;
 
 using com.ibm.team.filesystem.client;

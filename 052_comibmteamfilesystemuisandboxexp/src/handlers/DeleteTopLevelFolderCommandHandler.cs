@@ -4,24 +4,15 @@ using System.Windows.Input;
 using System.Windows.Controls;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.foundation.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
-using com.ibm.team.foundation.ui.extensionpoints;
-using com.ibm.team.foundation.client.extensionpoints;
-using com.ibm.team.foundation.ui.wpf.commands;
-using com.ibm.team.foundation.ui.windows.commands;
 using System.Windows;
 
 using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
 using com.ibm.team.filesystem.ui.sandboxexplorer.commands;
-using com.ibm.team.filesystem.ui.sandboxexplorer.viewmodels;
-using com.ibm.team.repository.common.model;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.filesystem.common.wrappers;
 using System.Windows.Documents;
-using com.ibm.team.filesystem.ui.framework;
-using com.ibm.team.foundation.client.viewmodel;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.foundation.core.io;
 

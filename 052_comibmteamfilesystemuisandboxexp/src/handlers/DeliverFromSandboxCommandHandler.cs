@@ -71,7 +71,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
                 // lie under that same share. An empty selection throws here, because pathList[0]
                 // does not exist.
                 string shareRoot = SandboxUtil.GetShareRoot(pathList[0]);
-                DeliverScmPreferences scmPreferences = new DeliverScmPreferences(true, DeliverScmPreferences.PendingChangesOption.SEND_ALL);
+                DeliverScmPreferences scmPreferences = new DeliverScmPreferences(true, DeliverScmPreferences.PendingChangesOption.CheckinBeforeDeliver);
                 // The callback shows the change-set picker. Returning null when the dialog is not
                 // confirmed with true (cancelled or closed) means no change sets were picked.
                 scmPreferences.PickChangeSetsCallback = delegate(DeliverData deliverData)

@@ -3,6 +3,7 @@ using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.ui.sandboxexplorer.commands;
 using com.ibm.team.filesystem.ui.sandboxexplorer.events;
 using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
+using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.exception;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.status;

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.query;
 using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
 using com.ibm.team.filesystem.ui.sandboxexplorer.commands;
 using com.ibm.team.foundation.ui;
@@ -12,7 +11,6 @@ using com.ibm.team.repository.client;
 using com.ibm.team.foundation.core.operationrunner;
 using System.Collections.Generic;
 using com.ibm.team.filesystem.common.wrappers;
-using com.ibm.team.filesystem.ui.sandboxexplorer.models;
 using com.ibm.team.filesystem.ui.util;
 
 namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers

@@ -83,7 +83,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
                 monitor = ProgressMonitorUtil.BeginWork(monitor, String.Format(SandboxExplorerResources.MOVE_IN_REPOSITORY_MESSAGE,
                     (String) fileOrFolderFullName, (String)destinatinFolder), totalWork);
                 monitor.Worked(10);
-                SandboxRestClient client = FilesystemClient.DefaultInstance;
+                FilesystemClient client = FilesystemClient.DefaultInstance;
                 ResourcePropertiesDTO sourceProperties = client.GetResourceProperties(sandbox, fileOrFolderFullName, false, new SubProgressMonitor(monitor, 20));
                 // The source is recorded as a prospective move victim before the destination is
                 // checked, so it stays registered even if the destination turns out not to be
@@ -99,9 +99,9 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
                     String sharedFolderItemId = destinationProperties.ItemId;
                     // A default instruction from each dilemma type is passed in to tell the move
                     // how to handle out-of-sync state, pending changes and sandbox updates.
-                    String outofsyncDilemmaInstruct = new com.ibm.team.filesystem.client.dilemma.OutOfSyncDilemma().Instruction;
-                    String pendingChangesDilemmaInstruct = new com.ibm.team.filesystem.client.dilemma.PendingChangesDilemma().Instruction;
-                    String updateSandboxDilemmaInstruct = new com.ibm.team.filesystem.client.dilemma.UpdateSandboxDilemma().Instruction;
+                    var outofsyncDilemmaInstruct = new com.ibm.team.filesystem.client.dilemma.OutOfSyncDilemma().Instruction;
+                    var pendingChangesDilemmaInstruct = new com.ibm.team.filesystem.client.dilemma.PendingChangesDilemma().Instruction;
+                    var updateSandboxDilemmaInstruct = new com.ibm.team.filesystem.client.dilemma.UpdateSandboxDilemma().Instruction;
                     client.MoveInRepository(sandbox, sourceProperties, sharedComponentItemId, sharedComponentName,
                         sharedFolderItemId, pendingChangesDilemmaInstruct, outofsyncDilemmaInstruct, updateSandboxDilemmaInstruct,
                         new SubProgressMonitor(monitor, 20));

@@ -125,7 +125,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.teamartifact
                 Icon = SCMImageCollection.GetImage("remove_co.gif"),
                 CommandParameter = selectedTreeView,
                 CommandBindings = { SandboxHistoryCommandHandlers.CreateRemoveSandboxCommandBinding(selectedTreeView) },
-                MenuGroup = MenuGroup.postCommitActions,
+                MenuGroup = MenuGroup.Global,
                 Relevance = 85,
             };
             return removeSandboxMenuItem;
@@ -140,7 +140,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.teamartifact
                 Header = SandboxExplorerResources.SANDBOX_OPEN_IN_WIN_EXPLORER_MENU,
                 CommandParameter = selectedTreeView,
                 CommandBindings = { SandboxHistoryCommandHandlers.CreateOpenInWindowsExplorerCommandBinding(selectedTreeView) },
-                MenuGroup = MenuGroup.fileContext,
+                MenuGroup = MenuGroup.OPEN,
                 Relevance = 85,
             };
             return openSandboxInWindowsExplorerMenuItem;
@@ -154,7 +154,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.teamartifact
                 Header = SandboxExplorerResources.SANDBOX_COPY_SANDBOX_LOCATION_MENU,
                 CommandParameter = selectedTreeView,
                 CommandBindings = { SandboxHistoryCommandHandlers.CreateCopySandboxLocationCommandBinding(selectedTreeView) },
-                MenuGroup = MenuGroup.teamContext2,
+                MenuGroup = MenuGroup.Global,
                 Relevance = 80,
             };
             return copySandboxLocationMenuItem;
@@ -169,7 +169,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.teamartifact
                 Header = SandboxExplorerResources.SANDBOX_SET_CURRENT_MENU,
                 CommandParameter = selectedTreeView,
                 CommandBindings = { SandboxHistoryCommandHandlers.CreateSetSandboxCommandBinding(selectedTreeView) },
-                MenuGroup = MenuGroup.topContext,
+                MenuGroup = MenuGroup.TOP_LEVEL,
                 Relevance = 80,
             };
             return setCurrentMenuItem;
@@ -184,7 +184,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.teamartifact
                 Header = SandboxExplorerResources.SANDBOX_EXPLORE_CURRENT_MENU,
                 CommandParameter = selectedTreeView,
                 CommandBindings = { SandboxHistoryCommandHandlers.CreateExploreSandboxCommandBinding(selectedTreeView) },
-                MenuGroup = MenuGroup.fileContext,
+                MenuGroup = MenuGroup.OPEN,
                 Relevance = 100
             };
             return exploreCurrentMenuItem;
@@ -199,7 +199,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.teamartifact
                 Header = SandboxExplorerResources.OPEN_SOLUTION_PROJECT_MENU,
                 CommandParameter = selectedTreeView,
                 CommandBindings = { SandboxHistoryCommandHandlers.CreateOpenSolutionOrProjectCommandBinding(selectedTreeView) },
-                MenuGroup = MenuGroup.editContext1,
+                MenuGroup = MenuGroup.EDITING,
                 Relevance = 100,
             };
             return menuItem;
@@ -214,7 +214,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.teamartifact
                 Header = SandboxExplorerResources.CREATE_LOAD_RULE_MENU,
                 CommandParameter = selectedTreeView,
                 CommandBindings = { SandboxHistoryCommandHandlers.CreateLoadRuleCommandBinding(selectedTreeView) },
-                MenuGroup = MenuGroup.editContext2,
+                MenuGroup = MenuGroup.EDITING,
                 Relevance = 85,
             };
             return menuItem;

@@ -1,4 +1,5 @@
 using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
+using com.ibm.team.filesystem.ui.sandboxexplorer.commands;
 using com.ibm.team.foundation.ui;
 using System.Windows.Controls;
 using System.Windows;
@@ -40,7 +41,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.teamartifact
                 Header = SandboxExplorerResources.NEW_SANDBOX_MENU,
                 CommandParameter = selectedTreeView,
                 CommandBindings = { SandboxHistoryCommandHandlers.CreateNewSandboxCommandBinding(selectedTreeView) },
-                MenuGroup = MenuGroup.topContext,
+                MenuGroup = MenuGroup.TOP_LEVEL,
                 Relevance = 100,
             };
             return newSandboxMenuItem;

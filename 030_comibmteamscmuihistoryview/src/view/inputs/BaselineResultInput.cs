@@ -137,7 +137,7 @@ namespace com.ibm.team.scm.ui.historyview.view.inputs {
           if (entries != null && entries.Length != 0) {
             // Contributor ids are collected without duplicates, so each user is requested once in
             // a single call.
-            IList<string> addedByIDs = new List<string>();
+            List<string> addedByIDs = new List<string>();
             foreach (BaselineHistoryEntryDTO entry in entries) {
               if (!addedByIDs.Contains(entry.DeliveredByItemId)) {
                 addedByIDs.Add(entry.DeliveredByItemId);

@@ -3,6 +3,7 @@ using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.rest.client.resource;
 using com.ibm.team.filesystem.rest.client.sync;
+using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.exception;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.foundation.core.operationrunner;

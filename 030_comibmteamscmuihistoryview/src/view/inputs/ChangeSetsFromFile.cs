@@ -263,7 +263,7 @@ namespace com.ibm.team.scm.ui.historyview.view.inputs {
 				ContributedMenuItem loadCommandMenuItem = new ContributedMenuItem();
 				loadCommandMenuItem.Command = HistoryCommands.LoadFile;
 				loadCommandMenuItem.Header = HistoryCommands.LoadFile.Text;
-				loadCommandMenuItem.MenuGroup = MenuGroup.RELATED;
+				loadCommandMenuItem.MenuGroup = MenuGroup.LOWER_LEVEL;
 				loadCommandMenuItem.Relevance = 8;
 				// Loading and comparing with the local copy both need a copy file area.
 				loadCommandMenuItem.IsEnabled = isCopyFileAreaConfigured;
@@ -284,7 +284,7 @@ namespace com.ibm.team.scm.ui.historyview.view.inputs {
 				ContributedMenuItem compareLocalCommandMenuItem = new ContributedMenuItem();
 				compareLocalCommandMenuItem.Command = HistoryCommands.CompareWithLocal;
 				compareLocalCommandMenuItem.Header = HistoryCommands.CompareWithLocal.Text;
-				compareLocalCommandMenuItem.MenuGroup = MenuGroup.RELATED;
+				compareLocalCommandMenuItem.MenuGroup = MenuGroup.LOWER_LEVEL;
 				compareLocalCommandMenuItem.Relevance = 6;
 				compareLocalCommandMenuItem.IsEnabled = isCopyFileAreaConfigured;
 				compareLocalCommandMenuItem.CommandBindings.Add(new CompareFileWithLocalHandler(historyView, wrapper, selectedChangeSet.ChangeSetId, befStateId).Binding);
@@ -299,7 +299,7 @@ namespace com.ibm.team.scm.ui.historyview.view.inputs {
 				OperationCommandHandler compareCommandHandler = GetCompareCommandHandler(historyView, wrapper, selectedChangeSet);
 				compareCommandMenuItem.Command = compareCommandHandler.Command;
 				compareCommandMenuItem.Header = HistoryCommands.CompareWithPrevious.Text;
-				compareCommandMenuItem.MenuGroup = MenuGroup.RELATED;
+				compareCommandMenuItem.MenuGroup = MenuGroup.LOWER_LEVEL;
 				compareCommandMenuItem.Relevance = 4;
                 compareCommandMenuItem.CommandBindings.Add(compareCommandHandler.Binding);
 
@@ -345,7 +345,7 @@ namespace com.ibm.team.scm.ui.historyview.view.inputs {
 				ContributedMenuItem compareWithOtherCommandMenuItem = new ContributedMenuItem();
 				compareWithOtherCommandMenuItem.Command = HistoryCommands.CompareWithOther;
 				compareWithOtherCommandMenuItem.Header = HistoryCommands.CompareWithOther.Text;
-				compareWithOtherCommandMenuItem.MenuGroup = MenuGroup.RELATED;
+				compareWithOtherCommandMenuItem.MenuGroup = MenuGroup.LOWER_LEVEL;
 				compareWithOtherCommandMenuItem.Relevance = 2;
 				compareWithOtherCommandMenuItem.CommandBindings.Add(new CompareFileWithOtherHandler(historyView, wrapper, compareFileData).Binding);
 

@@ -1,5 +1,6 @@
 using System.Runtime.Serialization;
 using com.ibm.team.repository.dtos;
+using com.ibm.team.filesystem.rest.client.core;
 
 namespace com.ibm.team.filesystem.rest.client.load
 {
@@ -9,5 +10,11 @@ namespace com.ibm.team.filesystem.rest.client.load
     {
         [DataMember(Name = "fileResults", Order = 1)]
         public LoadFileResultDTO[] FileResults { get; set; }
+
+        [DataMember(Name = "cancelled", Order = 2)]
+        public bool Cancelled { get; set; }
+
+        [DataMember(Name = "localChangeLocations", Order = 3)]
+        public ShareableDTO[] LocalChangeLocations { get; set; }
     }
 }

@@ -31,5 +31,8 @@ namespace com.ibm.team.filesystem.rest.client.resource
 
         [DataMember(Name = "path", Order = 8)]
         public ShareableDTO Path { get; set; }
+
+        [DataMember(Name = "dirty", Order = 9)]
+        public bool Dirty { get; set; }
     }
 }

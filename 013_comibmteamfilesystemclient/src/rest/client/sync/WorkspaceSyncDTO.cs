@@ -39,5 +39,8 @@ namespace com.ibm.team.filesystem.rest.client.sync
 
         [DataMember(Name = "targetOutgoingRepositoryUrl", Order = 11)]
         public string TargetOutgoingRepositoryUrl { get; set; }
+
+        [DataMember(Name = "isStream", Order = 12)]
+        public bool IsStream { get; set; }
     }
 }

@@ -4,9 +4,7 @@ namespace com.ibm.team.scm.ui.historyview.menucontributions
     using com.ibm.team.filesystem.common.wrappers;
     using System.IO;
     using com.ibm.team.foundation.ui.handlers;
-    using Packages;
     using com.ibm.team.scm.ui.historyview.handlers;
-    using ContributeToResources;
     using com.ibm.team.scm.ui.historyview.commands; // needed for contributed Label
     using System.Windows.Threading;
 
@@ -58,7 +56,7 @@ namespace com.ibm.team.scm.ui.historyview.menucontributions
                 Command = HistoryCommands.ShowHistoryView,                                          // Named Action Binding: Callback for when you click on menu.
                 Header = HistoryCommands.ShowHistoryView.Text,                                      // Label of Menu Item.
                 CommandBindings = { handler.Binding },                                              // Let handler determine when menu item is visible.
-                MenuGroup = MenuGroup.TaskModificationGroup,
+                MenuGroup = MenuGroup.OBJECT_MODIFICATION,
                 Relevance = 9,
                 Icon = ImagePool.GetImage("historyview.gif", "EnabledIcons/")};
           }
