@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.IO;
 using System.Windows.Controls;
 using System.Windows.Input;
 using com.ibm.team.filesystem.client;
@@ -8,13 +8,14 @@ using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
-using com.ibm.team.scm.common.wrappers;
+using com.ibm.team.scm.ui.wizards.loadrepositoryworkspace;
 
 namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
 {
     /// <summary>
-    /// Has the daemon create the load rules of the current sandbox, one for each loaded workspace
-    /// (from the toolbar button or the sandbox list menu).
+    /// Writes the load rules of the current sandbox, one file per loaded workspace, into a folder
+    /// the user picks (from the toolbar button or the sandbox list menu). The daemon creates the
+    /// rules; LoadRuleGenerationData names the files.
     /// </summary>
     public class CreateLoadRuleCommandHandler : SandboxAbstractCommandHandler
     {
@@ -32,29 +33,50 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
 
         protected override bool EvaluateCanExecute(object sender, CanExecuteRoutedEventArgs args)
         {
-            return !String.IsNullOrEmpty(SyncCache.Instance.GetCopyFileArea());
+            return !String.IsNullOrEmpty(SyncCache.Instance.GetCopyFileArea()) && SyncCache.Instance.CurrentSandbox != null;
         }
 
         protected override void PerformExecute(object sender, ExecutedRoutedEventArgs args)
         {
-            string sandbox = SyncCache.Instance.GetCopyFileArea();
-            OperationRunner<string, List<SandboxLoadRulesResultDTO>> runner = new OperationRunner<string, List<SandboxLoadRulesResultDTO>>(
+            LoadRuleGenerationData data = new LoadRuleGenerationData(SyncCache.Instance.CurrentSandbox);
+            data.Initialize();
+            if (data.LoadRuleFiles.Count == 0)
+            {
+                return;
+            }
+            using (System.Windows.Forms.FolderBrowserDialog dialog = new System.Windows.Forms.FolderBrowserDialog())
+            {
+                dialog.Description = SandboxExplorerResources.CREATE_LOAD_RULE;
+                dialog.SelectedPath = data.DestinationFolder;
+                if (dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK || String.IsNullOrEmpty(dialog.SelectedPath))
+                {
+                    return;
+                }
+                data.DestinationFolder = dialog.SelectedPath;
+            }
+            OperationRunner<LoadRuleGenerationData, object> runner = new OperationRunner<LoadRuleGenerationData, object>(
                 new ProgressMonitorDialog(ParentControl, SandboxExplorerResources.CREATE_LOAD_RULE));
-            runner.Run(CreateLoadRules, sandbox, CreateLoadRulesCompleted);
+            runner.Run(CreateLoadRules, data, CreateLoadRulesCompleted);
         }
 
-        private static List<SandboxLoadRulesResultDTO> CreateLoadRules(string sandbox, IProgressMonitor monitor)
+        /// <summary>Has the daemon create the rules of the sandbox's loaded workspaces and writes each to its file.</summary>
+        internal static object CreateLoadRules(LoadRuleGenerationData data, IProgressMonitor monitor)
         {
-            List<WorkspaceWrapper> workspaces = SyncCache.Instance.GetLoadedWorkspaces();
-            monitor = ProgressMonitorUtil.BeginWork(monitor, SandboxExplorerResources.CREATE_LOAD_RULE, workspaces.Count);
+            monitor = ProgressMonitorUtil.BeginWork(monitor, SandboxExplorerResources.CREATE_LOAD_RULE, 10);
             try
             {
-                List<SandboxLoadRulesResultDTO> result = new List<SandboxLoadRulesResultDTO>();
-                foreach (WorkspaceWrapper workspace in workspaces)
+                SandboxLoadRulesResultDTO result = FilesystemClient.DefaultInstance.CreateLoadRule(data.SandboxPath, null, null, new SubProgressMonitor(monitor, 8));
+                data.UpdateLoadRuleContent(result == null ? null : result.LoadRules);
+                Directory.CreateDirectory(data.DestinationFolder);
+                foreach (LoadRuleFile file in data.LoadRuleFiles)
                 {
-                    result.Add(FilesystemClient.DefaultInstance.CreateLoadRule(sandbox, workspace.ItemId, workspace.RepositoryURL, new SubProgressMonitor(monitor, 1)));
+                    if (file.Content != null)
+                    {
+                        File.WriteAllText(Path.Combine(data.DestinationFolder, file.Filename), file.Content);
+                    }
                 }
-                return result;
+                monitor.Worked(2);
+                return null;
             }
             finally
             {
@@ -62,7 +84,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
             }
         }
 
-        private void CreateLoadRulesCompleted(string sandbox, List<SandboxLoadRulesResultDTO> result, bool isCancelled, Exception error)
+        private void CreateLoadRulesCompleted(LoadRuleGenerationData data, object result, bool isCancelled, Exception error)
         {
             if (error != null)
             {

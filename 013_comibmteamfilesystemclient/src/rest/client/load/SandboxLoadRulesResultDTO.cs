@@ -7,5 +7,7 @@ namespace com.ibm.team.filesystem.rest.client.load
     [DataContract(Namespace = "com.ibm.team.filesystem.rest.client.load")]
     public class SandboxLoadRulesResultDTO : Value
     {
+        [DataMember(Name = "loadRules", Order = 1)]
+        public SandboxLoadRuleDTO[] LoadRules { get; set; }
     }
 }
