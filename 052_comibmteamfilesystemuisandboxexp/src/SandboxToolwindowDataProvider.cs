@@ -441,9 +441,8 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer
 
                                 foreach (FileInfo item in childFiles)
                                 {
-                                    // Only files whose attributes are exactly System are skipped;
-                                    // a file with System plus other attributes is still listed.
-                                    if (item.Attributes != FileAttributes.System)
+                                    // System files are skipped.
+                                    if ((item.Attributes & FileAttributes.System) != FileAttributes.System)
                                     {
                                         // "clientdb.xml" is hidden only at top level.
                                         if (!item.Name.Equals("clientdb.xml") ||
