@@ -40,7 +40,8 @@ namespace com.ibm.team.filesystem.rest.client.sync
         [DataMember(Name = "targetOutgoingRepositoryUrl", Order = 11)]
         public string TargetOutgoingRepositoryUrl { get; set; }
 
-        [DataMember(Name = "isStream", Order = 12)]
+        /// <summary>True when the synced workspace is a stream.</summary>
+        [DataMember(Name = "stream", Order = 12)]
         public bool IsStream { get; set; }
     }
 }
