@@ -14,6 +14,7 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.filesystem.common.wrappers;
 using System.Windows.Documents;
 using com.ibm.team.filesystem.ui.util;
+using com.ibm.team.scm.workitem.util;
 using com.ibm.team.foundation.core.io;
 
 namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers

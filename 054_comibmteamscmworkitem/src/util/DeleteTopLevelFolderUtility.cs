@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Windows;
 using com.ibm.team.foundation.core.operationrunner;
+using com.ibm.team.foundation.ui.operationrunner;
 
 namespace com.ibm.team.scm.workitem.util
 {
@@ -20,6 +21,23 @@ namespace com.ibm.team.scm.workitem.util
             public DependencyObject _parent;
             public List<string> _topLevelFolders;
             public string _sandbox;
+        }
+
+        /// <summary>
+        /// Runs the delete under a blocking progress dialog over the parent; a failure is thrown
+        /// back to the caller.
+        /// </summary>
+        public static void DeleteTopLevelFolderFromSandboxWithProgress(DependencyObject parent, string sandbox, List<string> topLevelFolders)
+        {
+            DeleteParameters param = new DeleteParameters { _parent = parent, _sandbox = sandbox, _topLevelFolders = topLevelFolders };
+            OperationRunner<DeleteParameters, object> runner = new OperationRunner<DeleteParameters, object>(new ProgressMonitorDialog(parent, string.Empty));
+            runner.IsBlocking = true;
+            runner.ThrowExceptions = true;
+            runner.Run(delegate(DeleteParameters p, IProgressMonitor monitor)
+            {
+                DeleteTopLevelFolderFromSandbox(p, monitor);
+                return null;
+            }, param, null);
         }
 
         /// <summary>
