@@ -882,6 +882,17 @@ namespace com.ibm.team.build.client
             return wrapper;
         }
 
+        /// <summary>
+        /// The item id of the workspace a build ran in (its build workspace contribution), by the
+        /// build's contributions item; null when it has none.
+        /// </summary>
+        public string GetBuildWorkspace(ITeamRepository repository, string contributionsItemId)
+        {
+            List<BuildResultContributionWrapper> workspaces = FilterBuildResultContributions(
+                GetBuildResultContributions(repository, contributionsItemId, new NullProgressMonitor()), BuildResultContributionType.BUILD_WORKSPACE, null);
+            return workspaces.Count > 0 ? workspaces[0].ItemId : null;
+        }
+
         private List<string> GetWorkItemUrls(ITeamRepository repository, string resultId, string type, IProgressMonitor monitor)
         {
             List<string> urls = new List<string>();

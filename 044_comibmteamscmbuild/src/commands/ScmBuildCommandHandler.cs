@@ -28,6 +28,7 @@ using com.ibm.team.scm.ui;
 using com.ibm.team.scm.ui.handlers;
 using com.ibm.team.scm.ui.wizards.newrepositoryworkspace;
 using com.ibm.team.scm.ui.wizards.newstream;
+using com.ibm.team.filesystem.changeset.ui;
 using ChangeSetExplorer = com.ibm.team.filesystem.changeset.ui.ChangeSetExplorerView;
 
 namespace com.ibm.team.scm.build.commands

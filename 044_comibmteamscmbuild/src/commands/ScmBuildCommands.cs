@@ -14,7 +14,7 @@ namespace com.ibm.team.scm.build.commands
         public static readonly RoutedUICommand CompareWithLatestInStream = new RoutedUICommand(BuildUIResourceUtil.CompareWithLatestInStream_Menu, "CompareWithLatestInStream", typeof(ScmBuildCommands));
         public static readonly RoutedUICommand CompareWithSnapshot = new RoutedUICommand(BuildUIResourceUtil.CompareWithSnapshot_Menu, "CompareWithSnapshot", typeof(ScmBuildCommands));
         public static readonly RoutedUICommand CompareWithWorkspaceOrStream = new RoutedUICommand(BuildUIResourceUtil.CompareWithWorkspaceOrStream_Menu, "CompareWithWorkspaceOrStream", typeof(ScmBuildCommands));
-        public static readonly RoutedUICommand CreateNewStream = new RoutedUICommand("CreateNewStream", "CreateNewStream", typeof(ScmBuildCommands));
+        public static readonly RoutedUICommand CreateNewStream = new RoutedUICommand(BuildUIResourceUtil.NewStreamFromBuild_Menu, "CreateNewStream", typeof(ScmBuildCommands));
         public static readonly RoutedUICommand NewWorksapceFromBuild = new RoutedUICommand(BuildUIResourceUtil.NewWorksapceFromBuild_Menu, "NewWorksapceFromBuild", typeof(ScmBuildCommands));
         public static readonly RoutedUICommand OpenBuildSnapshot = new RoutedUICommand(BuildUIResourceUtil.OpenBuildSnapshot_Menu, "OpenBuildSnapshot", typeof(ScmBuildCommands));
         public static readonly RoutedUICommand OpenRepoWorkspace = new RoutedUICommand(BuildUIResourceUtil.OpenRepoWorkspace_Menu, "OpenRepoWorkspace", typeof(ScmBuildCommands));
