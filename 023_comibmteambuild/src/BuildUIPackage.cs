@@ -1,4 +1,5 @@
 using System;
+using com.ibm.team.foundation.ui.contributionloader;
 using System.Collections.Generic;
 using System.ComponentModel.Design;
 using System.Diagnostics;
@@ -184,6 +185,10 @@ namespace com.ibm.team.build
             mcr.AddContextMenuContribution(typeof(BuildDefinitionWrapper), new BuildDefinitionMenuContribution());
             MenuContributionRegistry.INSTANCE.AddContextMenuContribution(typeof(DownloadItem), new BuildDownloadItemMenuContribution());
             MenuContributionRegistry.INSTANCE.AddContextMenuContribution(typeof(URLItem), new BuildURLItemMenuContribution());
+            // The other parts' contributions to build items (work items and SCM entries on build
+            // results, with the handlers they start for the result editor); loaded once, by
+            // whichever package asks first.
+            new MenuContributionsInitializer("Build").GetMenuContributions();
 
             // Feeds
             BuildFilterProvider.CreateInstance();
