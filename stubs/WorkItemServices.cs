@@ -1,7 +1,7 @@
 // Stand-in work item services of the repository server (registered on a RepositoryServer): the
 // work item service (read a work item or a new one, save, bulk change, the values attributes may
 // take, editable properties) and the value set service. It keeps the work items saved through it
-// and the values, workflow actions and resolutions a test declares, and answers from them. Written
+// (with the link commands saved with them) and the values, workflow actions and resolutions a test declares, and answers from them. Written
 // from the client's callers only.
 using System;
 using System.Collections.Generic;
@@ -77,6 +77,16 @@ namespace Stubs
             {
                 StoredWorkItem item;
                 return workItems.TryGetValue(itemId, out item) ? item.StateGroup : null;
+            }
+        }
+
+        /// <summary>The link commands saved with a work item (as sent), or null.</summary>
+        public IList<string> LinksOf(string itemId)
+        {
+            lock (stateLock)
+            {
+                StoredWorkItem item;
+                return workItems.TryGetValue(itemId, out item) ? item.Links.ToList() : null;
             }
         }
 
@@ -167,6 +177,8 @@ namespace Stubs
                 {
                     return ServiceAnswer.Error(400, "IllegalArgumentException", error);
                 }
+                // Link commands (JSON, e.g. addLink) are kept as sent.
+                item.Links.AddRange(p.GetValues("updateLinks") ?? new string[0]);
                 item.StateId = "_s" + Guid.NewGuid().ToString("N");
                 workItems[item.ItemId] = item;
                 return ServiceAnswer.Value(Report(0, WorkItemObject(item, true, null)));
@@ -331,6 +343,7 @@ namespace Stubs
             public string StateId;
             public string StateGroup;
             public readonly Dictionary<string, string> Attributes = new Dictionary<string, string>();
+            public readonly List<string> Links = new List<string>();
         }
 
         private class WorkflowAction
