@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using com.ibm.team.build.client;
 using com.ibm.team.build.client.wrappers;
 using com.ibm.team.build.data;
@@ -11,6 +12,13 @@ using com.ibm.team.feeds;
 using com.ibm.team.feeds.model;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
+using com.ibm.team.process.common;
+using com.ibm.team.workitem.build.commands;
+using com.ibm.team.workitem.client.internalimpl;
+using com.ibm.team.workitem.rest;
+using com.ibm.team.workitem.rest.dto;
+using com.ibm.team.workitem.ui.explorer.attributes;
+using com.ibm.team.vs.@internal.service.dto;
 using Stubs;
 using Xunit;
 
@@ -121,6 +129,30 @@ namespace Client.Tests
             Assert.Equal("12: crash", item.Name);
             Assert.Equal(workItem, item.URL);
             Assert.Null(data.WorkItemIncludedViewObj);
+        }
+    
+
+        [Fact]
+        public void LinkingAWorkItemToABuildSavesAReportedAgainstLinkOnIt()
+        {
+            WorkItemServices workItems = new WorkItemServices(server);
+            ProjectAreaWorkingCopy projectArea = new ProjectAreaWorkingCopy(repository, new ProjectAreaDTO { ItemId = "_pa1", Name = "Project One" });
+            WorkItemDTO workItem = WorkItemClient.DefaultInstance.SaveWorkItem(projectArea, "defect", null, new[] { "summary" }, new[] { "Crash" }, null, null, null, null).WorkItem;
+            string def = builds.AddDefinition("nightly", "_pa1");
+            builds.AddEngine("engine1", def);
+            BuildClient.DefaultInstance.PostBuildRequest(repository, "nightly", false, null, null);
+            BuildResultWrapper build = BuildClient.DefaultInstance.GetBuildResultWrapper(repository, builds.Results.Single().ItemId, null);
+
+            // The background step of "associate work item" (after the selection dialog).
+            AssociateWorkItemWrapper argument = new AssociateWorkItemWrapper { WorkItemSummary = new WorkItemSummary { ItemId = workItem.ItemId }, wrapper = build };
+            typeof(WorkItemBuildCommandHandler).GetMethod("AssociateWorkItems", BindingFlags.NonPublic | BindingFlags.Static)
+                .Invoke(null, new object[] { argument, new NullProgressMonitor() });
+
+            Assert.Equal(WorkItemOperation.OK, argument.ResultDTO.Severity);
+            string link = Assert.Single(workItems.LinksOf(workItem.ItemId));
+            Assert.Contains("\"type\":\"com.ibm.team.build.linktype.reportedWorkItems\"", link);
+            Assert.Contains("\"itemId\":\"" + build.ItemId + "\"", link);
+            Assert.Contains("\"uri\":\"" + repository.ConnectionInfo.RepositoryURI + "resource/itemOid/com.ibm.team.build.BuildResult/" + build.ItemId + "\"", link);
         }
     }
 }
