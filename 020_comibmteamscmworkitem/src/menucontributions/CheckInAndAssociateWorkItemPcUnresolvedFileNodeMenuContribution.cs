@@ -54,7 +54,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
             checkInAndAssociateWorkItemMenuItem.Header = FilesystemUIResourceUtil.CheckInAndAssociateWorkItem_Menu;
             checkInAndAssociateWorkItemMenuItem.MenuGroup = MenuGroup.ACTIONS;
             checkInAndAssociateWorkItemMenuItem.Relevance = 5;
-            CheckInAndAssociateWorkItemHandler handler = new CheckInAndAssociateWorkItemHandler(pcControl, CheckInAndAssociateWorkItemHandler.NodeType.UnresolvedItem, selectedNodes);
+            CheckInAndAssociateWorkItemHandler handler = new CheckInAndAssociateWorkItemHandler(pcControl, CheckInAndAssociateWorkItemHandler.NodeType.UNRESOLVED_FILE, selectedNodes);
             checkInAndAssociateWorkItemMenuItem.Command = handler.Command;
             checkInAndAssociateWorkItemMenuItem.CommandBindings.Add(handler.Binding);
             result.Add(checkInAndAssociateWorkItemMenuItem);

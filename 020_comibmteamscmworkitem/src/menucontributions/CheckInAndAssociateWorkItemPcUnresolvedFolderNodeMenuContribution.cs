@@ -11,7 +11,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
 {
     /// <summary>
     /// Same as the unresolved node contribution, but for unresolved folder nodes, passing
-    /// NodeType.UnresolvedFolder to the handler.
+    /// NodeType.UNRESOLVED_FOLDER to the handler.
     /// </summary>
     public class CheckInAndAssociateWorkItemPcUnresolvedFolderNodeMenuContribution : MenuContributionExtension
     {
@@ -50,7 +50,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
             checkInAndAssociateWorkItemMenuItem.Header = FilesystemUIResourceUtil.CheckInAndAssociateWorkItem_Menu;
             checkInAndAssociateWorkItemMenuItem.MenuGroup = MenuGroup.ACTIONS;
             checkInAndAssociateWorkItemMenuItem.Relevance = 5;
-            CheckInAndAssociateWorkItemHandler handler = new CheckInAndAssociateWorkItemHandler(pcControl, CheckInAndAssociateWorkItemHandler.NodeType.UnresolvedFolder, selectedNodes);
+            CheckInAndAssociateWorkItemHandler handler = new CheckInAndAssociateWorkItemHandler(pcControl, CheckInAndAssociateWorkItemHandler.NodeType.UNRESOLVED_FOLDER, selectedNodes);
             checkInAndAssociateWorkItemMenuItem.Command = handler.Command;
             checkInAndAssociateWorkItemMenuItem.CommandBindings.Add(handler.Binding);
             result.Add(checkInAndAssociateWorkItemMenuItem);

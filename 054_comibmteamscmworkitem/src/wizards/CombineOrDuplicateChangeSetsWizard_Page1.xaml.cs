@@ -29,8 +29,8 @@ namespace com.ibm.team.scm.workitem.wizards
                 // icon path replaces it, so any other or empty Icon value falls back to the
                 // default.
                 var uri = FilesystemImageCollection.GetImageUri("images\\change_obj.gif");
-                if ((csTreeItem.Icon != null) && (csTreeItem.Icon.Length > 0) &&
-                    (csTreeItem.Icon.Equals("images\\compchange.gif")))
+                if ((csTreeItem.Icon != null) && (csTreeItem.Icon.OriginalString.Length > 0) &&
+                    (csTreeItem.Icon.Equals(FilesystemImageCollection.GetImageUri("images\\compchange.gif"))))
                 {
                     uri = FilesystemImageCollection.GetImageUri("images\\compchange.gif");
                 }
