@@ -68,6 +68,61 @@ namespace com.ibm.team.filesystem.ui
             return false;
         }
 
+        /// <summary>
+        /// True when a workspace that one of the nodes lies under shows a conflict anywhere below
+        /// it in the tree.
+        /// </summary>
+        public static bool AreThereConflicts(IEnumerable<PCTreeItem> treeItems)
+        {
+            foreach (PCTreeItem item in treeItems)
+            {
+                PCTreeItem workspace = item;
+                while (workspace != null && !(workspace.Handle is WorkspaceSyncDTO))
+                {
+                    workspace = workspace.Parent;
+                }
+                if (workspace != null && HasConflict(workspace))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        private static bool HasConflict(TreeItem node)
+        {
+            foreach (TreeItem child in node)
+            {
+                PCTreeItem pcChild = child as PCTreeItem;
+                if (pcChild != null && IsConflict(pcChild.Type))
+                {
+                    return true;
+                }
+                if (HasConflict(child))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        private static bool IsConflict(PCTreeItemType type)
+        {
+            switch (type)
+            {
+                case PCTreeItemType.Conflict:
+                case PCTreeItemType.ConflictedChange:
+                case PCTreeItemType.CompletedConflictedResource:
+                case PCTreeItemType.IncomingConfigurationConflictItem:
+                case PCTreeItemType.IncomingConflictedResource:
+                case PCTreeItemType.IncomingConflictedResourceAdvanced:
+                case PCTreeItemType.OutgoingConflictedResource:
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
         /// <summary>True when one of the nodes is a completed (no longer active) change set.</summary>
         public static bool AreThereCompleteChangeSets(IEnumerable<PCTreeItem> treeItems)
         {

@@ -1,6 +1,7 @@
 using System;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.scm.common.wrappers;
+using com.ibm.team.scm.common.@internal.rest.dto;
 
 namespace com.ibm.team.scm.workitem
 {

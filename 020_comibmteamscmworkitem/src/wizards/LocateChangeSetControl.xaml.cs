@@ -32,6 +32,7 @@ using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.rest;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.rest.dto;
+using ChangeSetDTO = com.ibm.team.scm.common.@internal.rest.dto.ChangeSetDTO;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.service.rest;
 using com.ibm.team.scm.ui;
@@ -52,6 +53,7 @@ using System.Windows.Threading;
 using com.ibm.team.workitem.common.wrapper;
 using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.workitem.ui.utils;
+using com.ibm.team.workitem.ui;
 using com.ibm.team.workitem.ui.dialogs.workitemselection;
 
 namespace com.ibm.team.scm.workitem.wizards
@@ -553,7 +555,7 @@ namespace com.ibm.team.scm.workitem.wizards
       RTCTrace.Msg(System.Diagnostics.TraceLevel.Verbose, "LocateChangeSetControl: Entering GetQueryAndDisplay");
       SetSourceMsg(FilesystemClientResourceUtil.OperationIsInProgress);
       OperationRunner<WorkItemQueryDragObject, List<WorkItemWrapper>> runner = new OperationRunner<WorkItemQueryDragObject, List<WorkItemWrapper>>(new VsStatusbarProgressViewer(Dispatcher.CurrentDispatcher, FilesystemClientResourceUtil.OperationIsInProgress)) { IsBlocking = false };
-      runner.Run(OperationRunner<WorkItemQueryDragObject, List<WorkItemWrapper>>.RunWithProgress(GetQueryForWorkItemsOperation), workItemQueryDragObject, OperationRunner<WorkItemQueryDragObject, List<WorkItemWrapper>>.RunCompleted(GetQueryForWorkItemsOperationCompleted));
+      runner.Run(new OperationRunner<WorkItemQueryDragObject, List<WorkItemWrapper>>.RunWithProgress(GetQueryForWorkItemsOperation), workItemQueryDragObject, new OperationRunner<WorkItemQueryDragObject, List<WorkItemWrapper>>.RunCompleted(GetQueryForWorkItemsOperationCompleted));
       RTCTrace.Msg(System.Diagnostics.TraceLevel.Verbose, "LocateChangeSetControl: Exiting GetQueryAndDisplay");
     }
 
@@ -620,7 +622,7 @@ namespace com.ibm.team.scm.workitem.wizards
       RTCTrace.Msg(System.Diagnostics.TraceLevel.Verbose, "LocateChangeSetControl: Entering GetChangeSetsForWorkItemsAndDisplay");
       SetSourceMsg(FilesystemClientResourceUtil.OperationIsInProgress);
       OperationRunner<List<WorkItemWrapper>, Dictionary<string, WorkItemHierarchyRootDTO>> runner = new OperationRunner<List<WorkItemWrapper>, Dictionary<string, WorkItemHierarchyRootDTO>>(new VsStatusbarProgressViewer(Dispatcher.CurrentDispatcher, FilesystemClientResourceUtil.OperationIsInProgress)) { IsBlocking = false };
-      runner.Run(OperationRunner<List<WorkItemWrapper>, Dictionary<string, WorkItemHierarchyRootDTO>>.RunWithProgress(GetChangeSetsForWorkItemsOperation), workItemIds, OperationRunner<List<WorkItemWrapper>, Dictionary<string, WorkItemHierarchyRootDTO>>.RunCompleted(GetChangeSetsForWorkItemsAndDisplayCompleted));
+      runner.Run(new OperationRunner<List<WorkItemWrapper>, Dictionary<string, WorkItemHierarchyRootDTO>>.RunWithProgress(GetChangeSetsForWorkItemsOperation), workItemIds, new OperationRunner<List<WorkItemWrapper>, Dictionary<string, WorkItemHierarchyRootDTO>>.RunCompleted(GetChangeSetsForWorkItemsAndDisplayCompleted));
       RTCTrace.Msg(System.Diagnostics.TraceLevel.Verbose, "LocateChangeSetControl: Exiting GetChangeSetsForWorkItemsAndDisplay");
     }
 
@@ -736,7 +738,7 @@ namespace com.ibm.team.scm.workitem.wizards
       RTCTrace.Msg(System.Diagnostics.TraceLevel.Verbose, "LocateChangeSetControl: Entering GetWorkItemsForChangesetAndDisplay");
       SetSourceMsg(FilesystemClientResourceUtil.OperationIsInProgress);
       OperationRunner<List<ChangeSetData>, Dictionary<string, WorkItemHierarchyRootDTO>> runner = new OperationRunner<List<ChangeSetData>, Dictionary<string, WorkItemHierarchyRootDTO>>(new VsStatusbarProgressViewer(Dispatcher.CurrentDispatcher, FilesystemClientResourceUtil.OperationIsInProgress)) { IsBlocking = false };
-      runner.Run(OperationRunner<List<ChangeSetData>, Dictionary<string, WorkItemHierarchyRootDTO>>.RunWithProgress(GetWorkItemsForChangesetOperation), changeSetWrappers, OperationRunner<List<ChangeSetData>, Dictionary<string, WorkItemHierarchyRootDTO>>.RunCompleted(GetWorkItemsForChangesetOperationCompleted));
+      runner.Run(new OperationRunner<List<ChangeSetData>, Dictionary<string, WorkItemHierarchyRootDTO>>.RunWithProgress(GetWorkItemsForChangesetOperation), changeSetWrappers, new OperationRunner<List<ChangeSetData>, Dictionary<string, WorkItemHierarchyRootDTO>>.RunCompleted(GetWorkItemsForChangesetOperationCompleted));
       RTCTrace.Msg(System.Diagnostics.TraceLevel.Verbose, "LocateChangeSetControl: Exiting GetWorkItemsForChangesetAndDisplay");
     }
 
@@ -1292,7 +1294,7 @@ namespace com.ibm.team.scm.workitem.wizards
           if (repo.State == TeamRepositoryState.STATE_LOGGED_IN)
           {
             OperationRunner<ITeamRepository, List<ProjectAreaWorkingCopy>> teamAreaRunner = new OperationRunner<ITeamRepository, List<ProjectAreaWorkingCopy>>(new VsStatusbarProgressViewer(Dispatcher.CurrentDispatcher, FilesystemClientResourceUtil.OperationIsInProgress)) { IsBlocking = false };
-            teamAreaRunner.Run(OperationRunner<ITeamRepository, List<ProjectAreaWorkingCopy>>.RunWithProgress(GetAllProjectsAreasForTargetOperation), repo, OperationRunner<ITeamRepository, List<ProjectAreaWorkingCopy>>.RunCompleted(GetResultsForProjectsAndDisplay));
+            teamAreaRunner.Run(new OperationRunner<ITeamRepository, List<ProjectAreaWorkingCopy>>.RunWithProgress(GetAllProjectsAreasForTargetOperation), repo, new OperationRunner<ITeamRepository, List<ProjectAreaWorkingCopy>>.RunCompleted(GetResultsForProjectsAndDisplay));
           }
         }
       }
@@ -1338,7 +1340,7 @@ namespace com.ibm.team.scm.workitem.wizards
       inputHolder.ExpiredRepositories = new List<string>();
       SetTargetMsg(FilesystemClientResourceUtil.OperationIsInProgress);
       OperationRunner<ResultsInputHolder, ResultOutputHolder> runner = new OperationRunner<ResultsInputHolder, ResultOutputHolder>(new VsStatusbarProgressViewer(Dispatcher.CurrentDispatcher, FilesystemClientResourceUtil.OperationIsInProgress)) { IsBlocking = false };
-      runner.Run(OperationRunner<ResultsInputHolder, ResultOutputHolder>.RunWithProgress(GetResultsForTargetOperation), inputHolder, OperationRunner<ResultsInputHolder, ResultOutputHolder>.RunCompleted(GetResultsForTargetAndDisplayCompleted));
+      runner.Run(new OperationRunner<ResultsInputHolder, ResultOutputHolder>.RunWithProgress(GetResultsForTargetOperation), inputHolder, new OperationRunner<ResultsInputHolder, ResultOutputHolder>.RunCompleted(GetResultsForTargetAndDisplayCompleted));
       RTCTrace.Msg(System.Diagnostics.TraceLevel.Verbose, "LocateChangeSetControl: Exiting GetResultsForTargetAndDisplay");
     }
 
@@ -1929,7 +1931,7 @@ namespace com.ibm.team.scm.workitem.wizards
     {
       try
       {
-        ParmsGetChangeSets changesetParms = new ParmsGetChangeSets
+        com.ibm.team.filesystem.client.rest.parameters.ParmsGetChangeSets changesetParms = new com.ibm.team.filesystem.client.rest.parameters.ParmsGetChangeSets
         {
           changeSetItemIds = changeSetIds,
           repositoryUrl = repositoryUrl,
@@ -1985,7 +1987,7 @@ namespace com.ibm.team.scm.workitem.wizards
       RTCTrace.Msg(System.Diagnostics.TraceLevel.Verbose, "LocateChangeSetControl: Entering GetStreamsandAddToTargetListView");
       SetTargetMsg(FilesystemClientResourceUtil.OperationIsInProgress);
       OperationRunner<List<ProjectAreaWorkingCopy>, List<StreamWorkingCopy>> runner = new OperationRunner<List<ProjectAreaWorkingCopy>, List<StreamWorkingCopy>>(new VsStatusbarProgressViewer(Dispatcher.CurrentDispatcher, FilesystemClientResourceUtil.OperationIsInProgress)) { IsBlocking = false };
-      runner.Run(OperationRunner<List<ProjectAreaWorkingCopy>, List<StreamWorkingCopy>>.RunWithProgress(GetSreamsForTargetOperation), projectAreas, OperationRunner<List<ProjectAreaWorkingCopy>, List<StreamWorkingCopy>>.RunCompleted(GetSreamsForTargetOperationDisplayCompleted));
+      runner.Run(new OperationRunner<List<ProjectAreaWorkingCopy>, List<StreamWorkingCopy>>.RunWithProgress(GetSreamsForTargetOperation), projectAreas, new OperationRunner<List<ProjectAreaWorkingCopy>, List<StreamWorkingCopy>>.RunCompleted(GetSreamsForTargetOperationDisplayCompleted));
       RTCTrace.Msg(System.Diagnostics.TraceLevel.Verbose, "LocateChangeSetControl: Exiting GetStreamsandAddToTargetListView");
     }
 
@@ -2057,7 +2059,7 @@ namespace com.ibm.team.scm.workitem.wizards
       RTCTrace.Msg(System.Diagnostics.TraceLevel.Verbose, "LocateChangeSetControl: Entering GetStreamsOfTAandAddToTargetListView");
       SetTargetMsg(FilesystemClientResourceUtil.OperationIsInProgress);
       OperationRunner<TeamAreaDragObject, List<WorkspaceListItemDTO>> runner = new OperationRunner<TeamAreaDragObject, List<WorkspaceListItemDTO>>(new VsStatusbarProgressViewer(Dispatcher.CurrentDispatcher, FilesystemClientResourceUtil.OperationIsInProgress)) { IsBlocking = false };
-      runner.Run(OperationRunner<TeamAreaDragObject, List<WorkspaceListItemDTO>>.RunWithProgress(GetSreamsForTATargetOperation), teamAreaDragObject, OperationRunner<TeamAreaDragObject, List<WorkspaceListItemDTO>>.RunCompleted(GetSreamsForTATargetOperationDisplayCompleted));
+      runner.Run(new OperationRunner<TeamAreaDragObject, List<WorkspaceListItemDTO>>.RunWithProgress(GetSreamsForTATargetOperation), teamAreaDragObject, new OperationRunner<TeamAreaDragObject, List<WorkspaceListItemDTO>>.RunCompleted(GetSreamsForTATargetOperationDisplayCompleted));
       RTCTrace.Msg(System.Diagnostics.TraceLevel.Verbose, "LocateChangeSetControl: Exiting GetStreamsOfTAandAddToTargetListView");
     }
 
@@ -2160,7 +2162,7 @@ namespace com.ibm.team.scm.workitem.wizards
       RTCTrace.Msg(System.Diagnostics.TraceLevel.Verbose, "LocateChangeSetControl: Entering GetBuildSnapshotandAddToTargetView");
       SetTargetMsg(FilesystemClientResourceUtil.OperationIsInProgress);
       OperationRunner<BuildResultDragObject, com.ibm.team.build.client.wrappers.BuildSnapshotWrapper> runner = new OperationRunner<BuildResultDragObject, com.ibm.team.build.client.wrappers.BuildSnapshotWrapper>(new VsStatusbarProgressViewer(Dispatcher.CurrentDispatcher, FilesystemClientResourceUtil.OperationIsInProgress)){IsBlocking=false};
-      runner.Run(OperationRunner<BuildResultDragObject, com.ibm.team.build.client.wrappers.BuildSnapshotWrapper>.RunWithProgress(GetSnapshotForBRTargetOperation), buildResultDragObject, OperationRunner<BuildResultDragObject, com.ibm.team.build.client.wrappers.BuildSnapshotWrapper>.RunCompleted(GetSnapshotForBRTargetOperationDisplayCompleted));
+      runner.Run(new OperationRunner<BuildResultDragObject, com.ibm.team.build.client.wrappers.BuildSnapshotWrapper>.RunWithProgress(GetSnapshotForBRTargetOperation), buildResultDragObject, new OperationRunner<BuildResultDragObject, com.ibm.team.build.client.wrappers.BuildSnapshotWrapper>.RunCompleted(GetSnapshotForBRTargetOperationDisplayCompleted));
       RTCTrace.Msg(System.Diagnostics.TraceLevel.Verbose, "LocateChangeSetControl: Exiting GetBuildSnapshotandAddToTargetView");
     }
 
@@ -2548,7 +2550,7 @@ namespace com.ibm.team.scm.workitem.wizards
               SnapshotDragObject snap = target.Handle as SnapshotDragObject;
               // This runs blocking, so the snapshot wrapper is added to the wrapper list before
               // Selection.Create reads it below.
-              new OperationRunner<SnapshotDragObject, ScmSnapshot>(new VsStatusbarProgressViewer(Dispatcher.CurrentDispatcher, FilesystemClientResourceUtil.OperationIsInProgress)) { IsBlocking = true }.Run(OperationRunner<SnapshotDragObject, ScmSnapshot>.RunWithProgress(GetSnapshotFromSnapshotDragObject), snap, OperationRunner<SnapshotDragObject, ScmSnapshot>.RunCompleted(GetWrapperFromSnapshot));
+              new OperationRunner<SnapshotDragObject, ScmSnapshot>(new VsStatusbarProgressViewer(Dispatcher.CurrentDispatcher, FilesystemClientResourceUtil.OperationIsInProgress)) { IsBlocking = true }.Run(new OperationRunner<SnapshotDragObject, ScmSnapshot>.RunWithProgress(GetSnapshotFromSnapshotDragObject), snap, new OperationRunner<SnapshotDragObject, ScmSnapshot>.RunCompleted(GetWrapperFromSnapshot));
             }
             else if (target.Handle is SnapshotWrapper)
             {
