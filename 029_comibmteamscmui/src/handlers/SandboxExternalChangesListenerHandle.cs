@@ -21,8 +21,9 @@ namespace com.ibm.team.scm.ui.handlers
 
         private void ScmPreferencesChanged(object sender, ScmPreferencesEventArgs e)
         {
-            // Only the file watcher preference matters; every other preference change is ignored.
-            if (e.PreferenceType == ScmPreferenceType.FILE_WATCHER_SYSTEM_ENABLED)
+            // Only the preference to sync external changes (the file watcher) matters; every other
+            // preference change is ignored.
+            if (e.PreferenceType == ScmPreferenceType.SYNC_EXTERNAL_CHANGES_AUTOMATICALLY)
             {
                 // The progress viewer is bound to the dispatcher of the thread that raised the
                 // event.

@@ -76,7 +76,7 @@ namespace com.ibm.team.scm.ui.menucontributions
         annotateMenu.Command = ScmUICommands.Annotate;
         annotateMenu.Header = ScmUIResources.Annotate_Menu;
         annotateMenu.CommandBindings.Add(annotateCommandBinding);
-        annotateMenu.MenuGroup = MenuGroup.RUN;
+        annotateMenu.MenuGroup = MenuGroup.EDITING;
         annotateMenu.Relevance = 9;
 
         // The item is still shown without a state id, but it is disabled.

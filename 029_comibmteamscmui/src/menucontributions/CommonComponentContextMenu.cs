@@ -58,7 +58,7 @@ namespace com.ibm.team.scm.ui.menucontributions
           Command = SCMUILibraryCommands.OpenComponent,
           CommandParameter = selection.ParentView,
           Header = ScmUIResources.OPEN_COMPONENT_MENU,
-          MenuGroup = MenuGroup.DEFAULT,
+          MenuGroup = MenuGroup.TOP_LEVEL,
           Relevance = 9,
           IsEnabled = selectionSizeIsOne
         };

@@ -36,7 +36,7 @@ namespace com.ibm.team.scm.ui.menucontributions
         openSnapshotMenu.Command = SCMUILibraryCommands.OpenSnapshot;
         openSnapshotMenu.CommandParameter = selection.ParentView;
         openSnapshotMenu.Header = ScmUIResources.OPEN_SNAPSHOT_MENU;
-        openSnapshotMenu.MenuGroup = MenuGroup.DEFAULT;
+        openSnapshotMenu.MenuGroup = MenuGroup.TOP_LEVEL;
         // Relevance 8 here, against 9 for Open on workspaces and components.
         openSnapshotMenu.Relevance = 8;
         openSnapshotMenu.IsEnabled = selectionSizeIsOne;
@@ -51,7 +51,7 @@ namespace com.ibm.team.scm.ui.menucontributions
         copyURLMenu.SnapsToDevicePixels = true;
 
         copyURLMenu.Header = ScmUIResources.CopyUrl_Menu;
-        copyURLMenu.MenuGroup = MenuGroup.LOCAL_EDIT;  // put in the GROUP_EDIT area as it does nothing but copy stuff from the screen to the clipboard
+        copyURLMenu.MenuGroup = MenuGroup.EDITING;  // put in the GROUP_EDIT area as it does nothing but copy stuff from the screen to the clipboard
         copyURLMenu.Relevance = 6; // immediately below Copy... all existing items are at this level (Copy, Cut and copy We need to peek under the hood to get the sCopyUtils.COPY_ID if more than 6  )
 
         copyURLMenu.CommandParameter = firstElement;

@@ -37,7 +37,7 @@ namespace com.ibm.team.scm.ui.menucontributions
         openWorkspaceMenu.Command = SCMUILibraryCommands.OpenWorkspace;
         openWorkspaceMenu.CommandParameter = selection.ParentView;
         openWorkspaceMenu.Header = ScmUIResources.OPEN_WORKSPACE_MENU;
-        openWorkspaceMenu.MenuGroup = MenuGroup.DEFAULT;
+        openWorkspaceMenu.MenuGroup = MenuGroup.TOP_LEVEL;
         openWorkspaceMenu.Relevance = 9;
         openWorkspaceMenu.IsEnabled = selectionSizeIsOne;
         openWorkspaceMenu.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateOpenWorkspaceCommandBinding(firstElement, selection.ParentView));
@@ -53,7 +53,7 @@ namespace com.ibm.team.scm.ui.menucontributions
         duplicateWorkspaceMenu.CommandParameter = selection.ParentView;
         duplicateWorkspaceMenu.Header = ScmUIResources.DUPLICATE_MENU;
         duplicateWorkspaceMenu.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateDuplicateWorkspaceCommandBinding(firstElement, selection.ParentView));
-        duplicateWorkspaceMenu.MenuGroup = MenuGroup.EDIT;
+        duplicateWorkspaceMenu.MenuGroup = MenuGroup.EDITING;
         duplicateWorkspaceMenu.IsEnabled = selectionSizeIsOne;
         duplicateWorkspaceMenu.Relevance = 90;
         result.Add(duplicateWorkspaceMenu);
@@ -64,7 +64,7 @@ namespace com.ibm.team.scm.ui.menucontributions
         copyURLMenu.SnapsToDevicePixels = true;
 
         copyURLMenu.Header = ScmUIResources.CopyUrl_Menu;
-        copyURLMenu.MenuGroup = MenuGroup.LOCAL_EDIT;  // put in the GROUP_EDIT area as it does nothing but copy stuff from the screen to the clipboard
+        copyURLMenu.MenuGroup = MenuGroup.EDITING;  // put in the GROUP_EDIT area as it does nothing but copy stuff from the screen to the clipboard
         copyURLMenu.Relevance = 6; // immediately below Copy... all existing items are at this level (Copy, Cut and copy We need to peek under the hood to get the sCopyUtils.COPY_ID if more than 6  )
 
         copyURLMenu.CommandParameter = firstElement;

@@ -37,7 +37,7 @@ namespace com.ibm.team.scm.ui.menucontributions
                                               Command = SCMUILibraryCommands.LockComponent,
                                               CommandParameter = selection.ParentView,
                                               Header = ScmUIResources.LOCK_MENU, 
-                                              MenuGroup = MenuGroup.NAVIGATION,
+                                              MenuGroup = MenuGroup.OPEN,
                                               Relevance = 8,
                                               IsEnabled = true,
                                               Icon = SCMImageCollection.GetImage(SCMImageCollection.ACTION_LOCK_RESOURCE)

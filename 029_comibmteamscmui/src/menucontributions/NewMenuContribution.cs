@@ -43,7 +43,7 @@ namespace com.ibm.team.scm.ui.menucontributions
             ContributedMenuItem mainItem = new ContributedMenuItem()
             {
                 Header = ScmUIResources.NEW_MENU,
-                MenuGroup = MenuGroup.CommonAdditions,
+                MenuGroup = MenuGroup.Utility,
                 Relevance = 100,
                 IsEnabled = true,
             };
@@ -89,7 +89,7 @@ namespace com.ibm.team.scm.ui.menucontributions
                 };
                 // The bindings is the magic to make the Command run. Without it, the command is disabled.
                 menuSubItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateNewWorkspaceCommandBinding());
-                menuSubItem.MenuGroup = MenuGroup.CommonAdditions;
+                menuSubItem.MenuGroup = MenuGroup.Utility;
                 menuSubItem.Relevance = 101;
                 newMenuItem.Items.Add(menuSubItem);
             }
@@ -102,7 +102,7 @@ namespace com.ibm.team.scm.ui.menucontributions
                     CommandParameter = commandParameter,
                     Header = ScmUIResources.STREAM_MENU,
                     Icon = SCMImageCollection.GetImage("new_strm_pal16.gif"),
-                    MenuGroup = MenuGroup.CommonAdditions,
+                    MenuGroup = MenuGroup.Utility,
                     Relevance = 102
                 };
                 // The bindings is the magic to make the Command run. Without it, the command is disabled.
@@ -117,7 +117,7 @@ namespace com.ibm.team.scm.ui.menucontributions
                     Header = ScmUIResources.NEW_COMPONENT_MENU,
                     Icon = SCMImageCollection.GetImage("create_compont.gif"),
                     SnapsToDevicePixels = true,
-                    MenuGroup = MenuGroup.CommonAdditions,
+                    MenuGroup = MenuGroup.Utility,
                     Relevance = 101
                 };
                 // The bindings is the magic to make the Command run. Without it, the command is disabled.

@@ -59,7 +59,7 @@ namespace com.ibm.team.scm.ui.menucontributions
             ContributedMenuItem mainItem = new ContributedMenuItem()
             {
                 Header = ScmUIResources.ShowRepositoryWorkspaceMenu,
-                MenuGroup = MenuGroup.OpenAdditions,
+                MenuGroup = MenuGroup.OPEN,
                 Relevance = 100,
                 IsEnabled = true,
             };

@@ -41,7 +41,7 @@ namespace com.ibm.team.scm.ui.menucontributions
                     Command = SCMUILibraryCommands.UnlockComponent,
                     CommandParameter = selection.ParentView,
                     Header = ScmUIResources.UNLOCK_MENU,
-                    MenuGroup = MenuGroup.ComponentChanges,
+                    MenuGroup = MenuGroup.LOWER_LEVEL,
                     Relevance = 7,
                     IsEnabled = true,
                     Icon = SCMImageCollection.GetImage(SCMImageCollection.ACTION_UNLOCK_RESOURCE)

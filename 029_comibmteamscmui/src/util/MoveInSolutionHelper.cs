@@ -91,8 +91,7 @@ namespace com.ibm.team.scm.ui.util
             VsStatusbarProgressViewer viewer = new VsStatusbarProgressViewer(Dispatcher.CurrentDispatcher, ScmUIResources.MoveFileOrFolderTitle);
             // The runner blocks, so the completion delegate has set both flags by the time they
             // are copied out below.
-            viewer.IsBlocking = true;
-            new OperationRunner<Object, Object>(viewer).Run(delegate(Object nullObj, IProgressMonitor monitor)
+            new OperationRunner<Object, Object>(viewer) { IsBlocking = true }.Run(delegate(Object nullObj, IProgressMonitor monitor)
             {
                 monitor = ProgressMonitorUtil.BeginWork(monitor, ScmUIResources.GETTING_RESOURCE_PROPERTIES_LIST, 10);
 

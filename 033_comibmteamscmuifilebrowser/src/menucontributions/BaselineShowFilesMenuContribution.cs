@@ -51,7 +51,7 @@ namespace com.ibm.team.scm.ui.filebrowser.menucontributions
                 Command = ShowFileCommands.ShowRepositoryFiles,
                 Header = RepositoryBrowserResources.ShowRepositoryFiles_Menu,
                 Icon = ImagePool.GetImage(ImagePool.REPOSITORYFILES_ICON),
-                MenuGroup = MenuGroup.ADDITIONS,
+                MenuGroup = MenuGroup.Utility,
                 Relevance = 9,
                 CommandBindings = { showFilesCommandBinding }
             };

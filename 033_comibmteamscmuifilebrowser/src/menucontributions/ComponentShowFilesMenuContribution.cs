@@ -56,7 +56,7 @@ namespace com.ibm.team.scm.ui.filebrowser.menucontributions
                 Icon = ImagePool.GetImage(ImagePool.REPOSITORYFILES_ICON),
                 SnapsToDevicePixels = true,
                 CommandBindings = { showFilesCommandBinding },
-                MenuGroup = MenuGroup.ADDITIONS,
+                MenuGroup = MenuGroup.Utility,
                 Relevance = 7
             };
 

@@ -49,7 +49,7 @@ namespace com.ibm.team.scm.ui.filebrowser.menucontributions
                 Header = RepositoryBrowserResources.ShowRepositoryFiles_Menu,
                 Icon = ImagePool.GetImage("filesystem_view.gif"),
                 SnapsToDevicePixels = true,
-                MenuGroup = MenuGroup.New,
+                MenuGroup = MenuGroup.NEW,
                 Relevance = 9,
                 CommandBindings = { commandBinding }
             };

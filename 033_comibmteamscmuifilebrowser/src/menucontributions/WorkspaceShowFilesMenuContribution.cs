@@ -48,7 +48,7 @@ namespace com.ibm.team.scm.ui.filebrowser.menucontributions
                 Icon = ImagePool.GetImage("filesystem_view.gif"),
                 SnapsToDevicePixels = true,
                 CommandBindings = { commandBinding },
-                MenuGroup = MenuGroup.New,
+                MenuGroup = MenuGroup.NEW,
                 Relevance = 9
             };
 

@@ -29,7 +29,7 @@ namespace com.ibm.team.scm.ui.filebrowser.view
 
         private void helpButton_Click(object sender, RoutedEventArgs e)
         {
-            ProductHelpUtil.ShowRTCHelp(ProductHelpUtil.HelpPage.RTC_PRODUCT_HELP);
+            ProductHelpUtil.ShowRTCHelp(ProductHelpUtil.HelpPage.MAIN_PAGE);
         }
 
         private void refreshButton_Click(object sender, RoutedEventArgs e)

@@ -30,7 +30,7 @@ namespace com.ibm.team.scm.ui.editors
                     ScmUILibrary_VSResources.REPOSITORY_NOT_LOGGED_IN_ERROR_MessageId,
                     ScmUILibrary_VSResources.REPOSITORY_NOT_LOGGED_IN_ERROR_UserAction,
                     ScmUILibrary_VSResources.REPOSITORY_NOT_LOGGED_IN_ERROR_UserExplanation,
-                    ProductHelpUtil.HelpPage.REPOSITORY_CONNECTION);
+                    ProductHelpUtil.HelpPage.CLIENT_SERVER_CONNECTION_ERROR);
                 MessageDialog.Error(parent, CommonMessages.ERROR_TITLE, details);
                 return true;
             }

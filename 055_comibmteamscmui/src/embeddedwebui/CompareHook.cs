@@ -87,10 +87,7 @@ namespace com.ibm.team.scm.ui.embeddedwebui
             // The progress dialog blocks while context details are fetched, so the values are
             // ready before names are built.
             Value[] objects = new OperationRunner<Dictionary<string, string>[], Value[]>(
-                    new ProgressMonitorDialog(null, ScmUILibrary_VSResources.GETTING_CONTEXT_INFORMATION)
-                    {
-                    	IsBlocking = true
-                    }).Run(
+                    new ProgressMonitorDialog(null, ScmUILibrary_VSResources.GETTING_CONTEXT_INFORMATION)) { IsBlocking = true }.Run(
                     new OperationRunner<Dictionary<string, string>[], Value[]>.RunWithProgress(
                     this.GetContextInfoStart), contexts);
 

@@ -157,19 +157,13 @@ namespace com.ibm.team.scm.ui.embeddedwebui
 
             if (VIEW_CHANGE_EXPLORER.Equals(viewId))
             {
-                new OperationRunner<Dictionary<String, Object>, Dictionary<String, Object>>(new ProgressMonitorDialog(null, ScmUILibrary_VSResources.PROGRESS_OPENING_CHANGE_EXPLORER)
-                {
-                    IsBlocking = true
-                }).Run(PreOpenChangeExplorer,
+                new OperationRunner<Dictionary<String, Object>, Dictionary<String, Object>>(new ProgressMonitorDialog(null, ScmUILibrary_VSResources.PROGRESS_OPENING_CHANGE_EXPLORER)) { IsBlocking = true }.Run(PreOpenChangeExplorer,
                         dialogInput,
                         OpenChangeExplorer);
             }
             else if (VIEW_CHANGE_SUMMARY.Equals(viewId))
             {
-                new OperationRunner<Dictionary<String, Object>, Dictionary<String, Object>>(new ProgressMonitorDialog(null, ScmUILibrary_VSResources.PROGRESS_OPENING_CHANGE_SUMMARY)
-                {
-                    IsBlocking = true
-                }).Run(PreOpenChangeSummary,
+                new OperationRunner<Dictionary<String, Object>, Dictionary<String, Object>>(new ProgressMonitorDialog(null, ScmUILibrary_VSResources.PROGRESS_OPENING_CHANGE_SUMMARY)) { IsBlocking = true }.Run(PreOpenChangeSummary,
                         dialogInput,
                         OpenChangeSummary);
             }
@@ -361,7 +355,7 @@ namespace com.ibm.team.scm.ui.embeddedwebui
             view.ShowChangeSummary(changes);
             // The compare inputs are released on the server only after the summary has been shown
             // from the already-fetched wrappers.
-            new OperationRunner<List<String>, Object>(new ProgressMonitorDialog(null, ScmUILibrary_VSResources.PROGRESS_OPENING_CHANGE_SUMMARY) { IsBlocking = true }).Run(Deallocate, wrappersToDeallocate, null);
+            new OperationRunner<List<String>, Object>(new ProgressMonitorDialog(null, ScmUILibrary_VSResources.PROGRESS_OPENING_CHANGE_SUMMARY)) { IsBlocking = true }.Run(Deallocate, wrappersToDeallocate, null);
 
         }
 
@@ -556,7 +550,7 @@ namespace com.ibm.team.scm.ui.embeddedwebui
                         }
 
                         bool showVersion = ScmClient.DefaultInstance.VersionIdentifierOptions.ShowVersionInRepositoryBrowser;
-                        ParmsRepositoryFileBrowser parms = new ParmsRepositoryFileBrowser(Input.Repository, stateId, Input.ComponentId, RepositoryItemType.FileOrFolder, showVersion, null, type)
+                        ParmsRepositoryFileBrowser parms = new ParmsRepositoryFileBrowser(Input.Repository, stateId, Input.ComponentId, RepositoryItemType.FOLDER, showVersion, null, type)
                         {
                             showLocks = false
                         };

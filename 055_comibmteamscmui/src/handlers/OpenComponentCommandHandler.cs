@@ -5,6 +5,7 @@ using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.scm.common;
 using com.ibm.team.repository.client;
+using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.foundation.ui.editors;
 using com.ibm.team.scm.ui.editors.component;
 using com.ibm.team.foundation.common;

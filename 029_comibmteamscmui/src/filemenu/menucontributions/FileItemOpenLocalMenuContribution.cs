@@ -88,7 +88,7 @@ namespace com.ibm.team.scm.ui.filemenu.menucontributions
                 Command = ShowFileCommands.OpenLocalFile,
                 Header = ScmUILibraryCommonMessages.OpenLocalFile,
                 CommandBindings = { cb },
-                MenuGroup = MenuGroup.GROUP_STANDARD_ACTIONS,
+                MenuGroup = MenuGroup.ACTIONS,
                 Relevance = 6
             };
             AutomationProperties.SetAutomationId(openLocalFileItem, "RtcNet_OpenLocalFileMenu");

@@ -73,7 +73,7 @@ namespace com.ibm.team.scm.ui.filemenu.menucontributions
                 Command = ShowFileCommands.OpenRemoteFile, 
                 Header = ScmUILibraryCommonMessages.OpenRemoteFile, 
                 CommandBindings = { (new CommandBinding( ShowFileCommands.OpenRemoteFile, cmdHandler.CmdExecuted, cmdHandler.CmdCanExecute)) }, 
-                MenuGroup = MenuGroup.GROUP_STANDARD_ACTIONS,
+                MenuGroup = MenuGroup.ACTIONS,
                 Relevance = 5,
             };
             AutomationProperties.SetAutomationId(openRemoteFileItem, "RtcNet_OpenRemoteFileMenu");

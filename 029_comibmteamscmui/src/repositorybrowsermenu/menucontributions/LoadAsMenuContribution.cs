@@ -102,7 +102,7 @@ namespace com.ibm.team.scm.ui.repositorybrowsermenu.menucontributions
             item.Header = ScmUILibraryCommonMessages.LoadAs;
             item.Icon = SCMImageCollection.GetImage("load_as.gif");
             item.CommandBindings.Add(binding);
-            item.MenuGroup = com.ibm.team.foundation.ui.registry.MenuGroup.COMMANDCHANGE;
+            item.MenuGroup = com.ibm.team.foundation.ui.registry.MenuGroup.EDITING;
             item.Relevance = 8;
             result.Add(item);
         }

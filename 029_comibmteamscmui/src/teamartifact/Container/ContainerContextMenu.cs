@@ -114,7 +114,7 @@ namespace com.ibm.team.scm.ui.teamartifact.Container
             if (elements.Count == 1)
             {
                 //create sub menu item
-                ContributedMenuItem newItem = new ContributedMenuItem { Header = ScmUIResources.NEW_MENU, MenuGroup = MenuGroup.Normal, Relevance = 100, IsEnabled = true };
+                ContributedMenuItem newItem = new ContributedMenuItem { Header = ScmUIResources.NEW_MENU, MenuGroup = MenuGroup.TOP_LEVEL, Relevance = 100, IsEnabled = true };
                 result.Add(newItem);
                 // The collection is not indexed here, so the single element is read through its
                 // enumerator. MoveNext has to be called once before Current is valid.
@@ -176,7 +176,7 @@ namespace com.ibm.team.scm.ui.teamartifact.Container
                 newSnapshotQueryItem.Header = ScmUIResources.NEW_SNAPSHOT_QUERY_MENU;
                 // The snapshot and baseline queries sit in the advanced group, ranked 80 and 70,
                 // behind the workspace query in the normal group.
-                newSnapshotQueryItem.MenuGroup = MenuGroup.Advanced;
+                newSnapshotQueryItem.MenuGroup = MenuGroup.Utility;
                 newSnapshotQueryItem.Relevance = 80;
                 newSnapshotQueryItem.Icon = SCMImageCollection.GetImage("scm_query_snapshot_obj.gif");
                 NewScmSnapshotQueryHandler newScmSnapshotQueryHandler = new NewScmSnapshotQueryHandler(parent, selItem,searchViewProvider);
@@ -187,7 +187,7 @@ namespace com.ibm.team.scm.ui.teamartifact.Container
                 ContributedMenuItem newBaselineQueryItem = new ContributedMenuItem();
                 newBaselineQueryItem.Command = SCMUILibraryCommands.NewBaselineQuery;
                 newBaselineQueryItem.Header = ScmUIResources.NEW_BASELINE_QUERY_MENU;
-                newBaselineQueryItem.MenuGroup = MenuGroup.Advanced;
+                newBaselineQueryItem.MenuGroup = MenuGroup.Utility;
                 newBaselineQueryItem.Relevance = 70;
                 newBaselineQueryItem.Icon = SCMImageCollection.GetImage("scm_query_baseline_obj.gif");
                 NewScmBaselineQueryHandler newScmBaselineQueryHandler = new NewScmBaselineQueryHandler(parent, selItem, searchViewProvider);
@@ -199,7 +199,7 @@ namespace com.ibm.team.scm.ui.teamartifact.Container
                 newRenameContainerItem.Command = SCMUILibraryCommands.RenameContainer;
                 newRenameContainerItem.Header = ScmUIResources.RENAME_MENU;
                 newRenameContainerItem.CommandParameter = parent;
-                newRenameContainerItem.MenuGroup = MenuGroup.Note;
+                newRenameContainerItem.MenuGroup = MenuGroup.Utility;
                 newRenameContainerItem.Relevance = 90;                
                 newRenameContainerItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateRenameContainerCommandBinding());
                 AutomationProperties.SetAutomationId(newRenameContainerItem, "RtcNetSCM_renameFolderMenu");
@@ -214,7 +214,7 @@ namespace com.ibm.team.scm.ui.teamartifact.Container
             moveToItem.Command = SCMUILibraryCommands.MoveToContainer;
             moveToItem.Header = ScmUIResources.MOVE_MENU_ITEM;
             moveToItem.CommandParameter = parent;
-            moveToItem.MenuGroup = MenuGroup.Note;
+            moveToItem.MenuGroup = MenuGroup.Utility;
             moveToItem.Relevance = 100;
             moveToItem.Icon = SCMImageCollection.GetImage("Folder_move_to_folder.gif");
             moveToItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateMoveToContainerCommandBinding());
@@ -225,7 +225,7 @@ namespace com.ibm.team.scm.ui.teamartifact.Container
             deleteItem.Command = SCMUILibraryCommands.RemoveFromContainer;
             deleteItem.Header = ScmUIResources.DELETE_MENU;
             deleteItem.CommandParameter = parent;
-            deleteItem.MenuGroup = MenuGroup.Note;
+            deleteItem.MenuGroup = MenuGroup.Utility;
             deleteItem.Relevance = 85;
             deleteItem.Icon = SCMImageCollection.GetImage("Folder_remove_from_folder.gif");
             deleteItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateRemoveFromContainerCommandBinding());
@@ -236,7 +236,7 @@ namespace com.ibm.team.scm.ui.teamartifact.Container
             refreshItem.Command = SCMUILibraryCommands.RefreshContainer;
             refreshItem.CommandParameter = parent;
             refreshItem.Header = ScmUIResources.REFRESH_MENU;
-            refreshItem.MenuGroup = MenuGroup.Note;
+            refreshItem.MenuGroup = MenuGroup.Utility;
             refreshItem.Relevance = 80;
             refreshItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateRefreshContainerCommandBinding());            
             refreshItem.Icon = SCMImageCollection.GetImage("refresh_co.gif");

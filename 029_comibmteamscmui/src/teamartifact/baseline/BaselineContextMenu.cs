@@ -85,7 +85,7 @@ namespace com.ibm.team.scm.ui.teamartifact.baseline
 	            menuItemOpenItem.Command = SCMUILibraryCommands.OpenBaseline;
 	            menuItemOpenItem.Header = ScmUIResources.OPEN_COMPONENT_MENU;
 	            menuItemOpenItem.CommandParameter = backingView;
-	            menuItemOpenItem.MenuGroup = MenuGroup.GROUP_SCHEMA_OPEN_ACTIONS;
+	            menuItemOpenItem.MenuGroup = MenuGroup.OPEN;
 	            menuItemOpenItem.Relevance = 100;
 	            menuItemOpenItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateOpenBaselineCommandBinding(wrapper, backingView));
 	            AutomationProperties.SetAutomationId(menuItemOpenItem, "RtcNetSCM_openBaselineMenu");

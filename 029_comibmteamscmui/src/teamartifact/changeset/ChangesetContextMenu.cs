@@ -93,7 +93,7 @@ namespace com.ibm.team.scm.ui.teamartifact.changeset
 	        ContributedMenuItem folderShellItem = new ContributedMenuItem { 
 
                     Header = ScmUIResources.FOLDER_MENU_ITEM,
-                    MenuGroup = MenuGroup.GROUP_SCHEMA_FORMATTERS,
+                    MenuGroup = MenuGroup.OBJECT_MODIFICATION,
                     Relevance = 85,
                     IsEnabled = true,
 	            };
@@ -134,7 +134,7 @@ namespace com.ibm.team.scm.ui.teamartifact.changeset
 	        menuItemMoveToFolder.Header = ScmUIResources.MOVE_TO_CONTAINER;
 	        menuItemMoveToFolder.CommandParameter = backingView;
 	        menuItemMoveToFolder.Icon = SCMImageCollection.GetImage("Folder_move_to_folder.gif");
-	        menuItemMoveToFolder.MenuGroup = MenuGroup.GROUP_STANDARD_ACTIONS;
+	        menuItemMoveToFolder.MenuGroup = MenuGroup.ACTIONS;
 	        menuItemMoveToFolder.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateMoveToContainerCommandBinding());
 	        AutomationProperties.SetAutomationId(menuItemMoveToFolder, "RtcNetSCM_moveToFolderMenu");
 	        folderShellItem.Items.Add(menuItemMoveToFolder);
@@ -144,7 +144,7 @@ namespace com.ibm.team.scm.ui.teamartifact.changeset
 	        menuItemRemoveFromFolder.Header = ScmUIResources.REMOVE_FROM_CONTAINER;
 	        menuItemRemoveFromFolder.CommandParameter = backingView;
 	        menuItemRemoveFromFolder.Icon = SCMImageCollection.GetImage("Folder_remove_from_folder.gif");
-	        menuItemRemoveFromFolder.MenuGroup = MenuGroup.GROUP_STANDARD_ACTIONS;
+	        menuItemRemoveFromFolder.MenuGroup = MenuGroup.ACTIONS;
 	        menuItemRemoveFromFolder.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateRemoveFromContainerCommandBinding());
 	        AutomationProperties.SetAutomationId(menuItemRemoveFromFolder, "RtcNetSCM_removeFromFolderMenu");
 	        folderShellItem.Items.Add(menuItemRemoveFromFolder);

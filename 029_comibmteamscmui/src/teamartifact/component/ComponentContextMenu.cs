@@ -255,7 +255,7 @@ namespace com.ibm.team.scm.ui.teamartifact.component
                 cItem.Command = SCMUILibraryCommands.RenameComponent;
                 cItem.Header = ScmUIResources.RENAME_MENU;
                 cItem.CommandParameter = selectedTreeView;
-                cItem.MenuGroup = MenuGroup.EDIT;
+                cItem.MenuGroup = MenuGroup.EDITING;
                 cItem.Relevance = 100;
                 cItem.IsEnabled = okToAddEditMenu;
                 cItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateRenameComponentCommandBinding(selectedTreeView));
@@ -266,7 +266,7 @@ namespace com.ibm.team.scm.ui.teamartifact.component
                 cItem.Command = SCMUILibraryCommands.ChangeComponentOwner;
                 cItem.Header = ScmUIResources.CHANGE_OWNER_MENU;
                 cItem.CommandParameter = selectedTreeView;
-                cItem.MenuGroup = MenuGroup.EDIT;
+                cItem.MenuGroup = MenuGroup.EDITING;
                 cItem.Relevance = 101;
                 cItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateChangeComponentOwnerCommandBinding(selectedTreeView));
                 result.Add(cItem);
@@ -287,7 +287,7 @@ namespace com.ibm.team.scm.ui.teamartifact.component
                     cItem.Command = SCMUILibraryCommands.ChangeComponentAccessControl;
                     cItem.Header = ScmUIResources.CHANGE_ACCESS_CONTROL_MENU;
                     cItem.CommandParameter = selectedTreeView;
-                    cItem.MenuGroup = MenuGroup.EDIT;
+                    cItem.MenuGroup = MenuGroup.EDITING;
                     cItem.Relevance = 103;
                     cItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateChangeComponentAccessCommandBinding(selectedTreeView));
                     result.Add(cItem);
@@ -305,7 +305,7 @@ namespace com.ibm.team.scm.ui.teamartifact.component
                     cItem.CommandParameter = selectedTreeView;
                     cItem.Icon = SCMImageCollection.GetImage(SCMImageCollection.ACTION_LOCK_RESOURCE);
                     cItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateLockComponentCommandBinding(selectedTreeView));
-                    cItem.MenuGroup = (MenuGroup.ADMIN);
+                    cItem.MenuGroup = (MenuGroup.Manage);
                     cItem.Relevance = 6;
                     cItem.IsEnabled = okToAddEditMenu;
                     AutomationProperties.SetAutomationId(cItem, "RtcNetSCM_ComponentLockComponentMenu");
@@ -317,7 +317,7 @@ namespace com.ibm.team.scm.ui.teamartifact.component
                     cItem.CommandParameter = selectedTreeView;
                     cItem.Icon = SCMImageCollection.GetImage(SCMImageCollection.ACTION_LOCK_RESOURCE);
                     cItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateUnlockComponentCommandBinding(selectedTreeView));
-                    cItem.MenuGroup = (MenuGroup.ADMIN);
+                    cItem.MenuGroup = (MenuGroup.Manage);
                     cItem.Relevance = 5;
                     cItem.IsEnabled = okToAddEditMenu;
                     AutomationProperties.SetAutomationId(cItem, "RtcNetSCM_ComponentUnlockComponentMenu");
@@ -333,7 +333,7 @@ namespace com.ibm.team.scm.ui.teamartifact.component
                         cItem.CommandParameter = selectedTreeView;
                         cItem.Icon = SCMImageCollection.GetImage(SCMImageCollection.ACTION_LOCK_RESOURCE);
                         cItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateLockComponentHierarchyCommandBinding(selectedTreeView));
-                        cItem.MenuGroup = (MenuGroup.ADMIN);
+                        cItem.MenuGroup = (MenuGroup.Manage);
                         cItem.Relevance = 4;
                         cItem.IsEnabled = okToAddEditMenu;
                         AutomationProperties.SetAutomationId(cItem, "RtcNetSCM_ComponentLockComponentHierarchyMenu");
@@ -345,7 +345,7 @@ namespace com.ibm.team.scm.ui.teamartifact.component
                         cItem.CommandParameter = selectedTreeView;
                         cItem.Icon = SCMImageCollection.GetImage(SCMImageCollection.ACTION_LOCK_RESOURCE);
                         cItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateUnlockComponentHierarchyCommandBinding(selectedTreeView));
-                        cItem.MenuGroup = (MenuGroup.ADMIN);
+                        cItem.MenuGroup = (MenuGroup.Manage);
                         cItem.Relevance = 3;
                         cItem.IsEnabled = okToAddEditMenu;
                         AutomationProperties.SetAutomationId(cItem, "RtcNetSCM_ComponentUnlockComponentHierarchyMenu");
@@ -365,7 +365,7 @@ namespace com.ibm.team.scm.ui.teamartifact.component
                         cItem.Command = SCMUILibraryCommands.DeleteComponent;
                         cItem.Header = ScmUIResources.REMOVE_MENU;
                         cItem.CommandParameter = selectedTreeView;
-                        cItem.MenuGroup = MenuGroup.DELETE;
+                        cItem.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
                         cItem.Relevance = 90;
                         cItem.Icon = SCMImageCollection.GetImage("remove_co.gif");
                         cItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateDeleteComponentCommandBinding(selectedTreeView));
@@ -397,7 +397,7 @@ namespace com.ibm.team.scm.ui.teamartifact.component
                         cItem4.Command = SCMUILibraryCommands.AddSubcomponent;
                         cItem4.Header = ScmUIResources.AddSubcomponent;
                         cItem4.CommandParameter = selectedTreeView;
-                        cItem4.MenuGroup = MenuGroup.ADMIN;
+                        cItem4.MenuGroup = MenuGroup.Manage;
                         cItem4.Relevance = 15;
                         cItem4.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateAddSubcomponentCommandBinding(selectedTreeView));
                         result.Add(cItem4);
@@ -412,7 +412,7 @@ namespace com.ibm.team.scm.ui.teamartifact.component
                         cItem5.Command = SCMUILibraryCommands.RemoveAsSubcomponent;
                         cItem5.Header = ScmUIResources.RemoveAsSubcomponent;
                         cItem5.CommandParameter = selectedTreeView;
-                        cItem5.MenuGroup = MenuGroup.ADMIN;
+                        cItem5.MenuGroup = MenuGroup.Manage;
                         cItem5.Relevance = 10;
                         cItem5.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateRemoveAsSubcomponentCommandBinding(selectedTreeView));
                         result.Add(cItem5);

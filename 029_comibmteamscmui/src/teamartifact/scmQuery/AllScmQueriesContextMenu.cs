@@ -78,7 +78,7 @@ namespace com.ibm.team.scm.ui.teamartifact.scmQuery
             ContributedMenuItem scmWorkspaceQueriesMenuItem = new ContributedMenuItem();
             scmWorkspaceQueriesMenuItem.Command = SCMUILibraryCommands.NewWorkspaceQuery;
             scmWorkspaceQueriesMenuItem.Header = ScmUIResources.NEW_WORKSPACE_QUERY;
-            scmWorkspaceQueriesMenuItem.MenuGroup = MenuGroup.Modification;
+            scmWorkspaceQueriesMenuItem.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
             // Relevance orders the items within a menu group: workspace 90, snapshot 80, baseline
             // 70, so the three new-search items keep this order.
             scmWorkspaceQueriesMenuItem.Relevance = 90;
@@ -94,7 +94,7 @@ namespace com.ibm.team.scm.ui.teamartifact.scmQuery
             ContributedMenuItem scmSnapshotQueriesMenuItem = new ContributedMenuItem();
             scmSnapshotQueriesMenuItem.Command = SCMUILibraryCommands.NewSnapshotQuery;
             scmSnapshotQueriesMenuItem.Header = ScmUIResources.NEW_SNAPSHOT_QUERY;
-            scmSnapshotQueriesMenuItem.MenuGroup = MenuGroup.Modification;
+            scmSnapshotQueriesMenuItem.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
             scmSnapshotQueriesMenuItem.Relevance = 80;
             scmSnapshotQueriesMenuItem.Icon = SCMImageCollection.GetImage("scm_query_snapshot_obj.gif");
 
@@ -108,7 +108,7 @@ namespace com.ibm.team.scm.ui.teamartifact.scmQuery
             ContributedMenuItem scmBaselineQueriesMenuItem = new ContributedMenuItem();
             scmBaselineQueriesMenuItem.Command = SCMUILibraryCommands.NewBaselineQuery;
             scmBaselineQueriesMenuItem.Header = ScmUIResources.NEW_BASELINE_QUERY;
-            scmBaselineQueriesMenuItem.MenuGroup = MenuGroup.Modification;
+            scmBaselineQueriesMenuItem.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
             scmBaselineQueriesMenuItem.Relevance = 70;
             scmBaselineQueriesMenuItem.Icon = SCMImageCollection.GetImage("scm_query_baseline_obj.gif");
 
@@ -125,7 +125,7 @@ namespace com.ibm.team.scm.ui.teamartifact.scmQuery
             scmRefreshAllQueriesMenuItem.Command = SCMUILibraryCommands.RefreshAllScmQueries;
             scmRefreshAllQueriesMenuItem.CommandParameter = selectedTreeView;
             scmRefreshAllQueriesMenuItem.Header = ScmUIResources.REFRESH_MENU;
-            scmRefreshAllQueriesMenuItem.MenuGroup = MenuGroup.Review;
+            scmRefreshAllQueriesMenuItem.MenuGroup = MenuGroup.ACTIONS;
             scmRefreshAllQueriesMenuItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateRefreshAllScmQueriesCommandBinding());
             scmRefreshAllQueriesMenuItem.Icon = SCMImageCollection.GetImage("refresh_co.gif"); 
 

@@ -85,7 +85,7 @@ namespace com.ibm.team.scm.ui.teamartifact.scmQuery
 		        runScmQueryMenuItem.Header = ScmUIResources.RUN_SCM_QUERY;
 		        // Bold marks run as the default action of the menu.
 		        runScmQueryMenuItem.FontWeight = FontWeights.Bold;
-		        runScmQueryMenuItem.MenuGroup = MenuGroup.Modification;
+		        runScmQueryMenuItem.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
 		        runScmQueryMenuItem.Relevance = 100;
 
                 var runScmQueryHandler = new RunScmQueryHandler(selection.SelectedElements[0] as ScmQueryItemWrapper, searchViewProvider);
@@ -98,7 +98,7 @@ namespace com.ibm.team.scm.ui.teamartifact.scmQuery
 		        ContributedMenuItem editScmQueryMenuItem = new ContributedMenuItem();
 		        editScmQueryMenuItem.Command = SCMUILibraryCommands.EditScmQuery;
 		        editScmQueryMenuItem.Header = ScmUIResources.EDIT_SCM_QUERY;
-		        editScmQueryMenuItem.MenuGroup = MenuGroup.Modification;
+		        editScmQueryMenuItem.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
 		        editScmQueryMenuItem.Relevance = 90;
 
                 var editScmQueryHandler = new EditScmQueryHandler(selectedTreeView, selection.SelectedElements[0] as ScmQueryItemWrapper, searchViewProvider);
@@ -115,7 +115,7 @@ namespace com.ibm.team.scm.ui.teamartifact.scmQuery
             scmRefreshQueryMenuItem.Command = SCMUILibraryCommands.RefreshScmQuery;
             scmRefreshQueryMenuItem.CommandParameter = selectedTreeView;
             scmRefreshQueryMenuItem.Header = ScmUIResources.REFRESH_MENU;
-            scmRefreshQueryMenuItem.MenuGroup = MenuGroup.Review;
+            scmRefreshQueryMenuItem.MenuGroup = MenuGroup.ACTIONS;
             scmRefreshQueryMenuItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateRefreshScmQueryCommandBinding());
             scmRefreshQueryMenuItem.Icon = SCMImageCollection.GetImage("refresh_co.gif");
 
@@ -127,7 +127,7 @@ namespace com.ibm.team.scm.ui.teamartifact.scmQuery
             scmRenameQueryMenuItem.Command = SCMUILibraryCommands.RenameScmQuery;
             scmRenameQueryMenuItem.CommandParameter = selectedTreeView;
             scmRenameQueryMenuItem.Header = ScmUIResources.RENAME_MENU;
-            scmRenameQueryMenuItem.MenuGroup = MenuGroup.Modification;
+            scmRenameQueryMenuItem.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
             scmRenameQueryMenuItem.Relevance = 80;
             scmRenameQueryMenuItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateRenameScmQueryCommandBinding());
             scmRenameQueryMenuItem.Icon = SCMImageCollection.GetImage(SCMImageCollection.RENAME_OVR);
@@ -139,7 +139,7 @@ namespace com.ibm.team.scm.ui.teamartifact.scmQuery
             // This item has no command; it is only a parent that holds the folder sub-items.
             ContributedMenuItem scmFolderMenuItem = new ContributedMenuItem();
             scmFolderMenuItem.Header = ScmUIResources.FOLDER_MENU_ITEM;
-            scmFolderMenuItem.MenuGroup = MenuGroup.Administration;
+            scmFolderMenuItem.MenuGroup = MenuGroup.Manage;
             scmFolderMenuItem.Relevance = 85;
             scmFolderMenuItem.IsEnabled = true;
             result.Add(scmFolderMenuItem);
@@ -175,7 +175,7 @@ namespace com.ibm.team.scm.ui.teamartifact.scmQuery
                     scmMoveToFolderMenuItem.Header = ScmUIResources.MOVE_TO_CONTAINER;
                     scmMoveToFolderMenuItem.CommandParameter = selectedTreeView;
                     scmMoveToFolderMenuItem.Icon = SCMImageCollection.GetImage("Folder_move_to_folder.gif");
-                    scmMoveToFolderMenuItem.MenuGroup = MenuGroup.Modification;
+                    scmMoveToFolderMenuItem.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
                     scmMoveToFolderMenuItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateMoveToContainerCommandBinding());
 
                     AutomationProperties.SetAutomationId(scmMoveToFolderMenuItem, "RtcNetSCM_moveToFolderMenu");
@@ -187,7 +187,7 @@ namespace com.ibm.team.scm.ui.teamartifact.scmQuery
                     scmRemoveFromFolderMenuItem.Header = ScmUIResources.REMOVE_FROM_CONTAINER;
                     scmRemoveFromFolderMenuItem.CommandParameter = selectedTreeView;
                     scmRemoveFromFolderMenuItem.Icon = SCMImageCollection.GetImage("Folder_remove_from_folder.gif");
-                    scmRemoveFromFolderMenuItem.MenuGroup = MenuGroup.Modification;
+                    scmRemoveFromFolderMenuItem.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
                     scmRemoveFromFolderMenuItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateRemoveFromContainerCommandBinding());
 
                     AutomationProperties.SetAutomationId(scmRemoveFromFolderMenuItem, "RtcNetSCM_removeFromFolderMenu");
@@ -202,7 +202,7 @@ namespace com.ibm.team.scm.ui.teamartifact.scmQuery
             scmDeleteQueryMenuItem.Icon = SCMImageCollection.GetImage("delete_edit.gif");
             // Delete sits in the Review group with Relevance 80, the same group as refresh, so it
             // is ordered among those items and not among the edit commands.
-            scmDeleteQueryMenuItem.MenuGroup = MenuGroup.Review;
+            scmDeleteQueryMenuItem.MenuGroup = MenuGroup.ACTIONS;
             scmDeleteQueryMenuItem.Relevance = 80;
             scmDeleteQueryMenuItem.CommandParameter = selectedTreeView;
             scmDeleteQueryMenuItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateDeleteScmQueryCommandBinding());

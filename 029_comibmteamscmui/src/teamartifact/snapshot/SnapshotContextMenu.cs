@@ -86,7 +86,7 @@ namespace com.ibm.team.scm.ui.teamartifact.snapshot
 
             ContributedMenuItem folderMenuItem = new ContributedMenuItem();
             folderMenuItem.Header = ScmUIResources.FOLDER_MENU_ITEM;
-            folderMenuItem.MenuGroup = MenuGroup.REORGANIZE;
+            folderMenuItem.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
             folderMenuItem.Relevance = 85;
             folderMenuItem.IsEnabled = true;
 
@@ -122,7 +122,7 @@ namespace com.ibm.team.scm.ui.teamartifact.snapshot
                     moveToContainerMenuItem.Header = ScmUIResources.MOVE_TO_CONTAINER;
                     moveToContainerMenuItem.CommandParameter = selectedTreeView;
                     moveToContainerMenuItem.Icon = SCMImageCollection.GetImage("Folder_move_to_folder.gif");
-                    moveToContainerMenuItem.MenuGroup = MenuGroup.BUILD_DESIGN;
+                    moveToContainerMenuItem.MenuGroup = MenuGroup.Manage;
                     moveToContainerMenuItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateMoveToContainerCommandBinding());
                     AutomationProperties.SetAutomationId(moveToContainerMenuItem, "RtcNetSCM_moveToFolderMenu");
 
@@ -133,7 +133,7 @@ namespace com.ibm.team.scm.ui.teamartifact.snapshot
                     removeFromContainerMenuItem.Header = ScmUIResources.REMOVE_FROM_CONTAINER;
                     removeFromContainerMenuItem.CommandParameter = selectedTreeView;
                     removeFromContainerMenuItem.Icon = SCMImageCollection.GetImage("Folder_remove_from_folder.gif");
-                    removeFromContainerMenuItem.MenuGroup = MenuGroup.BUILD_DESIGN;
+                    removeFromContainerMenuItem.MenuGroup = MenuGroup.Manage;
                     removeFromContainerMenuItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateRemoveFromContainerCommandBinding());
                     AutomationProperties.SetAutomationId(removeFromContainerMenuItem, "RtcNetSCM_removeFromFolderMenu");
 

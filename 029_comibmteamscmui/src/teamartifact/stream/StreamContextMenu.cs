@@ -144,7 +144,7 @@ namespace com.ibm.team.scm.ui.teamartifact.stream
                 deleteFromRepositoryMenuItem.CommandParameter = selectedTreeView;
                 deleteFromRepositoryMenuItem.Icon = SCMImageCollection.GetImage("delete_edit.gif");
                 deleteFromRepositoryMenuItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateDeleteStreamCommandBinding(selectedTreeView));
-                deleteFromRepositoryMenuItem.MenuGroup = MenuGroup.EDIT;
+                deleteFromRepositoryMenuItem.MenuGroup = MenuGroup.EDITING;
                 // Relevance orders the items within a group: delete 90, lock 89, unlock 88.
                 deleteFromRepositoryMenuItem.Relevance = 90;
                 AutomationProperties.SetAutomationId(deleteFromRepositoryMenuItem, "RtcNetSCM_StreamDeleteStreamMenu");
@@ -159,7 +159,7 @@ namespace com.ibm.team.scm.ui.teamartifact.stream
                 lockStreamMenuItem.CommandParameter = selectedTreeView;
                 lockStreamMenuItem.Icon = SCMImageCollection.GetImage(SCMImageCollection.ACTION_LOCK_RESOURCE);
                 lockStreamMenuItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateLockStreamCommandBinding(selectedTreeView));
-                lockStreamMenuItem.MenuGroup = MenuGroup.BUILD_DESIGN;
+                lockStreamMenuItem.MenuGroup = MenuGroup.Manage;
                 lockStreamMenuItem.Relevance = 89;
                 AutomationProperties.SetAutomationId(lockStreamMenuItem, "RtcNetSCM_StreamLockStreamMenu");
 
@@ -171,7 +171,7 @@ namespace com.ibm.team.scm.ui.teamartifact.stream
                 unlockStreamMenuItem.CommandParameter = selectedTreeView;
                 unlockStreamMenuItem.Icon = SCMImageCollection.GetImage(SCMImageCollection.ACTION_UNLOCK_RESOURCE);
                 unlockStreamMenuItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateUnlockStreamCommandBinding(selectedTreeView));
-                unlockStreamMenuItem.MenuGroup = MenuGroup.BUILD_DESIGN;
+                unlockStreamMenuItem.MenuGroup = MenuGroup.Manage;
                 unlockStreamMenuItem.Relevance = 88;
                 AutomationProperties.SetAutomationId(unlockStreamMenuItem, "RtcNetSCM_StreamUnlockStreamMenu");
 
@@ -187,7 +187,7 @@ namespace com.ibm.team.scm.ui.teamartifact.stream
             // Unlike the other bindings, refresh is created without the tree view and is offered
             // for any number of selected streams.
             refreshMenuItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateRefreshStreamCommandBinding());
-            refreshMenuItem.MenuGroup = MenuGroup.MANIPULATION;
+            refreshMenuItem.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
             refreshMenuItem.Relevance = 100;
             AutomationProperties.SetAutomationId(refreshMenuItem, "RtcNetSCM_StreamRefreshStreamMenu");
 
@@ -200,7 +200,7 @@ namespace com.ibm.team.scm.ui.teamartifact.stream
                 renameMenuItem.Header = ScmUIResources.RENAME_MENU;
                 renameMenuItem.CommandParameter = selectedTreeView;
                 renameMenuItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateRenameStreamCommandBinding(selectedTreeView));
-                renameMenuItem.MenuGroup = MenuGroup.PROPERTIES;
+                renameMenuItem.MenuGroup = MenuGroup.LOWEST_LEVEL;
                 renameMenuItem.Relevance = 100;
                 AutomationProperties.SetAutomationId(renameMenuItem, "RtcNetSCM_StreamRenameStreamMenu");
 
@@ -213,7 +213,7 @@ namespace com.ibm.team.scm.ui.teamartifact.stream
             // The folder item has no command of its own; it only holds the add, move and remove
             // submenu items.
             folderMenuItem.Header = ScmUIResources.FOLDER_MENU_ITEM;
-            folderMenuItem.MenuGroup = MenuGroup.ADDITIONS;
+            folderMenuItem.MenuGroup = MenuGroup.Utility;
             folderMenuItem.Relevance = 80;
             folderMenuItem.IsEnabled = true;
 
@@ -224,7 +224,7 @@ namespace com.ibm.team.scm.ui.teamartifact.stream
             addToContainerMenuItem.Header = ScmUIResources.ADD_TO_CONTAINER;
             addToContainerMenuItem.CommandParameter = selectedTreeView;
             addToContainerMenuItem.Icon = SCMImageCollection.GetImage("Folder_add_to_folder.gif");
-            addToContainerMenuItem.MenuGroup = MenuGroup.BUILD_DESIGN;
+            addToContainerMenuItem.MenuGroup = MenuGroup.Manage;
             // The binding receives the handles collected above, so it acts on the selection as it
             // was when the menu was built.
             addToContainerMenuItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateAddToContainerCommandBinding(selection.ParentView, handles));
@@ -251,7 +251,7 @@ namespace com.ibm.team.scm.ui.teamartifact.stream
                     moveToContainerMenuItem.Header = ScmUIResources.MOVE_TO_CONTAINER;
                     moveToContainerMenuItem.CommandParameter = selectedTreeView;
                     moveToContainerMenuItem.Icon = SCMImageCollection.GetImage("Folder_move_to_folder.gif");
-                    moveToContainerMenuItem.MenuGroup = MenuGroup.BUILD_DESIGN;
+                    moveToContainerMenuItem.MenuGroup = MenuGroup.Manage;
                     moveToContainerMenuItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateMoveToContainerCommandBinding());
                     AutomationProperties.SetAutomationId(moveToContainerMenuItem, "RtcNetSCM_addToFolderMenu");
 
@@ -262,7 +262,7 @@ namespace com.ibm.team.scm.ui.teamartifact.stream
                     removeFromContainerMenuItem.Header = ScmUIResources.REMOVE_FROM_CONTAINER;
                     removeFromContainerMenuItem.CommandParameter = selectedTreeView;
                     removeFromContainerMenuItem.Icon = SCMImageCollection.GetImage("Folder_remove_from_folder.gif");
-                    removeFromContainerMenuItem.MenuGroup = MenuGroup.BUILD_DESIGN;
+                    removeFromContainerMenuItem.MenuGroup = MenuGroup.Manage;
                     removeFromContainerMenuItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateRemoveFromContainerCommandBinding());
                     AutomationProperties.SetAutomationId(removeFromContainerMenuItem, "RtcNetSCM_addToFolderMenu");
 

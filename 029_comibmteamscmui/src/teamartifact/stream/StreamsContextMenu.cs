@@ -49,7 +49,7 @@ namespace com.ibm.team.scm.ui.teamartifact.stream
             streamsContextMenu.Items.Add(container1MenuItem);
 
             // ========== Refresh Menu Group Items ==========
-            streamsContextMenu.Items.Add(ContextMenuHelper.CreateSeparator(MenuGroup.PROPERTIES));
+            streamsContextMenu.Items.Add(ContextMenuHelper.CreateSeparator(MenuGroup.LOWEST_LEVEL));
 
             ContributedMenuItem refreshStreamsMenuItem = new ContributedMenuItem();
 

@@ -102,7 +102,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace {
             menuItem.Header = ScmUIResources.DELETE_MENU;
             menuItem.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateDeleteWorkspaceCommandBinding(parentTreeView));
             menuItem.Icon = SCMImageCollection.GetImage("delete_edit.gif");
-            menuItem.MenuGroup = MenuGroup.EDIT;
+            menuItem.MenuGroup = MenuGroup.EDITING;
             // Relevance and MenuGroup decide the placement in the merged menu. Here delete gets 90
             // and refresh gets 100 within their groups.
             menuItem.Relevance = 90;
@@ -115,7 +115,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace {
 			menuItem2.Header = ScmUIResources.REFRESH_MENU;
 			menuItem2.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateRefreshWorkspaceCommandBinding());
 			menuItem2.Icon = SCMImageCollection.GetImage("refresh_co.gif");
-			menuItem2.MenuGroup = MenuGroup.SHOW;
+			menuItem2.MenuGroup = MenuGroup.OPEN;
 			menuItem2.Relevance = 100;
 			AutomationProperties.SetAutomationId(menuItem2, "RtcNetSCM_RefreshWorkspaceMenu");
 			result.Add(menuItem2);
@@ -135,7 +135,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace {
             menuItem3.Header = ScmUIResources.ADD_TO_CONTAINER;
             menuItem3.CommandParameter = parentTreeView;
             menuItem3.Icon = SCMImageCollection.GetImage("Folder_add_to_folder.gif");
-            menuItem3.MenuGroup = MenuGroup.MODIFY;
+            menuItem3.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
             menuItem3.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateAddToContainerCommandBinding(selection.ParentView, selectedTreeViewItems));
             AutomationProperties.SetAutomationId(menuItem3, "RtcNetSCM_addToFolderMenu");
             folderMenu.Items.Add(menuItem3);
@@ -154,7 +154,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace {
                     menuItem4.Header = ScmUIResources.MOVE_TO_CONTAINER;
                     menuItem4.CommandParameter = parentTreeView;
                     menuItem4.Icon = SCMImageCollection.GetImage("Folder_move_to_folder.gif");                    
-                    menuItem4.MenuGroup = MenuGroup.MODIFY;
+                    menuItem4.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
                     menuItem4.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateMoveToContainerCommandBinding());
                     // This uses the same automation id as add-to-folder; UI tests that look up
                     // this id can match more than one item.
@@ -166,7 +166,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace {
                     menuItem5.Header = ScmUIResources.REMOVE_FROM_CONTAINER;
                     menuItem5.CommandParameter = parentTreeView;
                     menuItem5.Icon = SCMImageCollection.GetImage("Folder_remove_from_folder.gif");
-                    menuItem5.MenuGroup = MenuGroup.MODIFY;
+                    menuItem5.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
                     menuItem5.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateRemoveFromContainerCommandBinding());
                     AutomationProperties.SetAutomationId(menuItem5, "RtcNetSCM_addToFolderMenu");
                     folderMenu.Items.Add(menuItem5);
@@ -181,7 +181,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace {
 				menuItem6.Header = ScmUIResources.RENAME_MENU;
 				menuItem6.CommandParameter = parentTreeView;
 				menuItem6.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateRenameWorkspaceCommandBinding(parentTreeView));
-				menuItem6.MenuGroup = MenuGroup.PROPERTIES;
+				menuItem6.MenuGroup = MenuGroup.LOWEST_LEVEL;
 				menuItem6.Relevance = 101;
                 AutomationProperties.SetAutomationId(menuItem6, "RtcNetSCM_RenameWorkspaceMenu");
                 result.Add(menuItem6);
@@ -192,7 +192,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace {
 				menuItem7.CommandParameter = parentTreeView;
 				menuItem7.Icon = SCMImageCollection.GetImage(SCMImageCollection.ACTION_LOCK_RESOURCE);
 				menuItem7.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateLockStreamOfWorkspaceCommandBinding(parentTreeView));
-				menuItem7.MenuGroup = MenuGroup.MODIFY;
+				menuItem7.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
 				menuItem7.Relevance = 21;
                 AutomationProperties.SetAutomationId(menuItem7, "RtcNetSCM_StreamLockStreamMenu");
                 result.Add(menuItem7);
@@ -203,7 +203,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace {
 				menuItem8.CommandParameter = parentTreeView;
 				menuItem8.Icon = SCMImageCollection.GetImage(SCMImageCollection.ACTION_LOCK_RESOURCE);
 				menuItem8.CommandBindings.Add(SCMUILibraryCommandHandlers.CreateUnlockStreamOfWorkspaceCommandBinding(parentTreeView));
-				menuItem8.MenuGroup = MenuGroup.MODIFY;
+				menuItem8.MenuGroup = MenuGroup.OBJECT_MODIFICATION;
 				menuItem8.Relevance = 20;
                 AutomationProperties.SetAutomationId(menuItem8, "RtcNetSCM_StreamUnlockStreamMenu");
                 result.Add(menuItem8);

@@ -48,7 +48,7 @@ namespace com.ibm.team.scm.ui.editors.query {
                 Type = OwnerType.PROJECT_AREA;
             } else {
                 Name = ScmUILibrary_VSResources.UNKNOWN_VISIBILITY;
-                Type = OwnerType.None;
+                Type = OwnerType.UNKNOWN;
             }
         }
 
@@ -58,7 +58,7 @@ namespace com.ibm.team.scm.ui.editors.query {
         /// </summary>
         public OwnerEditorInput(String name) {
             Name = name;
-            Type = OwnerType.None;
+            Type = OwnerType.UNKNOWN;
         }
 
         public OwnerEditorInput(TeamAreaWrapper teamArea) {

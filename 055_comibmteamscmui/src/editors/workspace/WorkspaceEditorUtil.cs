@@ -195,7 +195,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
             }
             else if (dto.TypeName.Equals(CONTRIBUTOR))
             {
-                return OwnerType.USER_OR_GROUP;
+                return OwnerType.CONTRIBUTOR;
             }
 
             return OwnerType.UNKNOWN;

@@ -191,7 +191,7 @@ namespace com.ibm.team.scm.ui.preferences.ui
             if (ScmPreferences.Instance.DecoratePCWithBuildErrors != _decoratePCWithBuildErrors)
             {
                 ScmPreferences.Instance.DecoratePCWithBuildErrors = _decoratePCWithBuildErrors;
-                ScmPreferencesEventArgs scmPreferencesEventArgs = new ScmPreferencesEventArgs(ScmPreferenceType.IS_PENDING_CHANGES_DECORATORS_ENABLED, ScmPreferences.Instance.DecoratePCWithBuildErrors);
+                ScmPreferencesEventArgs scmPreferencesEventArgs = new ScmPreferencesEventArgs(ScmPreferenceType.DECORATE_BUILD_ERRORS_IN_PC, ScmPreferences.Instance.DecoratePCWithBuildErrors);
 
                 ScmEventMediator.DefaultInstance.OnScmPreferencesChanged(this, scmPreferencesEventArgs);
             }
@@ -211,7 +211,7 @@ namespace com.ibm.team.scm.ui.preferences.ui
             {
                 ScmPreferences.Instance.SyncExternalChangesAutomatically = _automaticallyDetectExternalChanges;
 
-                ScmPreferencesEventArgs scmPreferencesEventArgs = new ScmPreferencesEventArgs(ScmPreferenceType.SYNC_CHANGES_AUTOMATICALLY, ScmPreferences.Instance.SyncExternalChangesAutomatically);
+                ScmPreferencesEventArgs scmPreferencesEventArgs = new ScmPreferencesEventArgs(ScmPreferenceType.SYNC_EXTERNAL_CHANGES_AUTOMATICALLY, ScmPreferences.Instance.SyncExternalChangesAutomatically);
 
                 ScmEventMediator.DefaultInstance.OnScmPreferencesChanged(this, scmPreferencesEventArgs);
             }
@@ -223,7 +223,7 @@ namespace com.ibm.team.scm.ui.preferences.ui
             {
                 ScmPreferences.Instance.CheckForChangesBeforeUpload = _checkForChangesBeforeUpload;
 
-                ScmPreferencesEventArgs scmPreferencesEventArgs = new ScmPreferencesEventArgs(ScmPreferenceType.CHECK_FOR_CHANGES_BEFORE_UPLOAD, ScmPreferences.Instance.CheckForChangesBeforeUpload);
+                ScmPreferencesEventArgs scmPreferencesEventArgs = new ScmPreferencesEventArgs(ScmPreferenceType.CHECK_IN_CHANGES_BEFORE_UPLOAD, ScmPreferences.Instance.CheckForChangesBeforeUpload);
 
                 ScmEventMediator.DefaultInstance.OnScmPreferencesChanged(this, scmPreferencesEventArgs);
             }
@@ -232,7 +232,7 @@ namespace com.ibm.team.scm.ui.preferences.ui
             {
                 ScmPreferences.Instance.ShowComponentCurrentBaseline = _showComponentCurrentBaseline;
 
-                var scmPreferencesEventArgs = new ScmPreferencesEventArgs(ScmPreferenceType.SHOW_CURRENT_BASELINE_AS_ROOT, ScmPreferences.Instance.ShowComponentCurrentBaseline);
+                var scmPreferencesEventArgs = new ScmPreferencesEventArgs(ScmPreferenceType.SHOW_COMPONENT_CURRENT_BASELINE, ScmPreferences.Instance.ShowComponentCurrentBaseline);
                 ScmEventMediator.DefaultInstance.OnScmPreferencesChanged(this, scmPreferencesEventArgs);
             }
 
@@ -264,7 +264,7 @@ namespace com.ibm.team.scm.ui.preferences.ui
             {
                 ScmPreferences.Instance.ShowComponentHierarchyInPC = show_componenty_hierarchy.IsChecked == true;
                 ScmPreferencesEventArgs scmPreferencesEventArgs = new ScmPreferencesEventArgs(
-                    ScmPreferenceType.SHOW_COMPONENT_HIERARCHY_IN_PC, ScmPreferences.Instance.ShowComponentHierarchyInPC);
+                    ScmPreferenceType.SHOW_COMPONENT_HIERARCHY, ScmPreferences.Instance.ShowComponentHierarchyInPC);
                 ScmEventMediator.DefaultInstance.OnScmPreferencesChanged(this, scmPreferencesEventArgs);
             }
             // ReadMaxNumberOfChangesValue is called twice. Both calls read the same text and give
@@ -275,7 +275,7 @@ namespace com.ibm.team.scm.ui.preferences.ui
                 ScmPreferences.Instance.MaxChangesInChangeset = _maxChangesInChangeset;
                 // The event carries true rather than the new count. Listeners must read
                 // MaxChangesInChangeset from the preferences to learn the value.
-                ScmPreferencesEventArgs scmPreferencesEventArgs = new ScmPreferencesEventArgs(ScmPreferenceType.MAX_CHANGES_IN_CHANGESET, true);
+                ScmPreferencesEventArgs scmPreferencesEventArgs = new ScmPreferencesEventArgs(ScmPreferenceType.MAX_CANGES_IN_CHANGESET, true);
                 ScmEventMediator.DefaultInstance.OnScmPreferencesChanged(this, scmPreferencesEventArgs);
             }
 
