@@ -194,7 +194,7 @@ namespace com.ibm.team.scm.ui.editors.query
             }
 
             ComponentPermissionDialog dialog = new ComponentPermissionDialog(this, visData);
-            dialog.setLabels(ScmUILibrary_VSResources.QueryVisibilityDialogDescription, VisibilitySelectionPage.ItemType.QUERIES);
+            dialog.setLabels(ScmUILibrary_VSResources.QueryVisibilityDialogDescription, VisibilitySelectionPage.ItemType.Query);
             WPFUtil.ShowModalDialog(dialog);
 
             // A null DialogResult, as from closing the window, counts as cancel.
