@@ -128,6 +128,62 @@ namespace com.ibm.team.filesystem.ui.handlers
             }
         }
 
+        /// <summary>The artifact of the component node the node lies under; null when none.</summary>
+        protected static ComponentArtifact ComponentArtifactOf(PCTreeItem item)
+        {
+            for (PCTreeItem node = item; node != null; node = node.Parent)
+            {
+                if (node.Handle is com.ibm.team.filesystem.rest.client.sync.ComponentSyncDTO)
+                {
+                    return node.ToArtifact() as ComponentArtifact;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The artifacts of the nodes whose handle is a T, each built by make from the node's
+        /// component artifact (and the handle); nodes outside a component are skipped.
+        /// </summary>
+        protected static List<A> ArtifactsOf<T, A>(IEnumerable<PCTreeItem> items, System.Func<ComponentArtifact, T, A> make) where T : class
+        {
+            List<A> artifacts = new List<A>();
+            if (items == null)
+            {
+                return artifacts;
+            }
+            foreach (PCTreeItem item in items)
+            {
+                T handle = item == null ? null : item.Handle as T;
+                ComponentArtifact component = handle == null ? null : ComponentArtifactOf(item);
+                if (component != null)
+                {
+                    artifacts.Add(make(component, handle));
+                }
+            }
+            return artifacts;
+        }
+
+        /// <summary>The checked-in changes among the nodes, each with the change set node it lies under.</summary>
+        protected static List<ChangeArtifact> ChangeArtifactsOf(IEnumerable<PCTreeItem> items)
+        {
+            List<ChangeArtifact> artifacts = new List<ChangeArtifact>();
+            if (items == null)
+            {
+                return artifacts;
+            }
+            foreach (PCTreeItem item in items)
+            {
+                com.ibm.team.filesystem.rest.client.sync.ChangeSyncDTO change = item == null ? null : item.Handle as com.ibm.team.filesystem.rest.client.sync.ChangeSyncDTO;
+                ChangeSetArtifact changeSet = change == null || item.Parent == null ? null : item.Parent.ToArtifact() as ChangeSetArtifact;
+                if (changeSet != null)
+                {
+                    artifacts.Add(new ChangeArtifact(changeSet, change));
+                }
+            }
+            return artifacts;
+        }
+
         /// <summary>The change set artifacts of the nodes that are change sets (other nodes are skipped).</summary>
         protected static List<ChangeSetArtifact> ToChangeSetArtifacts(IEnumerable<PCTreeItem> items)
         {

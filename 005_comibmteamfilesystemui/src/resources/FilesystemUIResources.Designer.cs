@@ -243,6 +243,96 @@ namespace com.ibm.team.filesystem.ui.resources {
             }
         }
         
+        public static string AutoResolve_Menu {
+            get {
+                return ResourceManager.GetString("AutoResolve_Menu", resourceCulture);
+            }
+        }
+        
+        public static string ResolveAsMerged_Menu {
+            get {
+                return ResourceManager.GetString("ResolveAsMerged_Menu", resourceCulture);
+            }
+        }
+        
+        public static string ResolveWithMine_Menu {
+            get {
+                return ResourceManager.GetString("ResolveWithMine_Menu", resourceCulture);
+            }
+        }
+        
+        public static string ResolveWithProposed_Menu {
+            get {
+                return ResourceManager.GetString("ResolveWithProposed_Menu", resourceCulture);
+            }
+        }
+        
+        public static string MoveConflicts_Menu {
+            get {
+                return ResourceManager.GetString("MoveConflicts_Menu", resourceCulture);
+            }
+        }
+        
+        public static string UndoLocalChanges_Menu {
+            get {
+                return ResourceManager.GetString("UndoLocalChanges_Menu", resourceCulture);
+            }
+        }
+        
+        public static string UndoCheckedInChanges_Menu {
+            get {
+                return ResourceManager.GetString("UndoCheckedInChanges_Menu", resourceCulture);
+            }
+        }
+        
+        public static string UndoMerges_Menu {
+            get {
+                return ResourceManager.GetString("UndoMerges_Menu", resourceCulture);
+            }
+        }
+        
+        public static string CompleteChangeSet_Menu {
+            get {
+                return ResourceManager.GetString("CompleteChangeSet_Menu", resourceCulture);
+            }
+        }
+        
+        public static string SetCurrentChangeSet_Menu {
+            get {
+                return ResourceManager.GetString("SetCurrentChangeSet_Menu", resourceCulture);
+            }
+        }
+        
+        public static string NewChangeSet_Menu {
+            get {
+                return ResourceManager.GetString("NewChangeSet_Menu", resourceCulture);
+            }
+        }
+        
+        public static string NewBaseline_Menu {
+            get {
+                return ResourceManager.GetString("NewBaseline_Menu", resourceCulture);
+            }
+        }
+        
+        public static string NewBaselineNamePrompt {
+            get {
+                return ResourceManager.GetString("NewBaselineNamePrompt", resourceCulture);
+            }
+        }
+        
+        public static string RemovePendingPatches_Menu {
+            get {
+                return ResourceManager.GetString("RemovePendingPatches_Menu", resourceCulture);
+            }
+        }
+        
+        public static string MergePatch_Menu {
+            get {
+                return ResourceManager.GetString("MergePatch_Menu", resourceCulture);
+            }
+        }
+        
         public static string DeliverMsg {
             get {
                 return ResourceManager.GetString("DeliverMsg", resourceCulture);
