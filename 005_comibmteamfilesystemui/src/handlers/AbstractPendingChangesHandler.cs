@@ -128,6 +128,39 @@ namespace com.ibm.team.filesystem.ui.handlers
             }
         }
 
+        /// <summary>
+        /// The component artifacts the nodes stand for: a workspace node its components' (the
+        /// component nodes under it), any other node that of the component it lies under.
+        /// </summary>
+        protected static List<ComponentArtifact> ComponentArtifactsOf(IEnumerable<PCTreeItem> items)
+        {
+            List<ComponentArtifact> components = new List<ComponentArtifact>();
+            foreach (PCTreeItem item in items)
+            {
+                List<PCTreeItem> nodes = new List<PCTreeItem>();
+                if (item.Handle is com.ibm.team.filesystem.rest.client.sync.WorkspaceSyncDTO)
+                {
+                    foreach (com.ibm.team.foundation.ui.TreeItem child in item)
+                    {
+                        nodes.Add(child as PCTreeItem);
+                    }
+                }
+                else
+                {
+                    nodes.Add(item);
+                }
+                foreach (PCTreeItem node in nodes)
+                {
+                    ComponentArtifact component = node == null ? null : ComponentArtifactOf(node);
+                    if (component != null)
+                    {
+                        AddOnce(components, component);
+                    }
+                }
+            }
+            return components;
+        }
+
         /// <summary>The artifact of the component node the node lies under; null when none.</summary>
         protected static ComponentArtifact ComponentArtifactOf(PCTreeItem item)
         {

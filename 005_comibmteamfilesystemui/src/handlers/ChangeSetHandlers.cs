@@ -58,7 +58,7 @@ namespace com.ibm.team.filesystem.ui.handlers
         }
     }
 
-    /// <summary>Creates a new (current) change set in each selected component.</summary>
+    /// <summary>Creates a new (current) change set in each selected component (each component of a selected workspace).</summary>
     public class NewChangeSetHandler : AbstractPendingChangesHandler
     {
         public static readonly RoutedCommand NewChangeSetCommand = new RoutedCommand("NewChangeSet", typeof(NewChangeSetHandler));
@@ -75,13 +75,12 @@ namespace com.ibm.team.filesystem.ui.handlers
 
         protected override AbstractOperation CreateOperation(object sender, ExecutedRoutedEventArgs ea)
         {
-            List<ComponentArtifact> components = new List<ComponentArtifact>();
-            CollectArtifacts(TargetItems(ea), ArtifactStatus.Outgoing, new List<WorkspaceArtifact>(), components, new List<BaselineArtifact>(), new List<ChangeSetArtifact>());
+            List<ComponentArtifact> components = ComponentArtifactsOf(TargetItems(ea));
             return components.Count == 0 ? null : new CreateChangeSetOperation(components);
         }
     }
 
-    /// <summary>Creates a baseline of each selected component under the name the user enters.</summary>
+    /// <summary>Creates a baseline of each selected component (each component of a selected workspace) under the name the user enters.</summary>
     public class NewBaselineHandler : AbstractPendingChangesHandler
     {
         public static readonly RoutedCommand NewBaselineCommand = new RoutedCommand("NewBaseline", typeof(NewBaselineHandler));
@@ -98,8 +97,7 @@ namespace com.ibm.team.filesystem.ui.handlers
 
         protected override AbstractOperation CreateOperation(object sender, ExecutedRoutedEventArgs ea)
         {
-            List<ComponentArtifact> components = new List<ComponentArtifact>();
-            CollectArtifacts(TargetItems(ea), ArtifactStatus.Outgoing, new List<WorkspaceArtifact>(), components, new List<BaselineArtifact>(), new List<ChangeSetArtifact>());
+            List<ComponentArtifact> components = ComponentArtifactsOf(TargetItems(ea));
             if (components.Count == 0)
             {
                 return null;

@@ -333,6 +333,24 @@ namespace com.ibm.team.filesystem.ui.resources {
             }
         }
         
+        public static string Relocate_Menu {
+            get {
+                return ResourceManager.GetString("Relocate_Menu", resourceCulture);
+            }
+        }
+        
+        public static string ReplaceWorkspace_Menu {
+            get {
+                return ResourceManager.GetString("ReplaceWorkspace_Menu", resourceCulture);
+            }
+        }
+        
+        public static string ReplaceWorkspaceQuestion {
+            get {
+                return ResourceManager.GetString("ReplaceWorkspaceQuestion", resourceCulture);
+            }
+        }
+        
         public static string DeliverMsg {
             get {
                 return ResourceManager.GetString("DeliverMsg", resourceCulture);

@@ -6,6 +6,7 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.dragdrop;
 using com.ibm.team.foundation.ui.wizards;
 using com.ibm.team.process.ui;
+using com.ibm.team.process.ui.teamartifacts;
 using Microsoft.VisualStudio.Shell;
 using System.Collections.Generic;
 using System.Windows;
