@@ -11,6 +11,7 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.process.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
+using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.workitem.operations;
 using com.ibm.team.scm.workitem.util;
 using com.ibm.team.workitem.ui.explorer.attributes;
@@ -128,7 +129,7 @@ namespace Client.Tests
             Assert.False(ScmWorkItemUtil.ShouldAskForNewWorkItems(new[] { linked }));
         }
             [Fact]
-        public void AWorkItemAssociatedWithAChangeSetIsLinkedToIt()
+        public void AWorkItemAssociatedWithAChangeSetIsLinkedToItUntilRemoved()
         {
             // The daemon stand-in and its directory as the filesystem tests set them up.
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(FilesystemTests).TypeHandle);
@@ -161,6 +162,12 @@ namespace Client.Tests
                 var outgoing = client.getSyncView(null).Workspaces.Single(w => w.WorkspaceItemId == "_wsAssoc")
                     .Components.SelectMany(c => c.OutgoingChangeSetsAfterBasis).Single(c => c.ChangeSetItemId == changeSet);
                 Assert.Equal(new[] { saved.ItemId }, outgoing.WorkItems.Select(w => w.WorkItemItemId));
+
+                // Removing the links the change set shows leaves it without work items.
+                var linked = outgoing.WorkItems.Select(w => new WorkItemDataInChangeset { WorkItemItemId = w.WorkItemItemId }).ToList();
+                Assert.True(new RemoveWorkItemsOperation(new List<ChangeSetData> { new ChangeSetData(repo, "_wsAssoc", changeSet, linked) }).Run(new NullProgressMonitor()));
+                Assert.Empty(client.getSyncView(null).Workspaces.Single(w => w.WorkspaceItemId == "_wsAssoc")
+                    .Components.SelectMany(c => c.OutgoingChangeSetsAfterBasis).Single(c => c.ChangeSetItemId == changeSet).WorkItems);
             }
             finally
             {
