@@ -57,6 +57,12 @@ namespace com.ibm.team.foundation.ui.editors
         public bool NewFlag { get; protected set; }
 
         /// <summary>
+        /// True once the edited data is shown (after DisplayInitialEditData): tabs use it to tell
+        /// the user's edits from the initial fill.
+        /// </summary>
+        public bool Loaded { get; protected set; }
+
+        /// <summary>
         /// The wrapper the editor was opened for.
         /// </summary>
         public object Wrapper { get; private set; }
@@ -351,6 +357,7 @@ namespace com.ibm.team.foundation.ui.editors
                 return;
             }
             DisplayInitialEditData();
+            Loaded = true;
             EnableEditorTabs();
             SyncCaptionName();
         }

@@ -144,7 +144,8 @@ namespace com.ibm.team.scm.ui.handlers
         private static String GetRepoURL(ITeamRepository repo, String url)
         {
             String repoUrl = repo.ConnectionInfo.RepositoryURI;
-            if (url.StartsWith(repo.ServerInfo.PublicUri))
+            // An unknown public URI is empty, which every link starts with.
+            if (!String.IsNullOrEmpty(repo.ServerInfo.PublicUri) && url.StartsWith(repo.ServerInfo.PublicUri))
             {
                 repoUrl = repo.ServerInfo.PublicUri;
             }

@@ -89,7 +89,7 @@ namespace com.ibm.team.scm.ui.embeddedwebui
             Value[] objects = new OperationRunner<Dictionary<string, string>[], Value[]>(
                     new ProgressMonitorDialog(null, ScmUILibrary_VSResources.GETTING_CONTEXT_INFORMATION)) { IsBlocking = true }.Run(
                     new OperationRunner<Dictionary<string, string>[], Value[]>.RunWithProgress(
-                    this.GetContextInfoStart), contexts);
+                    this.GetContextInfoStart), contexts, null);
 
             try
             {

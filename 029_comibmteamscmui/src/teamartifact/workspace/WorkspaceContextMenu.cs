@@ -35,7 +35,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace {
                 ScmTreeItem scmItem = selectedItem as ScmTreeItem;
                 if (scmItem != null) {
                     WorkspaceWorkingCopy treeItem = scmItem.Handle as WorkspaceWorkingCopy;
-                    WorkspaceWrapper w = new WorkspaceWrapper(treeItem.Parent.ConnectionInfo.RepositoryURI, treeItem.DTO.ItemId, treeItem.DTO.Name, treeItem.DTO);
+                    WorkspaceWrapper w = new WorkspaceWrapper(treeItem.Parent.ConnectionInfo.RepositoryURI, treeItem.DTO.ItemId, treeItem.DTO.Name, treeItem.DTO, null, treeItem.DTO.Stream);
                     // TanView marks these wrappers as coming from this tree;
                     // AllAreTanWorkspaceObjects checks for it before this contribution adds
                     // anything.
