@@ -43,5 +43,14 @@ namespace com.ibm.team.filesystem.rest.client.sync
         /// <summary>True when the synced workspace is a stream.</summary>
         [DataMember(Name = "stream", Order = 12)]
         public bool IsStream { get; set; }
+
+        [DataMember(Name = "targetIncomingWorkspaceType", Order = 13)]
+        public string TargetIncomingWorkspaceType { get; set; }
+
+        [DataMember(Name = "targetOutgoingWorkspaceType", Order = 14)]
+        public string TargetOutgoingWorkspaceType { get; set; }
+
+        [DataMember(Name = "flowTargetHierarchies", Order = 15)]
+        public com.ibm.team.filesystem.rest.client.core.ComponentHierarchyDTO[] FlowTargetHierarchies { get; set; }
     }
 }
