@@ -272,7 +272,7 @@ namespace com.ibm.team.filesystem.ui
                 while (enumerator.MoveNext())
                 {
                     new LoadWizardData(null, TeamRepositoryClient.DefaultInstance.GetTeamRepository(
-                        enumerator.Current.Value), enumerator.Current.Key, null, LoadWizardData.LoadRepoOption.RECOMMENDED_FOR_REPOSITORY_LOAD).Show();
+                        enumerator.Current.Value), enumerator.Current.Key, null, LoadWizardData.LoadRepoOption.RELOAD_OUT_OF_SYNC).Show();
                 }
             }
         }

@@ -563,7 +563,7 @@ namespace com.ibm.team.filesystem.ui.searchui
 
                 foreach (ContributorWorkingCopy contrib in contribList)
                 {
-                    comboData.Add(new UserData(contrib.ItemId, contrib.Name, contrib.UserId, OwnerType.Contributor));
+                    comboData.Add(new UserData(contrib.ItemId, contrib.Name, contrib.UserId, OwnerType.CONTRIBUTOR));
                 }
 
                 AddUserSelections(comboData);

@@ -12,6 +12,7 @@ using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.process.common;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.process.ui.dialogs;
+using com.ibm.team.process.ui.dialogs.processareapicker;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.client;
@@ -51,7 +52,7 @@ namespace com.ibm.team.filesystem.ui.searchui {
         public OwnerType OwnedUserType { 
             get {
                 if (ownedUser == null){
-                    return OwnerType.NONE;
+                    return OwnerType.UNKNOWN;
                 }
                 return ownedUser.Type;
             }
@@ -194,7 +195,7 @@ namespace com.ibm.team.filesystem.ui.searchui {
                 // The current-user node is a marker, so it is swapped for a concrete user built
                 // from the selected repository's login. This is only reached from OnSearch, which
                 // has checked that a repository is selected.
-                this.ownedUser = new UserData(this.GetRepositoryInfo().GetCurrentUserItemId(), this.GetRepositoryInfo().GetCurrentUserName(), this.GetRepositoryInfo().GetCurrentUserId(), OwnerType.USER);
+                this.ownedUser = new UserData(this.GetRepositoryInfo().GetCurrentUserItemId(), this.GetRepositoryInfo().GetCurrentUserName(), this.GetRepositoryInfo().GetCurrentUserId(), OwnerType.CONTRIBUTOR);
             } else {
                 this.ownedUser = selection;
             }
@@ -229,7 +230,7 @@ namespace com.ibm.team.filesystem.ui.searchui {
             if (contribList != null && contribList.Count > 0) {
                 this.ownedUserData.Clear();
                 foreach (ContributorWorkingCopy contrib in contribList) {
-                    this.ownedUserData.Add(new UserData(contrib.ItemId, contrib.Name, contrib.UserId, OwnerType.USER));            
+                    this.ownedUserData.Add(new UserData(contrib.ItemId, contrib.Name, contrib.UserId, OwnerType.CONTRIBUTOR));            
                 }
                 AddUserSelections();
             }
@@ -268,7 +269,7 @@ namespace com.ibm.team.filesystem.ui.searchui {
                 if (processAreaPickerDialog.SelectedProjectArea != null) {
                     // The project area id is used for both the item id and the user id slots; the
                     // team area below does the same.
-                    this.ownedUserData.Add(new UserData(((RepoItemDTO)processAreaPickerDialog.SelectedProjectArea.DTO).ItemId, ((ProcessAreaDTO)processAreaPickerDialog.SelectedProjectArea.DTO).Name, ((RepoItemDTO)processAreaPickerDialog.SelectedProjectArea.DTO).ItemId, OwnerType.TEAM));
+                    this.ownedUserData.Add(new UserData(((RepoItemDTO)processAreaPickerDialog.SelectedProjectArea.DTO).ItemId, ((ProcessAreaDTO)processAreaPickerDialog.SelectedProjectArea.DTO).Name, ((RepoItemDTO)processAreaPickerDialog.SelectedProjectArea.DTO).ItemId, OwnerType.PROJECT_AREA));
                 }
                 // add the team area's name
                 if (processAreaPickerDialog.SelectedTeamArea != null) {

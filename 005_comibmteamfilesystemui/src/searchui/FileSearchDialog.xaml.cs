@@ -477,7 +477,7 @@ namespace com.ibm.team.filesystem.ui.searchui
                 String compId = GetComponentID();
                 foreach (com.ibm.team.scm.ComponentFlow flow in selectedLocation.CurrentComponentFlows)
                 {
-                    com.ibm.team.scm.Component comp = flow.Component;
+                    com.ibm.team.scm.Component comp = (com.ibm.team.scm.Component)flow.Component;
                     if (comp.ItemId.Equals(compId))
                     {
                         compValidator = true;

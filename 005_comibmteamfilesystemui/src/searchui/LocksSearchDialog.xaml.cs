@@ -456,7 +456,7 @@ namespace com.ibm.team.filesystem.ui.searchui
 
                 foreach (ContributorWorkingCopy item in contribList)
                 {
-                    comboData.Add(new UserData(item.ItemId, item.Name, item.UserId, OwnerType.Owner));
+                    comboData.Add(new UserData(item.ItemId, item.Name, item.UserId, OwnerType.CONTRIBUTOR));
                 }
                 AddUserSelections(comboData);
             }
