@@ -155,5 +155,40 @@ namespace Client.Tests
             PendingChangesTreeBuilder.BuildTree(root, view, "/sandbox", PendingChangesViewMode.INCOMING);
             Assert.Equal(PCTreeItemType.Incoming, ((PCTreeItem)Assert.Single(root[0][0])).Type);
         }
+            [Fact]
+        public void LockSearchResultBecomesOneRowPerLockedItem()
+        {
+            var result = new com.ibm.team.scm.rich.rest.dto.ScmWorkspaceLocksResult
+            {
+                WorkspaceLocksList = new List<com.ibm.team.scm.rich.rest.dto.ScmWorkspaceLocks>
+                {
+                    new com.ibm.team.scm.rich.rest.dto.ScmWorkspaceLocks
+                    {
+                        Workspace = new com.ibm.team.scm.Workspace { ItemId = "_stream" },
+                        ComponentLocks = new List<com.ibm.team.scm.rich.rest.dto.ScmComponentLocks>
+                        {
+                            new com.ibm.team.scm.rich.rest.dto.ScmComponentLocks
+                            {
+                                Component = new com.ibm.team.scm.Component { ItemId = "_comp" },
+                                ContributorLocks = new List<com.ibm.team.scm.rich.rest.dto.ScmContributorLocks>
+                                {
+                                    new com.ibm.team.scm.rich.rest.dto.ScmContributorLocks
+                                    {
+                                        Contributor = new com.ibm.team.repository.Contributor { ItemId = "_bob" },
+                                        Versionables = new List<com.ibm.team.scm.IVersionableHandle> { new com.ibm.team.filesystem.FileItem { ItemId = "_f1" }, new com.ibm.team.filesystem.FileItem { ItemId = "_f2" } }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            };
+            var rows = new List<com.ibm.team.filesystem.ui.searchui.LockViewObject>();
+
+            com.ibm.team.filesystem.ui.searchui.LocksSearchData.AddRows("https://repo/ccm", result, rows);
+
+            Assert.Equal(new[] { "_f1", "_f2" }, rows.Select(r => r.Lock.FileItemId).ToArray());
+            Assert.All(rows, r => Assert.Equal(new[] { "_comp", "_stream", "_bob", "https://repo/ccm" }, new[] { r.Lock.ComponentItemId, r.Lock.StreamItemId, r.Lock.ContributorItemId, r.RepositoryURL }));
+        }
     }
 }
