@@ -88,7 +88,7 @@ namespace com.ibm.team.scm.workitem.util
       input.ReviewIgnores = shareRoots.Count == 0;
       input.DefaultIgnoreList = defaultIgnores;
       input.SetComponentCreateVisibility = VisibilityData.PUBLIC_SCOPE;
-      input.ShareType = ShareTypes.SHARE_FOLDERS;
+      input.ShareType = ShareTypes.FOLDER;
 
       WizardDialogBox wizarddialog = new WizardDialogBox(null, input);
       bool ok = WPFUtil.ShowModalDialogOverridableByChildren(wizarddialog).Value;
