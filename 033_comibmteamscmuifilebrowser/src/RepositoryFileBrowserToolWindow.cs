@@ -75,7 +75,7 @@ namespace com.ibm.team.scm.ui.filebrowser
         private void control_DocumentOpened(object sender, DocumentArgs e)
         {
             // Opening uses this pane's Package, so it needs the pane to be sited in a package.
-            VsShellUtilities.OpenDocument(this.Package, e.FileName);
+            VsShellUtilities.OpenDocument((IServiceProvider)this.Package, e.FileName);
         }
 
         public Boolean IsPinned

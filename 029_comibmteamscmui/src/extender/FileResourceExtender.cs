@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.Design;
 using System.Drawing.Design;
+using com.ibm.team.scm.ui.jazzproperties;
 using com.ibm.team.scm.ui.resources;
 using Cache = com.ibm.team.scm.ui.itemssources.IPropertyDataCache;
 

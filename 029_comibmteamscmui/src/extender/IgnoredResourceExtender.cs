@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing.Design;
+using com.ibm.team.scm.ui.jazzproperties;
 
 namespace com.ibm.team.scm.ui.extender
 {

@@ -513,27 +513,27 @@ namespace com.ibm.team.scm.ui.teamartifact
                             StreamContextMenu.ExportWorkspaceContextMenu(e, treeView);
                         }
                         break;
-                    case ScmTreeItemType.STREAM_FOLDER:
+                    case ScmTreeItemType.STREAMS:
                         StreamsContextMenu.CreateStreamsContextMenu(e, treeView);
                         break;
                     case ScmTreeItemType.CONTAINER:
                         ContainerContextMenu.ExportContainerContextMenu(e, treeView);
                         break;
-                    case ScmTreeItemType.ALL_SCM_QUERY:
+                    case ScmTreeItemType.SCM_QUERIES_FOLDER:
                         AllScmQueriesContextMenu.ExportContextMenu(e,treeView);
                         break;
-                    case ScmTreeItemType.MY_SCM_QUERIES_ROOT:
-                    case ScmTreeItemType.MY_SCM_QUERY:
-                    case ScmTreeItemType.SCM_QUERY:
+                    case ScmTreeItemType.SCM_QUERY_STREAM_ITEM:
+                    case ScmTreeItemType.SCM_SNAPSHOT_QUERY_ITEM:
+                    case ScmTreeItemType.SCM_BASELINE_QUERY_ITEM:
                         ScmQueryContextMenu.ExportScmQueryContextMenu(e,treeView);
                         break;
                     case ScmTreeItemType.SNAPSHOT:
                         SnapshotContextMenu.ExportSnapshotContextMenu(e,treeView);
                         break;
-                    case ScmTreeItemType.MY_SUSPENDED_CHANGESETS:
+                    case ScmTreeItemType.SCM_SUSPENDED_CS_FOLDER:
                         MySuspendedChangeSetsContextMenu.CreateMySuspendedChangeSetsContextMenu(e, treeView);
                         break;
-                    case ScmTreeItemType.CHANGE_SET:
+                    case ScmTreeItemType.CHANGESET:
                         ChangesetContextMenu.ExportChangesetContextMenu(e, treeView);
                         break;
                     case ScmTreeItemType.BASELINE:

@@ -31,6 +31,7 @@ using com.ibm.team.scm.ui.wizards.newrepositoryworkspace;
 using com.ibm.team.scm.ui.wizards.newstream;
 using RTCDiagClient = com.ibm.team.RTC.NET.diagnostic.RTCTrace;
 using System;
+using com.ibm.team.foundation.core;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
@@ -276,7 +277,7 @@ namespace com.ibm.team.scm.ui.commands
                     OperationRunner<TreeItem, object> runner = new OperationRunner<TreeItem, object>(new HiddenProgressViewer());
                     runner.Run((node, monitor) =>
                     {
-                        ContainerDataProvider.DefaultInstance.AddContainer(sender, new ContainerOperationEventArgs(item, userInput), monitor);
+                        ContainerDataProvider.DefaultInstance.AddContainer(sender, new ContainerOperationEventArgs(item, new string[] { userInput }), monitor);
                         return null;
                     }, item, NewContainerCompleted);
 

@@ -1,4 +1,5 @@
 using System;
+using com.ibm.team.foundation.core;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Windows;
@@ -121,7 +122,7 @@ namespace com.ibm.team.scm.ui.handlers
                 // the handle is not one.
                 WPFUtil.ShowModalDialog(new ErrorDialog((destinationFolder.Handle) as DependencyObject,
                 ScmUILibrary_VSResources.Error_Title,
-                new Status(Severity.Error, exception.Message)));
+                new Status(Severity.ERROR, exception.Message)));
                 return;
             }
             // Nodes are only inserted when the folder's children are already resolved; otherwise

@@ -14,7 +14,6 @@ using System.Windows.Automation;
 using System.Windows;
 using com.ibm.team.scm.ui.commands;
 using com.ibm.team.scm.ui.resources;
-using OpenBaselineCommand = com.ibm.team.scm.ui.browser.actions.baseline.OpenBaselineCommand;
 using com.ibm.team.scm.common;
 
 namespace com.ibm.team.scm.ui.teamartifact.baseline

@@ -107,11 +107,11 @@ namespace com.ibm.team.scm.ui.teamartifact.component
                         // For a nested subcomponent the workspace or stream is found by walking up
                         // the tree; the workspace check runs first, so a node with both kinds of
                         // ancestor counts as a workspace.
-                        if (selectedTreeItem.FindParentOfType(ScmTreeItemType.WORKSPACE_NODE) != null)
+                        if (selectedTreeItem.FindParentOfType(ScmTreeItemType.WORKSPACE) != null)
                         {
                             isWorkspace = true;
                         }
-                        else if (selectedTreeItem.FindParentOfType(ScmTreeItemType.STREAM_NODE) != null)
+                        else if (selectedTreeItem.FindParentOfType(ScmTreeItemType.STREAM) != null)
                         {
                             isStream = true;
                         }

@@ -1,4 +1,5 @@
 using System;
+using com.ibm.team.foundation.core;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
@@ -106,7 +107,7 @@ namespace com.ibm.team.scm.ui.editors.query
 					{
 						containerNode = node;
 					}
-					else if (node.Type == ScmTreeItemType.QUERY)
+					else if (node.Type == ScmTreeItemType.SCM_QUERY_STREAM_ITEM || node.Type == ScmTreeItemType.SCM_SNAPSHOT_QUERY_ITEM || node.Type == ScmTreeItemType.SCM_BASELINE_QUERY_ITEM)
 					{
 						// We have a selection ... see if this is a query ... 
 						selectedQuery = node;
@@ -318,11 +319,11 @@ namespace com.ibm.team.scm.ui.editors.query
 
 			if (type == OwnerType.CONTRIBUTOR)
 			{
-				IContributorHandle handle = AdminClient.DefaultInstance.GetContributorByUUID(repository, ownerHandle.ItemId,
+				ContributorWorkingCopy handle = AdminClient.DefaultInstance.GetContributorByUUID(repository, ownerHandle.ItemId,
 					new SubProgressMonitor(monitor, 40));
 				return new OwnerEditorInput(handle);
 			}
-			else if (type == OwnerType.PROJECT)
+			else if (type == OwnerType.PROJECT_AREA)
 			{
 				ProjectAreaWorkingCopy projectArea = ProcessClient.DefaultInstance.GetProjectAreaByUUID(repository, ownerHandle.ItemId,
 					new SubProgressMonitor(monitor, 80));
@@ -331,7 +332,7 @@ namespace com.ibm.team.scm.ui.editors.query
 					return new OwnerEditorInput(projectArea);
 				}
 			}
-			else if (type == OwnerType.TEAM)
+			else if (type == OwnerType.TEAM_AREA)
 			{
 				TeamAreaDTO teamArea = ProcessClient.DefaultInstance.GetTeamAreaByUUID(repository, ownerHandle.ItemId,
 					new SubProgressMonitor(monitor, 80));
@@ -346,7 +347,7 @@ namespace com.ibm.team.scm.ui.editors.query
 					new SubProgressMonitor(monitor, 80)));
 			}
 
-			return new OwnerEditorInput(ownerHandle.ItemId, null, null, OwnerType.UNDEFINED);
+			return new OwnerEditorInput(ownerHandle.ItemId, null, null, OwnerType.UNKNOWN);
 		}
 
 		/// <summary>
@@ -726,11 +727,11 @@ namespace com.ibm.team.scm.ui.editors.query
 			// itemType would throw here.
 			if (itemType.Equals("teamarea", StringComparison.OrdinalIgnoreCase))
 			{
-				return OwnerType.TEAM;
+				return OwnerType.TEAM_AREA;
 			}
 			else if (itemType.Equals("projectarea", StringComparison.OrdinalIgnoreCase))
 			{
-				return OwnerType.PROJECT;
+				return OwnerType.PROJECT_AREA;
 			}
 			else if (itemType.Equals("contributor", StringComparison.OrdinalIgnoreCase))
 			{
@@ -742,7 +743,7 @@ namespace com.ibm.team.scm.ui.editors.query
 			}
 			else
 			{
-				return OwnerType.UNDEFINED;
+				return OwnerType.UNKNOWN;
 			}
 		}
 

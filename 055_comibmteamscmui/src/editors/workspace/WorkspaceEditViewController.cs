@@ -1,4 +1,5 @@
 using System;
+using com.ibm.team.foundation.core;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Diagnostics;

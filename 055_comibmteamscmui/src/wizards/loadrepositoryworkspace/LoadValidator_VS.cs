@@ -1,4 +1,5 @@
 using System;
+using com.ibm.team.foundation.core;
 using System.IO;
 using System.Windows;
 
@@ -39,8 +40,8 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
                 // The load folder must exist before validation; CreateDirectory does nothing when
                 // it already exists.
                 Directory.CreateDirectory(data.LoadPath);
-                // Option6 validates through a load rule instead of the chosen folders.
-                if (data.LoadOperation == LoadWizardData.LoadRepoOption.Option6)
+                // A load by load rule validates through the rule instead of the chosen folders.
+                if (data.LoadOperation == LoadWizardData.LoadRepoOption.LOAD_USING_LOADRULE)
                 {
                     return HandleLoadRule(new SubProgressMonitor(monitor, 30));
                 }

@@ -60,14 +60,14 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
         }
 
         /// <summary>
-        /// Only Option1, Option2 and Option5 offer to open solutions, and only when the preference
+        /// Only loads of components, component roots or chosen folders offer to open solutions, and only when the preference
         /// asks to prompt.
         /// </summary>
         public void LoadCompleted(LoadWizardData.LoadRepoOption option, string loadPath)
         {
-            if (option == LoadWizardData.LoadRepoOption.Option1
-                || option == LoadWizardData.LoadRepoOption.Option2
-                || option == LoadWizardData.LoadRepoOption.Option5
+            if (option == LoadWizardData.LoadRepoOption.COMPONENT_LOAD
+                || option == LoadWizardData.LoadRepoOption.COMPONENT_ROOTS
+                || option == LoadWizardData.LoadRepoOption.BROWSE_FOLDERS_LOAD
                 )
             {
                 if (ScmPreferences.Instance.PromptUserForSolutionOpen)
