@@ -47,10 +47,17 @@ namespace com.ibm.team.scm.ui
 					Win32.SHGetFileInfo(val, 0, ref fileInfo, cbFileInfo, 0x101);
 										
 	    			// If the lookup throws, the warning is logged and the generic file image below
-	    			// is returned instead.
-	    			return Imaging.CreateBitmapSourceFromHIcon(fileInfo.hIcon,
+	    			// is returned instead. The bitmap is a copy, so the icon handle is destroyed after.
+	    			try
+	    			{
+	    				return Imaging.CreateBitmapSourceFromHIcon(fileInfo.hIcon,
         								System.Windows.Int32Rect.Empty,
 									    System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+	    			}
+	    			finally
+	    			{
+	    				Win32.DestroyIcon(fileInfo.hIcon);
+	    			}
 		    	}
 		    	catch(Exception e)
 		    	{
