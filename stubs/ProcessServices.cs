@@ -330,7 +330,9 @@ namespace Stubs
             {
                 children = hierarchy ? areas.Where(a => a.ParentId == area.Id).Select(a => AreaObject(a, true)).ToList() : new List<JsonObject>();
             }
-            return new JsonObject().Typed(Dto, area.ParentId == null ? "ProjectAreaDTO" : "TeamAreaDTO")
+            JsonObject dto = area.ParentId == null ? new JsonObject().Typed(Dto, "ProjectAreaDTO")
+                : new JsonObject().Typed(Dto, "TeamAreaDTO2").Add("projectAreaItemId", area.ProjectAreaId);
+            return dto
                 .Add("itemId", area.Id)
                 .Add("name", area.Name)
                 .Add("archived", area.Archived)
