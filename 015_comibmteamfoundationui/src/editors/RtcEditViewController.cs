@@ -65,7 +65,7 @@ namespace com.ibm.team.foundation.ui.editors
         /// <summary>
         /// The wrapper the editor was opened for.
         /// </summary>
-        public object Wrapper { get; private set; }
+        public object Wrapper { get; protected set; }
 
         /// <summary>
         /// The dispatcher of the thread the editor was laid out on; editors that lay themselves out

@@ -234,7 +234,7 @@ namespace com.ibm.team.scm.ui.editors.snapshot
                     editorData.CreatedOn, 
                     editorData.ModifiedOn,
                     editorData.OwnerWorkspaceItemId);
-                ComponentWrapper component_wrapper = new ComponentWrapper(editorData.WsWrapper, listboxComponent.ComponentId, listboxComponent.Name);
+                ComponentWrapper component_wrapper = new ComponentWrapper(editorData.WsWrapper, listboxComponent.ComponentId, listboxComponent.Name, null);
                 // Files are browsed as of the snapshot: its item id is passed with the type
                 // "BaselineSet".
                 ParmsRepositoryFileBrowser parms = FileBrowserHandlerUtil.ShowFileInputFromComponent(component_wrapper, snapshotWrapper.ItemId, "BaselineSet", false);

@@ -1567,7 +1567,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
                             editorData.Repository,
                             editorData.Workspace.ItemId,
                             e.componentIds.ToArray(),
-                            LoadWizardData.LoadRepoOption.AlwaysLoad);
+                            LoadWizardData.LoadRepoOption.COMPONENT_LOAD);
                     wizardData.Show();
                 }
             }
