@@ -8,7 +8,7 @@ namespace com.ibm.team.scm.ui.wizards.changeflowtarget
     /// A stream or workspace shown in the flow target picker, with the text matching its search
     /// box uses (case-insensitive containment).
     /// </summary>
-    public class WorkspaceViewModel
+    public class WorkspaceViewModel : IFlowTargetCandidate
     {
         public WorkspaceViewModel(Workspace workspace)
         {
