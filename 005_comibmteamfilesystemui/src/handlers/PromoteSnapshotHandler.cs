@@ -15,6 +15,7 @@ using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.events;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui.wizards;
+using WizardMainDialogBox = com.ibm.team.scm.ui.wizards.WizardMainDialogBox;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
