@@ -129,6 +129,47 @@ namespace Client.Tests
         }
 
         // The shell's options stream: a COM IStream kept in memory.
+        // A repository connection the client manages, in the given state.
+        private static ITeamRepository Repository(string uri, TeamRepositoryState state)
+        {
+            ITeamRepository repository = TeamPlatform.GetTeamRepositoryClient().CreateNewRepositoryConnection(new TeamRepositoryConnectionInfo { RepositoryURI = uri });
+            repository.State = state;
+            return repository;
+        }
+
+        [Fact]
+        public void UrlHandlerTakesScmLinksOfAConnectedRepositoryOnly()
+        {
+            Repository("https://scm.example/ccm/", TeamRepositoryState.CONNECTED);
+            Repository("https://offline.example/ccm/", TeamRepositoryState.DISCONNECTED);
+            var handler = new com.ibm.team.scm.ui.handlers.ScmUrlOpenHandler();
+
+            Assert.True(handler.CanOpen("https://scm.example/ccm/resource/itemOid/com.ibm.team.scm.Workspace/_ws1"));
+            Assert.True(handler.CanOpen("https://scm.example/ccm/resource/itemOid/com.ibm.team.filesystem.FileItem/_f1/_s1"));
+            Assert.True(handler.CanOpen("https://scm.example/ccm/ShowGraphicalBaselines?id=_c1"));
+            Assert.False(handler.CanOpen("https://scm.example/ccm/resource/itemOid/com.ibm.team.workitem.WorkItem/_w1"));
+            Assert.False(handler.CanOpen("https://offline.example/ccm/resource/itemOid/com.ibm.team.scm.Workspace/_ws1"));
+            Assert.False(handler.CanOpen("https://elsewhere.example/ccm/resource/itemOid/com.ibm.team.scm.Workspace/_ws1"));
+        }
+
+        [Fact]
+        public void FileLinkSplitsIntoRepositoryItemStateAndParameters()
+        {
+            const string service = "resource/itemOid/com.ibm.team.filesystem.FileItem/";
+            var extract = typeof(com.ibm.team.scm.ui.handlers.ScmUrlOpenHandler).GetMethod("extractParameters",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+
+            var parts = (Dictionary<string, string>)extract.Invoke(null, new object[] {
+                "https://scm.example/ccm/" + service + "_f1/_s1?path=src/a.cs&Workspace=_ws1& =x&afterState=", service });
+
+            Assert.Equal("https://scm.example/ccm/", parts["repository"]);
+            Assert.Equal("_f1", parts[service]);
+            Assert.Equal("_s1", parts[service + ".StateId"]);
+            Assert.Equal("src/a.cs", parts["path"]);
+            Assert.Equal("_ws1", parts["Workspace"]);
+            Assert.Equal(5, parts.Count); // the empty key and the empty value are dropped
+        }
+
         private class ComStream : IStream
         {
             public readonly MemoryStream Data = new MemoryStream();
