@@ -53,7 +53,10 @@ namespace com.ibm.team.scm.ui.operationparms
                     
             DontCheckin,
                 
-            UseDefault
+            UseDefault,
+            ContinueProcess,
+            CancelProcess,
+            PROMPT
         }
 
         /// <summary>

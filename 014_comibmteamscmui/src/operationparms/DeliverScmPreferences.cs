@@ -32,7 +32,9 @@ namespace com.ibm.team.scm.ui.operationparms
         {
             CheckinBeforeDeliver,
             DontCheckin,
-            UseDefault
+            UseDefault,
+            Continue,
+            Cancel
         }
 
         /// <summary>

@@ -8,7 +8,6 @@ namespace com.ibm.team.scm.workitem.handlers
     using com.ibm.team.filesystem.ui;
     using com.ibm.team.filesystem.ui.handlers;
     using com.ibm.team.filesystem.client;
-    using com.ibm.team.filesystem.ui.operationparms;
     using com.ibm.team.filesystem.ui.util;
     using com.ibm.team.foundation.core.client;
     using com.ibm.team.foundation.core.operationrunner;
@@ -252,7 +251,7 @@ namespace com.ibm.team.scm.workitem.handlers
                     // Basic mode gets its own wording, without the pending-changes view. Other
                     // modes point at that view, and add navigation help when the environment asks
                     // for it.
-                    if (ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.Basic))
+                    if (ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.CLIENT_SCM))
                     {
                         userAction = FilesystemClientCommonMessages.CONFLICT_STATE_USE_UserAction_BASIC_MODE;
                     }

@@ -104,11 +104,11 @@ namespace com.ibm.team.scm.workitem.util
                         monitor = ProgressMonitorUtil.BeginWork(monitor, ScmWorkItemLibraryResources.FETCHING_CHANGES, 100);
 
                         // Fetch the sync information.
-                        SyncCache.Instance.GetComponentSyncInformation(sandbox, ref componentSyncInfos, new SubProgressMonitor(monitor, 10));
+                        SyncCache.Instance.GetComponentSyncInformation(sandbox, out componentSyncInfos, new SubProgressMonitor(monitor, 10));
                         // Covers all workspaces, not just the given sandbox, so the incoming test
                         // below can be true because of another workspace.
                         SyncCache.Instance.GetIncomingChangesetDataForAllWorkspaces(out incomingFileSyncInfos, new SubProgressMonitor(monitor, 30));
-                        SyncCache.Instance.GetIncomingBaslineDataForAllWorkspaces(ref incomingBaselineInfos, new SubProgressMonitor(monitor, 20));
+                        SyncCache.Instance.GetIncomingBaslineDataForAllWorkspaces(out incomingBaselineInfos, new SubProgressMonitor(monitor, 20));
 
                         // we also can check for two types unresolved file changes conflicting with incoming, necessitating an accept credential check and message
                         if (acceptScmPrefs.CheckForConflictWithExistingFiles || acceptScmPrefs.CheckForConflictWithNewFiles)

@@ -67,9 +67,9 @@ namespace com.ibm.team.scm.workitem.util
                         // Sub-monitor weights are 10, 10, 40 and 20, which leaves 20 of the 100
                         // units unused.
                         monitor = ProgressMonitorUtil.BeginWork(monitor, ScmWorkItemLibraryResources.FETCHING_CHANGES, 100);
-                        SyncCache.Instance.GetComponentSyncInformation(sandbox, ref componentSyncInfos, new SubProgressMonitor(monitor, 10));
+                        SyncCache.Instance.GetComponentSyncInformation(sandbox, out componentSyncInfos, new SubProgressMonitor(monitor, 10));
 
-                        SyncCache.Instance.GetOutgoingBaselineInformationForAllWorkspaces(sandbox, ref baselineSyncInfos, new SubProgressMonitor(monitor, 10));
+                        SyncCache.Instance.GetOutgoingBaselineInformationForAllWorkspaces(sandbox, out baselineSyncInfos, new SubProgressMonitor(monitor, 10));
                         SyncCache.Instance.GetOutgoingChangesetDataForAllWorkspaces(out outgoingFileSyncInfos, new SubProgressMonitor(monitor, 40));
                         AcceptAllUtility.GetUnresolvedChanges(out newUnresolvedFileSyncInfos, out existingUnresolvedFileSyncInfos, new SubProgressMonitor(monitor, 20));
                     }
@@ -124,7 +124,7 @@ namespace com.ibm.team.scm.workitem.util
                                         // If the dialog returns false and the user did not cancel,
                                         // the deliver stops. If the user cancelled, delivery goes
                                         // on with a null comment, so no comment is set.
-                                        if (!FilesystemUtil.GetChangeSetComment(parent, String.Empty, ref comment, ref userCanceled))
+                                        if (!FilesystemUtil.GetChangeSetComment(parent, String.Empty, out comment, out userCanceled))
                                         {
                                             if (!userCanceled)
                                             {

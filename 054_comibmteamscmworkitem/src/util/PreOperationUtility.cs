@@ -30,6 +30,11 @@ namespace com.ibm.team.scm.workitem.util
 		/// <param name="sharedirArray"></param>
 		/// <param name="NoSharedPropertiesMethod">The method to call if we did not find any shared resources</param>
 		/// <param name="PostRunMethod">The method to call if the pre-run checks complete to the user's satisfaction</param>
+		public static void PreOperationLogin(DependencyObject parent, string sandbox, string[] sharedirArray, System.Threading.ThreadStart NoSharedPropertiesMethod, System.Threading.ThreadStart PostRunMethod)
+		{
+			PreOperationLogin(parent, sandbox, sharedirArray, (Delegate)NoSharedPropertiesMethod, (Delegate)PostRunMethod);
+		}
+
 		public static void PreOperationLogin(DependencyObject parent, string sandbox, string[] sharedirArray, Delegate NoSharedPropertiesMethod, Delegate PostRunMethod)
 		{
 			ProgressMonitorDialog progressDialog = new ProgressMonitorDialog(parent, ScmWorkItemLibraryResources.DeliverAll);
