@@ -8,6 +8,7 @@ using com.ibm.team.filesystem.ui;
 using com.ibm.team.filesystem.ui.sandboxexplorer;
 using com.ibm.team.filesystem.changeset.ui;
 using com.ibm.team.filesystem.changesummary.ui;
+using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.search;
 //scm namespaces
 using com.ibm.team.scm.common;

@@ -223,9 +223,9 @@ namespace com.ibm.team.scm.ui
 					// A maximum of 0 leaves the client's thread setting unchanged.
 					if (maxThreads != 0)
 					{
-						client.SetMaximumThreads(e.CopyFileArea, maxThreads);
+						client.SetMaximumThreads(e.CopyFileArea, maxThreads, null);
 					}
-					client.SetCheckinPolicy(e.CopyFileArea, autoCheckin);
+					client.SetCheckinPolicy(e.CopyFileArea, autoCheckin, null);
 				}
 				catch (Exception ex) {
 					// Failures to apply the options are only traced; the copy file area stays
@@ -413,7 +413,7 @@ namespace com.ibm.team.scm.ui
 				}
 				foreach (object project in projects) {
 					IVsSccProject2 pscp2Project = project as IVsSccProject2;
-					SyncCache.LOG("SccProviderService.OnSyncStatusEventHandlerMain - refresh full project " + pscp2Project, TRACING.VERBOSE);
+					SyncCache.LOG("SccProviderService.OnSyncStatusEventHandlerMain - refresh full project " + pscp2Project, TRACING.all);
 					// Zero affected nodes with null arrays asks the project to refresh the glyphs
 					// of all its nodes.
 					pscp2Project.SccGlyphChanged(0, null, null, null);
@@ -601,7 +601,7 @@ namespace com.ibm.team.scm.ui
 				// held before. It is true when the cache held none or a different one.
 				bool archive_exists = (syncCache.Sandbox == null || !ResilientPath.Equals(cfa, syncCache.Sandbox));
 				if (sndb_exists) {
-					cache.SetCurrentCopyFileArea(cfa);
+					cache.SetCurrentCopyFileArea(cfa, null);
 				}
 
 				// This will cause the indexes to rebuild if necessary
@@ -625,14 +625,14 @@ namespace com.ibm.team.scm.ui
 				// false.
 				string cfa = string.IsNullOrEmpty(projectFileName) ? null : AssumeSandbox(projectFileName, out sndb_exists);
 				if (sndb_exists) {
-					cache.SetCurrentCopyFileArea(cfa);
+					cache.SetCurrentCopyFileArea(cfa, null);
 					try {
 						// get SyncePreferences and call client
 						if (FilesystemClientEnvironment.CurrentScmPreferences.ShouldEnableSandboxListening()) {
-							FilesystemClient.DefaultInstance.EnableSandboxListening();
+							FilesystemClient.DefaultInstance.EnableSandboxListening(null);
 						}
 						else {
-							FilesystemClient.DefaultInstance.DisableSandboxListening();
+							FilesystemClient.DefaultInstance.DisableSandboxListening(null);
 						}
 					}
 					catch (Exception e) {
@@ -2694,7 +2694,7 @@ namespace com.ibm.team.scm.ui
 				return;
 			}
 
-			CheckinUndoUtility.CheckIn(sandbox, sharedir, files, false);
+			CheckinUndoUtility.CheckIn(sandbox, sharedir, files, false, null);
 		}
 
 		/// <summary>

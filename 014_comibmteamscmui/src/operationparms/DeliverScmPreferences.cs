@@ -34,7 +34,8 @@ namespace com.ibm.team.scm.ui.operationparms
             DontCheckin,
             UseDefault,
             Continue,
-            Cancel
+            Cancel,
+            PROMPT
         }
 
         /// <summary>
