@@ -128,7 +128,7 @@ namespace com.ibm.team.filesystem.ui
         /// Finds the nodes whose name contains the search text (any case), the tree's order, and
         /// shows the first; a new search starts from a cleared result.
         /// </summary>
-        protected void FilterPendingChanges()
+        protected internal void FilterPendingChanges()
         {
             string text = GetSearchText();
             ClearSearchResult(false);

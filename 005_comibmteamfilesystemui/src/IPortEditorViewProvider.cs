@@ -1,10 +1,12 @@
 namespace com.ibm.team.filesystem.ui
 {
     /// <summary>
-    /// Marks the owner of the port editor windows (the source control package sets itself as
-    /// FilesystemClientUIEnvironment.PortEditorViewProvider); nothing calls through it yet.
+    /// The owner of the port editor windows (the source control package sets itself as
+    /// FilesystemClientUIEnvironment.PortEditorViewProvider).
     /// </summary>
     public interface IPortEditorViewProvider
     {
+        /// <summary>The editor of the window showing the input (a window is made when none shows it).</summary>
+        TabbedPortEditor GetPortEditorView(PortEditorInput input);
     }
 }

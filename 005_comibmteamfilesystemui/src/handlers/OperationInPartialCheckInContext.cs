@@ -119,7 +119,7 @@ namespace com.ibm.team.filesystem.ui.handlers {
                     // Paths that fail validation are dropped rather than passed to GetOSPath.
                     if (!ResilientPath.ValidateRepositoryPath(repoPath))
                         continue;
-                    String osPath = FilesystemClient.DefaultInstance.GetOSPath(cfa, repoPath);
+                    String osPath = FilesystemClient.DefaultInstance.GetOSPath(cfa, repoPath, null);
                     if (ResilientPath.ValidateFilePath(osPath))
                         osAddDelList.Add(osPath);
                 }

@@ -3,6 +3,7 @@ using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.filesystem.ui.advicehandlers.cleanworkspace;
 using com.ibm.team.filesystem.ui.codetools;
+using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.data;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.handlers;

@@ -896,5 +896,35 @@ namespace com.ibm.team.filesystem.ui.resources {
                 return ResourceManager.GetString("UpdatingSameOccurrences", resourceCulture);
             }
         }
+        
+        public static string Error_Need_Pending_Changes_For_Deliver {
+            get {
+                return ResourceManager.GetString("Error_Need_Pending_Changes_For_Deliver", resourceCulture);
+            }
+        }
+        
+        public static string ChangeFlowTarget_Menu {
+            get {
+                return ResourceManager.GetString("ChangeFlowTarget_Menu", resourceCulture);
+            }
+        }
+        
+        public static string CompareFileWithRemote_Menu {
+            get {
+                return ResourceManager.GetString("CompareFileWithRemote_Menu", resourceCulture);
+            }
+        }
+        
+        public static string OpenChangeRequest_Menu {
+            get {
+                return ResourceManager.GetString("OpenChangeRequest_Menu", resourceCulture);
+            }
+        }
+        
+        public static string RemoveChangeRequest_Menu {
+            get {
+                return ResourceManager.GetString("RemoveChangeRequest_Menu", resourceCulture);
+            }
+        }
     }
 }
