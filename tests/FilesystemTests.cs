@@ -236,6 +236,26 @@ public class FilesystemTests : IClassFixture<FilesystemTests.Daemons>
     }
 
     [Fact]
+    public void TheDefaultDeliverAnswersDeliverTheFilesChangeSetPastPendingChanges()
+    {
+        string sandbox = NewSandbox("deliver-files");
+        var client = Client(sandbox);
+        Load(client, sandbox, "_wsDeliverFiles", "_stDeliverFiles", "_cDeliverFiles");
+        File.WriteAllText(Path.Combine(sandbox, "comp", "a.txt"), "one");
+        string changeSet = CheckIn(client, sandbox, Path.Combine(sandbox, "comp", "a.txt"), "first");
+        File.WriteAllText(Path.Combine(sandbox, "comp", "b.txt"), "pending");
+        var dilemmas = com.ibm.team.scm.ui.util.DeliverDilemmas.GetDefaultDeliverDilemmas();
+
+        var result = FilesystemClient.DefaultInstance.DeliverFiles(sandbox, dilemmas.deliverDilemmaHandler, dilemmas.pendingChangesDilemmaHandler,
+            dilemmas.outOfSyncInstructions, dilemmas.sandboxUpdateDilemmaHandler, dilemmas.deliveryRequiresHistoryReorderingDilemmaHandler,
+            new[] { new OutgoingFileSyncInformation { sourceRepositoryURI = Repo, sourceWorkspaceId = "_wsDeliverFiles", targetRepositoryURI = Repo, targetWorkspaceId = "_stDeliverFiles", changesetId = changeSet } }, null);
+
+        Assert.False(result.Cancelled);
+        Assert.Equal(0, client.getSyncStatus(null).NOutgoing);
+        Assert.Equal(1, client.getSyncStatus(null).NLocal);
+    }
+
+    [Fact]
     public void AnOutOfSyncSandboxStopsTheCheckInOperationWithPendingChangesAndIsReloadedWithout()
     {
         string first = NewSandbox("sync-first"), second = NewSandbox("sync-second");
