@@ -7,6 +7,7 @@ namespace com.ibm.team.scm.ui
     {
         PROJECT,
         FOLDER,
-        FILE
+        FILE,
+        NEW
     }
 }
