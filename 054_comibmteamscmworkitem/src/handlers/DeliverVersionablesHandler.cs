@@ -7,7 +7,6 @@ namespace com.ibm.team.scm.workitem.handlers
     using com.ibm.team.filesystem.client.operations;
     using com.ibm.team.filesystem.common;
     using com.ibm.team.filesystem.ui;
-    using com.ibm.team.filesystem.ui.operationparms;
     using com.ibm.team.filesystem.ui.util;
     using com.ibm.team.filesystem.ui.usercontrols;
     using com.ibm.team.foundation.core.client;
@@ -16,7 +15,6 @@ namespace com.ibm.team.scm.workitem.handlers
     using com.ibm.team.foundation.ui;
     using com.ibm.team.foundation.ui.operationrunner;
     using com.ibm.team.foundation.ui.wpf;
-    using com.ibm.team.scm.common.dtos;
     using com.ibm.team.scm.ui;
     using com.ibm.team.scm.ui.operationparms;
     using com.ibm.team.scm.ui.util;
@@ -102,7 +100,7 @@ namespace com.ibm.team.scm.workitem.handlers
                 // The Basic-mode GUI delivers everything PreDeliverChanges computed, and only asks
                 // when more files are affected than were selected and the warning preference is
                 // on. Any other client context or mode shows the change-set picker.
-                if (ClientEnvironment.ClientContext == ClientContext.GUI && ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.Basic))
+                if (ClientEnvironment.ClientContext == ClientContext.VisualStudio && ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.CLIENT_SCM))
                 {
                     if (deliverData.AffectsMoreThanInput && Options.WarnForExtraFiles)
                     {
