@@ -7,6 +7,7 @@ using System.Windows.Input;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.client.registry;
+using com.ibm.team.filesystem.ui.sandboxexplorer.commands;
 using com.ibm.team.filesystem.ui.sandboxexplorer.handlers;
 using com.ibm.team.filesystem.ui.sandboxexplorer.teamartifact;
 using com.ibm.team.process.common;
