@@ -322,6 +322,29 @@ namespace com.ibm.team.filesystem.ui
             new PendingChangesRefreshManager(this).Update(input);
         }
 
+        /// <summary>Computes the remote changes again when the view shows the workspace.</summary>
+        public void RefreshIfRequired(com.ibm.team.scm.Workspace workspace)
+        {
+            if (workspace != null && Find(treeItemRoots, node => node.Handle is WorkspaceSyncDTO && ((WorkspaceSyncDTO)node.Handle).WorkspaceItemId == workspace.ItemId) != null)
+            {
+                Refresh(new PendingChangesRefreshInput(treeItemRoots, ComputeChanges.REMOTE_CHANGES, false));
+            }
+        }
+
+        protected static PCTreeItem Find(PCTreeItem node, System.Func<PCTreeItem, bool> match)
+        {
+            foreach (TreeItem child in node)
+            {
+                PCTreeItem item = child as PCTreeItem;
+                PCTreeItem found = item == null ? null : (match(item) ? item : Find(item, match));
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+
         /// <summary>The view is shown: its tree is bound to the root.</summary>
         protected void OnPendingChangesLoaded()
         {
