@@ -109,6 +109,10 @@ namespace com.ibm.team.filesystem.ui
                 {
                     foreach (LocalChangeSyncDTO change in folder.LocalChanges)
                     {
+                        if (PendingChangesFilterProvider.Excludes(cfa, change.Path))
+                        {
+                            continue;
+                        }
                         PCTreeItem node = new PCTreeItem(LastSegment(change.Path) ?? change.Name, PCTreeItemType.IncomingChangeResource, group, change);
                         if (componentWrapper != null && !string.IsNullOrEmpty(change.TargetVersionableItemId))
                         {
