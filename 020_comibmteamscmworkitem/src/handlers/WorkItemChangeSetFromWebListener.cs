@@ -5,6 +5,7 @@ using System.Windows.Threading;
 using com.ibm.team.process.ui.events;
 using com.ibm.team.workitem.common.wrapper;
 using com.ibm.team.workitem.ui.wrappers;
+using com.ibm.team.filesystem.ui.commands;
 
 namespace com.ibm.team.scm.workitem.handlers
 {

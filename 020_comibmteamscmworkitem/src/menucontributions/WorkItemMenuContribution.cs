@@ -12,6 +12,7 @@ using com.ibm.team.scm.workitem.handlers;
 using com.ibm.team.scm.workitem.commands;
 using com.ibm.team.workitem.common.wrapper;
 using com.ibm.team.workitem.ui.utils;
+using com.ibm.team.filesystem.ui.commands;
 
 namespace com.ibm.team.scm.workitem.menucontributions
 {
