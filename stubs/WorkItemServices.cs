@@ -1,7 +1,8 @@
 // Stand-in work item services of the repository server (registered on a RepositoryServer): the
 // work item service (read a work item or a new one, save, bulk change, the values attributes may
-// take, editable properties) and the value set service. It keeps the work items saved through it
-// (with the link commands saved with them) and the values, workflow actions and resolutions a test declares, and answers from them. Written
+// take, editable properties, the results of saved queries) and the value set service. It keeps the
+// work items saved through it (with the link commands saved with them) and the values, workflow
+// actions, resolutions and saved queries a test declares, and answers from them. Written
 // from the client's callers only.
 using System;
 using System.Collections.Generic;
@@ -25,6 +26,8 @@ namespace Stubs
         // attribute id -> (value id -> label)
         private readonly Dictionary<string, Dictionary<string, string>> values = new Dictionary<string, Dictionary<string, string>>();
         private readonly List<WorkflowAction> actions = new List<WorkflowAction>();
+        // query item id -> the attribute values a work item must have
+        private readonly Dictionary<string, Dictionary<string, string>> queries = new Dictionary<string, Dictionary<string, string>>();
         private int lastId;
 
         public WorkItemServices(RepositoryServer server)
@@ -37,6 +40,7 @@ namespace Stubs
             server.RegisterService(WorkItemService, "WorkItemEditableProperties", call => ServiceAnswer.Value(new JsonObject()
                 .Typed(RestDto, "WorkItemEditableProperties").Add("allValues", ItemSets(call))));
             server.RegisterService(WorkItemService, "Values", GetValues);
+            server.RegisterService(WorkItemService, "GetResultSetByQueryItemId", GetResultSet);
             server.RegisterService(ValueSetService, "ValueSet", GetValueSet);
         }
 
@@ -67,6 +71,23 @@ namespace Stubs
             lock (stateLock)
             {
                 actions.Add(new WorkflowAction { Id = actionId, Label = label, Source = sourceStateGroup, Target = targetStateGroup, Resolutions = resolutions });
+            }
+        }
+
+        /// <summary>
+        /// Declares a saved query: it finds the work items whose attributes have all these values
+        /// (attribute id, value id, attribute id, value id…).
+        /// </summary>
+        public void AddQuery(string queryItemId, params string[] attributeValues)
+        {
+            Dictionary<string, string> conditions = new Dictionary<string, string>();
+            for (int i = 0; i + 1 < attributeValues.Length; i += 2)
+            {
+                conditions[attributeValues[i]] = attributeValues[i + 1];
+            }
+            lock (stateLock)
+            {
+                queries[queryItemId] = conditions;
             }
         }
 
@@ -210,6 +231,31 @@ namespace Stubs
                 }
             }
             return ServiceAnswer.Values(reports);
+        }
+
+        /// <summary>
+        /// The work items the saved query finds, by number, from startIndex on and at most
+        /// maxResults of them.
+        /// </summary>
+        private ServiceAnswer GetResultSet(ServiceCall call)
+        {
+            NameValueCollection p = call.Parameters;
+            lock (stateLock)
+            {
+                Dictionary<string, string> conditions;
+                if (p["queryItemId"] == null || !queries.TryGetValue(p["queryItemId"], out conditions))
+                {
+                    return ServiceAnswer.Error(404, "ItemNotFoundException", "No query " + p["queryItemId"]);
+                }
+                int start = p["startIndex"] != null ? int.Parse(p["startIndex"]) : 0;
+                int max = p["maxResults"] != null ? int.Parse(p["maxResults"]) : int.MaxValue;
+                List<object> rows = workItems.Values
+                    .Where(w => conditions.All(c => w.Attributes.ContainsKey(c.Key) && w.Attributes[c.Key] == c.Value))
+                    .OrderBy(w => w.Id).Skip(start).Take(max)
+                    .Select(w => (object)new JsonObject().Typed(QueryDto, "ResultRowDTO").Add("id", w.Id.ToString()).Add("itemId", w.ItemId))
+                    .ToList();
+                return ServiceAnswer.Value(new JsonObject().Typed(QueryDto, "ResultSetDTO").Add("rows", rows));
+            }
         }
 
         private ServiceAnswer GetValues(ServiceCall call)

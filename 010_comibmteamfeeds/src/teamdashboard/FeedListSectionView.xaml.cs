@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.workitem.query.rest.dto;
-using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.feeds.resources;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.process.ui.teamdashboard.events;

@@ -40,12 +40,13 @@ namespace com.ibm.team.foundation.ui.handlers
         /// <summary>
         /// Runs the command with the parameter on the parent control (e.g. from a link rather
         /// than a menu), when it can execute there; the binding is added to the control first.
+        /// A handler without a parent control runs it on an element of its own.
         /// </summary>
         public void ExecuteCommandExplicitly(object parameter)
         {
-            UIElement target = ParentControl as UIElement;
+            UIElement target = ParentControl as UIElement ?? new UIElement();
             RoutedCommand routed = Command as RoutedCommand;
-            if (target == null || routed == null)
+            if (routed == null)
             {
                 return;
             }
