@@ -10,6 +10,8 @@ using com.ibm.team.filesystem.changeset.ui;
 using com.ibm.team.filesystem.changesummary.ui;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.search;
+using com.ibm.team.foundation.ui.search.handlers;
+using com.ibm.team.filesystem.ui.handlers;
 //scm namespaces
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui;
@@ -152,6 +154,14 @@ namespace com.ibm.team.scm.ui
             AddCommand(mcs, scc, PkgCmdIDList.icmdAddRelatedArtifacts, Exec_icmdAddRelatedArtifacts, QueryStatus_icmdAddRelatedArtifacts);
             AddCommand(mcs, scc, PkgCmdIDList.icmdRemoveRelatedArtifacts, Exec_icmdRemoveRelatedArtifacts, QueryStatus_icmdRemoveRelatedArtifacts);
             AddCommand(mcs, scc, PkgCmdIDList.icmdSearchView, ShowToolWindow_SearchView, null);
+            // The searches whose results the search view shows.
+            AddSearchCommand(mcs, PkgCmdIDList.icmdSearchWorkspaceStream, new SearchWorkspaceStreamHandler(this));
+            AddSearchCommand(mcs, PkgCmdIDList.icmdSearchComponent, new SearchComponentHandler(this));
+            AddSearchCommand(mcs, PkgCmdIDList.icmdSearchSnapshots, new SearchSnapshotsHandler(this));
+            AddSearchCommand(mcs, PkgCmdIDList.icmdSearchBaselines, new SearchBaselinesHandler(this));
+            AddSearchCommand(mcs, PkgCmdIDList.icmdSearchChangesets, new SearchChangesetsHandler(this));
+            AddSearchCommand(mcs, PkgCmdIDList.icmdSearchFiles, new SearchFilesHandler(this));
+            AddSearchCommand(mcs, PkgCmdIDList.icmdSearchLocks, new SearchLocksHandler(this));
             // The tool windows that ProvideToolWindow names, each under its own command set.
             AddCommand(mcs, GuidList.guidFilesystemClientCmdSet, PkgCmdIDList.icmdPendingChangesView, ShowToolWindow_PendingChangesView, PendingChanges_BeforeQueryStatus);
             AddCommand(mcs, GuidList.guidFilesystemClientCmdSet, PkgCmdIDList.icmdSandboxExplorer, ShowToolWindow_SandboxExplorer, SandboxExplorer_BeforeQueryStatus);
@@ -160,6 +170,11 @@ namespace com.ibm.team.scm.ui
             AddCommand(mcs, GuidList.guidChangeSetExplorerCmdSet, PkgCmdIDList.icmdChangeSetExplorerView, ShowToolWindow_ChangeSetExplorerView, ChangeExplorer_BeforeQueryStatus);
             AddCommand(mcs, GuidList.guidChangeSummaryCmdSet, PkgCmdIDList.icmdChangeSummaryView, ShowToolWindow_ChangeSummaryView, ChangeSummaryView_BeforeQueryStatus);
             AddCommand(mcs, GuidList.guidRepositoryFileBrowserCmdSet, PkgCmdIDList.icmdFileBrowser, ShowToolWindow_FileBrowser, RepositoryFileBrowser_BeforeQueryStatus);
+        }
+
+        private static void AddSearchCommand(OleMenuCommandService mcs, int id, AbstractSearchHandler handler)
+        {
+            AddCommand(mcs, GuidList.guidSccProviderCmdSet, id, handler.CmdExecute, handler.CmdCanExecute);
         }
 
         private static void AddCommand(OleMenuCommandService mcs, Guid commandSet, int id, EventHandler exec, EventHandler queryStatus)

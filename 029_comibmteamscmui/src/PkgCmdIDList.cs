@@ -31,6 +31,13 @@ namespace com.ibm.team.scm.ui
         public const int icmdAddRelatedArtifacts = 0x114;
         public const int icmdRemoveRelatedArtifacts = 0x115;
         public const int icmdSearchView = 0x116;
+        public const int icmdSearchWorkspaceStream = 0x117;
+        public const int icmdSearchComponent = 0x118;
+        public const int icmdSearchSnapshots = 0x119;
+        public const int icmdSearchBaselines = 0x11A;
+        public const int icmdSearchChangesets = 0x11B;
+        public const int icmdSearchFiles = 0x11C;
+        public const int icmdSearchLocks = 0x11D;
 
         // GuidList.guidFilesystemClientCmdSet: the filesystem client's windows and editors.
         public const int icmdPendingChangesView = 0x100;

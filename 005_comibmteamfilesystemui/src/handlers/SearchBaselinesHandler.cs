@@ -5,6 +5,7 @@ using com.ibm.team.foundation.ui.search;
 using com.ibm.team.foundation.ui.search.handlers;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.scm.ui;
+using com.ibm.team.scm.ui.searchdata;
 using Microsoft.VisualStudio.Shell;
 
 namespace com.ibm.team.filesystem.ui.handlers

@@ -51,6 +51,21 @@ namespace com.ibm.team.scm.ui.searchdata {
         public BaselineSearchData(string viewId, string repositoryURL, AbstractSearchCriteria searchCriteria) :
             this(viewId, repositoryURL, searchCriteria, ScmClient.DefaultInstance.SearchOptions.EntriesToShow) { }
 
+        /// <summary>
+        /// The criteria of the baseline search dialog, as the criteria of the baseline query; its
+        /// length caps the results.
+        /// </summary>
+        public BaselineSearchData(string viewId, com.ibm.team.scm.service.rest.ParmsBaselineSearchCriteria parms, ITeamRepository repository) :
+            this(viewId, repository.ConnectionInfo.RepositoryURI, new BaselineSearchCriteria {
+                NamePattern = parms.name,
+                NamePatternIgnoreCase = parms.nameIgnoreCase,
+                Component = parms.componentItemId != null ? new ComponentAndBaselineFilter(parms.componentItemId, string.Empty) : null,
+                Creator = parms.authorContributorItemId != null ? new com.ibm.team.process.common.ContributorWorkingCopy(parms.authorContributorItemId, repository) : null,
+                ModifiedAfterFilter = parms.modifiedAfterTimestamp,
+                ModifiedBeforeFilter = parms.modifiedBeforeTimestamp,
+                Filters = parms.customAttributes ?? new ScmCustomAttributeFilter[0],
+            }, parms.length ?? ScmClient.DefaultInstance.SearchOptions.EntriesToShow) { }
+
         public BaselineSearchData(string viewId, string repositoryURL, AbstractSearchCriteria searchCriteria, int maxResults) {
             this.searchCriteria = searchCriteria;
             this.viewId = viewId;
