@@ -8,9 +8,9 @@ namespace com.ibm.team.workitem.rest
 {
     /// <summary>
     /// The work item service: work items (read, save, bulk change), their presentations, the values
-    /// their attributes may take, and the project area's iterations, attributes, link types,
-    /// categories and members, and the results of saved queries. getX is a GET of service/[name]/X with the parameters as query,
-    /// postX a POST with them as form body.
+    /// their attributes may take, the project area's iterations, attributes, link types,
+    /// categories and members, and the results of saved queries. getX is a GET of
+    /// service/[name]/X with the parameters as query, postX a POST with them as form body.
     /// </summary>
     [RestServiceName("com.ibm.team.workitem.rest.IWorkItemRestService")]
     public interface IWorkItemRestService : ITeamModelledRestService

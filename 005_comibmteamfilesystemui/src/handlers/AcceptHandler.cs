@@ -46,15 +46,8 @@ namespace com.ibm.team.filesystem.ui.handlers
             List<BaselineArtifact> baselines = new List<BaselineArtifact>();
             List<ChangeSetArtifact> changeSets = new List<ChangeSetArtifact>();
             CollectArtifacts(items, ArtifactStatus.Incoming, workspaces, components, baselines, changeSets);
-            if (workspaces.Count + components.Count + baselines.Count + changeSets.Count == 0)
-            {
-                return null;
-            }
-            if (OperationContext != null)
-            {
-                OperationContext.SetContext(items);
-            }
-            return new WorkspaceUpdateByAcceptOperation(hierarchical, workspaces, components, baselines, changeSets);
+            return workspaces.Count + components.Count + baselines.Count + changeSets.Count == 0 ? null
+                : InContext(items, new WorkspaceUpdateByAcceptOperation(hierarchical, workspaces, components, baselines, changeSets));
         }
     }
 }

@@ -34,15 +34,7 @@ namespace com.ibm.team.filesystem.ui.handlers
         {
             List<PCTreeItem> items = changeSets ?? (PCControl == null ? null : PCControl.GetSelectedItems());
             List<ChangeSetArtifact> artifacts = ToChangeSetArtifacts(items);
-            if (artifacts.Count == 0)
-            {
-                return null;
-            }
-            if (OperationContext != null)
-            {
-                OperationContext.SetContext(items);
-            }
-            return new SuspendOperation(artifacts);
+            return artifacts.Count == 0 ? null : InContext(items, new SuspendOperation(artifacts));
         }
     }
 
@@ -76,15 +68,7 @@ namespace com.ibm.team.filesystem.ui.handlers
         {
             List<PCTreeItem> items = changeSets ?? (PCControl == null ? null : PCControl.GetSelectedItems());
             List<ChangeSetArtifact> artifacts = ToChangeSetArtifacts(items);
-            if (artifacts.Count == 0)
-            {
-                return null;
-            }
-            if (OperationContext != null)
-            {
-                OperationContext.SetContext(items);
-            }
-            return new ResumeOperation(artifacts);
+            return artifacts.Count == 0 ? null : InContext(items, new ResumeOperation(artifacts));
         }
     }
 }

@@ -26,15 +26,7 @@ namespace com.ibm.team.filesystem.ui.handlers
         {
             List<PCTreeItem> items = TargetItems(ea);
             List<LocalChangeArtifact> changes = ArtifactsOf<LocalChangeSyncDTO, LocalChangeArtifact>(items, (c, h) => new LocalChangeArtifact(c, h));
-            if (changes.Count == 0)
-            {
-                return null;
-            }
-            if (OperationContext != null)
-            {
-                OperationContext.SetContext(items);
-            }
-            return new UndoLocalChangesOperation(changes);
+            return changes.Count == 0 ? null : InContext(items, new UndoLocalChangesOperation(changes));
         }
     }
 
@@ -57,15 +49,7 @@ namespace com.ibm.team.filesystem.ui.handlers
         {
             List<PCTreeItem> items = TargetItems(ea);
             List<ChangeArtifact> changes = ChangeArtifactsOf(items);
-            if (changes.Count == 0)
-            {
-                return null;
-            }
-            if (OperationContext != null)
-            {
-                OperationContext.SetContext(items);
-            }
-            return new UndoCheckedInChangesOperation(changes);
+            return changes.Count == 0 ? null : InContext(items, new UndoCheckedInChangesOperation(changes));
         }
     }
 
@@ -88,15 +72,7 @@ namespace com.ibm.team.filesystem.ui.handlers
         {
             List<PCTreeItem> items = TargetItems(ea);
             List<ChangeArtifact> changes = ChangeArtifactsOf(items);
-            if (changes.Count == 0)
-            {
-                return null;
-            }
-            if (OperationContext != null)
-            {
-                OperationContext.SetContext(items);
-            }
-            return new UndoMergesOperation(changes);
+            return changes.Count == 0 ? null : InContext(items, new UndoMergesOperation(changes));
         }
     }
 }

@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
+using com.ibm.team.foundation.core.operations;
 
 namespace com.ibm.team.filesystem.ui.handlers
 {
@@ -21,6 +23,16 @@ namespace com.ibm.team.filesystem.ui.handlers
             {
                 OperationContext = contextManager.CreateFilesystemOperationContext(control);
             }
+        }
+
+        /// <summary>The operation, once the host's context knows the items it changes.</summary>
+        protected AbstractOperation InContext(List<PCTreeItem> items, AbstractOperation operation)
+        {
+            if (OperationContext != null)
+            {
+                OperationContext.SetContext(items);
+            }
+            return operation;
         }
     }
 }
