@@ -161,9 +161,11 @@ namespace Client.Tests
             string team = process.AddTeamArea(alpha, "Team");
             ProjectAreaWorkingCopy area = client.GetProjectAreaByUUID(repository, alpha, null);
             client.ConnectProjectAreas(new List<ProjectAreaWorkingCopy> { area });
+            // As 053's filter dialog stores an excluded team area.
+            TeamAreaWorkingCopy teamArea = Assert.Single(client.GetTeamAreaHierarchyForProjectArea(area, null));
             TANFilterManager filter = TANFilterManager.GetInstance();
+            filter.AddProcessAreaFilter(teamArea.Repository.RepositoryId, teamArea.Parent.DTO.ItemId, teamArea.ItemId, false);
             filter.SetFilterType(TAFilterType.CUSTOM);
-            filter.AddProcessAreaFilter(server.RepositoryUri, alpha, team, false);
             filter.SavePreference();
             Assert.Contains(team, SavedProcessPrefs().GetTANCustomFilterProcessAreas());
 

@@ -311,8 +311,8 @@ namespace com.ibm.team.process.client.internalimpl
 
         private void RemoveTANFilterPreference(ProjectAreaWorkingCopy projectArea)
         {
-            // StoreTAFilter keys repository entries by URI.
-            String repositoryURI = projectArea.Parent.ConnectionInfo.RepositoryURI;
+            // StoreTAFilter keys repository entries by the repository id its callers pass.
+            String repositoryURI = projectArea.Parent.RepositoryId;
             UserPreference repoPref = processPreferences.GetPreferences(REPOSITORY, repositoryURI);
             if (repoPref == null)
             {
