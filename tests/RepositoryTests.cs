@@ -102,6 +102,31 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void ALoginToARenamedServerRaisesServerRenamed()
+        {
+            ITeamRepository repository = Connect("alice", "s3cret");
+            repository.Login(null);
+            repository.Logout();
+            server.StateId = Guid.NewGuid().ToString("N");
+            server.StateChangeMessage = "Moved to a new host";
+            TeamRepositoryErrorState? stateWhenRaised = null;
+            EventHandler<ServerRenamedEventArgs> onRenamed = (s, e) => { if (e.repository == repository) stateWhenRaised = e.repository.ErrorState; };
+            TeamPlatform.GetTeamRepositoryEventMediator().ServerRenamed += onRenamed;
+            try
+            {
+                Assert.Throws<ServerRenamedException>(() => repository.Login(null));
+            }
+            finally
+            {
+                TeamPlatform.GetTeamRepositoryEventMediator().ServerRenamed -= onRenamed;
+            }
+
+            Assert.Equal(TeamRepositoryErrorState.INVALID_RENAMED, stateWhenRaised);
+            Assert.Equal("Moved to a new host", repository.ErrorMessage);
+            Assert.Equal(TeamRepositoryState.STATE_LOGGED_OUT, repository.State);
+        }
+
+        [Fact]
         public void AConnectionIsSavedToRepositoryPrefsAndReadBack()
         {
             ITeamRepository repository = Connect("alice", "s3cret");

@@ -113,7 +113,8 @@ namespace com.ibm.team.repository.client.internalimpl
         /// Logs in. With a login handler, the user is asked for credentials when none are kept
         /// and again after a rejected login, and asked whether to retry after other failures;
         /// a refusal cancels (LOGGED_OUT, RepositoryLoginCanceled). Without a handler a failure
-        /// is thrown after RepositoryLoginError, with State LOGGED_OUT and ErrorState telling why.
+        /// is thrown after RepositoryLoginError, with State LOGGED_OUT and ErrorState telling why;
+        /// a renamed server also raises ServerRenamed.
         /// Success passes LOGIN_PHASE_1 (its listeners may still fail the login) to LOGGED_IN.
         /// </summary>
         public void Login(ILoginHandler loginHandler, IProgressMonitor monitor)
@@ -173,6 +174,10 @@ namespace com.ibm.team.repository.client.internalimpl
                         catch (Exception e)
                         {
                             State = TeamRepositoryState.STATE_LOGGED_OUT;
+                            if (e is ServerRenamedException)
+                            {
+                                Mediator.RaiseServerRenamedError(this);
+                            }
                             if (String.IsNullOrEmpty(ErrorMessage))
                             {
                                 ErrorMessage = e.Message;
