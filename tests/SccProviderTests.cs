@@ -128,6 +128,22 @@ namespace Client.Tests
             }
         }
 
+        [Fact]
+        public void TheCustomGlyphsComeAsAnImageListOfFourCutFromTheStrip()
+        {
+            // The shell asks the registered service; it is built without the shell's solution and
+            // document services, which the glyph list does not use.
+            var service = (SccProviderService)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(SccProviderService));
+
+            IntPtr handle;
+            Assert.Equal(0, service.GetCustomGlyphList(20, out handle));
+
+            Assert.NotEqual(IntPtr.Zero, handle);
+            var list = (System.Windows.Forms.ImageList)typeof(SccProviderService).GetField("customSccGlyphsImageList",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(service);
+            Assert.Equal(4, list.Images.Count);
+        }
+
         // The shell's options stream: a COM IStream kept in memory.
         // A repository connection the client manages, in the given state.
         private static ITeamRepository Repository(string uri, TeamRepositoryState state)
