@@ -1,9 +1,11 @@
 // Stand-in SCM services of the repository server (registered on a RepositoryServer): the SCM
 // service (workspaces and streams: list, search by name, read, create, change components;
 // snapshots of a workspace) and the rich client service (components by owner in pages and by id,
-// snapshots by id, locks). It keeps the workspaces, streams and components created through it and
-// the components, snapshots, change sets (component history) and locks a test declares, and
-// answers from them. Written from the
+// snapshots by id with their owner, locks, component history with its context; item queries of
+// workspaces, snapshots and baselines by criteria lines, run in pages, saved and read back as
+// criteria). It keeps the workspaces, streams, components and queries created through it and
+// the components, snapshots, baselines, change sets (component history) and locks a test
+// declares, and answers from them. Written from the
 // client's callers only.
 using System;
 using System.Collections.Generic;
@@ -31,6 +33,8 @@ namespace Stubs
         private readonly Dictionary<string, StoredSnapshot> snapshots = new Dictionary<string, StoredSnapshot>();
         private readonly List<StoredLock> locks = new List<StoredLock>();
         private readonly List<StoredChangeSet> changeSets = new List<StoredChangeSet>();
+        private readonly List<StoredBaseline> baselines = new List<StoredBaseline>();
+        private readonly Dictionary<string, StoredQuery> queries = new Dictionary<string, StoredQuery>();
         private DateTime clock = new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
         public ScmServices(RepositoryServer server)
@@ -45,6 +49,9 @@ namespace Stubs
             server.RegisterService(RichService, "SearchComponents2", SearchComponents);
             server.RegisterService(RichService, "GetComponents2", GetComponents);
             server.RegisterService(RichService, "Snapshots", GetSnapshots);
+            server.RegisterService(RichService, "RunQuery", RunQuery);
+            server.RegisterService(RichService, "SaveQuery", SaveQuery);
+            server.RegisterService(RichService, "GetQueryItems", GetQueryItems);
             server.RegisterService(RichService, "FindLocks", FindLocks);
             server.RegisterService(RichService, "ComponentHistory", ComponentHistory);
             server.RegisterService(RichService, "GetChangeSets", GetChangeSets);
@@ -66,12 +73,12 @@ namespace Stubs
             }
         }
 
-        /// <summary>Declares a snapshot of a workspace or stream; returns its item id.</summary>
-        public string AddSnapshot(string workspaceItemId, string name)
+        /// <summary>Declares a snapshot of a workspace or stream (made by a contributor); returns its item id.</summary>
+        public string AddSnapshot(string workspaceItemId, string name, string creatorItemId = null)
         {
             lock (stateLock)
             {
-                StoredSnapshot s = new StoredSnapshot { ItemId = NewId("_ss"), Name = name, WorkspaceId = workspaceItemId };
+                StoredSnapshot s = new StoredSnapshot { ItemId = NewId("_ss"), Name = name, WorkspaceId = workspaceItemId, CreatorId = creatorItemId, Created = Tick() };
                 snapshots[s.ItemId] = s;
                 return s.ItemId;
             }
@@ -104,6 +111,21 @@ namespace Stubs
             }
         }
 
+        /// <summary>Declares a baseline of a component made by a contributor (item id); returns its item id.</summary>
+        public string AddBaseline(string componentItemId, string name, string creatorItemId)
+        {
+            lock (stateLock)
+            {
+                StoredBaseline b = new StoredBaseline
+                {
+                    ItemId = NewId("_b"), Id = baselines.Count(x => x.ComponentId == componentItemId) + 1, Name = name,
+                    ComponentId = componentItemId, CreatorId = creatorItemId, Created = Tick(),
+                };
+                baselines.Add(b);
+                return b.ItemId;
+            }
+        }
+
         /// <summary>The component ids of a workspace with the seed each was added from ("Type:id", or null).</summary>
         public IDictionary<string, string> ComponentsOf(string workspaceItemId)
         {
@@ -132,7 +154,7 @@ namespace Stubs
                 {
                     ItemId = NewId("_w"), StateId = NewId("_s"), Name = p["name"], Description = p["description"], Stream = stream,
                     OwnerId = stream ? p["processAreaId"] : (string)server.ContributorObject(call.UserId)["itemId"],
-                    OwnerType = stream ? p["processAreaType"] : "Contributor",
+                    OwnerType = stream ? p["processAreaType"] : "Contributor", Modified = Tick(),
                 };
                 workspaces[ws.ItemId] = ws;
                 return ServiceAnswer.Value(WorkspaceDto(ws));
@@ -212,6 +234,7 @@ namespace Stubs
                     }
                 }
                 ws.StateId = NewId("_s");
+                ws.Modified = Tick();
                 return ServiceAnswer.Value(WorkspaceDto(ws));
             }
         }
@@ -316,9 +339,128 @@ namespace Stubs
                     {
                         return ServiceAnswer.Error(404, "ItemNotFoundException", "No snapshot " + id);
                     }
-                    found.Add(new JsonObject().Typed(RichDto, "ScmSnapshot").Add("itemId", s.ItemId).Add("name", s.Name));
+                    found.Add(SnapshotObject(s));
                 }
                 return ServiceAnswer.Value(new JsonObject().Typed(RichDto, "ScmSnapshotList").Add("snapshots", found));
+            }
+        }
+
+        /// <summary>
+        /// The workspaces (Workspace), snapshots (BaselineSet) or baselines (Baseline) that match
+        /// all criteria lines, oldest first, changed after pageTimestamp; at most maxResultSize
+        /// (when above 0), with the next page named by the last one's time when more remain.
+        /// </summary>
+        private ServiceAnswer RunQuery(ServiceCall call)
+        {
+            NameValueCollection p = call.Parameters;
+            string error;
+            QueryCriteria q = QueryCriteria.Parse(p.GetValues("criteria"), out error);
+            if (q == null)
+            {
+                return ServiceAnswer.Error(400, "IllegalArgumentException", error);
+            }
+            long after;
+            int max;
+            long.TryParse(p["pageTimestamp"], out after);
+            int.TryParse(p["maxResultSize"], out max);
+            lock (stateLock)
+            {
+                IEnumerable<KeyValuePair<DateTime, JsonObject>> found;
+                if (p["resultType"] == Scm + ".Workspace" && q.BaselineIds.Length == 0)
+                {
+                    found = workspaces.Values.Where(w => q.Matches(w.Name, new[] { w.OwnerId }, w.Components.Keys, null, w.Modified, w.Stream))
+                        .Select(w => new KeyValuePair<DateTime, JsonObject>(w.Modified, ScmWorkspaceObject(w)));
+                }
+                else if (p["resultType"] == Scm + ".BaselineSet")
+                {
+                    found = snapshots.Values.Where(s => q.Matches(s.Name, new[] { s.WorkspaceId, workspaces[s.WorkspaceId].OwnerId }, null, s.CreatorId, s.Created, null))
+                        .Select(s => new KeyValuePair<DateTime, JsonObject>(s.Created, SnapshotObject(s)));
+                }
+                else if (p["resultType"] == Scm + ".Baseline")
+                {
+                    found = baselines.Where(b => q.Matches(b.Name, null, new[] { b.ComponentId }, b.CreatorId, b.Created, null))
+                        .Select(b => new KeyValuePair<DateTime, JsonObject>(b.Created, BaselineObject(b)));
+                }
+                else
+                {
+                    return ServiceAnswer.Error(400, "IllegalArgumentException", "No query of " + p["resultType"] + " with these criteria is kept here");
+                }
+                List<KeyValuePair<DateTime, JsonObject>> page = found.Where(f => Millis(f.Key) > after).OrderBy(f => f.Key).ToList();
+                bool more = max > 0 && page.Count > max;
+                page = more ? page.Take(max).ToList() : page;
+                JsonObject result = new JsonObject().Typed(RichDto, "ScmItemQueryResult").Add("items", page.Select(f => f.Value).ToList());
+                return ServiceAnswer.Value(more ? result.Add("nextPage", new JsonObject().Typed(RichDto, "ScmItemQueryPageDescriptor")
+                    .Add("lastTimestamp", page[page.Count - 1].Key.ToString("o", CultureInfo.InvariantCulture)).Add("pageSize", max)) : result);
+            }
+        }
+
+        /// <summary>
+        /// Creates a query (no item id) or updates the one whose current state id is given, with
+        /// its name, description, owner, read scope, result type and criteria lines.
+        /// </summary>
+        private ServiceAnswer SaveQuery(ServiceCall call)
+        {
+            NameValueCollection p = call.Parameters;
+            string error;
+            if (QueryCriteria.Parse(p.GetValues("criteria"), out error) == null)
+            {
+                return ServiceAnswer.Error(400, "IllegalArgumentException", error);
+            }
+            if (string.IsNullOrEmpty(p["name"]) || string.IsNullOrEmpty(p["ownerItemId"]) || string.IsNullOrEmpty(p["resultType"]))
+            {
+                return ServiceAnswer.Error(400, "IllegalArgumentException", "A query needs a name, an owner and a result type");
+            }
+            lock (stateLock)
+            {
+                StoredQuery q;
+                if (string.IsNullOrEmpty(p["itemId"]))
+                {
+                    q = new StoredQuery { ItemId = NewId("_q") };
+                    queries[q.ItemId] = q;
+                }
+                else if (!queries.TryGetValue(p["itemId"], out q))
+                {
+                    return ServiceAnswer.Error(404, "ItemNotFoundException", "No query " + p["itemId"]);
+                }
+                else if (q.StateId != p["stateId"])
+                {
+                    return ServiceAnswer.Error(409, "StaleDataException", "Query " + q.Name + " was changed by someone else");
+                }
+                q.StateId = NewId("_s");
+                q.Name = p["name"];
+                q.Description = p["description"];
+                q.ResultType = p["resultType"];
+                q.OwnerNamespace = p["ownerItemNamespace"];
+                q.OwnerType = p["ownerItemType"];
+                q.OwnerId = p["ownerItemId"];
+                q.ReadScope = p["readScopeType"];
+                q.ReadScopeContextId = p["readScopeContextId"];
+                q.Criteria = p.GetValues("criteria") ?? new string[0];
+                q.Modified = Tick();
+                return ServiceAnswer.Value(QueryObject(q));
+            }
+        }
+
+        /// <summary>The saved queries with the given ids, of the allowed result types (all when none are named).</summary>
+        private ServiceAnswer GetQueryItems(ServiceCall call)
+        {
+            string[] allowed = call.Parameters.GetValues("allowedResultTypes");
+            lock (stateLock)
+            {
+                List<JsonObject> found = new List<JsonObject>();
+                foreach (string id in call.Parameters.GetValues("queryItemIds") ?? new string[0])
+                {
+                    StoredQuery q;
+                    if (!queries.TryGetValue(id, out q))
+                    {
+                        return ServiceAnswer.Error(404, "ItemNotFoundException", "No query " + id);
+                    }
+                    if (allowed == null || allowed.Contains(q.ResultType))
+                    {
+                        found.Add(QueryObject(q));
+                    }
+                }
+                return ServiceAnswer.Value(new JsonObject().Typed(RichDto, "ScmQueryItemList").Add("queryItems", found));
             }
         }
 
@@ -375,7 +517,10 @@ namespace Stubs
                         .Add("addedById", history[i].AuthorId));
                 }
                 return ServiceAnswer.Value(new JsonObject().Typed(RichDto, "ScmComponentHistory")
-                    .Add("componentItemId", p["componentItemId"]).Add("historyEntries", entries));
+                    .Add("componentItemId", p["componentItemId"])
+                    .Add("context", new JsonObject().Typed(RichDto, "ScmHandle").Add("itemId", p["contextItemId"])
+                        .Add("itemType", p["contextItemType"]).Add("itemNamespace", p["contextItemNamespace"]))
+                    .Add("historyEntries", entries));
             }
         }
 
@@ -454,6 +599,88 @@ namespace Stubs
                 .Add("dateModified", c.Modified.ToString("o", CultureInfo.InvariantCulture));
         }
 
+        private JsonObject ScmWorkspaceObject(StoredWorkspace ws)
+        {
+            bool contributor = ws.OwnerType == "Contributor";
+            return new JsonObject().Typed(RichDto, "ScmWorkspace")
+                .Add("name", ws.Name)
+                .Add("owner", new JsonObject().Typed(RichDto, "ScmHandle").Add("itemId", ws.OwnerId).Add("itemType", ws.OwnerType)
+                    .Add("itemNamespace", contributor ? Repository : "com.ibm.team.process"))
+                .Add("dateModified", ws.Modified.ToString("o", CultureInfo.InvariantCulture))
+                .Add("description", ws.Description).Add("itemId", ws.ItemId).Add("stream", ws.Stream);
+        }
+
+        private JsonObject SnapshotObject(StoredSnapshot s)
+        {
+            return new JsonObject().Typed(RichDto, "ScmSnapshot").Add("name", s.Name)
+                .Add("creator", ScmContributorObject(s.CreatorId))
+                .Add("creationDate", s.Created.ToString("o", CultureInfo.InvariantCulture))
+                .Add("modificationDate", s.Created.ToString("o", CultureInfo.InvariantCulture))
+                .Add("baselineItemIds", new List<object>()).Add("itemId", s.ItemId)
+                .Add("owner", ScmWorkspaceObject(workspaces[s.WorkspaceId]));
+        }
+
+        private JsonObject BaselineObject(StoredBaseline b)
+        {
+            return new JsonObject().Typed(RichDto, "ScmBaseline").Add("id", b.Id.ToString(CultureInfo.InvariantCulture))
+                .Add("component", ComponentObject(components[b.ComponentId]))
+                .Add("creationDate", Millis(b.Created)).Add("creator", ScmContributorObject(b.CreatorId))
+                .Add("itemId", b.ItemId).Add("name", b.Name);
+        }
+
+        /// <summary>A contributor by item id, with the name of the user when a session of theirs is open.</summary>
+        private JsonObject ScmContributorObject(string itemId)
+        {
+            if (itemId == null)
+            {
+                return null;
+            }
+            JsonObject user = server.SessionUsers.Distinct().Select(server.ContributorObject).FirstOrDefault(c => c != null && (string)c["itemId"] == itemId);
+            return new JsonObject().Typed(RichDto, "ScmContributor").Add("itemId", itemId)
+                .Add("userId", user == null ? null : user["userId"]).Add("name", user == null ? null : user["name"]);
+        }
+
+        /// <summary>A saved query with its criteria lines given back as the criteria object of its result type.</summary>
+        private static JsonObject QueryObject(StoredQuery q)
+        {
+            string error;
+            QueryCriteria c = QueryCriteria.Parse(q.Criteria, out error);
+            JsonObject name = c.NamePattern == null ? null
+                : new JsonObject().Typed(RichDto, "ScmNameFilter").Add("pattern", c.NamePattern).Add("matchKind", c.NameKind);
+            List<object> owners = c.OwnerId == null ? null
+                : new List<object> { new JsonObject().Typed(RichDto, "ScmHandle").Add("itemId", c.OwnerId).Add("itemType", c.OwnerKind) };
+            JsonObject criteria;
+            if (q.ResultType == Scm + ".Workspace")
+            {
+                criteria = new JsonObject().Typed(RichDto, "ScmWorkspaceQueryCriteria").Add("nameFilter", name)
+                    .Add("componentFilter", c.ComponentId == null ? null : new JsonObject().Typed(RichDto, "ScmComponentFilter")
+                        .Add("componentItemId", c.ComponentId).Add("baselineItemIds", c.BaselineIds.Cast<object>().ToList()))
+                    .Add("ownerFilters", owners).Add("kindFilter", c.Kind);
+            }
+            else if (q.ResultType == Scm + ".BaselineSet")
+            {
+                criteria = new JsonObject().Typed(RichDto, "ScmSnapshotQueryCriteria").Add("nameFilter", name).Add("ownerFilters", owners);
+            }
+            else
+            {
+                criteria = new JsonObject().Typed(RichDto, "ScmBaselineQueryCriteria").Add("componentItemId", c.ComponentId)
+                    .Add("nameFilter", name).Add("creatorItemId", c.CreatorId)
+                    .Add("modifiedAfterFilter", c.After == null ? null : Epoch.AddMilliseconds(c.After.Value).ToString("o", CultureInfo.InvariantCulture))
+                    .Add("modifiedBeforeFilter", c.Before == null ? null : Epoch.AddMilliseconds(c.Before.Value).ToString("o", CultureInfo.InvariantCulture));
+            }
+            return new JsonObject().Typed(RichDto, "ScmQueryItem").Add("name", q.Name).Add("itemId", q.ItemId).Add("stateId", q.StateId)
+                .Add("owner", new JsonObject().Typed(RichDto, "ScmHandle").Add("itemId", q.OwnerId).Add("itemType", q.OwnerType).Add("itemNamespace", q.OwnerNamespace))
+                .Add("dateModified", q.Modified.ToString("o", CultureInfo.InvariantCulture))
+                .Add("readScope", q.ReadScope)
+                .Add("readDefersTo", string.IsNullOrEmpty(q.ReadScopeContextId) ? null : new JsonObject().Typed(RichDto, "ScmHandle").Add("itemId", q.ReadScopeContextId))
+                .Add("resultType", q.ResultType).Add("criteria", criteria).Add("description", q.Description);
+        }
+
+        private static long Millis(DateTime time)
+        {
+            return (long)(time - Epoch).TotalMilliseconds;
+        }
+
         private static JsonObject Handle(string ns, string type, string itemId)
         {
             return new JsonObject().Typed(ns, type).Add("itemId", itemId);
@@ -492,6 +719,7 @@ namespace Stubs
         {
             public string ItemId, StateId, Name, Description, OwnerId, OwnerType;
             public bool Stream;
+            public DateTime Modified;
             // component id -> seed ("Type:id") or null
             public readonly Dictionary<string, string> Components = new Dictionary<string, string>();
         }
@@ -504,7 +732,95 @@ namespace Stubs
 
         private class StoredSnapshot
         {
-            public string ItemId, Name, WorkspaceId;
+            public string ItemId, Name, WorkspaceId, CreatorId;
+            public DateTime Created;
+        }
+
+        private class StoredBaseline
+        {
+            public string ItemId, Name, ComponentId, CreatorId;
+            public int Id;
+            public DateTime Created;
+        }
+
+        private class StoredQuery
+        {
+            public string ItemId, StateId, Name, Description, ResultType, OwnerNamespace, OwnerType, OwnerId, ReadScope, ReadScopeContextId;
+            public string[] Criteria;
+            public DateTime Modified;
+        }
+
+        /// <summary>
+        /// The criteria lines of an item query ("Key:value", further values on lines of their own):
+        /// Owner (kind, item id), Name (match kind, pattern with * and ?), WorkspaceKind, Component
+        /// (item id, baseline ids), Creator, DateRange (after, before; milliseconds, either empty).
+        /// </summary>
+        private class QueryCriteria
+        {
+            public string OwnerKind, OwnerId, NameKind, NamePattern, Kind, ComponentId, CreatorId;
+            public string[] BaselineIds = new string[0];
+            public long? After, Before;
+
+            public static QueryCriteria Parse(string[] lines, out string error)
+            {
+                QueryCriteria q = new QueryCriteria();
+                error = null;
+                foreach (string line in lines ?? new string[0])
+                {
+                    int colon = line.IndexOf(':');
+                    string key = colon < 0 ? line : line.Substring(0, colon);
+                    string[] v = colon < 0 ? new string[0] : line.Substring(colon + 1).Split('\n');
+                    string second = v.Length > 1 ? v[1] : null;
+                    if (key == "Owner" && second != null)
+                    {
+                        q.OwnerKind = v[0];
+                        q.OwnerId = second;
+                    }
+                    else if (key == "Name" && second != null)
+                    {
+                        q.NameKind = v[0];
+                        q.NamePattern = second;
+                    }
+                    else if (key == "WorkspaceKind" && v.Length == 1)
+                    {
+                        q.Kind = v[0];
+                    }
+                    else if (key == "Component" && v.Length > 0)
+                    {
+                        q.ComponentId = v[0];
+                        q.BaselineIds = v.Skip(1).ToArray();
+                    }
+                    else if (key == "Creator" && v.Length == 1)
+                    {
+                        q.CreatorId = v[0];
+                    }
+                    else if (key == "DateRange" && v.Length == 2)
+                    {
+                        q.After = v[0].Length == 0 ? (long?)null : long.Parse(v[0], CultureInfo.InvariantCulture);
+                        q.Before = v[1].Length == 0 ? (long?)null : long.Parse(v[1], CultureInfo.InvariantCulture);
+                    }
+                    else
+                    {
+                        error = "No query criterion kept here is written as " + line;
+                        return null;
+                    }
+                }
+                return q;
+            }
+
+            /// <summary>Whether an item (owner ids, component ids and creator where it has them) meets every criterion.</summary>
+            public bool Matches(string name, string[] owners, IEnumerable<string> comps, string creator, DateTime date, bool? stream)
+            {
+                long time = Millis(date);
+                return (OwnerId == null || (owners != null && owners.Contains(OwnerId)))
+                    && (ComponentId == null || (comps != null && comps.Contains(ComponentId)))
+                    && (CreatorId == null || CreatorId == creator)
+                    && (After == null || time >= After) && (Before == null || time <= Before)
+                    && (Kind == null || Kind == "both" || stream == null || stream == (Kind == "streams"))
+                    && (NamePattern == null || Regex.IsMatch(name, (NameKind.StartsWith("partial") ? "" : "^")
+                        + Regex.Escape(NamePattern).Replace("\\*", ".*").Replace("\\?", ".") + (NameKind.StartsWith("partial") ? "" : "$"),
+                        NameKind.EndsWith("ignorecase") ? RegexOptions.IgnoreCase : RegexOptions.None));
+            }
         }
 
         private class StoredChangeSet

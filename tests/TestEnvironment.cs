@@ -25,6 +25,11 @@ namespace Client.Tests
             // The stand-ins, daemons' notification channels and background loads of a whole run
             // each hold a pool thread; more from the start keeps the pool from starving.
             System.Threading.ThreadPool.SetMinThreads(64, 64);
+            // WPF registers the pack: scheme of the images' URIs when it loads; Mono has no WPF.
+            if (!UriParser.IsKnownScheme("pack"))
+            {
+                UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), "pack", -1);
+            }
         }
     }
 

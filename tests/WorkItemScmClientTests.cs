@@ -19,6 +19,11 @@ using com.ibm.team.workitem.client.util;
 using com.ibm.team.workitem.common.web;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.rest.dto;
+using com.ibm.team.foundation.ui.search.data;
+using com.ibm.team.scm.common.wrappers;
+using com.ibm.team.scm.ui.editors.query;
+using com.ibm.team.scm.ui.historyview.view.inputs;
+using com.ibm.team.scm.ui.searchdata;
 using Stubs;
 using Xunit;
 
@@ -258,16 +263,147 @@ namespace Client.Tests
             string streamId = client.CreateStream(repository, "_pa1", "ProjectArea", "Main", null, new List<string> { core }, null, null).Workspace.ItemId;
             string bob = TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(repository).ItemId;
             scm.AddChangeSet(streamId, core, "first", bob);
-            string second = scm.AddChangeSet(streamId, core, "second", bob);
-            string third = scm.AddChangeSet(streamId, core, "third", bob);
+            scm.AddChangeSet(streamId, core, "second", bob);
+            scm.AddChangeSet(streamId, core, "third", bob);
 
-            ScmHistoryEntry[] entries = client.GetComponentHistory(repository, streamId, core, null).HistoryEntries;
-            List<ScmChangeSetWithDetails> details = client.GetHistoryDetails(repository, entries, null);
+            // Show History of a component: the history view's input for it.
+            ChangeSetsFromComponent history = new ChangeSetsFromComponent(new ComponentWrapper(server.RepositoryUri, core, "Core", streamId, null));
+            history.ComputeHistoryEntries(null);
 
-            Assert.Equal(new[] { third, second }, entries.Select(h => h.ChangeSetItemId));
-            Assert.Equal(new[] { "third", "second" }, details.Select(d => d.ScmChangeSet.Comment));
-            Assert.All(details, d => Assert.Equal("Bob Example", d.Creator.Name));
-            Assert.All(details, d => Assert.Equal("bob", d.AddedBy.UserId));
+            Assert.Equal(new[] { "third", "second" }, history.HistoryEntries.Select(h => h.Comment));
+            Assert.All(history.HistoryEntries, h => Assert.Equal("Bob Example", h.Creator));
+            Assert.All(history.HistoryEntries, h => Assert.Equal("Bob Example", h.AddedBy));
+            Assert.Equal("ChangeSetsFromComponent_description_stream", history.Description);
+        }
+
+        private class SearchOptions : ISearchOptions
+        {
+            public int EntriesToShow { get; set; }
+        }
+
+        private string[] SnapshotNames(AbstractSearchCriteria criteria)
+        {
+            SnapshotSearchData search = new SnapshotSearchData("Snapshot", server.RepositoryUri, criteria);
+            search.Compute(null);
+            return search.SearchEntries.Cast<SnapshotViewObject>().Select(s => s.Name).ToArray();
+        }
+
+        [Fact]
+        public void ShowSnapshotsOfAStreamListsItsSnapshots()
+        {
+            ScmClient.DefaultInstance.SearchOptions = new SearchOptions { EntriesToShow = 10 };
+            string main = ScmClient.DefaultInstance.CreateStream(repository, "_pa1", "ProjectArea", "Main", null, new List<string>(), null, null).Workspace.ItemId;
+            string other = ScmClient.DefaultInstance.CreateStream(repository, "_pa1", "ProjectArea", "Other", null, new List<string>(), null, null).Workspace.ItemId;
+            scm.AddSnapshot(main, "Release 1");
+            scm.AddSnapshot(other, "Elsewhere");
+            scm.AddSnapshot(main, "Release 2");
+
+            // The criteria ShowSnapshotsHandler searches with: any name, owned by the stream.
+            Assert.Equal(new[] { "Release 1", "Release 2" },
+                SnapshotNames(new SnapshotSearchCriteria(string.Empty, true, new OwnerFilter(main, "Main", null, OwnerType.WORKSPACE))));
+        }
+
+        [Fact]
+        public void QueriesFromTheEditorsCriteriaFindExactlyTheMatchingItems()
+        {
+            ScmClient client = ScmClient.DefaultInstance;
+            client.SearchOptions = new SearchOptions { EntriesToShow = 10 };
+            string bob = TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(repository).ItemId;
+            string core = scm.AddComponent("Core", "com.ibm.team.process", "ProjectArea", "_pa1");
+            string docs = scm.AddComponent("Docs", "com.ibm.team.process", "ProjectArea", "_pa1");
+            string main = client.CreateStream(repository, "_pa1", "ProjectArea", "Main", null, new List<string> { core }, null, null).Workspace.ItemId;
+            client.CreateStream(repository, "_pa1", "ProjectArea", "Maintenance", null, new List<string> { docs }, null, null);
+            client.CreateStream(repository, "_pa2", "ProjectArea", "Mainline", null, new List<string> { core }, null, null);
+            client.CreateWorkspace(repository, "main work", null, null, new List<string> { core }, null);
+            scm.AddSnapshot(main, "Release 1");
+            scm.AddSnapshot(main, "Beta 1");
+            scm.AddBaseline(docs, "1.0", bob);
+            string coreOne = scm.AddBaseline(core, "1.0", bob);
+            string later = scm.AddBaseline(core, "1.1", bob);
+            scm.AddBaseline(core, "1.2", "_someone");
+
+            // Workspace query: streams of project area _pa1 holding Core, named like "MAIN".
+            SearchCriteriaSearchInput streams = new SearchCriteriaSearchInput("WorkspaceOrStream", repository, new WorkspaceSearchCriteria
+            {
+                Type = WorkspaceSearchCriteria.SearchType.STREAM, NamePattern = "MAIN", NamePatternIgnoreCase = true,
+                Owner = new OwnerFilter("_pa1", "Project One", null, OwnerType.PROJECT_AREA), ComponentFilter = new ComponentAndBaselineFilter(core, "Core"),
+            });
+            streams.Compute(null);
+            WorksapceStreamViewObject found = Assert.IsType<WorksapceStreamViewObject>(Assert.Single(streams.SearchEntries));
+            Assert.Equal(main, ((ScmWorkspace)found.DTO).ItemId);
+            Assert.True(found.IsStream);
+
+            // Snapshot query: a name pattern in the stream's snapshots.
+            Assert.Equal(new[] { "Release 1" }, SnapshotNames(new SnapshotSearchCriteria("rel*", true, new OwnerFilter(main, "Main", null, OwnerType.STREAM))));
+            Assert.Empty(SnapshotNames(new SnapshotSearchCriteria("rel", false, null)));
+
+            // Baseline query (BaselineSearchData's first step): Core's baselines by Bob, named "1.", made up to the second one.
+            BaselineSearchCriteria baselines = new BaselineSearchCriteria
+            {
+                NamePattern = "1.", Component = new ComponentAndBaselineFilter(core, "Core"), Creator = new ContributorWorkingCopy(bob, repository),
+            };
+            List<ScmBaseline> byBob = client.GetBaselines(baselines.GetCriteriaString(), 10, repository, null);
+            Assert.Equal(new[] { coreOne, later }, byBob.Select(b => b.ItemId));
+            baselines.ModifiedBeforeFilter = byBob[0].CreationDate;
+            Assert.Equal(new[] { coreOne }, client.GetBaselines(baselines.GetCriteriaString(), 10, repository, null).Select(b => b.ItemId));
+        }
+
+        [Fact]
+        public void ASavedQueryReadsBackAsTheSameCriteria()
+        {
+            string bob = TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(repository).ItemId;
+            var editors = new[]
+            {
+                Tuple.Create("com.ibm.team.scm.Workspace", (AbstractSearchCriteria)new WorkspaceSearchCriteria
+                {
+                    Type = WorkspaceSearchCriteria.SearchType.BOTH, NamePattern = "dev", Owner = new OwnerFilter("_pa1", "Project One", null, OwnerType.PROJECT_AREA),
+                    ComponentFilter = new ComponentAndBaselineFilter("_c1", "Core"),
+                }, (Func<ScmQueryCriteria, AbstractSearchCriteria>)(c => new WorkspaceSearchCriteria((ScmWorkspaceQueryCriteria)c))),
+                Tuple.Create("com.ibm.team.scm.BaselineSet", (AbstractSearchCriteria)new SnapshotSearchCriteria("rel", true, new OwnerFilter("_s1", "Main", null, OwnerType.WORKSPACE)),
+                    (Func<ScmQueryCriteria, AbstractSearchCriteria>)(c => new SnapshotSearchCriteria((ScmSnapshotQueryCriteria)c))),
+                Tuple.Create("com.ibm.team.scm.Baseline", (AbstractSearchCriteria)new BaselineSearchCriteria
+                {
+                    NamePattern = "1.", Component = new ComponentAndBaselineFilter("_c1", "Core"), Creator = new ContributorWorkingCopy(bob, repository),
+                    ModifiedAfterFilter = 1577836800000, ModifiedBeforeFilter = 1609459200000,
+                }, (Func<ScmQueryCriteria, AbstractSearchCriteria>)(c => new BaselineSearchCriteria((ScmBaselineQueryCriteria)c))),
+            };
+            foreach (var editor in editors)
+            {
+                // The editor's working copy of a new query saved, saved again renamed (an outdated
+                // state is refused), then read back as the editor opens a saved query.
+                QueryItemWorkingCopy workingCopy = new QueryItemWorkingCopy(repository, new OwnerEditorInput(projectArea), editor.Item1) { Name = "q", SearchCriteria = editor.Item2 };
+                ScmQueryItem saved = ScmClient.DefaultInstance.SaveQuery(repository, workingCopy.GetSaveParms(), null);
+                workingCopy.UpdateAfterSave(saved);
+                workingCopy.Name = "renamed";
+                ScmClient.DefaultInstance.SaveQuery(repository, workingCopy.GetSaveParms(), null);
+                Assert.Equal(409, Assert.Throws<TeamRepositoryException>(() => ScmClient.DefaultInstance.SaveQuery(repository, workingCopy.GetSaveParms(), null)).StatusCode);
+
+                ScmQueryItem read = Assert.Single(ScmClient.DefaultInstance.FetchQueryItems(repository, new[] { saved.ItemId }, null));
+                Assert.Equal("renamed", read.Name);
+                Assert.Equal("_pa1", read.Owner.ItemId);
+                Assert.Equal(editor.Item2.GetCriteriaString(), editor.Item3(read.Criteria).GetCriteriaString());
+            }
+        }
+
+        [Fact]
+        public void ASnapshotLinkOpensItsSnapshot()
+        {
+            string bob = TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(repository).ItemId;
+            string main = ScmClient.DefaultInstance.CreateStream(repository, "_pa1", "ProjectArea", "Main", null, new List<string>(), null, null).Workspace.ItemId;
+            string snapshot = scm.AddSnapshot(main, "Release 1", bob);
+            string link = server.RepositoryUri + "resource/itemOid/com.ibm.team.scm.BaselineSet/" + snapshot;
+            var handler = new com.ibm.team.scm.ui.handlers.ScmUrlOpenHandler();
+
+            // The fetch the handler runs before opening the snapshot in its owner (a stream here).
+            Assert.True(handler.CanOpen(link));
+            ScmSnapshot dto = (ScmSnapshot)typeof(com.ibm.team.scm.ui.handlers.ScmUrlOpenHandler).GetMethod("WorkerGetSnapshot",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { link, null });
+
+            Assert.Equal("Release 1", dto.Name);
+            Assert.Equal(main, dto.Owner.ItemId);
+            Assert.Equal("Main", dto.Owner.Name);
+            Assert.True(dto.Owner.Stream);
+            Assert.Equal(bob, dto.Creator.ItemId);
         }
     }
 }
