@@ -2,12 +2,14 @@
 // work item service (read a work item or a new one, save, bulk change, the values attributes may
 // take, editable properties, the results of saved queries) and the value set service. It keeps the
 // work items saved through it (with the link commands saved with them) and the values, workflow
-// actions, resolutions and saved queries a test declares, and answers from them. Written
-// from the client's callers only.
+// actions, resolutions and saved queries a test declares, and answers from them; a work item is
+// answered with the links its addLink commands made, by link type. Written from the client's
+// callers only.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
+using System.Web.Script.Serialization;
 
 namespace Stubs
 {
@@ -152,7 +154,8 @@ namespace Stubs
                 }
                 bool includeAttributes = !IsFalse(p["includeAttributes"]);
                 string[] only = p.GetValues("attributes");
-                return ServiceAnswer.Value(WorkItemObject(item, includeAttributes, only));
+                JsonObject dto = WorkItemObject(item, includeAttributes, only);
+                return ServiceAnswer.Value(IsFalse(p["includeLinks"]) ? dto : dto.Add("linkTypes", LinkTypes(item)));
             }
         }
 
@@ -357,6 +360,41 @@ namespace Stubs
                     .ToList());
             }
             return dto;
+        }
+
+        /// <summary>
+        /// The links the work item's addLink commands made (type, end, itemId, uri, comment),
+        /// grouped by link type; a link's item type is the one its item URI names
+        /// (".../resource/itemOid/com.example.ChangeSet/id" gives "ChangeSet").
+        /// </summary>
+        private static List<JsonObject> LinkTypes(StoredWorkItem item)
+        {
+            JavaScriptSerializer serializer = new JavaScriptSerializer();
+            return item.Links.Select(l => serializer.DeserializeObject(l) as Dictionary<string, object>)
+                .Where(l => l != null && "addLink".Equals(Member(l, "cmd")))
+                .GroupBy(l => Member(l, "type"))
+                .Select(g => new JsonObject().Typed(RestDto, "LinkTypeDTO").Add("id", g.Key).Add("itemType", ItemTypeOf(Member(g.First(), "uri")))
+                    .Add("linkDTOs", g.Select(l => (object)new JsonObject().Typed(RestDto, "LinkDTO")
+                        .Add("itemId", Member(l, "itemId")).Add("comment", Member(l, "comment")).Add("url", Member(l, "uri"))).ToList()))
+                .ToList();
+        }
+
+        private static string Member(Dictionary<string, object> json, string name)
+        {
+            object value;
+            return json.TryGetValue(name, out value) && value != null ? value.ToString() : null;
+        }
+
+        private static string ItemTypeOf(string uri)
+        {
+            const string marker = "resource/itemOid/";
+            int at = uri != null ? uri.IndexOf(marker, StringComparison.Ordinal) : -1;
+            if (at < 0)
+            {
+                return null;
+            }
+            string type = uri.Substring(at + marker.Length).Split('/')[0];
+            return type.Substring(type.LastIndexOf('.') + 1);
         }
 
         private string LabelOf(string attributeId, string valueId)

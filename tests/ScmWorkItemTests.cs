@@ -18,6 +18,10 @@ using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.rest.dto;
+using com.ibm.team.filesystem.ui;
+using com.ibm.team.foundation.ui.search.data;
+using com.ibm.team.scm.workitem.searchdata;
+using com.ibm.team.workitem.common.wrapper;
 using Stubs;
 using Xunit;
 
@@ -173,6 +177,74 @@ namespace Client.Tests
             {
                 FSServiceInterfaceManager.DefaultInstance.Disconnect(sandbox, null);
             }
+        }
+
+        // A change set checked in to a sandbox of the stand-in daemon (logged in to the server) and
+        // associated with the work item through 054's operation; then the check, while connected.
+        private void WithAssociatedChangeSet(string name, WorkItemDTO workItem, Action<string, string> check)
+        {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(FilesystemTests).TypeHandle);
+            string sandbox = Path.GetFullPath(Path.Combine(Environment.GetEnvironmentVariable("SCM_CONFIG_DIRECTORY"), "..", name));
+            Directory.CreateDirectory(sandbox);
+            var client = FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(sandbox, null);
+            try
+            {
+                string repo = server.RepositoryUri;
+                client.postLogin(new ParmsLogin { repositoryUrl = repo, userId = "bob", password = "pw" }, null);
+                client.postSetWorkspaceTarget(new ParmsWorkspaceTarget
+                {
+                    activeWorkspace = new ParmsWorkspace { repositoryUrl = repo, workspaceItemId = "_ws" + name },
+                    targetWorkspace = new ParmsWorkspace { repositoryUrl = repo, workspaceItemId = "_st" + name },
+                }, null);
+                FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, repository, "_ws" + name,
+                    new[] { new FilesystemClient.FoldersInComponent("_c" + name, new[] { "_root" + name }) }, false, false, "comp", null);
+                File.WriteAllText(Path.Combine(sandbox, "comp", "a.txt"), "one");
+                string changeSet = FilesystemClient.DefaultInstance.CheckInChanges(sandbox, new ParmsCheckInChanges
+                {
+                    paths = new[] { new ParmsCheckInShareablesRequest { sandboxPath = sandbox, resourcesToCheckIn = new[] { Path.Combine(sandbox, "comp", "a.txt") }, newChangeSetComment = "fix" } },
+                }, null).ChangeSetsCommitted.Single();
+                Assert.True(new AddWorkItemsOperation(new List<ChangeSetData> { new ChangeSetData(repo, "_ws" + name, changeSet, null) },
+                    new List<WorkItemSummary> { new WorkItemSummary { ItemId = workItem.ItemId, Id = workItem.Id } }).Run(new NullProgressMonitor()));
+                check(sandbox, changeSet);
+            }
+            finally
+            {
+                FSServiceInterfaceManager.DefaultInstance.Disconnect(sandbox, null);
+            }
+        }
+
+        [Fact]
+        public void LocateChangeSetsOfAWorkItemFindsTheChangeSetsLinkedThroughTheDaemon()
+        {
+            WorkItemDTO saved = NewWorkItem("Crash");
+            WithAssociatedChangeSet("locate", saved, (sandbox, changeSet) =>
+            {
+                // The search input WorkItemChangeSetHandler shows for the work item.
+                var data = new WorkItemChangeSetsData("ChangeSet", new[] { new WorkItemWrapper(server.RepositoryUri, saved.ItemId, saved.Id) }, repository);
+                data.Compute(new NullProgressMonitor());
+
+                ChangesetViewObject found = Assert.IsType<ChangesetViewObject>(Assert.Single(data.SearchEntries));
+                Assert.Equal(changeSet, found.ChangeSetID);
+                Assert.Equal(saved.Id + ": Crash - fix", found.Comment);
+            });
+        }
+
+        [Fact]
+        public void PendingChangesShowsTheIdAndSummaryOfALinkedWorkItem()
+        {
+            WorkItemDTO saved = NewWorkItem("Crash");
+            WithAssociatedChangeSet("pending", saved, (sandbox, changeSet) =>
+            {
+                PCTreeItem root = new PCTreeItem(string.Empty, PCTreeItemType.RootElement, null, null);
+                PendingChangesTreeBuilder.BuildTree(root, FilesystemClient.DefaultInstance.GetRefreshSyncView(sandbox, null), sandbox, PendingChangesViewMode.OUTGOING);
+
+                Func<PCTreeItem, IEnumerable<PCTreeItem>> all = null;
+                all = n => new[] { n }.Concat(n.Cast<PCTreeItem>().SelectMany(all));
+                PCTreeItem node = all(root).Single(n => n.Handle is ChangeSetSyncDTO c && c.ChangeSetItemId == changeSet);
+                WorkItemDataInChangeset workItem = Assert.Single(((ChangeSetWrapper)node.Wrapper).WorkItems);
+                Assert.Equal(saved.Id, workItem.Id);
+                Assert.Equal(saved.Id + ": Crash", workItem.Summary);
+            });
         }
     }
 }

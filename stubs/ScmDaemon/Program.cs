@@ -10,6 +10,10 @@
 //    (SCM_CONFIG_DIRECTORY, else %LOCALAPPDATA%/jazz-scm/daemons, else ~/.jazz-scm/daemons).
 // It also registers itself there as 008 expects (<dir>/<id>/sandboxes, location, alivelock, lock).
 // Notifications (refresh keys, request progress) are kept in a queue that /notifications hands out.
+// A work item associated with a change set through it is linked on the repository server the
+// request names too (a session of the login it was given; the work item save request with an
+// addLink command of the link type "changeSetWorkItems", chosen here), and the store keeps the
+// work item's number and label as that server gives them, for the sync view.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -417,6 +421,7 @@ namespace ScmDaemon
             public Dictionary<string, Workspace> Workspaces = new Dictionary<string, Workspace>();
             public Dictionary<string, ChangeSet> ChangeSets = new Dictionary<string, ChangeSet>();
             public List<LockEntry> Locks = new List<LockEntry>();
+            public Dictionary<string, Dictionary<string, object>> WorkItemSyncs = new Dictionary<string, Dictionary<string, object>>(); // work item item id -> its id and label
         }
 
         public class Loaded
@@ -571,6 +576,7 @@ namespace ScmDaemon
             { "Login", "core:TeamRepositoryDTO" }, { "TeamRepository", "core:TeamRepositoryDTO" }, { "TeamRepositories", "core:TeamRepositoriesDTO" },
             { "RegisterSandboxes", "core:SandboxDTO[]" }, { "RegisteredSandboxes", "core:SandboxDTO[]" },
             { "LoadCFA", "load:LoadResultDTO" }, { "UnloadCFA", "load:UnLoadResultDTO" }, { "SandboxPaths", "load:SandboxPathsResultDTO" },
+            { "ChangeSets", "sync:ChangeSetSyncDTO[]" },
             { "SyncView", "sync:SyncViewDTO" }, { "RefreshSyncView", "sync:SyncViewDTO" }, { "JoinSyncView", "sync:SyncViewDTO" }, { "SyncStatus", "sync:SyncStatusDTO" },
             { "CheckInChanges", "changeset:CheckInResultDTO" }, { "UndoLocalChanges", "changeset:UndoLocalChangesResultDTO" },
             { "UndoCheckedInChanges", "changeset:UndoCheckedInChangesResultDTO" }, { "Deliver", "changeset:DeliverResultDTO" },
@@ -631,6 +637,7 @@ namespace ScmDaemon
                 {
                     case "Login":
                         logins[One(p, "repositoryUrl") ?? ""] = One(p, "userId");
+                        passwords[One(p, "repositoryUrl") ?? ""] = One(p, "password");
                         return TeamRepository(One(p, "repositoryUrl"));
                     case "Logout":
                         logins.Remove(One(p, "repositoryUrl") ?? "");
@@ -670,6 +677,7 @@ namespace ScmDaemon
                     case "JoinSyncView":
                         return SyncView();
                     case "SyncStatus": return SyncStatus();
+                    case "ChangeSets": return ChangeSets(p);
                     case "CheckInChanges": return CheckIn(p);
                     case "UndoLocalChanges": return UndoLocal(p);
                     case "UndoCheckedInChanges": return UndoCheckedIn(p);
@@ -689,6 +697,7 @@ namespace ScmDaemon
                 {
                     case "AddWorkItem":
                     case "RemoveWorkItem":
+                        var linked = method == "AddWorkItem" ? SaveLinkOnServer(p) : null;
                         UpdateStore(s =>
                         {
                             string id = One(p, "changeSetId") ?? "";
@@ -696,12 +705,85 @@ namespace ScmDaemon
                             string workItem = One(p, "workItemItemId");
                             cs.WorkItems.Remove(workItem);
                             if (method == "AddWorkItem") cs.WorkItems.Add(workItem);
+                            if (linked != null) s.WorkItemSyncs[workItem] = linked;
                         });
                         Notify("SyncViewDTORefreshNotification", null, null);
                         return null;
                 }
             }
             throw new NotFound(service + "/" + method + " is not kept by this stand-in daemon");
+        }
+
+        // ---------------------------------------------------------------- work item links
+
+        static readonly Dictionary<string, string> passwords = new Dictionary<string, string>();
+
+        // Saves the change set's link on the work item at the repository server the request names,
+        // in a session of the login the daemon was given, with the request the client saves work
+        // item links with (the work item's current state id and an addLink command); answers the
+        // work item's number and label ("<id>: <summary>") as the server gives them.
+        static Dictionary<string, object> SaveLinkOnServer(Dictionary<string, List<string>> p)
+        {
+            string repo = One(p, "repositoryUrl") ?? "", changeSet = One(p, "changeSetId"), workItem = One(p, "workItemItemId");
+            string root = repo.TrimEnd('/') + "/", service = root + "service/com.ibm.team.workitem.rest.IWorkItemRestService/";
+            var session = new CookieContainer();
+            logins.TryGetValue(repo, out string user);
+            passwords.TryGetValue(repo, out string password);
+            ServerCall(session, root + "j_security_check", Form("j_username", user, "j_password", password));
+            var current = ReturnValue(ServerCall(session, service + "WorkItemDTO2?" + Form("itemId", workItem, "includeLinks", "false", "attributes", "summary"), null));
+            string link = Json.Serialize(new Dictionary<string, object> { { "cmd", "addLink" }, { "type", "changeSetWorkItems" }, { "end", "source" },
+                { "itemId", changeSet }, { "uri", root + "resource/itemOid/com.ibm.team.scm.ChangeSet/" + changeSet } });
+            ServerCall(session, service + "WorkItem2", Form("itemId", workItem, "stateId", Str(current, "stateId"), "updateLinks", link));
+            string summary = Objs(current, "attributes").Where(a => Str(a, "key") == "summary").Select(a => Str(Obj(a, "value"), "label")).FirstOrDefault();
+            return new Dictionary<string, object> { { "workItemItemId", workItem }, { "id", current["id"] }, { "label", current["id"] + ": " + summary } };
+        }
+
+        // A GET (no form) or a form POST on the repository server; a refused login is an error.
+        static string ServerCall(CookieContainer session, string url, string form)
+        {
+            var rq = (HttpWebRequest)WebRequest.Create(url);
+            rq.CookieContainer = session;
+            if (form != null)
+            {
+                rq.Method = "POST";
+                rq.ContentType = "application/x-www-form-urlencoded; charset=utf-8";
+                byte[] body = Encoding.UTF8.GetBytes(form);
+                using (var s = rq.GetRequestStream()) s.Write(body, 0, body.Length);
+            }
+            using (var rs = rq.GetResponse())
+            using (var r = new StreamReader(rs.GetResponseStream(), Encoding.UTF8))
+            {
+                if (rs.Headers["X-com-ibm-team-repository-web-auth-msg"] == "authfailed") throw new Exception("The login to " + url + " was refused");
+                return r.ReadToEnd();
+            }
+        }
+
+        static string Form(params string[] pairs)
+        {
+            return string.Join("&", Enumerable.Range(0, pairs.Length / 2).Select(i => Uri.EscapeDataString(pairs[2 * i]) + "=" + Uri.EscapeDataString(pairs[2 * i + 1] ?? "")));
+        }
+
+        static Dictionary<string, object> ReturnValue(string reply)
+        {
+            return Obj(Obj(Obj(Obj(Json.Deserialize<Dictionary<string, object>>(reply), "body"), "response"), "returnValue"), "value");
+        }
+
+        // A linked work item in the sync view: its number and label as read when it was linked.
+        static Dictionary<string, object> WorkItemSync(Store s, string workItemItemId)
+        {
+            return s.WorkItemSyncs.TryGetValue(workItemItemId, out var known) ? known : new Dictionary<string, object> { { "workItemItemId", workItemItemId } };
+        }
+
+        // The change sets asked for that the store holds, each with its component's name.
+        static object ChangeSets(Dictionary<string, List<string>> p)
+        {
+            Store s = ReadStore();
+            return (p.TryGetValue("changeSetItemIds", out var ids) ? ids : new List<string>()).Where(s.ChangeSets.ContainsKey).Select(id =>
+            {
+                var dto = ChangeSetDto(s, id);
+                dto["componentName"] = s.Workspaces.Values.Select(w => w.Components.TryGetValue(s.ChangeSets[id].ComponentId, out string n) ? n : null).FirstOrDefault(n => n != null);
+                return dto;
+            }).ToList();
         }
 
         static Dictionary<string, object> TeamRepository(string url)
@@ -1207,7 +1289,7 @@ namespace ScmDaemon
             {
                 { "changeSetItemId", cs.ItemId }, { "componentItemId", cs.ComponentId }, { "changeSetComment", cs.Comment },
                 { "authorContributorName", cs.Author }, { "isActive", cs.Active },
-                { "workItems", (cs.WorkItems ?? new List<string>()).Select(w => new Dictionary<string, object> { { "workItemItemId", w } }).ToList() },
+                { "workItems", (cs.WorkItems ?? new List<string>()).Select(w => WorkItemSync(s, w)).ToList() },
                 { "changes", new List<object> { new Dictionary<string, object> { { "path", "" }, { "changes", cs.Changes.Select(c => new Dictionary<string, object> {
                     { "pathHint", c.Path }, { "versionableItemId", c.ItemId }, { "versionableItemType", "file" },
                     { "addType", c.Before == null }, { "deleteType", c.After == null }, { "modifyType", c.Before != null && c.After != null }, { "contentChange", true } }).ToList() } } } },
