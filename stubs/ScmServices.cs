@@ -14,7 +14,7 @@ using System.Text.RegularExpressions;
 
 namespace Stubs
 {
-    public class ScmServices
+    public partial class ScmServices
     {
         public const string ScmService = "com.ibm.team.scm.common.internal.rest.IScmRestService";
         public const string RichService = "com.ibm.team.scm.common.rest.IScmRichClientRestService";
@@ -49,6 +49,7 @@ namespace Stubs
             server.RegisterService(RichService, "ComponentHistory", ComponentHistory);
             server.RegisterService(RichService, "GetChangeSets", GetChangeSets);
             server.RegisterService(RichService, "Contributors", GetContributors);
+            RegisterFileServices();
         }
 
         /// <summary>Declares a component owned by a contributor or process area; returns its item id.</summary>

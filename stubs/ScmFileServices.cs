@@ -1,0 +1,208 @@
+// Stand-in file services of the repository server, part of ScmServices (registered with it): the
+// versionables of a component in a workspace or stream (a folder or file by path, with its
+// children, their version identifiers and read permissions) and the locations of change sets (the
+// workspaces and snapshots among those asked that hold them). It keeps the folders and files of
+// components with their versions (workspace, change set, content) a test declares, and answers
+// from them and the change sets ScmServices keeps. Written from the client's callers only.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Linq;
+
+namespace Stubs
+{
+    public partial class ScmServices
+    {
+        private const string Filesystem = "com.ibm.team.filesystem";
+
+        // item id -> folder or file; a component's root folder has no parent
+        private readonly Dictionary<string, StoredVersionable> versionables = new Dictionary<string, StoredVersionable>();
+
+        private void RegisterFileServices()
+        {
+            server.RegisterService(RichService, "Versionable", GetVersionable);
+            server.RegisterService(RichService, "GetVersionablePermissions", GetVersionablePermissions);
+            server.RegisterService(RichService, "GetChangeSetLocations", GetChangeSetLocations);
+        }
+
+        /// <summary>
+        /// Declares a version of a file of a component, made in a workspace or stream by a change
+        /// set: the file and the folders of its path (e.g. "/src/a.txt") are created as needed and
+        /// get a version there. Returns the file's item id.
+        /// </summary>
+        public string AddFileVersion(string workspaceItemId, string componentItemId, string path, string content, string changeSetItemId)
+        {
+            lock (stateLock)
+            {
+                StoredVersionable item = Root(componentItemId);
+                foreach (string name in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    StoredVersionable parent = item;
+                    if (Current(parent, workspaceItemId) == null)
+                    {
+                        parent.Versions.Add(new StoredVersion { StateId = NewId("_s"), WorkspaceId = workspaceItemId, ChangeSetId = changeSetItemId });
+                    }
+                    item = versionables.Values.FirstOrDefault(v => v.ParentId == parent.ItemId && v.Name == name);
+                    if (item == null)
+                    {
+                        item = new StoredVersionable { ItemId = NewId("_v"), ComponentId = componentItemId, ParentId = parent.ItemId, Name = name, Folder = true };
+                        versionables[item.ItemId] = item;
+                    }
+                }
+                item.Folder = false;
+                item.Versions.Add(new StoredVersion { StateId = NewId("_s"), WorkspaceId = workspaceItemId, ChangeSetId = changeSetItemId, Content = content });
+                return item.ItemId;
+            }
+        }
+
+        /// <summary>
+        /// The folder or file at a path of a component in a workspace or stream, with its children
+        /// when it is a folder (and their version identifiers when asked for).
+        /// </summary>
+        private ServiceAnswer GetVersionable(ServiceCall call)
+        {
+            NameValueCollection p = call.Parameters;
+            string workspaceId = p["contextItemId"], path = p["path"];
+            if (p["contextItemType"] != "Workspace" || path == null)
+            {
+                return ServiceAnswer.Error(400, "IllegalArgumentException", "Versionables are looked up by path in a workspace or stream");
+            }
+            path = Uri.UnescapeDataString(path);
+            lock (stateLock)
+            {
+                if (!components.ContainsKey(p["componentItemId"] ?? string.Empty) && !versionables.Values.Any(v => v.ComponentId == p["componentItemId"]))
+                {
+                    return ServiceAnswer.Error(404, "ItemNotFoundException", "No component " + p["componentItemId"]);
+                }
+                StoredVersionable item = Root(p["componentItemId"]);
+                foreach (string name in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    item = Children(item, workspaceId).FirstOrDefault(c => c.Name == name);
+                    if (item == null)
+                    {
+                        return ServiceAnswer.Error(404, "ItemNotFoundException", "Nothing at " + path);
+                    }
+                }
+                bool identifiers = IsTrue(p["includeVersionIdentifier"]);
+                JsonObject answer = new JsonObject().Typed(RichDto, "ScmVersionable")
+                    .Add("context", ScmHandle(workspaceId, "Workspace", Scm)).Add("component", ScmHandle(item.ComponentId, "Component", Scm))
+                    .Add("path", path).Add("versionable", VersionableObject(item, workspaceId));
+                if (identifiers)
+                {
+                    answer.Add("versionIdentifier", Identifier(item, workspaceId));
+                }
+                if (item.Folder)
+                {
+                    List<StoredVersionable> children = Children(item, workspaceId);
+                    answer.Add("children", children.Select(c => VersionableObject(c, workspaceId)).ToList());
+                    if (identifiers)
+                    {
+                        answer.Add("childrenVersionIdentifiers", children.Select(c => Identifier(c, workspaceId)).ToList());
+                    }
+                }
+                return ServiceAnswer.Value(answer);
+            }
+        }
+
+        /// <summary>
+        /// No versionable is given read access of its own: the versionables of the component that
+        /// are asked for are readable as their component is.
+        /// </summary>
+        private ServiceAnswer GetVersionablePermissions(ServiceCall call)
+        {
+            string componentId = call.Parameters["componentId"];
+            lock (stateLock)
+            {
+                List<object> items = (call.Parameters.GetValues("versionableItemId") ?? new string[0])
+                    .Where(id => versionables.ContainsKey(id) && versionables[id].ComponentId == componentId).Cast<object>().ToList();
+                StoredComponent component;
+                components.TryGetValue(componentId ?? string.Empty, out component);
+                List<JsonObject> reports = items.Count == 0 ? new List<JsonObject>() : new List<JsonObject>
+                {
+                    new JsonObject().Typed(RichDto, "ScmVersionablePermissionsReport").Add("items", items)
+                        .Add("readContext", ScmHandle(componentId, "Component", Scm)).Add("readContextLabel", component == null ? null : component.Name),
+                };
+                return ServiceAnswer.Value(new JsonObject().Typed(RichDto, "ScmVersionablePermissionsResult").Add("reports", reports));
+            }
+        }
+
+        /// <summary>
+        /// For each change set asked for, the workspaces and snapshots asked for that hold it: the
+        /// workspace it was delivered to and the snapshots of that workspace.
+        /// </summary>
+        private ServiceAnswer GetChangeSetLocations(ServiceCall call)
+        {
+            string[] workspaceIds = call.Parameters.GetValues("workspaceItemIds") ?? new string[0];
+            string[] snapshotIds = call.Parameters.GetValues("snapshotItemIds") ?? new string[0];
+            lock (stateLock)
+            {
+                List<JsonObject> entries = (call.Parameters.GetValues("changeSetItemIds") ?? new string[0]).Select(id =>
+                {
+                    StoredChangeSet cs = changeSets.FirstOrDefault(c => c.ItemId == id);
+                    string holder = cs == null ? null : cs.WorkspaceId;
+                    return new JsonObject().Typed(RichDto, "ScmChangeSetLocationsEntry").Add("changeSetItemId", id)
+                        .Add("workspaceItemIds", workspaceIds.Where(w => w == holder).ToList())
+                        .Add("snapshotItemIds", snapshotIds.Where(s => snapshots.ContainsKey(s) && snapshots[s].WorkspaceId == holder).ToList());
+                }).ToList();
+                return ServiceAnswer.Value(new JsonObject().Typed(RichDto, "ScmChangeSetLocationsResult").Add("entries", entries));
+            }
+        }
+
+        private StoredVersionable Root(string componentId)
+        {
+            StoredVersionable root = versionables.Values.FirstOrDefault(v => v.ParentId == null && v.ComponentId == componentId);
+            if (root == null)
+            {
+                root = new StoredVersionable { ItemId = NewId("_v"), ComponentId = componentId, Name = string.Empty, Folder = true };
+                versionables[root.ItemId] = root;
+            }
+            return root;
+        }
+
+        private List<StoredVersionable> Children(StoredVersionable folder, string workspaceId)
+        {
+            return versionables.Values.Where(v => v.ParentId == folder.ItemId && Current(v, workspaceId) != null)
+                .OrderBy(v => v.Name, StringComparer.Ordinal).ToList();
+        }
+
+        private static StoredVersion Current(StoredVersionable item, string workspaceId)
+        {
+            return item.Versions.LastOrDefault(v => v.WorkspaceId == workspaceId);
+        }
+
+        private static JsonObject VersionableObject(StoredVersionable item, string workspaceId)
+        {
+            StoredVersion current = Current(item, workspaceId);
+            return new JsonObject().Typed(item.Folder ? Scm : Filesystem, item.Folder ? "Folder" : "FileItem")
+                .Add("itemId", item.ItemId).Add("stateId", current == null ? null : current.StateId)
+                .Add("com.ibm.team.repository.typeName", item.Folder ? Scm + ".Folder" : Filesystem + ".FileItem")
+                .Add("name", item.Name).Add("parentId", item.ParentId);
+        }
+
+        /// <summary>The current version's state id and its number among the versions in the workspace.</summary>
+        private static JsonObject Identifier(StoredVersionable item, string workspaceId)
+        {
+            StoredVersion current = Current(item, workspaceId);
+            string number = (item.Versions.Where(v => v.WorkspaceId == workspaceId).ToList().IndexOf(current) + 1).ToString();
+            return new JsonObject().Typed(RichDto, "ScmVersionableIdentifier")
+                .Add("stateId", current == null ? null : current.StateId).Add("shortVersionId", number).Add("longVersionId", number);
+        }
+
+        private static JsonObject ScmHandle(string itemId, string itemType, string itemNamespace)
+        {
+            return new JsonObject().Typed(RichDto, "ScmHandle").Add("itemId", itemId).Add("itemType", itemType).Add("itemNamespace", itemNamespace);
+        }
+
+        private class StoredVersionable
+        {
+            public string ItemId, ComponentId, ParentId, Name;
+            public bool Folder;
+            public readonly List<StoredVersion> Versions = new List<StoredVersion>();
+        }
+
+        private class StoredVersion
+        {
+            public string StateId, WorkspaceId, ChangeSetId, Content;
+        }
+    }
+}
