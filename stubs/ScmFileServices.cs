@@ -1,18 +1,22 @@
 // Stand-in file services of the repository server, part of ScmServices (registered with it): the
 // versionables of a component in a workspace or stream (a folder or file by path, with its
-// children, their version identifiers and read permissions) and the locations of change sets (the
-// workspaces and snapshots among those asked that hold them). It keeps the folders and files of
-// components with their versions (workspace, change set, content) a test declares, and answers
-// from them and the change sets ScmServices keeps. Written from the client's callers only.
+// children, their version identifiers and read permissions), a file version's content, a file's
+// blame (the change set of each line of its current version) and the locations of change sets
+// (the workspaces and snapshots among those asked that hold them). It keeps the folders and files
+// of components with their versions (workspace, change set, content) a test declares, and
+// answers from them and the change sets ScmServices keeps. Written from the client's callers only.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace Stubs
 {
     public partial class ScmServices
     {
+        public const string FilesystemRichService = "com.ibm.team.filesystem.common.internal.rest.IFilesystemRichClientRestService";
+        public const string ContentService = "com.ibm.team.filesystem.service.internal.rest.IFilesystemContentService";
         private const string Filesystem = "com.ibm.team.filesystem";
 
         // item id -> folder or file; a component's root folder has no parent
@@ -23,6 +27,8 @@ namespace Stubs
             server.RegisterService(RichService, "Versionable", GetVersionable);
             server.RegisterService(RichService, "GetVersionablePermissions", GetVersionablePermissions);
             server.RegisterService(RichService, "GetChangeSetLocations", GetChangeSetLocations);
+            server.RegisterService(FilesystemRichService, "Blame", GetBlame);
+            server.RegisterService(ContentService, string.Empty, GetContent);
         }
 
         /// <summary>
@@ -148,6 +154,56 @@ namespace Stubs
             }
         }
 
+        /// <summary>
+        /// The change set of each line of a file's current version in a workspace or stream: a
+        /// line keeps the change set of the version that brought it for as long as the later
+        /// versions keep the line (longest common subsequence of lines).
+        /// </summary>
+        private ServiceAnswer GetBlame(ServiceCall call)
+        {
+            NameValueCollection p = call.Parameters;
+            if (p["workspaceItemId"] == null)
+            {
+                return ServiceAnswer.Error(400, "IllegalArgumentException", "Blame is kept for workspaces and streams only");
+            }
+            lock (stateLock)
+            {
+                StoredVersionable file;
+                versionables.TryGetValue(p["fileItemId"] ?? string.Empty, out file);
+                List<StoredVersion> history = file == null || file.Folder || file.ComponentId != p["componentItemId"] ? new List<StoredVersion>()
+                    : file.Versions.Where(v => v.WorkspaceId == p["workspaceItemId"]).ToList();
+                if (history.Count == 0)
+                {
+                    return ServiceAnswer.Error(404, "ItemNotFoundException", "No file " + p["fileItemId"] + " in " + p["workspaceItemId"]);
+                }
+                string[] lines = new string[0];
+                string[] owners = new string[0];
+                foreach (StoredVersion version in history)
+                {
+                    string[] next = Lines(version.Content);
+                    owners = CarryOver(lines, owners, next, version.ChangeSetId);
+                    lines = next;
+                }
+                return ServiceAnswer.Primitive(owners);
+            }
+        }
+
+        /// <summary>The content of a file version (item and state id); the method names the workspace and component.</summary>
+        private ServiceAnswer GetContent(ServiceCall call)
+        {
+            lock (stateLock)
+            {
+                StoredVersionable file;
+                versionables.TryGetValue(call.Parameters["itemId"] ?? string.Empty, out file);
+                StoredVersion version = file == null || file.Folder ? null : file.Versions.FirstOrDefault(v => v.StateId == call.Parameters["stateId"]);
+                if (version == null)
+                {
+                    return ServiceAnswer.Error(404, "ItemNotFoundException", "No content of " + call.Parameters["itemId"] + " at " + call.Parameters["stateId"]);
+                }
+                return ServiceAnswer.Raw("application/octet-stream", version.Content);
+            }
+        }
+
         private StoredVersionable Root(string componentId)
         {
             StoredVersionable root = versionables.Values.FirstOrDefault(v => v.ParentId == null && v.ComponentId == componentId);
@@ -191,6 +247,46 @@ namespace Stubs
         private static JsonObject ScmHandle(string itemId, string itemType, string itemNamespace)
         {
             return new JsonObject().Typed(RichDto, "ScmHandle").Add("itemId", itemId).Add("itemType", itemType).Add("itemNamespace", itemNamespace);
+        }
+
+        private static string[] Lines(string content)
+        {
+            List<string> lines = Regex.Split(content ?? string.Empty, "\r\n|\n|\r").ToList();
+            if (lines[lines.Count - 1].Length == 0)
+            {
+                lines.RemoveAt(lines.Count - 1);
+            }
+            return lines.ToArray();
+        }
+
+        /// <summary>The owners of the lines of next: a line kept from before keeps its owner, the others get changeSetId.</summary>
+        private static string[] CarryOver(string[] before, string[] owners, string[] next, string changeSetId)
+        {
+            int[,] common = new int[before.Length + 1, next.Length + 1];
+            for (int i = before.Length - 1; i >= 0; i--)
+            {
+                for (int j = next.Length - 1; j >= 0; j--)
+                {
+                    common[i, j] = before[i] == next[j] ? common[i + 1, j + 1] + 1 : Math.Max(common[i + 1, j], common[i, j + 1]);
+                }
+            }
+            string[] result = Enumerable.Repeat(changeSetId, next.Length).ToArray();
+            for (int a = 0, b = 0; a < before.Length && b < next.Length;)
+            {
+                if (before[a] == next[b])
+                {
+                    result[b++] = owners[a++];
+                }
+                else if (common[a + 1, b] >= common[a, b + 1])
+                {
+                    a++;
+                }
+                else
+                {
+                    b++;
+                }
+            }
+            return result;
         }
 
         private class StoredVersionable

@@ -21,7 +21,7 @@ using Xunit;
 // in stubs/ScmDaemon, copied to <test dir>/scmtools/eclipse/scm.exe) and the sandbox jobs called
 // on it with 034's parameters: load, check-in, deliver and accept through 013's FilesystemClient as
 // the program calls them, the rest through 008's proxies.
-public class FilesystemTests : IClassFixture<FilesystemTests.Daemons>
+public partial class FilesystemTests : IClassFixture<FilesystemTests.Daemons>
 {
     // Ends the daemons the tests started (each registers under <SCM_CONFIG_DIRECTORY>/daemon-<pid>).
     public class Daemons : IDisposable

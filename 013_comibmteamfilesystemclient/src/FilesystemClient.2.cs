@@ -319,7 +319,8 @@ namespace com.ibm.team.filesystem.client
 				}
 
 				// File.Create truncates. The writers dispose the stream, and the read-only flag is
-				// set only after the file is closed.
+				// set only after the file is closed, on the file's attributes then (tempFileInfo
+				// still holds those from before the file was written).
 				using (FileStream tempFileStream = File.Create(tempFile)) {
 					if (versionedContentDeleted) {
 						using (StreamWriter writed = new StreamWriter(tempFileStream)) {
@@ -331,7 +332,7 @@ namespace com.ibm.team.filesystem.client
 						}
 					}
 				}
-				tempFileInfo.Attributes = tempFileInfo.Attributes | FileAttributes.ReadOnly;
+				File.SetAttributes(tempFile, File.GetAttributes(tempFile) | FileAttributes.ReadOnly);
 				return tempFile;
 			}
 			finally 

@@ -576,6 +576,7 @@ namespace ScmDaemon
             { "UndoCheckedInChanges", "changeset:UndoCheckedInChangesResultDTO" }, { "Deliver", "changeset:DeliverResultDTO" },
             { "WorkspaceUpdate", "changeset:WorkspaceUpdateResultDTO" },
             { "PutWorkspace", "workspace:PutWorkspaceResultDTO" },
+            { "ChangeSets", "sync:ChangeSetSyncDTO[]" },
             { "LockResources", "locks:LockResourcesResultDTO" }, { "UnlockResources", "locks:UnlockResourcesResultDTO" }, { "LockedResources", "locks:LockedResourcesDTO" },
         };
 
@@ -681,6 +682,9 @@ namespace ScmDaemon
                     case "SandboxPaths": return SandboxPaths(p);
                     case "MoveResources": return Move(p);
                     case "PutWorkspace": return PutWorkspace(p);
+                    case "ChangeSets":
+                        Store known = ReadStore();
+                        return (p.TryGetValue("changeSetItemIds", out var ids) ? ids : new List<string>()).Where(known.ChangeSets.ContainsKey).Select(id => ChangeSetDto(known, id)).ToList();
                 }
             }
             else if (service.EndsWith(".IFileSystemWorkItemRestClient"))
@@ -864,7 +868,7 @@ namespace ScmDaemon
                 if (csId == null || !s.ChangeSets.TryGetValue(csId, out var cs) || !cs.Active)
                 {
                     csId = NewId();
-                    cs = new ChangeSet { ItemId = csId, ComponentId = l.ComponentId, Comment = comment ?? "", Active = true, Author = logins.Values.FirstOrDefault() };
+                    cs = new ChangeSet { ItemId = csId, ComponentId = l.ComponentId, Comment = comment ?? "", Active = true, Author = logins.TryGetValue(l.RepositoryUrl ?? "", out string author) ? author : logins.Values.FirstOrDefault() };
                     s.ChangeSets[csId] = cs;
                     w.ChangeSets.Add(csId);
                 }

@@ -48,16 +48,25 @@ namespace com.ibm.team.foundation.service.jsondeserializer
                     // The array is created with the element type of expectedType, so a non-array
                     // expectedType yields a null element type here and the call throws. An empty
                     // or null Values list gives a zero-length array, not null.
-                    Value[] array = (Value[])Array.CreateInstance(expectedType.GetElementType(), length);
+                    Array array = Array.CreateInstance(expectedType.GetElementType(), length);
                     if (collection != null)
                     {
-                        collection.CopyTo(array, 0);
+                        ((System.Collections.ICollection)collection).CopyTo(array, 0);
                     }
                     realDto = array;
                 }
                 else if (ret is PrimitiveDataArg)
                 {
                     realDto = (ret as PrimitiveDataArg).Value;
+                    // An array of primitives is read as object[]; it comes back as the declared
+                    // array type (e.g. string[]).
+                    object[] items = realDto as object[];
+                    if (items != null && expectedType.IsArray)
+                    {
+                        Array typed = Array.CreateInstance(expectedType.GetElementType(), items.Length);
+                        Array.Copy(items, typed, items.Length);
+                        realDto = typed;
+                    }
                 }
                 else if (ret is NullDataArg)
                 {
