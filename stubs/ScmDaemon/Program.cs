@@ -946,7 +946,7 @@ namespace ScmDaemon
                 if (csId == null || !s.ChangeSets.TryGetValue(csId, out var cs) || !cs.Active)
                 {
                     csId = NewId();
-                    cs = new ChangeSet { ItemId = csId, ComponentId = l.ComponentId, Comment = comment ?? "", Active = true, Author = logins.Values.FirstOrDefault() };
+                    cs = new ChangeSet { ItemId = csId, ComponentId = l.ComponentId, Comment = comment ?? "", Active = true, Author = logins.TryGetValue(l.RepositoryUrl ?? "", out string author) ? author : logins.Values.FirstOrDefault() };
                     s.ChangeSets[csId] = cs;
                     w.ChangeSets.Add(csId);
                 }
