@@ -441,7 +441,7 @@ namespace Stubs
         {
             return new JsonObject().Typed(Scm, "Workspace")
                 .Add("itemId", ws.ItemId).Add("stateId", ws.StateId).Add("name", ws.Name)
-                .Add("stream", ws.Stream).Add("description", ws.Description)
+                .Add("stream", ws.Stream).Add("description", ws.Description).Add("properties", new List<object>())
                 .Add("owner", ws.Stream ? Handle("com.ibm.team.process", ws.OwnerType == "TeamArea" ? "TeamAreaHandle" : "ProjectAreaHandle", ws.OwnerId)
                     : Handle(Repository, "ContributorHandle", ws.OwnerId));
         }

@@ -5,9 +5,13 @@
 // /service/<name>/<method> from the state it keeps on disk:
 //  - per sandbox: <sandbox>/.jazz5/stub-daemon-state.json (loaded components, the base content of
 //    each loaded file, the current change set);
-//  - shared by all daemons: <daemon directory>/repository/store.json (workspaces, their flow
-//    targets, change sets with the work items linked to them, and locks), where the daemon directory is the one 008's DaemonUtils reads
+//  - shared by all daemons: <daemon directory>/repository/store.json (workspaces and streams: their
+//    names, read scope, components, flow targets and load subfolder; change sets with the work items
+//    linked to them; locks; the ids it gives repositories no server answers for), where the daemon directory is the one 008's DaemonUtils reads
 //    (SCM_CONFIG_DIRECTORY, else %LOCALAPPDATA%/jazz-scm/daemons, else ~/.jazz-scm/daemons).
+// A login's repository server, where one answers at its URL, is logged in to with the login's user
+// id and password: the repository id is read there, and the workspaces and streams created and the
+// components added or removed through the daemon are created and changed there too.
 // It also registers itself there as 008 expects (<dir>/<id>/sandboxes, location, alivelock, lock).
 // Notifications (refresh keys, request progress) are kept in a queue that /notifications hands out.
 using System;
@@ -36,6 +40,14 @@ namespace ScmDaemon
         static readonly List<Dictionary<string, object>> notifications = new List<Dictionary<string, object>>();
         static int notificationSeq;
         static readonly Dictionary<string, string> logins = new Dictionary<string, string>();
+        static readonly Dictionary<string, string> passwords = new Dictionary<string, string>();
+        static readonly Dictionary<string, CookieContainer> serverSessions = new Dictionary<string, CookieContainer>();
+        static readonly Dictionary<string, string> serverIds = new Dictionary<string, string>();
+        static int syncViewSeq;
+
+        // Whether the client last asked the daemon to listen to its sandboxes (it reads local
+        // changes from disk at each request either way).
+        public static bool SandboxListening { get; private set; }
 
         public static int Main(string[] args)
         {
@@ -312,6 +324,16 @@ namespace ScmDaemon
             return p.TryGetValue(k, out var l) && l.Count > 0 ? l[0] : null;
         }
 
+        static bool Flag(Dictionary<string, List<string>> p, string k)
+        {
+            return string.Equals(One(p, k), "true", StringComparison.OrdinalIgnoreCase);
+        }
+
+        static bool Flag(Dictionary<string, object> o, string k)
+        {
+            return o != null && o.TryGetValue(k, out object v) && v is bool b && b;
+        }
+
         static List<Dictionary<string, object>> Objects(Dictionary<string, List<string>> p, string k)
         {
             var r = new List<Dictionary<string, object>>();
@@ -381,6 +403,77 @@ namespace ScmDaemon
             }
         }
 
+        // ---------------------------------------------------------------- the repository server
+
+        // A call to the repository server of a login, as the client makes it: a form login with the
+        // login's user id and password first (its session cookie kept), then the path. Null where no
+        // server answers (or it refuses): the daemon then keeps to its own state.
+        static string ServerText(string repo, string method, string path, string form)
+        {
+            if (repo == null || !logins.ContainsKey(repo)) return null;
+            try
+            {
+                if (!serverSessions.TryGetValue(repo, out CookieContainer cookies))
+                {
+                    cookies = new CookieContainer();
+                    passwords.TryGetValue(repo, out string password);
+                    Send(repo, "POST", "j_security_check", "j_username=" + Uri.EscapeDataString(logins[repo] ?? "") + "&j_password=" + Uri.EscapeDataString(password ?? ""), cookies);
+                    serverSessions[repo] = cookies;
+                }
+                return Send(repo, method, path, form, cookies);
+            }
+            catch (Exception e) when (e is WebException || e is UriFormatException || e is NotSupportedException || e is IOException)
+            {
+                serverSessions.Remove(repo);
+                return null;
+            }
+        }
+
+        static string Send(string repo, string method, string path, string form, CookieContainer cookies)
+        {
+            var rq = (HttpWebRequest)WebRequest.Create(repo.TrimEnd('/') + "/" + path + (method == "GET" && form != null ? "?" + form : ""));
+            rq.Method = method;
+            rq.CookieContainer = cookies;
+            rq.Timeout = 10000;
+            if (method != "GET" && form != null)
+            {
+                byte[] b = Encoding.UTF8.GetBytes(form);
+                rq.ContentType = "application/x-www-form-urlencoded; charset=utf-8";
+                using (var s = rq.GetRequestStream()) s.Write(b, 0, b.Length);
+            }
+            using (var rs = rq.GetResponse())
+            using (var r = new StreamReader(rs.GetResponseStream(), Encoding.UTF8))
+                return r.ReadToEnd();
+        }
+
+        // The value a service of the server answers (body.response.returnValue.value), or null.
+        static Dictionary<string, object> ServerValue(string repo, string method, string service, string form)
+        {
+            string text = ServerText(repo, method, "service/" + service, form);
+            try { return text == null ? null : Obj(Obj(Obj(Obj(Json.Deserialize<Dictionary<string, object>>(text), "body"), "response"), "returnValue"), "value"); }
+            catch (ArgumentException) { return null; }
+            catch (InvalidOperationException) { return null; }
+        }
+
+        static string Form(params string[] pairs)
+        {
+            var sb = new StringBuilder();
+            for (int i = 0; i + 1 < pairs.Length; i += 2)
+                if (pairs[i + 1] != null) sb.Append(sb.Length == 0 ? "" : "&").Append(Uri.EscapeDataString(pairs[i])).Append('=').Append(Uri.EscapeDataString(pairs[i + 1]));
+            return sb.ToString();
+        }
+
+        // The repository's id: the one its server answers, else one the daemon gives it and keeps.
+        static string RepositoryId(string url)
+        {
+            if (url == null) return null;
+            if (serverIds.TryGetValue(url, out string id)) return id;
+            id = ServerText(url, "GET", "repo/repositoryId", null);
+            if (id != null) return serverIds[url] = id.Trim();
+            UpdateStore(s => { if (!s.RepositoryIds.TryGetValue(url, out id)) s.RepositoryIds[url] = id = NewId(); });
+            return id;
+        }
+
         // ---------------------------------------------------------------- state
 
         public class ChangeEntry
@@ -405,6 +498,9 @@ namespace ScmDaemon
             public Dictionary<string, string> Components = new Dictionary<string, string>();
             public List<string> ChangeSets = new List<string>();
             public Dictionary<string, List<string>> Subcomponents = new Dictionary<string, List<string>>(); // parent component -> its subcomponents
+            public string Description, ReadScope, SandboxSubfolder;
+            public bool Stream;
+            public Dictionary<string, string> FlowTargets = new Dictionary<string, string>(); // flow target -> its direction (incoming, outgoing, incoming_outgoing)
         }
 
         public class LockEntry
@@ -417,6 +513,7 @@ namespace ScmDaemon
             public Dictionary<string, Workspace> Workspaces = new Dictionary<string, Workspace>();
             public Dictionary<string, ChangeSet> ChangeSets = new Dictionary<string, ChangeSet>();
             public List<LockEntry> Locks = new List<LockEntry>();
+            public Dictionary<string, string> RepositoryIds = new Dictionary<string, string>(); // repository URL -> id, where no server gives one
         }
 
         public class Loaded
@@ -545,7 +642,7 @@ namespace ScmDaemon
                     seen.Add(rel);
                     string now = Read64(f);
                     sb.Base.TryGetValue(rel, out string was);
-                    if (now != was) r.Add(new ChangeEntry { Path = rel, Before = was, After = now, ItemId = sb.ItemIds.TryGetValue(rel, out string id) ? id : null });
+                    if (now != was) r.Add(new ChangeEntry { Path = rel, Before = was, After = now, ItemId = sb.ItemIds.TryGetValue(rel, out string id) ? id : (sb.ItemIds[rel] = NewId()) });
                 }
             }
             foreach (var kv in sb.Base)
@@ -554,11 +651,18 @@ namespace ScmDaemon
             return r;
         }
 
-        static string SandboxOf(string path)
+        // The sandbox's state with an item id given to each new file and kept, so the id a sync view
+        // shows for it is the one a check-in or undo of the file by id finds.
+        static Sandbox WithNewIds(string sandbox)
+        {
+            return WithFile(SandboxFile(sandbox), () => new Sandbox(), sb => { foreach (var l in sb.Components) LocalChanges(sandbox, sb, l); return true; });
+        }
+
+        static string SandboxOf(string path, IEnumerable<string> among = null)
         {
             if (path == null) return AllSandboxes().FirstOrDefault();
             string full = Normalize(path);
-            return AllSandboxes().Where(s => full == s || full.StartsWith(s + "/") || full.StartsWith(s + "\\")).OrderByDescending(s => s.Length).FirstOrDefault();
+            return (among ?? AllSandboxes()).Where(s => full == s || full.StartsWith(s + "/") || full.StartsWith(s + "\\")).OrderByDescending(s => s.Length).FirstOrDefault();
         }
 
         // ---------------------------------------------------------------- services
@@ -576,6 +680,11 @@ namespace ScmDaemon
             { "UndoCheckedInChanges", "changeset:UndoCheckedInChangesResultDTO" }, { "Deliver", "changeset:DeliverResultDTO" },
             { "WorkspaceUpdate", "changeset:WorkspaceUpdateResultDTO" },
             { "PutWorkspace", "workspace:PutWorkspaceResultDTO" },
+            { "SyncDescription", "sync:DescriptionSyncDTO" }, { "IgnoredResources", "ignores:IgnoredResourcesDTO" },
+            { "ResourceProperties", "resource:ResourcesDTO" }, { "FetchResourceProperties", "resource:ResourcesDTO" },
+            { "CreateChangeSet", "changeset:CreateResultDTO" }, { "Workspace", "core:WorkspaceDetailsDTO" },
+            { "GetWorkspaceDetails", "workspace:GetWorkspaceDetailsResultDTO" }, { "WorkspaceDetails", "workspace:GetWorkspaceDetailsResultDTO" },
+            { "WorkItemHierarchy", "com.ibm.team.filesystem.workitems.hierarchy:WorkItemHierarchyRootDTO" },
             { "LockResources", "locks:LockResourcesResultDTO" }, { "UnlockResources", "locks:UnlockResourcesResultDTO" }, { "LockedResources", "locks:LockedResourcesDTO" },
         };
 
@@ -598,7 +707,7 @@ namespace ScmDaemon
             else
             {
                 string[] nc = cls.TrimEnd(']', '[').Split(':');
-                string qualified = "com.ibm.team.filesystem.rest.client." + nc[0] + ":" + nc[1];
+                string qualified = (nc[0].StartsWith("com.") ? "" : "com.ibm.team.filesystem.rest.client.") + nc[0] + ":" + nc[1];
                 if (cls.EndsWith("[]"))
                 {
                     var values = ((System.Collections.IEnumerable)result).Cast<object>().Select(x => (object)Typed(qualified, x)).ToList();
@@ -631,6 +740,8 @@ namespace ScmDaemon
                 {
                     case "Login":
                         logins[One(p, "repositoryUrl") ?? ""] = One(p, "userId");
+                        passwords[One(p, "repositoryUrl") ?? ""] = One(p, "password");
+                        serverSessions.Remove(One(p, "repositoryUrl") ?? "");
                         return TeamRepository(One(p, "repositoryUrl"));
                     case "Logout":
                         logins.Remove(One(p, "repositoryUrl") ?? "");
@@ -681,6 +792,27 @@ namespace ScmDaemon
                     case "SandboxPaths": return SandboxPaths(p);
                     case "MoveResources": return Move(p);
                     case "PutWorkspace": return PutWorkspace(p);
+                    case "SyncDescription": return SyncDescription();
+                    case "IgnoredResources":
+                        // The stand-in keeps no ignore rules: nothing under the roots is ignored.
+                        return new Dictionary<string, object> { { "ignoredFiles", new List<object>() }, { "ignoredFolders", new List<object>() } };
+                    case "GetRecomputeLocalChanges":
+                        // Local changes are read from disk at each request: a recompute only tells the
+                        // listeners to read them again.
+                        Notify("SyncViewDTORefreshNotification", null, null);
+                        return null;
+                    case "ResourceProperties":
+                    case "FetchResourceProperties": return ResourceProperties(p);
+                    case "CreateChangeSet": return CreateChangeSet(p);
+                    case "Workspace": return CreateWorkspace(p);
+                    case "GetWorkspaceDetails":
+                    case "WorkspaceDetails": return GetWorkspaceDetails(p);
+                    case "WorkspaceSandboxSubfolder":
+                        UpdateStore(s => Ws(s, Objects(p, "workspace").FirstOrDefault()).SandboxSubfolder = One(p, "subfolder"));
+                        return null;
+                    case "SandboxListeningEnablement":
+                        SandboxListening = Flag(p, "enable");
+                        return null;
                 }
             }
             else if (service.EndsWith(".IFileSystemWorkItemRestClient"))
@@ -699,6 +831,7 @@ namespace ScmDaemon
                         });
                         Notify("SyncViewDTORefreshNotification", null, null);
                         return null;
+                    case "WorkItemHierarchy": return WorkItemHierarchy(p);
                 }
             }
             throw new NotFound(service + "/" + method + " is not kept by this stand-in daemon");
@@ -707,7 +840,7 @@ namespace ScmDaemon
         static Dictionary<string, object> TeamRepository(string url)
         {
             logins.TryGetValue(url ?? "", out string user);
-            return new Dictionary<string, object> { { "repositoryURI", url }, { "stateLoggedIn", logins.ContainsKey(url ?? "") }, { "userId", user } };
+            return new Dictionary<string, object> { { "repositoryURI", url }, { "stateLoggedIn", logins.ContainsKey(url ?? "") }, { "userId", user }, { "repositoryId", RepositoryId(url) } };
         }
 
         static List<Dictionary<string, object>> SandboxList()
@@ -725,6 +858,41 @@ namespace ScmDaemon
                 paths.Add(new Dictionary<string, object> { { "sandboxPath", sb }, { "relativePath", new Dictionary<string, object> { { "segments", segments } } } });
             }
             return new Dictionary<string, object> { { "paths", paths } };
+        }
+
+        // The sharing of files and folders of any registered sandbox: the loaded component (and
+        // workspace) each lies in, its item id, and whether it has a local change.
+        static object ResourceProperties(Dictionary<string, List<string>> p)
+        {
+            Store s = ReadStore();
+            var found = new List<object>();
+            foreach (string path in p.TryGetValue("fullResourcePaths", out var l) ? l : new List<string>())
+            {
+                var props = new Dictionary<string, object> { { "fullPath", path } };
+                string sandbox = SandboxOf(path, RegisteredSandboxes().Where(x => File.Exists(SandboxFile(x))));
+                Sandbox sb = sandbox == null ? null : WithNewIds(sandbox);
+                string rel = sandbox == null ? null : Normalize(path).Substring(sandbox.Length).Replace('\\', '/').Trim('/');
+                var share = sb?.Components.FirstOrDefault(x => rel == x.Root || rel.StartsWith(x.Root + "/"));
+                if (share != null)
+                {
+                    s.Workspaces.TryGetValue(WsKey(share.RepositoryUrl, share.WorkspaceId), out var w);
+                    props["shared"] = true;
+                    props["share"] = new Dictionary<string, object>
+                    {
+                        { "repositoryId", RepositoryId(share.RepositoryUrl) }, { "contextItemId", share.WorkspaceId }, { "contextName", w?.Name }, { "isWorkspaceContext", true },
+                        { "componentItemId", share.ComponentId }, { "componentName", w != null && w.Components.TryGetValue(share.ComponentId, out string n) ? n : share.ComponentId },
+                        { "path", new Dictionary<string, object> { { "segments", share.Root.Split('/') } } }, { "sandboxPath", sandbox },
+                    };
+                    props["itemId"] = sb.ItemIds.TryGetValue(rel, out string id) ? id : null;
+                    props["versionableItemType"] = Directory.Exists(Normalize(path)) ? "folder" : "file";
+                    props["path"] = new Dictionary<string, object> { { "sandboxPath", sandbox }, { "relativePath", new Dictionary<string, object> { { "segments", rel.Split('/') } } } };
+                    props["dirty"] = LocalChanges(sandbox, sb, share).Any(c => c.Path == rel || c.Path.StartsWith(rel + "/"));
+                    props["local"] = File.Exists(Normalize(path)) || Directory.Exists(Normalize(path));
+                    props["remote"] = sb.Base.ContainsKey(rel);
+                }
+                found.Add(props);
+            }
+            return new Dictionary<string, object> { { "resourceProperties", found } };
         }
 
         static object Load(Dictionary<string, List<string>> p)
@@ -854,7 +1022,7 @@ namespace ScmDaemon
                 if (csId == null && sb.Current.TryGetValue(l.ComponentId, out string cur)) csId = cur;
                 foreach (var c in changes)
                 {
-                    if (c.ItemId == null) sb.ItemIds[c.Path] = c.ItemId = NewId();
+                    sb.ItemIds[c.Path] = c.ItemId = c.ItemId ?? NewId();
                     if (c.After == null) sb.Base.Remove(c.Path); else sb.Base[c.Path] = c.After;
                 }
             });
@@ -882,6 +1050,30 @@ namespace ScmDaemon
                 foreach (var x in sb.Components.Where(x => x.WorkspaceId == l.WorkspaceId && x.ComponentId == l.ComponentId && !x.Known.Contains(csId))) x.Known.Add(csId);
             });
             return csId;
+        }
+
+        // A new active change set of a workspace's component; as the current one it takes the next
+        // check-ins of the component in the sandboxes that load it.
+        static object CreateChangeSet(Dictionary<string, List<string>> p)
+        {
+            var ws = Objects(p, "workspace").FirstOrDefault();
+            string comp = One(p, "componentItemId"), csId = NewId();
+            UpdateStore(s =>
+            {
+                s.ChangeSets[csId] = new ChangeSet { ItemId = csId, ComponentId = comp, Comment = One(p, "comment") ?? "", Active = true, Author = logins.Values.FirstOrDefault() };
+                Ws(s, ws).ChangeSets.Add(csId);
+            });
+            foreach (string sandbox in RegisteredSandboxes().Where(x => File.Exists(SandboxFile(x))))
+                UpdateSandbox(sandbox, sb =>
+                {
+                    foreach (var l in sb.Components.Where(x => x.WorkspaceId == Str(ws, "workspaceItemId") && x.ComponentId == comp))
+                    {
+                        l.Known.Add(csId);
+                        if (Flag(p, "current")) sb.Current[comp] = csId;
+                    }
+                });
+            Notify("SyncViewDTORefreshNotification", null, null);
+            return new Dictionary<string, object> { { "changeSetItemId", csId } };
         }
 
         static object UndoLocal(Dictionary<string, List<string>> p)
@@ -993,13 +1185,15 @@ namespace ScmDaemon
             return stopped.Count == 0 ? null : new Dictionary<string, object> { { "cancelled", true }, { "outOfSyncShares", stopped } };
         }
 
-        // Pending local changes stop a deliver or an accept when the handler says "cancel".
-        static bool PendingChanges()
+        // Pending local changes stop a deliver or an accept when the handler says "cancel": a
+        // deliver's in the daemon's sandboxes, an accept's in every registered sandbox that loads an
+        // accepting workspace (whichever daemon the accept was handed to).
+        static bool PendingChanges(ICollection<string> acceptingWorkspaces = null)
         {
-            foreach (string sandbox in AllSandboxes())
+            foreach (string sandbox in acceptingWorkspaces == null ? AllSandboxes() : RegisteredSandboxes().Where(x => File.Exists(SandboxFile(x))))
             {
                 Sandbox sb = ReadSandbox(sandbox);
-                if (sb.Components.Any(l => LocalChanges(sandbox, sb, l).Count > 0)) return true;
+                if (sb.Components.Any(l => (acceptingWorkspaces == null || acceptingWorkspaces.Contains(l.WorkspaceId)) && LocalChanges(sandbox, sb, l).Count > 0)) return true;
             }
             return false;
         }
@@ -1045,7 +1239,8 @@ namespace ScmDaemon
             var outOfSync = HandleOutOfSync(p);
             if (outOfSync != null) return outOfSync;
             var pending = Objects(p, "pendingChangesDilemmaHandler").FirstOrDefault();
-            if (Instruction(pending, "pendingChangesInstruction", "cancel") && PendingChanges())
+            var accepting = Objects(p, "workspaceAcceptDetailed").Concat(Objects(p, "workspaceAccept")).Select(a => Str(Obj(a, "workspace"), "workspaceItemId")).ToList();
+            if (Instruction(pending, "pendingChangesInstruction", "cancel") && PendingChanges(accepting))
             {
                 return new Dictionary<string, object> { { "cancelled", true }, { "accepted", new List<string>() } };
             }
@@ -1106,22 +1301,104 @@ namespace ScmDaemon
             return null;
         }
 
-        // Renames a workspace and changes its component hierarchy; answers the workspace's
-        // components and hierarchy as they stand afterwards.
+        // Renames a workspace, changes its flow targets (added, removed, the current one), its
+        // components (added, from a seed workspace with the seed's change sets of them, or removed;
+        // on its server too) and its component hierarchy; answers the workspace as it stands
+        // afterwards.
         static object PutWorkspace(Dictionary<string, List<string>> p)
         {
             Workspace w = null;
             var change = Objects(p, "componentHierarchyChanges").FirstOrDefault();
+            var components = Objs(Objects(p, "configurationChanges").FirstOrDefault(), "components");
             UpdateStore(s =>
             {
                 w = Ws(s, Objects(p, "workspace").FirstOrDefault());
                 if (One(p, "name") != null) w.Name = One(p, "name");
+                if (One(p, "description") != null) w.Description = One(p, "description");
+                foreach (var f in Objects(p, "flowTargets")) w.FlowTargets[Str(Obj(f, "workspace"), "workspaceItemId")] = Str(f, "flowDirection") ?? "incoming_outgoing";
+                foreach (var f in Objects(p, "flowTargetsToRemove"))
+                {
+                    w.FlowTargets.Remove(Str(f, "workspaceItemId"));
+                    if (w.FlowTargetId == Str(f, "workspaceItemId")) w.FlowTargetId = null;
+                }
+                var current = Objects(p, "currentOutgoingFlowTarget").Concat(Objects(p, "currentIncomingFlowTarget")).FirstOrDefault();
+                if (current != null) w.FlowTargetId = Str(current, "workspaceItemId");
+                foreach (var c in components)
+                {
+                    string comp = Str(c, "componentItemId"), seed = Str(Obj(c, "seed"), "itemId");
+                    if (Str(c, "cmd") == "removeComponent") { w.Components.Remove(comp ?? ""); continue; }
+                    comp = comp ?? NewId();
+                    w.Components[comp] = w.Components.TryGetValue(comp, out string n) ? n : Str(c, "name") ?? comp;
+                    if (seed != null && s.Workspaces.TryGetValue(WsKey(Str(Obj(c, "seed"), "repositoryUrl"), seed), out var from))
+                        w.ChangeSets.AddRange(from.ChangeSets.Where(x => s.ChangeSets.TryGetValue(x, out var cs) && cs.ComponentId == comp && !w.ChangeSets.Contains(x)));
+                }
+                if (components.Count > 0) PutComponentsOnServer(w, components);
                 string parent = Str(change, "parentComponentUuid");
                 if (parent == null) return;
                 if (!w.Subcomponents.TryGetValue(parent, out var subs)) w.Subcomponents[parent] = subs = new List<string>();
                 foreach (string c in Strs(change, "subcomponentsToAddUuids")) if (!subs.Contains(c)) subs.Add(c);
                 subs.RemoveAll(Strs(change, "subcomponentsToRemoveUuids").Contains);
             });
+            Notify("SyncViewDTORefreshNotification", null, null);
+            return new Dictionary<string, object> { { "cancelled", false }, { "workspace", WorkspaceDetails(w, true, true, true, false) } };
+        }
+
+        const string ScmService = "com.ibm.team.scm.common.internal.rest.IScmRestService";
+
+        // The component changes of a put made on the workspace's server as well; the components it
+        // then lists (with the ids and names it gave new ones) are the workspace's.
+        static void PutComponentsOnServer(Workspace w, List<Dictionary<string, object>> changes)
+        {
+            var now = Obj(ServerValue(w.RepositoryUrl, "GET", ScmService + "/Workspace", Form("workspaceItemId", w.ItemId)), "workspace");
+            if (now == null) return;
+            var form = new StringBuilder(Form("itemId", w.ItemId, "stateId", Str(now, "stateId")));
+            foreach (var c in changes)
+                form.Append('&').Append(Form("components", Json.Serialize(new Dictionary<string, object> { { "cmd", Str(c, "cmd") }, { "componentItemId", Str(c, "componentItemId") },
+                    { "name", Str(c, "name") }, { "seed", Str(Obj(c, "seed"), "itemTypeId") }, { "seedItemId", Str(Obj(c, "seed"), "itemId") } })));
+            var after = ServerValue(w.RepositoryUrl, "POST", ScmService + "/PutWorkspace", form.ToString());
+            if (after != null)
+                w.Components = Objs(after, "components").ToDictionary(c => Str(c, "itemId"), c => w.Components.TryGetValue(Str(c, "itemId"), out string n) && n != Str(c, "itemId") ? n : Str(c, "name"));
+        }
+
+        // A new workspace or stream, made on the login's server too (whose item id it then has); a
+        // seed's components and change sets are copied into it.
+        static object CreateWorkspace(Dictionary<string, List<string>> p)
+        {
+            string repo = One(p, "repositoryUrl");
+            bool stream = Flag(p, "isStream");
+            var onServer = Obj(ServerValue(repo, "POST", ScmService + "/Workspace", Form("name", One(p, "name"), "description", One(p, "description"),
+                "isStream", stream ? "true" : "false", "processAreaId", One(p, "processAreaId"), "processAreaType", One(p, "processAreaType"))), "workspace");
+            string id = Str(onServer, "itemId") ?? NewId();
+            Workspace w = null;
+            UpdateStore(s =>
+            {
+                w = Ws(s, new Dictionary<string, object> { { "repositoryUrl", repo }, { "workspaceItemId", id } });
+                w.Name = One(p, "name");
+                w.Description = One(p, "description");
+                w.Stream = stream;
+                w.ReadScope = Str(Objects(p, "readScope").FirstOrDefault(), "scope");
+                var seed = Objects(p, "seed").FirstOrDefault();
+                if (seed == null) return;
+                var from = Ws(s, seed);
+                foreach (var c in from.Components) w.Components[c.Key] = c.Value;
+                w.ChangeSets.AddRange(from.ChangeSets);
+            });
+            return WorkspaceDetails(w, false, false, false, false);
+        }
+
+        // The workspaces asked for as they are kept, each with what is asked of it.
+        static object GetWorkspaceDetails(Dictionary<string, List<string>> p)
+        {
+            Store s = ReadStore();
+            return new Dictionary<string, object> { { "workspaceDetails", Objects(p, "workspaces").Select(a => (object)WorkspaceDetails(Ws(s, Obj(a, "workspace")),
+                Flag(a, "includeComponents"), Flag(a, "includeComponentHierarchy"), Flag(a, "includeFlowTargets"), Flag(a, "includeSandboxSubfolder"))).ToList() } };
+        }
+
+        // A workspace's details: name, description, whether it is a stream, its read scope and, as
+        // asked, its components, component hierarchy, flow targets (the current one first) and load
+        // subfolder.
+        static Dictionary<string, object> WorkspaceDetails(Workspace w, bool components, bool hierarchies, bool flows, bool subfolder)
+        {
             const string core = "com.ibm.team.filesystem.rest.client.core:";
             Func<string, List<string>, Dictionary<string, object>> tree = null;
             tree = (c, path) => Typed(core + "ComponentHierarchyDTO", new Dictionary<string, object>
@@ -1131,30 +1408,51 @@ namespace ScmDaemon
                 { "subcomponents", path.Contains(c) || !w.Subcomponents.TryGetValue(c, out var subs) ? new List<object>()
                     : subs.Select(x => (object)tree(x, path.Concat(new[] { c }).ToList())).ToList() },
             });
-            var components = w.Components.Select(c => (object)Typed(core + "WorkspaceComponentDTO", new Dictionary<string, object>
+            var d = new Dictionary<string, object>
             {
-                { "itemId", c.Key }, { "name", c.Value }, { "rootFolder", c.Value },
-                { "owner", Typed("com.ibm.team.repository:ContributorHandle", new Dictionary<string, object> { { "itemId", logins.Values.FirstOrDefault() } }) },
-                { "readScope", Typed(core + "ReadScopeDTO", new Dictionary<string, object> { { "readScope", "public_scope" } }) },
-                { "baseline", Typed(core + "BaselineDTO", new Dictionary<string, object> { { "itemId", c.Key + "-initial" }, { "id", 1 }, { "name", "Initial Baseline" }, { "componentItemId", c.Key } }) },
-            })).ToList();
-            var roots = w.Components.Keys.Where(c => !w.Subcomponents.Values.Any(l => l.Contains(c))).Select(c => (object)tree(c, new List<string>())).ToList();
-            return new Dictionary<string, object> { { "cancelled", false }, { "workspace", Typed(core + "WorkspaceDetailsDTO", new Dictionary<string, object>
+                { "itemId", w.ItemId }, { "name", w.Name }, { "description", w.Description }, { "repositoryURL", w.RepositoryUrl }, { "repositoryId", RepositoryId(w.RepositoryUrl) },
+                { "stream", w.Stream }, { "readScope", Typed(core + "ReadScopeDTO", new Dictionary<string, object> { { "readScope", w.ReadScope ?? "public_scope" } }) },
+            };
+            if (components)
+                d["components"] = w.Components.Select(c => (object)Typed(core + "WorkspaceComponentDTO", new Dictionary<string, object>
+                {
+                    { "itemId", c.Key }, { "name", c.Value }, { "rootFolder", c.Value },
+                    { "owner", Typed("com.ibm.team.repository:ContributorHandle", new Dictionary<string, object> { { "itemId", logins.Values.FirstOrDefault() } }) },
+                    { "readScope", Typed(core + "ReadScopeDTO", new Dictionary<string, object> { { "readScope", "public_scope" } }) },
+                    { "baseline", Typed(core + "BaselineDTO", new Dictionary<string, object> { { "itemId", c.Key + "-initial" }, { "id", 1 }, { "name", "Initial Baseline" }, { "componentItemId", c.Key } }) },
+                })).ToList();
+            if (hierarchies)
+                d["componentHierarchies"] = w.Components.Keys.Where(c => !w.Subcomponents.Values.Any(l => l.Contains(c))).Select(c => (object)tree(c, new List<string>())).ToList();
+            if (flows)
+                d["flowEntries"] = new[] { w.FlowTargetId }.Concat(w.FlowTargets.Keys).Where(x => x != null).Distinct().Select(t =>
+                {
+                    string dir = w.FlowTargets.TryGetValue(t, out string x) ? x : "incoming_outgoing";
+                    return (object)Typed(core + "WorkspaceFlowEntryDTO", new Dictionary<string, object>
+                    {
+                        { "workspaceItemId", t }, { "repositoryURL", w.RepositoryUrl }, { "repositoryId", RepositoryId(w.RepositoryUrl) },
+                        { "incomingFlow", dir.StartsWith("incoming") }, { "outgoingFlow", dir.EndsWith("outgoing") },
+                        { "currentIncomingFlow", t == w.FlowTargetId }, { "currentOutgoingFlow", t == w.FlowTargetId },
+                        { "defaultIncomingFlow", t == w.FlowTargetId }, { "defaultOutgoingFlow", t == w.FlowTargetId },
+                    });
+                }).ToList();
+            if (subfolder)
             {
-                { "itemId", w.ItemId }, { "name", w.Name }, { "repositoryURL", w.RepositoryUrl }, { "components", components }, { "componentHierarchies", roots },
-            }) } };
+                d["sandboxSubfolder"] = w.SandboxSubfolder;
+                d["useDefaultSandboxSubfolder"] = w.SandboxSubfolder == null;
+            }
+            return Typed(core + "WorkspaceDetailsDTO", d);
         }
 
         static object LockOrUnlock(Dictionary<string, List<string>> p, bool lockIt)
         {
             var handler = Objects(p, "lockDilemmaHandler").FirstOrDefault();
-            string me = logins.Values.FirstOrDefault();
             var notOwned = new List<Dictionary<string, object>>();
             var done = new List<Dictionary<string, object>>();
             UpdateStore(s =>
             {
                 foreach (var l in Objects(p, "locks"))
                 {
+                    string me = Me(Str(Obj(l, "workspace"), "repositoryUrl"));
                     var e = new LockEntry
                     {
                         RepositoryUrl = Str(Obj(l, "workspace"), "repositoryUrl"),
@@ -1184,12 +1482,17 @@ namespace ScmDaemon
             return new Dictionary<string, object> { { "repositoryUrl", e.RepositoryUrl }, { "workspaceItemId", e.WorkspaceId }, { "componentItemId", e.ComponentId }, { "versionableItemId", e.VersionableId }, { "ownerContributorItemId", e.ContributorId } };
         }
 
+        // The user the daemon is logged in as to the repository (any, when it is not logged in there).
+        static string Me(string repositoryUrl)
+        {
+            return logins.TryGetValue(repositoryUrl ?? "", out string user) ? user : logins.Values.FirstOrDefault();
+        }
+
         // The current user's locks and the others' ones, by stream and component.
         static object LockedResources()
         {
-            string me = logins.Values.FirstOrDefault();
             Store s = ReadStore();
-            Func<bool, List<Dictionary<string, object>>> reports = mine => s.Locks.Where(l => (l.ContributorId == me) == mine)
+            Func<bool, List<Dictionary<string, object>>> reports = mine => s.Locks.Where(l => (l.ContributorId == Me(l.RepositoryUrl)) == mine)
                 .GroupBy(l => l.WorkspaceId).Select(g => new Dictionary<string, object>
                 {
                     { "streamItemId", g.Key }, { "streamName", s.Workspaces.Values.Where(w => w.ItemId == g.Key).Select(w => w.Name).FirstOrDefault() },
@@ -1214,13 +1517,34 @@ namespace ScmDaemon
             };
         }
 
+        // The work items asked for (and those linked to the change sets asked for), each with the
+        // change sets linked to it.
+        static object WorkItemHierarchy(Dictionary<string, List<string>> p)
+        {
+            Store s = ReadStore();
+            var workItems = Objects(p, "workItems").Select(x => Str(x, "workItemId")).ToList();
+            foreach (var c in Objects(p, "changeSets"))
+                if (s.ChangeSets.TryGetValue(Str(c, "changeSetItemId") ?? "", out var cs)) workItems.AddRange(cs.WorkItems ?? new List<string>());
+            Func<string, string> componentName = c => s.Workspaces.Values.Select(w => w.Components.TryGetValue(c, out string n) ? n : null).FirstOrDefault(n => n != null) ?? c;
+            var nodes = workItems.Where(x => x != null).Distinct().Select(wi => (object)Typed("com.ibm.team.filesystem.workitems.hierarchy:WorkItemHierarchyNodeDTO", new Dictionary<string, object>
+            {
+                { "workItem", new Dictionary<string, object> { { "itemId", wi } } }, { "children", new List<object>() },
+                { "changeSets", s.ChangeSets.Values.Where(cs => cs.WorkItems != null && cs.WorkItems.Contains(wi)).Select(cs => new Dictionary<string, object>
+                {
+                    { "itemId", cs.ItemId }, { "comment", cs.Comment }, { "author", new Dictionary<string, object> { { "fullName", cs.Author } } },
+                    { "component", new Dictionary<string, object> { { "itemId", cs.ComponentId }, { "name", componentName(cs.ComponentId) } } },
+                }).ToList() },
+            })).ToList();
+            return new Dictionary<string, object> { { "changeSets", new List<object>() }, { "children", nodes } };
+        }
+
         static object SyncView()
         {
             Store s = ReadStore();
             var workspaces = new List<Dictionary<string, object>>();
             foreach (string sandbox in AllSandboxes())
             {
-                Sandbox sb = ReadSandbox(sandbox);
+                Sandbox sb = WithNewIds(sandbox);
                 foreach (var group in sb.Components.GroupBy(l => WsKey(l.RepositoryUrl, l.WorkspaceId)))
                 {
                     if (!s.Workspaces.TryGetValue(group.Key, out var w)) continue;
@@ -1243,7 +1567,7 @@ namespace ScmDaemon
                             { "targetIncomingRepositoryUrl", w.RepositoryUrl }, { "targetOutgoingRepositoryUrl", w.RepositoryUrl },
                             { "unresolved", local.Count == 0 ? new List<object>() : new List<object> { new Dictionary<string, object> {
                                 { "path", l.Root }, { "sandboxPath", sandbox },
-                                { "changes", local.Select(c => new Dictionary<string, object> {
+                                { "localChanges", local.Select(c => new Dictionary<string, object> {
                                     { "path", c.Path }, { "sandboxPath", sandbox }, { "name", Path.GetFileName(c.Path) },
                                     { "targetVersionableItemId", c.ItemId }, { "versionableItemType", "file" },
                                     { "additionType", c.Before == null }, { "deletionType", c.After == null }, { "contentType", c.Before != null && c.After != null } }).ToList() } } } },
@@ -1258,7 +1582,7 @@ namespace ScmDaemon
                     });
                 }
             }
-            return new Dictionary<string, object> { { "workspaces", workspaces }, { "sandboxPaths", AllSandboxes().ToList() } };
+            return new Dictionary<string, object> { { "id", ++syncViewSeq }, { "workspaces", workspaces }, { "sandboxPaths", AllSandboxes().ToList() } };
         }
 
         static object SyncStatus()
@@ -1270,10 +1594,25 @@ namespace ScmDaemon
                 {
                     incoming += ((System.Collections.ICollection)c["incomingChangeSetsAfterBasis"]).Count;
                     outgoing += ((System.Collections.ICollection)c["outgoingChangeSetsAfterBasis"]).Count;
-                    foreach (Dictionary<string, object> f in (List<object>)c["unresolved"]) local += ((System.Collections.ICollection)f["changes"]).Count;
+                    foreach (Dictionary<string, object> f in (List<object>)c["unresolved"]) local += ((System.Collections.ICollection)f["localChanges"]).Count;
                 }
             return new Dictionary<string, object> { { "nIncoming", incoming }, { "nOutgoing", outgoing }, { "nLocal", local }, { "nConflict", 0 }, { "nCollision", 0 },
                 { "nIncomingBaselines", 0 }, { "nOutgoingBaselines", 0 }, { "nComponentChanges", 0 } };
+        }
+
+        // The sync view's description: one item per workspace of the sandboxes, with its flow
+        // target's name.
+        static object SyncDescription()
+        {
+            Store s = ReadStore();
+            var items = new List<object>();
+            foreach (string key in AllSandboxes().SelectMany(x => ReadSandbox(x).Components.Select(l => WsKey(l.RepositoryUrl, l.WorkspaceId))).Distinct())
+                if (s.Workspaces.TryGetValue(key, out var w))
+                {
+                    s.Workspaces.TryGetValue(WsKey(w.RepositoryUrl, w.FlowTargetId), out var target);
+                    items.Add(new Dictionary<string, object> { { "category", "workspace" }, { "value", target == null ? w.Name : w.Name + " -> " + target.Name } });
+                }
+            return new Dictionary<string, object> { { "items", items } };
         }
     }
 }
