@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -6,21 +7,33 @@ using System.Linq;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.dilemma;
 using com.ibm.team.filesystem.client.operations;
+using com.ibm.team.filesystem.client.registry;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.common.preferences;
+using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.service.fsdaemon;
 using com.ibm.team.filesystem.service.rest;
+using com.ibm.team.filesystem.ui;
+using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.foundation.core.client;
+using com.ibm.team.process.client.internalimpl;
+using com.ibm.team.process.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
+using com.ibm.team.scm.client;
+using com.ibm.team.scm.common;
+using com.ibm.team.scm.common.editors;
+using Stubs;
 using Xunit;
 
 // The filesystem daemon stream (008, 034): the daemon that 008 starts for a sandbox (the stand-in
 // in stubs/ScmDaemon, copied to <test dir>/scmtools/eclipse/scm.exe) and the sandbox jobs called
 // on it with 034's parameters: load, check-in, deliver and accept through 013's FilesystemClient as
-// the program calls them, the rest through 008's proxies.
+// the program calls them, the rest through 008's proxies; the Pending Changes view's jobs (005's tree
+// over 013's sync cache), and, with the stand-in repository server, locks and the workspace and
+// stream lists and editor.
 public class FilesystemTests : IClassFixture<FilesystemTests.Daemons>
 {
     // Ends the daemons the tests started (each registers under <SCM_CONFIG_DIRECTORY>/daemon-<pid>).
@@ -395,5 +408,246 @@ public class FilesystemTests : IClassFixture<FilesystemTests.Daemons>
 
         Assert.Contains(history.GetSandboxHistory(), s => s.DisplayName == sandbox);
         Assert.Equal("_wsTracked", history.GetTrackedRepositoryWorkspacesForSandbox(sandbox, Repo).Single().WorkspaceId);
+    }
+
+    static string Write(string sandbox, string name, string text)
+    {
+        string file = Path.Combine(sandbox, "comp", name);
+        File.WriteAllText(file, text);
+        return file;
+    }
+
+    static IEnumerable<PCTreeItem> Nodes(PCTreeItem node)
+    {
+        return node.Cast<PCTreeItem>().SelectMany(child => new[] { child }.Concat(Nodes(child)));
+    }
+
+    static ComponentArtifact ComponentOf(PCTreeItem node)
+    {
+        return node.Type == PCTreeItemType.COMPONENT ? (ComponentArtifact)node.ToArtifact() : ComponentOf(node.Parent);
+    }
+
+    // The Pending Changes view of a sandbox: the sandbox's sync cache made current (as the provider
+    // does for an open solution), each sync view its event carries turned into the tree by 005's
+    // tree builder.
+    sealed class PendingChanges : IDisposable
+    {
+        readonly string sandbox;
+        readonly BlockingCollection<SyncViewDTO> views = new BlockingCollection<SyncViewDTO>();
+
+        public PendingChanges(string sandbox)
+        {
+            this.sandbox = sandbox;
+            SyncEventsMediator.DefaultInstance.SyncViewEvent += OnSyncView;
+            new SyncCache_Common().SetCurrentCopyFileArea(sandbox, null);
+        }
+
+        void OnSyncView(object sender, SyncEventsMediator.SyncViewEventArgs e)
+        {
+            if (e.CFA == sandbox && e.SyncViewDTO != null) views.Add(e.SyncViewDTO);
+        }
+
+        // The tree of the first view raised that shows what is looked for.
+        public PCTreeItem Tree(Func<IEnumerable<PCTreeItem>, bool> shows)
+        {
+            while (views.TryTake(out SyncViewDTO view, 30000))
+            {
+                var root = new PCTreeItem(string.Empty, PCTreeItemType.RootElement, null, null);
+                PendingChangesTreeBuilder.BuildTree(root, view, sandbox, PendingChangesViewMode.FULL);
+                if (shows(Nodes(root))) return root;
+            }
+            throw new TimeoutException("No sync view shows it");
+        }
+
+        public void Dispose()
+        {
+            SyncEventsMediator.DefaultInstance.SyncViewEvent -= OnSyncView;
+        }
+    }
+
+    [Fact]
+    public void PendingChangesShowsALoadedWorkspaceAndItsComponent()
+    {
+        string other = NewSandbox("pc-load-other"), sandbox = NewSandbox("pc-load");
+        Load(Client(other), other, "_wsPcLoad", "_stPcLoad", "_cPcLoad");
+        CheckIn(Client(other), other, Write(other, "a.txt", "one"), "first");
+        using (var view = new PendingChanges(sandbox))
+        {
+            Load(Client(sandbox), sandbox, "_wsPcLoad", "_stPcLoad", "_cPcLoad");
+
+            PCTreeItem workspace = (PCTreeItem)view.Tree(nodes => nodes.Any(n => n.Type == PCTreeItemType.COMPONENT)).Single();
+            Assert.Equal("_wsPcLoad", ((WorkspaceSyncDTO)workspace.Handle).WorkspaceItemId);
+            Assert.Equal("_cPcLoad", ((ComponentSyncDTO)((PCTreeItem)workspace.Single()).Handle).ComponentItemId);
+        }
+    }
+
+    [Fact]
+    public void SelectedNewAndEditedFilesCheckInAndShowAsTheOutgoingChangeSet()
+    {
+        string sandbox = NewSandbox("pc-checkin");
+        Load(Client(sandbox), sandbox, "_wsPcCheckIn", "_stPcCheckIn", "_cPcCheckIn");
+        string edited = Write(sandbox, "a.txt", "one");
+        CheckIn(Client(sandbox), sandbox, edited, "first");
+        using (var view = new PendingChanges(sandbox))
+        {
+            File.WriteAllText(edited, "two");
+            string added = Write(sandbox, "b.txt", "new");
+            FilesystemClient.DefaultInstance.RefreshResources(sandbox, new[] { edited, added }, null);
+            List<PCTreeItem> selected = Nodes(view.Tree(nodes => nodes.Count(n => n.Type == PCTreeItemType.IncomingChangeResource) == 2))
+                .Where(n => n.Type == PCTreeItemType.IncomingChangeResource).ToList();
+
+            Assert.True(new CheckInOperation(null, null, TreeItemsToArtifactsUtil.TreeItemToCheckInArtifact(selected, null, false), null).Run(null));
+
+            var tree = Nodes(view.Tree(nodes => nodes.Any(n => n.Type == PCTreeItemType.ChangeSet && n.Count == 2))).ToList();
+            Assert.Equal(new[] { "a.txt", "b.txt" }, tree.Single(n => n.Type == PCTreeItemType.ChangeSet).Select(n => n.Name).OrderBy(n => n));
+            Assert.DoesNotContain(tree, n => n.Type == PCTreeItemType.IncomingChangeResource);
+        }
+    }
+
+    // The auto-lock options the package start gives the SCM client (its option page's values).
+    class AutoLockOptions : IAutoLockOptions
+    {
+        public bool PromptNotifyBeforeLock { get { return false; } }
+        public bool EnableAutoLock { get; set; }
+        public string DeliverLockedAction { get; set; }
+        public string SuspendLockedAction { get; set; }
+        public string DiscardLockedAction { get; set; }
+        public string UndoLockedAction { get; set; }
+        public string ResumeLockedAction { get; set; }
+        public void Save() { }
+    }
+
+    [Fact]
+    public void UndoOfASelectedFileRestoresIt()
+    {
+        ScmClient.DefaultInstance.AutoLockOptions = ScmClient.DefaultInstance.AutoLockOptions ?? new AutoLockOptions();
+        string sandbox = NewSandbox("pc-undo");
+        Load(Client(sandbox), sandbox, "_wsPcUndo", "_stPcUndo", "_cPcUndo");
+        string file = Write(sandbox, "a.txt", "kept");
+        CheckIn(Client(sandbox), sandbox, file, "first");
+        using (var view = new PendingChanges(sandbox))
+        {
+            File.WriteAllText(file, "scratch");
+            FilesystemClient.DefaultInstance.RefreshResources(sandbox, new[] { file }, null);
+            PCTreeItem change = Nodes(view.Tree(nodes => nodes.Any(n => n.Type == PCTreeItemType.IncomingChangeResource))).First(n => n.Type == PCTreeItemType.IncomingChangeResource);
+
+            Assert.True(new UndoLocalChangesOperation(new List<LocalChangeArtifact> { new LocalChangeArtifact(ComponentOf(change), (LocalChangeSyncDTO)change.Handle) }).Run(null));
+
+            Assert.Equal("kept", File.ReadAllText(file));
+        }
+    }
+
+    [Fact]
+    public void AnAcceptIsStoppedByAPendingChangeInTheAcceptingSandbox()
+    {
+        string mine = NewSandbox("accept-stop-mine"), theirs = NewSandbox("accept-stop-theirs");
+        Load(Client(mine), mine, "_wsStopMine", "_stStop", "_cStop");
+        Load(Client(theirs), theirs, "_wsStopTheirs", "_stStop", "_cStop");
+        CheckIn(Client(mine), mine, Write(mine, "shared.txt", "from me"), "share");
+        FilesystemClient.DefaultInstance.Deliver(mine, new ParmsDeliver { deliverWorkspaces = new[] { new ParmsDeliverWorkspace { sourceWorkspace = Ws("_wsStopMine"), targetWorkspace = Ws("_stStop") } } }, null);
+        Write(theirs, "pending.txt", "pending");
+        var accepting = new WorkspaceArtifact(theirs, Client(theirs).getSyncView(null).Workspaces.Single(w => w.WorkspaceItemId == "_wsStopTheirs"));
+
+        var accept = new WorkspaceUpdateByAcceptOperation(new List<WorkspaceArtifact> { accepting }, new List<ComponentArtifact>(), new List<BaselineArtifact>(), new List<ChangeSetArtifact>());
+
+        Assert.False(accept.Run(null));
+        Assert.False(File.Exists(Path.Combine(theirs, "comp", "shared.txt")));
+    }
+
+    // The stand-in repository server with its SCM and process services, a user and a project area;
+    // the user's connection logs in, and the daemons with it.
+    sealed class Server : IDisposable
+    {
+        public readonly RepositoryServer Http = new RepositoryServer();
+        public readonly ITeamRepository Repository;
+        public readonly ProjectAreaWorkingCopy ProjectArea;
+
+        public Server(string name)
+        {
+            Http.AddUser("bob", "pw");
+            new ScmServices(Http);
+            var process = new ProcessServices();
+            process.Register(Http);
+            string projectArea = process.AddProjectArea("Project " + name);
+            Repository = TeamPlatform.GetTeamRepositoryClient().CreateNewRepositoryConnection(new TeamRepositoryConnectionInfo
+                { RepositoryURI = Http.RepositoryUri, Name = name, LoginDisplayName = "bob", Password = "pw", ConnectionTimeout = 30 });
+            Repository.Login(null);
+            ProjectArea = ProcessClient.DefaultInstance.GetProjectAreaByUUID(Repository, projectArea, null);
+        }
+
+        // A stream of the project area made by the new stream wizard's call, a component added to it
+        // in the stream editor, and the user's workspace made from the stream by the new workspace
+        // wizard's call.
+        public WorkspaceWorkingCopy WorkspaceOnStream(out StreamWorkingCopy stream, out string component)
+        {
+            stream = FilesystemClient.DefaultInstance.CreateStream(Repository, "Main", null, ((com.ibm.team.vs.@internal.service.dto.RepoItemDTO)ProjectArea.DTO).ItemId, ScmClient.PROJECT_AREA, null, new List<com.ibm.team.scm.Component>(), null, null);
+            var add = new ComponentEditChanges { ComponentChangesPresent = true };
+            add.NewComponents.Add("Core");
+            component = FilesystemClient.DefaultInstance.SaveChangesToWorkspace(Repository, stream.DTO.ItemId, "Main", null, true, null, null, null, null, add, null, null, null, null).Components.Single().ItemId;
+            return FilesystemClient.DefaultInstance.CreateWorkspace(Repository, "Mine", null, stream.DTO, new List<string> { component }, null);
+        }
+
+        public void Dispose()
+        {
+            Http.Dispose();
+        }
+    }
+
+    // MWDataProvider and StreamDataProvider hang their results on WPF tree nodes, which Mono can't
+    // load: the registry calls they make are driven.
+    [Fact]
+    public void MyRepositoryWorkspacesAndAProjectAreasStreamsListWithTheirComponents()
+    {
+        using (var server = new Server("lists"))
+        {
+            WorkspaceWorkingCopy created = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
+
+            WorkspaceWorkingCopy mine = WorkspaceRegistry.DefaultInstance.GetCurrentContributorRepositoryWorkspaces(server.Repository, true, null).Single();
+            Assert.Equal(created.DTO.ItemId, mine.DTO.ItemId);
+            Assert.Equal(core, WorkspaceRegistry.DefaultInstance.GetComponentHierarchyForWorkspace(mine, true, null).Cast<ComponentWorkingCopy>().Single().ItemId);
+            StreamWorkingCopy stream = WorkspaceRegistry.DefaultInstance.RefreshStreams(server.ProjectArea, null).Single();
+            Assert.Equal(main.DTO.ItemId, stream.DTO.ItemId);
+            Assert.Equal("Core", WorkspaceRegistry.DefaultInstance.GetComponentsForStream(stream, null).Single().Name);
+        }
+    }
+
+    [Fact]
+    public void AComponentRemovedInTheWorkspaceEditorsSaveLeavesTheWorkspace()
+    {
+        using (var server = new Server("editor"))
+        {
+            WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
+            List<ComponentWorkingCopy> components = WorkspaceRegistry.DefaultInstance.GetComponentsForWorkspace(workspace, true, null);
+            var remove = new ComponentEditChanges { ComponentChangesPresent = true };
+            remove.ComponentsToBeDeleted.Add(components.Single(c => c.ItemId == core));
+
+            FilesystemClient.DefaultInstance.SaveChangesToWorkspace(server.Repository, workspace.DTO.ItemId, "Mine", null, false, null, null, null, components, remove, null, null, null, null);
+
+            Assert.Empty(FilesystemClient.DefaultInstance.GetWorkspaceDetails(server.Repository, workspace.DTO.ItemId, true, false, null).Components);
+        }
+    }
+
+    [Fact]
+    public void AFileIsLockedInTheStreamAndUnlocked()
+    {
+        using (var server = new Server("locks"))
+        {
+            WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
+            string sandbox = NewSandbox("locks-file");
+            var client = Client(sandbox);
+            FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, server.Repository, workspace.DTO.ItemId,
+                new[] { new FilesystemClient.FoldersInComponent(core, new[] { "_root" + core }) }, false, false, "comp", null);
+            Write(sandbox, "a.txt", "one");
+            var root = new PCTreeItem(string.Empty, PCTreeItemType.RootElement, null, null);
+            PendingChangesTreeBuilder.BuildTree(root, client.getSyncView(null), sandbox, PendingChangesViewMode.FULL);
+            var file = (FileItemWrapper)Nodes(root).Single(n => n.Type == PCTreeItemType.IncomingChangeResource).Wrapper;
+
+            Assert.True(new LockResourcesOperation(new List<FileItemWrapper> { file }).Run(null));
+            var locked = client.getLockedResources(null).UserLocks.Single(l => l.StreamItemId == main.DTO.ItemId).ComponentLockReports.Single();
+            Assert.Equal(file.FileItemId, locked.VersionableLocks.Single().VersionableItemId);
+
+            Assert.True(new UnlockResourcesOperation(null, new List<FileItemWrapper> { file }).Run(null));
+            Assert.DoesNotContain(client.getLockedResources(null).UserLocks, l => l.StreamItemId == main.DTO.ItemId);
+        }
     }
 }
