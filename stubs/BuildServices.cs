@@ -1,10 +1,14 @@
-// Stand-in build services of the repository server, for the tests. It keeps the build definitions,
-// engines (with the definitions they support), requests and results it is given or sent, registers
-// on a RepositoryServer the resource paths the client's build client calls (resource/virtual/build
-// ...: definition, request check, request, results and result records, queue, state, tags, delete;
-// resource/itemOid/com.ibm.team.build.BuildResultContributions: a result's contributions) and answers
-// each from what it holds. A request of a definition adds a pending result to it. Written from the
-// client's callers only.
+// Stand-in build services of the repository server, for the tests. It keeps the build folders,
+// definitions, engines (with the definitions they support), requests and results it is given or
+// sent, registers on a RepositoryServer the resource paths the client's build client calls
+// (resource/virtual/build...: a project area's uncategorized folder and a folder's children,
+// definition, definition status records, engine status records, request check, request, results
+// and result records, queue, state, tags, delete; resource/itemOid/com.ibm.team.build.
+// BuildResultContributions: a result's contributions with their items and contents;
+// resource/content/<id>: the contents of logs and artifacts) and answers each from what it holds.
+// A request of a definition adds a pending result to it; each change of a result's state (a build
+// completed or abandoned) is written as a build event to the feed service it is given, for the
+// requestor's build feed. Written from the client's callers only.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,11 +25,21 @@ namespace Stubs
         private readonly List<Definition> definitions = new List<Definition>();
         private readonly List<Engine> engines = new List<Engine>();
         private readonly List<Result> results = new List<Result>();
+        private readonly List<Folder> folders = new List<Folder>();
+        private readonly Dictionary<string, string> contents = new Dictionary<string, string>();
         private int counter;
+
+        /// <summary>The feed service the events of builds (state changes of results) are written to, or null.</summary>
+        public FeedServices Feeds { get; set; }
+
+        private class Folder
+        {
+            public string ItemId, Name, ProjectAreaId, ParentId;
+        }
 
         private class Definition
         {
-            public string ItemId, Id, ProjectAreaId;
+            public string ItemId, Id, ProjectAreaId, FolderId;
             public Dictionary<string, string> Properties = new Dictionary<string, string>();
         }
 
@@ -46,16 +60,26 @@ namespace Stubs
 
         public class Contribution
         {
-            public string Type, Label, ComponentName, ItemId;
+            public string Type, Label, ComponentName, ItemType, ItemId, ContentId;
             public Dictionary<string, string> Properties = new Dictionary<string, string>();
         }
 
-        /// <summary>Adds a contribution (type id, label, properties) to a result.</summary>
-        public void AddContribution(string resultItemId, string type, string label, IDictionary<string, string> properties)
+        /// <summary>
+        /// Adds a contribution (type id, label, properties) to a result, with the content the
+        /// build stored for it (a log's or artifact's text) and the item it names ("namespace:Type"
+        /// and item id, e.g. the build's workspace or snapshot).
+        /// </summary>
+        public void AddContribution(string resultItemId, string type, string label, IDictionary<string, string> properties,
+            string content = null, string itemType = null, string itemId = null)
         {
             lock (stateLock)
             {
-                Contribution c = new Contribution { Type = type, Label = label };
+                Contribution c = new Contribution { Type = type, Label = label, ItemType = itemType, ItemId = itemId };
+                if (content != null)
+                {
+                    c.ContentId = NewId("content");
+                    contents[c.ContentId] = content;
+                }
                 foreach (KeyValuePair<string, string> p in properties ?? new Dictionary<string, string>())
                 {
                     c.Properties[p.Key] = p.Value;
@@ -69,13 +93,24 @@ namespace Stubs
             return "_" + prefix + (++counter);
         }
 
-        /// <summary>A definition (id = its name) of a project area, with its build properties (name,
-        /// value); returns its item id.</summary>
-        public string AddDefinition(string id, string projectAreaId, IDictionary<string, string> properties = null)
+        /// <summary>A folder of a project area, at its top or in another folder; returns its item id.</summary>
+        public string AddFolder(string name, string projectAreaId, string parentFolderItemId = null)
         {
             lock (stateLock)
             {
-                Definition d = new Definition { ItemId = NewId("def"), Id = id, ProjectAreaId = projectAreaId };
+                Folder f = new Folder { ItemId = NewId("folder"), Name = name, ProjectAreaId = projectAreaId, ParentId = parentFolderItemId };
+                folders.Add(f);
+                return f.ItemId;
+            }
+        }
+
+        /// <summary>A definition (id = its name) of a project area, with its build properties (name,
+        /// value), at the area's top or in a folder; returns its item id.</summary>
+        public string AddDefinition(string id, string projectAreaId, IDictionary<string, string> properties = null, string folderItemId = null)
+        {
+            lock (stateLock)
+            {
+                Definition d = new Definition { ItemId = NewId("def"), Id = id, ProjectAreaId = projectAreaId, FolderId = folderItemId };
                 foreach (KeyValuePair<string, string> p in properties ?? new Dictionary<string, string>())
                 {
                     d.Properties[p.Key] = p.Value;
@@ -97,6 +132,23 @@ namespace Stubs
             }
         }
 
+        /// <summary>
+        /// What a build engine does when it finishes a build: the result is completed with its
+        /// status and label, and the change is written as a build event.
+        /// </summary>
+        public void Complete(string resultItemId, string status, string label)
+        {
+            lock (stateLock)
+            {
+                Result r = results.First(x => x.ItemId == resultItemId);
+                string oldState = r.State;
+                r.State = "COMPLETED";
+                r.Status = status;
+                r.Label = label;
+                WriteEvent(r, oldState);
+            }
+        }
+
         /// <summary>The results held, oldest first (copies of their state).</summary>
         public IList<Result> Results
         {
@@ -109,6 +161,9 @@ namespace Stubs
             server.RegisterResource("resource/virtual/build", call => Locked(() => BuildSystem(call)));
             server.RegisterResource("resource/virtual/build/result", call => Locked(() => ResultCall(call)));
             server.RegisterResource("resource/itemOid/com.ibm.team.build.BuildResultContributions", call => Locked(() => Contributions(call)));
+            server.RegisterResource("resource/virtual/build/folder", call => Locked(() => FolderChildren(call)));
+            server.RegisterResource("resource/content", call => Locked(() => contents.ContainsKey(call.MethodName)
+                ? ServiceAnswer.Raw("application/octet-stream", contents[call.MethodName]) : NotFound("Content " + call.MethodName)));
         }
 
         private ServiceAnswer Locked(Func<ServiceAnswer> f)
@@ -175,6 +230,16 @@ namespace Stubs
                     return Plain(Matching(call).Select(r => (object)ResultObject(r)).ToList());
                 case "resultrecords":
                     return Plain(Matching(call).Select(r => (object)Record(r)).ToList());
+                case "definitionstatusrecords":
+                    return Plain((call.Parameters.GetValues("uuid") ?? new string[0]).Select(id => definitions.FirstOrDefault(d => d.ItemId == id))
+                        .Where(d => d != null).Select(d => (object)StatusRecord(d)).ToList());
+                case "enginestatusrecords":
+                    return Plain(new JsonObject().Typed(BuildRest, "BuildEngineStatusRecordsDTO").Add("engineStatusRecords", engines
+                        .Where(e => definitions.Any(d => e.Supported.Contains(d.ItemId) && d.ProjectAreaId == call.Parameters["projectAreaUUID"]))
+                        .Select(e => (object)new JsonObject().Typed(BuildRest, "BuildEngineStatusRecordDTO")
+                            // The engines held are the ones running: active, none past its monitoring threshold.
+                            .Add("buildEngine", new JsonObject().Typed(Build, "BuildEngine").Add("itemId", e.ItemId).Add("id", e.Id).Add("active", true))
+                            .Add("monitoringThresholdExceeded", false)).ToList()));
                 case "queue":
                     return Plain(results.Where(r => r.State == "NOT_STARTED" || r.State == "IN_PROGRESS")
                         .Where(r => call.Parameters["projectAreaUUID"] == null || r.ProjectAreaId == call.Parameters["projectAreaUUID"])
@@ -212,6 +277,44 @@ namespace Stubs
             }
             results.Add(r);
             return Plain(null);
+        }
+
+        // A definition with the status of its newest completed result (none before its first).
+        private JsonObject StatusRecord(Definition d)
+        {
+            Result last = results.LastOrDefault(r => r.DefinitionId == d.ItemId && r.State == "COMPLETED");
+            return new JsonObject().Typed(BuildRest, "BuildDefinitionStatusRecordDTO")
+                .Add("buildDefinition", new JsonObject().Typed(Build, "BuildDefinition").Add("itemId", d.ItemId).Add("id", d.Id))
+                .Add("lastCompletedBuildStatus", last == null ? null : last.Status);
+        }
+
+        // folder/uncategorized/children?projectAreaUUID=... (the top of a project area) and
+        // folder/<itemId>/children: the folders and definitions in it, as item and name pairs.
+        private ServiceAnswer FolderChildren(ServiceCall call)
+        {
+            string[] parts = call.MethodName.Split('/');
+            if (parts.Length != 2 || parts[1] != "children")
+            {
+                return NotFound(call.MethodName);
+            }
+            string parent = parts[0] == "uncategorized" ? null : parts[0];
+            string area = call.Parameters["projectAreaUUID"];
+            if (parent != null && !folders.Any(f => f.ItemId == parent))
+            {
+                return NotFound("Build folder " + parent);
+            }
+            IEnumerable<object> children = folders.Where(f => f.ParentId == parent && (parent != null || f.ProjectAreaId == area))
+                .Select(f => (object)Pair(f.Name, "BuildFolder", f.ItemId, f.ProjectAreaId))
+                .Concat(definitions.Where(d => d.FolderId == parent && (parent != null || d.ProjectAreaId == area))
+                    .Select(d => (object)Pair(d.Id, "BuildDefinition", d.ItemId, d.ProjectAreaId)));
+            return Plain(children.ToList());
+        }
+
+        private static JsonObject Pair(string name, string type, string itemId, string projectAreaId)
+        {
+            return new JsonObject().Typed(BuildRest, "BuildItemNamePairDTO").Add("name", name)
+                .Add("item", new JsonObject().Typed(Build, type).Add("itemId", itemId))
+                .Add("processArea", new JsonObject().Typed("com.ibm.team.process", "ProjectArea").Add("itemId", projectAreaId));
         }
 
         // Newest first; by definition or engine, narrowed to the item ids asked for.
@@ -264,8 +367,35 @@ namespace Stubs
             return Plain(new JsonObject().Typed(Build, "BuildResultContributions").Add("itemId", ContributionsId(r))
                 .Add("contributions", r.Contributions.Select(c => (object)new JsonObject().Typed(Build, "BuildResultContribution")
                     .Add("label", c.Label).Add("extendedContributionTypeId", c.Type).Add("componentName", c.ComponentName)
+                    .Add("extendedContribution", c.ItemId == null ? null : ItemObject(c.ItemType, c.ItemId))
+                    .Add("extendedContributionData", c.ContentId == null ? null : new JsonObject().Typed("com.ibm.team.repository", "Content").Add("contentId", c.ContentId))
                     .Add("extendedContributionProperties", c.Properties.Select(p => (object)new JsonObject().Typed(Build, "ContributionProperty")
                         .Add("name", p.Key).Add("value", p.Value)).ToList())).ToList()));
+        }
+
+        // An item named by "namespace:Type" and its id.
+        private static JsonObject ItemObject(string type, string itemId)
+        {
+            int colon = type.LastIndexOf(':');
+            return new JsonObject().Typed(type.Substring(0, colon), type.Substring(colon + 1)).Add("itemId", itemId);
+        }
+
+        // A result's state changed (from oldState): the event a build writes to the requestor's build feed.
+        private void WriteEvent(Result r, string oldState)
+        {
+            if (Feeds == null)
+            {
+                return;
+            }
+            Definition d = definitions.First(x => x.ItemId == r.DefinitionId);
+            Feeds.AddEvent("build", new Dictionary<string, string> { { "user", r.Requestor } }, NewId("event"),
+                d.Id + " " + (r.Label ?? r.ItemId) + ": " + r.State + " " + (r.Status ?? "OK"), "com.ibm.team.build.category.BuildResultChanged",
+                r.ItemId, DateTime.UtcNow, string.Empty, new Dictionary<string, string>
+                {
+                    { "build.IBuildResult.state", r.State }, { "build.IBuildResult.state.old", oldState },
+                    { "build.IBuildResult.status", r.Status ?? "OK" }, { "build.IBuildResult.buildDefinitionId", d.Id },
+                    { "build.IBuildResult.label", r.Label },
+                });
         }
 
         private JsonObject Record(Result r)
@@ -294,7 +424,9 @@ namespace Stubs
             Dictionary<string, object> body = new JavaScriptSerializer().DeserializeObject(call.Body) as Dictionary<string, object> ?? new Dictionary<string, object>();
             if (parts.Length > 1 && parts[1] == "buildstate" && body.ContainsKey("buildState"))
             {
+                string oldState = r.State;
                 r.State = (string)body["buildState"];
+                WriteEvent(r, oldState);
             }
             else if (body.ContainsKey("tags"))
             {

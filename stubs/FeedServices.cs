@@ -3,7 +3,9 @@
 // user=alice or project_area_id=...), registers on a RepositoryServer the service the client's
 // feeds fetch (service/com.ibm.team.repository.common.internal.IFeedService?provider=...) and
 // answers each request with an RSS 2.0 document of the events that match its provider and scope,
-// changed after its "since" time, newest first, at most "maxResults". Written from the client's
+// changed after its "since" time, newest first, at most "maxResults"; each item carries its
+// updated time (atom:updated) and the event's fields (e.g. a build's build.IBuildResult.state) in
+// the syndication namespace. Build events come from the build services. Written from the client's
 // callers only.
 using System;
 using System.Collections.Generic;
@@ -18,6 +20,7 @@ namespace Stubs
     {
         public const string FeedService = "com.ibm.team.repository.common.internal.IFeedService";
         private const string SyndicationNamespace = "http://www.ibm.com/jazz/0.1.0/syndication";
+        private const string AtomNamespace = "http://www.w3.org/2005/Atom";
 
         private readonly object stateLock = new object();
         private readonly List<FeedEvent> events = new List<FeedEvent>();
@@ -25,22 +28,24 @@ namespace Stubs
         private class FeedEvent
         {
             public string Provider, Id, Title, Category, ItemId, Description;
-            public Dictionary<string, string> Scope;
+            public Dictionary<string, string> Scope, Fields;
             public DateTime Updated;
         }
 
         /// <summary>
-        /// An event of the provider, seen by requests whose query carries the scope's values.
+        /// An event of the provider, seen by requests whose query carries the scope's values, with
+        /// its fields (name, value).
         /// </summary>
         public void AddEvent(string provider, IDictionary<string, string> scope, string id, string title, string category,
-            string itemId, DateTime updated, string description = "")
+            string itemId, DateTime updated, string description = "", IDictionary<string, string> fields = null)
         {
             lock (stateLock)
             {
                 events.Add(new FeedEvent
                 {
                     Provider = provider, Scope = new Dictionary<string, string>(scope), Id = id, Title = title,
-                    Category = category, ItemId = itemId, Updated = updated.ToUniversalTime(), Description = description
+                    Category = category, ItemId = itemId, Updated = updated.ToUniversalTime(), Description = description,
+                    Fields = new Dictionary<string, string>(fields ?? new Dictionary<string, string>())
                 });
             }
         }
@@ -85,6 +90,7 @@ namespace Stubs
                 writer.WriteStartElement("rss");
                 writer.WriteAttributeString("version", "2.0");
                 writer.WriteAttributeString("xmlns", "syndication", null, SyndicationNamespace);
+                writer.WriteAttributeString("xmlns", "atom", null, AtomNamespace);
                 writer.WriteStartElement("channel");
                 writer.WriteElementString("title", provider);
                 writer.WriteElementString("link", "http://127.0.0.1/");
@@ -97,7 +103,12 @@ namespace Stubs
                     writer.WriteElementString("description", e.Description);
                     writer.WriteElementString("category", e.Category);
                     writer.WriteElementString("pubDate", e.Updated.ToString("r", CultureInfo.InvariantCulture));
+                    writer.WriteElementString("updated", AtomNamespace, e.Updated.ToString("yyyy-MM-ddTHH:mm:ss.fffZ", CultureInfo.InvariantCulture));
                     writer.WriteElementString("itemId", SyndicationNamespace, e.ItemId);
+                    foreach (KeyValuePair<string, string> field in e.Fields)
+                    {
+                        writer.WriteElementString(field.Key, SyndicationNamespace, field.Value);
+                    }
                     writer.WriteEndElement();
                 }
                 writer.WriteEndElement();

@@ -1,7 +1,9 @@
 // Stand-in SCM services of the repository server (registered on a RepositoryServer): the SCM
 // service (workspaces and streams: list, search by name, read, create, change components;
 // snapshots of a workspace) and the rich client service (components by owner in pages and by id,
-// snapshots by id, locks). It keeps the workspaces, streams and components created through it and
+// snapshots by id with their owner, locks), and a snapshot as the item a build names
+// (resource/itemOid/com.ibm.team.scm.BaselineSet/<id>).
+// It keeps the workspaces, streams and components created through it and
 // the components, snapshots, change sets (component history) and locks a test declares, and
 // answers from them. Written from the
 // client's callers only.
@@ -49,6 +51,7 @@ namespace Stubs
             server.RegisterService(RichService, "ComponentHistory", ComponentHistory);
             server.RegisterService(RichService, "GetChangeSets", GetChangeSets);
             server.RegisterService(RichService, "Contributors", GetContributors);
+            server.RegisterResource("resource/itemOid/com.ibm.team.scm.BaselineSet", BaselineSetItem);
         }
 
         /// <summary>Declares a component owned by a contributor or process area; returns its item id.</summary>
@@ -316,9 +319,25 @@ namespace Stubs
                     {
                         return ServiceAnswer.Error(404, "ItemNotFoundException", "No snapshot " + id);
                     }
-                    found.Add(new JsonObject().Typed(RichDto, "ScmSnapshot").Add("itemId", s.ItemId).Add("name", s.Name));
+                    found.Add(new JsonObject().Typed(RichDto, "ScmSnapshot").Add("itemId", s.ItemId).Add("name", s.Name)
+                        .Add("owner", new JsonObject().Typed(RichDto, "ScmWorkspace").Add("itemId", s.WorkspaceId)));
                 }
                 return ServiceAnswer.Value(new JsonObject().Typed(RichDto, "ScmSnapshotList").Add("snapshots", found));
+            }
+        }
+
+        /// <summary>A snapshot as its item, with its owner (plain JSON, no envelope).</summary>
+        private ServiceAnswer BaselineSetItem(ServiceCall call)
+        {
+            lock (stateLock)
+            {
+                StoredSnapshot s;
+                if (!snapshots.TryGetValue(call.MethodName, out s))
+                {
+                    return ServiceAnswer.Error(404, "com.ibm.team.repository.common.ItemNotFoundException", "No snapshot " + call.MethodName);
+                }
+                return ServiceAnswer.Raw("text/json", Json.Write(new JsonObject().Typed(Scm, "BaselineSet").Add("itemId", s.ItemId)
+                    .Add("name", s.Name).Add("owner", Handle(Scm, "WorkspaceHandle", s.WorkspaceId))));
             }
         }
 
