@@ -3,7 +3,8 @@
 // snapshots of a workspace) and the rich client service (components by owner in pages and by id,
 // snapshots by id with their owner, locks, component history with its context; item queries of
 // workspaces, snapshots and baselines by criteria lines, run in pages, saved and read back as
-// criteria). It keeps the workspaces, streams, components and queries created through it and
+// criteria), and a snapshot as the item a build names (resource/itemOid/com.ibm.team.scm.BaselineSet/<id>).
+// It keeps the workspaces, streams, components and queries created through it and
 // the components, snapshots, baselines, change sets (component history) and locks a test
 // declares, and answers from them. Written from the
 // client's callers only.
@@ -57,6 +58,7 @@ namespace Stubs
             server.RegisterService(RichService, "GetChangeSets", GetChangeSets);
             server.RegisterService(RichService, "Contributors", GetContributors);
             RegisterFileServices();
+            server.RegisterResource("resource/itemOid/com.ibm.team.scm.BaselineSet", BaselineSetItem);
         }
 
         /// <summary>Declares a component owned by a contributor or process area; returns its item id.</summary>
@@ -343,6 +345,21 @@ namespace Stubs
                     found.Add(SnapshotObject(s));
                 }
                 return ServiceAnswer.Value(new JsonObject().Typed(RichDto, "ScmSnapshotList").Add("snapshots", found));
+            }
+        }
+
+        /// <summary>A snapshot as its item, with its owner (plain JSON, no envelope).</summary>
+        private ServiceAnswer BaselineSetItem(ServiceCall call)
+        {
+            lock (stateLock)
+            {
+                StoredSnapshot s;
+                if (!snapshots.TryGetValue(call.MethodName, out s))
+                {
+                    return ServiceAnswer.Error(404, "com.ibm.team.repository.common.ItemNotFoundException", "No snapshot " + call.MethodName);
+                }
+                return ServiceAnswer.Raw("text/json", Json.Write(new JsonObject().Typed(Scm, "BaselineSet").Add("itemId", s.ItemId)
+                    .Add("name", s.Name).Add("owner", Handle(Scm, "WorkspaceHandle", s.WorkspaceId))));
             }
         }
 
