@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.process.common;
@@ -10,6 +12,7 @@ using com.ibm.team.repository.common;
 using com.ibm.team.scm;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
+using com.ibm.team.scm.common.searchdata;
 using com.ibm.team.scm.rest.dto;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.vs.@internal.service.dto;
@@ -337,15 +340,40 @@ namespace Client.Tests
             Assert.Equal(new[] { "Release 1" }, SnapshotNames(new SnapshotSearchCriteria("rel*", true, new OwnerFilter(main, "Main", null, OwnerType.STREAM))));
             Assert.Empty(SnapshotNames(new SnapshotSearchCriteria("rel", false, null)));
 
-            // Baseline query (BaselineSearchData's first step): Core's baselines by Bob, named "1.", made up to the second one.
+            // Baseline query, as ScmQueryRunner runs it: the server's query, then the baselines'
+            // details from the daemon (logged in to the server). Core's baselines by Bob, named
+            // "1.", made up to the second one.
             BaselineSearchCriteria baselines = new BaselineSearchCriteria
             {
                 NamePattern = "1.", Component = new ComponentAndBaselineFilter(core, "Core"), Creator = new ContributorWorkingCopy(bob, repository),
             };
-            List<ScmBaseline> byBob = client.GetBaselines(baselines.GetCriteriaString(), 10, repository, null);
-            Assert.Equal(new[] { coreOne, later }, byBob.Select(b => b.ItemId));
-            baselines.ModifiedBeforeFilter = byBob[0].CreationDate;
-            Assert.Equal(new[] { coreOne }, client.GetBaselines(baselines.GetCriteriaString(), 10, repository, null).Select(b => b.ItemId));
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(FilesystemTests).TypeHandle);
+            string sandbox = Path.Combine(Environment.GetEnvironmentVariable("SCM_CONFIG_DIRECTORY"), "..", "baselines");
+            Directory.CreateDirectory(sandbox);
+            sandbox = Path.GetFullPath(sandbox);
+            FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(sandbox, null);
+            try
+            {
+                List<BaselineViewObject> byBob = BaselinesFound(baselines);
+                Assert.Equal(new[] { coreOne, later }, byBob.Select(b => b.itemId));
+                Assert.Equal(new[] { "1.0", "1.1" }, byBob.Select(b => b.BaselineName));
+                Assert.Equal(new[] { 1, 2 }, byBob.Select(b => b.BaselineId));
+                Assert.All(byBob, b => Assert.Equal("Core", b.Component));
+                Assert.All(byBob, b => Assert.Equal("Bob Example", b.Creator));
+                baselines.ModifiedBeforeFilter = byBob[0].DateAdded;
+                Assert.Equal(new[] { coreOne }, BaselinesFound(baselines).Select(b => b.itemId));
+            }
+            finally
+            {
+                FSServiceInterfaceManager.DefaultInstance.Disconnect(sandbox, null);
+            }
+        }
+
+        private List<BaselineViewObject> BaselinesFound(BaselineSearchCriteria criteria)
+        {
+            BaselineSearchData search = new BaselineSearchData("Baseline", repository.ConnectionInfo.RepositoryURI, criteria);
+            search.Compute(null);
+            return search.SearchEntries.Cast<BaselineViewObject>().ToList();
         }
 
         [Fact]

@@ -17,7 +17,8 @@
 // A work item associated with a change set through it is linked on the repository server the
 // request names too (a session of the login it was given; the work item save request with an
 // addLink command of the link type "changeSetWorkItems", chosen here), and the store keeps the
-// work item's number and label as that server gives them, for the sync view.
+// work item's number and label as that server gives them, for the sync view. Baselines (by item
+// id, or of a component) are read from that server with the client's baseline query.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -691,6 +692,7 @@ namespace ScmDaemon
             { "CreateChangeSet", "changeset:CreateResultDTO" }, { "Workspace", "core:WorkspaceDetailsDTO" },
             { "GetWorkspaceDetails", "workspace:GetWorkspaceDetailsResultDTO" }, { "WorkspaceDetails", "workspace:GetWorkspaceDetailsResultDTO" },
             { "WorkItemHierarchy", "com.ibm.team.filesystem.workitems.hierarchy:WorkItemHierarchyRootDTO" },
+            { "GetBaselines", "sync:GetBaselinesDTO" },
             { "LockResources", "locks:LockResourcesResultDTO" }, { "UnlockResources", "locks:UnlockResourcesResultDTO" }, { "LockedResources", "locks:LockedResourcesDTO" },
         };
 
@@ -820,6 +822,7 @@ namespace ScmDaemon
                     case "SandboxListeningEnablement":
                         SandboxListening = Flag(p, "enable");
                         return null;
+                    case "GetBaselines": return GetBaselines(p);
                 }
             }
             else if (service.EndsWith(".IFileSystemWorkItemRestClient"))
@@ -844,6 +847,34 @@ namespace ScmDaemon
                 }
             }
             throw new NotFound(service + "/" + method + " is not kept by this stand-in daemon");
+        }
+
+        // ---------------------------------------------------------------- baselines
+
+        const string RichService = "com.ibm.team.scm.common.rest.IScmRichClientRestService";
+
+        // The repository's baselines (of a component, when one is named; those with the item ids
+        // asked for, in their order, when ids are named) as the login's server answers the client's
+        // baseline query. The stand-in keeps no baselines of its own, nor a workspace's baseline
+        // history, nor a name filter.
+        static object GetBaselines(Dictionary<string, List<string>> p)
+        {
+            string repo = One(p, "repositoryUrl"), component = One(p, "componentItemId");
+            if (One(p, "workspaceItemId") != null || !string.IsNullOrEmpty(One(p, "baselineNameFilter")))
+                throw new NotFound("Baselines of a workspace or by name are not kept by this stand-in daemon");
+            var found = ServerValue(repo, "POST", RichService + "/RunQuery", Form("resultType", "com.ibm.team.scm.Baseline", "criteria", component == null ? null : "Component:" + component));
+            if (found == null) throw new Exception("The baselines can't be read at " + repo);
+            var baselines = Objs(found, "items");
+            if (p.TryGetValue("baselineItemIds", out var ids))
+                baselines = ids.Select(id => baselines.FirstOrDefault(b => Str(b, "itemId") == id) ?? throw new Exception("No baseline " + id + " at " + repo)).ToList();
+            var dtos = baselines.Select(b => (object)Typed("com.ibm.team.filesystem.rest.client.core:BaselineDTO", new Dictionary<string, object>
+            {
+                { "itemId", Str(b, "itemId") }, { "id", int.Parse(Str(b, "id")) }, { "name", Str(b, "name") },
+                { "componentItemId", Str(Obj(b, "component"), "itemId") }, { "componentName", Str(Obj(b, "component"), "name") },
+                { "repositoryURL", repo }, { "repositoryId", RepositoryId(repo) }, { "creationDate", b["creationDate"] },
+                { "creatorContributorItemId", Str(Obj(b, "creator"), "itemId") }, { "creatorContributorName", Str(Obj(b, "creator"), "name") },
+            })).ToList();
+            return new Dictionary<string, object> { { "baselinesInRepository", dtos }, { "totalEntries", dtos.Count } };
         }
 
         // ---------------------------------------------------------------- work item links
