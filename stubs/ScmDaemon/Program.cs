@@ -910,9 +910,15 @@ namespace ScmDaemon
             return (p.TryGetValue("changeSetItemIds", out var ids) ? ids : new List<string>()).Where(s.ChangeSets.ContainsKey).Select(id =>
             {
                 var dto = ChangeSetDto(s, id);
-                dto["componentName"] = s.Workspaces.Values.Select(w => w.Components.TryGetValue(s.ChangeSets[id].ComponentId, out string n) ? n : null).FirstOrDefault(n => n != null);
+                dto["componentName"] = ComponentName(s, s.ChangeSets[id].ComponentId);
                 return dto;
             }).ToList();
+        }
+
+        // A component's name as a workspace holding it has it (null when none does).
+        static string ComponentName(Store s, string component)
+        {
+            return s.Workspaces.Values.Select(w => w.Components.TryGetValue(component, out string n) ? n : null).FirstOrDefault(n => n != null);
         }
 
         static Dictionary<string, object> TeamRepository(string url)
@@ -1603,14 +1609,13 @@ namespace ScmDaemon
             var workItems = Objects(p, "workItems").Select(x => Str(x, "workItemId")).ToList();
             foreach (var c in Objects(p, "changeSets"))
                 if (s.ChangeSets.TryGetValue(Str(c, "changeSetItemId") ?? "", out var cs)) workItems.AddRange(cs.WorkItems ?? new List<string>());
-            Func<string, string> componentName = c => s.Workspaces.Values.Select(w => w.Components.TryGetValue(c, out string n) ? n : null).FirstOrDefault(n => n != null) ?? c;
             var nodes = workItems.Where(x => x != null).Distinct().Select(wi => (object)Typed("com.ibm.team.filesystem.workitems.hierarchy:WorkItemHierarchyNodeDTO", new Dictionary<string, object>
             {
                 { "workItem", HierarchyWorkItem(s, wi) }, { "children", new List<object>() },
                 { "changeSets", s.ChangeSets.Values.Where(cs => cs.WorkItems != null && cs.WorkItems.Contains(wi)).Select(cs => new Dictionary<string, object>
                 {
                     { "itemId", cs.ItemId }, { "comment", cs.Comment }, { "author", new Dictionary<string, object> { { "fullName", cs.Author } } },
-                    { "component", new Dictionary<string, object> { { "itemId", cs.ComponentId }, { "name", componentName(cs.ComponentId) } } },
+                    { "component", new Dictionary<string, object> { { "itemId", cs.ComponentId }, { "name", ComponentName(s, cs.ComponentId) ?? cs.ComponentId } } },
                 }).ToList() },
             })).ToList();
             return new Dictionary<string, object> { { "changeSets", new List<object>() }, { "children", nodes } };
