@@ -33,7 +33,7 @@ using System.Web.Script.Serialization;
 
 namespace ScmDaemon
 {
-    public static class Program
+    public static partial class Program
     {
         static readonly JavaScriptSerializer Json = new JavaScriptSerializer { MaxJsonLength = int.MaxValue };
         static string key;
