@@ -16,7 +16,7 @@ using System.Web.Script.Serialization;
 
 namespace Stubs
 {
-    public class BuildServices
+    public partial class BuildServices
     {
         private const string Build = "com.ibm.team.build";
         private const string BuildRest = "com.ibm.team.build.rest";
@@ -70,11 +70,11 @@ namespace Stubs
         /// and item id, e.g. the build's workspace or snapshot).
         /// </summary>
         public void AddContribution(string resultItemId, string type, string label, IDictionary<string, string> properties,
-            string content = null, string itemType = null, string itemId = null)
+            string content = null, string itemType = null, string itemId = null, string componentName = null)
         {
             lock (stateLock)
             {
-                Contribution c = new Contribution { Type = type, Label = label, ItemType = itemType, ItemId = itemId };
+                Contribution c = new Contribution { Type = type, Label = label, ItemType = itemType, ItemId = itemId, ComponentName = componentName };
                 if (content != null)
                 {
                     c.ContentId = NewId("content");
@@ -161,9 +161,10 @@ namespace Stubs
             server.RegisterResource("resource/virtual/build", call => Locked(() => BuildSystem(call)));
             server.RegisterResource("resource/virtual/build/result", call => Locked(() => ResultCall(call)));
             server.RegisterResource("resource/itemOid/com.ibm.team.build.BuildResultContributions", call => Locked(() => Contributions(call)));
-            server.RegisterResource("resource/virtual/build/folder", call => Locked(() => FolderChildren(call)));
+            server.RegisterResource("resource/virtual/build/folder", call => Locked(() => FolderCall(call)));
             server.RegisterResource("resource/content", call => Locked(() => contents.ContainsKey(call.MethodName)
                 ? ServiceAnswer.Raw("application/octet-stream", contents[call.MethodName]) : NotFound("Content " + call.MethodName)));
+            RegisterResultDetails(server);
         }
 
         private ServiceAnswer Locked(Func<ServiceAnswer> f)
@@ -347,7 +348,8 @@ namespace Stubs
                 .Add("buildTimeTaken", r.TimeTaken).Add("buildStartTime", r.StartTime)
                 .Add("buildDefinition", new JsonObject().Typed(Build, "BuildDefinitionHandle").Add("itemId", r.DefinitionId))
                 .Add("tags", r.Tags).Add("deleteAllowed", true).Add("personalBuild", r.Personal)
-                .Add("buildResultContributions", new JsonObject().Typed(Build, "BuildResultContributionsHandle").Add("itemId", ContributionsId(r)));
+                .Add("buildResultContributions", new JsonObject().Typed(Build, "BuildResultContributionsHandle").Add("itemId", ContributionsId(r)))
+                .Add("buildActivities", new JsonObject().Typed(Build, "BuildActivitiesHandle").Add("itemId", ActivitiesId(r)));
         }
 
         // A result's contributions item is named after the result.

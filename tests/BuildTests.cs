@@ -39,7 +39,7 @@ namespace Client.Tests
     /// <summary>
     /// The build client against the stand-in repository server and its build services.
     /// </summary>
-    public class BuildTests : IDisposable
+    public partial class BuildTests : IDisposable
     {
         private readonly RepositoryServer server;
         private readonly BuildServices builds = new BuildServices();
