@@ -13,7 +13,7 @@ using System.Web.Script.Serialization;
 
 namespace Stubs
 {
-    public class WorkItemServices
+    public partial class WorkItemServices
     {
         public const string WorkItemService = "com.ibm.team.workitem.rest.IWorkItemRestService";
         public const string ValueSetService = "com.ibm.team.workitem.rest.IValueSetRestService";
@@ -44,6 +44,7 @@ namespace Stubs
             server.RegisterService(WorkItemService, "Values", GetValues);
             server.RegisterService(WorkItemService, "GetResultSetByQueryItemId", GetResultSet);
             server.RegisterService(ValueSetService, "ValueSet", GetValueSet);
+            server.RegisterService(WorkItemService, "EditorPresentation", GetEditorPresentation);
         }
 
         /// <summary>The state group a new work item starts in.</summary>
