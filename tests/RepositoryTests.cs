@@ -19,7 +19,7 @@ namespace Client.Tests
     /// <summary>
     /// Repository connections, login and typed REST calls against the stand-in repository server.
     /// </summary>
-    public class RepositoryTests : IDisposable
+    public partial class RepositoryTests : IDisposable
     {
         private readonly RepositoryServer server;
 

@@ -67,7 +67,7 @@ namespace com.ibm.team.foundation.core.encryption
         /// <summary>
         /// Decrypts what EncryptRijndael wrote; null or empty text gives an empty string. Text
         /// that is not such a value (damaged, or written by another user) throws a
-        /// CryptographicException or FormatException.
+        /// FormatException, which the callers restoring stored values catch to skip that value.
         /// </summary>
         public static string DecryptRijndael(string cipherText)
         {
@@ -78,7 +78,7 @@ namespace com.ibm.team.foundation.core.encryption
             byte[] data = Convert.FromBase64String(cipherText);
             if (data.Length < 2 * BlockSize || data.Length % BlockSize != 0)
             {
-                throw new CryptographicException();
+                throw new FormatException("Not an encrypted value");
             }
             using (RijndaelManaged rijndael = new RijndaelManaged())
             {
@@ -92,8 +92,14 @@ namespace com.ibm.team.foundation.core.encryption
                 rijndael.IV = iv;
                 using (ICryptoTransform decryptor = rijndael.CreateDecryptor())
                 {
-                    byte[] plain = decryptor.TransformFinalBlock(data, BlockSize, data.Length - BlockSize);
-                    return Encoding.UTF8.GetString(plain);
+                    try
+                    {
+                        return Encoding.UTF8.GetString(decryptor.TransformFinalBlock(data, BlockSize, data.Length - BlockSize));
+                    }
+                    catch (CryptographicException e)
+                    {
+                        throw new FormatException("Not an encrypted value of this user and machine", e);
+                    }
                 }
             }
         }
