@@ -177,11 +177,6 @@ namespace Stubs
                         .Select(c => (object)new JsonObject().Typed(Build, "BuildActivityId").Add("id", c.Id)).ToList())).ToList()));
         }
 
-        private static int Count(IEnumerable<TestCase> cases, System.Func<TestCase, bool> which)
-        {
-            return cases.Count(which);
-        }
-
         private IEnumerable<TestCase> CasesOf(Suite suite)
         {
             return suite.Classes.SelectMany(c => testClasses[c]);
@@ -196,7 +191,7 @@ namespace Stubs
             }
             List<TestCase> cases = CasesOf(suite).ToList();
             return Plain(Handle("JUnitTestSuiteContribution", id).Add("testSuiteClassName", suite.Name)
-                .Add("testCount", cases.Count).Add("errorCount", Count(cases, c => c.Error != null)).Add("failureCount", Count(cases, c => c.Failure != null))
+                .Add("testCount", cases.Count).Add("errorCount", cases.Count(c => c.Error != null)).Add("failureCount", cases.Count(c => c.Failure != null))
                 .Add("testClasses", suite.Classes.Select(c => (object)Handle("JUnitTestClassHandle", c)).ToList()));
         }
 
@@ -213,7 +208,7 @@ namespace Stubs
                 return NotFound("JUnit test class " + id);
             }
             return Plain(Handle("JUnitTestClass", id).Add("className", cases[0].ClassName).Add("timeTaken", cases.Sum(c => c.TimeTaken))
-                .Add("testCount", cases.Count).Add("errorCount", Count(cases, c => c.Error != null)).Add("failureCount", Count(cases, c => c.Failure != null))
+                .Add("testCount", cases.Count).Add("errorCount", cases.Count(c => c.Error != null)).Add("failureCount", cases.Count(c => c.Failure != null))
                 .Add("testCases", cases.Select((c, i) => (object)new JsonObject().Typed(Build, "JUnitTestCase").Add("name", c.Name).Add("className", c.ClassName)
                     .Add("timeTaken", c.TimeTaken).Add("failure", c.Failure != null).Add("error", c.Error != null).Add("ordinal", i)
                     .Add("failureData", ContentObject(c.FailureContentId)).Add("errorData", ContentObject(c.ErrorContentId))).ToList()));
@@ -242,7 +237,7 @@ namespace Stubs
                 {
                     List<TestCase> cases = g.SelectMany(c => CasesOf(suites[c.ItemId])).ToList();
                     return (object)new JsonObject().Typed(BuildRest, "JUnitComponentDTO").Add("name", g.Key)
-                        .Add("testCount", cases.Count).Add("errorCount", Count(cases, c => c.Error != null)).Add("failureCount", Count(cases, c => c.Failure != null))
+                        .Add("testCount", cases.Count).Add("errorCount", cases.Count(c => c.Error != null)).Add("failureCount", cases.Count(c => c.Failure != null))
                         .Add("buildResult", Handle("BuildResultHandle", r.ItemId));
                 }).ToList());
         }

@@ -22,7 +22,7 @@ namespace Client.Tests
             }).ConnectionInfo.RepositoryURI;
             // The other's stored password damaged (as one written under another user or machine
             // reads here): the first block's last byte, its padding, decrypts to 17.
-            UserPreferences prefs = UserPreferences.GetCurrentPreferences("repository.prefs");
+            UserPreferences prefs = UserPreferences.ReloadCurrentPreferences("repository.prefs");
             UserPreference stored = prefs.GetPreferences("repository", other);
             byte[] value = Convert.FromBase64String(stored.Get("password"));
             value[15] ^= 0x0E ^ 0x11;
@@ -30,7 +30,6 @@ namespace Client.Tests
             prefs.UpdatePreference(stored);
             prefs.Save();
 
-            UserPreferences.ReloadCurrentPreferences("repository.prefs");
             TeamRepositoryClient restored = new TeamRepositoryClient("repository.prefs");
 
             Assert.Null(restored.GetTeamRepository(other));
