@@ -58,6 +58,7 @@ namespace Stubs
             server.RegisterService(RichService, "GetChangeSets", GetChangeSets);
             server.RegisterService(RichService, "Contributors", GetContributors);
             RegisterFileServices();
+            RegisterBaselineServices();
             server.RegisterResource("resource/itemOid/com.ibm.team.scm.BaselineSet", BaselineSetItem);
         }
 
@@ -210,6 +211,7 @@ namespace Stubs
                             OwnerId = (string)server.ContributorObject(call.UserId)["itemId"], Modified = Tick(),
                         };
                         components[created.ItemId] = created;
+                        InitialBaseline(created, created.OwnerId);
                         componentId = created.ItemId;
                     }
                     if (componentId == null || !components.ContainsKey(componentId))
@@ -226,6 +228,7 @@ namespace Stubs
                             return ServiceAnswer.Error(400, "IllegalArgumentException", "A " + seed + " seed without its item id");
                         }
                         ws.Components[componentId] = seed == null ? null : seed + ":" + seedId;
+                        EnterComponent(ws, componentId, ws.Components[componentId], call.UserId);
                     }
                     else if (cmdName == "removeComponent")
                     {
@@ -614,7 +617,7 @@ namespace Stubs
             return new JsonObject().Typed(RichDto, "ScmComponent2")
                 .Add("itemId", c.ItemId).Add("name", c.Name)
                 .Add("owner", new JsonObject().Typed(RichDto, "ScmHandle").Add("itemId", c.OwnerId).Add("itemType", c.OwnerType).Add("itemNamespace", c.OwnerNamespace))
-                .Add("dateModified", c.Modified.ToString("o", CultureInfo.InvariantCulture));
+                .Add("dateModified", c.Modified.ToString("o", CultureInfo.InvariantCulture)).Add("readScope", c.ReadScope);
         }
 
         private JsonObject ScmWorkspaceObject(StoredWorkspace ws)
@@ -634,7 +637,7 @@ namespace Stubs
                 .Add("creator", ScmContributorObject(s.CreatorId))
                 .Add("creationDate", s.Created.ToString("o", CultureInfo.InvariantCulture))
                 .Add("modificationDate", s.Created.ToString("o", CultureInfo.InvariantCulture))
-                .Add("baselineItemIds", new List<object>()).Add("itemId", s.ItemId)
+                .Add("baselineItemIds", s.BaselineIds.Cast<object>().ToList()).Add("comment", s.Comment).Add("itemId", s.ItemId)
                 .Add("owner", ScmWorkspaceObject(workspaces[s.WorkspaceId]));
         }
 
@@ -643,7 +646,7 @@ namespace Stubs
             return new JsonObject().Typed(RichDto, "ScmBaseline").Add("id", b.Id.ToString(CultureInfo.InvariantCulture))
                 .Add("component", ComponentObject(components[b.ComponentId]))
                 .Add("creationDate", Millis(b.Created)).Add("creator", ScmContributorObject(b.CreatorId))
-                .Add("itemId", b.ItemId).Add("name", b.Name);
+                .Add("itemId", b.ItemId).Add("name", b.Name).Add("comment", b.Comment);
         }
 
         /// <summary>A contributor by item id, with the name of the user when a session of theirs is open.</summary>
@@ -744,19 +747,20 @@ namespace Stubs
 
         private class StoredComponent
         {
-            public string ItemId, Name, OwnerNamespace, OwnerType, OwnerId;
+            public string ItemId, Name, OwnerNamespace, OwnerType, OwnerId, ReadScope;
             public DateTime Modified;
         }
 
         private class StoredSnapshot
         {
-            public string ItemId, Name, WorkspaceId, CreatorId;
+            public string ItemId, Name, WorkspaceId, CreatorId, Comment;
             public DateTime Created;
+            public readonly List<string> BaselineIds = new List<string>();
         }
 
         private class StoredBaseline
         {
-            public string ItemId, Name, ComponentId, CreatorId;
+            public string ItemId, Name, ComponentId, CreatorId, Comment;
             public int Id;
             public DateTime Created;
         }

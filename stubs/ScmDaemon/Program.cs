@@ -693,6 +693,10 @@ namespace ScmDaemon
             { "GetWorkspaceDetails", "workspace:GetWorkspaceDetailsResultDTO" }, { "WorkspaceDetails", "workspace:GetWorkspaceDetailsResultDTO" },
             { "WorkItemHierarchy", "com.ibm.team.filesystem.workitems.hierarchy:WorkItemHierarchyRootDTO" },
             { "GetBaselines", "sync:GetBaselinesDTO" },
+            { "CreateBaselines", "workspace:CreateBaselineResultDTO" }, { "CreateBaselineSet", "workspace:CreateBaselineSetResultDTO" },
+            { "BaselineSets", "sync:GetBaselineSetsDTO" }, { "BaselineHierarchy", "core:BaselineDTO" },
+            { "WorkspaceCustomAttributes", "workspace:WorkspaceCustomAttributesDTO" }, { "BaselineCustomAttributes", "workspace:BaselineCustomAttributesDTO" },
+            { "BaselineSetCustomAttributes", "workspace:BaselineCustomAttributesDTO" },
             { "LockResources", "locks:LockResourcesResultDTO" }, { "UnlockResources", "locks:UnlockResourcesResultDTO" }, { "LockedResources", "locks:LockedResourcesDTO" },
         };
 
@@ -823,6 +827,20 @@ namespace ScmDaemon
                         SandboxListening = Flag(p, "enable");
                         return null;
                     case "GetBaselines": return GetBaselines(p);
+                    case "CreateBaselines": return CreateBaselines(p);
+                    case "UpdateBaseline": return UpdateBaseline(p);
+                    case "BaselineHierarchy": return BaselineHierarchy(p);
+                    case "CreateBaselineSet": return CreateBaselineSet(p);
+                    case "UpdateBaselineSet": return UpdateBaselineSet(p);
+                    case "RemoveBaselineSet": return RemoveBaselineSet(p);
+                    case "BaselineSets": return BaselineSets(p);
+                    case "DeleteWorkspace": return DeleteWorkspace(p);
+                    case "PutComponent": return PutComponent(p);
+                    case "WorkspaceCustomAttributes": return WorkspaceCustomAttributes(p);
+                    case "BaselineCustomAttributes": return ItemCustomAttributes(p, "baseline", "baselineItemId", false);
+                    case "SetBaselineCustomAttributes": return ItemCustomAttributes(p, "baseline", "baselineItemId", true);
+                    case "BaselineSetCustomAttributes": return ItemCustomAttributes(p, "baselineSet", "baselineSetItemId", false);
+                    case "SetBaselineSetCustomAttributes": return ItemCustomAttributes(p, "baselineSet", "baselineSetItemId", true);
                 }
             }
             else if (service.EndsWith(".IFileSystemWorkItemRestClient"))
@@ -855,25 +873,16 @@ namespace ScmDaemon
 
         // The repository's baselines (of a component, when one is named; those with the item ids
         // asked for, in their order, when ids are named) as the login's server answers the client's
-        // baseline query. The stand-in keeps no baselines of its own, nor a workspace's baseline
-        // history, nor a name filter.
+        // baseline query, their names beginning with the name filter; of a workspace, its baseline
+        // history (Baselines.cs). The stand-in keeps no baselines of its own.
         static object GetBaselines(Dictionary<string, List<string>> p)
         {
             string repo = One(p, "repositoryUrl"), component = One(p, "componentItemId");
-            if (One(p, "workspaceItemId") != null || !string.IsNullOrEmpty(One(p, "baselineNameFilter")))
-                throw new NotFound("Baselines of a workspace or by name are not kept by this stand-in daemon");
-            var found = ServerValue(repo, "POST", RichService + "/RunQuery", Form("resultType", "com.ibm.team.scm.Baseline", "criteria", component == null ? null : "Component:" + component));
-            if (found == null) throw new Exception("The baselines can't be read at " + repo);
-            var baselines = Objs(found, "items");
+            if (One(p, "workspaceItemId") != null) return BaselinesInWorkspace(p);
+            var baselines = ServerBaselines(repo, component).Where(b => NameBegins(b, p)).ToList();
             if (p.TryGetValue("baselineItemIds", out var ids))
                 baselines = ids.Select(id => baselines.FirstOrDefault(b => Str(b, "itemId") == id) ?? throw new Exception("No baseline " + id + " at " + repo)).ToList();
-            var dtos = baselines.Select(b => (object)Typed("com.ibm.team.filesystem.rest.client.core:BaselineDTO", new Dictionary<string, object>
-            {
-                { "itemId", Str(b, "itemId") }, { "id", int.Parse(Str(b, "id")) }, { "name", Str(b, "name") },
-                { "componentItemId", Str(Obj(b, "component"), "itemId") }, { "componentName", Str(Obj(b, "component"), "name") },
-                { "repositoryURL", repo }, { "repositoryId", RepositoryId(repo) }, { "creationDate", b["creationDate"] },
-                { "creatorContributorItemId", Str(Obj(b, "creator"), "itemId") }, { "creatorContributorName", Str(Obj(b, "creator"), "name") },
-            })).ToList();
+            var dtos = baselines.Select(b => (object)BaselineDto(b, repo)).ToList();
             return new Dictionary<string, object> { { "baselinesInRepository", dtos }, { "totalEntries", dtos.Count } };
         }
 
@@ -1503,7 +1512,7 @@ namespace ScmDaemon
                     { "itemId", c.Key }, { "name", c.Value }, { "rootFolder", c.Value },
                     { "owner", Typed("com.ibm.team.repository:ContributorHandle", new Dictionary<string, object> { { "itemId", logins.Values.FirstOrDefault() } }) },
                     { "readScope", Typed(core + "ReadScopeDTO", new Dictionary<string, object> { { "readScope", "public_scope" } }) },
-                    { "baseline", Typed(core + "BaselineDTO", new Dictionary<string, object> { { "itemId", c.Key + "-initial" }, { "id", 1 }, { "name", "Initial Baseline" }, { "componentItemId", c.Key } }) },
+                    { "baseline", ComponentBaseline(w, c.Key) },
                 })).ToList();
             if (hierarchies)
                 d["componentHierarchies"] = w.Components.Keys.Where(c => !w.Subcomponents.Values.Any(l => l.Contains(c))).Select(c => (object)tree(c, new List<string>())).ToList();
