@@ -56,7 +56,9 @@ namespace ScmDaemon
         // The baselines a workspace's components stood at, oldest first (stand-in request).
         static List<Dictionary<string, object>> WorkspaceBaselineEntries(string repo, string workspaceItemId)
         {
-            return Objs(ServerValue(repo, "GET", ScmService + "/StandInWorkspaceBaselines", Form("workspaceItemId", workspaceItemId)), "entries");
+            var found = ServerValue(repo, "GET", ScmService + "/StandInWorkspaceBaselines", Form("workspaceItemId", workspaceItemId));
+            if (found == null) throw new Exception("The baselines of " + workspaceItemId + " can't be read at " + repo);
+            return Objs(found, "entries");
         }
 
         // The baseline a workspace's component stands at on the server; where no server answers for
