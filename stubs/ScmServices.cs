@@ -58,6 +58,8 @@ namespace Stubs
             server.RegisterService(RichService, "GetChangeSets", GetChangeSets);
             server.RegisterService(RichService, "Contributors", GetContributors);
             RegisterFileServices();
+            RegisterContainerServices();
+            RegisterSearchServices();
             server.RegisterResource("resource/itemOid/com.ibm.team.scm.BaselineSet", BaselineSetItem);
         }
 
@@ -555,7 +557,7 @@ namespace Stubs
                         return ServiceAnswer.Error(404, "ItemNotFoundException", "No change set " + id);
                     }
                     found.Add(new JsonObject().Typed(RichDto, "ScmChangeSet").Add("itemId", cs.ItemId).Add("comment", cs.Comment)
-                        .Add("componentItemId", cs.ComponentId).Add("authorId", cs.AuthorId));
+                        .Add("dateModified", cs.Added.ToString("o", CultureInfo.InvariantCulture)).Add("componentItemId", cs.ComponentId).Add("authorId", cs.AuthorId));
                 }
                 return ServiceAnswer.Value(new JsonObject().Typed(RichDto, "ScmChangeSetList").Add("changeSets", found));
             }

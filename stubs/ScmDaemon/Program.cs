@@ -903,16 +903,18 @@ namespace ScmDaemon
             return s.WorkItemSyncs.TryGetValue(workItemItemId, out var known) ? known : new Dictionary<string, object> { { "workItemItemId", workItemItemId } };
         }
 
-        // The change sets asked for that the store holds, each with its component's name.
+        // The change sets asked for that the store holds, each with its component's name, then those the
+        // login's repository server holds (ServerChangeSets.cs).
         static object ChangeSets(Dictionary<string, List<string>> p)
         {
             Store s = ReadStore();
-            return (p.TryGetValue("changeSetItemIds", out var ids) ? ids : new List<string>()).Where(s.ChangeSets.ContainsKey).Select(id =>
+            var ids = p.TryGetValue("changeSetItemIds", out var l) ? l : new List<string>();
+            return ids.Where(s.ChangeSets.ContainsKey).Select(id =>
             {
                 var dto = ChangeSetDto(s, id);
                 dto["componentName"] = ComponentName(s, s.ChangeSets[id].ComponentId);
                 return dto;
-            }).ToList();
+            }).Concat(ServerChangeSets(One(p, "repositoryUrl"), ids.Where(id => !s.ChangeSets.ContainsKey(id)))).ToList();
         }
 
         // A component's name as a workspace holding it has it (null when none does).
