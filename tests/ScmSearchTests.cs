@@ -1,0 +1,151 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using com.ibm.team.foundation.core.operationrunner;
+using com.ibm.team.foundation.ui.search.data;
+using com.ibm.team.repository.client;
+using com.ibm.team.repository.common;
+using com.ibm.team.repository.service.rest.internalimpl;
+using com.ibm.team.scm.client;
+using com.ibm.team.scm.common.rest;
+using com.ibm.team.scm.rich.rest.dto;
+using com.ibm.team.scm.service.rest;
+using com.ibm.team.scm.ui;
+using com.ibm.team.scm.ui.searchdata;
+using Stubs;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// The SCM searches (005's change set and 014's file search inputs, as their handlers show
+    /// them), the server information read at login (014's ComponentHierarchyManager) and the
+    /// requests of the compare wizards, against the stand-in server's SCM services.
+    /// </summary>
+    public partial class WorkItemScmClientTests
+    {
+        [Fact]
+        public void AChangeSetSearchFindsTheChangeSetsMeetingItsCriteria()
+        {
+            ScmClient client = ScmClient.DefaultInstance;
+            client.SearchOptions = new SearchOptions { EntriesToShow = 10 };
+            string bob = TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(repository).ItemId;
+            string core = scm.AddComponent("Core", "com.ibm.team.repository", "Contributor", bob);
+            string docs = scm.AddComponent("Docs", "com.ibm.team.repository", "Contributor", bob);
+            string workspace = client.CreateWorkspace(repository, "Bob's work", null, null, new List<string> { core, docs }, null).Workspace.ItemId;
+            scm.AddChangeSet(workspace, core, "Fix the parser", bob);
+            scm.AddChangeSet(workspace, docs, "Fix the guide", bob);
+            scm.AddChangeSet(workspace, core, "Add a lexer", bob);
+            scm.AddChangeSet(workspace, core, "Fix the lexer", "_someone");
+            scm.AddChangeSet(workspace, core, "Fix the build", bob);
+
+            WithDaemon("changesetsearch", () =>
+            {
+                // Bob's change sets in Core whose comment starts with "fix", newest first.
+                ChangeSetSearchData search = new ChangeSetSearchData("ChangeSets", new ParmsChangeSetSearchCriteria
+                {
+                    authorContributorItemId = bob, componentItemId = core, name = "fix", contextHandleItemId = workspace, contextType = "workspace", length = 10,
+                }, repository);
+                search.Compute(null);
+
+                List<ChangesetViewObject> rows = search.SearchEntries.Cast<ChangesetViewObject>().ToList();
+                Assert.Equal(new[] { "Fix the build", "Fix the parser" }, rows.Select(r => r.Comment));
+                Assert.All(rows, r => Assert.Equal("Core", r.Component));
+                Assert.All(rows, r => Assert.Equal("Bob Example", r.Creator));
+            });
+        }
+
+        [Fact]
+        public void AFileSearchFindsTheFilesWhoseNamesMatch()
+        {
+            ScmClient client = ScmClient.DefaultInstance;
+            string bob = TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(repository).ItemId;
+            string core = scm.AddComponent("Core", "com.ibm.team.repository", "Contributor", bob);
+            string workspace = client.CreateWorkspace(repository, "Bob's work", null, null, new List<string> { core }, null).Workspace.ItemId;
+            string first = scm.AddChangeSet(workspace, core, "start", bob), second = scm.AddChangeSet(workspace, core, "more", bob);
+            scm.AddFileVersion(workspace, core, "/src/Main.cs", "class Main {}", first);
+            scm.AddFileVersion(workspace, core, "/src/Main.cs", "class Main { }", second);
+            scm.AddFileVersion(workspace, core, "/src/util/Lexer.cs", "class Lexer {}", second);
+            scm.AddFileVersion(workspace, core, "/readme.txt", "read me", first);
+            scm.AddFileVersion("_other", core, "/src/Other.cs", "elsewhere", scm.AddChangeSet("_other", core, "other", bob));
+
+            // The lock lookup of the results asks the daemon for the workspace's flow target.
+            WithDaemon("filesearch", () =>
+            {
+                FileSearchData search = new FileSearchData("Files", new ParmsFileSearchCriteria { locationItemId = workspace, name = "*.CS", contextType = "workspace", length = 10 }, repository);
+                search.Compute(null);
+
+                List<FileViewObject> rows = search.SearchEntries.Cast<FileViewObject>().ToList();
+                Assert.Equal(new[] { "/src/Main.cs Main.cs 2", "/src/util/Lexer.cs Lexer.cs 1" },
+                    rows.Select(r => r.Path + " " + r.FileName + " " + r.VersionDto.ShortVersionId).OrderBy(x => x));
+                Assert.All(rows, r => Assert.Equal("Core", r.Component));
+                Assert.All(rows, r => Assert.Equal("Bob's work", r.LocationName));
+            });
+        }
+
+        [Fact]
+        public void LoginRecordsWhetherTheServerEnablesSubcomponents()
+        {
+            scm.ComponentHierarchiesEnabled = true;
+            ComponentHierarchyManager hierarchies = ComponentHierarchyManager.Instance;
+            ITeamRepository second = TeamPlatform.GetTeamRepositoryClient().CreateNewRepositoryConnection(new TeamRepositoryConnectionInfo
+            {
+                RepositoryURI = server.RepositoryUri.TrimEnd('/'), Name = "hierarchies", LoginDisplayName = "bob", Password = "pw", SavePassword = true, ConnectionTimeout = 30,
+            });
+
+            second.Login(null);
+
+            Assert.True(SpinWait.SpinUntil(() => hierarchies.IsComponentHierarchyEnabled(second.ConnectionInfo.RepositoryURI), 10000));
+            Assert.Contains(server.Requests, r => r.Path.EndsWith("IScmRichClientRestService/ServerInfo"));
+        }
+
+        [Fact]
+        public void CompareWithARemoteFileFindsItsPathThere()
+        {
+            ScmClient client = ScmClient.DefaultInstance;
+            string bob = TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(repository).ItemId;
+            string core = scm.AddComponent("Core", "com.ibm.team.process", "ProjectArea", "_pa1");
+            string stream = client.CreateStream(repository, "_pa1", "ProjectArea", "Main", null, new List<string> { core }, null, null).Workspace.ItemId;
+            string file = scm.AddFileVersion(stream, core, "/src/util/Lexer.cs", "class Lexer {}", scm.AddChangeSet(stream, core, "start", bob));
+
+            // The query the compare wizard's controller sends for the chosen stream (GetRemoteItemInfo).
+            ScmVersionablePathList found = Rich().postGetVersionablePaths(new ParmsGetPaths
+            {
+                componentItemId = core, contextItemNamespace = "com.ibm.team.scm", contextItemType = "Workspace", contextItemId = stream,
+                versionableItemIds = new[] { file }, versionableItemNamespaces = new[] { "com.ibm.team.filesystem" }, versionableItemTypes = new[] { "FileItem" },
+            }, new NullProgressMonitor());
+
+            ScmVersionablePath path = Assert.Single(found.Paths);
+            Assert.Equal(new[] { "src", "util", "Lexer.cs" }, path.Segments);
+            Assert.Equal(file, path.Versionable.ItemId);
+            Assert.NotNull(path.Versionable.StateId);
+        }
+
+        [Fact]
+        public void CompareWithASnapshotFindsTheSnapshotsOfTheStream()
+        {
+            ScmClient client = ScmClient.DefaultInstance;
+            string main = client.CreateStream(repository, "_pa1", "ProjectArea", "Main", null, new List<string>(), null, null).Workspace.ItemId;
+            string other = client.CreateStream(repository, "_pa1", "ProjectArea", "Other", null, new List<string>(), null, null).Workspace.ItemId;
+            string release = scm.AddSnapshot(main, "Release 1");
+            scm.AddSnapshot(main, "Beta 1");
+            scm.AddSnapshot(other, "Release 2");
+
+            // The search the snapshot page runs as the user types "Rel" with the stream chosen (as typed: the name kind is partial, case kept).
+            ScmSnapshotList found = Rich().getSearchSnapshots(new ParmsSearchSnapshots
+            {
+                baselineSetName = "Rel", baselineSetNameKind = "partial", maxResultSize = 1024, workspaceItemId = main,
+            }, new NullProgressMonitor());
+
+            ScmSnapshot snapshot = Assert.Single(found.Snapshots);
+            Assert.Equal(release, snapshot.ItemId);
+            Assert.Equal("Release 1", snapshot.Name);
+            Assert.Equal("Main", snapshot.Owner.Name);
+        }
+
+        private IScmRichClientRestService Rich()
+        {
+            return RepositoryRestServiceProxy.DefaultInstance.GetServiceInterfaceManagerForRepository(repository).GetModeledRestServiceInterface<IScmRichClientRestService>();
+        }
+    }
+}
