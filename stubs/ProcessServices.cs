@@ -10,7 +10,7 @@ using System.Text.RegularExpressions;
 
 namespace Stubs
 {
-    public class ProcessServices
+    public partial class ProcessServices
     {
         public const string ClientService = "com.ibm.team.vs.service.IVSClientService";
         public const string AdminService = "com.ibm.team.repository.service.rest.admin.IAdminRestService";
@@ -205,6 +205,7 @@ namespace Stubs
         public void Register(RepositoryServer server)
         {
             repositoryUri = server.RepositoryUri;
+            RegisterScmServices(server);
             server.RegisterService(ClientService, "AllProjectAreas", call => Locked(() =>
             {
                 bool hide = Flag(call, "hideArchivedProjects"), only = Flag(call, "onlyArchivedProjects");

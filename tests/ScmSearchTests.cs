@@ -7,6 +7,7 @@ using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.service.rest.internalimpl;
 using com.ibm.team.scm.client;
+using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.rest;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.service.rest;
@@ -141,6 +142,33 @@ namespace Client.Tests
             Assert.Equal(release, snapshot.ItemId);
             Assert.Equal("Release 1", snapshot.Name);
             Assert.Equal("Main", snapshot.Owner.Name);
+        }
+
+        [Fact]
+        public void OwnerAndVisibilityNamesComeFromTheServer()
+        {
+            ProcessServices process = new ProcessServices();
+            process.Register(server);
+            string projectId = process.AddProjectArea("Project X");
+            string team = process.AddTeamArea(projectId, "Team A");
+
+            // The owner names the workspace editor shows for a stream owned by a team area.
+            ComponentOwnerWorkingCopy owner = Assert.Single(ScmClient.DefaultInstance.GetProcessAreaDetailsForComponentOwners(repository,
+                new List<com.ibm.team.process.common.ProcessAreaWorkingCopy> { new com.ibm.team.process.common.ProcessAreaWorkingCopy(team, repository, "TeamArea") }, null));
+
+            Assert.Equal(team, owner.OwnerId);
+            Assert.Equal("Team A", owner.OwnerName);
+            Assert.Equal("TeamArea", owner.OwnerType);
+            Assert.Equal("Project X", owner.OptionalProjectAreaName);
+
+            // The access-group picker: the groups whose names start as typed ("dev" searches "dev*").
+            process.AddAccessGroup("Developers");
+            string testers = process.AddAccessGroup("Testers");
+            process.AddAccessGroup("devops");
+            object picker = System.Activator.CreateInstance(typeof(ComponentHierarchyManager).Assembly.GetType("com.ibm.team.scm.ui.usercontrols.accessgrouppicker.AccessGroupSearchHandler"), true);
+            var found = (System.Collections.IEnumerable)picker.GetType().GetMethod("PerformSearch").Invoke(picker, new object[] { "dev", repository, null });
+            Assert.Equal(new[] { "Developers", "devops" }, found.Cast<com.ibm.team.scm.ui.usercontrols.accessgrouppicker.AccessGroupItem>().Select(g => g.Name).OrderBy(n => n, System.StringComparer.Ordinal));
+            Assert.Equal("Testers", Assert.Single(ScmClient.DefaultInstance.GetAccessGroups(repository, new List<string> { testers }, null, null).AccessGroups).Name);
         }
 
         private IScmRichClientRestService Rich()
