@@ -85,7 +85,10 @@ namespace Stubs
             }
         }
 
-        /// <summary>The items in a folder (its folders and the items added to it), in one page.</summary>
+        /// <summary>
+        /// The items directly in a folder (its folders and the items added to it), in one page;
+        /// the client asks for these with flags 1, which it means as immediate children.
+        /// </summary>
         private ServiceAnswer ContainerChildren(ServiceCall call)
         {
             lock (stateLock)
@@ -113,8 +116,8 @@ namespace Stubs
         }
 
         /// <summary>
-        /// The folders below a folder (at any depth) of the owner named, with the name named (any
-        /// when none is), in one page.
+        /// The folders in a folder (at any depth with the deep flag) of the owner named, with the
+        /// name named (any when none is), in one page.
         /// </summary>
         private ServiceAnswer FindContainers(ServiceCall call)
         {
@@ -122,7 +125,7 @@ namespace Stubs
             lock (stateLock)
             {
                 List<object> found = containers.Values
-                    .Where(c => c.ParentId != null && Below(c, p["containerItemId"]))
+                    .Where(c => c.ParentId != null && ((Flags(p["flags"]) & FlagDeep) != 0 ? Below(containers[c.ParentId], p["containerItemId"]) : c.ParentId == p["containerItemId"]))
                     .Where(c => string.IsNullOrEmpty(p["ownerItemId"]) || c.OwnerId == p["ownerItemId"])
                     .Where(c => string.IsNullOrEmpty(p["name"]) || c.Name == p["name"])
                     .Select(c => (object)ItemHandle(c.ItemId, "ItemContainer", Containers)).ToList();

@@ -131,6 +131,12 @@ namespace Client.Tests
                 childrenItemTypes = new[] { plans.ItemType }, childrenItemNamespaces = new[] { plans.ItemNamespace } }, null);
             Assert.Equal(new[] { "Archive" }, FolderNames(root));
             Assert.Equal(new[] { "Sprint plans" }, FolderNames(archive.ItemId));
+            // The Move/Add to Folder dialog's tree: each folder lists the folders directly in it.
+            Func<string, IEnumerable<string>> dialogFolders = id => ((ItemContainerListDTO)Step(folders, "getContainersHelper",
+                new ParamsFindContainers { containerItemId = id, ownerItemId = bob, ownerItemNamespace = "com.ibm.team.repository", ownerItemType = "Contributor" },
+                repository, new NullProgressMonitor())).ItemContainers.Select(c => c.Name);
+            Assert.Equal(new[] { "Archive" }, dialogFolders(root));
+            Assert.Equal(new[] { "Sprint plans" }, dialogFolders(archive.ItemId));
 
             // Remove: a folder that isn't empty is refused until the deep flag is given (as the
             // command asks the user).
