@@ -59,6 +59,8 @@ namespace Stubs
             server.RegisterService(RichService, "Contributors", GetContributors);
             RegisterFileServices();
             RegisterBaselineServices();
+            RegisterContainerServices();
+            RegisterSearchServices();
             server.RegisterResource("resource/itemOid/com.ibm.team.scm.BaselineSet", BaselineSetItem);
         }
 
@@ -558,7 +560,7 @@ namespace Stubs
                         return ServiceAnswer.Error(404, "ItemNotFoundException", "No change set " + id);
                     }
                     found.Add(new JsonObject().Typed(RichDto, "ScmChangeSet").Add("itemId", cs.ItemId).Add("comment", cs.Comment)
-                        .Add("componentItemId", cs.ComponentId).Add("authorId", cs.AuthorId));
+                        .Add("dateModified", cs.Added.ToString("o", CultureInfo.InvariantCulture)).Add("componentItemId", cs.ComponentId).Add("authorId", cs.AuthorId));
                 }
                 return ServiceAnswer.Value(new JsonObject().Typed(RichDto, "ScmChangeSetList").Add("changeSets", found));
             }
