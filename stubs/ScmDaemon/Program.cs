@@ -664,6 +664,14 @@ namespace ScmDaemon
             return WithFile(SandboxFile(sandbox), () => new Sandbox(), sb => { foreach (var l in sb.Components) LocalChanges(sandbox, sb, l); return true; });
         }
 
+        // A path the client names in a sandbox: a full one, or one relative to the sandbox (as its
+        // sync view gives them, with a leading separator).
+        static string InSandbox(string sandbox, string path)
+        {
+            string full = Normalize(path);
+            return full == sandbox || full.StartsWith(sandbox + "/") || full.StartsWith(sandbox + "\\") ? full : Normalize(Path.Combine(sandbox, path.TrimStart('/', '\\')));
+        }
+
         static string SandboxOf(string path, IEnumerable<string> among = null)
         {
             if (path == null) return AllSandboxes().FirstOrDefault();
@@ -1069,7 +1077,7 @@ namespace ScmDaemon
             {
                 string sandbox = SandboxOf(Str(req, "sandboxPath"));
                 if (sandbox == null) continue;
-                var wanted = Strs(req, "resourcesToCheckIn").Select(x => Normalize(Path.IsPathRooted(x) ? x : Path.Combine(sandbox, x))).ToList();
+                var wanted = Strs(req, "resourcesToCheckIn").Select(x => InSandbox(sandbox, x)).ToList();
                 string comment = Str(req, "newChangeSetComment");
                 string givenCs = Str(Obj(req, "changeSet"), "changeSetItemId");
                 Sandbox sb = ReadSandbox(sandbox);
@@ -1375,7 +1383,7 @@ namespace ScmDaemon
             foreach (var m in Objects(p, "moves"))
             {
                 string sandbox = SandboxOf(Str(m, "sandboxPath"));
-                Func<string, string> rel = x => (Path.IsPathRooted(x) ? Normalize(x).Substring(sandbox.Length) : x).Replace('\\', '/').Trim('/');
+                Func<string, string> rel = x => InSandbox(sandbox, x).Substring(sandbox.Length).Replace('\\', '/').Trim('/');
                 string from = rel(Str(m, "source")), to = rel(Str(m, "dest"));
                 Directory.CreateDirectory(Path.GetDirectoryName(Full(sandbox, to)));
                 File.Move(Full(sandbox, from), Full(sandbox, to));
@@ -1587,7 +1595,9 @@ namespace ScmDaemon
             return new Dictionary<string, object> { { "userLocks", reports(true) }, { "teamLocks", reports(false) } };
         }
 
-        static Dictionary<string, object> ChangeSetDto(Store s, string id)
+        // Paths of its changes: relative to the component, or, given the root the component is
+        // loaded at, as the client compares them (sandbox-relative with a leading '/').
+        static Dictionary<string, object> ChangeSetDto(Store s, string id, string root = null)
         {
             var cs = s.ChangeSets[id];
             return new Dictionary<string, object>
@@ -1596,7 +1606,7 @@ namespace ScmDaemon
                 { "authorContributorName", cs.Author }, { "isActive", cs.Active },
                 { "workItems", (cs.WorkItems ?? new List<string>()).Select(w => WorkItemSync(s, w)).ToList() },
                 { "changes", new List<object> { new Dictionary<string, object> { { "path", "" }, { "changes", cs.Changes.Select(c => new Dictionary<string, object> {
-                    { "pathHint", c.Path }, { "versionableItemId", c.ItemId }, { "versionableItemType", "file" },
+                    { "pathHint", root == null ? c.Path : "/" + Rel(root, c.Path) }, { "versionableItemId", c.ItemId }, { "versionableItemType", "file" },
                     { "addType", c.Before == null }, { "deleteType", c.After == null }, { "modifyType", c.Before != null && c.After != null }, { "contentChange", true } }).ToList() } } } },
             };
         }
@@ -1652,15 +1662,15 @@ namespace ScmDaemon
                             { "componentItemId", l.ComponentId }, { "componentName", w.Components.TryGetValue(l.ComponentId, out string n) ? n : l.ComponentId },
                             { "loaded", true }, { "local", true },
                             { "currentOutgoingChangeSetItemId", sb.Current.TryGetValue(l.ComponentId, out string cur) ? cur : null },
-                            { "outgoingChangeSetsAfterBasis", outgoing.Select(c => ChangeSetDto(s, c)).ToList() },
-                            { "incomingChangeSetsAfterBasis", incoming.Select(c => ChangeSetDto(s, c)).ToList() },
+                            { "outgoingChangeSetsAfterBasis", outgoing.Select(c => ChangeSetDto(s, c, l.Root)).ToList() },
+                            { "incomingChangeSetsAfterBasis", incoming.Select(c => ChangeSetDto(s, c, l.Root)).ToList() },
                             { "targetIncomingWorkspaceItemId", w.FlowTargetId }, { "targetOutgoingWorkspaceItemId", w.FlowTargetId },
                             { "targetIncomingWorkspaceName", target?.Name }, { "targetOutgoingWorkspaceName", target?.Name },
                             { "targetIncomingRepositoryUrl", w.RepositoryUrl }, { "targetOutgoingRepositoryUrl", w.RepositoryUrl },
                             { "unresolved", local.Count == 0 ? new List<object>() : new List<object> { new Dictionary<string, object> {
-                                { "path", l.Root }, { "sandboxPath", sandbox },
+                                { "path", "/" + l.Root }, { "sandboxPath", sandbox },
                                 { "localChanges", local.Select(c => new Dictionary<string, object> {
-                                    { "path", c.Path }, { "sandboxPath", sandbox }, { "name", Path.GetFileName(c.Path) },
+                                    { "path", "/" + c.Path }, { "sandboxPath", sandbox }, { "name", Path.GetFileName(c.Path) },
                                     { "targetVersionableItemId", c.ItemId }, { "versionableItemType", "file" },
                                     { "additionType", c.Before == null }, { "deletionType", c.After == null }, { "contentType", c.Before != null && c.After != null } }).ToList() } } } },
                         });
