@@ -561,11 +561,12 @@ public partial class FilesystemTests : IClassFixture<FilesystemTests.Daemons>
         public readonly RepositoryServer Http = new RepositoryServer();
         public readonly ITeamRepository Repository;
         public readonly ProjectAreaWorkingCopy ProjectArea;
+        public readonly ScmServices Scm;
 
         public Server(string name)
         {
             Http.AddUser("bob", "pw");
-            new ScmServices(Http);
+            Scm = new ScmServices(Http);
             var process = new ProcessServices();
             process.Register(Http);
             string projectArea = process.AddProjectArea("Project " + name);

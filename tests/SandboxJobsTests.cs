@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
+using com.ibm.team.filesystem.client.registry;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.common.wrappers;
@@ -12,6 +13,7 @@ using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.scm.client;
+using com.ibm.team.scm.common;
 using Stubs;
 using Xunit;
 
@@ -63,5 +65,74 @@ public partial class FilesystemTests
         Assert.True(cache.GetSyncStatus("/comp/done.txt").Outgoing);
         Assert.False(cache.GetSyncStatus("/comp/done.txt").Unresolved);
         Assert.False(cache.GetSyncStatus("/comp/edited.txt").Outgoing);
+    }
+}
+
+public partial class FilesystemTests
+{
+    // The file of the sandbox's Pending Changes tree (its wrapper), as the Lock menu gets it.
+    static FileItemWrapper PendingFile(string sandbox, string name)
+    {
+        var root = new PCTreeItem(string.Empty, PCTreeItemType.RootElement, null, null);
+        PendingChangesTreeBuilder.BuildTree(root, Client(sandbox).getSyncView(null), sandbox, PendingChangesViewMode.FULL);
+        return (FileItemWrapper)Nodes(root).Single(n => n.Type == PCTreeItemType.IncomingChangeResource && n.Name == name).Wrapper;
+    }
+
+    [Fact]
+    public void AFileIsLockedInAStreamMadeOnTheServerByAnotherClient()
+    {
+        using (var server = new Server("foreign"))
+        {
+            string core = server.Scm.AddComponent("Core", "com.ibm.team.repository", "Contributor", null);
+            string stream = server.Scm.AddStream("Theirs", ((com.ibm.team.vs.@internal.service.dto.RepoItemDTO)server.ProjectArea.DTO).ItemId, core);
+            WorkspaceWorkingCopy mine = FilesystemClient.DefaultInstance.CreateWorkspace(server.Repository, "Mine", null, new com.ibm.team.scm.Workspace { ItemId = stream }, new List<string> { core }, null);
+            string sandbox = NewSandbox("locks-foreign");
+            FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, server.Repository, mine.DTO.ItemId,
+                new[] { new FilesystemClient.FoldersInComponent(core, new[] { "_root" + core }) }, false, false, "comp", null);
+            Write(sandbox, "a.txt", "one");
+            FileItemWrapper file = PendingFile(sandbox, "a.txt");
+
+            Assert.True(new LockResourcesOperation(new List<FileItemWrapper> { file }).Run(null));
+
+            var locked = Client(sandbox).getLockedResources(null).UserLocks.Single(l => l.StreamItemId == stream);
+            Assert.Equal("Theirs", locked.StreamName);
+            Assert.Equal(file.FileItemId, locked.ComponentLockReports.Single().VersionableLocks.Single().VersionableItemId);
+        }
+    }
+
+    [Fact]
+    public void AWorkspaceMadeFromAStreamStartsWithItsChangeSetsAndShowsItsLaterOnesIncoming()
+    {
+        using (var server = new Server("seed"))
+        {
+            string core = server.Scm.AddComponent("Core", "com.ibm.team.repository", "Contributor", null);
+            var main = new com.ibm.team.scm.Workspace { ItemId = server.Scm.AddStream("Main", ((com.ibm.team.vs.@internal.service.dto.RepoItemDTO)server.ProjectArea.DTO).ItemId, core) };
+            WorkspaceWorkingCopy other = FilesystemClient.DefaultInstance.CreateWorkspace(server.Repository, "Other", null, main, new List<string> { core }, null);
+            string theirs = NewSandbox("seed-theirs"), sandbox = NewSandbox("seed-mine");
+            FilesystemClient.DefaultInstance.LoadWorkspace(theirs, server.Repository, other.DTO.ItemId,
+                new[] { new FilesystemClient.FoldersInComponent(core, new[] { "_root" + core }) }, false, false, "comp", null);
+            var toStream = new ParmsDeliver { deliverWorkspaces = new[] { new ParmsDeliverWorkspace {
+                sourceWorkspace = new ParmsWorkspace { repositoryUrl = server.Http.RepositoryUri, workspaceItemId = other.DTO.ItemId },
+                targetWorkspace = new ParmsWorkspace { repositoryUrl = server.Http.RepositoryUri, workspaceItemId = main.ItemId } } } };
+            CheckIn(Client(theirs), theirs, Write(theirs, "first.txt", "1"), "first");
+            FilesystemClient.DefaultInstance.Deliver(theirs, toStream, null);
+
+            WorkspaceWorkingCopy mine = FilesystemClient.DefaultInstance.CreateWorkspace(server.Repository, "Mine", null, main, new List<string> { core }, null);
+            FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, server.Repository, mine.DTO.ItemId,
+                new[] { new FilesystemClient.FoldersInComponent(core, new[] { "_root" + core }) }, false, false, "comp", null);
+            Assert.Equal("1", File.ReadAllText(Path.Combine(sandbox, "comp", "first.txt")));
+            CheckIn(Client(theirs), theirs, Write(theirs, "second.txt", "2"), "second");
+            FilesystemClient.DefaultInstance.Deliver(theirs, toStream, null);
+
+            using (var view = new PendingChanges(sandbox))
+            {
+                FilesystemClient.DefaultInstance.RefreshResources(sandbox, new[] { Path.Combine(sandbox, "comp") }, null);
+                PCTreeItem workspace = (PCTreeItem)view.Tree(nodes => nodes.Any(n => n.Type == PCTreeItemType.Incoming && n.Handle is ChangeSetSyncDTO)).Single();
+
+                Assert.Equal("Main", ((WorkspaceSyncDTO)workspace.Handle).TargetIncomingWorkspaceName);
+                Assert.Equal(new[] { "second" }, Nodes(workspace).Where(n => n.Type == PCTreeItemType.Incoming && n.Handle is ChangeSetSyncDTO)
+                    .Select(n => ((ChangeSetSyncDTO)n.Handle).ChangeSetComment).ToArray());
+            }
+        }
     }
 }

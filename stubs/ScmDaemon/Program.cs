@@ -581,6 +581,7 @@ namespace ScmDaemon
             if (!s.Workspaces.TryGetValue(WsKey(repo, id), out var w))
             {
                 w = new Workspace { RepositoryUrl = repo, ItemId = id, Name = id };
+                ReadFromServer(w);
                 s.Workspaces[WsKey(repo, id)] = w;
             }
             return w;
@@ -1414,7 +1415,7 @@ namespace ScmDaemon
                     if (w.FlowTargetId == Str(f, "workspaceItemId")) w.FlowTargetId = null;
                 }
                 var current = Objects(p, "currentOutgoingFlowTarget").Concat(Objects(p, "currentIncomingFlowTarget")).FirstOrDefault();
-                if (current != null) w.FlowTargetId = Str(current, "workspaceItemId");
+                if (current != null) w.FlowTargetId = Ws(s, current).ItemId;
                 foreach (var c in components)
                 {
                     string comp = Str(c, "componentItemId"), seed = Str(Obj(c, "seed"), "itemId");
