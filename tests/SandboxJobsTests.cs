@@ -136,3 +136,119 @@ public partial class FilesystemTests
         }
     }
 }
+
+public partial class FilesystemTests
+{
+    static ComponentSyncDTO SyncedComponent(string sandbox, string workspace, string component)
+    {
+        return Client(sandbox).getSyncView(null).Workspaces.Single(w => w.WorkspaceItemId == workspace).Components.Single(c => c.ComponentItemId == component);
+    }
+
+    static LocalChangeSyncDTO[] LocalChangesOf(ComponentSyncDTO component)
+    {
+        return (component.Unresolved ?? new UnresolvedFolderSyncDTO[0]).SelectMany(f => f.LocalChanges ?? new LocalChangeSyncDTO[0]).ToArray();
+    }
+
+    [Fact]
+    public void UnloadTakesTheWorkspaceOutOfTheSandboxAndItsFilesOffTheDisk()
+    {
+        using (var server = new Server("unload"))
+        {
+            WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
+            string sandbox = NewSandbox("unload");
+            FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, server.Repository, workspace.DTO.ItemId,
+                new[] { new FilesystemClient.FoldersInComponent(core, new[] { "_root" + core }) }, false, false, "comp", null);
+            CheckIn(Client(sandbox), sandbox, Write(sandbox, "a.txt", "one"), "first");
+            var root = new PCTreeItem(string.Empty, PCTreeItemType.RootElement, null, null);
+            PendingChangesTreeBuilder.BuildTree(root, Client(sandbox).getSyncView(null), sandbox, PendingChangesViewMode.FULL);
+            var wrapper = (com.ibm.team.scm.common.wrappers.WorkspaceWrapper)((PCTreeItem)root[0]).Wrapper;
+
+            Assert.True(new UnloadComponentsOperation(sandbox, wrapper, null, true).Run(null));
+
+            Assert.DoesNotContain(Client(sandbox).getSyncView(null).Workspaces, w => w.WorkspaceItemId == workspace.DTO.ItemId);
+            Assert.False(File.Exists(Path.Combine(sandbox, "comp", "a.txt")));
+        }
+    }
+
+    [Fact]
+    public void AFolderAddedToSourceControlShowsItsFilesAsNewInItsComponent()
+    {
+        string sandbox = NewSandbox("share");
+        Load(Client(sandbox), sandbox, "_wsShare", "_stShare", "_cShare");
+        Directory.CreateDirectory(Path.Combine(sandbox, "proj"));
+        File.WriteAllText(Path.Combine(sandbox, "proj", "a.cs"), "class A {}");
+
+        FilesystemClient.DefaultInstance.ShareToComponent(sandbox, Repository, new com.ibm.team.scm.Workspace { ItemId = "_wsShare" },
+            new com.ibm.team.scm.Component { ItemId = "_cProj" }, false, new[] { Path.Combine(sandbox, "proj") }, null, null);
+
+        LocalChangeSyncDTO added = Assert.Single(LocalChangesOf(SyncedComponent(sandbox, "_wsShare", "_cProj")));
+        Assert.Equal("/proj/a.cs", added.Path);
+        Assert.True(added.AdditionType);
+        Assert.True(FilesystemClient.DefaultInstance.GetResourceProperties(sandbox, Path.Combine(sandbox, "proj", "a.cs"), null).Shared);
+    }
+
+    [Fact]
+    public void AnIgnoredFileLeavesTheLocalChangesUntilItIsUnignored()
+    {
+        string sandbox = NewSandbox("ignore");
+        Load(Client(sandbox), sandbox, "_wsIgnore", "_stIgnore", "_cIgnore");
+        Write(sandbox, "a.cs", "code");
+        Write(sandbox, "build.log", "noise");
+        var rule = new ParmsJazzIgnoreRule { sandboxRoot = sandbox, directoryPath = "/comp", pattern = "*.log", scope = "directory-recursive" };
+
+        FilesystemClient.DefaultInstance.AddIgnorePatterns(sandbox, Repo, "_wsIgnore", new[] { rule }, null);
+
+        Assert.Equal(new[] { "/comp/a.cs" }, LocalChangesOf(SyncedComponent(sandbox, "_wsIgnore", "_cIgnore")).Select(c => c.Path).ToArray());
+        var ignored = Client(sandbox).getIgnoredResources(new ParmsGetIgnoredResourcesPaths { sandboxRoot = sandbox, roots = new[] { "/comp" }, depth = -1 }, null);
+        Assert.Equal(new[] { "comp", "build.log" }, Assert.Single(ignored.IgnoredFiles).Segments);
+
+        FilesystemClient.DefaultInstance.RemoveIgnorePatterns(sandbox, Repo, "_wsIgnore", new[] { rule }, null);
+
+        Assert.Equal(new[] { "/comp/a.cs", "/comp/build.log" }, LocalChangesOf(SyncedComponent(sandbox, "_wsIgnore", "_cIgnore")).Select(c => c.Path).OrderBy(p => p).ToArray());
+    }
+
+    // A rename made in Visual Studio (the file renamed on disk, then joined as one change) keeps
+    // the file's item id; a top-level folder renamed in the Sandbox Explorer re-roots its share.
+    [Fact]
+    public void RenamedFilesKeepTheirItemAndARenamedTopLevelFolderMovesItsShare()
+    {
+        string sandbox = NewSandbox("renames");
+        Load(Client(sandbox), sandbox, "_wsRenames", "_stRenames", "_cRenames");
+        string old = Write(sandbox, "old.cs", "code");
+        CheckIn(Client(sandbox), sandbox, old, "add");
+        string id = FilesystemClient.DefaultInstance.GetResourceProperties(sandbox, old, null).ItemId;
+        File.Move(old, Path.Combine(sandbox, "comp", "new.cs"));
+
+        FilesystemClient.DefaultInstance.CombineDeleteAdd(sandbox, old, Path.Combine(sandbox, "comp", "new.cs"), null);
+
+        Assert.Equal(id, LocalChangesOf(SyncedComponent(sandbox, "_wsRenames", "_cRenames")).Single(c => c.Path == "/comp/new.cs").TargetVersionableItemId);
+
+        string top = Path.Combine(sandbox, "comp");
+        Assert.True(FilesystemClient.DefaultInstance.IsTopLevelFolder(sandbox, top, out bool _, null));
+        var props = FilesystemClient.DefaultInstance.GetResourceProperties(sandbox, top, false, null);
+        Assert.False(FilesystemClient.DefaultInstance.RenameInRepository(sandbox, props, "renamed", "comp", null).Cancelled);
+
+        Assert.True(File.Exists(Path.Combine(sandbox, "renamed", "new.cs")));
+        Assert.Contains("/renamed/new.cs", LocalChangesOf(SyncedComponent(sandbox, "_wsRenames", "_cRenames")).Select(c => c.Path));
+    }
+
+    [Fact]
+    public void AFolderMovedInTheRepositoryIsCheckedInUnderItsNewParent()
+    {
+        string sandbox = NewSandbox("move-repo");
+        Load(Client(sandbox), sandbox, "_wsMoveRepo", "_stMoveRepo", "_cMoveRepo");
+        Directory.CreateDirectory(Path.Combine(sandbox, "comp", "src"));
+        Directory.CreateDirectory(Path.Combine(sandbox, "comp", "lib"));
+        File.WriteAllText(Path.Combine(sandbox, "comp", "src", "a.cs"), "a");
+        File.WriteAllText(Path.Combine(sandbox, "comp", "lib", "b.cs"), "b");
+        CheckIn(Client(sandbox), sandbox, Path.Combine(sandbox, "comp"), "add");
+
+        Assert.True(MoveInRepositoryUtility.Move(sandbox, Path.Combine(sandbox, "comp", "src"), Path.Combine(sandbox, "comp", "lib"), null));
+
+        Assert.Equal("a", File.ReadAllText(Path.Combine(sandbox, "comp", "lib", "src", "a.cs")));
+        ComponentSyncDTO component = SyncedComponent(sandbox, "_wsMoveRepo", "_cMoveRepo");
+        Assert.Empty(LocalChangesOf(component));
+        ChangeSetSyncDTO moved = component.OutgoingChangeSetsAfterBasis.Single(cs => cs.ChangeSetComment != "add");
+        Assert.Contains("/comp/lib/src/a.cs", moved.Changes.SelectMany(f => f.Changes).Select(c => c.PathHint));
+    }
+}

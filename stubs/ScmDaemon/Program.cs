@@ -645,7 +645,7 @@ namespace ScmDaemon
                 foreach (string f in Directory.GetFiles(rootDir, "*", SearchOption.AllDirectories))
                 {
                     string rel = Rel(l.Root, f.Substring(rootDir.Length).TrimStart('/', '\\'));
-                    if (rel.Contains("/.jazz")) continue;
+                    if (rel.Contains("/.jazz") || (!sb.Base.ContainsKey(rel) && Ignored(sandbox, rel))) continue;
                     seen.Add(rel);
                     string now = Read64(f);
                     sb.Base.TryGetValue(rel, out string was);
@@ -702,6 +702,8 @@ namespace ScmDaemon
             { "GetWorkspaceDetails", "workspace:GetWorkspaceDetailsResultDTO" }, { "WorkspaceDetails", "workspace:GetWorkspaceDetailsResultDTO" },
             { "WorkItemHierarchy", "com.ibm.team.filesystem.workitems.hierarchy:WorkItemHierarchyRootDTO" },
             { "GetBaselines", "sync:GetBaselinesDTO" },
+            { "Share", "share:ShareResultDTO" }, { "Shares", "core:ShareDTO[]" },
+            { "MoveFoldersInWorkspace", "workspace:MoveFoldersInWorkspaceResultDTO" }, { "MoveVersionablesInWorkspace", "workspace:MoveFoldersInWorkspaceResultDTO" },
             { "LockResources", "locks:LockResourcesResultDTO" }, { "UnlockResources", "locks:UnlockResourcesResultDTO" }, { "LockedResources", "locks:LockedResourcesDTO" },
         };
 
@@ -811,9 +813,15 @@ namespace ScmDaemon
                     case "MoveResources": return Move(p);
                     case "PutWorkspace": return PutWorkspace(p);
                     case "SyncDescription": return SyncDescription();
-                    case "IgnoredResources":
-                        // The stand-in keeps no ignore rules: nothing under the roots is ignored.
-                        return new Dictionary<string, object> { { "ignoredFiles", new List<object>() }, { "ignoredFolders", new List<object>() } };
+                    case "IgnoredResources": return IgnoredResources(p);
+                    case "AddIgnorePatterns": return AddOrRemoveIgnores(p, true);
+                    case "RemoveIgnorePatterns": return AddOrRemoveIgnores(p, false);
+                    case "Deactivate": return Deactivate(p);
+                    case "Share": return Share(p);
+                    case "CombineDeleteAdd": return CombineDeleteAdd(p);
+                    case "Shares": return Shares(p);
+                    case "MoveFoldersInWorkspace": return MoveFoldersInWorkspace(p);
+                    case "MoveVersionablesInWorkspace": return MoveVersionablesInWorkspace(p);
                     case "GetRecomputeLocalChanges":
                         // Local changes are read from disk at each request: a recompute only tells the
                         // listeners to read them again.
@@ -976,7 +984,7 @@ namespace ScmDaemon
                         { "componentItemId", share.ComponentId }, { "componentName", w != null && w.Components.TryGetValue(share.ComponentId, out string n) ? n : share.ComponentId },
                         { "path", new Dictionary<string, object> { { "segments", share.Root.Split('/') } } }, { "sandboxPath", sandbox },
                     };
-                    props["itemId"] = sb.ItemIds.TryGetValue(rel, out string id) ? id : null;
+                    props["itemId"] = sb.ItemIds.TryGetValue(rel, out string id) ? id : FolderId(sandbox, rel);
                     props["versionableItemType"] = Directory.Exists(Normalize(path)) ? "folder" : "file";
                     props["path"] = new Dictionary<string, object> { { "sandboxPath", sandbox }, { "relativePath", new Dictionary<string, object> { { "segments", rel.Split('/') } } } };
                     props["dirty"] = LocalChanges(sandbox, sb, share).Any(c => c.Path == rel || c.Path.StartsWith(rel + "/"));
