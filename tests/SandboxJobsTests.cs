@@ -252,3 +252,52 @@ public partial class FilesystemTests
         Assert.Contains("/comp/lib/src/a.cs", moved.Changes.SelectMany(f => f.Changes).Select(c => c.PathHint));
     }
 }
+
+public partial class FilesystemTests
+{
+    static void AssertValid(com.ibm.team.filesystem.rest.client.load.LoadEvaluationDTO evaluation)
+    {
+        Assert.Empty(evaluation.InvalidLoadRequests);
+        Assert.Empty(evaluation.OverlappingLoadRequests);
+        Assert.Empty(evaluation.Collisions);
+    }
+
+    // 014's LoadWizardData (its pages are WPF, which Mono can't load) validates on Finish through
+    // the validator's call (055 LoadValidator_VS: by folders, or by load rule) and then loads with
+    // its FoldersToLoad (null for the whole workspace) and SandboxSubfolder: those calls are made.
+    [Fact]
+    public void TheLoadWizardValidatesAndLoadsAWholeWorkspaceAndChosenFolders()
+    {
+        using (var server = new Server("load-wizard"))
+        {
+            WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
+            server.Scm.AddFileVersion(workspace.DTO.ItemId, core, "/src/a.txt", "from the server", null);
+            server.Scm.AddFileVersion(workspace.DTO.ItemId, core, "/doc/b.txt", "docs", null);
+            string whole = NewSandbox("load-whole"), chosen = NewSandbox("load-chosen");
+
+            AssertValid(FilesystemClient.DefaultInstance.ValidateLoadWorkspace(whole, server.Repository, workspace.DTO.ItemId, null, null, null));
+            AssertValid(FilesystemClient.DefaultInstance.ValidateLoadFromLoadRule(whole, server.Repository, workspace.DTO.ItemId, Path.Combine(whole, "rules.xml"), null));
+            Assert.NotNull(FilesystemClient.DefaultInstance.LoadWorkspace(whole, server.Repository, workspace.DTO.ItemId, null, true, false, null, null));
+
+            Assert.Equal("from the server", File.ReadAllText(Path.Combine(whole, "Core", "src", "a.txt")));
+            Assert.Equal(core, Client(whole).getSyncView(null).Workspaces.Single(w => w.WorkspaceItemId == workspace.DTO.ItemId).Components.Single().ComponentItemId);
+
+            string src = ScmClient.DefaultInstance.GetBatchChildEntriesForRoot(server.Repository, workspace.DTO.ItemId, null).Single().Report.Entries.Single(e => e.Key == "src").Value.ItemId;
+            var folders = new[] { new FilesystemClient.FoldersInComponent(core, new[] { src }) };
+            AssertValid(FilesystemClient.DefaultInstance.ValidateLoadWorkspace(chosen, server.Repository, workspace.DTO.ItemId, folders, "comp", null));
+            Assert.NotNull(FilesystemClient.DefaultInstance.LoadWorkspace(chosen, server.Repository, workspace.DTO.ItemId, folders, true, false, "comp", null));
+
+            Assert.Equal("from the server", File.ReadAllText(Path.Combine(chosen, "comp", "src", "a.txt")));
+
+            // Pending Changes' reload out of sync: what is out of sync (014 LoadValidator's first
+            // step), then the load of its shares.
+            File.WriteAllText(Path.Combine(whole, "Core", "src", "a.txt"), "changed");
+            CheckIn(Client(whole), whole, Path.Combine(whole, "Core", "src", "a.txt"), "changed");
+            var outOfSync = Assert.Single(FilesystemClient.DefaultInstance.GetOutOfSyncItems(server.Http.RepositoryUri, workspace.DTO.ItemId, new[] { core }, false, null).OutOfSyncShares);
+            Assert.Equal(chosen, outOfSync.SandboxPath);
+            FilesystemClient.DefaultInstance.LoadWorkspace(chosen, server.Repository, workspace.DTO.ItemId,
+                new[] { new FilesystemClient.FoldersInComponent(outOfSync.ComponentItemId, outOfSync.RootVersionableItemId, outOfSync.Path.Segments.Single()) }, true, false, null, null);
+            Assert.Equal("changed", File.ReadAllText(Path.Combine(chosen, "comp", "src", "a.txt")));
+        }
+    }
+}

@@ -702,6 +702,7 @@ namespace ScmDaemon
             { "GetWorkspaceDetails", "workspace:GetWorkspaceDetailsResultDTO" }, { "WorkspaceDetails", "workspace:GetWorkspaceDetailsResultDTO" },
             { "WorkItemHierarchy", "com.ibm.team.filesystem.workitems.hierarchy:WorkItemHierarchyRootDTO" },
             { "GetBaselines", "sync:GetBaselinesDTO" },
+            { "ValidateLoadCFA", "load:LoadEvaluationDTO" }, { "VerifyInSync", "sync:VerifyInSyncResultDTO" },
             { "Share", "share:ShareResultDTO" }, { "Shares", "core:ShareDTO[]" },
             { "MoveFoldersInWorkspace", "workspace:MoveFoldersInWorkspaceResultDTO" }, { "MoveVersionablesInWorkspace", "workspace:MoveFoldersInWorkspaceResultDTO" },
             { "LockResources", "locks:LockResourcesResultDTO" }, { "UnlockResources", "locks:UnlockResourcesResultDTO" }, { "LockedResources", "locks:LockedResourcesDTO" },
@@ -794,6 +795,8 @@ namespace ScmDaemon
                         Notify("SyncViewDTORefreshNotification", null, null);
                         return null;
                     case "LoadCFA": return Load(p);
+                    case "ValidateLoadCFA": return ValidateLoadCFA(p);
+                    case "VerifyInSync": return VerifyInSync(p);
                     case "UnloadCFA": return Unload(p);
                     case "SyncView":
                     case "RefreshSyncView":
@@ -1002,7 +1005,7 @@ namespace ScmDaemon
             foreach (var c in Objects(p, "componentVersionablesToLoad"))
                 requests.Add(Tuple.Create(Str(c, "sandboxPath"), Str(c, "relativeLoadPath"), Obj(c, "workspace"), Str(c, "componentItemId")));
             foreach (var v in Objects(p, "versionablesToLoad"))
-                requests.Add(Tuple.Create(Str(v, "sandboxPath"), Str(v, "relativeLoadPath"), Obj(v, "workspace"), Str(v, "componentItemId")));
+                requests.Add(Tuple.Create(Str(v, "sandboxPath"), LoadPath(v), Obj(v, "workspace"), Str(v, "componentItemId")));
             var rule = Objects(p, "loadRule").FirstOrDefault();
             if (rule != null)
             {
@@ -1028,6 +1031,7 @@ namespace ScmDaemon
                 Store st = ReadStore();
                 string root = string.IsNullOrEmpty(r.Item2) ? w.Components[r.Item4] : r.Item2.Trim('/', '\\').Replace('\\', '/');
                 var files = Content(st, w, r.Item4, out var ids);
+                if (files.Count == 0) files = ServerContent(w.RepositoryUrl, w.ItemId, r.Item4, ids);
                 Directory.CreateDirectory(Full(sandbox, root));
                 UpdateSandbox(sandbox, sb =>
                 {
