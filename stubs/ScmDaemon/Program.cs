@@ -665,14 +665,6 @@ namespace ScmDaemon
             return WithFile(SandboxFile(sandbox), () => new Sandbox(), sb => { foreach (var l in sb.Components) LocalChanges(sandbox, sb, l); return true; });
         }
 
-        // A path the client names in a sandbox: a full one, or one relative to the sandbox (as its
-        // sync view gives them, with a leading separator).
-        static string InSandbox(string sandbox, string path)
-        {
-            string full = Normalize(path);
-            return full == sandbox || full.StartsWith(sandbox + "/") || full.StartsWith(sandbox + "\\") ? full : Normalize(Path.Combine(sandbox, path.TrimStart('/', '\\')));
-        }
-
         static string SandboxOf(string path, IEnumerable<string> among = null)
         {
             if (path == null) return AllSandboxes().FirstOrDefault();

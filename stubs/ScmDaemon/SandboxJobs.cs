@@ -8,7 +8,8 @@
 // MoveFoldersInWorkspace (a top-level folder renamed: the share's root, on disk too) and
 // MoveVersionablesInWorkspace (Move in Repository: the file or folder moved on disk under the
 // target folder and the move checked in with the request's comment). Folders get item ids as
-// files do, kept in the sandbox's state. Written from the client's callers only.
+// files do, kept in the sandbox's state. Paths the client names are full or sandbox-relative (with
+// a leading separator, as the sync view gives them). Written from the client's callers only.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,6 +27,14 @@ namespace ScmDaemon
 
         static string IgnoresFile(string sandbox) { return Path.Combine(sandbox, ".jazz5", "stub-daemon-ignores.json"); }
         static List<IgnoreRule> ReadIgnores(string sandbox) { return WithFile(IgnoresFile(sandbox), () => new List<IgnoreRule>(), x => false); }
+
+        // A path the client names in a sandbox: a full one, or one relative to the sandbox (as its
+        // sync view gives them, with a leading separator).
+        static string InSandbox(string sandbox, string path)
+        {
+            string full = Normalize(path);
+            return full == sandbox || full.StartsWith(sandbox + "/") || full.StartsWith(sandbox + "\\") ? full : Normalize(Path.Combine(sandbox, path.TrimStart('/', '\\')));
+        }
 
         static string Relative(string sandbox, string path) { return InSandbox(sandbox, path).Substring(sandbox.Length).Replace('\\', '/').Trim('/'); }
 
