@@ -61,6 +61,7 @@ namespace Stubs
             RegisterBaselineServices();
             RegisterContainerServices();
             RegisterSearchServices();
+            RegisterSandboxServices();
             server.RegisterResource("resource/itemOid/com.ibm.team.scm.BaselineSet", BaselineSetItem);
         }
 

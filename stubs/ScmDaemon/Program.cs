@@ -581,6 +581,7 @@ namespace ScmDaemon
             if (!s.Workspaces.TryGetValue(WsKey(repo, id), out var w))
             {
                 w = new Workspace { RepositoryUrl = repo, ItemId = id, Name = id };
+                ReadFromServer(w);
                 s.Workspaces[WsKey(repo, id)] = w;
             }
             return w;
@@ -644,7 +645,7 @@ namespace ScmDaemon
                 foreach (string f in Directory.GetFiles(rootDir, "*", SearchOption.AllDirectories))
                 {
                     string rel = Rel(l.Root, f.Substring(rootDir.Length).TrimStart('/', '\\'));
-                    if (rel.Contains("/.jazz")) continue;
+                    if (rel.Contains("/.jazz") || (!sb.Base.ContainsKey(rel) && Ignored(sandbox, rel))) continue;
                     seen.Add(rel);
                     string now = Read64(f);
                     sb.Base.TryGetValue(rel, out string was);
@@ -697,6 +698,9 @@ namespace ScmDaemon
             { "BaselineSets", "sync:GetBaselineSetsDTO" }, { "BaselineHierarchy", "core:BaselineDTO" },
             { "WorkspaceCustomAttributes", "workspace:WorkspaceCustomAttributesDTO" }, { "BaselineCustomAttributes", "workspace:BaselineCustomAttributesDTO" },
             { "BaselineSetCustomAttributes", "workspace:BaselineCustomAttributesDTO" },
+            { "ValidateLoadCFA", "load:LoadEvaluationDTO" }, { "VerifyInSync", "sync:VerifyInSyncResultDTO" },
+            { "Share", "share:ShareResultDTO" }, { "Shares", "core:ShareDTO[]" },
+            { "MoveFoldersInWorkspace", "workspace:MoveFoldersInWorkspaceResultDTO" }, { "MoveVersionablesInWorkspace", "workspace:MoveFoldersInWorkspaceResultDTO" },
             { "LockResources", "locks:LockResourcesResultDTO" }, { "UnlockResources", "locks:UnlockResourcesResultDTO" }, { "LockedResources", "locks:LockedResourcesDTO" },
         };
 
@@ -787,6 +791,8 @@ namespace ScmDaemon
                         Notify("SyncViewDTORefreshNotification", null, null);
                         return null;
                     case "LoadCFA": return Load(p);
+                    case "ValidateLoadCFA": return ValidateLoadCFA(p);
+                    case "VerifyInSync": return VerifyInSync(p);
                     case "UnloadCFA": return Unload(p);
                     case "SyncView":
                     case "RefreshSyncView":
@@ -806,9 +812,15 @@ namespace ScmDaemon
                     case "MoveResources": return Move(p);
                     case "PutWorkspace": return PutWorkspace(p);
                     case "SyncDescription": return SyncDescription();
-                    case "IgnoredResources":
-                        // The stand-in keeps no ignore rules: nothing under the roots is ignored.
-                        return new Dictionary<string, object> { { "ignoredFiles", new List<object>() }, { "ignoredFolders", new List<object>() } };
+                    case "IgnoredResources": return IgnoredResources(p);
+                    case "AddIgnorePatterns": return AddOrRemoveIgnores(p, true);
+                    case "RemoveIgnorePatterns": return AddOrRemoveIgnores(p, false);
+                    case "Deactivate": return Deactivate(p);
+                    case "Share": return Share(p);
+                    case "CombineDeleteAdd": return CombineDeleteAdd(p);
+                    case "Shares": return Shares(p);
+                    case "MoveFoldersInWorkspace": return MoveFoldersInWorkspace(p);
+                    case "MoveVersionablesInWorkspace": return MoveVersionablesInWorkspace(p);
                     case "GetRecomputeLocalChanges":
                         // Local changes are read from disk at each request: a recompute only tells the
                         // listeners to read them again.
@@ -978,7 +990,7 @@ namespace ScmDaemon
                         { "componentItemId", share.ComponentId }, { "componentName", w != null && w.Components.TryGetValue(share.ComponentId, out string n) ? n : share.ComponentId },
                         { "path", new Dictionary<string, object> { { "segments", share.Root.Split('/') } } }, { "sandboxPath", sandbox },
                     };
-                    props["itemId"] = sb.ItemIds.TryGetValue(rel, out string id) ? id : null;
+                    props["itemId"] = sb.ItemIds.TryGetValue(rel, out string id) ? id : FolderId(sandbox, rel);
                     props["versionableItemType"] = Directory.Exists(Normalize(path)) ? "folder" : "file";
                     props["path"] = new Dictionary<string, object> { { "sandboxPath", sandbox }, { "relativePath", new Dictionary<string, object> { { "segments", rel.Split('/') } } } };
                     props["dirty"] = LocalChanges(sandbox, sb, share).Any(c => c.Path == rel || c.Path.StartsWith(rel + "/"));
@@ -996,7 +1008,7 @@ namespace ScmDaemon
             foreach (var c in Objects(p, "componentVersionablesToLoad"))
                 requests.Add(Tuple.Create(Str(c, "sandboxPath"), Str(c, "relativeLoadPath"), Obj(c, "workspace"), Str(c, "componentItemId")));
             foreach (var v in Objects(p, "versionablesToLoad"))
-                requests.Add(Tuple.Create(Str(v, "sandboxPath"), Str(v, "relativeLoadPath"), Obj(v, "workspace"), Str(v, "componentItemId")));
+                requests.Add(Tuple.Create(Str(v, "sandboxPath"), LoadPath(v), Obj(v, "workspace"), Str(v, "componentItemId")));
             var rule = Objects(p, "loadRule").FirstOrDefault();
             if (rule != null)
             {
@@ -1022,6 +1034,7 @@ namespace ScmDaemon
                 Store st = ReadStore();
                 string root = string.IsNullOrEmpty(r.Item2) ? w.Components[r.Item4] : r.Item2.Trim('/', '\\').Replace('\\', '/');
                 var files = Content(st, w, r.Item4, out var ids);
+                if (files.Count == 0) files = ServerContent(w.RepositoryUrl, w.ItemId, r.Item4, ids);
                 Directory.CreateDirectory(Full(sandbox, root));
                 UpdateSandbox(sandbox, sb =>
                 {
@@ -1080,7 +1093,7 @@ namespace ScmDaemon
             {
                 string sandbox = SandboxOf(Str(req, "sandboxPath"));
                 if (sandbox == null) continue;
-                var wanted = Strs(req, "resourcesToCheckIn").Select(x => Normalize(Path.IsPathRooted(x) ? x : Path.Combine(sandbox, x))).ToList();
+                var wanted = Strs(req, "resourcesToCheckIn").Select(x => InSandbox(sandbox, x)).ToList();
                 string comment = Str(req, "newChangeSetComment");
                 string givenCs = Str(Obj(req, "changeSet"), "changeSetItemId");
                 Sandbox sb = ReadSandbox(sandbox);
@@ -1386,7 +1399,7 @@ namespace ScmDaemon
             foreach (var m in Objects(p, "moves"))
             {
                 string sandbox = SandboxOf(Str(m, "sandboxPath"));
-                Func<string, string> rel = x => (Path.IsPathRooted(x) ? Normalize(x).Substring(sandbox.Length) : x).Replace('\\', '/').Trim('/');
+                Func<string, string> rel = x => InSandbox(sandbox, x).Substring(sandbox.Length).Replace('\\', '/').Trim('/');
                 string from = rel(Str(m, "source")), to = rel(Str(m, "dest"));
                 Directory.CreateDirectory(Path.GetDirectoryName(Full(sandbox, to)));
                 File.Move(Full(sandbox, from), Full(sandbox, to));
@@ -1417,7 +1430,7 @@ namespace ScmDaemon
                     if (w.FlowTargetId == Str(f, "workspaceItemId")) w.FlowTargetId = null;
                 }
                 var current = Objects(p, "currentOutgoingFlowTarget").Concat(Objects(p, "currentIncomingFlowTarget")).FirstOrDefault();
-                if (current != null) w.FlowTargetId = Str(current, "workspaceItemId");
+                if (current != null) w.FlowTargetId = Ws(s, current).ItemId;
                 foreach (var c in components)
                 {
                     string comp = Str(c, "componentItemId"), seed = Str(Obj(c, "seed"), "itemId");
@@ -1598,7 +1611,9 @@ namespace ScmDaemon
             return new Dictionary<string, object> { { "userLocks", reports(true) }, { "teamLocks", reports(false) } };
         }
 
-        static Dictionary<string, object> ChangeSetDto(Store s, string id)
+        // Paths of its changes: relative to the component, or, given the root the component is
+        // loaded at, as the client compares them (sandbox-relative with a leading '/').
+        static Dictionary<string, object> ChangeSetDto(Store s, string id, string root = null)
         {
             var cs = s.ChangeSets[id];
             return new Dictionary<string, object>
@@ -1607,7 +1622,7 @@ namespace ScmDaemon
                 { "authorContributorName", cs.Author }, { "isActive", cs.Active },
                 { "workItems", (cs.WorkItems ?? new List<string>()).Select(w => WorkItemSync(s, w)).ToList() },
                 { "changes", new List<object> { new Dictionary<string, object> { { "path", "" }, { "changes", cs.Changes.Select(c => new Dictionary<string, object> {
-                    { "pathHint", c.Path }, { "versionableItemId", c.ItemId }, { "versionableItemType", "file" },
+                    { "pathHint", root == null ? c.Path : "/" + Rel(root, c.Path) }, { "versionableItemId", c.ItemId }, { "versionableItemType", "file" },
                     { "addType", c.Before == null }, { "deleteType", c.After == null }, { "modifyType", c.Before != null && c.After != null }, { "contentChange", true } }).ToList() } } } },
             };
         }
@@ -1663,15 +1678,15 @@ namespace ScmDaemon
                             { "componentItemId", l.ComponentId }, { "componentName", w.Components.TryGetValue(l.ComponentId, out string n) ? n : l.ComponentId },
                             { "loaded", true }, { "local", true },
                             { "currentOutgoingChangeSetItemId", sb.Current.TryGetValue(l.ComponentId, out string cur) ? cur : null },
-                            { "outgoingChangeSetsAfterBasis", outgoing.Select(c => ChangeSetDto(s, c)).ToList() },
-                            { "incomingChangeSetsAfterBasis", incoming.Select(c => ChangeSetDto(s, c)).ToList() },
+                            { "outgoingChangeSetsAfterBasis", outgoing.Select(c => ChangeSetDto(s, c, l.Root)).ToList() },
+                            { "incomingChangeSetsAfterBasis", incoming.Select(c => ChangeSetDto(s, c, l.Root)).ToList() },
                             { "targetIncomingWorkspaceItemId", w.FlowTargetId }, { "targetOutgoingWorkspaceItemId", w.FlowTargetId },
                             { "targetIncomingWorkspaceName", target?.Name }, { "targetOutgoingWorkspaceName", target?.Name },
                             { "targetIncomingRepositoryUrl", w.RepositoryUrl }, { "targetOutgoingRepositoryUrl", w.RepositoryUrl },
                             { "unresolved", local.Count == 0 ? new List<object>() : new List<object> { new Dictionary<string, object> {
-                                { "path", l.Root }, { "sandboxPath", sandbox },
+                                { "path", "/" + l.Root }, { "sandboxPath", sandbox },
                                 { "localChanges", local.Select(c => new Dictionary<string, object> {
-                                    { "path", c.Path }, { "sandboxPath", sandbox }, { "name", Path.GetFileName(c.Path) },
+                                    { "path", "/" + c.Path }, { "sandboxPath", sandbox }, { "name", Path.GetFileName(c.Path) },
                                     { "targetVersionableItemId", c.ItemId }, { "versionableItemType", "file" },
                                     { "additionType", c.Before == null }, { "deletionType", c.After == null }, { "contentType", c.Before != null && c.After != null } }).ToList() } } } },
                         });
