@@ -495,6 +495,7 @@ namespace ScmDaemon
             public bool Active;
             public List<ChangeEntry> Changes = new List<ChangeEntry>();
             public List<string> WorkItems = new List<string>(); // item ids of the linked work items
+            public List<Dictionary<string, string>> ChangeRequests = new List<Dictionary<string, string>>(); // linked change requests (uri, label)
         }
 
         public class Workspace
@@ -693,6 +694,8 @@ namespace ScmDaemon
             { "GetWorkspaceDetails", "workspace:GetWorkspaceDetailsResultDTO" }, { "WorkspaceDetails", "workspace:GetWorkspaceDetailsResultDTO" },
             { "WorkItemHierarchy", "com.ibm.team.filesystem.workitems.hierarchy:WorkItemHierarchyRootDTO" },
             { "GetBaselines", "sync:GetBaselinesDTO" },
+            { "AddChangeRequest", "changeset:AddChangeRequestDTO" }, { "RemoveChangeRequest", "changeset:RemoveChangeRequestDTO" },
+            { "ComponentsCE", "sync:CESyncDTO" }, { "AllStructuralChangesCE", "sync:ChangeSetSyncDTO[]" },
             { "LockResources", "locks:LockResourcesResultDTO" }, { "UnlockResources", "locks:UnlockResourcesResultDTO" }, { "LockedResources", "locks:LockedResourcesDTO" },
         };
 
@@ -708,7 +711,11 @@ namespace ScmDaemon
         {
             object returnValue;
             const string dtos = "com.ibm.team.repository.dtos:";
-            if (result == null || !ReplyClass.TryGetValue(method, out string cls))
+            if (result is string text)
+            {
+                returnValue = new Dictionary<string, object> { { "_eQualifiedClassName", dtos + "PrimitiveDataArg" }, { "value", text } };
+            }
+            else if (result == null || !ReplyClass.TryGetValue(method, out string cls))
             {
                 returnValue = Typed(dtos + "NullDataArg", null);
             }
@@ -823,6 +830,15 @@ namespace ScmDaemon
                         SandboxListening = Flag(p, "enable");
                         return null;
                     case "GetBaselines": return GetBaselines(p);
+                    case "OpenCE": return OpenChangeExplorer(p);
+                    case "CompareCE": return CompareChangeExplorer(p);
+                    case "InputNameCE": return ChangeExplorerInputOf(One(p, "inputID")).Name;
+                    case "ComponentsCE": return ChangeExplorerComponents(p);
+                    case "AllStructuralChangesCE": return ChangeExplorerStructuralChanges(p);
+                    case "DeallocateCE": changeExplorerInputs.Remove(One(p, "inputID") ?? ""); return null;
+                    case "ChangeLogString": return ChangeLogString(p);
+                    case "AddChangeRequest": return AddOrRemoveChangeRequest(p, true);
+                    case "RemoveChangeRequest": return AddOrRemoveChangeRequest(p, false);
                 }
             }
             else if (service.EndsWith(".IFileSystemWorkItemRestClient"))
@@ -1144,7 +1160,7 @@ namespace ScmDaemon
             string comp = One(p, "componentItemId"), csId = NewId();
             UpdateStore(s =>
             {
-                s.ChangeSets[csId] = new ChangeSet { ItemId = csId, ComponentId = comp, Comment = One(p, "comment") ?? "", Active = true, Author = logins.Values.FirstOrDefault() };
+                s.ChangeSets[csId] = new ChangeSet { ItemId = csId, ComponentId = comp, Comment = One(p, "comment") ?? "", Active = true, Author = Me(Str(ws, "repositoryUrl")) };
                 Ws(s, ws).ChangeSets.Add(csId);
             });
             foreach (string sandbox in RegisteredSandboxes().Where(x => File.Exists(SandboxFile(x))))
@@ -1594,7 +1610,7 @@ namespace ScmDaemon
             {
                 { "changeSetItemId", cs.ItemId }, { "componentItemId", cs.ComponentId }, { "changeSetComment", cs.Comment },
                 { "authorContributorName", cs.Author }, { "isActive", cs.Active },
-                { "workItems", (cs.WorkItems ?? new List<string>()).Select(w => WorkItemSync(s, w)).ToList() },
+                { "workItems", (cs.WorkItems ?? new List<string>()).Select(w => WorkItemSync(s, w)).ToList() }, { "oslcLinks", ChangeRequestLinks(cs) },
                 { "changes", new List<object> { new Dictionary<string, object> { { "path", "" }, { "changes", cs.Changes.Select(c => new Dictionary<string, object> {
                     { "pathHint", c.Path }, { "versionableItemId", c.ItemId }, { "versionableItemType", "file" },
                     { "addType", c.Before == null }, { "deleteType", c.After == null }, { "modifyType", c.Before != null && c.After != null }, { "contentChange", true } }).ToList() } } } },

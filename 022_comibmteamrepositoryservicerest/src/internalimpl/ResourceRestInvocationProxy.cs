@@ -26,7 +26,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
 
         override protected Object ProcessResponse(IMethodMessage mc, byte[] response)
         {
-            return response;
+            return ((MethodInfo)mc.MethodBase).ReturnType == typeof(void) ? null : response;
         }
 
         override protected void ConfigureRequest(RequestState rs)
