@@ -521,6 +521,7 @@ namespace ScmDaemon
             public List<LockEntry> Locks = new List<LockEntry>();
             public Dictionary<string, Dictionary<string, object>> WorkItemSyncs = new Dictionary<string, Dictionary<string, object>>(); // work item item id -> its id and label
             public Dictionary<string, string> RepositoryIds = new Dictionary<string, string>(); // repository URL -> id, where no server gives one
+            public Dictionary<string, List<Dictionary<string, string>>> FileLinks = new Dictionary<string, List<Dictionary<string, string>>>(); // file item id -> its related artifact links
         }
 
         public class Loaded
@@ -694,6 +695,8 @@ namespace ScmDaemon
             { "GetWorkspaceDetails", "workspace:GetWorkspaceDetailsResultDTO" }, { "WorkspaceDetails", "workspace:GetWorkspaceDetailsResultDTO" },
             { "WorkItemHierarchy", "com.ibm.team.filesystem.workitems.hierarchy:WorkItemHierarchyRootDTO" },
             { "GetBaselines", "sync:GetBaselinesDTO" },
+            { "LinkTypes", "resource:FileLinkTypeDTO[]" }, { "ProjectPickerInfo", "changeset:AssociateChangeRequestInfoDTO[]" },
+            { "GlobalConfigurationDialogs", "core:OslcDialog_DTO[]" }, { "RelatedArtifacts", "com.ibm.team.scm.dto2:RelatedArtifactsDTO[]" },
             { "AddChangeRequest", "changeset:AddChangeRequestDTO" }, { "RemoveChangeRequest", "changeset:RemoveChangeRequestDTO" },
             { "ComponentsCE", "sync:CESyncDTO" }, { "AllStructuralChangesCE", "sync:ChangeSetSyncDTO[]" },
             { "LockResources", "locks:LockResourcesResultDTO" }, { "UnlockResources", "locks:UnlockResourcesResultDTO" }, { "LockedResources", "locks:LockedResourcesDTO" },
@@ -818,6 +821,8 @@ namespace ScmDaemon
                         Notify("SyncViewDTORefreshNotification", null, null);
                         return null;
                     case "ResourceProperties":
+                        if (p.ContainsKey("resourcePropertyChanges")) return ResourcePropertyChanges(p);
+                        goto case "FetchResourceProperties";
                     case "FetchResourceProperties": return ResourceProperties(p);
                     case "CreateChangeSet": return CreateChangeSet(p);
                     case "Workspace": return CreateWorkspace(p);
@@ -839,6 +844,10 @@ namespace ScmDaemon
                     case "ChangeLogString": return ChangeLogString(p);
                     case "AddChangeRequest": return AddOrRemoveChangeRequest(p, true);
                     case "RemoveChangeRequest": return AddOrRemoveChangeRequest(p, false);
+                    case "LinkTypes": return LinkTypes(p);
+                    case "ProjectPickerInfo": return ProjectPickerInfo(p);
+                    case "GlobalConfigurationDialogs": return GlobalConfigurationDialogs(p);
+                    case "RelatedArtifacts": return RelatedArtifacts(p);
                 }
             }
             else if (service.EndsWith(".IFileSystemWorkItemRestClient"))
