@@ -697,7 +697,7 @@ namespace ScmDaemon
             { "GetBaselines", "sync:GetBaselinesDTO" },
             { "LinkTypes", "resource:FileLinkTypeDTO[]" }, { "ProjectPickerInfo", "changeset:AssociateChangeRequestInfoDTO[]" },
             { "GlobalConfigurationDialogs", "core:OslcDialog_DTO[]" }, { "RelatedArtifacts", "com.ibm.team.scm.dto2:RelatedArtifactsDTO[]" },
-            { "AddChangeRequest", "changeset:AddChangeRequestDTO" }, { "RemoveChangeRequest", "changeset:RemoveChangeRequestDTO" },
+            { "WorkspaceFromHistoryReference", "core:WorkspaceDetailsDTO" }, { "AddChangeRequest", "changeset:AddChangeRequestDTO" }, { "RemoveChangeRequest", "changeset:RemoveChangeRequestDTO" },
             { "ComponentsCE", "sync:CESyncDTO" }, { "AllStructuralChangesCE", "sync:ChangeSetSyncDTO[]" },
             { "LockResources", "locks:LockResourcesResultDTO" }, { "UnlockResources", "locks:UnlockResourcesResultDTO" }, { "LockedResources", "locks:LockedResourcesDTO" },
         };
@@ -848,6 +848,7 @@ namespace ScmDaemon
                     case "ProjectPickerInfo": return ProjectPickerInfo(p);
                     case "GlobalConfigurationDialogs": return GlobalConfigurationDialogs(p);
                     case "RelatedArtifacts": return RelatedArtifacts(p);
+                    case "WorkspaceFromHistoryReference": return WorkspaceFromHistoryReference(p);
                 }
             }
             else if (service.EndsWith(".IFileSystemWorkItemRestClient"))
