@@ -75,4 +75,16 @@ public partial class FilesystemTests
 
         Assert.Equal("_cLog\n  fix a (alice)\n    /a.txt\n  add b (alice)\n    /src/b.txt\n", log);
     }
+
+    [Fact]
+    public void OpenRelatedFindsTheComponentsChangedByChangeSets()
+    {
+        string sandbox = NewSandbox("openrelated");
+        var client = Client(sandbox);
+        string[] changeSets = TwoOutgoingChangeSets(client, sandbox, "_wsOpenRelated", "_stOpenRelated", "_cOpenRelated");
+
+        // OpenRelatedChangeSetsHandler's check before it shows the change sets.
+        Assert.True(ChangeSetExplorerUtil.HasRelatedChangeSets(Repo, changeSets, null));
+        Assert.False(ChangeSetExplorerUtil.HasRelatedChangeSets(Repo, new string[0], null));
+    }
 }

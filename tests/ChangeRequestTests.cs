@@ -23,7 +23,7 @@ namespace Client.Tests
         private IFilesystemRestClient DaemonFor(string name, out string sandbox)
         {
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(FilesystemTests).TypeHandle);
-            sandbox = Path.GetFullPath(Path.Combine(Environment.GetEnvironmentVariable("SCM_CONFIG_DIRECTORY"), "..", name));
+            sandbox = Path.GetFullPath(Path.Combine(Environment.GetEnvironmentVariable("SCM_CONFIG_DIRECTORY"), "..", "wiscm-" + name));
             Directory.CreateDirectory(sandbox);
             IFilesystemRestClient client = FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(sandbox, null);
             client.postLogin(new ParmsLogin { repositoryUrl = server.RepositoryUri, userId = "bob", password = "pw" }, null);

@@ -80,12 +80,13 @@ namespace ScmDaemon
             return incoming ? input.Incoming : input.Outgoing;
         }
 
-        // The components with change sets in the input: all of them changed ones.
+        // The components with change sets in the input (in the direction asked, else both): all of
+        // them changed ones.
         static object ChangeExplorerComponents(Dictionary<string, List<string>> p)
         {
             var input = ChangeExplorerInputOf(One(p, "inputId"));
             Store s = ReadStore();
-            var changeSets = Flag(p, "incoming") ? input.Incoming : input.Outgoing.Concat(input.Incoming);
+            var changeSets = One(p, "incoming") == null ? input.Outgoing.Concat(input.Incoming) : ChangeExplorerChangeSets(input, Flag(p, "incoming"));
             return new Dictionary<string, object>
             {
                 { "addedComponents", new List<string>() }, { "removedComponents", new List<string>() },
