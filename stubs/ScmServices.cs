@@ -62,6 +62,7 @@ namespace Stubs
             RegisterContainerServices();
             RegisterSearchServices();
             RegisterSandboxServices();
+            RegisterChangeSummaryServices();
             server.RegisterResource("resource/itemOid/com.ibm.team.scm.BaselineSet", BaselineSetItem);
         }
 

@@ -495,6 +495,7 @@ namespace ScmDaemon
             public bool Active;
             public List<ChangeEntry> Changes = new List<ChangeEntry>();
             public List<string> WorkItems = new List<string>(); // item ids of the linked work items
+            public List<Dictionary<string, string>> ChangeRequests = new List<Dictionary<string, string>>(); // linked change requests (uri, label)
         }
 
         public class Workspace
@@ -520,6 +521,7 @@ namespace ScmDaemon
             public List<LockEntry> Locks = new List<LockEntry>();
             public Dictionary<string, Dictionary<string, object>> WorkItemSyncs = new Dictionary<string, Dictionary<string, object>>(); // work item item id -> its id and label
             public Dictionary<string, string> RepositoryIds = new Dictionary<string, string>(); // repository URL -> id, where no server gives one
+            public Dictionary<string, List<Dictionary<string, string>>> FileLinks = new Dictionary<string, List<Dictionary<string, string>>>(); // file item id -> its related artifact links
         }
 
         public class Loaded
@@ -701,6 +703,10 @@ namespace ScmDaemon
             { "ValidateLoadCFA", "load:LoadEvaluationDTO" }, { "VerifyInSync", "sync:VerifyInSyncResultDTO" },
             { "Share", "share:ShareResultDTO" }, { "Shares", "core:ShareDTO[]" },
             { "MoveFoldersInWorkspace", "workspace:MoveFoldersInWorkspaceResultDTO" }, { "MoveVersionablesInWorkspace", "workspace:MoveFoldersInWorkspaceResultDTO" },
+            { "LinkTypes", "resource:FileLinkTypeDTO[]" }, { "ProjectPickerInfo", "changeset:AssociateChangeRequestInfoDTO[]" },
+            { "GlobalConfigurationDialogs", "core:OslcDialog_DTO[]" }, { "RelatedArtifacts", "com.ibm.team.scm.dto2:RelatedArtifactsDTO[]" },
+            { "WorkspaceFromHistoryReference", "core:WorkspaceDetailsDTO" }, { "AddChangeRequest", "changeset:AddChangeRequestDTO" }, { "RemoveChangeRequest", "changeset:RemoveChangeRequestDTO" },
+            { "ComponentsCE", "sync:CESyncDTO" }, { "AllStructuralChangesCE", "sync:ChangeSetSyncDTO[]" },
             { "LockResources", "locks:LockResourcesResultDTO" }, { "UnlockResources", "locks:UnlockResourcesResultDTO" }, { "LockedResources", "locks:LockedResourcesDTO" },
         };
 
@@ -716,7 +722,11 @@ namespace ScmDaemon
         {
             object returnValue;
             const string dtos = "com.ibm.team.repository.dtos:";
-            if (result == null || !ReplyClass.TryGetValue(method, out string cls))
+            if (result is string text)
+            {
+                returnValue = new Dictionary<string, object> { { "_eQualifiedClassName", dtos + "PrimitiveDataArg" }, { "value", text } };
+            }
+            else if (result == null || !ReplyClass.TryGetValue(method, out string cls))
             {
                 returnValue = Typed(dtos + "NullDataArg", null);
             }
@@ -827,6 +837,8 @@ namespace ScmDaemon
                         Notify("SyncViewDTORefreshNotification", null, null);
                         return null;
                     case "ResourceProperties":
+                        if (p.ContainsKey("resourcePropertyChanges")) return ResourcePropertyChanges(p);
+                        goto case "FetchResourceProperties";
                     case "FetchResourceProperties": return ResourceProperties(p);
                     case "CreateChangeSet": return CreateChangeSet(p);
                     case "Workspace": return CreateWorkspace(p);
@@ -853,6 +865,20 @@ namespace ScmDaemon
                     case "SetBaselineCustomAttributes": return ItemCustomAttributes(p, "baseline", "baselineItemId", true);
                     case "BaselineSetCustomAttributes": return ItemCustomAttributes(p, "baselineSet", "baselineSetItemId", false);
                     case "SetBaselineSetCustomAttributes": return ItemCustomAttributes(p, "baselineSet", "baselineSetItemId", true);
+                    case "OpenCE": return OpenChangeExplorer(p);
+                    case "CompareCE": return CompareChangeExplorer(p);
+                    case "InputNameCE": return ChangeExplorerInputOf(One(p, "inputID")).Name;
+                    case "ComponentsCE": return ChangeExplorerComponents(p);
+                    case "AllStructuralChangesCE": return ChangeExplorerStructuralChanges(p);
+                    case "DeallocateCE": changeExplorerInputs.Remove(One(p, "inputID") ?? ""); return null;
+                    case "ChangeLogString": return ChangeLogString(p);
+                    case "AddChangeRequest": return AddOrRemoveChangeRequest(p, true);
+                    case "RemoveChangeRequest": return AddOrRemoveChangeRequest(p, false);
+                    case "LinkTypes": return LinkTypes(p);
+                    case "ProjectPickerInfo": return ProjectPickerInfo(p);
+                    case "GlobalConfigurationDialogs": return GlobalConfigurationDialogs(p);
+                    case "RelatedArtifacts": return RelatedArtifacts(p);
+                    case "WorkspaceFromHistoryReference": return WorkspaceFromHistoryReference(p);
                 }
             }
             else if (service.EndsWith(".IFileSystemWorkItemRestClient"))
@@ -1168,7 +1194,7 @@ namespace ScmDaemon
             string comp = One(p, "componentItemId"), csId = NewId();
             UpdateStore(s =>
             {
-                s.ChangeSets[csId] = new ChangeSet { ItemId = csId, ComponentId = comp, Comment = One(p, "comment") ?? "", Active = true, Author = logins.Values.FirstOrDefault() };
+                s.ChangeSets[csId] = new ChangeSet { ItemId = csId, ComponentId = comp, Comment = One(p, "comment") ?? "", Active = true, Author = Me(Str(ws, "repositoryUrl")) };
                 Ws(s, ws).ChangeSets.Add(csId);
             });
             foreach (string sandbox in RegisteredSandboxes().Where(x => File.Exists(SandboxFile(x))))
@@ -1620,7 +1646,7 @@ namespace ScmDaemon
             {
                 { "changeSetItemId", cs.ItemId }, { "componentItemId", cs.ComponentId }, { "changeSetComment", cs.Comment },
                 { "authorContributorName", cs.Author }, { "isActive", cs.Active },
-                { "workItems", (cs.WorkItems ?? new List<string>()).Select(w => WorkItemSync(s, w)).ToList() },
+                { "workItems", (cs.WorkItems ?? new List<string>()).Select(w => WorkItemSync(s, w)).ToList() }, { "oslcLinks", ChangeRequestLinks(cs) },
                 { "changes", new List<object> { new Dictionary<string, object> { { "path", "" }, { "changes", cs.Changes.Select(c => new Dictionary<string, object> {
                     { "pathHint", root == null ? c.Path : "/" + Rel(root, c.Path) }, { "versionableItemId", c.ItemId }, { "versionableItemType", "file" },
                     { "addType", c.Before == null }, { "deleteType", c.After == null }, { "modifyType", c.Before != null && c.After != null }, { "contentChange", true } }).ToList() } } } },
