@@ -13,7 +13,7 @@ using System.Web.Script.Serialization;
 
 namespace Stubs
 {
-    public class WorkItemServices
+    public partial class WorkItemServices
     {
         public const string WorkItemService = "com.ibm.team.workitem.rest.IWorkItemRestService";
         public const string ValueSetService = "com.ibm.team.workitem.rest.IValueSetRestService";
@@ -201,8 +201,7 @@ namespace Stubs
                 {
                     return ServiceAnswer.Error(400, "IllegalArgumentException", error);
                 }
-                // Link commands (JSON, e.g. addLink) are kept as sent.
-                item.Links.AddRange(p.GetValues("updateLinks") ?? new string[0]);
+                UpdateLinks(item, p.GetValues("updateLinks") ?? new string[0]);
                 item.StateId = "_s" + Guid.NewGuid().ToString("N");
                 workItems[item.ItemId] = item;
                 return ServiceAnswer.Value(Report(0, WorkItemObject(item, true, null)));

@@ -31,7 +31,7 @@ namespace Client.Tests
     /// The work items of change sets (054): opening them as web links and resolving them, through
     /// 054's operations against the stand-in repository server and its work item services.
     /// </summary>
-    public class ScmWorkItemTests : IDisposable
+    public partial class ScmWorkItemTests : IDisposable
     {
         private readonly RepositoryServer server;
         private readonly WorkItemServices workItems;

@@ -694,6 +694,9 @@ namespace ScmDaemon
             { "WorkItemHierarchy", "com.ibm.team.filesystem.workitems.hierarchy:WorkItemHierarchyRootDTO" },
             { "GetBaselines", "sync:GetBaselinesDTO" },
             { "LockResources", "locks:LockResourcesResultDTO" }, { "UnlockResources", "locks:UnlockResourcesResultDTO" }, { "LockedResources", "locks:LockedResourcesDTO" },
+            { "SuspendChangeSets", "changeset:SuspendResultDTO" }, { "ResumeChangeSets", "changeset:ResumeResultDTO" }, { "DiscardChangeSets", "changeset:DiscardResultDTO" },
+            { "CompleteChangeSets", "changeset:CompleteChangeSetsResultDTO" }, { "AcceptAsPatch", "sync:AcceptAsPatchDTO" }, { "MergePatch", "sync:MergePatchDTO" },
+            { "TransferLockResources", "locks:LockResourcesResultDTO" },
         };
 
         static Dictionary<string, object> Typed(string qualified, object value)
@@ -823,6 +826,18 @@ namespace ScmDaemon
                         SandboxListening = Flag(p, "enable");
                         return null;
                     case "GetBaselines": return GetBaselines(p);
+                    case "SuspendChangeSets":
+                    case "ResumeChangeSets":
+                    case "DiscardChangeSets":
+                    case "RemoveSuspendedChangeSets":
+                    case "SetChangeSetComment":
+                    case "SetCurrentChangeSet":
+                    case "CompleteChangeSets":
+                    case "RelocateChanges":
+                    case "AcceptAsPatch":
+                    case "MergePatch":
+                    case "RemovePatch":
+                    case "TransferLockResources": return ChangeSetJob(method, p);
                 }
             }
             else if (service.EndsWith(".IFileSystemWorkItemRestClient"))
@@ -831,7 +846,7 @@ namespace ScmDaemon
                 {
                     case "AddWorkItem":
                     case "RemoveWorkItem":
-                        var linked = method == "AddWorkItem" ? SaveLinkOnServer(p) : null;
+                        var linked = SaveLinkOnServer(p, method == "AddWorkItem" ? "addLink" : "removeLink");
                         UpdateStore(s =>
                         {
                             string id = One(p, "changeSetId") ?? "";
@@ -881,15 +896,17 @@ namespace ScmDaemon
 
         // Saves the change set's link on the work item at the repository server the request names,
         // in a session of the login the daemon was given, with the request the client saves work
-        // item links with (the work item's current state id and an addLink command); answers the
-        // work item's number and label ("<id>: <summary>") as the server gives them.
-        static Dictionary<string, object> SaveLinkOnServer(Dictionary<string, List<string>> p)
+        // item links with (the work item's current state id and an addLink command, or, when the
+        // work item leaves the change set, a removeLink command: the stand-ins' own, as the client
+        // sends none); answers the work item's number and label ("<id>: <summary>") as the server
+        // gives them.
+        static Dictionary<string, object> SaveLinkOnServer(Dictionary<string, List<string>> p, string command)
         {
             string repo = One(p, "repositoryUrl") ?? "", changeSet = One(p, "changeSetId"), workItem = One(p, "workItemItemId");
             const string service = "com.ibm.team.workitem.rest.IWorkItemRestService/";
             var current = ServerValue(repo, "GET", service + "WorkItemDTO2", Form("itemId", workItem, "includeLinks", "false", "attributes", "summary"));
             if (current == null) throw new Exception("The work item " + workItem + " can't be read at " + repo);
-            string link = Json.Serialize(new Dictionary<string, object> { { "cmd", "addLink" }, { "type", "changeSetWorkItems" }, { "end", "source" },
+            string link = Json.Serialize(new Dictionary<string, object> { { "cmd", command }, { "type", "changeSetWorkItems" }, { "end", "source" },
                 { "itemId", changeSet }, { "uri", repo.TrimEnd('/') + "/resource/itemOid/com.ibm.team.scm.ChangeSet/" + changeSet } });
             if (ServerText(repo, "POST", "service/" + service + "WorkItem2", Form("itemId", workItem, "stateId", Str(current, "stateId"), "updateLinks", link)) == null)
                 throw new Exception("The link to " + workItem + " can't be saved at " + repo);
@@ -1654,6 +1671,7 @@ namespace ScmDaemon
                             { "currentOutgoingChangeSetItemId", sb.Current.TryGetValue(l.ComponentId, out string cur) ? cur : null },
                             { "outgoingChangeSetsAfterBasis", outgoing.Select(c => ChangeSetDto(s, c)).ToList() },
                             { "incomingChangeSetsAfterBasis", incoming.Select(c => ChangeSetDto(s, c)).ToList() },
+                            { "suspended", SuspendedOf(s, w, l.ComponentId) },
                             { "targetIncomingWorkspaceItemId", w.FlowTargetId }, { "targetOutgoingWorkspaceItemId", w.FlowTargetId },
                             { "targetIncomingWorkspaceName", target?.Name }, { "targetOutgoingWorkspaceName", target?.Name },
                             { "targetIncomingRepositoryUrl", w.RepositoryUrl }, { "targetOutgoingRepositoryUrl", w.RepositoryUrl },
