@@ -63,6 +63,7 @@ namespace Stubs
             RegisterSearchServices();
             RegisterSandboxServices();
             RegisterChangeSummaryServices();
+            RegisterLockTransfer();
             server.RegisterResource("resource/itemOid/com.ibm.team.scm.BaselineSet", BaselineSetItem);
         }
 

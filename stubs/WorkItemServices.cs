@@ -202,8 +202,7 @@ namespace Stubs
                 {
                     return ServiceAnswer.Error(400, "IllegalArgumentException", error);
                 }
-                // Link commands (JSON, e.g. addLink) are kept as sent.
-                item.Links.AddRange(p.GetValues("updateLinks") ?? new string[0]);
+                UpdateLinks(item, p.GetValues("updateLinks") ?? new string[0]);
                 item.StateId = "_s" + Guid.NewGuid().ToString("N");
                 workItems[item.ItemId] = item;
                 return ServiceAnswer.Value(Report(0, WorkItemObject(item, true, null)));
