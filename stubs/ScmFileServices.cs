@@ -34,9 +34,9 @@ namespace Stubs
         /// <summary>
         /// Declares a version of a file of a component, made in a workspace or stream by a change
         /// set: the file and the folders of its path (e.g. "/src/a.txt") are created as needed and
-        /// get a version there. Returns the file's item id.
+        /// get a version there. Returns the file's item id (the one given, for a new file, when given).
         /// </summary>
-        public string AddFileVersion(string workspaceItemId, string componentItemId, string path, string content, string changeSetItemId)
+        public string AddFileVersion(string workspaceItemId, string componentItemId, string path, string content, string changeSetItemId, string fileItemId = null)
         {
             lock (stateLock)
             {
@@ -56,6 +56,11 @@ namespace Stubs
                     }
                 }
                 item.Folder = false;
+                if (fileItemId != null && item.Versions.Count == 0)
+                {
+                    versionables.Remove(item.ItemId);
+                    versionables[item.ItemId = fileItemId] = item;
+                }
                 item.Versions.Add(new StoredVersion { StateId = NewId("_s"), WorkspaceId = workspaceItemId, ChangeSetId = changeSetItemId, Content = content });
                 return item.ItemId;
             }
@@ -111,23 +116,23 @@ namespace Stubs
         }
 
         /// <summary>
-        /// No versionable is given read access of its own: the versionables of the component that
-        /// are asked for are readable as their component is.
+        /// The versionables of the component that are asked for, by their read context: those given
+        /// one of their own (ScmFileAccess) report it, the others are readable as their component is.
         /// </summary>
         private ServiceAnswer GetVersionablePermissions(ServiceCall call)
         {
             string componentId = call.Parameters["componentId"];
             lock (stateLock)
             {
-                List<object> items = (call.Parameters.GetValues("versionableItemId") ?? new string[0])
-                    .Where(id => versionables.ContainsKey(id) && versionables[id].ComponentId == componentId).Cast<object>().ToList();
+                List<string> items = (call.Parameters.GetValues("versionableItemId") ?? new string[0])
+                    .Where(id => versionables.ContainsKey(id) && versionables[id].ComponentId == componentId).ToList();
                 StoredComponent component;
                 components.TryGetValue(componentId ?? string.Empty, out component);
-                List<JsonObject> reports = items.Count == 0 ? new List<JsonObject>() : new List<JsonObject>
-                {
-                    new JsonObject().Typed(RichDto, "ScmVersionablePermissionsReport").Add("items", items)
-                        .Add("readContext", ScmHandle(componentId, "Component", Scm)).Add("readContextLabel", component == null ? null : component.Name),
-                };
+                Tuple<string, string, string> ofComponent = Tuple.Create(componentId, "Component", Scm);
+                List<JsonObject> reports = items.GroupBy(id => readContexts.ContainsKey(id) ? Tuple.Create(readContexts[id][0], readContexts[id][1], readContexts[id][2]) : ofComponent).Select(g =>
+                    new JsonObject().Typed(RichDto, "ScmVersionablePermissionsReport").Add("items", g.Cast<object>().ToList())
+                        .Add("readContext", ScmHandle(g.Key.Item1, g.Key.Item2, g.Key.Item3))
+                        .Add("readContextLabel", g.Key.Equals(ofComponent) ? (component == null ? null : component.Name) : g.Key.Item1)).ToList();
                 return ServiceAnswer.Value(new JsonObject().Typed(RichDto, "ScmVersionablePermissionsResult").Add("reports", reports));
             }
         }
@@ -199,6 +204,10 @@ namespace Stubs
                 if (version == null)
                 {
                     return ServiceAnswer.Error(404, "ItemNotFoundException", "No content of " + call.Parameters["itemId"] + " at " + call.Parameters["stateId"]);
+                }
+                if (deletedContent.Contains(version.StateId))
+                {
+                    return ServiceAnswer.Error(410, "VersionedContentDeletedException", "The content of " + call.Parameters["itemId"] + " at " + version.StateId + " is deleted");
                 }
                 return ServiceAnswer.Raw("application/octet-stream", version.Content);
             }

@@ -289,6 +289,7 @@ namespace ScmDaemon
                 lock (stateLock)
                 {
                     Progress(progressKey, parts[2], 0);
+                    requestMethod = rq.Method;
                     result = Reply(parts[2], Dispatch(parts[1], parts[2], parms));
                     Progress(progressKey, parts[2], 100);
                 }
@@ -694,6 +695,9 @@ namespace ScmDaemon
             { "WorkItemHierarchy", "com.ibm.team.filesystem.workitems.hierarchy:WorkItemHierarchyRootDTO" },
             { "GetBaselines", "sync:GetBaselinesDTO" },
             { "LockResources", "locks:LockResourcesResultDTO" }, { "UnlockResources", "locks:UnlockResourcesResultDTO" }, { "LockedResources", "locks:LockedResourcesDTO" },
+            { "FindShareables", "share:FindShareablesDTO" }, { "LoadFiles", "load:LoadFileOperationResultDTO" }, { "SandboxLoadRules", "load:SandboxLoadRulesResultDTO" },
+            { "CheckinPolicy", "core:CheckinPolicyDTO" }, { "ContentTransfer", "core:ContentTransferDTO" }, { "SyncViewFilters", "sync:SyncViewFiltersDTO" },
+            { "AcceptQueue", "patch:AcceptQueueDTO" }, { "RebuildCopyFileArea", "corruption:RebuildCopyFileAreaDTO" },
         };
 
         static Dictionary<string, object> Typed(string qualified, object value)
@@ -811,7 +815,18 @@ namespace ScmDaemon
                         Notify("SyncViewDTORefreshNotification", null, null);
                         return null;
                     case "ResourceProperties":
-                    case "FetchResourceProperties": return ResourceProperties(p);
+                    case "FetchResourceProperties": return method == "ResourceProperties" && requestMethod == "POST" ? SetResourceProperties(p) : ResourceProperties(p);
+                    case "FindShareables": return FindShareables(p);
+                    case "LoadFiles": return LoadFiles(p);
+                    case "DeleteContent": return DeleteContent(p);
+                    case "SandboxLoadRules": return SandboxLoadRules(p);
+                    case "SetVersionablePermissions": return SetVersionablePermissions(p);
+                    case "CorruptionListener": return CorruptionListener(p);
+                    case "RebuildCopyFileArea": return RebuildCopyFileArea(p);
+                    case "CheckinPolicy": return CheckinPolicy(p);
+                    case "ContentTransfer": return ContentTransfer(p);
+                    case "SyncViewFilters": return SyncViewFilters(p);
+                    case "AcceptQueue": return AcceptQueue(p);
                     case "CreateChangeSet": return CreateChangeSet(p);
                     case "Workspace": return CreateWorkspace(p);
                     case "GetWorkspaceDetails":
@@ -973,6 +988,7 @@ namespace ScmDaemon
                     props["dirty"] = LocalChanges(sandbox, sb, share).Any(c => c.Path == rel || c.Path.StartsWith(rel + "/"));
                     props["local"] = File.Exists(Normalize(path)) || Directory.Exists(Normalize(path));
                     props["remote"] = sb.Base.ContainsKey(rel);
+                    AddFileProperties(props, sandbox, rel);
                 }
                 found.Add(props);
             }
@@ -1632,6 +1648,7 @@ namespace ScmDaemon
 
         static object SyncView()
         {
+            AutoCheckIn();
             Store s = ReadStore();
             var workspaces = new List<Dictionary<string, object>>();
             foreach (string sandbox in AllSandboxes())

@@ -1,0 +1,76 @@
+// Stand-in file access of the repository server, part of ScmServices (registered with it): the
+// deletion of a file version's content and the read access of versionables, set by the stand-in
+// daemon (stubs/ScmDaemon) through requests the stand-ins invent between themselves, as the client
+// has no such requests on the server. It keeps the versions whose content is deleted (the content
+// service then answers 410 Gone for them) and each versionable's own read context (the versionable
+// permissions then report it instead of the component's). Written from the client's callers only.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Stubs
+{
+    public partial class ScmServices
+    {
+        private const string StandInFileService = "standin.IDaemonFileRequests";
+
+        // state ids of file versions whose content is deleted
+        private readonly HashSet<string> deletedContent = new HashSet<string>();
+
+        // versionable item id -> its read context (item id, type name, namespace)
+        private readonly Dictionary<string, string[]> readContexts = new Dictionary<string, string[]>();
+
+        private void RegisterFileAccess()
+        {
+            server.RegisterService(StandInFileService, "DeleteContent", DeleteContent);
+            server.RegisterService(StandInFileService, "SetVersionablePermissions", SetVersionablePermissions);
+        }
+
+        /// <summary>Deletes the content of a file version (item id and state id).</summary>
+        private ServiceAnswer DeleteContent(ServiceCall call)
+        {
+            lock (stateLock)
+            {
+                StoredVersionable file;
+                versionables.TryGetValue(call.Parameters["itemId"] ?? string.Empty, out file);
+                if (file == null || !file.Versions.Any(v => v.StateId == call.Parameters["stateId"]))
+                {
+                    return ServiceAnswer.Error(404, "ItemNotFoundException", "No version " + call.Parameters["stateId"] + " of " + call.Parameters["itemId"]);
+                }
+                deletedContent.Add(call.Parameters["stateId"]);
+                return ServiceAnswer.Null();
+            }
+        }
+
+        /// <summary>
+        /// Gives versionables of a component (with their children, when asked) a read context of
+        /// their own, or takes it away when none is given.
+        /// </summary>
+        private ServiceAnswer SetVersionablePermissions(ServiceCall call)
+        {
+            string contextId = call.Parameters["readContextItemId"];
+            lock (stateLock)
+            {
+                List<string> items = (call.Parameters.GetValues("versionableItemId") ?? new string[0]).ToList();
+                if (call.Parameters["includeChildren"] == "true")
+                {
+                    for (int i = 0; i < items.Count; i++)
+                    {
+                        items.AddRange(versionables.Values.Where(v => v.ParentId == items[i] && !items.Contains(v.ItemId)).Select(v => v.ItemId));
+                    }
+                }
+                foreach (string id in items.Where(id => versionables.ContainsKey(id) && versionables[id].ComponentId == call.Parameters["componentItemId"]))
+                {
+                    if (contextId == null)
+                    {
+                        readContexts.Remove(id);
+                    }
+                    else
+                    {
+                        readContexts[id] = new[] { contextId, call.Parameters["readContextItemType"], call.Parameters["readContextItemNamespace"] };
+                    }
+                }
+                return ServiceAnswer.Null();
+            }
+        }
+    }
+}
