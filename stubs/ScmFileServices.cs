@@ -117,7 +117,8 @@ namespace Stubs
 
         /// <summary>
         /// The versionables of the component that are asked for, by their read context: those given
-        /// one of their own (ScmFileAccess) report it, the others are readable as their component is.
+        /// one of their own (ScmFileAccess) report it (labelled with its id: these services know no
+        /// process areas' names), the others are readable as their component is.
         /// </summary>
         private ServiceAnswer GetVersionablePermissions(ServiceCall call)
         {

@@ -151,9 +151,14 @@ public partial class FilesystemTests
             Assert.Equal(1, client.getSyncStatus(null).NLocal);
 
             Assert.True(new DeleteContentOperation(wrapper, firstState, false).Run(new NullProgressMonitor()));
-            File.WriteAllText(file, "two");
-            Assert.Throws<CoreException>(() => new LoadFileOperation(null, wrapper, new SimpleFileStateProvider(firstState)) { CopyFileArea = sandbox }.Run(null));
-            Assert.Equal("two", File.ReadAllText(file));
+            // The file's local change stops the next load; the handler's retry (after the user's OK)
+            // goes past it, and finds the content deleted.
+            var again = new LoadFileOperation(null, wrapper, new SimpleFileStateProvider(firstState)) { CopyFileArea = sandbox };
+            Assert.False(again.Run(null));
+            Assert.Equal("a.txt", again.Result.LocalChangeLocations.Single().RelativePath.Segments.Last());
+            again.LocalChangeDH.localChangeDirection = "continue";
+            Assert.Throws<CoreException>(() => again.Run(null));
+            Assert.Equal("one", File.ReadAllText(file));
         }
     }
 
