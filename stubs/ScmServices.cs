@@ -64,6 +64,7 @@ namespace Stubs
             RegisterSandboxServices();
             RegisterChangeSummaryServices();
             RegisterLockTransfer();
+            RegisterFileAccess();
             server.RegisterResource("resource/itemOid/com.ibm.team.scm.BaselineSet", BaselineSetItem);
         }
 

@@ -312,6 +312,8 @@ namespace Client.Tests
             Assert.Contains("since=" + DateUtils.FormatTimeISO8601(item.LastUpdatedDate.UtcDateTime),
                 Uri.UnescapeDataString(server.Requests.Last(r => r.Path.EndsWith(FeedsConstants.FEED_SERVICE_NAME)).Query));
             Assert.Single(notifier.Received);
+            // No reload is left scheduled against the server the fixture ends.
+            manager.LoadManager.CancelChannel(channel);
         }
     }
 }

@@ -167,6 +167,8 @@ namespace Client.Tests
                 ReceivedRequest request = server.Requests.Last(r => r.Path.EndsWith(FeedsConstants.FEED_SERVICE_NAME));
                 Assert.Contains("user=alice", request.Query);
                 Assert.Contains("since=", request.Query);
+                // No reload is left scheduled against the server ended below.
+                manager.LoadManager.CancelChannel(channel);
             }
         }
     }

@@ -289,6 +289,7 @@ namespace ScmDaemon
                 lock (stateLock)
                 {
                     Progress(progressKey, parts[2], 0);
+                    requestMethod = rq.Method;
                     result = Reply(parts[2], Dispatch(parts[1], parts[2], parms));
                     Progress(progressKey, parts[2], 100);
                 }
@@ -711,6 +712,9 @@ namespace ScmDaemon
             { "SuspendChangeSets", "changeset:SuspendResultDTO" }, { "ResumeChangeSets", "changeset:ResumeResultDTO" }, { "DiscardChangeSets", "changeset:DiscardResultDTO" },
             { "CompleteChangeSets", "changeset:CompleteChangeSetsResultDTO" }, { "AcceptAsPatch", "sync:AcceptAsPatchDTO" }, { "MergePatch", "sync:MergePatchDTO" },
             { "TransferLockResources", "locks:LockResourcesResultDTO" },
+            { "FindShareables", "share:FindShareablesDTO" }, { "LoadFiles", "load:LoadFileOperationResultDTO" }, { "SandboxLoadRules", "load:SandboxLoadRulesResultDTO" },
+            { "CheckinPolicy", "core:CheckinPolicyDTO" }, { "ContentTransfer", "core:ContentTransferDTO" }, { "SyncViewFilters", "sync:SyncViewFiltersDTO" },
+            { "AcceptQueue", "patch:AcceptQueueDTO" }, { "RebuildCopyFileArea", "corruption:RebuildCopyFileAreaDTO" },
         };
 
         static Dictionary<string, object> Typed(string qualified, object value)
@@ -840,9 +844,20 @@ namespace ScmDaemon
                         Notify("SyncViewDTORefreshNotification", null, null);
                         return null;
                     case "ResourceProperties":
-                        if (p.ContainsKey("resourcePropertyChanges")) return ResourcePropertyChanges(p);
+                        if (requestMethod == "POST") { ResourcePropertyChanges(p); return SetResourceProperties(p); }
                         goto case "FetchResourceProperties";
                     case "FetchResourceProperties": return ResourceProperties(p);
+                    case "FindShareables": return FindShareables(p);
+                    case "LoadFiles": return LoadFiles(p);
+                    case "DeleteContent": return DeleteContent(p);
+                    case "SandboxLoadRules": return SandboxLoadRules(p);
+                    case "SetVersionablePermissions": return SetVersionablePermissions(p);
+                    case "CorruptionListener": return CorruptionListener(p);
+                    case "RebuildCopyFileArea": return RebuildCopyFileArea(p);
+                    case "CheckinPolicy": return CheckinPolicy(p);
+                    case "ContentTransfer": return ContentTransfer(p);
+                    case "SyncViewFilters": return SyncViewFilters(p);
+                    case "AcceptQueue": return AcceptQueue(p);
                     case "CreateChangeSet": return CreateChangeSet(p);
                     case "Workspace": return CreateWorkspace(p);
                     case "GetWorkspaceDetails":
@@ -1039,6 +1054,7 @@ namespace ScmDaemon
                     props["dirty"] = LocalChanges(sandbox, sb, share).Any(c => c.Path == rel || c.Path.StartsWith(rel + "/"));
                     props["local"] = File.Exists(Normalize(path)) || Directory.Exists(Normalize(path));
                     props["remote"] = sb.Base.ContainsKey(rel);
+                    AddFileProperties(props, sandbox, rel);
                 }
                 found.Add(props);
             }
@@ -1701,6 +1717,7 @@ namespace ScmDaemon
 
         static object SyncView()
         {
+            AutoCheckIn();
             Store s = ReadStore();
             var workspaces = new List<Dictionary<string, object>>();
             foreach (string sandbox in AllSandboxes())

@@ -61,12 +61,13 @@ namespace ScmDaemon
                 .SelectMany(repo => ServerValues(repo, InventedRelatedArtifactsService + "/GlobalConfigurationDialogs", null)).ToList();
         }
 
-        // Adds and removes the related artifact links of the files named (other property changes
-        // are not kept by this stand-in).
+        // Adds and removes the related artifact links of the files named (SetResourceProperties keeps
+        // the other property changes).
         static object ResourcePropertyChanges(Dictionary<string, List<string>> p)
         {
             foreach (var change in Objects(p, "resourcePropertyChanges"))
             {
+                if (!Objs(change, "oslcLinksRemovals").Any() && !Objs(change, "oslcLinksAdditions").Any()) continue;
                 string sandbox = SandboxOf(Str(change, "sandboxPath"));
                 string id = FileItemId(sandbox, Str(change, "filePath").Replace('\\', '/').Trim('/'));
                 UpdateStore(s =>
