@@ -58,6 +58,7 @@ namespace Stubs
             server.RegisterService(RichService, "GetChangeSets", GetChangeSets);
             server.RegisterService(RichService, "Contributors", GetContributors);
             RegisterFileServices();
+            RegisterHistoryServices();
             server.RegisterResource("resource/itemOid/com.ibm.team.scm.BaselineSet", BaselineSetItem);
         }
 

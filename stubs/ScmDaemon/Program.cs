@@ -693,6 +693,8 @@ namespace ScmDaemon
             { "GetWorkspaceDetails", "workspace:GetWorkspaceDetailsResultDTO" }, { "WorkspaceDetails", "workspace:GetWorkspaceDetailsResultDTO" },
             { "WorkItemHierarchy", "com.ibm.team.filesystem.workitems.hierarchy:WorkItemHierarchyRootDTO" },
             { "GetBaselines", "sync:GetBaselinesDTO" },
+            { "ResolveWithProposed", "conflict:ResolveWithProposedResultDTO" }, { "ResolveAsMerged", "conflict:ResolveAsMergedResultDTO" },
+            { "AutoResolve", "conflict:ResolveAutoMergeResultDTO" }, { "AutoResolveLocalConflicts", "conflict:AutoResolveLocalConflictsResultDTO" },
             { "LockResources", "locks:LockResourcesResultDTO" }, { "UnlockResources", "locks:UnlockResourcesResultDTO" }, { "LockedResources", "locks:LockedResourcesDTO" },
         };
 
@@ -823,6 +825,11 @@ namespace ScmDaemon
                         SandboxListening = Flag(p, "enable");
                         return null;
                     case "GetBaselines": return GetBaselines(p);
+                    case "ResolveWithProposed": return ResolveWithProposed(p);
+                    case "ResolveAsMerged": return ResolveAsMerged(p);
+                    case "AutoResolve": return AutoResolve(p);
+                    case "ResolveLocalConflictsAsMerged": return ResolveLocalConflictsAsMerged(p);
+                    case "AutoResolveLocalConflicts": return AutoResolveLocalConflicts(p);
                 }
             }
             else if (service.EndsWith(".IFileSystemWorkItemRestClient"))
@@ -1133,6 +1140,7 @@ namespace ScmDaemon
                 sb.Current[l.ComponentId] = csId;
                 foreach (var x in sb.Components.Where(x => x.WorkspaceId == l.WorkspaceId && x.ComponentId == l.ComponentId && !x.Known.Contains(csId))) x.Known.Add(csId);
             });
+            CheckInOnServer(l, csId, changes, comment);
             return csId;
         }
 
@@ -1314,6 +1322,7 @@ namespace ScmDaemon
                 }
             });
             foreach (string sandbox in AllSandboxes()) UpdateSandbox(sandbox, sb => sb.Current.Clear());
+            ChangeSetsOnServer(delivered);
             Notify("SyncViewDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "cancelled", false }, { "delivered", delivered } };
         }
@@ -1341,7 +1350,7 @@ namespace ScmDaemon
                     foreach (string cs in source.ChangeSets)
                     {
                         if ((ids.Count > 0 && !ids.Contains(cs)) || w.ChangeSets.Contains(cs)) continue;
-                        w.ChangeSets.Add(cs);
+                        AddAccepted(s, w, source, cs);
                         accepted.Add(cs);
                     }
                     touched.Add(w);
@@ -1357,6 +1366,7 @@ namespace ScmDaemon
                                 foreach (var c in cs.Changes)
                                 {
                                     string rel = Rel(l.Root, c.Path);
+                                    if (Conflicted(sandbox, sb, l, c, rel)) continue;
                                     Write64(Full(sandbox, rel), c.After);
                                     if (c.After == null) sb.Base.Remove(rel); else sb.Base[rel] = c.After;
                                     sb.ItemIds[rel] = c.ItemId;
@@ -1364,6 +1374,7 @@ namespace ScmDaemon
                     foreach (var l in sb.Components.Where(x => touched.Any(w => w.ItemId == x.WorkspaceId)))
                         l.Known.AddRange(accepted.Where(c => st.ChangeSets.TryGetValue(c, out var x) && x.ComponentId == l.ComponentId && !l.Known.Contains(c)));
                 });
+            ChangeSetsOnServer(accepted);
             Notify("SyncViewDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "cancelled", false }, { "accepted", accepted } };
         }
@@ -1664,6 +1675,7 @@ namespace ScmDaemon
                                     { "targetVersionableItemId", c.ItemId }, { "versionableItemType", "file" },
                                     { "additionType", c.Before == null }, { "deletionType", c.After == null }, { "contentType", c.Before != null && c.After != null } }).ToList() } } } },
                         });
+                        AddConflicts(sandbox, sb, l, comps[comps.Count - 1]);
                     }
                     workspaces.Add(new Dictionary<string, object>
                     {

@@ -1,0 +1,43 @@
+// Stand-in daemon: its check-ins, delivers and accepts written to the login's repository server
+// too (where one answers), so that the server's history, file browser and change sets hold them.
+// The requests are invented between the stand-ins (the client has no such request): the service
+// "StandInDaemonStore" of the stand-in server, "CheckIn" (a change set of a workspace's component
+// with each changed file's path in the component, item id and base64 content) and "AddChangeSets"
+// (change sets now in a workspace or stream). Nothing is kept here beyond the daemon's store.
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+namespace ScmDaemon
+{
+    public static partial class Program
+    {
+        const string DaemonStoreService = "StandInDaemonStore";
+
+        // A check-in into a change set of a loaded component: the change set and the files it
+        // changed, as the sandbox now has them.
+        static void CheckInOnServer(Loaded l, string changeSetId, List<ChangeEntry> changes, string comment)
+        {
+            var form = new StringBuilder(Form("workspaceItemId", l.WorkspaceId, "componentItemId", l.ComponentId, "changeSetItemId", changeSetId, "comment", comment));
+            foreach (var c in changes)
+                form.Append('&').Append(Form("change", Json.Serialize(new Dictionary<string, object>
+                    { { "path", c.Path.Substring(l.Root.Length + 1) }, { "itemId", c.ItemId }, { "content", c.After } })));
+            ServerText(l.RepositoryUrl, "POST", "service/" + DaemonStoreService + "/CheckIn", form.ToString());
+        }
+
+        // Change sets delivered or accepted: each workspace or stream of the store now holding
+        // some of them gets them on its server.
+        static void ChangeSetsOnServer(ICollection<string> changeSetIds)
+        {
+            if (changeSetIds.Count == 0) return;
+            foreach (var w in ReadStore().Workspaces.Values)
+            {
+                var held = changeSetIds.Where(w.ChangeSets.Contains).ToList();
+                if (held.Count == 0) continue;
+                var form = new StringBuilder(Form("workspaceItemId", w.ItemId));
+                foreach (string id in held) form.Append('&').Append(Form("changeSetItemIds", id));
+                ServerText(w.RepositoryUrl, "POST", "service/" + DaemonStoreService + "/AddChangeSets", form.ToString());
+            }
+        }
+    }
+}
