@@ -43,7 +43,7 @@ namespace Client.Tests
     /// repository file browser (014's tree, filled as 033's handlers open it) and the search of
     /// Locate Change Sets in its targets (020's call of the SCM client).
     /// </summary>
-    public class WorkItemScmClientTests : IDisposable
+    public partial class WorkItemScmClientTests : IDisposable
     {
         private class HistoryOptions : IHistoryOptions
         {

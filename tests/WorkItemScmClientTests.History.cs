@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using System.Linq;
+using com.ibm.team.filesystem.common.wrappers;
+using com.ibm.team.repository.client;
+using com.ibm.team.repository.dtos;
+using com.ibm.team.scm;
+using com.ibm.team.scm.client;
+using com.ibm.team.scm.common.wrappers;
+using com.ibm.team.scm.rest.dto;
+using com.ibm.team.scm.ui.historyview.view.inputs;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>Show History of a file and of a folder of a stream (030's history input) from the change sets the server keeps.</summary>
+    public partial class WorkItemScmClientTests
+    {
+        private string[] History(ComponentWrapper component, string itemId, string name, int type, bool allInRepository = false)
+        {
+            ChangeSetsFromFile input = new ChangeSetsFromFile(new FileItemWrapper(component, itemId, name, null, (Value)null), type) { ShowAllInRepository = allInRepository };
+            input.ComputeHistoryEntries(null);
+            return input.HistoryEntries.Select(h => h.Comment).ToArray();
+        }
+
+        [Fact]
+        public void ShowHistoryListsTheChangeSetsOfAFileAndThoseUnderAFolder()
+        {
+            ScmClient client = ScmClient.DefaultInstance;
+            client.HistoryOptions = new HistoryOptions { EntriesToShow = 10 };
+            string bob = TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(repository).ItemId;
+            string core = scm.AddComponent("Core", "com.ibm.team.process", "ProjectArea", "_pa1");
+            WorkspaceDTO stream = client.CreateStream(repository, "_pa1", "ProjectArea", "Main", null, new List<string> { core }, null, null);
+            string main = stream.Workspace.ItemId;
+            string start = scm.AddChangeSet(main, core, "start", bob), docs = scm.AddChangeSet(main, core, "docs", bob);
+            string fix = scm.AddChangeSet(main, core, "fix", bob), more = scm.AddChangeSet(main, core, "more", bob);
+            string file = scm.AddFileVersion(main, core, "/src/a.cs", "one", start);
+            scm.AddFileVersion(main, core, "/readme.txt", "read me", start);
+            scm.AddFileVersion(main, core, "/readme.txt", "read me again", docs);
+            scm.AddFileVersion(main, core, "/src/a.cs", "two", fix);
+            scm.AddFileVersion(main, core, "/src/b.cs", "b", more);
+            scm.AddFileVersion("_ws2", core, "/src/a.cs", "elsewhere", scm.AddChangeSet("_ws2", core, "elsewhere", bob));
+            // The stream's component as the repository file browser holds it.
+            ComponentWrapper component = new ComponentWrapper(new WorkspaceWrapper(server.RepositoryUri, main, "Main", (Workspace)null, stream, true), core, "Core", null);
+            string src = client.GetVersionableForPath(repository, "Workspace", main, core, "/src", false, null).Versionable.ItemId;
+
+            Assert.Equal(new[] { "fix", "start" }, History(component, file, "a.cs", ChangeSetsFromFile.FILE));
+            Assert.Equal(new[] { "elsewhere", "fix", "start" }, History(component, file, "a.cs", ChangeSetsFromFile.FILE, true));
+            Assert.Equal(new[] { "more", "fix", "start" }, History(component, src, "src", ChangeSetsFromFile.FOLDER));
+        }
+    }
+}
