@@ -7,8 +7,9 @@
 // stand-in daemon writes here.
 // The daemon's writes are requests the stand-ins invent between themselves (the client has no
 // such request), on the service "StandInDaemonStore": "CheckIn" (a change set of a workspace's
-// component with its changed files: path, item id, base64 content) and "AddChangeSets" (change
-// sets delivered or accepted into a workspace or stream, with their file versions).
+// component with its changed files: path, item id, base64 content, or that it no longer changes
+// one) and "AddChangeSets" (change sets delivered or accepted into a workspace or stream, with
+// their file versions).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -166,7 +167,7 @@ namespace Stubs
         /// The daemon's check-in (invented request): the change set (created in the workspace
         /// when new, by the calling user) and a version of each changed file in the workspace,
         /// made by it; a file changed again in the same change set gets a new state in place of
-        /// the one before.
+        /// the one before, and one the change set no longer changes (dropped) loses its state.
         /// </summary>
         private ServiceAnswer DaemonCheckIn(ServiceCall call)
         {
@@ -189,6 +190,10 @@ namespace Stubs
                     Dictionary<string, string> c = FlatObject(change);
                     StoredVersionable file = FileAt(componentId, c["path"], c["itemId"], workspaceId, changeSetId);
                     file.Versions.RemoveAll(v => v.WorkspaceId == workspaceId && v.ChangeSetId == changeSetId);
+                    if (c.ContainsKey("dropped") && IsTrue(c["dropped"]))
+                    {
+                        continue;
+                    }
                     file.Versions.Add(new StoredVersion
                     {
                         StateId = NewId("_s"), WorkspaceId = workspaceId, ChangeSetId = changeSetId,

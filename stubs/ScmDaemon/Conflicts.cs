@@ -8,9 +8,9 @@
 // (ConflictSyncDTO, LocalConflictSyncDTO under the component's unresolved folder) until resolved:
 //  - with proposed (ResolveWithProposed; its evaluation, the get sent without out-of-sync
 //    instructions, answers nothing): the incoming content; the outgoing change of the file is
-//    dropped from its change set;
+//    dropped from its change set (on the login's server too);
 //  - as merged (ResolveAsMerged): the sandbox's content, checked into the outgoing change set on
-//    top of the incoming content; a local conflict with mine (ResolveLocalConflictsAsMerged): the
+//    top of the incoming content (on the login's server too); a local conflict with mine (ResolveLocalConflictsAsMerged): the
 //    local content stays as a local change on top of the incoming one; with proposed (an undo of
 //    the local change, served elsewhere) it is gone once the file has no local change;
 //  - automatically (AutoResolve, AutoResolveLocalConflicts): where the two sides changed other
@@ -122,12 +122,14 @@ namespace ScmDaemon
         // this one; the sandboxes loading the component get it.
         static void Settle(Conflict x, string content)
         {
+            string csId = null;
             UpdateStore(s =>
             {
                 var w = Ws(s, new Dictionary<string, object> { { "repositoryUrl", x.RepositoryUrl }, { "workspaceItemId", x.WorkspaceId } });
                 var last = w.ChangeSets.Where(s.ChangeSets.ContainsKey).Select(id => s.ChangeSets[id]).LastOrDefault(cs => cs.Changes.Any(c => c.ItemId == x.ItemId));
                 var change = last?.Changes.Last(c => c.ItemId == x.ItemId);
                 if (change == null) return;
+                csId = last.ItemId;
                 if (content == x.Proposed) last.Changes.Remove(change);
                 else { change.Before = x.Proposed; change.After = content; }
             });
@@ -141,6 +143,7 @@ namespace ScmDaemon
                         if (content == null) sb.Base.Remove(rel); else sb.Base[rel] = content;
                     }
                 });
+            if (csId != null) ResolutionOnServer(x.RepositoryUrl, x.WorkspaceId, x.ComponentId, csId, x.Path, x.ItemId, content, content == x.Proposed);
             UpdateConflicts(cs => cs.Conflicts.RemoveAll(y => Same(x, y)));
         }
 

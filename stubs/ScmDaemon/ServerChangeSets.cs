@@ -2,8 +2,9 @@
 // too (where one answers), so that the server's history, file browser and change sets hold them.
 // The requests are invented between the stand-ins (the client has no such request): the service
 // "StandInDaemonStore" of the stand-in server, "CheckIn" (a change set of a workspace's component
-// with each changed file's path in the component, item id and base64 content) and "AddChangeSets"
-// (change sets now in a workspace or stream). Nothing is kept here beyond the daemon's store.
+// with each changed file's path in the component, item id and base64 content, or that it no longer
+// changes the file) and "AddChangeSets" (change sets now in a workspace or stream). Nothing is
+// kept here beyond the daemon's store.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -23,6 +24,14 @@ namespace ScmDaemon
                 form.Append('&').Append(Form("change", Json.Serialize(new Dictionary<string, object>
                     { { "path", c.Path.Substring(l.Root.Length + 1) }, { "itemId", c.ItemId }, { "content", c.After } })));
             ServerText(l.RepositoryUrl, "POST", "service/" + DaemonStoreService + "/CheckIn", form.ToString());
+        }
+
+        // A resolved conflict's file in the outgoing change set: its content there now, or (dropped)
+        // none, the change set no longer changing it.
+        static void ResolutionOnServer(string repo, string workspace, string component, string changeSetId, string path, string itemId, string content, bool dropped)
+        {
+            ServerText(repo, "POST", "service/" + DaemonStoreService + "/CheckIn", Form("workspaceItemId", workspace, "componentItemId", component, "changeSetItemId", changeSetId,
+                "change", Json.Serialize(new Dictionary<string, object> { { "path", path }, { "itemId", itemId }, { "content", content }, { "dropped", dropped } })));
         }
 
         // Change sets delivered or accepted: each workspace or stream of the store now holding
