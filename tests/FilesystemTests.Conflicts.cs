@@ -100,4 +100,23 @@ public partial class FilesystemTests
         // Both stay local changes on top of the accepted content.
         Assert.Equal(new[] { "a.txt", "b.txt" }, PendingChangesNodes(sandbox, PCTreeItemType.IncomingChangeResource).Select(n => n.Name).OrderBy(n => n));
     }
+
+    [Fact]
+    public void UndoMergesOfAConflictResolvedAsMergedOpensItAgain()
+    {
+        string sandbox = ChangedOnBothSides("undo-merges", true), b = Path.Combine(sandbox, "comp", "b.txt");
+        PCTreeItem conflict = PendingChangesNodes(sandbox, PCTreeItemType.IncomingConflictedResourceAdvanced).Single(n => n.Name == "b.txt");
+        File.WriteAllText(b, "mine\ntheirs");
+        Assert.True(new ResolveAsMergedOperation(new List<ConflictArtifact> { new ConflictArtifact(ComponentOf(conflict), (ConflictSyncDTO)conflict.Handle) }).Run(null));
+
+        // The merged change is the node the Pending Changes menu offers Undo Merges on.
+        PCTreeItem merged = PendingChangesNodes(sandbox, PCTreeItemType.Conflict).Single();
+        Assert.Equal("b.txt", merged.Name);
+        Assert.NotNull(((ChangeSyncDTO)merged.Handle).LastMergeState);
+        Assert.True(new UndoMergesOperation(new List<ChangeArtifact> { new ChangeArtifact((ChangeSetArtifact)merged.Parent.ToArtifact(), (ChangeSyncDTO)merged.Handle) }).Run(null));
+
+        Assert.Equal("mine\ntwo", File.ReadAllText(b));
+        Assert.Empty(PendingChangesNodes(sandbox, PCTreeItemType.Conflict));
+        Assert.Contains(PendingChangesNodes(sandbox, PCTreeItemType.IncomingConflictedResourceAdvanced), n => n.Name == "b.txt");
+    }
 }

@@ -10,13 +10,18 @@
 //    instructions, answers nothing): the incoming content; the outgoing change of the file is
 //    dropped from its change set (on the login's server too);
 //  - as merged (ResolveAsMerged): the sandbox's content, checked into the outgoing change set on
-//    top of the incoming content (on the login's server too); a local conflict with mine (ResolveLocalConflictsAsMerged): the
-//    local content stays as a local change on top of the incoming one; with proposed (an undo of
-//    the local change, served elsewhere) it is gone once the file has no local change;
+//    top of the incoming content (on the login's server too);
+//  - a local conflict with mine (ResolveLocalConflictsAsMerged): the local content stays as a
+//    local change on top of the incoming one; with proposed (an undo of the local change, served
+//    elsewhere) it is gone once the file has no local change;
+//  - a merge undone (UndoMerges, on a change of an outgoing change set that took a merge: the sync
+//    view gives it as a potential conflict with its last merge state, named by the accepted change
+//    set): the change is the workspace's own content again and the conflict is open again;
 //  - automatically (AutoResolve, AutoResolveLocalConflicts): where the two sides changed other
 //    lines of a file of the same line count, each line as the side that changed it; others stay.
 // Kept in <daemon directory>/repository/conflicts.json (workspace, component, file item id and path
-// in the component, the sandbox for a local conflict, and the ancestor, proposed and own content).
+// in the component, the sandbox for a local conflict, the ancestor, proposed and own content, the
+// accepted change set, and for a merge the outgoing change set it went into).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,6 +36,8 @@ namespace ScmDaemon
         {
             public string RepositoryUrl, WorkspaceId, ComponentId, ItemId, Path, Sandbox; // Sandbox: a local conflict's
             public string Ancestor, Proposed, Mine;                                        // base64 contents
+            public string IncomingChangeSetId, MergedInto; // the accepted change set; the outgoing one it was merged into
+            public bool Merged;
         }
 
         public class ConflictStore
@@ -55,7 +62,7 @@ namespace ScmDaemon
                     var mine = outgoing.SelectMany(x => s.ChangeSets[x].Changes).LastOrDefault(x => x.ItemId == c.ItemId);
                     if (mine != null && mine.After != c.After)
                         clashes.Add(new Conflict { RepositoryUrl = w.RepositoryUrl, WorkspaceId = w.ItemId, ComponentId = incoming.ComponentId, ItemId = c.ItemId,
-                            Path = mine.Path, Ancestor = c.Before, Proposed = c.After, Mine = mine.After });
+                            Path = mine.Path, Ancestor = c.Before, Proposed = c.After, Mine = mine.After, IncomingChangeSetId = csId });
                 }
             if (clashes.Count == 0) { w.ChangeSets.Add(csId); return; }
             w.ChangeSets.Insert(w.ChangeSets.IndexOf(outgoing[0]), csId);
@@ -72,7 +79,7 @@ namespace ScmDaemon
         // local conflict is left, and the incoming content is the file's base).
         static bool Conflicted(string sandbox, Sandbox sb, Loaded l, ChangeEntry c, string rel)
         {
-            if (ReadConflicts().Conflicts.Any(x => x.Sandbox == null && x.WorkspaceId == l.WorkspaceId && x.ComponentId == l.ComponentId && x.ItemId == c.ItemId)) return true;
+            if (ReadConflicts().Conflicts.Any(x => x.Sandbox == null && !x.Merged && x.WorkspaceId == l.WorkspaceId && x.ComponentId == l.ComponentId && x.ItemId == c.ItemId)) return true;
             string now = Read64(Full(sandbox, rel));
             sb.Base.TryGetValue(rel, out string was);
             if (now == was || now == c.After) return false;
@@ -87,7 +94,7 @@ namespace ScmDaemon
         // has no local change any more is settled and dropped).
         static void AddConflicts(string sandbox, Sandbox sb, Loaded l, Dictionary<string, object> component)
         {
-            var all = ReadConflicts().Conflicts.Where(x => x.WorkspaceId == l.WorkspaceId && x.ComponentId == l.ComponentId && (x.Sandbox == null || x.Sandbox == sandbox)).ToList();
+            var all = ReadConflicts().Conflicts.Where(x => !x.Merged && x.WorkspaceId == l.WorkspaceId && x.ComponentId == l.ComponentId && (x.Sandbox == null || x.Sandbox == sandbox)).ToList();
             var settled = all.Where(x => x.Sandbox != null && Read64(Full(sandbox, Rel(l.Root, x.Path))) == (sb.Base.TryGetValue(Rel(l.Root, x.Path), out string b) ? b : null)).ToList();
             if (settled.Count > 0) UpdateConflicts(cs => cs.Conflicts.RemoveAll(x => settled.Any(y => Same(x, y))));
             all = all.Except(settled).ToList();
@@ -113,7 +120,7 @@ namespace ScmDaemon
         {
             string ws = Str(Objects(p, "workspace").FirstOrDefault(), "workspaceItemId");
             var asked = Objects(p, key);
-            return ReadConflicts().Conflicts.Where(x => x.Sandbox == null && x.WorkspaceId == ws
+            return ReadConflicts().Conflicts.Where(x => x.Sandbox == null && !x.Merged && x.WorkspaceId == ws
                 && asked.Any(a => Str(a, "componentItemId") == x.ComponentId && Str(a, "versionableItemId") == x.ItemId)).ToList();
         }
 
@@ -144,7 +151,49 @@ namespace ScmDaemon
                     }
                 });
             if (csId != null) ResolutionOnServer(x.RepositoryUrl, x.WorkspaceId, x.ComponentId, csId, x.Path, x.ItemId, content, content == x.Proposed);
-            UpdateConflicts(cs => cs.Conflicts.RemoveAll(y => Same(x, y)));
+            UpdateConflicts(cs =>
+            {
+                cs.Conflicts.RemoveAll(y => Same(x, y));
+                if (content != x.Proposed && csId != null) { x.Merged = true; x.MergedInto = csId; cs.Conflicts.Add(x); }
+            });
+        }
+
+        // The state merged into a change of an outgoing change set by a resolve (named by the
+        // accepted change set that made it), or null.
+        static string MergedState(string changeSetId, string itemId)
+        {
+            return ReadConflicts().Conflicts.FirstOrDefault(x => x.Merged && x.MergedInto == changeSetId && x.ItemId == itemId)?.IncomingChangeSetId;
+        }
+
+        // Undoes the merges of the changes named: each goes back to the workspace's own content,
+        // and its conflict is open again.
+        static object UndoMerges(Dictionary<string, List<string>> p)
+        {
+            string ws = Str(Objects(p, "workspace").FirstOrDefault(), "workspaceItemId");
+            var undo = Objects(p, "changesToUndo");
+            var merges = ReadConflicts().Conflicts.Where(x => x.Merged && x.WorkspaceId == ws && undo.Any(u => Str(u, "changeSetItemId") == x.MergedInto
+                && (Strs(u, "versionableItemIds").Count == 0 || Strs(u, "versionableItemIds").Contains(x.ItemId)))).ToList();
+            foreach (var x in merges)
+            {
+                UpdateStore(s =>
+                {
+                    var change = s.ChangeSets.TryGetValue(x.MergedInto, out var cs) ? cs.Changes.LastOrDefault(c => c.ItemId == x.ItemId) : null;
+                    if (change != null) { change.Before = x.Ancestor; change.After = x.Mine; }
+                });
+                foreach (string sandbox in RegisteredSandboxes().Where(sb => File.Exists(SandboxFile(sb))))
+                    UpdateSandbox(sandbox, sb =>
+                    {
+                        foreach (var l in sb.Components.Where(l => l.WorkspaceId == x.WorkspaceId && l.ComponentId == x.ComponentId))
+                        {
+                            Write64(Full(sandbox, Rel(l.Root, x.Path)), x.Mine);
+                            sb.Base[Rel(l.Root, x.Path)] = x.Mine;
+                        }
+                    });
+                ResolutionOnServer(x.RepositoryUrl, x.WorkspaceId, x.ComponentId, x.MergedInto, x.Path, x.ItemId, x.Mine, false);
+                UpdateConflicts(cs => { foreach (var y in cs.Conflicts.Where(y => Same(x, y))) { y.Merged = false; y.MergedInto = null; } });
+            }
+            Notify("SyncViewDTORefreshNotification", null, null);
+            return new Dictionary<string, object> { { "cancelled", false } };
         }
 
         // The sandbox's content of a conflicted file (the first sandbox loading its component).

@@ -695,6 +695,7 @@ namespace ScmDaemon
             { "GetBaselines", "sync:GetBaselinesDTO" },
             { "ResolveWithProposed", "conflict:ResolveWithProposedResultDTO" }, { "ResolveAsMerged", "conflict:ResolveAsMergedResultDTO" },
             { "AutoResolve", "conflict:ResolveAutoMergeResultDTO" }, { "AutoResolveLocalConflicts", "conflict:AutoResolveLocalConflictsResultDTO" },
+            { "UndoMerges", "changeset:UndoMergesResultDTO" },
             { "LockResources", "locks:LockResourcesResultDTO" }, { "UnlockResources", "locks:UnlockResourcesResultDTO" }, { "LockedResources", "locks:LockedResourcesDTO" },
         };
 
@@ -830,6 +831,7 @@ namespace ScmDaemon
                     case "AutoResolve": return AutoResolve(p);
                     case "ResolveLocalConflictsAsMerged": return ResolveLocalConflictsAsMerged(p);
                     case "AutoResolveLocalConflicts": return AutoResolveLocalConflicts(p);
+                    case "UndoMerges": return UndoMerges(p);
                 }
             }
             else if (service.EndsWith(".IFileSystemWorkItemRestClient"))
@@ -1608,7 +1610,8 @@ namespace ScmDaemon
                 { "workItems", (cs.WorkItems ?? new List<string>()).Select(w => WorkItemSync(s, w)).ToList() },
                 { "changes", new List<object> { new Dictionary<string, object> { { "path", "" }, { "changes", cs.Changes.Select(c => new Dictionary<string, object> {
                     { "pathHint", c.Path }, { "versionableItemId", c.ItemId }, { "versionableItemType", "file" },
-                    { "addType", c.Before == null }, { "deleteType", c.After == null }, { "modifyType", c.Before != null && c.After != null }, { "contentChange", true } }).ToList() } } } },
+                    { "addType", c.Before == null }, { "deleteType", c.After == null }, { "modifyType", c.Before != null && c.After != null }, { "contentChange", true },
+                    { "lastMergeState", MergedState(cs.ItemId, c.ItemId) }, { "potentialConflict", MergedState(cs.ItemId, c.ItemId) != null } }).ToList() } } } },
             };
         }
 
