@@ -38,8 +38,9 @@ namespace Stubs
 
         /// <summary>
         /// The change sets that made the versions of a file in a workspace or stream (or, across
-        /// the repository, each state once), newest first, at most desiredPageSize; each names the
-        /// one before it, with its states and version identifier when asked for.
+        /// the repository, each state once; a change set's last state where it made several),
+        /// newest first, at most desiredPageSize; each names the one before it, with its states and
+        /// version identifier when asked for.
         /// </summary>
         private ServiceAnswer ItemHistory(ServiceCall call, bool allInRepository)
         {
@@ -54,6 +55,8 @@ namespace Stubs
                 List<StoredVersion> versions = allInRepository
                     ? item.Versions.GroupBy(v => v.StateId).Select(g => g.First()).ToList()
                     : item.Versions.Where(v => v.WorkspaceId == p["contextItemId"]).ToList();
+                // A change set's intermediate states: its last one stands for it.
+                versions = versions.Where((v, i) => i + 1 == versions.Count || versions[i + 1].ChangeSetId != v.ChangeSetId).ToList();
                 List<JsonObject> entries = new List<JsonObject>();
                 for (int i = versions.Count - 1; i >= 0 && (PageSize(p) <= 0 || entries.Count < PageSize(p)); i--)
                 {
@@ -109,7 +112,11 @@ namespace Stubs
             }
         }
 
-        /// <summary>The states of a file that a change set made (one a workspace or stream holds it in), oldest first.</summary>
+        /// <summary>
+        /// The states of a file in a change set (in a workspace or stream holding it), oldest
+        /// first: the one it started from (type 0, initial) unless it added the file, then each
+        /// state it made (type 1, modified).
+        /// </summary>
         private ServiceAnswer ChangeSetHistory(ServiceCall call)
         {
             NameValueCollection p = call.Parameters;
@@ -117,16 +124,18 @@ namespace Stubs
             {
                 StoredVersionable item;
                 versionables.TryGetValue(p["versionableItemId"] ?? string.Empty, out item);
-                List<StoredVersion> made = item == null ? new List<StoredVersion>()
-                    : item.Versions.Where(v => v.ChangeSetId == p["changeSetItemId"]).GroupBy(v => v.StateId).Select(g => g.First()).ToList();
+                StoredVersion first = item == null ? null : item.Versions.FirstOrDefault(v => v.ChangeSetId == p["changeSetItemId"]);
+                List<StoredVersion> inWorkspace = first == null ? new List<StoredVersion>() : item.Versions.Where(v => v.WorkspaceId == first.WorkspaceId).ToList();
+                int start = inWorkspace.IndexOf(first);
+                List<StoredVersion> made = inWorkspace.Where((v, i) => i == start - 1 || v.ChangeSetId == p["changeSetItemId"]).ToList();
                 List<JsonObject> nodes = made.Select((v, i) =>
                 {
                     StoredChangeSet cs = ChangeSetIn(v.ChangeSetId, v.WorkspaceId);
-                    JsonObject node = new JsonObject().Typed(RichDto, "ScmIntermediateChangeNode2").Add("stateId", v.StateId).Add("type", 0)
+                    JsonObject node = new JsonObject().Typed(RichDto, "ScmIntermediateChangeNode2").Add("stateId", v.StateId).Add("type", v.ChangeSetId == p["changeSetItemId"] ? 1 : 0)
                         .Add("changeSetId", v.ChangeSetId).Add("date", cs == null ? null : cs.Added.ToString("o", CultureInfo.InvariantCulture))
                         .Add("successors", i + 1 < made.Count ? new List<object> { i + 1 } : new List<object>())
                         .Add("predecessors", i > 0 ? new List<object> { i - 1 } : new List<object>());
-                    return IsTrue(p["includeVersionableIdentifiers"]) ? node.Add("versionIdentifier", VersionIdentifier(v, item.Versions.Where(x => x.WorkspaceId == v.WorkspaceId).ToList().IndexOf(v) + 1)) : node;
+                    return IsTrue(p["includeVersionableIdentifiers"]) ? node.Add("versionIdentifier", VersionIdentifier(v, inWorkspace.IndexOf(v) + 1)) : node;
                 }).ToList();
                 return ServiceAnswer.Value(new JsonObject().Typed(RichDto, "ScmIntermediateHistory").Add("history", nodes));
             }
@@ -166,8 +175,8 @@ namespace Stubs
         /// <summary>
         /// The daemon's check-in (invented request): the change set (created in the workspace
         /// when new, by the calling user) and a version of each changed file in the workspace,
-        /// made by it; a file changed again in the same change set gets a new state in place of
-        /// the one before, and one the change set no longer changes (dropped) loses its state.
+        /// made by it (a file changed again in the same change set gets another state in it); one
+        /// the change set no longer changes (dropped) loses its states there.
         /// </summary>
         private ServiceAnswer DaemonCheckIn(ServiceCall call)
         {
@@ -189,9 +198,9 @@ namespace Stubs
                 {
                     Dictionary<string, string> c = FlatObject(change);
                     StoredVersionable file = FileAt(componentId, c["path"], c["itemId"], workspaceId, changeSetId);
-                    file.Versions.RemoveAll(v => v.WorkspaceId == workspaceId && v.ChangeSetId == changeSetId);
                     if (c.ContainsKey("dropped") && IsTrue(c["dropped"]))
                     {
+                        file.Versions.RemoveAll(v => v.WorkspaceId == workspaceId && v.ChangeSetId == changeSetId);
                         continue;
                     }
                     file.Versions.Add(new StoredVersion

@@ -1,18 +1,24 @@
 using System.Collections.Generic;
 using System.Linq;
 using com.ibm.team.filesystem.common.wrappers;
+using com.ibm.team.filesystem.rich.rest.dto;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.dtos;
 using com.ibm.team.scm;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.rest.dto;
+using com.ibm.team.scm.rich.rest.dto;
+using com.ibm.team.scm.ui.historyview;
 using com.ibm.team.scm.ui.historyview.view.inputs;
 using Xunit;
 
 namespace Client.Tests
 {
-    /// <summary>Show History of a file and of a folder of a stream (030's history input) from the change sets the server keeps.</summary>
+    /// <summary>
+    /// Show History of a file and of a folder of a stream (030's history input) from the change sets
+    /// the server keeps, and a change set's intermediate states of a file (030's change set history).
+    /// </summary>
     public partial class WorkItemScmClientTests
     {
         private string[] History(ComponentWrapper component, string itemId, string name, int type, bool allInRepository = false)
@@ -46,6 +52,35 @@ namespace Client.Tests
             Assert.Equal(new[] { "fix", "start" }, History(component, file, "a.cs", ChangeSetsFromFile.FILE));
             Assert.Equal(new[] { "elsewhere", "fix", "start" }, History(component, file, "a.cs", ChangeSetsFromFile.FILE, true));
             Assert.Equal(new[] { "more", "fix", "start" }, History(component, src, "src", ChangeSetsFromFile.FOLDER));
+        }
+    
+        [Fact]
+        public void TheIntermediateStatesOfAFileInAChangeSetListWithTheirContentKept()
+        {
+            ScmClient.DefaultInstance.HistoryOptions = new HistoryOptions { EntriesToShow = 10 };
+            string bob = TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(repository).ItemId;
+            string core = scm.AddComponent("Core", "com.ibm.team.process", "ProjectArea", "_pa1");
+            WorkspaceDTO stream = ScmClient.DefaultInstance.CreateStream(repository, "_pa1", "ProjectArea", "Main", null, new List<string> { core }, null, null);
+            string main = stream.Workspace.ItemId, start = scm.AddChangeSet(main, core, "start", bob), work = scm.AddChangeSet(main, core, "work", bob);
+            string file = scm.AddFileVersion(main, core, "/a.txt", "one", start);
+            scm.AddFileVersion(main, core, "/a.txt", "two", work);
+            scm.AddFileVersion(main, core, "/a.txt", "three", work);
+            ChangeSetsFromFile input = new ChangeSetsFromFile(new FileItemWrapper(new ComponentWrapper(new WorkspaceWrapper(server.RepositoryUri, main, "Main", (Workspace)null, stream, true), core, "Core", null),
+                file, "a.txt", null, (Value)null), ChangeSetsFromFile.FILE);
+            input.ComputeHistoryEntries(null);
+            Assert.Equal(new[] { "work", "start" }, input.HistoryEntries.Select(h => h.Comment));
+
+            // The history view's change set history of "work": what HistoryViewListViewPage's
+            // runner computes (the view items made of it hold WPF images, which Mono can't load).
+            ChangeSetHistoryProvider provider = new ChangeSetHistoryProvider(input);
+            ScmIntermediateHistory states = provider.ComputeChangesetHistory(work, null);
+            ContentStatusDTO[] kept = provider.GetContentStatus(states, null);
+
+            Assert.Equal(new[] { start, work, work }, states.History.Select(h => h.ChangeSetId));
+            Assert.Equal(new[] { 0, 1, 1 }, states.History.Select(h => h.Type));
+            Assert.Equal(3, states.History.Select(h => h.StateId).Distinct().Count());
+            Assert.Equal(3, kept.Length);
+            Assert.DoesNotContain(kept, k => k.Status == "deleted");
         }
     }
 }
