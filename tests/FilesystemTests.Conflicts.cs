@@ -57,6 +57,7 @@ public partial class FilesystemTests
         List<PCTreeItem> conflicts = PendingChangesNodes(sandbox, PCTreeItemType.IncomingConflictedResourceAdvanced);
         Assert.Equal(new[] { "a.txt", "b.txt" }, conflicts.Select(n => n.Name).OrderBy(n => n));
         Assert.Equal("mine a", File.ReadAllText(Path.Combine(sandbox, "comp", "a.txt")));
+        Assert.Equal(2, Client(sandbox).getSyncStatus(null).NConflict);
         ConflictArtifact Artifact(string name)
         {
             PCTreeItem node = conflicts.Single(n => n.Name == name);
@@ -74,6 +75,7 @@ public partial class FilesystemTests
         Assert.Equal("theirs a", File.ReadAllText(Path.Combine(sandbox, "comp", "a.txt")));
         Assert.Equal("mine\ntheirs", File.ReadAllText(Path.Combine(sandbox, "comp", "b.txt")));
         Assert.Empty(PendingChangesNodes(sandbox, PCTreeItemType.IncomingConflictedResourceAdvanced));
+        Assert.Equal(0, Client(sandbox).getSyncStatus(null).NConflict);
         Assert.Empty(PendingChangesNodes(sandbox, PCTreeItemType.IncomingChangeResource));
         PCTreeItem outgoing = PendingChangesNodes(sandbox, PCTreeItemType.ChangeSet).Single(n => n.Name == "mine");
         Assert.Equal(new[] { "b.txt" }, outgoing.Cast<PCTreeItem>().Select(n => n.Name));

@@ -5,7 +5,8 @@
 // outgoing ones, so the workspace and its sandboxes keep their own content of the file. One that
 // changes a file with a local change in a sandbox leaves a local conflict there: the incoming
 // content becomes the file's base, the local content stays on disk. The sync view shows them
-// (ConflictSyncDTO, LocalConflictSyncDTO under the component's unresolved folder) until resolved:
+// (ConflictSyncDTO, LocalConflictSyncDTO under the component's unresolved folder; counted in the
+// sync status) until resolved:
 //  - with proposed (ResolveWithProposed; its evaluation, the get sent without out-of-sync
 //    instructions, answers nothing): the incoming content; the outgoing change of the file is
 //    dropped from its change set (on the login's server too);
@@ -113,6 +114,14 @@ namespace ScmDaemon
                 { "name", Path.GetFileName(x.Path) }, { "localPath", Full(sandbox, Rel(l.Root, x.Path)) }, { "pathHint", x.Path }, { "sandboxPath", sandbox },
                 { "versionableItemId", x.ItemId }, { "versionableItemType", "file" }, { "contentType", true }, { "conflictTypeOutgoing", "modify" }, { "conflictTypeProposed", "modify" },
             }).ToList();
+        }
+
+        // The conflicts (local ones too) a sync view shows, for the sync status.
+        static int ConflictCount(Dictionary<string, object> view)
+        {
+            return ((List<Dictionary<string, object>>)view["workspaces"]).SelectMany(w => (List<Dictionary<string, object>>)w["components"])
+                .SelectMany(c => (List<object>)c["unresolved"]).Cast<Dictionary<string, object>>()
+                .Sum(f => (f.TryGetValue("conflicts", out object x) ? ((System.Collections.ICollection)x).Count : 0) + (f.TryGetValue("localConflicts", out object y) ? ((System.Collections.ICollection)y).Count : 0));
         }
 
         // The workspace conflicts a resolve request names (by component and file item id).

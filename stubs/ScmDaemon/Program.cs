@@ -1703,7 +1703,7 @@ namespace ScmDaemon
                     outgoing += ((System.Collections.ICollection)c["outgoingChangeSetsAfterBasis"]).Count;
                     foreach (Dictionary<string, object> f in (List<object>)c["unresolved"]) local += ((System.Collections.ICollection)f["localChanges"]).Count;
                 }
-            return new Dictionary<string, object> { { "nIncoming", incoming }, { "nOutgoing", outgoing }, { "nLocal", local }, { "nConflict", 0 }, { "nCollision", 0 },
+            return new Dictionary<string, object> { { "nIncoming", incoming }, { "nOutgoing", outgoing }, { "nLocal", local }, { "nConflict", ConflictCount(view) }, { "nCollision", 0 },
                 { "nIncomingBaselines", 0 }, { "nOutgoingBaselines", 0 }, { "nComponentChanges", 0 } };
         }
 
