@@ -65,6 +65,7 @@ namespace Stubs
             RegisterChangeSummaryServices();
             RegisterLockTransfer();
             RegisterFileAccess();
+            RegisterHistoryServices();
             server.RegisterResource("resource/itemOid/com.ibm.team.scm.BaselineSet", BaselineSetItem);
         }
 

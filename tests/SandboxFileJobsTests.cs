@@ -227,8 +227,10 @@ public partial class FilesystemTests
         Write(sandbox, "b.txt", "two");
         Assert.Equal(1, client.getSyncStatus(null).NLocal);
 
-        FilesystemClient.DefaultInstance.SetMaximumThreadsOnAllSandboxes(3, null);
-        Assert.Equal(3, FilesystemClient.DefaultInstance.GetMaximumThreads(null));
+        // What SetMaximumThreadsOnAllSandboxes (Options) does for each sandbox; the other tests'
+        // daemons are left out.
+        FilesystemClient.DefaultInstance.SetMaximumThreads(sandbox, 3, null);
+        Assert.Equal(3, client.getContentTransfer(null).MaxThreads);
     }
 
     [Fact]

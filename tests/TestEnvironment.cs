@@ -23,8 +23,10 @@ namespace Client.Tests
         {
             ClientEnvironment.CurrentApplicationPreferencesStore = new TestPreferencesStore();
             // The stand-ins, daemons' notification channels and background loads of a whole run
-            // each hold a pool thread; more from the start keeps the pool from starving.
-            System.Threading.ThreadPool.SetMinThreads(64, 64);
+            // each hold a pool thread, and each daemon's output readers two (Mono reads a redirected
+            // stream on a pool thread); more from the start keeps the pool from starving, which
+            // would leave the in-process stand-in servers unanswered.
+            System.Threading.ThreadPool.SetMinThreads(400, 64);
             // WPF registers the pack: scheme of the images' URIs when it loads; Mono has no WPF.
             if (!UriParser.IsKnownScheme("pack"))
             {

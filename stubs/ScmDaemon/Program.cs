@@ -708,6 +708,9 @@ namespace ScmDaemon
             { "GlobalConfigurationDialogs", "core:OslcDialog_DTO[]" }, { "RelatedArtifacts", "com.ibm.team.scm.dto2:RelatedArtifactsDTO[]" },
             { "WorkspaceFromHistoryReference", "core:WorkspaceDetailsDTO" }, { "AddChangeRequest", "changeset:AddChangeRequestDTO" }, { "RemoveChangeRequest", "changeset:RemoveChangeRequestDTO" },
             { "ComponentsCE", "sync:CESyncDTO" }, { "AllStructuralChangesCE", "sync:ChangeSetSyncDTO[]" },
+            { "ResolveWithProposed", "conflict:ResolveWithProposedResultDTO" }, { "ResolveAsMerged", "conflict:ResolveAsMergedResultDTO" },
+            { "AutoResolve", "conflict:ResolveAutoMergeResultDTO" }, { "AutoResolveLocalConflicts", "conflict:AutoResolveLocalConflictsResultDTO" },
+            { "UndoMerges", "changeset:UndoMergesResultDTO" },
             { "LockResources", "locks:LockResourcesResultDTO" }, { "UnlockResources", "locks:UnlockResourcesResultDTO" }, { "LockedResources", "locks:LockedResourcesDTO" },
             { "SuspendChangeSets", "changeset:SuspendResultDTO" }, { "ResumeChangeSets", "changeset:ResumeResultDTO" }, { "DiscardChangeSets", "changeset:DiscardResultDTO" },
             { "CompleteChangeSets", "changeset:CompleteChangeSetsResultDTO" }, { "AcceptAsPatch", "sync:AcceptAsPatchDTO" }, { "MergePatch", "sync:MergePatchDTO" },
@@ -909,6 +912,12 @@ namespace ScmDaemon
                     case "MergePatch":
                     case "RemovePatch":
                     case "TransferLockResources": return ChangeSetJob(method, p);
+                    case "ResolveWithProposed": return ResolveWithProposed(p);
+                    case "ResolveAsMerged": return ResolveAsMerged(p);
+                    case "AutoResolve": return AutoResolve(p);
+                    case "ResolveLocalConflictsAsMerged": return ResolveLocalConflictsAsMerged(p);
+                    case "AutoResolveLocalConflicts": return AutoResolveLocalConflicts(p);
+                    case "UndoMerges": return UndoMerges(p);
                 }
             }
             else if (service.EndsWith(".IFileSystemWorkItemRestClient"))
@@ -1216,6 +1225,7 @@ namespace ScmDaemon
                 sb.Current[l.ComponentId] = csId;
                 foreach (var x in sb.Components.Where(x => x.WorkspaceId == l.WorkspaceId && x.ComponentId == l.ComponentId && !x.Known.Contains(csId))) x.Known.Add(csId);
             });
+            CheckInOnServer(l, csId, changes, comment);
             return csId;
         }
 
@@ -1397,6 +1407,7 @@ namespace ScmDaemon
                 }
             });
             foreach (string sandbox in AllSandboxes()) UpdateSandbox(sandbox, sb => sb.Current.Clear());
+            ChangeSetsOnServer(delivered);
             Notify("SyncViewDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "cancelled", false }, { "delivered", delivered } };
         }
@@ -1424,7 +1435,7 @@ namespace ScmDaemon
                     foreach (string cs in source.ChangeSets)
                     {
                         if ((ids.Count > 0 && !ids.Contains(cs)) || w.ChangeSets.Contains(cs)) continue;
-                        w.ChangeSets.Add(cs);
+                        AddAccepted(s, w, source, cs);
                         accepted.Add(cs);
                     }
                     touched.Add(w);
@@ -1440,6 +1451,7 @@ namespace ScmDaemon
                                 foreach (var c in cs.Changes)
                                 {
                                     string rel = Rel(l.Root, c.Path);
+                                    if (Conflicted(sandbox, sb, l, c, rel)) continue;
                                     Write64(Full(sandbox, rel), c.After);
                                     if (c.After == null) sb.Base.Remove(rel); else sb.Base[rel] = c.After;
                                     sb.ItemIds[rel] = c.ItemId;
@@ -1447,6 +1459,7 @@ namespace ScmDaemon
                     foreach (var l in sb.Components.Where(x => touched.Any(w => w.ItemId == x.WorkspaceId)))
                         l.Known.AddRange(accepted.Where(c => st.ChangeSets.TryGetValue(c, out var x) && x.ComponentId == l.ComponentId && !l.Known.Contains(c)));
                 });
+            ChangeSetsOnServer(accepted);
             Notify("SyncViewDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "cancelled", false }, { "accepted", accepted } };
         }
@@ -1682,7 +1695,8 @@ namespace ScmDaemon
                 { "workItems", (cs.WorkItems ?? new List<string>()).Select(w => WorkItemSync(s, w)).ToList() }, { "oslcLinks", ChangeRequestLinks(cs) },
                 { "changes", new List<object> { new Dictionary<string, object> { { "path", "" }, { "changes", cs.Changes.Select(c => new Dictionary<string, object> {
                     { "pathHint", root == null ? c.Path : "/" + Rel(root, c.Path) }, { "versionableItemId", c.ItemId }, { "versionableItemType", "file" },
-                    { "addType", c.Before == null }, { "deleteType", c.After == null }, { "modifyType", c.Before != null && c.After != null }, { "contentChange", true } }).ToList() } } } },
+                    { "addType", c.Before == null }, { "deleteType", c.After == null }, { "modifyType", c.Before != null && c.After != null }, { "contentChange", true },
+                    { "lastMergeState", MergedState(cs.ItemId, c.ItemId) }, { "potentialConflict", MergedState(cs.ItemId, c.ItemId) != null } }).ToList() } } } },
             };
         }
 
@@ -1751,6 +1765,7 @@ namespace ScmDaemon
                                     { "targetVersionableItemId", c.ItemId }, { "versionableItemType", "file" },
                                     { "additionType", c.Before == null }, { "deletionType", c.After == null }, { "contentType", c.Before != null && c.After != null } }).ToList() } } } },
                         });
+                        AddConflicts(sandbox, sb, l, comps[comps.Count - 1]);
                     }
                     workspaces.Add(new Dictionary<string, object>
                     {
@@ -1775,7 +1790,7 @@ namespace ScmDaemon
                     outgoing += ((System.Collections.ICollection)c["outgoingChangeSetsAfterBasis"]).Count;
                     foreach (Dictionary<string, object> f in (List<object>)c["unresolved"]) local += ((System.Collections.ICollection)f["localChanges"]).Count;
                 }
-            return new Dictionary<string, object> { { "nIncoming", incoming }, { "nOutgoing", outgoing }, { "nLocal", local }, { "nConflict", 0 }, { "nCollision", 0 },
+            return new Dictionary<string, object> { { "nIncoming", incoming }, { "nOutgoing", outgoing }, { "nLocal", local }, { "nConflict", ConflictCount(view) }, { "nCollision", 0 },
                 { "nIncomingBaselines", 0 }, { "nOutgoingBaselines", 0 }, { "nComponentChanges", 0 } };
         }
 
