@@ -205,7 +205,10 @@ namespace Client.Tests
             Assert.True(authRequired >= 1);
             Assert.Equal(TeamRepositoryState.STATE_LOGGED_IN, repository.State);
             Assert.Equal(TeamRepositoryErrorState.ERROR_STATE_NONE, repository.ErrorState);
-            Assert.Equal(new[] { "alice" }, server.SessionUsers);
+            // A new session of the user (a filesystem daemon of another test, told of the login,
+            // may open one of its own).
+            Assert.Contains("alice", server.SessionUsers);
+            Assert.All(server.SessionUsers, user => Assert.Equal("alice", user));
         }
 
         [Fact]
