@@ -711,6 +711,7 @@ namespace ScmDaemon
             { "ResolveWithProposed", "conflict:ResolveWithProposedResultDTO" }, { "ResolveAsMerged", "conflict:ResolveAsMergedResultDTO" },
             { "AutoResolve", "conflict:ResolveAutoMergeResultDTO" }, { "AutoResolveLocalConflicts", "conflict:AutoResolveLocalConflictsResultDTO" },
             { "UndoMerges", "changeset:UndoMergesResultDTO" },
+            { "CreateCurrentPatch", "patch:UpdateCurrentPatchResultDTO" },
             { "LockResources", "locks:LockResourcesResultDTO" }, { "UnlockResources", "locks:UnlockResourcesResultDTO" }, { "LockedResources", "locks:LockedResourcesDTO" },
             { "SuspendChangeSets", "changeset:SuspendResultDTO" }, { "ResumeChangeSets", "changeset:ResumeResultDTO" }, { "DiscardChangeSets", "changeset:DiscardResultDTO" },
             { "CompleteChangeSets", "changeset:CompleteChangeSetsResultDTO" }, { "AcceptAsPatch", "sync:AcceptAsPatchDTO" }, { "MergePatch", "sync:MergePatchDTO" },
@@ -918,6 +919,7 @@ namespace ScmDaemon
                     case "ResolveLocalConflictsAsMerged": return ResolveLocalConflictsAsMerged(p);
                     case "AutoResolveLocalConflicts": return AutoResolveLocalConflicts(p);
                     case "UndoMerges": return UndoMerges(p);
+                    case "CreateCurrentPatch": return CreateCurrentPatch(p);
                 }
             }
             else if (service.EndsWith(".IFileSystemWorkItemRestClient"))
@@ -1766,6 +1768,7 @@ namespace ScmDaemon
                                     { "additionType", c.Before == null }, { "deletionType", c.After == null }, { "contentType", c.Before != null && c.After != null } }).ToList() } } } },
                         });
                         AddConflicts(sandbox, sb, l, comps[comps.Count - 1]);
+                        comps[comps.Count - 1]["currentPatch"] = CurrentPatchOf(l.WorkspaceId, l.ComponentId);
                     }
                     workspaces.Add(new Dictionary<string, object>
                     {

@@ -275,10 +275,11 @@ namespace ScmDaemon
             return null;
         }
 
-        // The stand-in keeps no patches: a component's accept queue is empty.
+        // The stand-in keeps no accept queue: a component's is empty; its current patch is the one
+        // conflicts were moved into (CurrentPatch.cs).
         static object AcceptQueue(Dictionary<string, List<string>> p)
         {
-            return new Dictionary<string, object> { { "currentPatch", null }, { "acceptQueue", new List<object>() } };
+            return new Dictionary<string, object> { { "currentPatch", CurrentPatchOf(Str(Objects(p, "workspace").FirstOrDefault(), "workspaceItemId"), One(p, "componentItemId")) }, { "acceptQueue", new List<object>() } };
         }
 
         // A listener added is told at once of each of the daemon's sandboxes whose metadata can't

@@ -1,0 +1,77 @@
+// Stand-in daemon: conflicts moved into a current patch (CreateCurrentPatch), written from the
+// callers in 013 (MoveConflictsOperation, the port operations and the ports cache, which read the
+// reply and the component's current patch as UpdateCurrentPatchResultDTO / CurrentPatchDTO) and 005
+// (the Pending Changes menu, which offers the move on a conflict of the unresolved folder and opens
+// the port editor on the change set the current patch targets). The workspace conflicts named
+// (those left by an accept, see Conflicts.cs) leave the workspace's unresolved conflicts and become
+// the unresolved changes of the component's current patch: its source is the accepted change set
+// of the first one moved, its target a new active change set of the workspace's component (with the
+// source's comment), which takes the changes once they are resolved. The files keep their content.
+// The sync view and the accept queue show the current patch. Kept in <daemon
+// directory>/repository/current-patches.json (workspace, component, source and target change set,
+// and the moved conflicts as they were kept).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace ScmDaemon
+{
+    public static partial class Program
+    {
+        public class CurrentPatch
+        {
+            public string RepositoryUrl, WorkspaceId, ComponentId, SourceChangeSetId, TargetChangeSetId;
+            public List<Conflict> Changes = new List<Conflict>();
+        }
+
+        public class CurrentPatchStore
+        {
+            public List<CurrentPatch> Patches = new List<CurrentPatch>();
+        }
+
+        static string CurrentPatchesPath { get { return Path.Combine(daemonDir, "repository", "current-patches.json"); } }
+        static CurrentPatchStore ReadCurrentPatches() { return WithFile(CurrentPatchesPath, () => new CurrentPatchStore(), c => false); }
+        static void UpdateCurrentPatches(Action<CurrentPatchStore> a) { WithFile(CurrentPatchesPath, () => new CurrentPatchStore(), c => { a(c); return true; }); }
+
+        // The named conflicts of the component join its current patch (a new one, with a new target
+        // change set, when it has none) and are no longer the workspace's conflicts.
+        static object CreateCurrentPatch(Dictionary<string, List<string>> p)
+        {
+            var wsParm = Objects(p, "workspace").FirstOrDefault();
+            string ws = Str(wsParm, "workspaceItemId"), comp = One(p, "componentItemId");
+            var moved = Named(p, "conflicts").Where(x => x.ComponentId == comp).ToList();
+            if (moved.Count > 0 && ReadCurrentPatches().Patches.All(x => x.WorkspaceId != ws || x.ComponentId != comp))
+            {
+                string target = NewId(), source = moved[0].IncomingChangeSetId;
+                UpdateStore(s =>
+                {
+                    string comment = source != null && s.ChangeSets.TryGetValue(source, out var cs) ? cs.Comment : "";
+                    s.ChangeSets[target] = new ChangeSet { ItemId = target, ComponentId = comp, Comment = comment, Active = true, Author = Me(Str(wsParm, "repositoryUrl")) };
+                    Ws(s, wsParm).ChangeSets.Add(target);
+                });
+                EachLoading(wsParm, comp, (sandbox, sb, l) => l.Known.Add(target));
+                UpdateCurrentPatches(c => c.Patches.Add(new CurrentPatch { RepositoryUrl = Str(wsParm, "repositoryUrl"), WorkspaceId = ws, ComponentId = comp,
+                    SourceChangeSetId = source, TargetChangeSetId = target }));
+            }
+            if (moved.Count > 0) UpdateCurrentPatches(c => c.Patches.Single(x => x.WorkspaceId == ws && x.ComponentId == comp).Changes.AddRange(moved));
+            UpdateConflicts(cs => cs.Conflicts.RemoveAll(x => moved.Any(y => Same(x, y))));
+            Notify("SyncViewDTORefreshNotification", null, null);
+            return new Dictionary<string, object> { { "cancelled", false }, { "currentPatch", CurrentPatchOf(ws, comp) } };
+        }
+
+        // A workspace component's current patch as CurrentPatchDTO reads it, or null.
+        static Dictionary<string, object> CurrentPatchOf(string workspace, string component)
+        {
+            var patch = ReadCurrentPatches().Patches.FirstOrDefault(x => x.WorkspaceId == workspace && x.ComponentId == component);
+            if (patch == null) return null;
+            string description = patch.SourceChangeSetId != null && ReadStore().ChangeSets.TryGetValue(patch.SourceChangeSetId, out var cs) ? cs.Comment : null;
+            return new Dictionary<string, object>
+            {
+                { "source", new Dictionary<string, object> { { "sourceId", patch.SourceChangeSetId }, { "sourceType", "changeset" }, { "description", description } } },
+                { "targetChangeSetId", patch.TargetChangeSetId },
+                { "changes", patch.Changes.Select(x => new Dictionary<string, object> { { "versionableItemId", x.ItemId }, { "name", Path.GetFileName(x.Path) }, { "resolved", false } }).ToList() },
+            };
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using com.ibm.team.filesystem.client;
+using com.ibm.team.filesystem.client.operations;
+using com.ibm.team.filesystem.rest.client.patch;
+using com.ibm.team.filesystem.rest.client.sync;
+using com.ibm.team.filesystem.ui;
+using Xunit;
+
+// Move conflicts (005's Pending Changes menu on a conflict of the Unresolved folder: 005
+// MoveConflictsHandler -> 013 MoveConflictsOperation -> CreateCurrentPatch) against the stand-in
+// daemon, checked in the next sync view.
+public partial class FilesystemTests
+{
+    [Fact]
+    public void MovedConflictsBecomeTheComponentsCurrentPatch()
+    {
+        string sandbox = ChangedOnBothSides("move-conflicts", true);
+        // The artifacts and operation as the handler makes them from the selected conflict nodes.
+        List<ConflictArtifact> conflicts = PendingChangesNodes(sandbox, PCTreeItemType.IncomingConflictedResourceAdvanced)
+            .Select(n => new ConflictArtifact(ComponentOf(n), (ConflictSyncDTO)n.Handle)).ToList();
+        ComponentArtifact component = conflicts[0].componentArtifact;
+        var move = new MoveConflictsOperation(conflicts, component.workspaceArtifact.contextWorkspace, component.component);
+
+        Assert.True(move.Run(null));
+
+        Assert.Empty(PendingChangesNodes(sandbox, PCTreeItemType.IncomingConflictedResourceAdvanced));
+        Assert.Equal(0, Client(sandbox).getSyncStatus(null).NConflict);
+        Assert.Equal("mine a", File.ReadAllText(Path.Combine(sandbox, "comp", "a.txt")));
+        CurrentPatchDTO patch = Client(sandbox).getSyncView(null).Workspaces.Single(w => w.WorkspaceItemId == "_wsmove-conflicts").Components.Single().CurrentPatch;
+        Assert.Equal(move.Result.CurrentPatch.TargetChangeSetId, patch.TargetChangeSetId);
+        Assert.Equal(new[] { "a.txt", "b.txt" }, patch.Changes.Select(c => c.Name).OrderBy(n => n));
+        Assert.DoesNotContain(patch.Changes, c => c.Resolved);
+        Assert.Equal(FilesystemClient.CHANGE_SET_SOURCE_TYPE_CHANGE_SET, patch.Source.SourceType);
+        Assert.Equal("theirs", patch.Source.Description);
+        // The target is a new outgoing change set of the component (the one the menu opens the port editor on).
+        PCTreeItem target = PendingChangesNodes(sandbox, PCTreeItemType.ChangeSet).Single(n => ((ChangeSetSyncDTO)n.Handle).ChangeSetItemId == patch.TargetChangeSetId);
+        Assert.Equal("theirs", target.Name);
+        Assert.True(((ChangeSetSyncDTO)target.Handle).IsActive);
+    }
+}
