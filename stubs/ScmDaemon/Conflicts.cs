@@ -7,8 +7,8 @@
 // content becomes the file's base, the local content stays on disk. The sync view shows them
 // (ConflictSyncDTO, LocalConflictSyncDTO under the component's unresolved folder; counted in the
 // sync status) until resolved:
-//  - with proposed (ResolveWithProposed; its evaluation, the get sent without out-of-sync
-//    instructions, answers nothing): the incoming content; the outgoing change of the file is
+//  - with proposed (ResolveWithProposed; its evaluation, the GET, answers
+//    nothing): the incoming content; the outgoing change of the file is
 //    dropped from its change set (on the login's server too);
 //  - as merged (ResolveAsMerged): the sandbox's content, checked into the outgoing change set on
 //    top of the incoming content (on the login's server too);
@@ -218,7 +218,7 @@ namespace ScmDaemon
 
         static object ResolveWithProposed(Dictionary<string, List<string>> p)
         {
-            if (Objects(p, "outOfSyncInstructions").Count == 0) return null; // the evaluation (get) has nothing to report
+            if (requestMethod != "POST") return null; // the evaluation (get) has nothing to report
             foreach (var x in Named(p, "conflictsToResolve")) Settle(x, x.Proposed);
             Notify("SyncViewDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "cancelled", false } };
