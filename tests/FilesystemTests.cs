@@ -34,8 +34,13 @@ using Xunit;
 // the program calls them, the rest through 008's proxies; the Pending Changes view's jobs (005's tree
 // over 013's sync cache), and, with the stand-in repository server, locks and the workspace and
 // stream lists and editor.
-public partial class FilesystemTests : IClassFixture<FilesystemTests.Daemons>
+public partial class FilesystemTests : IClassFixture<FilesystemTests.Daemons>, IDisposable
 {
+    public void Dispose()
+    {
+        global::Client.Tests.TestEnvironment.DisconnectDaemons();
+    }
+
     // Ends the daemons the tests started (each registers under <SCM_CONFIG_DIRECTORY>/daemon-<pid>).
     public class Daemons : IDisposable
     {

@@ -203,6 +203,9 @@ namespace Client.Tests
 
             Assert.Equal("alice", current.UserId);
             Assert.True(authRequired >= 1);
+            // A listener of the login that called the server on its own thread, met the ended
+            // session too and may still be logging in again.
+            System.Threading.SpinWait.SpinUntil(() => repository.State != TeamRepositoryState.STATE_LOGIN_PHASE_1, 10000);
             Assert.Equal(TeamRepositoryState.STATE_LOGGED_IN, repository.State);
             Assert.Equal(TeamRepositoryErrorState.ERROR_STATE_NONE, repository.ErrorState);
             // A new session of the user (a filesystem daemon of another test, told of the login,

@@ -58,6 +58,7 @@ namespace Client.Tests
 
         public void Dispose()
         {
+            TestEnvironment.DisconnectDaemons();
             server.Dispose();
         }
 

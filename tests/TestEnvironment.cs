@@ -33,6 +33,19 @@ namespace Client.Tests
                 UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), "pack", -1);
             }
         }
+
+        /// <summary>
+        /// Ends a test's daemons as the provider does when a solution closes: each sandbox is
+        /// disconnected (deregistered, its daemon told to shut down), so later logins are not sent
+        /// to them.
+        /// </summary>
+        internal static void DisconnectDaemons()
+        {
+            foreach (string area in com.ibm.team.filesystem.client.FSServiceInterfaceManager.DefaultInstance.GetLocalFileAreas())
+            {
+                try { com.ibm.team.filesystem.client.FSServiceInterfaceManager.DefaultInstance.Disconnect(area, null); } catch (Exception) { }
+            }
+        }
     }
 
     /// <summary>

@@ -78,6 +78,7 @@ namespace Client.Tests
 
         public void Dispose()
         {
+            TestEnvironment.DisconnectDaemons();
             server.Dispose();
         }
 
