@@ -1,6 +1,7 @@
 // Stand-in Change Summary services of the repository server, part of ScmServices (registered with
 // it): the consolidated changes of change sets (per component: the folders and files that have a
-// version made by one of them, with each change set's change, the change sets' comments, authors
+// version made by one of them, with each change set's change and the item's states before and
+// after them all, the change sets' comments, authors
 // and dates, and the parent folder of the changed items) and the paths of those parent folders in
 // a workspace or stream. Answered from the change sets and the file and folder versions
 // ScmServices keeps; all in one page. Written from the client's callers (001's Change Summary)
@@ -46,6 +47,8 @@ namespace Stubs
                 .Add("initialNameIndex", 0).Add("finalNameIndex", 0).Add("initialParentIndex", 0).Add("finalParentIndex", 0)
                 .Add("kind", v.Versions.Where(x => askedIds.Contains(x.ChangeSetId)).Select(x => Before(v, x) == null ? AddKind : ModifyKind).Aggregate((a, b) => a | b))
                 .Add("singleLineOfDescent", true)
+                .Add("uniqueStartingState", (Before(v, v.Versions.First(x => askedIds.Contains(x.ChangeSetId))) ?? new StoredVersion()).StateId)
+                .Add("uniqueEndingState", v.Versions.Last(x => askedIds.Contains(x.ChangeSetId)).StateId)
                 .Add("changes", v.Versions.Where(x => askedIds.Contains(x.ChangeSetId)).Select(x =>
                 {
                     StoredVersion before = Before(v, x);

@@ -691,6 +691,7 @@ namespace ScmDaemon
             { "UndoCheckedInChanges", "changeset:UndoCheckedInChangesResultDTO" }, { "Deliver", "changeset:DeliverResultDTO" },
             { "WorkspaceUpdate", "changeset:WorkspaceUpdateResultDTO" },
             { "PutWorkspace", "workspace:PutWorkspaceResultDTO" },
+            { "SubComponentInfo", "core:SubComponentInfoDTO" },
             { "SyncDescription", "sync:DescriptionSyncDTO" }, { "IgnoredResources", "ignores:IgnoredResourcesDTO" },
             { "ResourceProperties", "resource:ResourcesDTO" }, { "FetchResourceProperties", "resource:ResourcesDTO" },
             { "CreateChangeSet", "changeset:CreateResultDTO" }, { "Workspace", "core:WorkspaceDetailsDTO" },
@@ -832,6 +833,7 @@ namespace ScmDaemon
                     case "SandboxPaths": return SandboxPaths(p);
                     case "MoveResources": return Move(p);
                     case "PutWorkspace": return PutWorkspace(p);
+                    case "SubComponentInfo": return SubComponentInfo(p);
                     case "SyncDescription": return SyncDescription();
                     case "IgnoredResources": return IgnoredResources(p);
                     case "AddIgnorePatterns": return AddOrRemoveIgnores(p, true);
@@ -1521,6 +1523,7 @@ namespace ScmDaemon
                 foreach (string c in Strs(change, "subcomponentsToAddUuids")) if (!subs.Contains(c)) subs.Add(c);
                 subs.RemoveAll(Strs(change, "subcomponentsToRemoveUuids").Contains);
             });
+            if (Str(change, "parentComponentUuid") != null) SubcomponentInfoOnServer(w, Str(change, "parentComponentUuid"));
             Notify("SyncViewDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "cancelled", false }, { "workspace", WorkspaceDetails(w, true, true, true, false) } };
         }
