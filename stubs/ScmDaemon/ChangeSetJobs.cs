@@ -68,6 +68,7 @@ namespace ScmDaemon
                 case "AcceptAsPatch": return AcceptAsPatch(p);
                 case "MergePatch":
                 case "RemovePatch":
+                    EndCurrentPatches(p, method == "MergePatch");
                     EndPatches(p, method == "MergePatch");
                     Notify("SyncViewDTORefreshNotification", null, null);
                     return method == "MergePatch" ? new Dictionary<string, object> { { "someHunksMatched", true }, { "someHunksFailed", false } } : null;

@@ -7,7 +7,11 @@
 // the unresolved changes of the component's current patch: its source is the accepted change set
 // of the first one moved, its target a new active change set of the workspace's component (with the
 // source's comment), which takes the changes once they are resolved. The files keep their content.
-// The sync view and the accept queue show the current patch. Kept in <daemon
+// The sync view and the accept queue show the current patch. Merge patch and Remove pending
+// patches (MergePatch, RemovePatch; 005's Pending Changes tree gives the patch's node its target
+// change set, whose id they send as the pending patch id) end it: merged, each of its changes goes
+// into the target change set as the sandbox's content of the file (on the login's server too);
+// removed, the target takes none of them; either way the files keep their content. Kept in <daemon
 // directory>/repository/current-patches.json (workspace, component, source and target change set,
 // and the moved conflicts as they were kept).
 using System;
@@ -72,6 +76,23 @@ namespace ScmDaemon
                 { "targetChangeSetId", patch.TargetChangeSetId },
                 { "changes", patch.Changes.Select(x => new Dictionary<string, object> { { "versionableItemId", x.ItemId }, { "name", Path.GetFileName(x.Path) }, { "resolved", false } }).ToList() },
             };
+        }
+
+        // The current patches named by their target change set among the pending patch ids end
+        // (merged or removed, see above); the ids left are those of other pending patches.
+        static void EndCurrentPatches(Dictionary<string, List<string>> p, bool merge)
+        {
+            if (!p.TryGetValue("pendingPatchIds", out var ids)) return;
+            var ended = ReadCurrentPatches().Patches.Where(x => ids.Contains(x.TargetChangeSetId)).ToList();
+            foreach (var patch in merge ? ended : new List<CurrentPatch>())
+                foreach (var x in patch.Changes)
+                {
+                    string content = SandboxContent(x);
+                    UpdateStore(s => Known(s, patch.TargetChangeSetId).Changes.Add(new ChangeEntry { Path = x.Path, ItemId = x.ItemId, Before = x.Proposed, After = content }));
+                    ResolutionOnServer(x.RepositoryUrl, x.WorkspaceId, x.ComponentId, patch.TargetChangeSetId, x.Path, x.ItemId, content, false);
+                }
+            UpdateCurrentPatches(c => c.Patches.RemoveAll(x => ids.Contains(x.TargetChangeSetId)));
+            ids.RemoveAll(id => ended.Any(x => x.TargetChangeSetId == id));
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using com.ibm.team.filesystem.common.wrappers;
+using com.ibm.team.filesystem.rest.client.patch;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.foundation.core.wrappers;
@@ -11,7 +12,7 @@ namespace com.ibm.team.filesystem.ui
     /// <summary>
     /// Builds the Pending Changes tree from a sync view: a node per workspace (in its sandbox), under
     /// it a node per component with changes, and under each component the groups the view mode
-    /// shows: Unresolved (local changes and conflicts not checked in), Outgoing and Suspended
+    /// shows: Unresolved (local changes and conflicts not checked in), the current patch, Outgoing and Suspended
     /// change sets, and Incoming change sets, each change set with its changes. The node types are
     /// those the context menus are chosen by (Workspace, IncomingChangeSet and IncomingChangeResource
     /// for the unresolved ones, Outgoing/ChangeSet/ChangeResource, Incoming, Suspended).
@@ -74,6 +75,7 @@ namespace com.ibm.team.filesystem.ui
             if (outgoing)
             {
                 AddUnresolved(componentNode, componentWrapper, component, cfa);
+                AddCurrentPatch(componentNode, component);
                 AddChangeSets(componentNode, FilesystemUIResources.Outgoing, PCTreeItemType.Outgoing, PCTreeItemType.ChangeSet, component.OutgoingChangeSetsAfterBasis, componentWrapper, cfa, WrapperContext.PC_OUTGOING);
             }
             if (mode == PendingChangesViewMode.FULL || mode == PendingChangesViewMode.SUSPENDED)
@@ -140,6 +142,32 @@ namespace com.ibm.team.filesystem.ui
             {
                 componentNode.Add(group);
             }
+        }
+
+        /// <summary>
+        /// The component's current patch (none when it has none): a node whose handle is the change
+        /// set the patch targets, which Merge patch and Remove pending patches send as the patch's
+        /// id; a ConflictedChange while a change of it is unresolved, else a PendingChange.
+        /// </summary>
+        private static void AddCurrentPatch(PCTreeItem componentNode, ComponentSyncDTO component)
+        {
+            CurrentPatchDTO patch = component.CurrentPatch;
+            if (patch == null || string.IsNullOrEmpty(patch.TargetChangeSetId))
+            {
+                return;
+            }
+            bool conflicted = false;
+            if (patch.Changes != null)
+            {
+                foreach (VersionableChangeDTO change in patch.Changes)
+                {
+                    conflicted |= change != null && !change.Resolved;
+                }
+            }
+            string name = patch.Source != null ? patch.Source.Description : null;
+            ChangeSetSyncDTO target = new ChangeSetSyncDTO { ChangeSetItemId = patch.TargetChangeSetId, ChangeSetComment = name,
+                ComponentItemId = component.ComponentItemId, ComponentName = component.ComponentName };
+            componentNode.Add(new PCTreeItem(name ?? string.Empty, conflicted ? PCTreeItemType.ConflictedChange : PCTreeItemType.PendingChange, componentNode, target));
         }
 
         /// <summary>A group of change sets (none when the list is empty), each with its changes.</summary>

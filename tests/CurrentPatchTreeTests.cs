@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using com.ibm.team.filesystem.client.operations;
+using com.ibm.team.filesystem.rest.client.sync;
+using com.ibm.team.filesystem.ui;
+using Xunit;
+
+// The component's current patch in the Pending Changes tree (005 PendingChangesTreeBuilder) and
+// Merge patch on its node (005's menu on a ConflictedChange node: MergePatchHandler ->
+// 013 MergePatchOperation -> FilesystemClient.MergePatches) against the stand-in daemon.
+public partial class FilesystemTests
+{
+    [Fact]
+    public void MergePatchTakesTheCurrentPatchIntoItsTargetChangeSet()
+    {
+        string sandbox = ChangedOnBothSides("merge-patch", true);
+        List<ConflictArtifact> conflicts = PendingChangesNodes(sandbox, PCTreeItemType.IncomingConflictedResourceAdvanced)
+            .Select(n => new ConflictArtifact(ComponentOf(n), (ConflictSyncDTO)n.Handle)).ToList();
+        ComponentArtifact component = conflicts[0].componentArtifact;
+        var move = new MoveConflictsOperation(conflicts, component.workspaceArtifact.contextWorkspace, component.component);
+        Assert.True(move.Run(null));
+        string target = move.Result.CurrentPatch.TargetChangeSetId;
+
+        // The patch's node: under the component, conflicted while its changes are unresolved.
+        PCTreeItem patch = PendingChangesNodes(sandbox, PCTreeItemType.ConflictedChange).Single();
+        Assert.Equal(PCTreeItemType.COMPONENT, patch.Parent.Type);
+        Assert.Equal("theirs", patch.Name);
+        Assert.Empty(PendingChangesNodes(sandbox, PCTreeItemType.PendingChange));
+        // Merge patch as the handler makes it from the selected node.
+        var merge = new MergePatchOperation(new List<PatchArtifact> { new PatchArtifact(patch.GetSandbox(), (ChangeSetSyncDTO)patch.Handle) });
+
+        Assert.True(merge.Run(null));
+
+        Assert.Empty(PendingChangesNodes(sandbox, PCTreeItemType.ConflictedChange));
+        Assert.Empty(PendingChangesNodes(sandbox, PCTreeItemType.PendingChange));
+        Assert.Null(Client(sandbox).getSyncView(null).Workspaces.Single(w => w.WorkspaceItemId == "_wsmerge-patch").Components.Single().CurrentPatch);
+        Assert.Equal("mine a", File.ReadAllText(Path.Combine(sandbox, "comp", "a.txt")));
+        PCTreeItem targetNode = PendingChangesNodes(sandbox, PCTreeItemType.ChangeSet).Single(n => ((ChangeSetSyncDTO)n.Handle).ChangeSetItemId == target);
+        Assert.Equal(new[] { "a.txt", "b.txt" }, targetNode.Cast<PCTreeItem>().Select(n => n.Name).OrderBy(n => n));
+    }
+}
