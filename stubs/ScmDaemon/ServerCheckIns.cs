@@ -19,19 +19,25 @@ namespace ScmDaemon
         // changed, as the sandbox now has them.
         static void CheckInOnServer(Loaded l, string changeSetId, List<ChangeEntry> changes, string comment)
         {
-            var form = new StringBuilder(Form("workspaceItemId", l.WorkspaceId, "componentItemId", l.ComponentId, "changeSetItemId", changeSetId, "comment", comment));
-            foreach (var c in changes)
-                form.Append('&').Append(Form("change", Json.Serialize(new Dictionary<string, object>
-                    { { "path", c.Path.Substring(l.Root.Length + 1) }, { "itemId", c.ItemId }, { "content", c.After } })));
-            ServerText(l.RepositoryUrl, "POST", "service/" + DaemonStoreService + "/CheckIn", form.ToString());
+            CheckInOnServer(l.RepositoryUrl, l.WorkspaceId, l.ComponentId, changeSetId, comment, changes.Select(c => new Dictionary<string, object>
+                { { "path", c.Path.Substring(l.Root.Length + 1) }, { "itemId", c.ItemId }, { "content", c.After } }));
+        }
+
+        // The invented CheckIn request: the change set (its comment, when one is given) and each
+        // change (the file's path in the component, item id, base64 content, ...).
+        static void CheckInOnServer(string repo, string workspace, string component, string changeSetId, string comment, IEnumerable<Dictionary<string, object>> changes)
+        {
+            var form = new StringBuilder(Form("workspaceItemId", workspace, "componentItemId", component, "changeSetItemId", changeSetId, "comment", comment));
+            foreach (var c in changes) form.Append('&').Append(Form("change", Json.Serialize(c)));
+            ServerText(repo, "POST", "service/" + DaemonStoreService + "/CheckIn", form.ToString());
         }
 
         // A resolved conflict's file in the outgoing change set: its content there now, or (dropped)
         // none, the change set no longer changing it.
         static void ResolutionOnServer(string repo, string workspace, string component, string changeSetId, string path, string itemId, string content, bool dropped)
         {
-            ServerText(repo, "POST", "service/" + DaemonStoreService + "/CheckIn", Form("workspaceItemId", workspace, "componentItemId", component, "changeSetItemId", changeSetId,
-                "change", Json.Serialize(new Dictionary<string, object> { { "path", path }, { "itemId", itemId }, { "content", content }, { "dropped", dropped } })));
+            CheckInOnServer(repo, workspace, component, changeSetId, null,
+                new[] { new Dictionary<string, object> { { "path", path }, { "itemId", itemId }, { "content", content }, { "dropped", dropped } } });
         }
 
         // Change sets delivered or accepted: each workspace or stream of the store now holding

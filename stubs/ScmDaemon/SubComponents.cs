@@ -28,8 +28,8 @@ namespace ScmDaemon
             string itemId = Str(Obj(found, "versionable"), "itemId") ?? NewId();
             var subs = w.Subcomponents.TryGetValue(parent, out var l) ? l : new List<string>();
             string content = Convert.ToBase64String(Encoding.UTF8.GetBytes(string.Concat(subs.Select(c => c + "\n"))));
-            ServerText(w.RepositoryUrl, "POST", "service/" + DaemonStoreService + "/CheckIn", Form("workspaceItemId", w.ItemId, "componentItemId", parent, "changeSetItemId", NewId(),
-                "change", Json.Serialize(new Dictionary<string, object> { { "path", SubcomponentInfoFile }, { "itemId", itemId }, { "content", content } })));
+            CheckInOnServer(w.RepositoryUrl, w.ItemId, parent, NewId(), null,
+                new[] { new Dictionary<string, object> { { "path", SubcomponentInfoFile }, { "itemId", itemId }, { "content", content } } });
         }
 
         // The subcomponents in the file's final state and not its initial one (added), and the
