@@ -1475,8 +1475,7 @@ namespace ScmDaemon
             foreach (var m in Objects(p, "moves"))
             {
                 string sandbox = SandboxOf(Str(m, "sandboxPath"));
-                Func<string, string> rel = x => InSandbox(sandbox, x).Substring(sandbox.Length).Replace('\\', '/').Trim('/');
-                string from = rel(Str(m, "source")), to = rel(Str(m, "dest"));
+                string from = Relative(sandbox, Str(m, "source")), to = Relative(sandbox, Str(m, "dest"));
                 Directory.CreateDirectory(Path.GetDirectoryName(Full(sandbox, to)));
                 File.Move(Full(sandbox, from), Full(sandbox, to));
                 UpdateSandbox(sandbox, sb => { if (sb.ItemIds.TryGetValue(from, out string id)) sb.ItemIds[to] = id; });

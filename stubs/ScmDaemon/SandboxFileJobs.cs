@@ -109,8 +109,7 @@ namespace ScmDaemon
                 string sandbox = SandboxOf(Str(c, "sandboxPath")), path = Str(c, "filePath");
                 if (sandbox == null || path == null) throw new Exception("No sandbox holds " + path);
                 // the path below the sandbox, as the properties read gave it (e.g. \comp\a.txt), or a full one
-                string rel = path.Replace('\\', '/');
-                rel = (rel.StartsWith(sandbox.Replace('\\', '/') + "/") ? rel.Substring(sandbox.Length) : rel).Trim('/');
+                string rel = Relative(sandbox, path);
                 string mime = Str(c, "mimeType");
                 if (mime != null && !mime.Contains("/") && !string.Equals(mimeInstruction, "continue", StringComparison.OrdinalIgnoreCase))
                 {
