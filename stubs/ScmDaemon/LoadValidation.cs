@@ -76,13 +76,7 @@ namespace ScmDaemon
                     if (!st.Workspaces.TryGetValue(WsKey(share.RepositoryUrl, share.WorkspaceId), out var w)) continue;
                     var now = w.ChangeSets.Where(c => st.ChangeSets.TryGetValue(c, out var x) && x.ComponentId == share.ComponentId).ToList();
                     if (now.Count == share.Known.Count && !now.Except(share.Known).Any()) continue;
-                    shares.Add(new Dictionary<string, object>
-                    {
-                        { "repositoryId", RepositoryId(w.RepositoryUrl) }, { "contextItemId", w.ItemId }, { "contextName", w.Name }, { "isWorkspaceContext", true },
-                        { "componentItemId", share.ComponentId }, { "componentName", w.Components.TryGetValue(share.ComponentId, out string n) ? n : share.ComponentId },
-                        { "rootVersionableItemId", FolderId(sandbox, share.Root) }, { "path", new Dictionary<string, object> { { "segments", share.Root.Split('/') } } },
-                        { "sandboxPath", sandbox },
-                    });
+                    shares.Add(ShareDto(sandbox, share, w));
                 }
             if (string.Equals(Str(Objects(p, "outOfSyncInstructions").FirstOrDefault(), "outOfSyncNoPendingChanges"), "load", StringComparison.OrdinalIgnoreCase))
             {

@@ -191,14 +191,23 @@ namespace ScmDaemon
             return sb.Components.Select(l =>
             {
                 s.Workspaces.TryGetValue(WsKey(l.RepositoryUrl, l.WorkspaceId), out var w);
-                return new Dictionary<string, object>
-                {
-                    { "repositoryId", RepositoryId(l.RepositoryUrl) }, { "contextItemId", l.WorkspaceId }, { "contextName", w?.Name }, { "isWorkspaceContext", true },
-                    { "componentItemId", l.ComponentId }, { "componentName", w != null && w.Components.TryGetValue(l.ComponentId, out string n) ? n : l.ComponentId },
-                    { "rootVersionableItemId", FolderId(sandbox, l.Root) }, { "path", new Dictionary<string, object> { { "segments", l.Root.Split('/') } } },
-                    { "sandboxPath", sandbox }, { "isLoadedWithAnotherName", false },
-                };
+                var share = ShareDto(sandbox, l, w);
+                share["isLoadedWithAnotherName"] = false;
+                return share;
             }).ToList();
+        }
+
+        // A share of a sandbox as the client reads it: workspace (w, null when the store doesn't
+        // hold it), component, root folder (its path and item id).
+        static Dictionary<string, object> ShareDto(string sandbox, Loaded l, Workspace w)
+        {
+            return new Dictionary<string, object>
+            {
+                { "repositoryId", RepositoryId(l.RepositoryUrl) }, { "contextItemId", l.WorkspaceId }, { "contextName", w?.Name }, { "isWorkspaceContext", true },
+                { "componentItemId", l.ComponentId }, { "componentName", w != null && w.Components.TryGetValue(l.ComponentId, out string n) ? n : l.ComponentId },
+                { "rootVersionableItemId", FolderId(sandbox, l.Root) }, { "path", new Dictionary<string, object> { { "segments", l.Root.Split('/') } } },
+                { "sandboxPath", sandbox },
+            };
         }
 
         // The item id of a folder of the sandbox, given one when it first is asked for.
