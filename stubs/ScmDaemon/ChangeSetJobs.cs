@@ -56,7 +56,7 @@ namespace ScmDaemon
                     string current = One(p, "changeSetItemId") ?? "";
                     var cs = Known(ReadStore(), current);
                     if (!cs.Active) throw new Exception("The change set " + current + " is complete");
-                    EachLoading(Objects(p, "workspace").FirstOrDefault(), cs.ComponentId, (sandbox, sb, l) => sb.Current[l.ComponentId] = current);
+                    EachLoading(Str(Objects(p, "workspace").FirstOrDefault(), "workspaceItemId"), cs.ComponentId, (sandbox, sb, l) => sb.Current[l.ComponentId] = current);
                     break;
                 case "CompleteChangeSets":
                     UpdateStore(s => { foreach (string id in Ids(p)) Known(s, id).Active = false; });
@@ -92,18 +92,17 @@ namespace ScmDaemon
 
         // Each sandbox (of any daemon) that loads the component of the workspace, with its state,
         // which is saved afterwards.
-        static void EachLoading(Dictionary<string, object> workspace, string component, Action<string, Sandbox, Loaded> a)
+        static void EachLoading(string ws, string component, Action<string, Sandbox, Loaded> a)
         {
-            string ws = Str(workspace, "workspaceItemId");
             foreach (string sandbox in RegisteredSandboxes().Where(x => File.Exists(SandboxFile(x))))
                 UpdateSandbox(sandbox, sb => { foreach (var l in sb.Components.Where(x => x.WorkspaceId == ws && x.ComponentId == component).ToList()) a(sandbox, sb, l); });
         }
 
         // A change set's changes put into (or taken out of) the files of the sandboxes loading it in
         // the workspace, as their loaded content.
-        static void ApplyToSandboxes(Dictionary<string, object> workspace, ChangeSet cs, bool forward)
+        static void ApplyToSandboxes(string ws, ChangeSet cs, bool forward)
         {
-            EachLoading(workspace, cs.ComponentId, (sandbox, sb, l) =>
+            EachLoading(ws, cs.ComponentId, (sandbox, sb, l) =>
             {
                 foreach (var c in forward ? cs.Changes : Enumerable.Reverse(cs.Changes))
                 {
@@ -137,7 +136,7 @@ namespace ScmDaemon
                     left.Add(Known(s, id));
                 }
             });
-            foreach (var cs in left) ApplyToSandboxes(wsParm, cs, false);
+            foreach (var cs in left) ApplyToSandboxes(ws, cs, false);
             if (suspend)
                 UpdateJobs(j =>
                 {
@@ -174,7 +173,7 @@ namespace ScmDaemon
                     back.Add(Known(s, id));
                 }
             });
-            foreach (var cs in back) ApplyToSandboxes(wsParm, cs, true);
+            foreach (var cs in back) ApplyToSandboxes(Str(wsParm, "workspaceItemId"), cs, true);
             Notify("SyncViewDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "cancelled", false } };
         }
@@ -220,8 +219,7 @@ namespace ScmDaemon
             {
                 var cs = Known(s, id);
                 foreach (var w in s.Workspaces.Values.Where(x => x.RepositoryUrl == One(p, "repositoryUrl") && x.ChangeSets.Contains(id)))
-                    foreach (string sandbox in RegisteredSandboxes().Where(x => File.Exists(SandboxFile(x))))
-                        foreach (var l in ReadSandbox(sandbox).Components.Where(x => x.WorkspaceId == w.ItemId && x.ComponentId == cs.ComponentId))
+                    EachLoading(w.ItemId, cs.ComponentId, (sandbox, sb, l) =>
                         {
                             var patch = new PendingPatch { Sandbox = sandbox };
                             foreach (var c in reverse ? Enumerable.Reverse(cs.Changes) : cs.Changes)
@@ -233,7 +231,7 @@ namespace ScmDaemon
                             string patchId = NewId();
                             UpdateJobs(j => j.Patches[patchId] = patch);
                             patches.Add(patchId);
-                        }
+                        });
             }
             Notify("SyncViewDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "pendingPatchIds", patches } };

@@ -149,16 +149,12 @@ namespace ScmDaemon
                 if (content == x.Proposed) last.Changes.Remove(change);
                 else { change.Before = x.Proposed; change.After = content; }
             });
-            foreach (string sandbox in RegisteredSandboxes().Where(sb => File.Exists(SandboxFile(sb))))
-                UpdateSandbox(sandbox, sb =>
-                {
-                    foreach (var l in sb.Components.Where(l => l.WorkspaceId == x.WorkspaceId && l.ComponentId == x.ComponentId))
-                    {
-                        string rel = Rel(l.Root, x.Path);
-                        Write64(Full(sandbox, rel), content);
-                        if (content == null) sb.Base.Remove(rel); else sb.Base[rel] = content;
-                    }
-                });
+            EachLoading(x.WorkspaceId, x.ComponentId, (sandbox, sb, l) =>
+            {
+                string rel = Rel(l.Root, x.Path);
+                Write64(Full(sandbox, rel), content);
+                if (content == null) sb.Base.Remove(rel); else sb.Base[rel] = content;
+            });
             if (csId != null) ResolutionOnServer(x.RepositoryUrl, x.WorkspaceId, x.ComponentId, csId, x.Path, x.ItemId, content, content == x.Proposed);
             UpdateConflicts(cs =>
             {
@@ -189,15 +185,11 @@ namespace ScmDaemon
                     var change = s.ChangeSets.TryGetValue(x.MergedInto, out var cs) ? cs.Changes.LastOrDefault(c => c.ItemId == x.ItemId) : null;
                     if (change != null) { change.Before = x.Ancestor; change.After = x.Mine; }
                 });
-                foreach (string sandbox in RegisteredSandboxes().Where(sb => File.Exists(SandboxFile(sb))))
-                    UpdateSandbox(sandbox, sb =>
-                    {
-                        foreach (var l in sb.Components.Where(l => l.WorkspaceId == x.WorkspaceId && l.ComponentId == x.ComponentId))
-                        {
-                            Write64(Full(sandbox, Rel(l.Root, x.Path)), x.Mine);
-                            sb.Base[Rel(l.Root, x.Path)] = x.Mine;
-                        }
-                    });
+                EachLoading(x.WorkspaceId, x.ComponentId, (sandbox, sb, l) =>
+                {
+                    Write64(Full(sandbox, Rel(l.Root, x.Path)), x.Mine);
+                    sb.Base[Rel(l.Root, x.Path)] = x.Mine;
+                });
                 ResolutionOnServer(x.RepositoryUrl, x.WorkspaceId, x.ComponentId, x.MergedInto, x.Path, x.ItemId, x.Mine, false);
                 UpdateConflicts(cs => { foreach (var y in cs.Conflicts.Where(y => Same(x, y))) { y.Merged = false; y.MergedInto = null; } });
             }

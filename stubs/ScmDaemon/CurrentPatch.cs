@@ -54,7 +54,7 @@ namespace ScmDaemon
                     s.ChangeSets[target] = new ChangeSet { ItemId = target, ComponentId = comp, Comment = comment, Active = true, Author = Me(Str(wsParm, "repositoryUrl")) };
                     Ws(s, wsParm).ChangeSets.Add(target);
                 });
-                EachLoading(wsParm, comp, (sandbox, sb, l) => l.Known.Add(target));
+                EachLoading(ws, comp, (sandbox, sb, l) => l.Known.Add(target));
                 UpdateCurrentPatches(c => c.Patches.Add(new CurrentPatch { RepositoryUrl = Str(wsParm, "repositoryUrl"), WorkspaceId = ws, ComponentId = comp,
                     SourceChangeSetId = source, TargetChangeSetId = target }));
             }
