@@ -28,12 +28,10 @@ namespace ScmDaemon
         {
             Store s = ReadStore();
             var ids = p.TryGetValue("changeSetItemIds", out var l) ? l : new List<string>();
-            var missing = ids.FirstOrDefault(id => !s.ChangeSets.ContainsKey(id));
-            if (missing != null) throw new Exception("No change set " + missing);
             return NewChangeExplorerInput(new ChangeExplorerInput
             {
                 RepositoryUrl = One(p, "repositoryUrl"), Outgoing = ids.ToList(),
-                Name = string.Join(", ", ids.Select(id => s.ChangeSets[id].Comment)),
+                Name = string.Join(", ", ids.Select(id => Known(s, id).Comment)),
             });
         }
 

@@ -2,7 +2,6 @@
 // change request). The store keeps each change set's links (the change request's URI and its
 // label); the sync view and the change sets answered list them by their label. The back link on
 // the change request is the client's own request to the change request's server.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -15,7 +14,7 @@ namespace ScmDaemon
             string id = One(p, "changeSetId") ?? "", uri = One(p, "targetOslcResourceUri");
             UpdateStore(s =>
             {
-                if (!s.ChangeSets.TryGetValue(id, out ChangeSet cs)) throw new Exception("No change set " + id);
+                var cs = Known(s, id);
                 cs.ChangeRequests.RemoveAll(l => l["uri"] == uri);
                 if (add) cs.ChangeRequests.Add(new Dictionary<string, string> { { "uri", uri }, { "label", One(p, "targetLabel") ?? uri } });
             });

@@ -31,7 +31,7 @@ namespace ScmDaemon
         {
             sandbox = SandboxOf(fullPath, RegisteredSandboxes().Where(x => File.Exists(SandboxFile(x))));
             if (sandbox == null) throw new Exception(fullPath + " is not in a sandbox");
-            string r = rel = Normalize(fullPath).Substring(sandbox.Length).Replace('\\', '/').Trim('/');
+            string r = rel = Relative(sandbox, fullPath);
             var share = ReadSandbox(sandbox).Components.FirstOrDefault(x => r.StartsWith(x.Root + "/"));
             if (share == null) throw new Exception(fullPath + " is not shared");
             return share;
@@ -45,8 +45,7 @@ namespace ScmDaemon
 
         static object LinkTypes(Dictionary<string, List<string>> p)
         {
-            var share = ShareOf(One(p, "fullResourcePath"), out string sandbox, out string rel);
-            return ServerValues(share.RepositoryUrl, InventedRelatedArtifactsService + "/FileLinkTypes", null);
+            return ServerValues(ShareOf(One(p, "fullResourcePath"), out _, out _).RepositoryUrl, InventedRelatedArtifactsService + "/FileLinkTypes", null);
         }
 
         static object ProjectPickerInfo(Dictionary<string, List<string>> p)
@@ -62,8 +61,8 @@ namespace ScmDaemon
         }
 
         // Adds and removes the related artifact links of the files named (SetResourceProperties keeps
-        // the other property changes).
-        static object ResourcePropertyChanges(Dictionary<string, List<string>> p)
+        // the other property changes and answers the write).
+        static void ResourcePropertyChanges(Dictionary<string, List<string>> p)
         {
             foreach (var change in Objects(p, "resourcePropertyChanges"))
             {
@@ -83,7 +82,6 @@ namespace ScmDaemon
                     }
                 });
             }
-            return Typed("com.ibm.team.filesystem.rest.client.resource:ResourcePropertyChangeResultDTO", new Dictionary<string, object> { { "mimeTypeFailures", new List<object>() } });
         }
 
         static string WithoutConfiguration(string uri)
