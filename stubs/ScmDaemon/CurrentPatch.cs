@@ -25,7 +25,7 @@ namespace ScmDaemon
     {
         public class CurrentPatch
         {
-            public string RepositoryUrl, WorkspaceId, ComponentId, SourceChangeSetId, TargetChangeSetId;
+            public string WorkspaceId, ComponentId, SourceChangeSetId, TargetChangeSetId;
             public List<Conflict> Changes = new List<Conflict>();
         }
 
@@ -47,16 +47,12 @@ namespace ScmDaemon
             var moved = Named(p, "conflicts").Where(x => x.ComponentId == comp).ToList();
             if (moved.Count > 0 && ReadCurrentPatches().Patches.All(x => x.WorkspaceId != ws || x.ComponentId != comp))
             {
-                string target = NewId(), source = moved[0].IncomingChangeSetId;
-                UpdateStore(s =>
-                {
-                    string comment = source != null && s.ChangeSets.TryGetValue(source, out var cs) ? cs.Comment : "";
-                    s.ChangeSets[target] = new ChangeSet { ItemId = target, ComponentId = comp, Comment = comment, Active = true, Author = Me(Str(wsParm, "repositoryUrl")) };
-                    Ws(s, wsParm).ChangeSets.Add(target);
-                });
-                EachLoading(ws, comp, (sandbox, sb, l) => l.Known.Add(target));
-                UpdateCurrentPatches(c => c.Patches.Add(new CurrentPatch { RepositoryUrl = Str(wsParm, "repositoryUrl"), WorkspaceId = ws, ComponentId = comp,
-                    SourceChangeSetId = source, TargetChangeSetId = target }));
+                string source = moved[0].IncomingChangeSetId;
+                string comment = source != null && ReadStore().ChangeSets.TryGetValue(source, out var cs) ? cs.Comment : "";
+                var created = (Dictionary<string, object>)CreateChangeSet(new Dictionary<string, List<string>>
+                    { { "workspace", p["workspace"] }, { "componentItemId", new List<string> { comp } }, { "comment", new List<string> { comment } } });
+                UpdateCurrentPatches(c => c.Patches.Add(new CurrentPatch { WorkspaceId = ws, ComponentId = comp,
+                    SourceChangeSetId = source, TargetChangeSetId = (string)created["changeSetItemId"] }));
             }
             if (moved.Count > 0) UpdateCurrentPatches(c => c.Patches.Single(x => x.WorkspaceId == ws && x.ComponentId == comp).Changes.AddRange(moved));
             UpdateConflicts(cs => cs.Conflicts.RemoveAll(x => moved.Any(y => Same(x, y))));
