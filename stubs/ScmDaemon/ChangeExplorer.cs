@@ -27,7 +27,7 @@ namespace ScmDaemon
         static string OpenChangeExplorer(Dictionary<string, List<string>> p)
         {
             Store s = ReadStore();
-            var ids = p.TryGetValue("changeSetItemIds", out var l) ? l : new List<string>();
+            var ids = Ids(p);
             return NewChangeExplorerInput(new ChangeExplorerInput
             {
                 RepositoryUrl = One(p, "repositoryUrl"), Outgoing = ids.ToList(),
@@ -72,19 +72,13 @@ namespace ScmDaemon
             return input;
         }
 
-        // The input's change sets in one direction (incoming only asked of a comparison).
-        static List<string> ChangeExplorerChangeSets(ChangeExplorerInput input, bool incoming)
-        {
-            return incoming ? input.Incoming : input.Outgoing;
-        }
-
         // The components with change sets in the input (in the direction asked, else both): all of
         // them changed ones.
         static object ChangeExplorerComponents(Dictionary<string, List<string>> p)
         {
             var input = ChangeExplorerInputOf(One(p, "inputId"));
             Store s = ReadStore();
-            var changeSets = One(p, "incoming") == null ? input.Outgoing.Concat(input.Incoming) : ChangeExplorerChangeSets(input, Flag(p, "incoming"));
+            var changeSets = One(p, "incoming") == null ? input.Outgoing.Concat(input.Incoming) : Flag(p, "incoming") ? input.Incoming : input.Outgoing;
             return new Dictionary<string, object>
             {
                 { "addedComponents", new List<string>() }, { "removedComponents", new List<string>() },
@@ -98,7 +92,7 @@ namespace ScmDaemon
         {
             var input = ChangeExplorerInputOf(One(p, "inputId"));
             Store s = ReadStore();
-            return ChangeExplorerChangeSets(input, Flag(p, "incoming")).Where(s.ChangeSets.ContainsKey).Select(id =>
+            return (Flag(p, "incoming") ? input.Incoming : input.Outgoing).Where(s.ChangeSets.ContainsKey).Select(id =>
             {
                 var cs = s.ChangeSets[id];
                 return (object)new Dictionary<string, object>
@@ -139,7 +133,7 @@ namespace ScmDaemon
             Action<int, string> line = (depth, text) => sb.Append(new string(' ', depth * 2)).Append(text).Append("\n");
             foreach (bool incoming in new[] { false, true })
             {
-                var ids = ChangeExplorerChangeSets(input, incoming).Where(s.ChangeSets.ContainsKey).ToList();
+                var ids = (incoming ? input.Incoming : input.Outgoing).Where(s.ChangeSets.ContainsKey).ToList();
                 if (input.Compare && !flow.Contains(incoming ? "incoming" : "outgoing") || ids.Count == 0) continue;
                 int depth = 0;
                 if (input.Compare && Flag(p, "showDirectionNodes")) line(depth++, incoming ? "Incoming" : "Outgoing");
