@@ -193,7 +193,7 @@ namespace ScmDaemon
             {
                 string repo = Str(ws, "repositoryUrl"), id = Str(ws, "workspaceItemId");
                 if (id == null) continue;
-                if (logins.ContainsKey(repo ?? "") && ServerText(repo, "POST", "service/" + ScmService + "/StandInDeleteWorkspace", Form("workspaceItemId", id)) == null && ServerValue(repo, "GET", ScmService + "/Workspace", Form("workspaceItemId", id)) != null)
+                if (ServerText(repo, "POST", "service/" + ScmService + "/StandInDeleteWorkspace", Form("workspaceItemId", id)) == null && ServerValue(repo, "GET", ScmService + "/Workspace", Form("workspaceItemId", id)) != null)
                     throw new Exception("The workspace " + id + " can't be deleted at " + repo);
                 UpdateStore(s => s.Workspaces.Remove(WsKey(repo, id)));
             }
