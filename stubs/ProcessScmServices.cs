@@ -31,12 +31,12 @@ namespace Stubs
             server.RegisterService(ScmServices.RichService, "GetProcessAreas2", call => Locked(() =>
             {
                 string[] ids = call.Parameters.GetValues("processAreaItemIds") ?? new string[0];
-                List<Area> found = ids.Select(FindAreaOrNull).Where(a => a != null).ToList();
+                List<Area> found = ids.Select(FindArea).Where(a => a != null).ToList();
                 return ServiceAnswer.Value(new JsonObject().Typed("com.ibm.team.scm.rich.rest.dto", "ScmProcessAreaResult")
                     .Add("processAreas", found.Select(a => (object)new JsonObject().Typed("com.ibm.team.scm.rich.rest.dto", "ScmProcessArea")
                         .Add("itemId", a.Id).Add("itemType", a.ParentId == null ? "ProjectArea" : "TeamArea").Add("itemNamespace", "com.ibm.team.process")
                         .Add("projectAreaId", a.ProjectAreaId).Add("name", a.Name)).ToList())
-                    .Add("unreadableProcessAreas", ids.Where(id => FindAreaOrNull(id) == null).Cast<object>().ToList()));
+                    .Add("unreadableProcessAreas", ids.Where(id => FindArea(id) == null).Cast<object>().ToList()));
             }));
             server.RegisterService(ScmServices.RichService, "AccessGroups", call => Locked(() =>
             {
@@ -50,11 +50,6 @@ namespace Stubs
                             .Add("name", g.Value[0]).Add("description", g.Value[1]).Add("groupContextId", g.Key)).ToList())
                     .Add("unreadableAccessGroups", (ids ?? new string[0]).Where(id => !accessGroups.ContainsKey(id)).Cast<object>().ToList()));
             }));
-        }
-
-        private Area FindAreaOrNull(string id)
-        {
-            return areas.FirstOrDefault(a => a.Id == id);
         }
     }
 }
