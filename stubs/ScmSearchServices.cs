@@ -8,7 +8,6 @@
 // snapshots ScmServices keeps. Written from the client's callers only.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 
@@ -117,8 +116,7 @@ namespace Stubs
                     if (item != null)
                     {
                         StoredVersion version = item.Versions.First(x => x.StateId == stateId);
-                        string number = (item.Versions.Where(v => v.WorkspaceId == version.WorkspaceId).ToList().IndexOf(version) + 1).ToString(CultureInfo.InvariantCulture);
-                        found.Add(new JsonObject().Typed(RichDto, "ScmVersionableIdentifier").Add("stateId", stateId).Add("shortVersionId", number).Add("longVersionId", number));
+                        found.Add(VersionIdentifier(version, item.Versions.Where(v => v.WorkspaceId == version.WorkspaceId).ToList().IndexOf(version) + 1));
                     }
                 }
                 return ServiceAnswer.Value(new JsonObject().Typed(RichDto, "ScmVersionableIdentifierList").Add("versionableIdentifiers", found));
