@@ -230,24 +230,15 @@ namespace Stubs
                 {
                     return ServiceAnswer.Error(404, "ItemNotFoundException", "No folder " + p["sourceItemId"] + " or " + p["targetItemId"]);
                 }
-                foreach (string[] child in ChildHandles(p))
+                List<string[]> children = ChildHandles(p);
+                if (children.Any(child => child[1] == "ItemContainer" && containers.ContainsKey(child[0]) && Below(target, child[0])))
                 {
-                    if (child[1] == "ItemContainer" && containers.ContainsKey(child[0]) && Below(target, child[0]))
-                    {
-                        return ServiceAnswer.Error(400, "IllegalArgumentException", "A folder can't be moved into itself");
-                    }
+                    return ServiceAnswer.Error(400, "IllegalArgumentException", "A folder can't be moved into itself");
                 }
-                foreach (string[] child in ChildHandles(p))
+                foreach (string[] child in children)
                 {
-                    if (child[1] == "ItemContainer" && containers.ContainsKey(child[0]))
-                    {
-                        containers[child[0]].ParentId = target.ItemId;
-                    }
-                    else
-                    {
-                        source.Items.RemoveAll(i => i[0] == child[0]);
-                        Place(target, child);
-                    }
+                    source.Items.RemoveAll(i => i[0] == child[0]);
+                    Place(target, child);
                 }
                 return ServiceAnswer.Null();
             }
