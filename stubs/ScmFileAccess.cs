@@ -4,6 +4,7 @@
 // has no such requests on the server. It keeps the versions whose content is deleted (the content
 // service then answers 410 Gone for them) and each versionable's own read context (the versionable
 // permissions then report it instead of the component's). Written from the client's callers only.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -17,7 +18,7 @@ namespace Stubs
         private readonly HashSet<string> deletedContent = new HashSet<string>();
 
         // versionable item id -> its read context (item id, type name, namespace)
-        private readonly Dictionary<string, string[]> readContexts = new Dictionary<string, string[]>();
+        private readonly Dictionary<string, Tuple<string, string, string>> readContexts = new Dictionary<string, Tuple<string, string, string>>();
 
         private void RegisterFileAccess()
         {
@@ -66,7 +67,7 @@ namespace Stubs
                     }
                     else
                     {
-                        readContexts[id] = new[] { contextId, call.Parameters["readContextItemType"], call.Parameters["readContextItemNamespace"] };
+                        readContexts[id] = Tuple.Create(contextId, call.Parameters["readContextItemType"], call.Parameters["readContextItemNamespace"]);
                     }
                 }
                 return ServiceAnswer.Null();

@@ -130,7 +130,7 @@ namespace Stubs
                 StoredComponent component;
                 components.TryGetValue(componentId ?? string.Empty, out component);
                 Tuple<string, string, string> ofComponent = Tuple.Create(componentId, "Component", Scm);
-                List<JsonObject> reports = items.GroupBy(id => readContexts.ContainsKey(id) ? Tuple.Create(readContexts[id][0], readContexts[id][1], readContexts[id][2]) : ofComponent).Select(g =>
+                List<JsonObject> reports = items.GroupBy(id => readContexts.ContainsKey(id) ? readContexts[id] : ofComponent).Select(g =>
                     new JsonObject().Typed(RichDto, "ScmVersionablePermissionsReport").Add("items", g.Cast<object>().ToList())
                         .Add("readContext", ScmHandle(g.Key.Item1, g.Key.Item2, g.Key.Item3))
                         .Add("readContextLabel", g.Key.Equals(ofComponent) ? (component == null ? null : component.Name) : g.Key.Item1)).ToList();
