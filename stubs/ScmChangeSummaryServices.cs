@@ -41,20 +41,24 @@ namespace Stubs
             List<StoredVersionable> items = versionables.Values
                 .Where(v => v.ComponentId == componentId && v.ParentId != null && v.Versions.Any(x => askedIds.Contains(x.ChangeSetId)))
                 .OrderBy(v => v.Name, System.StringComparer.Ordinal).ToList();
-            List<JsonObject> itemChanges = items.Select(v => new JsonObject().Typed(RichDto, "ScmConsolidatedItemChanges")
-                .Add("handle", ScmHandle(v.ItemId, v.Folder ? "Folder" : "FileItem", v.Folder ? Scm : Filesystem))
-                .Add("names", new List<object> { v.Name }).Add("parentIds", new List<object> { v.ParentId })
-                .Add("initialNameIndex", 0).Add("finalNameIndex", 0).Add("initialParentIndex", 0).Add("finalParentIndex", 0)
-                .Add("kind", v.Versions.Where(x => askedIds.Contains(x.ChangeSetId)).Select(x => Before(v, x) == null ? AddKind : ModifyKind).Aggregate((a, b) => a | b))
-                .Add("singleLineOfDescent", true)
-                .Add("uniqueStartingState", (Before(v, v.Versions.First(x => askedIds.Contains(x.ChangeSetId))) ?? new StoredVersion()).StateId)
-                .Add("uniqueEndingState", v.Versions.Last(x => askedIds.Contains(x.ChangeSetId)).StateId)
-                .Add("changes", v.Versions.Where(x => askedIds.Contains(x.ChangeSetId)).Select(x =>
-                {
-                    StoredVersion before = Before(v, x);
-                    return (object)new JsonObject().Typed(RichDto, "ScmConsolidatedChangeInfo").Add("changeSetId", x.ChangeSetId)
-                        .Add("kind", before == null ? AddKind : ModifyKind).Add("beforeState", StateInfo(before)).Add("afterState", StateInfo(x));
-                }).ToList())).ToList();
+            List<JsonObject> itemChanges = items.Select(v =>
+            {
+                List<StoredVersion> made = v.Versions.Where(x => askedIds.Contains(x.ChangeSetId)).ToList();
+                return new JsonObject().Typed(RichDto, "ScmConsolidatedItemChanges")
+                    .Add("handle", ScmHandle(v.ItemId, v.Folder ? "Folder" : "FileItem", v.Folder ? Scm : Filesystem))
+                    .Add("names", new List<object> { v.Name }).Add("parentIds", new List<object> { v.ParentId })
+                    .Add("initialNameIndex", 0).Add("finalNameIndex", 0).Add("initialParentIndex", 0).Add("finalParentIndex", 0)
+                    .Add("kind", made.Select(x => Before(v, x) == null ? AddKind : ModifyKind).Aggregate((a, b) => a | b))
+                    .Add("singleLineOfDescent", true)
+                    .Add("uniqueStartingState", (Before(v, made[0]) ?? new StoredVersion()).StateId)
+                    .Add("uniqueEndingState", made[made.Count - 1].StateId)
+                    .Add("changes", made.Select(x =>
+                    {
+                        StoredVersion before = Before(v, x);
+                        return (object)new JsonObject().Typed(RichDto, "ScmConsolidatedChangeInfo").Add("changeSetId", x.ChangeSetId)
+                            .Add("kind", before == null ? AddKind : ModifyKind).Add("beforeState", StateInfo(before)).Add("afterState", StateInfo(x));
+                    }).ToList());
+            }).ToList();
             List<JsonObject> parents = items.Select((v, i) => new { v.ParentId, i }).GroupBy(x => x.ParentId)
                 .Select(g => new JsonObject().Typed(RichDto, "ScmConsolidatedParentInfo").Add("itemId", g.Key).Add("affectedItemIndices", g.Select(x => (object)x.i).ToList())).ToList();
             StoredComponent component;
