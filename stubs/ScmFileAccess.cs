@@ -52,7 +52,7 @@ namespace Stubs
             lock (stateLock)
             {
                 List<string> items = (call.Parameters.GetValues("versionableItemId") ?? new string[0]).ToList();
-                if (call.Parameters["includeChildren"] == "true")
+                if (IsTrue(call.Parameters["includeChildren"]))
                 {
                     for (int i = 0; i < items.Count; i++)
                     {
