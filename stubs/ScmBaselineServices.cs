@@ -34,22 +34,13 @@ namespace Stubs
             server.RegisterService(ScmService, "StandInCustomAttributes", call => call.HttpMethod == "POST" ? SetCustomAttributes(call) : GetCustomAttributes(call));
         }
 
-        /// <summary>The initial baseline of a component just made (by the user who made it).</summary>
-        private StoredBaseline InitialBaseline(StoredComponent c, string creatorId)
-        {
-            StoredBaseline b = new StoredBaseline { ItemId = NewId("_b"), Id = 1, Name = "Initial Baseline", ComponentId = c.ItemId, CreatorId = creatorId, Created = Tick() };
-            baselines.Add(b);
-            return b;
-        }
-
         /// <summary>
         /// A component added to a workspace stands at the seed workspace's current baseline of it,
         /// else at its newest baseline (none when it has none).
         /// </summary>
-        private void EnterComponent(StoredWorkspace ws, string componentId, string seed, string userId)
+        private void EnterComponent(StoredWorkspace ws, string componentId, string seed, string seedId, string userId)
         {
-            int colon = seed == null ? -1 : seed.IndexOf(':');
-            string kind = colon < 0 ? null : seed.Substring(0, colon).ToLowerInvariant(), seedId = colon < 0 ? null : seed.Substring(colon + 1);
+            string kind = seed == null ? null : seed.ToLowerInvariant();
             BaselineEntry from = kind == "workspace" ? Current(seedId, componentId) : null;
             string baselineId = kind == "baseline" ? seedId : from != null ? from.BaselineId : null;
             StoredBaseline b = baselineId != null ? baselines.FirstOrDefault(x => x.ItemId == baselineId && x.ComponentId == componentId)
@@ -94,12 +85,9 @@ namespace Stubs
                     return ServiceAnswer.Error(404, "ItemNotFoundException", "No component " + p["componentItemId"] + " in workspace " + p["workspaceItemId"]);
                 }
                 string component = p["componentItemId"];
-                StoredBaseline b = new StoredBaseline
-                {
-                    ItemId = NewId("_b"), Id = baselines.Count(x => x.ComponentId == component) + 1, Name = p["name"], Comment = p["comment"],
-                    ComponentId = component, CreatorId = ContributorId(call.UserId), Created = Tick(),
-                };
-                baselines.Add(b);
+                AddBaseline(component, p["name"], ContributorId(call.UserId));
+                StoredBaseline b = baselines.Last();
+                b.Comment = p["comment"];
                 baselineEntries.Add(new BaselineEntry { WorkspaceId = ws.ItemId, ComponentId = component, BaselineId = b.ItemId, ById = b.CreatorId, Added = b.Created });
                 return ServiceAnswer.Value(BaselineObject(b));
             }

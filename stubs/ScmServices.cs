@@ -218,7 +218,7 @@ namespace Stubs
                             OwnerId = (string)server.ContributorObject(call.UserId)["itemId"], Modified = Tick(),
                         };
                         components[created.ItemId] = created;
-                        InitialBaseline(created, created.OwnerId);
+                        AddBaseline(created.ItemId, "Initial Baseline", created.OwnerId);
                         componentId = created.ItemId;
                     }
                     if (componentId == null || !components.ContainsKey(componentId))
@@ -235,7 +235,7 @@ namespace Stubs
                             return ServiceAnswer.Error(400, "IllegalArgumentException", "A " + seed + " seed without its item id");
                         }
                         ws.Components[componentId] = seed == null ? null : seed + ":" + seedId;
-                        EnterComponent(ws, componentId, ws.Components[componentId], call.UserId);
+                        EnterComponent(ws, componentId, seed, seedId, call.UserId);
                     }
                     else if (cmdName == "removeComponent")
                     {
