@@ -265,10 +265,10 @@ namespace Stubs
                 .Select(c =>
                 {
                     List<Package> held = compileContributions[c.ItemId].Select(id => packages[id]).ToList();
+                    int errors = held.Sum(Errors), warnings = held.Sum(Warnings);
                     return (object)new JsonObject().Typed(BuildRest, "CompileContributionDTO").Add("compileContribution", Handle("CompileContributionHandle", c.ItemId))
                         .Add("componentName", c.ComponentName).Add("label", c.Label).Add("packageCount", held.Count)
-                        .Add("errorCount", held.Sum(Errors)).Add("warningCount", held.Sum(Warnings))
-                        .Add("hasErrorData", held.Sum(Errors) > 0).Add("hasWarningData", held.Sum(Warnings) > 0);
+                        .Add("errorCount", errors).Add("warningCount", warnings).Add("hasErrorData", errors > 0).Add("hasWarningData", warnings > 0);
                 }).ToList());
         }
 

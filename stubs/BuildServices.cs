@@ -75,11 +75,7 @@ namespace Stubs
             lock (stateLock)
             {
                 Contribution c = new Contribution { Type = type, Label = label, ItemType = itemType, ItemId = itemId, ComponentName = componentName };
-                if (content != null)
-                {
-                    c.ContentId = NewId("content");
-                    contents[c.ContentId] = content;
-                }
+                c.ContentId = Store(content);
                 foreach (KeyValuePair<string, string> p in properties ?? new Dictionary<string, string>())
                 {
                     c.Properties[p.Key] = p.Value;
@@ -349,7 +345,7 @@ namespace Stubs
                 .Add("buildDefinition", new JsonObject().Typed(Build, "BuildDefinitionHandle").Add("itemId", r.DefinitionId))
                 .Add("tags", r.Tags).Add("deleteAllowed", true).Add("personalBuild", r.Personal)
                 .Add("buildResultContributions", new JsonObject().Typed(Build, "BuildResultContributionsHandle").Add("itemId", ContributionsId(r)))
-                .Add("buildActivities", new JsonObject().Typed(Build, "BuildActivitiesHandle").Add("itemId", ActivitiesId(r)));
+                .Add("buildActivities", Handle("BuildActivitiesHandle", ActivitiesId(r)));
         }
 
         // A result's contributions item is named after the result.
@@ -370,7 +366,7 @@ namespace Stubs
                 .Add("contributions", r.Contributions.Select(c => (object)new JsonObject().Typed(Build, "BuildResultContribution")
                     .Add("label", c.Label).Add("extendedContributionTypeId", c.Type).Add("componentName", c.ComponentName)
                     .Add("extendedContribution", c.ItemId == null ? null : ItemObject(c.ItemType, c.ItemId))
-                    .Add("extendedContributionData", c.ContentId == null ? null : new JsonObject().Typed("com.ibm.team.repository", "Content").Add("contentId", c.ContentId))
+                    .Add("extendedContributionData", ContentObject(c.ContentId))
                     .Add("extendedContributionProperties", c.Properties.Select(p => (object)new JsonObject().Typed(Build, "ContributionProperty")
                         .Add("name", p.Key).Add("value", p.Value)).ToList())).ToList()));
         }
