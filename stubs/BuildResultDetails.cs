@@ -182,6 +182,12 @@ namespace Stubs
             return suite.Classes.SelectMany(c => testClasses[c]);
         }
 
+        // The test, error and failure counts of the test cases, added to a suite, class or component.
+        private static JsonObject Counted(JsonObject dto, List<TestCase> cases)
+        {
+            return dto.Add("testCount", cases.Count).Add("errorCount", cases.Count(c => c.Error != null)).Add("failureCount", cases.Count(c => c.Failure != null));
+        }
+
         private ServiceAnswer SuiteObject(string id)
         {
             Suite suite;
@@ -190,8 +196,7 @@ namespace Stubs
                 return NotFound("JUnit test suite " + id);
             }
             List<TestCase> cases = CasesOf(suite).ToList();
-            return Plain(Handle("JUnitTestSuiteContribution", id).Add("testSuiteClassName", suite.Name)
-                .Add("testCount", cases.Count).Add("errorCount", cases.Count(c => c.Error != null)).Add("failureCount", cases.Count(c => c.Failure != null))
+            return Plain(Counted(Handle("JUnitTestSuiteContribution", id).Add("testSuiteClassName", suite.Name), cases)
                 .Add("testClasses", suite.Classes.Select(c => (object)Handle("JUnitTestClassHandle", c)).ToList()));
         }
 
@@ -207,8 +212,7 @@ namespace Stubs
             {
                 return NotFound("JUnit test class " + id);
             }
-            return Plain(Handle("JUnitTestClass", id).Add("className", cases[0].ClassName).Add("timeTaken", cases.Sum(c => c.TimeTaken))
-                .Add("testCount", cases.Count).Add("errorCount", cases.Count(c => c.Error != null)).Add("failureCount", cases.Count(c => c.Failure != null))
+            return Plain(Counted(Handle("JUnitTestClass", id).Add("className", cases[0].ClassName).Add("timeTaken", cases.Sum(c => c.TimeTaken)), cases)
                 .Add("testCases", cases.Select((c, i) => (object)new JsonObject().Typed(Build, "JUnitTestCase").Add("name", c.Name).Add("className", c.ClassName)
                     .Add("timeTaken", c.TimeTaken).Add("failure", c.Failure != null).Add("error", c.Error != null).Add("ordinal", i)
                     .Add("failureData", ContentObject(c.FailureContentId)).Add("errorData", ContentObject(c.ErrorContentId))).ToList()));
@@ -236,8 +240,7 @@ namespace Stubs
                 .Select(g =>
                 {
                     List<TestCase> cases = g.SelectMany(c => CasesOf(suites[c.ItemId])).ToList();
-                    return (object)new JsonObject().Typed(BuildRest, "JUnitComponentDTO").Add("name", g.Key)
-                        .Add("testCount", cases.Count).Add("errorCount", cases.Count(c => c.Error != null)).Add("failureCount", cases.Count(c => c.Failure != null))
+                    return (object)Counted(new JsonObject().Typed(BuildRest, "JUnitComponentDTO").Add("name", g.Key), cases)
                         .Add("buildResult", Handle("BuildResultHandle", r.ItemId));
                 }).ToList());
         }
