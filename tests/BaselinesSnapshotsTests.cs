@@ -46,8 +46,7 @@ public partial class FilesystemTests
             WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
             string sandbox = NewSandbox("baseline-ws");
             var client = Client(sandbox);
-            FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, server.Repository, workspace.DTO.ItemId,
-                new[] { new FilesystemClient.FoldersInComponent(core, new[] { "_root" + core }) }, false, false, "comp", null);
+            server.Load(sandbox, workspace.DTO.ItemId, core);
             WorkspaceSyncDTO synced = client.getSyncView(null).Workspaces.Single(w => w.WorkspaceItemId == workspace.DTO.ItemId);
             var component = new ComponentArtifact(new WorkspaceArtifact(sandbox, synced), synced.Components.Single());
 
@@ -132,7 +131,7 @@ public partial class FilesystemTests
         {
             WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
             ComponentWorkingCopy component = WorkspaceRegistry.DefaultInstance.GetComponentsForWorkspace(workspace, true, null).Single();
-            string projectArea = ((com.ibm.team.vs.@internal.service.dto.RepoItemDTO)server.ProjectArea.DTO).ItemId;
+            string projectArea = server.ProjectAreaId;
 
             Assert.True(new RenameComponentOperation(server.Repository, component, "Kernel").Run(null));
             Assert.True(new ChangeComponentOwnerOperation(server.Repository, new List<ComponentWorkingCopy> { component }, projectArea, FilesystemClient.PROJECT_AREA, false).Run(null));

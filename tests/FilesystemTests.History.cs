@@ -38,8 +38,7 @@ public partial class FilesystemTests
             ScmClient.DefaultInstance.HistoryOptions = new HistoryCount { EntriesToShow = 10 };
             WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
             string sandbox = NewSandbox("history-file"), url = server.Http.RepositoryUri;
-            FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, server.Repository, workspace.DTO.ItemId,
-                new[] { new FilesystemClient.FoldersInComponent(core, new[] { "_root" + core }) }, false, false, "comp", null);
+            server.Load(sandbox, workspace.DTO.ItemId, core);
             var deliver = new ParmsDeliver { deliverWorkspaces = new[] { new ParmsDeliverWorkspace {
                 sourceWorkspace = new ParmsWorkspace { repositoryUrl = url, workspaceItemId = workspace.DTO.ItemId },
                 targetWorkspace = new ParmsWorkspace { repositoryUrl = url, workspaceItemId = main.DTO.ItemId } } } };

@@ -568,6 +568,8 @@ public partial class FilesystemTests : IClassFixture<FilesystemTests.Daemons>, I
         public readonly ProjectAreaWorkingCopy ProjectArea;
         public readonly ScmServices Scm;
 
+        public string ProjectAreaId { get { return ((com.ibm.team.vs.@internal.service.dto.RepoItemDTO)ProjectArea.DTO).ItemId; } }
+
         public Server(string name)
         {
             Http.AddUser("bob", "pw");
@@ -586,11 +588,18 @@ public partial class FilesystemTests : IClassFixture<FilesystemTests.Daemons>, I
         // wizard's call.
         public WorkspaceWorkingCopy WorkspaceOnStream(out StreamWorkingCopy stream, out string component)
         {
-            stream = FilesystemClient.DefaultInstance.CreateStream(Repository, "Main", null, ((com.ibm.team.vs.@internal.service.dto.RepoItemDTO)ProjectArea.DTO).ItemId, ScmClient.PROJECT_AREA, null, new List<com.ibm.team.scm.Component>(), null, null);
+            stream = FilesystemClient.DefaultInstance.CreateStream(Repository, "Main", null, ProjectAreaId, ScmClient.PROJECT_AREA, null, new List<com.ibm.team.scm.Component>(), null, null);
             var add = new ComponentEditChanges { ComponentChangesPresent = true };
             add.NewComponents.Add("Core");
             component = FilesystemClient.DefaultInstance.SaveChangesToWorkspace(Repository, stream.DTO.ItemId, "Main", null, true, null, null, null, null, add, null, null, null, null).Components.Single().ItemId;
             return FilesystemClient.DefaultInstance.CreateWorkspace(Repository, "Mine", null, stream.DTO, new List<string> { component }, null);
+        }
+
+        // The workspace's component loaded into the sandbox (under "comp") with this login.
+        public void Load(string sandbox, string workspace, string component)
+        {
+            FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, Repository, workspace,
+                new[] { new FilesystemClient.FoldersInComponent(component, new[] { "_root" + component }) }, false, false, "comp", null);
         }
 
         public void Dispose()
@@ -641,8 +650,7 @@ public partial class FilesystemTests : IClassFixture<FilesystemTests.Daemons>, I
             WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
             string sandbox = NewSandbox("locks-file");
             var client = Client(sandbox);
-            FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, server.Repository, workspace.DTO.ItemId,
-                new[] { new FilesystemClient.FoldersInComponent(core, new[] { "_root" + core }) }, false, false, "comp", null);
+            server.Load(sandbox, workspace.DTO.ItemId, core);
             Write(sandbox, "a.txt", "one");
             var root = new PCTreeItem(string.Empty, PCTreeItemType.RootElement, null, null);
             PendingChangesTreeBuilder.BuildTree(root, client.getSyncView(null), sandbox, PendingChangesViewMode.FULL);

@@ -84,11 +84,10 @@ public partial class FilesystemTests
         using (var server = new Server("foreign"))
         {
             string core = server.Scm.AddComponent("Core", "com.ibm.team.repository", "Contributor", null);
-            string stream = server.Scm.AddStream("Theirs", ((com.ibm.team.vs.@internal.service.dto.RepoItemDTO)server.ProjectArea.DTO).ItemId, core);
+            string stream = server.Scm.AddStream("Theirs", server.ProjectAreaId, core);
             WorkspaceWorkingCopy mine = FilesystemClient.DefaultInstance.CreateWorkspace(server.Repository, "Mine", null, new com.ibm.team.scm.Workspace { ItemId = stream }, new List<string> { core }, null);
             string sandbox = NewSandbox("locks-foreign");
-            FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, server.Repository, mine.DTO.ItemId,
-                new[] { new FilesystemClient.FoldersInComponent(core, new[] { "_root" + core }) }, false, false, "comp", null);
+            server.Load(sandbox, mine.DTO.ItemId, core);
             Write(sandbox, "a.txt", "one");
             FileItemWrapper file = PendingFile(sandbox, "a.txt");
 
@@ -106,11 +105,10 @@ public partial class FilesystemTests
         using (var server = new Server("seed"))
         {
             string core = server.Scm.AddComponent("Core", "com.ibm.team.repository", "Contributor", null);
-            var main = new com.ibm.team.scm.Workspace { ItemId = server.Scm.AddStream("Main", ((com.ibm.team.vs.@internal.service.dto.RepoItemDTO)server.ProjectArea.DTO).ItemId, core) };
+            var main = new com.ibm.team.scm.Workspace { ItemId = server.Scm.AddStream("Main", server.ProjectAreaId, core) };
             WorkspaceWorkingCopy other = FilesystemClient.DefaultInstance.CreateWorkspace(server.Repository, "Other", null, main, new List<string> { core }, null);
             string theirs = NewSandbox("seed-theirs"), sandbox = NewSandbox("seed-mine");
-            FilesystemClient.DefaultInstance.LoadWorkspace(theirs, server.Repository, other.DTO.ItemId,
-                new[] { new FilesystemClient.FoldersInComponent(core, new[] { "_root" + core }) }, false, false, "comp", null);
+            server.Load(theirs, other.DTO.ItemId, core);
             var toStream = new ParmsDeliver { deliverWorkspaces = new[] { new ParmsDeliverWorkspace {
                 sourceWorkspace = new ParmsWorkspace { repositoryUrl = server.Http.RepositoryUri, workspaceItemId = other.DTO.ItemId },
                 targetWorkspace = new ParmsWorkspace { repositoryUrl = server.Http.RepositoryUri, workspaceItemId = main.ItemId } } } };
@@ -118,8 +116,7 @@ public partial class FilesystemTests
             FilesystemClient.DefaultInstance.Deliver(theirs, toStream, null);
 
             WorkspaceWorkingCopy mine = FilesystemClient.DefaultInstance.CreateWorkspace(server.Repository, "Mine", null, main, new List<string> { core }, null);
-            FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, server.Repository, mine.DTO.ItemId,
-                new[] { new FilesystemClient.FoldersInComponent(core, new[] { "_root" + core }) }, false, false, "comp", null);
+            server.Load(sandbox, mine.DTO.ItemId, core);
             Assert.Equal("1", File.ReadAllText(Path.Combine(sandbox, "comp", "first.txt")));
             CheckIn(Client(theirs), theirs, Write(theirs, "second.txt", "2"), "second");
             FilesystemClient.DefaultInstance.Deliver(theirs, toStream, null);
@@ -156,8 +153,7 @@ public partial class FilesystemTests
         {
             WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
             string sandbox = NewSandbox("unload");
-            FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, server.Repository, workspace.DTO.ItemId,
-                new[] { new FilesystemClient.FoldersInComponent(core, new[] { "_root" + core }) }, false, false, "comp", null);
+            server.Load(sandbox, workspace.DTO.ItemId, core);
             CheckIn(Client(sandbox), sandbox, Write(sandbox, "a.txt", "one"), "first");
             var root = new PCTreeItem(string.Empty, PCTreeItemType.RootElement, null, null);
             PendingChangesTreeBuilder.BuildTree(root, Client(sandbox).getSyncView(null), sandbox, PendingChangesViewMode.FULL);
