@@ -45,9 +45,7 @@ public partial class FilesystemTests
 
     static List<PCTreeItem> PendingChangesNodes(string sandbox, PCTreeItemType type)
     {
-        var root = new PCTreeItem(string.Empty, PCTreeItemType.RootElement, null, null);
-        PendingChangesTreeBuilder.BuildTree(root, Client(sandbox).getSyncView(null), sandbox, PendingChangesViewMode.FULL);
-        return Nodes(root).Where(n => n.Type == type).ToList();
+        return NextView(sandbox).Where(n => n.Type == type).ToList();
     }
 
     [Fact]

@@ -652,9 +652,7 @@ public partial class FilesystemTests : IClassFixture<FilesystemTests.Daemons>, I
             var client = Client(sandbox);
             server.Load(sandbox, workspace.DTO.ItemId, core);
             Write(sandbox, "a.txt", "one");
-            var root = new PCTreeItem(string.Empty, PCTreeItemType.RootElement, null, null);
-            PendingChangesTreeBuilder.BuildTree(root, client.getSyncView(null), sandbox, PendingChangesViewMode.FULL);
-            var file = (FileItemWrapper)Nodes(root).Single(n => n.Type == PCTreeItemType.IncomingChangeResource).Wrapper;
+            var file = PendingFile(sandbox, "a.txt");
 
             Assert.True(new LockResourcesOperation(new List<FileItemWrapper> { file }).Run(null));
             var locked = client.getLockedResources(null).UserLocks.Single(l => l.StreamItemId == main.DTO.ItemId).ComponentLockReports.Single();

@@ -73,9 +73,7 @@ public partial class FilesystemTests
     // The file of the sandbox's Pending Changes tree (its wrapper), as the Lock menu gets it.
     static FileItemWrapper PendingFile(string sandbox, string name)
     {
-        var root = new PCTreeItem(string.Empty, PCTreeItemType.RootElement, null, null);
-        PendingChangesTreeBuilder.BuildTree(root, Client(sandbox).getSyncView(null), sandbox, PendingChangesViewMode.FULL);
-        return (FileItemWrapper)Nodes(root).Single(n => n.Type == PCTreeItemType.IncomingChangeResource && n.Name == name).Wrapper;
+        return (FileItemWrapper)NextView(sandbox).Single(n => n.Type == PCTreeItemType.IncomingChangeResource && n.Name == name).Wrapper;
     }
 
     [Fact]
@@ -155,9 +153,7 @@ public partial class FilesystemTests
             string sandbox = NewSandbox("unload");
             server.Load(sandbox, workspace.DTO.ItemId, core);
             CheckIn(Client(sandbox), sandbox, Write(sandbox, "a.txt", "one"), "first");
-            var root = new PCTreeItem(string.Empty, PCTreeItemType.RootElement, null, null);
-            PendingChangesTreeBuilder.BuildTree(root, Client(sandbox).getSyncView(null), sandbox, PendingChangesViewMode.FULL);
-            var wrapper = (com.ibm.team.scm.common.wrappers.WorkspaceWrapper)((PCTreeItem)root[0]).Wrapper;
+            var wrapper = (com.ibm.team.scm.common.wrappers.WorkspaceWrapper)NextView(sandbox)[0].Wrapper;
 
             Assert.True(new UnloadComponentsOperation(sandbox, wrapper, null, true).Run(null));
 
