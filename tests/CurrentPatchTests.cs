@@ -13,22 +13,27 @@ using Xunit;
 // daemon, checked in the next sync view.
 public partial class FilesystemTests
 {
+    // The artifacts and operation as the handler makes them from the sandbox's selected conflict nodes.
+    static MoveConflictsOperation MoveConflicts(string sandbox)
+    {
+        List<ConflictArtifact> conflicts = PendingChangesNodes(sandbox, PCTreeItemType.IncomingConflictedResourceAdvanced)
+            .Select(n => new ConflictArtifact(ComponentOf(n), (ConflictSyncDTO)n.Handle)).ToList();
+        ComponentArtifact component = conflicts[0].componentArtifact;
+        return new MoveConflictsOperation(conflicts, component.workspaceArtifact.contextWorkspace, component.component);
+    }
+
     [Fact]
     public void MovedConflictsBecomeTheComponentsCurrentPatch()
     {
         string sandbox = ChangedOnBothSides("move-conflicts", true);
-        // The artifacts and operation as the handler makes them from the selected conflict nodes.
-        List<ConflictArtifact> conflicts = PendingChangesNodes(sandbox, PCTreeItemType.IncomingConflictedResourceAdvanced)
-            .Select(n => new ConflictArtifact(ComponentOf(n), (ConflictSyncDTO)n.Handle)).ToList();
-        ComponentArtifact component = conflicts[0].componentArtifact;
-        var move = new MoveConflictsOperation(conflicts, component.workspaceArtifact.contextWorkspace, component.component);
+        var move = MoveConflicts(sandbox);
 
         Assert.True(move.Run(null));
 
         Assert.Empty(PendingChangesNodes(sandbox, PCTreeItemType.IncomingConflictedResourceAdvanced));
         Assert.Equal(0, Client(sandbox).getSyncStatus(null).NConflict);
         Assert.Equal("mine a", File.ReadAllText(Path.Combine(sandbox, "comp", "a.txt")));
-        CurrentPatchDTO patch = Client(sandbox).getSyncView(null).Workspaces.Single(w => w.WorkspaceItemId == "_wsmove-conflicts").Components.Single().CurrentPatch;
+        CurrentPatchDTO patch = ComponentIn(sandbox, "_wsmove-conflicts").CurrentPatch;
         Assert.Equal(move.Result.CurrentPatch.TargetChangeSetId, patch.TargetChangeSetId);
         Assert.Equal(new[] { "a.txt", "b.txt" }, patch.Changes.Select(c => c.Name).OrderBy(n => n));
         Assert.DoesNotContain(patch.Changes, c => c.Resolved);

@@ -15,10 +15,7 @@ public partial class FilesystemTests
     public void MergePatchTakesTheCurrentPatchIntoItsTargetChangeSet()
     {
         string sandbox = ChangedOnBothSides("merge-patch", true);
-        List<ConflictArtifact> conflicts = PendingChangesNodes(sandbox, PCTreeItemType.IncomingConflictedResourceAdvanced)
-            .Select(n => new ConflictArtifact(ComponentOf(n), (ConflictSyncDTO)n.Handle)).ToList();
-        ComponentArtifact component = conflicts[0].componentArtifact;
-        var move = new MoveConflictsOperation(conflicts, component.workspaceArtifact.contextWorkspace, component.component);
+        var move = MoveConflicts(sandbox);
         Assert.True(move.Run(null));
         string target = move.Result.CurrentPatch.TargetChangeSetId;
 
@@ -34,7 +31,7 @@ public partial class FilesystemTests
 
         Assert.Empty(PendingChangesNodes(sandbox, PCTreeItemType.ConflictedChange));
         Assert.Empty(PendingChangesNodes(sandbox, PCTreeItemType.PendingChange));
-        Assert.Null(Client(sandbox).getSyncView(null).Workspaces.Single(w => w.WorkspaceItemId == "_wsmerge-patch").Components.Single().CurrentPatch);
+        Assert.Null(ComponentIn(sandbox, "_wsmerge-patch").CurrentPatch);
         Assert.Equal("mine a", File.ReadAllText(Path.Combine(sandbox, "comp", "a.txt")));
         PCTreeItem targetNode = PendingChangesNodes(sandbox, PCTreeItemType.ChangeSet).Single(n => ((ChangeSetSyncDTO)n.Handle).ChangeSetItemId == target);
         Assert.Equal(new[] { "a.txt", "b.txt" }, targetNode.Cast<PCTreeItem>().Select(n => n.Name).OrderBy(n => n));
