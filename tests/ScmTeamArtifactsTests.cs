@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.registry;
@@ -35,12 +34,10 @@ namespace Client.Tests
     public partial class WorkItemScmClientTests
     {
         /// <summary>Runs the body with the stand-in daemon started for a sandbox of its own (logged in as the test's login).</summary>
-        private static void WithDaemon(string name, Action body)
+        private void WithDaemon(string name, Action body)
         {
-            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(FilesystemTests).TypeHandle);
-            string sandbox = Path.GetFullPath(Path.Combine(Environment.GetEnvironmentVariable("SCM_CONFIG_DIRECTORY"), "..", name));
-            Directory.CreateDirectory(sandbox);
-            FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(sandbox, null);
+            string sandbox;
+            DaemonFor(name, out sandbox);
             try
             {
                 body();

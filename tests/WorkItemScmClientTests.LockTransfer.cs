@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
-using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.ui.searchui;
 using com.ibm.team.process.client.internalimpl;
@@ -26,10 +24,8 @@ namespace Client.Tests
             process.AddContributor("alice", "Alice Example", "alice@example.org");
             string bob = TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(repository).ItemId;
             scm.AddLock("_stTransfer", "_cTransfer", bob, "_fileTransfer");
-            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(FilesystemTests).TypeHandle);
-            string sandbox = Path.GetFullPath(Path.Combine(Environment.GetEnvironmentVariable("SCM_CONFIG_DIRECTORY"), "..", "transfer"));
-            Directory.CreateDirectory(sandbox);
-            FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(sandbox, null).postLogin(new ParmsLogin { repositoryUrl = server.RepositoryUri, userId = "bob", password = "pw" }, null);
+            string sandbox;
+            DaemonFor("transfer", out sandbox);
             try
             {
                 var search = new LocksSearchData("locks", new Dictionary<string, string> { { "_stTransfer", server.RepositoryUri } });
