@@ -4,6 +4,7 @@ using com.ibm.team.filesystem.changesummary.data;
 using com.ibm.team.filesystem.changesummary.util;
 using com.ibm.team.filesystem.changesummary.view;
 using com.ibm.team.repository.client;
+using com.ibm.team.repository.common;
 using com.ibm.team.scm.common.wrappers;
 using Xunit;
 
@@ -16,6 +17,24 @@ namespace Client.Tests
     /// </summary>
     public partial class WorkItemScmClientTests
     {
+        // ChangeSummaryContentControl.ShowChangeSummary and ConsolidateChanges, step by step: the
+        // roots of the tree it shows for the change sets.
+        internal static List<object> ChangeSummaryRoots(ChangeSetWrapper[] input, ITeamRepository repository)
+        {
+            ChangeSummaryViewModel model = new ChangeSummaryViewModel();
+            Assert.True(model.ParseInputChangeSets(input));
+            model.ConsolidatedChangesReport = ChangeSummaryUtil.GetConsolidatedChangesReport(new ParmsGetConsolidatedChangesReport(model, repository), null);
+            model.ConsolidatedChangeSetsParseResult = ChangeSummaryUtil.ParseConsolidatedChangesReport(new ParmsParseConsolidatedChangesReport(model), null);
+            bool several;
+            string name;
+            string context = ChangeSummaryUtil.GetWorkspaceInfoFromChangeSets(input, out several, out name);
+            model.ConsolidatedChangesPathReports.AddRange(ChangeSummaryUtil.GetConsolidatedChangesPathReport(new ParmsGetConsolidatedChangesPathReport(model, repository, "Workspace", context, name), null));
+            Assert.True(ChangeSummaryUtil.ParseConsolidatedChangesPathReport(new ParmsParseConsolidatedChangesPathReport(model), null));
+            List<object> roots = new List<object>();
+            Assert.True(ChangeSummaryUtil.BuildChangeSummaryDataModel(model, roots));
+            return roots;
+        }
+
         [Fact]
         public void ChangeSummaryOfTwoChangeSetsShowsTheirConsolidatedChanges()
         {
@@ -30,18 +49,7 @@ namespace Client.Tests
             ChangeSetWrapper[] input = new[] { first, second }.Select(id =>
                 new ChangeSetWrapper(new ComponentWrapper(server.RepositoryUri, component, "Core", "_ws1", null), id, null, bob, null, null, null, null, null, null)).ToArray();
 
-            // ChangeSummaryContentControl.ShowChangeSummary and ConsolidateChanges, step by step.
-            ChangeSummaryViewModel model = new ChangeSummaryViewModel();
-            Assert.True(model.ParseInputChangeSets(input));
-            model.ConsolidatedChangesReport = ChangeSummaryUtil.GetConsolidatedChangesReport(new ParmsGetConsolidatedChangesReport(model, repository), null);
-            model.ConsolidatedChangeSetsParseResult = ChangeSummaryUtil.ParseConsolidatedChangesReport(new ParmsParseConsolidatedChangesReport(model), null);
-            bool several;
-            string name;
-            string context = ChangeSummaryUtil.GetWorkspaceInfoFromChangeSets(input, out several, out name);
-            model.ConsolidatedChangesPathReports.AddRange(ChangeSummaryUtil.GetConsolidatedChangesPathReport(new ParmsGetConsolidatedChangesPathReport(model, repository, "Workspace", context, name), null));
-            Assert.True(ChangeSummaryUtil.ParseConsolidatedChangesPathReport(new ParmsParseConsolidatedChangesPathReport(model), null));
-            List<object> roots = new List<object>();
-            Assert.True(ChangeSummaryUtil.BuildChangeSummaryDataModel(model, roots));
+            List<object> roots = ChangeSummaryRoots(input, repository);
 
             List<ChangeSummaryParentEntry> folders = roots.Cast<ChangeSummaryParentEntry>().ToList();
             Assert.Equal(new[] { "/", "/src/" }, folders.Select(f => f.Path));

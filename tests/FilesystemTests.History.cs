@@ -16,12 +16,6 @@ using Xunit;
 // 030's history input as the source-control provider's Show History opens it.
 public partial class FilesystemTests
 {
-    class HistoryCount : IHistoryOptions
-    {
-        public int EntriesToShow { get; set; }
-        public bool ShowUndoneChanges { get; set; }
-    }
-
     // The comments of the change sets Show History lists for a file.
     static string[] Comments(FileItemWrapper file)
     {
@@ -35,7 +29,7 @@ public partial class FilesystemTests
     {
         using (var server = new Server("history"))
         {
-            ScmClient.DefaultInstance.HistoryOptions = new HistoryCount { EntriesToShow = 10 };
+            ScmClient.DefaultInstance.HistoryOptions = new global::Client.Tests.WorkItemScmClientTests.HistoryOptions { EntriesToShow = 10 };
             WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
             string sandbox = NewSandbox("history-file"), url = server.Http.RepositoryUri;
             server.Load(sandbox, workspace.DTO.ItemId, core);

@@ -1,8 +1,6 @@
-using System.Collections.Generic;
 using System.Linq;
 using com.ibm.team.filesystem.changesummary.data;
 using com.ibm.team.filesystem.changesummary.util;
-using com.ibm.team.filesystem.changesummary.view;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.foundation.ui.search.data;
@@ -19,11 +17,6 @@ using Xunit;
 // as 001's content control computes them, and the subcomponents it asks the daemon for.
 public partial class FilesystemTests
 {
-    class SearchCount : ISearchOptions
-    {
-        public int EntriesToShow { get; set; }
-    }
-
     [Fact]
     public void TheChangeSummaryOfASubcomponentChangeShowsTheSubcomponentAddedAndRemoved()
     {
@@ -40,7 +33,7 @@ public partial class FilesystemTests
             // The change set Locate Change Sets finds newest in Core, and the subcomponents its
             // Change Summary shows: ChangeSummaryContentControl's steps, then its
             // CreateSubComponentTreeNodes for the ".subcomponent_info" entry.
-            ScmClient.DefaultInstance.SearchOptions = new SearchCount { EntriesToShow = 10 };
+            ScmClient.DefaultInstance.SearchOptions = new global::Client.Tests.WorkItemScmClientTests.SearchOptions { EntriesToShow = 10 };
             System.Func<SubComponentInfoDTO> summary = () =>
             {
                 var search = new ChangeSetSearchData("ChangeSets", new ParmsChangeSetSearchCriteria
@@ -48,15 +41,7 @@ public partial class FilesystemTests
                 search.Compute(null);
                 string changeSet = search.SearchEntries.Cast<ChangesetViewObject>().First().ChangeSetID;
                 var input = new[] { new ChangeSetWrapper(new ComponentWrapper(url, core, "Core", ws, null), changeSet, null, null, null, null, null, null, null, null) };
-                var model = new ChangeSummaryViewModel();
-                Assert.True(model.ParseInputChangeSets(input));
-                model.ConsolidatedChangesReport = ChangeSummaryUtil.GetConsolidatedChangesReport(new ParmsGetConsolidatedChangesReport(model, server.Repository), null);
-                model.ConsolidatedChangeSetsParseResult = ChangeSummaryUtil.ParseConsolidatedChangesReport(new ParmsParseConsolidatedChangesReport(model), null);
-                string context = ChangeSummaryUtil.GetWorkspaceInfoFromChangeSets(input, out bool several, out string name);
-                model.ConsolidatedChangesPathReports.AddRange(ChangeSummaryUtil.GetConsolidatedChangesPathReport(new ParmsGetConsolidatedChangesPathReport(model, server.Repository, "Workspace", context, name), null));
-                Assert.True(ChangeSummaryUtil.ParseConsolidatedChangesPathReport(new ParmsParseConsolidatedChangesPathReport(model), null));
-                var roots = new List<object>();
-                Assert.True(ChangeSummaryUtil.BuildChangeSummaryDataModel(model, roots));
+                var roots = global::Client.Tests.WorkItemScmClientTests.ChangeSummaryRoots(input, server.Repository);
                 ChangeSummaryItemEntry info = roots.Cast<ChangeSummaryParentEntry>().SelectMany(r => r.Children).Single(c => c.Name == ".subcomponent_info");
                 Assert.True(info.IsComparable);
                 return ChangeSummaryUtil.GetSubComponentInfo(info.ItemId, info.EstimatedInitialState, info.EstimatedFinalState, url, null);

@@ -45,7 +45,7 @@ namespace Client.Tests
     /// </summary>
     public partial class WorkItemScmClientTests : IDisposable
     {
-        private class HistoryOptions : IHistoryOptions
+        internal class HistoryOptions : IHistoryOptions
         {
             public int EntriesToShow { get; set; }
             public bool ShowUndoneChanges { get; set; }
@@ -287,7 +287,7 @@ namespace Client.Tests
             Assert.Equal("ChangeSetsFromComponent_description_stream", history.Description);
         }
 
-        private class SearchOptions : ISearchOptions
+        internal class SearchOptions : ISearchOptions
         {
             public int EntriesToShow { get; set; }
         }
