@@ -46,9 +46,7 @@ public partial class FilesystemTests
             // Show History of the file: its properties from the daemon, the wrapper as the
             // provider's CreateFileItemWrapperObject makes it, the history input.
             var properties = FilesystemClient.DefaultInstance.GetResourcePropertiesFromOSPath(file, null);
-            var wrapper = new FileItemWrapper(new ComponentWrapper(new WorkspaceWrapper(FilesystemClient.DefaultInstance.GetRepositoryUrl(properties.Share.RepositoryId),
-                properties.Share.ContextItemId, properties.Share.ContextName, (Workspace)null, (Value)null, false), properties.Share.ComponentItemId, properties.Share.ComponentName, (Value)null),
-                properties.ItemId, "a.txt", properties.StateId, (Value)null);
+            var wrapper = Wrapper(properties, FilesystemClient.DefaultInstance.GetRepositoryUrl(properties.Share.RepositoryId), properties.StateId);
             Assert.Equal(new[] { "second", "first" }, Comments(wrapper));
 
             // The stream's history of the file holds both deliveries too.
