@@ -16,12 +16,6 @@ using Xunit;
 // 030's history input as the source-control provider's Show History opens it.
 public partial class FilesystemTests
 {
-    class HistoryCount : IHistoryOptions
-    {
-        public int EntriesToShow { get; set; }
-        public bool ShowUndoneChanges { get; set; }
-    }
-
     // The comments of the change sets Show History lists for a file.
     static string[] Comments(FileItemWrapper file)
     {
@@ -35,11 +29,10 @@ public partial class FilesystemTests
     {
         using (var server = new Server("history"))
         {
-            ScmClient.DefaultInstance.HistoryOptions = new HistoryCount { EntriesToShow = 10 };
+            ScmClient.DefaultInstance.HistoryOptions = new global::Client.Tests.WorkItemScmClientTests.HistoryOptions { EntriesToShow = 10 };
             WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
             string sandbox = NewSandbox("history-file"), url = server.Http.RepositoryUri;
-            FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, server.Repository, workspace.DTO.ItemId,
-                new[] { new FilesystemClient.FoldersInComponent(core, new[] { "_root" + core }) }, false, false, "comp", null);
+            server.Load(sandbox, workspace.DTO.ItemId, core);
             var deliver = new ParmsDeliver { deliverWorkspaces = new[] { new ParmsDeliverWorkspace {
                 sourceWorkspace = new ParmsWorkspace { repositoryUrl = url, workspaceItemId = workspace.DTO.ItemId },
                 targetWorkspace = new ParmsWorkspace { repositoryUrl = url, workspaceItemId = main.DTO.ItemId } } } };
@@ -53,9 +46,7 @@ public partial class FilesystemTests
             // Show History of the file: its properties from the daemon, the wrapper as the
             // provider's CreateFileItemWrapperObject makes it, the history input.
             var properties = FilesystemClient.DefaultInstance.GetResourcePropertiesFromOSPath(file, null);
-            var wrapper = new FileItemWrapper(new ComponentWrapper(new WorkspaceWrapper(FilesystemClient.DefaultInstance.GetRepositoryUrl(properties.Share.RepositoryId),
-                properties.Share.ContextItemId, properties.Share.ContextName, (Workspace)null, (Value)null, false), properties.Share.ComponentItemId, properties.Share.ComponentName, (Value)null),
-                properties.ItemId, "a.txt", properties.StateId, (Value)null);
+            var wrapper = Wrapper(properties, FilesystemClient.DefaultInstance.GetRepositoryUrl(properties.Share.RepositoryId), properties.StateId);
             Assert.Equal(new[] { "second", "first" }, Comments(wrapper));
 
             // The stream's history of the file holds both deliveries too.
