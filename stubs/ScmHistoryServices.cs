@@ -151,7 +151,7 @@ namespace Stubs
                 return ServiceAnswer.Values(files.Select((id, i) =>
                 {
                     StoredVersionable file;
-                    bool kept = versionables.TryGetValue(id, out file) && i < states.Length && file.Versions.Any(v => v.StateId == states[i] && v.Content != null);
+                    bool kept = versionables.TryGetValue(id, out file) && i < states.Length && file.Versions.Any(v => v.StateId == states[i] && v.Content != null) && !deletedContent.Contains(states[i]);
                     return new JsonObject().Typed("com.ibm.team.filesystem.rich.rest.dto", "ContentStatusDTO").Add("status", kept ? "stored" : "deleted");
                 }).ToList());
             }
