@@ -20,8 +20,9 @@ using Xunit;
 // Issue 22's sandbox jobs against the stand-in daemon (and, where the login's server has the data,
 // the stand-in repository server): per-file sync states as the client looks them up, workspaces and
 // streams made on the server by another client, a workspace flowing to its seed stream, the Load
-// wizard's validation and load, and Unload, Add to Source Control, Ignore/Unignore, rename and Move
-// in Repository as the next sync view shows them.
+// wizard's validation and load (of chosen folders, by a load rule), and Unload (keeping or deleting
+// the files), Add to Source Control, Ignore/Unignore, rename and Move in Repository as the next
+// sync view shows them.
 public partial class FilesystemTests
 {
     // The sync cache of a sandbox made current, as the provider does for an open solution, read
@@ -144,8 +145,9 @@ public partial class FilesystemTests
         return (component.Unresolved ?? new UnresolvedFolderSyncDTO[0]).SelectMany(f => f.LocalChanges ?? new LocalChangeSyncDTO[0]).ToArray();
     }
 
+    // Unload keeping the files, then (loaded again) deleting them.
     [Fact]
-    public void UnloadTakesTheWorkspaceOutOfTheSandboxAndItsFilesOffTheDisk()
+    public void UnloadTakesTheWorkspaceOutOfTheSandboxKeepingOrDeletingItsFiles()
     {
         using (var server = new Server("unload"))
         {
@@ -155,6 +157,12 @@ public partial class FilesystemTests
             CheckIn(Client(sandbox), sandbox, Write(sandbox, "a.txt", "one"), "first");
             var wrapper = (com.ibm.team.scm.common.wrappers.WorkspaceWrapper)NextView(sandbox)[0].Wrapper;
 
+            Assert.True(new UnloadComponentsOperation(sandbox, wrapper, null, false).Run(null));
+
+            Assert.DoesNotContain(Client(sandbox).getSyncView(null).Workspaces, w => w.WorkspaceItemId == workspace.DTO.ItemId);
+            Assert.True(File.Exists(Path.Combine(sandbox, "comp", "a.txt")));
+
+            server.Load(sandbox, workspace.DTO.ItemId, core);
             Assert.True(new UnloadComponentsOperation(sandbox, wrapper, null, true).Run(null));
 
             Assert.DoesNotContain(Client(sandbox).getSyncView(null).Workspaces, w => w.WorkspaceItemId == workspace.DTO.ItemId);
@@ -254,6 +262,16 @@ public partial class FilesystemTests
         Assert.Empty(evaluation.Collisions);
     }
 
+    // A workspace whose component has, on the server, the folders src (a.txt) and doc (b.txt):
+    // the src folder's item id, as the Load wizard's folder tree lists it.
+    static string SrcAndDoc(Server server, out WorkspaceWorkingCopy workspace, out string core)
+    {
+        workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out core);
+        server.Scm.AddFileVersion(workspace.DTO.ItemId, core, "/src/a.txt", "from the server", null);
+        server.Scm.AddFileVersion(workspace.DTO.ItemId, core, "/doc/b.txt", "docs", null);
+        return ScmClient.DefaultInstance.GetBatchChildEntriesForRoot(server.Repository, workspace.DTO.ItemId, null).Single().Report.Entries.Single(e => e.Key == "src").Value.ItemId;
+    }
+
     // 014's LoadWizardData (its pages are WPF, which Mono can't load) validates on Finish through
     // the validator's call (055 LoadValidator_VS: by folders, or by load rule) and then loads with
     // its FoldersToLoad (null for the whole workspace) and SandboxSubfolder: those calls are made.
@@ -262,9 +280,7 @@ public partial class FilesystemTests
     {
         using (var server = new Server("load-wizard"))
         {
-            WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
-            server.Scm.AddFileVersion(workspace.DTO.ItemId, core, "/src/a.txt", "from the server", null);
-            server.Scm.AddFileVersion(workspace.DTO.ItemId, core, "/doc/b.txt", "docs", null);
+            string src = SrcAndDoc(server, out WorkspaceWorkingCopy workspace, out string core);
             string whole = NewSandbox("load-whole"), chosen = NewSandbox("load-chosen");
 
             AssertValid(FilesystemClient.DefaultInstance.ValidateLoadWorkspace(whole, server.Repository, workspace.DTO.ItemId, null, null, null));
@@ -274,12 +290,12 @@ public partial class FilesystemTests
             Assert.Equal("from the server", File.ReadAllText(Path.Combine(whole, "Core", "src", "a.txt")));
             Assert.Equal(core, Client(whole).getSyncView(null).Workspaces.Single(w => w.WorkspaceItemId == workspace.DTO.ItemId).Components.Single().ComponentItemId);
 
-            string src = ScmClient.DefaultInstance.GetBatchChildEntriesForRoot(server.Repository, workspace.DTO.ItemId, null).Single().Report.Entries.Single(e => e.Key == "src").Value.ItemId;
             var folders = new[] { new FilesystemClient.FoldersInComponent(core, new[] { src }) };
             AssertValid(FilesystemClient.DefaultInstance.ValidateLoadWorkspace(chosen, server.Repository, workspace.DTO.ItemId, folders, "comp", null));
             Assert.NotNull(FilesystemClient.DefaultInstance.LoadWorkspace(chosen, server.Repository, workspace.DTO.ItemId, folders, true, false, "comp", null));
 
             Assert.Equal("from the server", File.ReadAllText(Path.Combine(chosen, "comp", "src", "a.txt")));
+            Assert.False(Directory.Exists(Path.Combine(chosen, "comp", "doc")));
 
             // Pending Changes' reload out of sync: what is out of sync (014 LoadValidator's first
             // step), then the load of its shares.
@@ -290,6 +306,29 @@ public partial class FilesystemTests
             FilesystemClient.DefaultInstance.LoadWorkspace(chosen, server.Repository, workspace.DTO.ItemId,
                 new[] { new FilesystemClient.FoldersInComponent(outOfSync.ComponentItemId, outOfSync.RootVersionableItemId, outOfSync.Path.Segments.Single()) }, true, false, null, null);
             Assert.Equal("changed", File.ReadAllText(Path.Combine(chosen, "comp", "src", "a.txt")));
+        }
+    }
+
+    // Generate Load Rules (052 CreateLoadRules: the sandbox's rule written to its file) of a
+    // sandbox loading one folder, then the Load wizard by that local rule file (014 LoadValidator's
+    // HandleLoadRule, LoadWizardData's load by rule) into another sandbox.
+    [Fact]
+    public void ALoadByAGeneratedRuleLoadsOnlyTheFoldersItNames()
+    {
+        using (var server = new Server("load-rule"))
+        {
+            string src = SrcAndDoc(server, out WorkspaceWorkingCopy workspace, out string core);
+            string first = NewSandbox("load-rule-first"), second = NewSandbox("load-rule-second");
+            FilesystemClient.DefaultInstance.LoadWorkspace(first, server.Repository, workspace.DTO.ItemId, new[] { new FilesystemClient.FoldersInComponent(core, new[] { src }) }, true, false, "comp", null);
+            string rule = Path.Combine(Root, "load-rule.loadrule");
+            File.WriteAllText(rule, FilesystemClient.DefaultInstance.CreateLoadRule(first, null, null, null).LoadRules.Single().Rule);
+
+            AssertValid(FilesystemClient.DefaultInstance.ValidateLoadFromLoadRule(second, server.Repository, workspace.DTO.ItemId, rule, null));
+            FilesystemClient.DefaultInstance.LoadWorkspace(second, server.Repository, workspace.DTO.ItemId, false, rule, null, null, null, null, false,
+                new com.ibm.team.foundation.core.operationrunner.NullProgressMonitor());
+
+            Assert.Equal("from the server", File.ReadAllText(Path.Combine(second, "comp", "src", "a.txt")));
+            Assert.False(Directory.Exists(Path.Combine(second, "comp", "doc")));
         }
     }
 }

@@ -3,8 +3,11 @@
 // a component the workspace doesn't hold is an invalid request, two requests for one folder of a
 // sandbox overlap, a folder already on disk that no share of the sandbox holds collides) and
 // VerifyInSync (the shares of a workspace whose sandbox holds other change sets than the workspace
-// does; reloaded when the instructions say "load", as the other out-of-sync checks do). A component
-// the daemon keeps no change sets of is loaded with the folders and files the login's server has
+// does; reloaded when the instructions say "load", as the other out-of-sync checks do). The loads a
+// request asks for are read here for LoadCFA too: the folders chosen by item id (found among the
+// folders the login's server has in the workspace), or a load rule's text (given, in its file on
+// disk, or in a file of the workspace) in the form SandboxLoadRules writes it. A component the
+// daemon keeps no change sets of is loaded with the folders and files the login's server has
 // in the workspace (IScmRichClientRestService/Versionable by path, the content from
 // IFilesystemContentService). Written from the client's callers only.
 using System;
@@ -23,21 +26,78 @@ namespace ScmDaemon
         // under the other name it is loaded as, when one is given.
         static string LoadPath(Dictionary<string, object> request)
         {
-            return string.Join("/", new[] { Str(request, "relativeLoadPath"), Str(request, "alternativeName") }.Where(x => !string.IsNullOrEmpty(x)));
+            return Under(Str(request, "relativeLoadPath"), Str(request, "alternativeName"));
+        }
+
+        static string Under(params string[] folders) { return string.Join("/", folders.Where(x => !string.IsNullOrEmpty(x))); }
+
+        // The loads a request asks for: sandbox, folder of the sandbox (none: the component's name),
+        // workspace, component, and the folders of the component chosen (paths in it; none: all of
+        // it). Folders are chosen by item id, or named by a load rule's text.
+        static List<Tuple<string, string, Dictionary<string, object>, string, List<string>>> LoadsAsked(Dictionary<string, List<string>> p)
+        {
+            var asked = new List<Tuple<string, string, Dictionary<string, object>, string, List<string>>>();
+            foreach (var c in Objects(p, "componentVersionablesToLoad").Concat(Objects(p, "versionablesToLoad")))
+                asked.Add(Tuple.Create(Str(c, "sandboxPath"), LoadPath(c), Obj(c, "workspace"), Str(c, "componentItemId"),
+                    FolderPaths(Obj(c, "workspace"), Str(c, "componentItemId"), Strs(c, "folderItemIds"))));
+            foreach (var rule in Objects(p, "loadRule"))
+            {
+                var ws = Obj(rule, "workspace");
+                var w = Ws(ReadStore(), ws);
+                string text = RuleText(rule, w);
+                if (text != null)
+                {
+                    asked.AddRange(RuleComponents(text).Select(c => Tuple.Create(Str(rule, "sandboxPath"), Under(Str(rule, "subFolder"), c.Item2), ws, c.Item1, c.Item3)));
+                    continue;
+                }
+                var comps = Str(rule, "componentItemId") != null && Str(rule, "loadRuleFileItemId") == null ? new List<string> { Str(rule, "componentItemId") } : w.Components.Keys.ToList();
+                asked.AddRange(comps.Select(c => Tuple.Create(Str(rule, "sandboxPath"), Str(rule, "subFolder"), ws, c, new List<string>())));
+            }
+            return asked;
+        }
+
+        // The paths in the component of the folders asked for by item id, as the login's server has
+        // them; none where it has none of them (e.g. the component's root): all of it is loaded.
+        static List<string> FolderPaths(Dictionary<string, object> ws, string component, List<string> folderIds)
+        {
+            if (folderIds.Count == 0) return new List<string>();
+            return ServerVersionables(Str(ws, "repositoryUrl"), Str(ws, "workspaceItemId"), component)
+                .Where(v => IsFolder(v.Value) && folderIds.Contains(Str(v.Value, "itemId"))).Select(v => v.Key).Take(folderIds.Distinct().Count()).ToList();
+        }
+
+        // The text of the load rule asked for: given, in its file on disk, or in a file of the
+        // workspace's component (kept here, else on the login's server); null for none.
+        static string RuleText(Dictionary<string, object> rule, Workspace w)
+        {
+            if (Str(rule, "loadRuleFileContents") != null) return Str(rule, "loadRuleFileContents");
+            if (Str(rule, "loadRuleFile") != null && File.Exists(Str(rule, "loadRuleFile"))) return File.ReadAllText(Str(rule, "loadRuleFile"));
+            string comp = Str(rule, "componentItemId"), file = Str(rule, "loadRuleFileItemId");
+            if (file == null) return null;
+            var kept = Content(ReadStore(), w, comp, out var ids).FirstOrDefault(f => ids[f.Key] == file);
+            if (kept.Value != null) return Encoding.UTF8.GetString(Convert.FromBase64String(kept.Value));
+            var found = ServerVersionables(w.RepositoryUrl, w.ItemId, comp).FirstOrDefault(v => Str(v.Value, "itemId") == file);
+            return found.Value == null ? null : ServerFile(w.RepositoryUrl, w.ItemId, comp, found.Value);
+        }
+
+        // The components a load rule names (as SandboxLoadRules writes them: "component <id>
+        // <folder of the sandbox>", each followed by the "folder <path in the component>" lines
+        // chosen, none for all), with their folders.
+        static List<Tuple<string, string, List<string>>> RuleComponents(string text)
+        {
+            var comps = new List<Tuple<string, string, List<string>>>();
+            foreach (string line in text.Split('\n').Select(x => x.Trim()))
+            {
+                string[] words = line.Split(new[] { ' ' }, 3);
+                if (words[0] == "component" && words.Length > 1) comps.Add(Tuple.Create(words[1], words.Length > 2 ? words[2] : null, new List<string>()));
+                else if (words[0] == "folder" && comps.Count > 0) comps.Last().Item3.Add(line.Substring(words[0].Length).Trim().Trim('/'));
+            }
+            return comps;
         }
 
         static object ValidateLoadCFA(Dictionary<string, List<string>> p)
         {
             Store s = ReadStore();
-            var asked = new List<Tuple<string, string, Dictionary<string, object>, string>>(); // sandbox, folder, workspace, component
-            foreach (var c in Objects(p, "componentVersionablesToLoad").Concat(Objects(p, "versionablesToLoad")))
-                asked.Add(Tuple.Create(Str(c, "sandboxPath"), LoadPath(c), Obj(c, "workspace"), Str(c, "componentItemId")));
-            foreach (var rule in Objects(p, "loadRule"))
-            {
-                var w = Ws(s, Obj(rule, "workspace"));
-                var comps = Str(rule, "componentItemId") != null && Str(rule, "loadRuleFileItemId") == null ? new List<string> { Str(rule, "componentItemId") } : w.Components.Keys.ToList();
-                asked.AddRange(comps.Select(c => Tuple.Create(Str(rule, "sandboxPath"), Str(rule, "subFolder"), Obj(rule, "workspace"), c)));
-            }
+            var asked = LoadsAsked(p);
             var invalid = new List<object>();
             var collisions = new List<object>();
             var targets = new List<Tuple<string, string, string>>(); // sandbox, folder, component
@@ -91,6 +151,20 @@ namespace ScmDaemon
         static Dictionary<string, string> ServerContent(string repo, string ws, string component, Dictionary<string, string> ids)
         {
             var files = new Dictionary<string, string>();
+            foreach (var v in ServerVersionables(repo, ws, component).Where(v => !IsFolder(v.Value)))
+            {
+                string text = ServerFile(repo, ws, component, v.Value);
+                if (text == null) continue;
+                files[v.Key] = Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
+                ids[v.Key] = Str(v.Value, "itemId");
+            }
+            return files;
+        }
+
+        // The folders and files of a component in a workspace as the repository's server has them
+        // (path in the component -> the versionable), each folder before what it holds.
+        static IEnumerable<KeyValuePair<string, Dictionary<string, object>>> ServerVersionables(string repo, string ws, string component)
+        {
             var folders = new Queue<string>();
             folders.Enqueue("/");
             while (folders.Count > 0)
@@ -100,14 +174,17 @@ namespace ScmDaemon
                 foreach (var child in Objs(found, "children"))
                 {
                     string path = folder.TrimEnd('/') + "/" + Str(child, "name");
-                    if ((Str(child, "_eQualifiedClassName") ?? "").EndsWith(":Folder")) { folders.Enqueue(path); continue; }
-                    string text = ServerText(repo, "GET", "service/" + ContentService + "/" + ws + "/" + component, Form("itemId", Str(child, "itemId"), "stateId", Str(child, "stateId")));
-                    if (text == null) continue;
-                    files[path.TrimStart('/')] = Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
-                    ids[path.TrimStart('/')] = Str(child, "itemId");
+                    if (IsFolder(child)) folders.Enqueue(path);
+                    yield return new KeyValuePair<string, Dictionary<string, object>>(path.TrimStart('/'), child);
                 }
             }
-            return files;
+        }
+
+        static bool IsFolder(Dictionary<string, object> versionable) { return (Str(versionable, "_eQualifiedClassName") ?? "").EndsWith(":Folder"); }
+
+        static string ServerFile(string repo, string ws, string component, Dictionary<string, object> file)
+        {
+            return ServerText(repo, "GET", "service/" + ContentService + "/" + ws + "/" + component, Form("itemId", Str(file, "itemId"), "stateId", Str(file, "stateId")));
         }
     }
 }

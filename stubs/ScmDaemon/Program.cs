@@ -529,6 +529,7 @@ namespace ScmDaemon
         {
             public string RepositoryUrl, WorkspaceId, ComponentId, Root;
             public List<string> Known = new List<string>();   // the workspace's change sets the sandbox holds
+            public List<string> Folders = new List<string>(); // the folders of the component loaded (paths in it), none for all
         }
 
         public class Sandbox
@@ -1076,22 +1077,7 @@ namespace ScmDaemon
 
         static object Load(Dictionary<string, List<string>> p)
         {
-            var requests = new List<Tuple<string, string, Dictionary<string, object>, string>>(); // sandbox, root, workspace, component
-            foreach (var c in Objects(p, "componentVersionablesToLoad"))
-                requests.Add(Tuple.Create(Str(c, "sandboxPath"), Str(c, "relativeLoadPath"), Obj(c, "workspace"), Str(c, "componentItemId")));
-            foreach (var v in Objects(p, "versionablesToLoad"))
-                requests.Add(Tuple.Create(Str(v, "sandboxPath"), LoadPath(v), Obj(v, "workspace"), Str(v, "componentItemId")));
-            var rule = Objects(p, "loadRule").FirstOrDefault();
-            if (rule != null)
-            {
-                var ws = Obj(rule, "workspace");
-                Store st = ReadStore();
-                var w = Ws(st, ws);
-                var comps = Str(rule, "componentItemId") != null && Str(rule, "loadRuleFileItemId") == null
-                    ? new List<string> { Str(rule, "componentItemId") } : w.Components.Keys.ToList();
-                foreach (string comp in comps)
-                    requests.Add(Tuple.Create(Str(rule, "sandboxPath"), Str(rule, "subFolder"), ws, comp));
-            }
+            var requests = LoadsAsked(p);
             var loaded = new List<Dictionary<string, object>>();
             foreach (var r in requests)
             {
@@ -1108,12 +1094,13 @@ namespace ScmDaemon
                 var files = Content(st, w, r.Item4, out var ids);
                 if (files.Count == 0) files = ServerContent(w.RepositoryUrl, w.ItemId, r.Item4, ids);
                 Directory.CreateDirectory(Full(sandbox, root));
+                foreach (string folder in r.Item5) Directory.CreateDirectory(Full(sandbox, Rel(root, folder)));
                 UpdateSandbox(sandbox, sb =>
                 {
                     sb.Components.RemoveAll(x => x.ComponentId == r.Item4 && x.WorkspaceId == w.ItemId);
-                    sb.Components.Add(new Loaded { RepositoryUrl = w.RepositoryUrl, WorkspaceId = w.ItemId, ComponentId = r.Item4, Root = root,
+                    sb.Components.Add(new Loaded { RepositoryUrl = w.RepositoryUrl, WorkspaceId = w.ItemId, ComponentId = r.Item4, Root = root, Folders = r.Item5,
                         Known = w.ChangeSets.Where(c => st.ChangeSets.TryGetValue(c, out var x) && x.ComponentId == r.Item4).ToList() });
-                    foreach (var f in files)
+                    foreach (var f in files.Where(f => r.Item5.Count == 0 || r.Item5.Any(x => f.Key.StartsWith(x + "/"))))
                     {
                         string rel = Rel(root, f.Key);
                         Write64(Full(sandbox, rel), f.Value);
@@ -1140,7 +1127,7 @@ namespace ScmDaemon
                         {
                             foreach (string rel in sb.Base.Keys.Where(k => k.StartsWith(l.Root + "/")).ToList())
                             {
-                                Write64(Full(sandbox, rel), null);
+                                if (Flag(p, "deleteContent")) Write64(Full(sandbox, rel), null);
                                 sb.Base.Remove(rel);
                             }
                             sb.Components.Remove(l);

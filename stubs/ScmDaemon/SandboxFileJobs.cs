@@ -218,8 +218,8 @@ namespace ScmDaemon
         // ---------------------------------------------------------------- load rules
 
         // One rule per workspace loaded in the sandbox (the one asked for, when named): its
-        // repository and id, then each loaded component with the folder it is loaded at. The text
-        // is the stand-in's own.
+        // repository and id, then each loaded component with the folder it is loaded at and the
+        // folders of it loaded, when not all. The text is the stand-in's own.
         static object SandboxLoadRules(Dictionary<string, List<string>> p)
         {
             string sandbox = SandboxOf(One(p, "sandboxPath"));
@@ -229,7 +229,7 @@ namespace ScmDaemon
                 foreach (var g in ReadSandbox(sandbox).Components.Where(l => only == null || l.WorkspaceId == Str(only, "workspaceItemId")).GroupBy(l => WsKey(l.RepositoryUrl, l.WorkspaceId)))
                 {
                     var text = new StringBuilder("workspace " + g.First().RepositoryUrl + " " + g.First().WorkspaceId + "\n");
-                    foreach (var l in g) text.Append("component " + l.ComponentId + " " + l.Root + "\n");
+                    foreach (var l in g) text.Append("component " + l.ComponentId + " " + l.Root + "\n").Append(string.Concat(l.Folders.Select(f => "folder /" + f + "\n")));
                     rules.Add(new Dictionary<string, object> { { "rule", text.ToString() } });
                 }
             return new Dictionary<string, object> { { "loadRules", rules } };
