@@ -6,7 +6,7 @@
 // baselines each workspace's components stood at, in order (who entered each and when; a
 // component made through PutWorkspace starts at its initial baseline, one added from a seed at the
 // seed workspace's current one or the seed baseline, else at its newest one), baseline comments, the snapshots made of a workspace's current baselines,
-// components' read scopes (answered with the component) and the custom attributes of workspaces, baselines and snapshots.
+// components' read scopes and the items they defer to (answered with the component) and the custom attributes of workspaces, baselines and snapshots.
 // Written from the client's callers only.
 using System;
 using System.Collections.Generic;
@@ -184,7 +184,7 @@ namespace Stubs
             }
         }
 
-        /// <summary>A component's new name, owner and read scope (each only when given).</summary>
+        /// <summary>A component's new name, owner and read scope with the item it defers to (each only when given).</summary>
         private ServiceAnswer PutComponent(ServiceCall call)
         {
             NameValueCollection p = call.Parameters;
@@ -202,7 +202,11 @@ namespace Stubs
                     c.OwnerType = p["ownerItemType"] ?? c.OwnerType;
                     c.OwnerNamespace = c.OwnerType == "Contributor" ? Repository : "com.ibm.team.process";
                 }
-                c.ReadScope = p["readScope"] ?? c.ReadScope;
+                if (p["readScope"] != null)
+                {
+                    c.ReadScope = p["readScope"];
+                    c.ReadDefersToId = p["readDefersTo"];
+                }
                 c.Modified = Tick();
                 return ServiceAnswer.Value(ComponentObject(c));
             }

@@ -624,7 +624,8 @@ namespace Stubs
             return new JsonObject().Typed(RichDto, "ScmComponent2")
                 .Add("itemId", c.ItemId).Add("name", c.Name)
                 .Add("owner", new JsonObject().Typed(RichDto, "ScmHandle").Add("itemId", c.OwnerId).Add("itemType", c.OwnerType).Add("itemNamespace", c.OwnerNamespace))
-                .Add("dateModified", c.Modified.ToString("o", CultureInfo.InvariantCulture)).Add("readScope", c.ReadScope);
+                .Add("dateModified", c.Modified.ToString("o", CultureInfo.InvariantCulture)).Add("readScope", c.ReadScope)
+                .Add("readDefersTo", c.ReadDefersToId == null ? null : new JsonObject().Typed(RichDto, "ScmHandle").Add("itemId", c.ReadDefersToId));
         }
 
         private JsonObject ScmWorkspaceObject(StoredWorkspace ws)
@@ -754,7 +755,7 @@ namespace Stubs
 
         private class StoredComponent
         {
-            public string ItemId, Name, OwnerNamespace, OwnerType, OwnerId, ReadScope;
+            public string ItemId, Name, OwnerNamespace, OwnerType, OwnerId, ReadScope, ReadDefersToId;
             public DateTime Modified;
         }
 

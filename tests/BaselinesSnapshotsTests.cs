@@ -10,6 +10,7 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.scm;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
+using com.ibm.team.scm.common.editors;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui.editors.baseline;
 using com.ibm.team.scm.ui.editors.snapshot;
@@ -24,7 +25,8 @@ using Xunit;
 // Baselines, snapshots, components and their editors through the daemon, kept on the stand-in
 // repository server: Pending Changes' New Baseline, Show Baselines of a component in a workspace,
 // the baseline picker's name box, snapshots made, promoted and deleted, workspaces and streams
-// deleted, components renamed and given to another owner, the custom attributes of the stream,
+// deleted, components renamed and given to another owner (and the workspace editor showing the
+// owner's name, and the access group the workspace defers to), the custom attributes of the stream,
 // baseline and snapshot editors and a baseline's hierarchy.
 public partial class FilesystemTests
 {
@@ -141,6 +143,62 @@ public partial class FilesystemTests
             Assert.Equal(projectArea, onServer.Owner.ItemId);
             Assert.Equal(VisibilityData.PROCESS_AREA_OWNED_PROJECT_SCOPE, onServer.ReadScope);
             Assert.Equal("Kernel", WorkspaceRegistry.DefaultInstance.GetComponentsForWorkspace(workspace, true, null).Single().Name);
+        }
+    }
+
+    // The workspace editor's load (WorkspaceEditViewController, whose base class Mono can't load,
+    // in the order it makes its calls): the details, each component owner's name (process areas,
+    // then contributors), the components, and the name of what the workspace's read scope defers to.
+    static WorkspaceEditorData OpenEditor(Server server, WorkspaceWorkingCopy workspace)
+    {
+        var data = new WorkspaceEditorData(server.Repository, workspace.DTO.ItemId, workspace.DTO.Name, false);
+        data.WorkspaceDetails = FilesystemClient.DefaultInstance.GetWorkspaceDetails(server.Repository, workspace.DTO.ItemId, true, true, true, null);
+        var owners = data.WorkspaceDetails.Components.Select(c => c.Owner).ToList();
+        var areas = owners.OfType<com.ibm.team.process.IProcessAreaHandle>().Select(o => new com.ibm.team.process.common.ProcessAreaWorkingCopy(o.ItemId, server.Repository,
+            o is com.ibm.team.process.ITeamAreaHandle ? com.ibm.team.process.common.ProcessAreaWorkingCopy.TEAM_AREA : com.ibm.team.process.common.ProcessAreaWorkingCopy.PROJECT_AREA)).ToList();
+        foreach (ComponentOwnerWorkingCopy owner in ScmClient.DefaultInstance.GetProcessAreaDetailsForComponentOwners(server.Repository, areas, null)
+            .Concat(ScmClient.DefaultInstance.GetUserDetailsForComponentOwners(server.Repository, owners.OfType<com.ibm.team.repository.IContributorHandle>().Select(o => o.ItemId).ToList(), null)))
+            data.ComponentOwners.Add(owner.OwnerId, owner);
+        data.FillInComponentDetails();
+        data.Workspace = ScmClient.DefaultInstance.GetWorkspace(server.Repository, workspace.DTO.ItemId, null).Workspace;
+        if (data.WorkspaceDetails.ReadScope.DefersTo is com.ibm.team.process.IAccessGroupHandle group)
+            data.VisibilityDefersToName = ScmClient.DefaultInstance.GetAccessGroups(server.Repository, new List<string> { group.ItemId }, null, null).AccessGroups[0].Name;
+        return data;
+    }
+
+    [Fact]
+    public void TheWorkspaceEditorShowsAComponentGivenToATeamAreaAndTheAccessGroupTheWorkspaceDefersTo()
+    {
+        using (var server = new Server("owners"))
+        {
+            WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
+            string team = server.Process.AddTeamArea(server.ProjectAreaId, "Kernel Team");
+            string group = server.Process.AddAccessGroup("Reviewers");
+            WorkspaceEditorData data = OpenEditor(server, workspace);
+
+            // Change Owner: the component to the team area, private to it (the button's change).
+            ComponentWorkingCopy component = data.ExistingComponents.Single();
+            var teamArea = new com.ibm.team.process.common.TeamAreaWorkingCopy(server.Repository,
+                com.ibm.team.process.client.internalimpl.ProcessClient.DefaultInstance.GetTeamAreaByUUID(server.Repository, team, null), server.ProjectArea);
+            var change = new ComponentOwnerChange { Component = component, OldOwnerId = component.OwnerId, OwningTeamArea = teamArea };
+            component.SetVisibility(new SourceArtifactVisibility(VisibilityData.TEAM_AREA_OWNED_PRIVATE_SCOPE, team, teamArea.Name));
+            component.Owner = new ComponentOwnerWorkingCopy(team, teamArea.Name, FilesystemClient.TEAM_AREA);
+            data.AddToChangeOwnerList(data.ComponentChanges.ComponentsThatChangedOwner, change);
+            data.ComponentChanges.ComponentChangesPresent = true;
+            // Change Visibility: the workspace to the access group.
+            data.Visibility = VisibilityData.ACCESS_GROUP_SCOPE;
+            data.VisibilityDefersToItemID = group;
+            // Save (the editor's one server call), then the editor opened again.
+            FilesystemClient.DefaultInstance.SaveChangesToWorkspace(server.Repository, workspace.DTO.ItemId, null, null, false, data.OwningContributor, data.Visibility,
+                data.VisibilityDefersToItemID, data.ExistingComponents, data.ComponentChanges, data.ExistingFlowTargets, data.FlowTargetChanges, null, null, null);
+            data = OpenEditor(server, workspace);
+
+            ComponentWorkingCopy shown = data.ExistingComponents.Single();
+            Assert.Equal("Kernel Team", shown.Owner.OwnerName);
+            Assert.Contains("Kernel Team", data.ComponentListSource.Single().Name);
+            Assert.Equal(VisibilityData.TEAM_AREA_OWNED_PRIVATE_SCOPE, shown.Visibility);
+            Assert.Equal(team, shown.VisibilityDefersToItemId);
+            Assert.Equal("Reviewers", data.VisibilityDefersToName);
         }
     }
 

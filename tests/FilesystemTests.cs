@@ -567,6 +567,7 @@ public partial class FilesystemTests : IClassFixture<FilesystemTests.Daemons>, I
         public readonly ITeamRepository Repository;
         public readonly ProjectAreaWorkingCopy ProjectArea;
         public readonly ScmServices Scm;
+        public readonly ProcessServices Process = new ProcessServices();
 
         public string ProjectAreaId { get { return ((com.ibm.team.vs.@internal.service.dto.RepoItemDTO)ProjectArea.DTO).ItemId; } }
 
@@ -574,9 +575,8 @@ public partial class FilesystemTests : IClassFixture<FilesystemTests.Daemons>, I
         {
             Http.AddUser("bob", "pw");
             Scm = new ScmServices(Http);
-            var process = new ProcessServices();
-            process.Register(Http);
-            string projectArea = process.AddProjectArea("Project " + name);
+            Process.Register(Http);
+            string projectArea = Process.AddProjectArea("Project " + name);
             Repository = TeamPlatform.GetTeamRepositoryClient().CreateNewRepositoryConnection(new TeamRepositoryConnectionInfo
                 { RepositoryURI = Http.RepositoryUri, Name = name, LoginDisplayName = "bob", Password = "pw", ConnectionTimeout = 30 });
             Repository.Login(null);

@@ -201,13 +201,16 @@ namespace ScmDaemon
             return null;
         }
 
-        // A component's name, owner and read scope changed on its server; a new name also in the
+        // A component's name, owner and read scope (and the item it defers to: the one named, else
+        // as the scope defers to its new owner) changed on its server; a new name also in the
         // workspaces of the store that hold it.
         static object PutComponent(Dictionary<string, List<string>> p)
         {
             string repo = One(p, "repositoryUrl"), component = One(p, "componentItemId"), name = One(p, "name");
+            var scope = Objects(p, "readScope").FirstOrDefault();
             if (ServerValue(repo, "POST", ScmService + "/StandInPutComponent", Form("componentItemId", component, "name", name, "ownerItemId", One(p, "newOwnerItemId"),
-                "ownerItemType", One(p, "newOwnerItemType"), "readScope", Str(Objects(p, "readScope").FirstOrDefault(), "scope"))) == null)
+                "ownerItemType", One(p, "newOwnerItemType"), "readScope", Str(scope, "scope"),
+                "readDefersTo", Str(scope, "defer_to") ?? OwnerDefersTo(repo, Str(scope, "scope"), One(p, "newOwnerItemId")))) == null)
                 throw new Exception("The component " + component + " can't be changed at " + repo);
             if (name != null)
                 UpdateStore(s => { foreach (var w in s.Workspaces.Values.Where(w => w.RepositoryUrl == repo && w.Components.ContainsKey(component))) w.Components[component] = name; });

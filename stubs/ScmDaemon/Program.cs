@@ -6,7 +6,7 @@
 //  - per sandbox: <sandbox>/.jazz5/stub-daemon-state.json (loaded components, the base content of
 //    each loaded file, the current change set);
 //  - shared by all daemons: <daemon directory>/repository/store.json (workspaces and streams: their
-//    names, read scope, components, flow targets and load subfolder; change sets with the work items
+//    names, read scope and what it defers to, components, flow targets and load subfolder; change sets with the work items
 //    linked to them; locks; the ids it gives repositories no server answers for), where the daemon directory is the one 008's DaemonUtils reads
 //    (SCM_CONFIG_DIRECTORY, else %LOCALAPPDATA%/jazz-scm/daemons, else ~/.jazz-scm/daemons).
 // A login's repository server, where one answers at its URL, is logged in to with the login's user
@@ -505,7 +505,7 @@ namespace ScmDaemon
             public Dictionary<string, string> Components = new Dictionary<string, string>();
             public List<string> ChangeSets = new List<string>();
             public Dictionary<string, List<string>> Subcomponents = new Dictionary<string, List<string>>(); // parent component -> its subcomponents
-            public string Description, ReadScope, SandboxSubfolder;
+            public string Description, ReadScope, ReadScopeDefersTo, SandboxSubfolder;
             public bool Stream;
             public Dictionary<string, string> FlowTargets = new Dictionary<string, string>(); // flow target -> its direction (incoming, outgoing, incoming_outgoing)
         }
@@ -1039,7 +1039,7 @@ namespace ScmDaemon
         }
 
         // The sharing of files and folders of any registered sandbox: the loaded component (and
-        // workspace) each lies in, its item id, and whether it has a local change.
+        // workspace) each lies in, its item id, whether it has a local change, and its read context.
         static object ResourceProperties(Dictionary<string, List<string>> p)
         {
             Store s = ReadStore();
@@ -1068,6 +1068,7 @@ namespace ScmDaemon
                     props["local"] = File.Exists(Normalize(path)) || Directory.Exists(Normalize(path));
                     props["remote"] = sb.Base.ContainsKey(rel);
                     AddFileProperties(props, sandbox, rel);
+                    props["permissionsContext"] = PermissionsContext(share, (string)props["itemId"]);
                 }
                 found.Add(props);
             }
@@ -1498,6 +1499,8 @@ namespace ScmDaemon
                 w = Ws(s, Objects(p, "workspace").FirstOrDefault());
                 if (One(p, "name") != null) w.Name = One(p, "name");
                 if (One(p, "description") != null) w.Description = One(p, "description");
+                var scope = Objects(p, "readScope").FirstOrDefault();
+                if (Str(scope, "scope") != null) { w.ReadScope = Str(scope, "scope"); w.ReadScopeDefersTo = Str(scope, "defer_to"); }
                 foreach (var f in Objects(p, "flowTargets")) w.FlowTargets[Str(Obj(f, "workspace"), "workspaceItemId")] = Str(f, "flowDirection") ?? "incoming_outgoing";
                 foreach (var f in Objects(p, "flowTargetsToRemove"))
                 {
@@ -1561,6 +1564,7 @@ namespace ScmDaemon
                 w.Description = One(p, "description");
                 w.Stream = stream;
                 w.ReadScope = Str(Objects(p, "readScope").FirstOrDefault(), "scope");
+                w.ReadScopeDefersTo = Str(Objects(p, "readScope").FirstOrDefault(), "defer_to");
                 var seed = Objects(p, "seed").FirstOrDefault();
                 if (seed == null) return;
                 var from = Ws(s, seed);
@@ -1578,9 +1582,9 @@ namespace ScmDaemon
                 Flag(a, "includeComponents"), Flag(a, "includeComponentHierarchy"), Flag(a, "includeFlowTargets"), Flag(a, "includeSandboxSubfolder"))).ToList() } };
         }
 
-        // A workspace's details: name, description, whether it is a stream, its read scope and, as
-        // asked, its components, component hierarchy, flow targets (the current one first) and load
-        // subfolder.
+        // A workspace's details: name, description, whether it is a stream, its read scope (and the
+        // item it defers to) and, as asked, its components (with their owners and read scopes),
+        // component hierarchy, flow targets (the current one first) and load subfolder.
         static Dictionary<string, object> WorkspaceDetails(Workspace w, bool components, bool hierarchies, bool flows, bool subfolder)
         {
             const string core = "com.ibm.team.filesystem.rest.client.core:";
@@ -1595,16 +1599,16 @@ namespace ScmDaemon
             var d = new Dictionary<string, object>
             {
                 { "itemId", w.ItemId }, { "name", w.Name }, { "description", w.Description }, { "repositoryURL", w.RepositoryUrl }, { "repositoryId", RepositoryId(w.RepositoryUrl) },
-                { "stream", w.Stream }, { "readScope", Typed(core + "ReadScopeDTO", new Dictionary<string, object> { { "readScope", w.ReadScope ?? "public_scope" } }) },
+                { "stream", w.Stream }, { "readScope", ReadScopeDto(w.ReadScope, w.ReadScopeDefersTo) },
             };
             if (components)
-                d["components"] = w.Components.Select(c => (object)Typed(core + "WorkspaceComponentDTO", new Dictionary<string, object>
+            {
+                var onServer = ComponentsOnServer(w);
+                d["components"] = w.Components.Select(c => (object)Typed(core + "WorkspaceComponentDTO", WithOwner(new Dictionary<string, object>
                 {
-                    { "itemId", c.Key }, { "name", c.Value }, { "rootFolder", c.Value },
-                    { "owner", Typed("com.ibm.team.repository:ContributorHandle", new Dictionary<string, object> { { "itemId", logins.Values.FirstOrDefault() } }) },
-                    { "readScope", Typed(core + "ReadScopeDTO", new Dictionary<string, object> { { "readScope", "public_scope" } }) },
-                    { "baseline", ComponentBaseline(w, c.Key) },
-                })).ToList();
+                    { "itemId", c.Key }, { "name", c.Value }, { "rootFolder", c.Value }, { "baseline", ComponentBaseline(w, c.Key) },
+                }, w, onServer))).ToList();
+            }
             if (hierarchies)
                 d["componentHierarchies"] = w.Components.Keys.Where(c => !w.Subcomponents.Values.Any(l => l.Contains(c))).Select(c => (object)tree(c, new List<string>())).ToList();
             if (flows)

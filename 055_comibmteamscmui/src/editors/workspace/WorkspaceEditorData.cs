@@ -758,7 +758,8 @@ namespace com.ibm.team.scm.ui.editors.workspace
         foreach (ComponentWorkingCopy workingCopy in componentsInWorkspaceAsFlatList)
         {
           // The flat list includes subcomponents, so ExistingComponents holds every node of the
-          // tree, not just the top-level ones.
+          // tree, not just the top-level ones. Each takes the owner resolved for it in ComponentOwners.
+          if (ComponentOwners.ContainsKey(workingCopy.OwnerId)) workingCopy.Owner = ComponentOwners[workingCopy.OwnerId];
           ExistingComponents.Add(workingCopy);
           bool found = false; // true if we found the repository component in the data source
           foreach (ListBox_ComponentDetailItem item in this.ComponentListSource)
