@@ -19,6 +19,7 @@ using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.scm.ui.handlers;
 using com.ibm.team.scm.ui.historyview.handlers;
 using com.ibm.team.scm.ui.itemssources;
+using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.scm.ui.wizards.loadrepositoryworkspace;
 using Stubs;
@@ -28,7 +29,8 @@ using Xunit;
 // page runs: Annotate's lookup of the local file (029 AnnotationUtils -> FindShareables), the file
 // properties page (014 PropertiesGetSetter's changes -> the ResourceProperties write, then the read), the
 // history view's Load and Delete Content (030 -> LoadFiles, DeleteContent), Change Access (014
-// AccessPermissionHandler -> SetVersionablePermissions, read back from the repository server),
+// AccessPermissionHandler -> SetVersionablePermissions, read back from the repository server, and
+// the properties window's Read Access naming the team area),
 // Generate Load Rules (052 -> SandboxLoadRules), and the requests the client sends on its own: the
 // check-in and transfer options, the Pending Changes filters and Repair.
 public partial class FilesystemTests
@@ -186,6 +188,32 @@ public partial class FilesystemTests
             access.changeAccess_ScopeVisibility = AccessPermissionData.PUBLIC_SCOPE;
             Assert.True((bool)save.Invoke(null, new object[] { access, null }));
             Assert.Equal(component, AccessPermissionHandler.HandleAccessOperationRun(access, null).Reports.Single().ReadContext.ItemId);
+        }
+    }
+
+    [Fact]
+    public void ThePropertiesWindowsReadAccessNamesTheTeamAreaAFileIsGivenTo()
+    {
+        using (var server = new Server("read-access"))
+        {
+            var workspace = server.WorkspaceOnStream(out var main, out string core);
+            string team = server.Process.AddTeamArea(server.ProjectAreaId, "Docs Team");
+            string sandbox = NewSandbox("read-access");
+            server.Load(sandbox, workspace.DTO.ItemId, core);
+            string file = Write(sandbox, "a.txt", "one");
+            CheckIn(Client(sandbox), sandbox, file, "first");
+            ResourcePropertyData shown = ResourcePropertyData.GetResourceProperties(file, sandbox, false, null);
+            Assert.Equal(SCMUILibraryResources.COMPONENT_SCOPED, shown.ReadAccess);
+
+            // Change Access to the team area (the access dialog's OK), then the properties window again.
+            var access = new ReadAccessHandlerArguments
+            {
+                repositoryURL = server.Http.RepositoryUri, componentID = core, versionables = new List<VersionableInfo> { new VersionableInfo { ItemID = shown.ItemId, Type = "File" } },
+                changeAccess_ScopeVisibility = AccessPermissionData.TEAM_AREA_SCOPE, changeAccess_ScopeItemID = team,
+            };
+            var save = typeof(AccessPermissionHandler).GetMethod("SaveAccessOperationRun", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            Assert.True((bool)save.Invoke(null, new object[] { access, null }));
+            Assert.Equal(string.Format(SCMUILibraryResources.TEAM_AREA_AND_NAME, "Docs Team"), ResourcePropertyData.GetResourceProperties(file, sandbox, false, null).ReadAccess);
         }
     }
 
