@@ -2,8 +2,9 @@
 // deletion of a file version's content and the read access of versionables, set by the stand-in
 // daemon (stubs/ScmDaemon) through requests the stand-ins invent between themselves, as the client
 // has no such requests on the server. It keeps the versions whose content is deleted (the content
-// service then answers 410 Gone for them) and each versionable's own read context (the versionable
-// permissions then report it instead of the component's). Written from the client's callers only.
+// service then answers 410 Gone for them; a content other files hold too is deleted only when
+// forced) and each versionable's own read context (the versionable permissions then report it
+// instead of the component's). Written from the client's callers only.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,19 +27,32 @@ namespace Stubs
             server.RegisterService(StandInFileService, "SetVersionablePermissions", SetVersionablePermissions);
         }
 
-        /// <summary>Deletes the content of a file version (item id and state id).</summary>
+        /// <summary>
+        /// Deletes the content of a file version (item id and state id), which every version
+        /// holding the same content shares. While other files hold it (its claimers) it is kept
+        /// unless forced; the answer names the claimers by path (none once it is deleted).
+        /// </summary>
         private ServiceAnswer DeleteContent(ServiceCall call)
         {
             lock (stateLock)
             {
                 StoredVersionable file;
                 versionables.TryGetValue(call.Parameters["itemId"] ?? string.Empty, out file);
-                if (file == null || !file.Versions.Any(v => v.StateId == call.Parameters["stateId"]))
+                StoredVersion version = file == null ? null : file.Versions.FirstOrDefault(v => v.StateId == call.Parameters["stateId"]);
+                if (version == null)
                 {
                     return ServiceAnswer.Error(404, "ItemNotFoundException", "No version " + call.Parameters["stateId"] + " of " + call.Parameters["itemId"]);
                 }
-                deletedContent.Add(call.Parameters["stateId"]);
-                return ServiceAnswer.Null();
+                var sharing = versionables.Values.SelectMany(f => f.Versions.Where(v => v.Content != null && v.Content == version.Content && !deletedContent.Contains(v.StateId))
+                    .Select(v => Tuple.Create(f, v))).ToList();
+                List<object> claimers = sharing.Where(x => x.Item1 != file).Select(x => (object)("/" + string.Join("/", PathOf(x.Item1)))).Distinct().ToList();
+                if (claimers.Count > 0 && !IsTrue(call.Parameters["force"]))
+                {
+                    return ServiceAnswer.Value(new JsonObject().Add("claimers", claimers));
+                }
+                deletedContent.Add(version.StateId);
+                deletedContent.UnionWith(sharing.Select(x => x.Item2.StateId));
+                return ServiceAnswer.Value(new JsonObject().Add("claimers", new List<object>()));
             }
         }
 

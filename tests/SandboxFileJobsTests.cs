@@ -126,14 +126,18 @@ public partial class FilesystemTests
         }
     }
 
+    // The history view loads into the sandbox it names (another one loads the workspace too, from
+    // before the file was added); Delete Content is refused while another file holds the content,
+    // naming it, and the handler's forced retry deletes it.
     [Fact]
-    public void TheHistoryViewLoadsAFileVersionIntoTheSandboxUntilItsContentIsDeleted()
+    public void TheHistoryViewLoadsAFileVersionIntoTheSandboxItNamesUntilItsContentIsDeleted()
     {
-        string sandbox = NewSandbox("load-file");
-        using (var server = new LoggedIn("load-file", sandbox))
+        string sandbox = NewSandbox("load-file"), other = NewSandbox("load-file-other");
+        using (var server = new LoggedIn("load-file", sandbox, other))
         {
-            FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, server.Repository, "_wsLoadFile",
-                new[] { new FilesystemClient.FoldersInComponent("_cLoadFile", new[] { "_root_cLoadFile" }) }, false, false, "comp", null);
+            foreach (string loading in new[] { other, sandbox })
+                FilesystemClient.DefaultInstance.LoadWorkspace(loading, server.Repository, "_wsLoadFile",
+                    new[] { new FilesystemClient.FoldersInComponent("_cLoadFile", new[] { "_root_cLoadFile" }) }, false, false, "comp", null);
             var client = Client(sandbox);
             string file = Write(sandbox, "a.txt", "one");
             string first = CheckIn(client, sandbox, file, "first");
@@ -144,13 +148,20 @@ public partial class FilesystemTests
             server.Scm.AddFileVersion("_wsLoadFile", "_cLoadFile", "/a.txt", "one", first, properties.ItemId);
             string firstState = ScmClient.DefaultInstance.GetVersionableForPath(server.Repository, "Workspace", "_wsLoadFile", "_cLoadFile", "/a.txt", false, null).Versionable.StateId;
             server.Scm.AddFileVersion("_wsLoadFile", "_cLoadFile", "/a.txt", "two", second, properties.ItemId);
+            server.Scm.AddFileVersion("_wsLoadFile", "_cLoadFile", "/copy.txt", "one", first);
             FileItemWrapper wrapper = Wrapper(properties, server.Http.RepositoryUri, null);
 
+            Assert.True(new LoadFileOperation(null, wrapper, new SimpleFileStateProvider(firstState)) { CopyFileArea = other }.Run(null));
+            Assert.Equal("one", File.ReadAllText(Path.Combine(other, "comp", "a.txt")));
+            Assert.Equal("two", File.ReadAllText(file));
             Assert.True(new LoadFileOperation(null, wrapper, new SimpleFileStateProvider(firstState)) { CopyFileArea = sandbox }.Run(null));
             Assert.Equal("one", File.ReadAllText(file));
             Assert.Equal(1, client.getSyncStatus(null).NLocal);
 
-            Assert.True(new DeleteContentOperation(wrapper, firstState, false).Run(new NullProgressMonitor()));
+            var refused = Assert.Throws<com.ibm.team.repository.TeamRepositoryException>(() => new DeleteContentOperation(wrapper, firstState, false).Run(new NullProgressMonitor()));
+            var claimer = (com.ibm.team.foundation.json.JSONObject)((com.ibm.team.foundation.json.JSONArray)((com.ibm.team.foundation.json.JSONObject)refused.ErrorData).Get("claimerData"))[0];
+            Assert.Equal("/copy.txt", claimer.Get("approximatePath"));
+            Assert.True(new DeleteContentOperation(wrapper, firstState, true).Run(new NullProgressMonitor()));
             // The file's local change stops the next load; the handler's retry (after the user's OK)
             // goes past it, and finds the content deleted.
             var again = new LoadFileOperation(null, wrapper, new SimpleFileStateProvider(firstState)) { CopyFileArea = sandbox };

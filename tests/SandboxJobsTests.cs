@@ -199,21 +199,39 @@ public partial class FilesystemTests
         Assert.Equal(new[] { "/comp/a.cs", "/comp/build.log" }, LocalChangesOf(SyncedComponent(sandbox, "_wsIgnore", "_cIgnore")).Select(c => c.Path).OrderBy(p => p).ToArray());
     }
 
-    // A rename made in Visual Studio (the file renamed on disk, then joined as one change) keeps
-    // the file's item id; a top-level folder renamed in the Sandbox Explorer re-roots its share.
+    // The one change of the component's outgoing change set that isn't in its stream.
+    static ChangeSyncDTO OutgoingChange(ComponentSyncDTO component)
+    {
+        return Assert.Single(Assert.Single(component.OutgoingChangeSetsAfterBasis).Changes.SelectMany(f => f.Changes));
+    }
+
+    // A rename made in Visual Studio (the file renamed on disk, then joined as one change, as 029's
+    // RenameResource does) shows as one move of the file from its old path and checks in as one;
+    // a top-level folder renamed in the Sandbox Explorer re-roots its share.
     [Fact]
-    public void RenamedFilesKeepTheirItemAndARenamedTopLevelFolderMovesItsShare()
+    public void ARenamedFileShowsAndChecksInAsOneMoveAndARenamedTopLevelFolderMovesItsShare()
     {
         string sandbox = NewSandbox("renames");
         Load(Client(sandbox), sandbox, "_wsRenames", "_stRenames", "_cRenames");
         string old = Write(sandbox, "old.cs", "code");
         CheckIn(Client(sandbox), sandbox, old, "add");
+        FilesystemClient.DefaultInstance.Deliver(sandbox, new ParmsDeliver { deliverWorkspaces = new[] { new ParmsDeliverWorkspace { sourceWorkspace = Ws("_wsRenames"), targetWorkspace = Ws("_stRenames") } } }, null);
         string id = FilesystemClient.DefaultInstance.GetResourceProperties(sandbox, old, null).ItemId;
         File.Move(old, Path.Combine(sandbox, "comp", "new.cs"));
 
         FilesystemClient.DefaultInstance.CombineDeleteAdd(sandbox, old, Path.Combine(sandbox, "comp", "new.cs"), null);
 
-        Assert.Equal(id, LocalChangesOf(SyncedComponent(sandbox, "_wsRenames", "_cRenames")).Single(c => c.Path == "/comp/new.cs").TargetVersionableItemId);
+        LocalChangeSyncDTO local = Assert.Single(LocalChangesOf(SyncedComponent(sandbox, "_wsRenames", "_cRenames")));
+        Assert.True(local.MoveType);
+        Assert.Equal(new[] { "/comp/new.cs", "/comp/old.cs", id }, new[] { local.Path, local.OriginalPath, local.TargetVersionableItemId });
+
+        CheckIn(Client(sandbox), sandbox, Path.Combine(sandbox, "comp", "new.cs"), "rename");
+
+        ComponentSyncDTO component = SyncedComponent(sandbox, "_wsRenames", "_cRenames");
+        Assert.Empty(LocalChangesOf(component));
+        ChangeSyncDTO moved = OutgoingChange(component);
+        Assert.True(moved.MoveType);
+        Assert.Equal(new[] { "/comp/old.cs", "/comp/new.cs" }, new[] { moved.PathHint, moved.NewPathHint });
 
         string top = Path.Combine(sandbox, "comp");
         Assert.True(FilesystemClient.DefaultInstance.IsTopLevelFolder(sandbox, top, out bool _, null));
@@ -221,11 +239,11 @@ public partial class FilesystemTests
         Assert.False(FilesystemClient.DefaultInstance.RenameInRepository(sandbox, props, "renamed", "comp", null).Cancelled);
 
         Assert.True(File.Exists(Path.Combine(sandbox, "renamed", "new.cs")));
-        Assert.Contains("/renamed/new.cs", LocalChangesOf(SyncedComponent(sandbox, "_wsRenames", "_cRenames")).Select(c => c.Path));
+        Assert.Equal("/renamed/new.cs", OutgoingChange(SyncedComponent(sandbox, "_wsRenames", "_cRenames")).NewPathHint);
     }
 
     [Fact]
-    public void AFolderMovedInTheRepositoryIsCheckedInUnderItsNewParent()
+    public void AFolderMovedInTheRepositoryIsCheckedInAsOneMoveUnderItsNewParent()
     {
         string sandbox = NewSandbox("move-repo");
         Load(Client(sandbox), sandbox, "_wsMoveRepo", "_stMoveRepo", "_cMoveRepo");
@@ -241,7 +259,9 @@ public partial class FilesystemTests
         ComponentSyncDTO component = SyncedComponent(sandbox, "_wsMoveRepo", "_cMoveRepo");
         Assert.Empty(LocalChangesOf(component));
         ChangeSetSyncDTO moved = component.OutgoingChangeSetsAfterBasis.Single(cs => cs.ChangeSetComment != "add");
-        Assert.Contains("/comp/lib/src/a.cs", moved.Changes.SelectMany(f => f.Changes).Select(c => c.PathHint));
+        ChangeSyncDTO change = Assert.Single(moved.Changes.SelectMany(f => f.Changes));
+        Assert.True(change.MoveType);
+        Assert.Equal(new[] { "/comp/src/a.cs", "/comp/lib/src/a.cs" }, new[] { change.PathHint, change.NewPathHint });
     }
 }
 

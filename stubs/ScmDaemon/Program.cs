@@ -259,10 +259,12 @@ namespace ScmDaemon
             return rq;
         }
 
-        static string Error(out int status, int code, string message, string errorClass)
+        static string Error(out int status, int code, string message, string errorClass, object errorData = null)
         {
             status = code;
-            return Json.Serialize(new Dictionary<string, object> { { "errorMessage", message }, { "errorClass", errorClass }, { "errorCode", code.ToString() } });
+            var error = new Dictionary<string, object> { { "errorMessage", message }, { "errorClass", errorClass }, { "errorCode", code.ToString() } };
+            if (errorData != null) error["errorData"] = errorData;
+            return Json.Serialize(error);
         }
 
         static string Handle(Request rq, out int status)
@@ -301,11 +303,18 @@ namespace ScmDaemon
             }
             catch (Exception e)
             {
-                return Error(out status, 500, e.Message, "com.ibm.team.repository.common.TeamRepositoryException");
+                return Error(out status, 500, e.Message, "com.ibm.team.repository.common.TeamRepositoryException", (e as Refused)?.ErrorData);
             }
         }
 
         class NotFound : Exception { public NotFound(string m) : base(m) { } }
+
+        // A request refused with what the client reads from the error (its errorData).
+        class Refused : Exception
+        {
+            public readonly object ErrorData;
+            public Refused(string m, object errorData) : base(m) { ErrorData = errorData; }
+        }
 
         // Form fields: repeated names make arrays; a value that is a JSON object is a nested
         // parameter wrapper.
@@ -659,6 +668,30 @@ namespace ScmDaemon
                 if (kv.Key.StartsWith(l.Root + "/") && !seen.Contains(kv.Key))
                     r.Add(new ChangeEntry { Path = kv.Key, Before = kv.Value, After = null, ItemId = sb.ItemIds.TryGetValue(kv.Key, out string id) ? id : null });
             return r;
+        }
+
+        // A deletion and an addition of the same versionable (a rename or a move: the new path kept
+        // the old one's item id) are one move. Each change with the deletion it was moved from (or
+        // null); the deletion of a move is not given on its own.
+        static List<Tuple<ChangeEntry, ChangeEntry>> WithMoves(List<ChangeEntry> changes)
+        {
+            Func<ChangeEntry, ChangeEntry, bool> moved = (to, from) => to.ItemId != null && to.ItemId == from.ItemId && to.Before == null && to.After != null && from.Before != null && from.After == null;
+            return changes.Where(c => !changes.Any(to => moved(to, c))).Select(c => Tuple.Create(c, changes.FirstOrDefault(from => moved(c, from)))).ToList();
+        }
+
+        // A change of a change set as the sync view gives it (paths as ChangeSetDto's): a move's
+        // path hint is where the file was, its new path hint where it is.
+        static Dictionary<string, object> ChangeDto(ChangeSet cs, ChangeEntry c, ChangeEntry from, string root)
+        {
+            Func<string, string> hint = path => root == null ? path : "/" + Rel(root, path);
+            string before = (from ?? c).Before;
+            return new Dictionary<string, object>
+            {
+                { "pathHint", hint((from ?? c).Path) }, { "newPathHint", from == null ? null : hint(c.Path) }, { "moveType", from != null },
+                { "versionableItemId", c.ItemId }, { "versionableItemType", "file" },
+                { "addType", before == null }, { "deleteType", c.After == null }, { "modifyType", before != null && c.After != null && before != c.After }, { "contentChange", before != c.After },
+                { "lastMergeState", MergedState(cs.ItemId, c.ItemId) }, { "potentialConflict", MergedState(cs.ItemId, c.ItemId) != null },
+            };
         }
 
         // The sandbox's state with an item id given to each new file and kept, so the id a sync view
@@ -1171,7 +1204,9 @@ namespace ScmDaemon
                 Sandbox sb = ReadSandbox(sandbox);
                 foreach (var l in sb.Components)
                 {
-                    var changes = LocalChanges(sandbox, sb, l).Where(c => wanted.Count == 0 || wanted.Any(x => Normalize(Full(sandbox, c.Path)) == x || Normalize(Full(sandbox, c.Path)).StartsWith(x + "/"))).ToList();
+                    var all = LocalChanges(sandbox, sb, l);
+                    var changes = all.Where(c => wanted.Count == 0 || wanted.Any(x => Normalize(Full(sandbox, c.Path)) == x || Normalize(Full(sandbox, c.Path)).StartsWith(x + "/"))).ToList();
+                    changes = all.Where(c => changes.Any(x => x == c || (x.ItemId != null && x.ItemId == c.ItemId))).ToList(); // both paths of a move
                     if (changes.Count == 0) continue;
                     committed.Add(Commit(sandbox, l, changes, givenCs, comment));
                 }
@@ -1223,6 +1258,7 @@ namespace ScmDaemon
                     if (prev != null) prev.After = c.After;
                     else cs.Changes.Add(new ChangeEntry { Path = relInComp, ItemId = c.ItemId, Before = c.Before, After = c.After });
                 }
+                cs.Changes.RemoveAll(x => x.Before == null && x.After == null); // added and taken away again in it
             });
             UpdateSandbox(sandbox, sb =>
             {
@@ -1468,8 +1504,8 @@ namespace ScmDaemon
             return new Dictionary<string, object> { { "cancelled", false }, { "accepted", accepted } };
         }
 
-        // Moves (and renames) files in the sandbox; the moved file keeps its item id, so the next
-        // check-in records it as the same versionable at its new path.
+        // Moves (and renames) files and folders in the sandbox; what is moved keeps its item ids, so
+        // the next sync view and check-in show it as one move to its new path.
         static object Move(Dictionary<string, List<string>> p)
         {
             foreach (var m in Objects(p, "moves"))
@@ -1477,8 +1513,7 @@ namespace ScmDaemon
                 string sandbox = SandboxOf(Str(m, "sandboxPath"));
                 string from = Relative(sandbox, Str(m, "source")), to = Relative(sandbox, Str(m, "dest"));
                 Directory.CreateDirectory(Path.GetDirectoryName(Full(sandbox, to)));
-                File.Move(Full(sandbox, from), Full(sandbox, to));
-                UpdateSandbox(sandbox, sb => { if (sb.ItemIds.TryGetValue(from, out string id)) sb.ItemIds[to] = id; });
+                UpdateSandbox(sandbox, sb => MoveOnDisk(sandbox, sb, from, to));
             }
             Notify("SyncViewDTORefreshNotification", null, null);
             return null;
@@ -1697,10 +1732,7 @@ namespace ScmDaemon
                 { "changeSetItemId", cs.ItemId }, { "componentItemId", cs.ComponentId }, { "changeSetComment", cs.Comment },
                 { "authorContributorName", cs.Author }, { "isActive", cs.Active },
                 { "workItems", (cs.WorkItems ?? new List<string>()).Select(w => WorkItemSync(s, w)).ToList() }, { "oslcLinks", ChangeRequestLinks(cs) },
-                { "changes", new List<object> { new Dictionary<string, object> { { "path", "" }, { "changes", cs.Changes.Select(c => new Dictionary<string, object> {
-                    { "pathHint", root == null ? c.Path : "/" + Rel(root, c.Path) }, { "versionableItemId", c.ItemId }, { "versionableItemType", "file" },
-                    { "addType", c.Before == null }, { "deleteType", c.After == null }, { "modifyType", c.Before != null && c.After != null }, { "contentChange", true },
-                    { "lastMergeState", MergedState(cs.ItemId, c.ItemId) }, { "potentialConflict", MergedState(cs.ItemId, c.ItemId) != null } }).ToList() } } } },
+                { "changes", new List<object> { new Dictionary<string, object> { { "path", "" }, { "changes", WithMoves(cs.Changes).Select(m => ChangeDto(cs, m.Item1, m.Item2, root)).ToList() } } } },
             };
         }
 
@@ -1764,10 +1796,12 @@ namespace ScmDaemon
                             { "targetIncomingRepositoryUrl", w.RepositoryUrl }, { "targetOutgoingRepositoryUrl", w.RepositoryUrl },
                             { "unresolved", local.Count == 0 ? new List<object>() : new List<object> { new Dictionary<string, object> {
                                 { "path", "/" + l.Root }, { "sandboxPath", sandbox },
-                                { "localChanges", local.Select(c => new Dictionary<string, object> {
-                                    { "path", "/" + c.Path }, { "sandboxPath", sandbox }, { "name", Path.GetFileName(c.Path) },
-                                    { "targetVersionableItemId", c.ItemId }, { "versionableItemType", "file" },
-                                    { "additionType", c.Before == null }, { "deletionType", c.After == null }, { "contentType", c.Before != null && c.After != null } }).ToList() } } } },
+                                { "localChanges", WithMoves(local).Select(m => new Dictionary<string, object> {
+                                    { "path", "/" + m.Item1.Path }, { "sandboxPath", sandbox }, { "name", Path.GetFileName(m.Item1.Path) },
+                                    { "targetVersionableItemId", m.Item1.ItemId }, { "versionableItemType", "file" },
+                                    { "moveType", m.Item2 != null }, { "originalPath", m.Item2 == null ? null : "/" + m.Item2.Path },
+                                    { "additionType", m.Item1.Before == null && m.Item2 == null }, { "deletionType", m.Item1.After == null },
+                                    { "contentType", (m.Item2 ?? m.Item1).Before != null && m.Item1.After != null && (m.Item2 ?? m.Item1).Before != m.Item1.After } }).ToList() } } } },
                         });
                         AddConflicts(sandbox, sb, l, comps[comps.Count - 1]);
                         comps[comps.Count - 1]["currentPatch"] = CurrentPatchOf(l.WorkspaceId, l.ComponentId);

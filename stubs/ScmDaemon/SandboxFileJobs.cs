@@ -63,23 +63,23 @@ namespace ScmDaemon
             return new Dictionary<string, object> { { "sandboxPath", sandbox }, { "relativePath", new Dictionary<string, object> { { "segments", rel.Split('/') } } } };
         }
 
-        // The sandbox holding a file with the item id (of the component) and its path there.
-        static bool Locate(string itemId, string componentId, out string sandbox, out string rel, out Loaded loaded)
+        // The file with the item id in a component loaded in the sandbox, and its path there: where
+        // the sandbox has it, else where the workspace loaded there has it.
+        static bool Locate(string sandbox, string itemId, string componentId, out string rel, out Loaded loaded)
         {
-            foreach (string sb in RegisteredSandboxes().Where(x => File.Exists(SandboxFile(x))))
-            {
-                Sandbox state = ReadSandbox(sb);
-                foreach (var kv in state.ItemIds.Where(kv => kv.Value == itemId))
-                {
-                    loaded = state.Components.FirstOrDefault(l => l.ComponentId == componentId && kv.Key.StartsWith(l.Root + "/"));
-                    if (loaded == null) continue;
-                    sandbox = sb;
-                    rel = kv.Key;
-                    return true;
-                }
-            }
-            sandbox = rel = null;
+            rel = null;
             loaded = null;
+            if (sandbox == null || !File.Exists(SandboxFile(sandbox))) return false;
+            Sandbox state = ReadSandbox(sandbox);
+            Store s = ReadStore();
+            foreach (var l in state.Components.Where(x => x.ComponentId == componentId))
+            {
+                var ids = new Dictionary<string, string>();
+                var files = s.Workspaces.TryGetValue(WsKey(l.RepositoryUrl, l.WorkspaceId), out var w) ? Content(s, w, componentId, out ids) : new Dictionary<string, string>();
+                rel = state.ItemIds.Where(kv => kv.Value == itemId && kv.Key.StartsWith(l.Root + "/") && (state.Base.ContainsKey(kv.Key) || File.Exists(Full(sandbox, kv.Key)))).Select(kv => kv.Key)
+                    .Concat(files.Keys.Where(k => ids[k] == itemId).Select(k => Rel(l.Root, k))).FirstOrDefault();
+                if (rel != null) { loaded = l; return true; }
+            }
             return false;
         }
 
@@ -149,8 +149,9 @@ namespace ScmDaemon
 
         // ---------------------------------------------------------------- file versions
 
-        // Writes the versions asked for over the sandbox files holding them, each version's content
-        // as the repository server gives it. A file with a local change stops the load (naming it)
+        // Writes the versions asked for over the files holding them in the sandbox the client names
+        // (the request's, else the one this daemon serves), each version's content as the
+        // repository server gives it. A file with a local change stops the load (naming it)
         // unless the local change handler says continue. Only failures are answered as file results.
         static object LoadFiles(Dictionary<string, List<string>> p)
         {
@@ -162,9 +163,10 @@ namespace ScmDaemon
             foreach (var f in Objects(p, "toLoad"))
             {
                 string item = Str(f, "versionableItemId"), state = Str(f, "versionableItemStateId"), comp = Str(f, "componentItemId");
-                if (!Locate(item, comp, out string sandbox, out string rel, out Loaded l))
+                string sandbox = SandboxOf(Str(f, "sandboxPath"));
+                if (!Locate(sandbox, item, comp, out string rel, out Loaded l))
                 {
-                    failures.Add(Failure(4, "No sandbox holds the file " + item));
+                    failures.Add(Failure(4, "The sandbox " + sandbox + " holds no file " + item));
                     continue;
                 }
                 if (LocalChanges(sandbox, ReadSandbox(sandbox), l).Any(c => c.Path == rel) && !overwrite)
@@ -190,12 +192,19 @@ namespace ScmDaemon
         }
 
         // The content of a file version is deleted on the repository server (a request the
-        // stand-ins invent between themselves: the client has no such request there).
+        // stand-ins invent between themselves: the client has no such request there). While other
+        // files there hold the same content (its claimers) it is deleted only when forced; else
+        // the error names them (errorData.claimerData), and the client asks again with force.
         static object DeleteContent(Dictionary<string, List<string>> p)
         {
             string repo = One(p, "repositoryUrl");
-            if (ServerText(repo, "POST", "service/" + StandInFileService + "/DeleteContent", Form("itemId", One(p, "itemId"), "stateId", One(p, "stateId"))) == null)
+            var answer = ServerValue(repo, "POST", StandInFileService + "/DeleteContent", Form("itemId", One(p, "itemId"), "stateId", One(p, "stateId"), "force", Flag(p, "force") ? "true" : "false"));
+            if (answer == null)
                 throw new Exception("The content of " + One(p, "itemId") + " at " + One(p, "stateId") + " can't be deleted at " + repo);
+            var claimers = Strs(answer, "claimers");
+            if (claimers.Count > 0)
+                throw new Refused("Other files hold the content of " + One(p, "itemId") + " at " + One(p, "stateId"),
+                    new Dictionary<string, object> { { "claimerData", claimers.Select(c => new Dictionary<string, object> { { "approximatePath", c } }).ToList() } });
             return null;
         }
 

@@ -174,6 +174,14 @@ namespace ScmDaemon
             return null;
         }
 
+        // A file or folder moved on disk, its item ids (and those below it) with it.
+        static void MoveOnDisk(string sandbox, Sandbox sb, string from, string to)
+        {
+            if (Directory.Exists(Full(sandbox, from))) Directory.Move(Full(sandbox, from), Full(sandbox, to));
+            else File.Move(Full(sandbox, from), Full(sandbox, to));
+            CarryIds(sb, from, to);
+        }
+
         // The item ids of a path and all below it go with it to its new path.
         static void CarryIds(Sandbox sb, string from, string to)
         {
@@ -273,9 +281,7 @@ namespace ScmDaemon
                             string from = PathOf(sb, versionables[i]), parent = PathOf(sb, i < parents.Count ? parents[i] : parents.LastOrDefault());
                             if (from == null || parent == null || !sb.Components.Any(l => l.WorkspaceId == ws && (parent == l.Root || parent.StartsWith(l.Root + "/")))) continue;
                             string to = parent + "/" + from.Substring(from.LastIndexOf('/') + 1);
-                            if (Directory.Exists(Full(sandbox, from))) Directory.Move(Full(sandbox, from), Full(sandbox, to));
-                            else File.Move(Full(sandbox, from), Full(sandbox, to));
-                            CarryIds(sb, from, to);
+                            MoveOnDisk(sandbox, sb, from, to);
                             moved.Add(Tuple.Create(from, to));
                         }
                     });

@@ -16,10 +16,10 @@ namespace ScmDaemon
         const string DaemonStoreService = "StandInDaemonStore";
 
         // A check-in into a change set of a loaded component: the change set and the files it
-        // changed, as the sandbox now has them.
+        // changed, as the sandbox now has them (a moved one at its new path).
         static void CheckInOnServer(Loaded l, string changeSetId, List<ChangeEntry> changes, string comment)
         {
-            CheckInOnServer(l.RepositoryUrl, l.WorkspaceId, l.ComponentId, changeSetId, comment, changes.Select(c => new Dictionary<string, object>
+            CheckInOnServer(l.RepositoryUrl, l.WorkspaceId, l.ComponentId, changeSetId, comment, WithMoves(changes).Select(m => m.Item1).Select(c => new Dictionary<string, object>
                 { { "path", c.Path.Substring(l.Root.Length + 1) }, { "itemId", c.ItemId }, { "content", c.After } }));
         }
 
