@@ -1,13 +1,14 @@
 // Stand-in daemon, the sandbox, load and file jobs (written from the client's callers in 013, 014,
 // 029, 030, 052): finding a versionable's share in the sandboxes (FindShareables), file properties
 // (the ResourceProperties write; the read answers them), loading a file version from the login's
-// repository server into the sandbox (LoadFiles) and deleting a version's content there
-// (DeleteContent), the load rules of the loaded workspaces (SandboxLoadRules), a versionable's read
-// access, set on the repository server (SetVersionablePermissions), and the requests the client
-// sends on its own: the corruption listeners (a sandbox whose metadata can't be read is reported
-// to them; RebuildCopyFileArea makes it new), the auto check-in policy (kept, and applied whenever
-// local changes are read for the sync view), the content transfer threads, the sync view filters
-// and the accept queue (the stand-in keeps no patches: it is empty).
+// repository server into the sandbox the client names (LoadFiles) and deleting a version's content
+// there (DeleteContent: a content other files hold too only when forced), the load rules of the
+// loaded workspaces (SandboxLoadRules), a versionable's read access, set on the repository server
+// (SetVersionablePermissions), and the requests the client sends on its own: the corruption
+// listeners (a sandbox whose metadata can't be read is reported to them; RebuildCopyFileArea makes
+// it new), the auto check-in policy (kept, and applied whenever local changes are read for the sync
+// view), the content transfer threads, the sync view filters and the accept queue (the stand-in
+// keeps no patches: it is empty).
 // It keeps the file properties per sandbox in <sandbox>/.jazz5/stub-daemon-properties.json, the
 // daemon's options (policy, threads, filters) and listeners in memory, as the client sends them
 // again on each connect.

@@ -4,12 +4,12 @@
 // in), AddIgnorePatterns/RemoveIgnorePatterns and IgnoredResources (Ignore/Unignore: the rules are
 // kept per sandbox in <sandbox>/.jazz5/stub-daemon-ignores.json; an ignored file that is not
 // versioned is no local change), CombineDeleteAdd (a rename made on disk: the new path keeps the
-// old one's item id), Shares (the sandbox's shares with their root folder ids),
-// MoveFoldersInWorkspace (a top-level folder renamed: the share's root, on disk too) and
-// MoveVersionablesInWorkspace (Move in Repository: the file or folder moved on disk under the
-// target folder and the move checked in with the request's comment). Folders get item ids as
-// files do, kept in the sandbox's state. Paths the client names are full or sandbox-relative (with
-// a leading separator, as the sync view gives them). Written from the client's callers only.
+// old one's item id, so the sync view shows one move), Shares (the sandbox's shares with their root
+// folder ids), MoveFoldersInWorkspace (a top-level folder renamed: the share's root, on disk too)
+// and MoveVersionablesInWorkspace (Move in Repository: the file or folder moved on disk under the
+// target folder and the move checked in with the request's comment). Folders get item ids as files
+// do, kept in the sandbox's state. Paths the client names are full or sandbox-relative (with a
+// leading separator, as the sync view gives them). Written from the client's callers only.
 using System;
 using System.Collections.Generic;
 using System.IO;
