@@ -251,7 +251,7 @@ namespace com.ibm.team.scm.ui
                     ExceptionHandler.Handle(CommonMessages.ERROR_TITLE, ScmUIResources.ERROR_RESOURCE_PROPERTIES, error);
                     return;
                 }
-                if (fileProperty == null || !fileProperty.Shared)
+                if (fileProperty == null || !fileProperty.Shared || !fileProperty.Remote)
                 {
                     ShowMessageForUnsharedFile(CommonMessages.ERROR_TITLE);
                     return;
