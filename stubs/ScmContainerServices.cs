@@ -5,8 +5,9 @@
 // and their deletion, the change sets a contributor suspended (found with FindChangeSets, see
 // ScmSearchServices.cs) and the rich service's server information (whether component hierarchies
 // are enabled, as a test sets it). It keeps the folders with their owner, name and children
-// (items by id, type and namespace) and the change sets a test declares suspended. Written from
-// the client's callers only.
+// (items by id, type and namespace) and the change sets a test declares suspended or the stand-in
+// daemon does (its own requests Suspend and Resume on the service "StandInDaemonStore": change sets
+// suspended by the caller, or no longer suspended). Written from the client's callers only.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -40,6 +41,8 @@ namespace Stubs
             server.RegisterService(ContainerService, "MoveChildren", MoveChildren);
             server.RegisterService(RichService, "FetchQueryItems", FetchQueryItems);
             server.RegisterService(RichService, "DeleteQueryItems", DeleteQueryItems);
+            server.RegisterService(DaemonStoreService, "Suspend", call => Suspended(call, true));
+            server.RegisterService(DaemonStoreService, "Resume", call => Suspended(call, false));
             server.RegisterService(RichService, "ServerInfo", call => ServiceAnswer.Value(new JsonObject().Typed(RichDto, "ScmServerInfo")
                 .Add("componentHierarchiesEnabled", ComponentHierarchiesEnabled)));
         }
@@ -51,6 +54,27 @@ namespace Stubs
             {
                 suspendedBy[changeSetItemId] = contributorItemId;
             }
+        }
+
+        /// <summary>The daemon's change sets suspended by the caller, or (resumed or discarded) no longer suspended.</summary>
+        private ServiceAnswer Suspended(ServiceCall call, bool suspended)
+        {
+            string caller = (string)server.ContributorObject(call.UserId)["itemId"];
+            foreach (string id in call.Parameters.GetValues("changeSetItemIds") ?? new string[0])
+            {
+                if (suspended)
+                {
+                    SuspendChangeSet(id, caller);
+                }
+                else
+                {
+                    lock (stateLock)
+                    {
+                        suspendedBy.Remove(id);
+                    }
+                }
+            }
+            return ServiceAnswer.Null();
         }
 
         /// <summary>The names of the folders in a folder (or an owner's root folder of a context), by name.</summary>

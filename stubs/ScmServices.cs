@@ -6,7 +6,8 @@
 // criteria), and a snapshot as the item a build names (resource/itemOid/com.ibm.team.scm.BaselineSet/<id>).
 // It keeps the workspaces, streams, components and queries created through it and
 // the components, snapshots, baselines, change sets (component history) and locks a test
-// declares, and answers from them. Written from the
+// declares (locks also as the stand-in daemon takes them, see ScmLockTransfer.cs), and answers
+// from them. Written from the
 // client's callers only.
 using System;
 using System.Collections.Generic;

@@ -1,17 +1,22 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui;
+using com.ibm.team.foundation.core.operationrunner;
+using com.ibm.team.repository.common;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common.wrappers;
+using com.ibm.team.scm.ui.teamartifact.changeset;
 using Xunit;
 
 // The change set jobs of the Pending Changes view and the provider's menus (005, 029) through 013's
 // operations, made from the nodes of the Pending Changes tree as the handlers make them, against the
-// stand-in daemon; each checked in the next sync view (and the sandbox's files).
+// stand-in daemon; each checked in the next sync view (and the sandbox's files; a suspend also in Team
+// Artifacts' My Suspended Change Sets of the stand-in server).
 public partial class FilesystemTests
 {
     // The Pending Changes tree of the sandbox's next sync view.
@@ -37,24 +42,39 @@ public partial class FilesystemTests
         return Client(sandbox).getSyncView(null).Workspaces.Single(w => w.WorkspaceItemId == workspace).Components.Single();
     }
 
+    // Team Artifacts' My Suspended Change Sets of the login's repository, as its folder reads them
+    // (014's list, filled from the server's change set search).
+    static List<string> MySuspended(ITeamRepository repository)
+    {
+        ChangeSetDataProvider.DefaultInstance.InitializeSuspendedChangeSetList(repository, new NullProgressMonitor());
+        return ((List<string>)typeof(ChangeSetDataProvider).GetMethod("getSuspendedChangeSetList", BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(ChangeSetDataProvider.DefaultInstance, new object[] { repository.ConnectionInfo.RepositoryURI })).ToList();
+    }
+
     [Fact]
     public void ASuspendedChangeSetLeavesTheSandboxAndComesBackOnResume()
     {
         ScmClient.DefaultInstance.AutoLockOptions = ScmClient.DefaultInstance.AutoLockOptions ?? new AutoLockOptions();
-        string sandbox = NewSandbox("suspend");
-        Load(Client(sandbox), sandbox, "_wsSuspend", "_stSuspend", "_cSuspend");
-        string file = Write(sandbox, "a.txt", "one");
-        string changeSet = CheckIn(Client(sandbox), sandbox, file, "first");
+        using (var server = new Server("suspend"))
+        {
+            var workspace = server.WorkspaceOnStream(out _, out string core);
+            string sandbox = NewSandbox("suspend");
+            server.Load(sandbox, workspace.DTO.ItemId, core);
+            string file = Write(sandbox, "a.txt", "one");
+            string changeSet = CheckIn(Client(sandbox), sandbox, file, "first");
 
-        Assert.True(new SuspendOperation(new List<ChangeSetArtifact> { Artifact(ChangeSetNode(sandbox, changeSet, PCTreeItemType.ChangeSet)) }).Run(null));
-        Assert.False(File.Exists(file));
-        PCTreeItem suspended = ChangeSetNode(sandbox, changeSet, PCTreeItemType.Suspended);
-        Assert.DoesNotContain(NextView(sandbox), n => n.Type == PCTreeItemType.ChangeSet);
+            Assert.True(new SuspendOperation(new List<ChangeSetArtifact> { Artifact(ChangeSetNode(sandbox, changeSet, PCTreeItemType.ChangeSet)) }).Run(null));
+            Assert.False(File.Exists(file));
+            PCTreeItem suspended = ChangeSetNode(sandbox, changeSet, PCTreeItemType.Suspended);
+            Assert.DoesNotContain(NextView(sandbox), n => n.Type == PCTreeItemType.ChangeSet);
+            Assert.Equal(new[] { changeSet }, MySuspended(server.Repository));
 
-        Assert.True(new ResumeOperation(new List<ChangeSetArtifact> { Artifact(suspended) }).Run(null));
-        Assert.Equal("one", File.ReadAllText(file));
-        ChangeSetNode(sandbox, changeSet, PCTreeItemType.ChangeSet);
-        Assert.DoesNotContain(NextView(sandbox), n => n.Type == PCTreeItemType.Suspended);
+            Assert.True(new ResumeOperation(new List<ChangeSetArtifact> { Artifact(suspended) }).Run(null));
+            Assert.Equal("one", File.ReadAllText(file));
+            ChangeSetNode(sandbox, changeSet, PCTreeItemType.ChangeSet);
+            Assert.DoesNotContain(NextView(sandbox), n => n.Type == PCTreeItemType.Suspended);
+            Assert.Empty(MySuspended(server.Repository));
+        }
     }
 
     [Fact]
@@ -151,10 +171,24 @@ public partial class FilesystemTests
         var reverse = new ReverseChangeSetOperation(wrapper.RepositoryURL, new[] { wrapper.ChangeSetId });
         Assert.True(reverse.Run(null));
 
-        Assert.Single(reverse.Result.PendingPatchIds);
         Assert.False(File.Exists(file));
         var deletion = (LocalChangeSyncDTO)NextView(sandbox).Single(n => n.Type == PCTreeItemType.IncomingChangeResource).Handle;
         Assert.True(deletion.DeletionType);
         Assert.EndsWith("a.txt", deletion.Path);
+        // The patch's node in Pending Changes (named by the reversed change set); Remove pending
+        // patches on it puts the file back.
+        PCTreeItem patch = PendingChangesNodes(sandbox, PCTreeItemType.ConflictedChange).Single();
+        Assert.Equal("first", patch.Name);
+        Assert.Equal(Assert.Single(reverse.Result.PendingPatchIds), ((ChangeSetSyncDTO)patch.Handle).ChangeSetItemId);
+        Assert.True(new RemovePatchOperation(patch.GetSandbox(), new List<ChangeSetSyncDTO> { (ChangeSetSyncDTO)patch.Handle }).Run(null));
+        Assert.Equal("one", File.ReadAllText(file));
+        Assert.Empty(PendingChangesNodes(sandbox, PCTreeItemType.ConflictedChange));
+
+        // Reversed again, Merge patch on its node keeps the reversing change.
+        Assert.True(reverse.Run(null));
+        patch = PendingChangesNodes(sandbox, PCTreeItemType.ConflictedChange).Single();
+        Assert.True(new MergePatchOperation(new List<PatchArtifact> { new PatchArtifact(patch.GetSandbox(), (ChangeSetSyncDTO)patch.Handle) }).Run(null));
+        Assert.False(File.Exists(file));
+        Assert.Empty(PendingChangesNodes(sandbox, PCTreeItemType.ConflictedChange));
     }
 }

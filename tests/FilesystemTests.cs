@@ -16,6 +16,7 @@ using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.service.fsdaemon;
 using com.ibm.team.filesystem.service.rest;
 using com.ibm.team.filesystem.ui;
+using com.ibm.team.filesystem.ui.searchui;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.foundation.core.client;
 using com.ibm.team.process.client.internalimpl;
@@ -657,9 +658,17 @@ public partial class FilesystemTests : IClassFixture<FilesystemTests.Daemons>, I
             Assert.True(new LockResourcesOperation(new List<FileItemWrapper> { file }).Run(null));
             var locked = client.getLockedResources(null).UserLocks.Single(l => l.StreamItemId == main.DTO.ItemId).ComponentLockReports.Single();
             Assert.Equal(file.FileItemId, locked.VersionableLocks.Single().VersionableItemId);
+            // The server's lock search of the stream lists it too, held by the user.
+            var search = new LocksSearchData("locks", new Dictionary<string, string> { { main.DTO.ItemId, server.Http.RepositoryUri } });
+            search.Compute(null);
+            LockWrapper found = ((LockViewObject)Assert.Single(search.SearchEntries)).Lock;
+            Assert.Equal(file.FileItemId, found.FileItemId);
+            Assert.Equal(TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(server.Repository).ItemId, found.ContributorItemId);
 
             Assert.True(new UnlockResourcesOperation(null, new List<FileItemWrapper> { file }).Run(null));
             Assert.DoesNotContain(client.getLockedResources(null).UserLocks, l => l.StreamItemId == main.DTO.ItemId);
+            search.Compute(null);
+            Assert.Empty(search.SearchEntries);
         }
     }
 }

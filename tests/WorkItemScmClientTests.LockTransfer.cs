@@ -13,7 +13,8 @@ using Xunit;
 namespace Client.Tests
 {
     // Transfer Locks (029's menu on the locks a lock search finds, 013's operation) through the
-    // stand-in daemon: the next search finds the lock held by the user it was given to.
+    // stand-in daemon: the next search finds the lock held by the user it was given to, and a lock
+    // the user doesn't hold is not transferred.
     public partial class WorkItemScmClientTests
     {
         [Fact]
@@ -39,6 +40,11 @@ namespace Client.Tests
                 LockWrapper transferred = ((LockViewObject)Assert.Single(search.SearchEntries)).Lock;
                 Assert.Equal(alice.ItemId, transferred.ContributorItemId);
                 Assert.Equal("_fileTransfer", transferred.FileItemId);
+
+                // The user no longer holds it: transferring it again is refused and it stays alice's.
+                Assert.False(new TransferLocksOperation(null, new List<LockWrapper> { transferred }, alice).Run(null));
+                search.Compute(null);
+                Assert.Equal(alice.ItemId, ((LockViewObject)Assert.Single(search.SearchEntries)).Lock.ContributorItemId);
             }
             finally
             {

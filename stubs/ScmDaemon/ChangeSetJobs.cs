@@ -3,12 +3,14 @@
 // of suspended change sets; comment, current change set, complete and relocate; accept as patch
 // (Reverse), merge and removal of a pending patch; and the transfer of locks. Besides the store it
 // keeps <daemon directory>/repository/change-set-jobs.json: the suspended change sets of each
-// workspace and the pending patches (the sandbox each was applied to, each file's content before
-// it and after it).
+// workspace and the pending patches (the sandbox, workspace, component and change set each was
+// made from, each file's content before it and after it).
 // A suspended or discarded change set leaves its workspace and its changes leave the files of the
-// sandboxes loading it (resume brings both back); a patch's changes are written into the files of
-// the sandboxes loading its change sets (the sync view shows them as local changes) until it is
-// merged (kept) or removed (the files put back).
+// sandboxes loading it (resume brings both back); the login's server is told who suspended which
+// change sets. A patch's changes are written into the files of the sandboxes loading its change
+// sets (the sync view shows them as local changes, and the patch as the component's patch) until
+// it is merged (kept) or removed (the files put back). A lock is transferred only by the user
+// holding it (the others are answered), on the server too.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,7 +22,7 @@ namespace ScmDaemon
     {
         public class PendingPatch
         {
-            public string Sandbox;
+            public string Sandbox, WorkspaceId, ComponentId, SourceChangeSetId;
             public List<ChangeEntry> Changes = new List<ChangeEntry>(); // sandbox-relative path, content before and after the patch
         }
 
@@ -29,6 +31,8 @@ namespace ScmDaemon
             public Dictionary<string, List<string>> Suspended = new Dictionary<string, List<string>>(); // workspace key -> its suspended change sets
             public Dictionary<string, PendingPatch> Patches = new Dictionary<string, PendingPatch>();
         }
+
+        const string ContributorService = "com.ibm.team.repository.service.rest.IContributorRestService";
 
         static string JobsPath { get { return Path.Combine(daemonDir, "repository", "change-set-jobs.json"); } }
         static ChangeSetJobsState ReadJobs() { return WithFile(JobsPath, () => new ChangeSetJobsState(), s => false); }
@@ -47,6 +51,7 @@ namespace ScmDaemon
                         foreach (var kv in j.Suspended.Where(kv => kv.Key.StartsWith((One(p, "repositoryUrl") ?? "") + "|")))
                             kv.Value.RemoveAll(Ids(p).Contains);
                     });
+                    SuspendedOnServer(One(p, "repositoryUrl"), Ids(p), false);
                     break;
                 case "SetChangeSetComment":
                     string commented = Str(Objects(p, "changeSet").FirstOrDefault(), "changeSetItemId") ?? "";
@@ -138,12 +143,15 @@ namespace ScmDaemon
             });
             foreach (var cs in left) ApplyToSandboxes(ws, cs, false);
             if (suspend)
+            {
                 UpdateJobs(j =>
                 {
                     string key = WsKey(Str(wsParm, "repositoryUrl"), ws);
                     if (!j.Suspended.TryGetValue(key, out var suspended)) j.Suspended[key] = suspended = new List<string>();
                     suspended.AddRange(Enumerable.Reverse(left).Select(c => c.ItemId).Where(c => !suspended.Contains(c)));
                 });
+                SuspendedOnServer(Str(wsParm, "repositoryUrl"), left.Select(c => c.ItemId), true);
+            }
             Notify("SyncViewDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "cancelled", false } };
         }
@@ -174,8 +182,18 @@ namespace ScmDaemon
                 }
             });
             foreach (var cs in back) ApplyToSandboxes(Str(wsParm, "workspaceItemId"), cs, true);
+            SuspendedOnServer(Str(wsParm, "repositoryUrl"), resumed, false);
             Notify("SyncViewDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "cancelled", false } };
+        }
+
+        // Change sets the login suspended (or no longer suspends: resumed or discarded), told to the
+        // workspace's repository server for Team Artifacts' My Suspended Change Sets, with the
+        // stand-ins' own requests Suspend and Resume (the client has none that tells the server).
+        static void SuspendedOnServer(string repo, IEnumerable<string> ids, bool suspended)
+        {
+            string form = Form(ids.SelectMany(id => new[] { "changeSetItemIds", id }).ToArray());
+            if (form.Length > 0) ServerText(repo, "POST", "service/" + DaemonStoreService + (suspended ? "/Suspend" : "/Resume"), form);
         }
 
         // The suspended change sets of a workspace's component, for the sync view.
@@ -221,7 +239,7 @@ namespace ScmDaemon
                 foreach (var w in s.Workspaces.Values.Where(x => x.RepositoryUrl == One(p, "repositoryUrl") && x.ChangeSets.Contains(id)))
                     EachLoading(w.ItemId, cs.ComponentId, (sandbox, sb, l) =>
                         {
-                            var patch = new PendingPatch { Sandbox = sandbox };
+                            var patch = new PendingPatch { Sandbox = sandbox, WorkspaceId = w.ItemId, ComponentId = cs.ComponentId, SourceChangeSetId = id };
                             foreach (var c in reverse ? Enumerable.Reverse(cs.Changes) : cs.Changes)
                             {
                                 string file = Full(sandbox, Rel(l.Root, c.Path));
@@ -235,6 +253,16 @@ namespace ScmDaemon
             }
             Notify("SyncViewDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "pendingPatchIds", patches } };
+        }
+
+        // The newest pending patch of a component loaded in the sandbox, for the sync view, which
+        // reports it as the component's patch (see PatchDto) while the component has no current
+        // patch: its id stands as the change set it targets, which Merge patch and Remove pending
+        // patches send back as the pending patch's id.
+        static Dictionary<string, object> PendingPatchOf(string sandbox, Loaded l)
+        {
+            var patch = ReadJobs().Patches.LastOrDefault(kv => kv.Value.Sandbox == sandbox && kv.Value.WorkspaceId == l.WorkspaceId && kv.Value.ComponentId == l.ComponentId);
+            return patch.Value == null ? null : PatchDto(patch.Value.SourceChangeSetId, patch.Key, patch.Value.Changes.Select(c => (c.ItemId, c.Path)));
         }
 
         // A merged patch's changes stay in the files (written again where they were changed since);
@@ -256,24 +284,36 @@ namespace ScmDaemon
                     Write64(Full(patch.Sandbox, c.Path), merge ? c.After : c.Before);
         }
 
-        // Each lock named goes to the target contributor: in the daemon's locks and on the lock's
-        // repository server (with the stand-ins' own request TransferLocks: the client has none that
-        // changes a lock's holder on the server).
+        // Each lock named that the current user holds goes to the target contributor: in the
+        // daemon's locks and on the lock's repository server (with the stand-ins' own request
+        // TransferLocks: the client has none that changes a lock's holder on the server). A lock
+        // whose holder, as the client names it, is neither the login nor the contributor the
+        // login's server answers as current is answered as one the user doesn't hold, and stays
+        // where the handler says "cancel".
         static object TransferLocks(Dictionary<string, List<string>> p)
         {
+            var handler = Objects(p, "lockDilemmaHandler").FirstOrDefault();
+            var notOwned = new List<Dictionary<string, object>>();
             foreach (var l in Objects(p, "locks"))
             {
                 string repo = Str(Obj(l, "workspace"), "repositoryUrl"), ws = Str(Obj(l, "workspace"), "workspaceItemId");
                 string comp = Str(l, "componentItemId"), versionable = Str(Obj(l, "versionable"), "itemId"), to = Str(l, "targetContributorItemId");
+                string holder = Str(l, "contributorItemId");
+                bool mine = holder == Me(repo) || holder == Str(ServerValue(repo, "GET", ContributorService + "/CurrentContributor", null), "itemId");
+                if (!mine && !Instruction(handler, "currentUserDoesntOwnLock", "continue"))
+                {
+                    notOwned.Add(LockEntryDto(new LockEntry { WorkspaceId = ws, ComponentId = comp, VersionableId = versionable }));
+                    continue;
+                }
                 UpdateStore(s =>
                 {
                     foreach (var held in s.Locks.Where(x => x.WorkspaceId == ws && x.ComponentId == comp && x.VersionableId == versionable)) held.ContributorId = to;
                 });
                 ServerText(repo, "POST", "service/" + RichService + "/TransferLocks", Form("streamItemId", ws, "componentItemId", comp,
-                    "versionableItemId", versionable, "contributorItemId", Str(l, "contributorItemId"), "targetContributorItemId", to));
+                    "versionableItemId", versionable, "contributorItemId", holder, "targetContributorItemId", to));
             }
             Notify("LockedResourcesDTORefreshNotification", null, null);
-            return new Dictionary<string, object> { { "cancelled", false }, { "currentUserDoesntOwnLocks", new List<object>() } };
+            return new Dictionary<string, object> { { "cancelled", notOwned.Count > 0 }, { "currentUserDoesntOwnLocks", notOwned } };
         }
     }
 }

@@ -64,13 +64,19 @@ namespace ScmDaemon
         static Dictionary<string, object> CurrentPatchOf(string workspace, string component)
         {
             var patch = ReadCurrentPatches().Patches.FirstOrDefault(x => x.WorkspaceId == workspace && x.ComponentId == component);
-            if (patch == null) return null;
-            string description = patch.SourceChangeSetId != null && ReadStore().ChangeSets.TryGetValue(patch.SourceChangeSetId, out var cs) ? cs.Comment : null;
+            return patch == null ? null : PatchDto(patch.SourceChangeSetId, patch.TargetChangeSetId, patch.Changes.Select(x => (x.ItemId, x.Path)));
+        }
+
+        // A patch as CurrentPatchDTO reads it: its source change set (by its comment), the change
+        // set it targets and its changes (by item id and path), none of them resolved yet.
+        static Dictionary<string, object> PatchDto(string source, string target, IEnumerable<(string ItemId, string Path)> changes)
+        {
+            string description = source != null && ReadStore().ChangeSets.TryGetValue(source, out var cs) ? cs.Comment : null;
             return new Dictionary<string, object>
             {
-                { "source", new Dictionary<string, object> { { "sourceId", patch.SourceChangeSetId }, { "sourceType", "changeset" }, { "description", description } } },
-                { "targetChangeSetId", patch.TargetChangeSetId },
-                { "changes", patch.Changes.Select(x => new Dictionary<string, object> { { "versionableItemId", x.ItemId }, { "name", Path.GetFileName(x.Path) }, { "resolved", false } }).ToList() },
+                { "source", new Dictionary<string, object> { { "sourceId", source }, { "sourceType", "changeset" }, { "description", description } } },
+                { "targetChangeSetId", target },
+                { "changes", changes.Select(x => new Dictionary<string, object> { { "versionableItemId", x.ItemId }, { "name", Path.GetFileName(x.Path) }, { "resolved", false } }).ToList() },
             };
         }
 

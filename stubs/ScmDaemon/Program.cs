@@ -1627,6 +1627,10 @@ namespace ScmDaemon
             return Typed(core + "WorkspaceDetailsDTO", d);
         }
 
+        // The locks named are taken (or given up) by the current user, in the daemon's locks and on
+        // the lock's repository server (with the stand-ins' own requests Lock and Unlock: the client
+        // has none that changes a lock there); a lock another user holds stops where the handler
+        // says "cancel".
         static object LockOrUnlock(Dictionary<string, List<string>> p, bool lockIt)
         {
             var handler = Objects(p, "lockDilemmaHandler").FirstOrDefault();
@@ -1649,7 +1653,7 @@ namespace ScmDaemon
                     var dto = LockDto(e);
                     if (held != null && held.ContributorId != me && !Instruction(handler, "currentUserDoesntOwnLock", "continue"))
                     {
-                        notOwned.Add(new Dictionary<string, object> { { "versionableItemId", held.VersionableId }, { "componentItemId", held.ComponentId }, { "workspaceItemId", held.WorkspaceId } });
+                        notOwned.Add(LockEntryDto(held));
                         continue;
                     }
                     if (lockIt) { if (held == null) s.Locks.Add(e); }
@@ -1657,8 +1661,17 @@ namespace ScmDaemon
                     done.Add(dto);
                 }
             });
+            foreach (var e in done)
+                ServerText((string)e["repositoryUrl"], "POST", "service/" + DaemonStoreService + (lockIt ? "/Lock" : "/Unlock"), Form("streamItemId", (string)e["workspaceItemId"],
+                    "componentItemId", (string)e["componentItemId"], "versionableItemId", (string)e["versionableItemId"]));
             Notify("LockedResourcesDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "cancelled", notOwned.Count > 0 }, { "currentUserDoesntOwnLocks", notOwned }, { lockIt ? "locked" : "unlocked", done } };
+        }
+
+        // A lock as LockEntryDTO reads it (a lock the current user doesn't hold).
+        static Dictionary<string, object> LockEntryDto(LockEntry e)
+        {
+            return new Dictionary<string, object> { { "versionableItemId", e.VersionableId }, { "componentItemId", e.ComponentId }, { "workspaceItemId", e.WorkspaceId } };
         }
 
         static Dictionary<string, object> LockDto(LockEntry e)
@@ -1770,7 +1783,7 @@ namespace ScmDaemon
                                     { "additionType", c.Before == null }, { "deletionType", c.After == null }, { "contentType", c.Before != null && c.After != null } }).ToList() } } } },
                         });
                         AddConflicts(sandbox, sb, l, comps[comps.Count - 1]);
-                        comps[comps.Count - 1]["currentPatch"] = CurrentPatchOf(l.WorkspaceId, l.ComponentId);
+                        comps[comps.Count - 1]["currentPatch"] = CurrentPatchOf(l.WorkspaceId, l.ComponentId) ?? PendingPatchOf(sandbox, l);
                     }
                     workspaces.Add(new Dictionary<string, object>
                     {
