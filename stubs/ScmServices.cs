@@ -6,7 +6,8 @@
 // criteria), and a snapshot as the item a build names (resource/itemOid/com.ibm.team.scm.BaselineSet/<id>).
 // It keeps the workspaces, streams, components and queries created through it and
 // the components, snapshots, baselines, change sets (component history) and locks a test
-// declares, and answers from them. Written from the
+// declares, and answers from them; a change set with its changes and, where a work item service
+// is given, the work items linked to it there. Written from the
 // client's callers only.
 using System;
 using System.Collections.Generic;
@@ -37,6 +38,9 @@ namespace Stubs
         private readonly List<StoredBaseline> baselines = new List<StoredBaseline>();
         private readonly Dictionary<string, StoredQuery> queries = new Dictionary<string, StoredQuery>();
         private DateTime clock = new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+
+        /// <summary>The work item service whose links to change sets are answered as their reasons (none: no reasons).</summary>
+        public WorkItemServices WorkItems { get; set; }
 
         public ScmServices(RepositoryServer server)
         {
@@ -552,6 +556,11 @@ namespace Stubs
             }
         }
 
+        /// <summary>
+        /// The change sets asked for, each in the workspace or stream it was first added to (its
+        /// context), with its changes there (unless excluded) and, when asked for and a work item
+        /// service is given, the work items linked to it as its reasons.
+        /// </summary>
         private ServiceAnswer GetChangeSets(ServiceCall call)
         {
             lock (stateLock)
@@ -564,11 +573,42 @@ namespace Stubs
                     {
                         return ServiceAnswer.Error(404, "ItemNotFoundException", "No change set " + id);
                     }
-                    found.Add(new JsonObject().Typed(RichDto, "ScmChangeSet").Add("itemId", cs.ItemId).Add("comment", cs.Comment)
-                        .Add("dateModified", cs.Added.ToString("o", CultureInfo.InvariantCulture)).Add("componentItemId", cs.ComponentId).Add("authorId", cs.AuthorId));
+                    JsonObject dto = new JsonObject().Typed(RichDto, "ScmChangeSet").Add("itemId", cs.ItemId).Add("comment", cs.Comment)
+                        .Add("dateModified", cs.Added.ToString("o", CultureInfo.InvariantCulture)).Add("componentItemId", cs.ComponentId).Add("authorId", cs.AuthorId)
+                        .Add("context", ScmHandle(cs.WorkspaceId, "Workspace", Scm));
+                    if (!IsTrue(call.Parameters["excludeChanges"]))
+                    {
+                        dto.Add("changes", ChangesOf(cs));
+                    }
+                    if (IsTrue(call.Parameters["includeReasons"]) && WorkItems != null)
+                    {
+                        dto.Add("reasons", WorkItems.LinkedTo(cs.ItemId).Select(w => (object)new JsonObject().Typed(RichDto, "ScmReason").Add("label", w.Value)
+                            .Add("location", server.RepositoryUri + "resource/itemOid/com.ibm.team.workitem.WorkItem/" + w.Key)).ToList());
+                    }
+                    found.Add(dto);
                 }
                 return ServiceAnswer.Value(new JsonObject().Typed(RichDto, "ScmChangeSetList").Add("changeSets", found));
             }
+        }
+
+        /// <summary>
+        /// The files a change set changed in its workspace or stream: the state before it (none
+        /// where it added the file) and the last state it made.
+        /// </summary>
+        private List<object> ChangesOf(StoredChangeSet cs)
+        {
+            List<object> changes = new List<object>();
+            foreach (StoredVersionable file in versionables.Values.Where(v => !v.Folder))
+            {
+                List<StoredVersion> there = file.Versions.Where(v => v.WorkspaceId == cs.WorkspaceId).ToList();
+                int first = there.FindIndex(v => v.ChangeSetId == cs.ItemId);
+                if (first >= 0)
+                {
+                    changes.Add(new JsonObject().Typed(RichDto, "ScmChange").Add("beforeStateId", first > 0 ? there[first - 1].StateId : null)
+                        .Add("afterStateId", there.Last(v => v.ChangeSetId == cs.ItemId).StateId).Add("item", ScmHandle(file.ItemId, "FileItem", Filesystem)));
+                }
+            }
+            return changes;
         }
 
         /// <summary>The contributors (of the sessions open on the server) with the given item ids.</summary>

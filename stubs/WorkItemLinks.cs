@@ -2,7 +2,8 @@
 // carries (updateLinks, JSON). An addLink is kept once per link type and linked item (the same link
 // saved again adds nothing); a removeLink (the stand-ins' own command, which the stand-in daemon
 // sends when a work item leaves a change set: the client sends none) takes the addLink of that type
-// and item out again. Other commands are kept as sent.
+// and item out again. Other commands are kept as sent. The work items linked to an item are
+// answered for the SCM services (a change set's reasons).
 using System.Collections.Generic;
 using System.Linq;
 using System.Web.Script.Serialization;
@@ -11,6 +12,19 @@ namespace Stubs
 {
     public partial class WorkItemServices
     {
+        /// <summary>The work items an addLink links to the item (item id), each as its item id and label ("id: summary").</summary>
+        public IList<KeyValuePair<string, string>> LinkedTo(string linkedItemId)
+        {
+            JavaScriptSerializer serializer = new JavaScriptSerializer();
+            lock (stateLock)
+            {
+                return workItems.Values.Where(w => w.Links.Select(l => serializer.DeserializeObject(l) as Dictionary<string, object>)
+                        .Any(l => l != null && "addLink".Equals(Member(l, "cmd")) && Member(l, "itemId") == linkedItemId))
+                    .Select(w => new KeyValuePair<string, string>(w.ItemId, w.Id + ": " + (w.Attributes.ContainsKey("summary") ? w.Attributes["summary"] : string.Empty)))
+                    .ToList();
+            }
+        }
+
         private static void UpdateLinks(StoredWorkItem item, string[] commands)
         {
             JavaScriptSerializer serializer = new JavaScriptSerializer();

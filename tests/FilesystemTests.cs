@@ -126,7 +126,7 @@ public partial class FilesystemTests : IClassFixture<FilesystemTests.Daemons>, I
             new[] { new FilesystemClient.FoldersInComponent(component, new[] { "_root" + component }) }, false, false, "comp", null);
     }
 
-    static string CheckIn(IFilesystemRestClient client, string sandbox, string file, string comment)
+    internal static string CheckIn(IFilesystemRestClient client, string sandbox, string file, string comment)
     {
         var result = FilesystemClient.DefaultInstance.CheckInChanges(sandbox, new ParmsCheckInChanges
         {

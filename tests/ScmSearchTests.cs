@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
+using com.ibm.team.filesystem.client;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.search.data;
 using com.ibm.team.repository.client;
@@ -38,22 +40,26 @@ namespace Client.Tests
             scm.AddChangeSet(workspace, docs, "Fix the guide", bob);
             scm.AddChangeSet(workspace, core, "Add a lexer", bob);
             scm.AddChangeSet(workspace, core, "Fix the lexer", "_someone");
+            // One checked in through the client: the daemon holds it (and writes it to the server).
+            string sandbox;
+            var daemon = DaemonFor("changesetsearch", out sandbox);
+            FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, repository, workspace, new[] { new FilesystemClient.FoldersInComponent(core, new[] { "_root" + core }) }, false, false, "comp", null);
+            File.WriteAllText(Path.Combine(sandbox, "comp", "test.cs"), "class Test {}");
+            FilesystemTests.CheckIn(daemon, sandbox, Path.Combine(sandbox, "comp", "test.cs"), "Fix the tests");
             scm.AddChangeSet(workspace, core, "Fix the build", bob);
 
-            WithDaemon("changesetsearch", () =>
+            // Bob's change sets in Core whose comment starts with "fix", newest first.
+            ChangeSetSearchData search = new ChangeSetSearchData("ChangeSets", new ParmsChangeSetSearchCriteria
             {
-                // Bob's change sets in Core whose comment starts with "fix", newest first.
-                ChangeSetSearchData search = new ChangeSetSearchData("ChangeSets", new ParmsChangeSetSearchCriteria
-                {
-                    authorContributorItemId = bob, componentItemId = core, name = "fix", contextHandleItemId = workspace, contextType = "workspace", length = 10,
-                }, repository);
-                search.Compute(null);
+                authorContributorItemId = bob, componentItemId = core, name = "fix", contextHandleItemId = workspace, contextType = "workspace", length = 10,
+            }, repository);
+            search.Compute(null);
 
-                List<ChangesetViewObject> rows = search.SearchEntries.Cast<ChangesetViewObject>().ToList();
-                Assert.Equal(new[] { "Fix the build", "Fix the parser" }, rows.Select(r => r.Comment));
-                Assert.All(rows, r => Assert.Equal("Core", r.Component));
-                Assert.All(rows, r => Assert.Equal("Bob Example", r.Creator));
-            });
+            List<ChangesetViewObject> rows = search.SearchEntries.Cast<ChangesetViewObject>().ToList();
+            Assert.Equal(new[] { "Fix the build", "Fix the tests", "Fix the parser" }, rows.Select(r => r.Comment));
+            Assert.All(rows, r => Assert.Equal("Core", r.Component));
+            Assert.All(rows, r => Assert.Equal("Bob Example", r.Creator));
+            Assert.All(rows, r => Assert.NotEqual(0, r.LastChangeDate));
         }
 
         [Fact]

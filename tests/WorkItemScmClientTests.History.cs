@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using com.ibm.team.filesystem.client;
+using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.rich.rest.dto;
 using com.ibm.team.repository.client;
@@ -11,6 +13,8 @@ using com.ibm.team.scm.rest.dto;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.ui.historyview;
 using com.ibm.team.scm.ui.historyview.view.inputs;
+using com.ibm.team.workitem.client.internalimpl;
+using com.ibm.team.workitem.rest.dto;
 using Xunit;
 
 namespace Client.Tests
@@ -81,6 +85,35 @@ namespace Client.Tests
             Assert.Equal(3, states.History.Select(h => h.StateId).Distinct().Count());
             Assert.Equal(3, kept.Length);
             Assert.DoesNotContain(kept, k => k.Status == "deleted");
+        }
+
+        [Fact]
+        public void AnotherUsersChangeSetOpenedFromHistoryListsItsChangesAndWorkItems()
+        {
+            string bob = TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(repository).ItemId;
+            string core = scm.AddComponent("Core", "com.ibm.team.process", "ProjectArea", "_pa1");
+            WorkspaceDTO stream = ScmClient.DefaultInstance.CreateStream(repository, "_pa1", "ProjectArea", "Main", null, new List<string> { core }, null, null);
+            string main = stream.Workspace.ItemId, start = scm.AddChangeSet(main, core, "start", bob), fix = scm.AddChangeSet(main, core, "fix", "_someone");
+            string file = scm.AddFileVersion(main, core, "/src/a.cs", "one", start);
+            scm.AddFileVersion(main, core, "/src/a.cs", "two", fix);
+            // The other user's work item, linked to the change set as a work item save links it.
+            string link = "{\"cmd\":\"addLink\",\"type\":\"changeSetWorkItems\",\"end\":\"source\",\"itemId\":\"" + fix + "\",\"uri\":\""
+                + server.RepositoryUri + "resource/itemOid/com.ibm.team.scm.ChangeSet/" + fix + "\"}";
+            WorkItemDTO crash = WorkItemClient.DefaultInstance.SaveWorkItem(projectArea, "defect", null, new[] { "summary" }, new[] { "Crash" }, null, new[] { link }, null, null).WorkItem;
+            string sandbox;
+            DaemonFor("others-changeset", out sandbox);
+
+            // The history view's Open of the file in the change set (its state after the change set), then the change set it read.
+            FileItemWrapper fileItem = new FileItemWrapper(new ComponentWrapper(new WorkspaceWrapper(server.RepositoryUri, main, "Main", (Workspace)null, stream, true), core, "Core", null),
+                file, "a.cs", null, (Value)null);
+            var open = new com.ibm.team.scm.ui.historyview.handlers.OpenRemoteFileOperation(fileItem, fix, null);
+            Assert.True(open.Run(null));
+            Assert.Equal("two", System.IO.File.ReadAllText(open.LoadedFileName));
+            ChangeSetSyncDTO opened = FilesystemClient.DefaultInstance.GetChangeSetInWorkspace(repository, main, fix, null);
+            ChangeSyncDTO change = Assert.Single(opened.Changes.SelectMany(f => f.Changes));
+            Assert.Equal("/src/a.cs", change.PathHint);
+            Assert.True(change.ModifyType);
+            Assert.Equal(crash.Id + ": Crash", Assert.Single(opened.WorkItems).Label);
         }
     }
 }

@@ -62,7 +62,7 @@ namespace Client.Tests
             server = new RepositoryServer();
             server.AddUser("bob", "pw", "Bob Example", "bob@example.org");
             workItems = new WorkItemServices(server);
-            scm = new ScmServices(server);
+            scm = new ScmServices(server) { WorkItems = workItems };
             repository = TeamPlatform.GetTeamRepositoryClient().CreateNewRepositoryConnection(new TeamRepositoryConnectionInfo
             {
                 RepositoryURI = server.RepositoryUri,

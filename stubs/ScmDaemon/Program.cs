@@ -492,8 +492,9 @@ namespace ScmDaemon
 
         public class ChangeSet
         {
-            public string ItemId, ComponentId, Comment, Author;
+            public string ItemId, ComponentId, Comment, Author, RepositoryUrl;
             public bool Active;
+            public long Created; // ms since 1970 (UTC)
             public List<ChangeEntry> Changes = new List<ChangeEntry>();
             public List<string> WorkItems = new List<string>(); // item ids of the linked work items
             public List<Dictionary<string, string>> ChangeRequests = new List<Dictionary<string, string>>(); // linked change requests (uri, label)
@@ -978,15 +979,25 @@ namespace ScmDaemon
         static Dictionary<string, object> SaveLinkOnServer(Dictionary<string, List<string>> p, string command)
         {
             string repo = One(p, "repositoryUrl") ?? "", changeSet = One(p, "changeSetId"), workItem = One(p, "workItemItemId");
-            const string service = "com.ibm.team.workitem.rest.IWorkItemRestService/";
-            var current = ServerValue(repo, "GET", service + "WorkItemDTO2", Form("itemId", workItem, "includeLinks", "false", "attributes", "summary"));
-            if (current == null) throw new Exception("The work item " + workItem + " can't be read at " + repo);
+            var current = ServerWorkItem(repo, workItem, out var sync);
             string link = Json.Serialize(new Dictionary<string, object> { { "cmd", command }, { "type", "changeSetWorkItems" }, { "end", "source" },
                 { "itemId", changeSet }, { "uri", repo.TrimEnd('/') + "/resource/itemOid/com.ibm.team.scm.ChangeSet/" + changeSet } });
-            if (ServerText(repo, "POST", "service/" + service + "WorkItem2", Form("itemId", workItem, "stateId", Str(current, "stateId"), "updateLinks", link)) == null)
+            if (ServerText(repo, "POST", "service/" + WorkItemRest + "WorkItem2", Form("itemId", workItem, "stateId", Str(current, "stateId"), "updateLinks", link)) == null)
                 throw new Exception("The link to " + workItem + " can't be saved at " + repo);
+            return sync;
+        }
+
+        const string WorkItemRest = "com.ibm.team.workitem.rest.IWorkItemRestService/";
+
+        // A work item as the server gives it (with its state id), and as the sync view lists it: its
+        // number and label ("<id>: <summary>").
+        static Dictionary<string, object> ServerWorkItem(string repo, string workItem, out Dictionary<string, object> sync)
+        {
+            var current = ServerValue(repo, "GET", WorkItemRest + "WorkItemDTO2", Form("itemId", workItem, "includeLinks", "false", "attributes", "summary"));
+            if (current == null) throw new Exception("The work item " + workItem + " can't be read at " + repo);
             string summary = Objs(current, "attributes").Where(a => Str(a, "key") == "summary").Select(a => Str(Obj(a, "value"), "label")).FirstOrDefault();
-            return new Dictionary<string, object> { { "workItemItemId", workItem }, { "id", current["id"] }, { "label", current["id"] + ": " + summary } };
+            sync = new Dictionary<string, object> { { "workItemItemId", workItem }, { "id", current["id"] }, { "label", current["id"] + ": " + summary } };
+            return current;
         }
 
         // A linked work item in the sync view: its number and label as read when it was linked.
@@ -995,18 +1006,19 @@ namespace ScmDaemon
             return s.WorkItemSyncs.TryGetValue(workItemItemId, out var known) ? known : new Dictionary<string, object> { { "workItemItemId", workItemItemId } };
         }
 
-        // The change sets asked for that the store holds, each with its component's name, then those the
-        // login's repository server holds (ServerChangeSets.cs).
+        // The change sets asked for, in the order asked: those the store holds, each with its
+        // component's name, and those the login's repository server holds (ServerChangeSets.cs).
         static object ChangeSets(Dictionary<string, List<string>> p)
         {
             Store s = ReadStore();
             var ids = p.TryGetValue("changeSetItemIds", out var l) ? l : new List<string>();
-            return ids.Where(s.ChangeSets.ContainsKey).Select(id =>
+            return ids.Select(id =>
             {
+                if (!s.ChangeSets.ContainsKey(id)) return ServerChangeSet(p, id);
                 var dto = ChangeSetDto(s, id);
                 dto["componentName"] = ComponentName(s, s.ChangeSets[id].ComponentId);
                 return dto;
-            }).Concat(ServerChangeSets(One(p, "repositoryUrl"), ids.Where(id => !s.ChangeSets.ContainsKey(id)))).ToList();
+            }).Where(dto => dto != null).ToList();
         }
 
         // A component's name as a workspace holding it has it (null when none does).
@@ -1214,6 +1226,8 @@ namespace ScmDaemon
                     csId = NewId();
                     cs = new ChangeSet { ItemId = csId, ComponentId = l.ComponentId, Comment = comment ?? "", Active = true, Author = logins.TryGetValue(l.RepositoryUrl ?? "", out string author) ? author : logins.Values.FirstOrDefault() };
                     s.ChangeSets[csId] = cs;
+                    cs.RepositoryUrl = l.RepositoryUrl;
+                    cs.Created = Millis(DateTime.UtcNow);
                     w.ChangeSets.Add(csId);
                 }
                 foreach (var c in changes)
@@ -1242,6 +1256,8 @@ namespace ScmDaemon
             UpdateStore(s =>
             {
                 s.ChangeSets[csId] = new ChangeSet { ItemId = csId, ComponentId = comp, Comment = One(p, "comment") ?? "", Active = true, Author = Me(Str(ws, "repositoryUrl")) };
+                s.ChangeSets[csId].RepositoryUrl = Str(ws, "repositoryUrl");
+                s.ChangeSets[csId].Created = Millis(DateTime.UtcNow);
                 Ws(s, ws).ChangeSets.Add(csId);
             });
             foreach (string sandbox in RegisteredSandboxes().Where(x => File.Exists(SandboxFile(x))))
@@ -1687,15 +1703,19 @@ namespace ScmDaemon
             return new Dictionary<string, object> { { "userLocks", reports(true) }, { "teamLocks", reports(false) } };
         }
 
-        // Paths of its changes: relative to the component, or, given the root the component is
-        // loaded at, as the client compares them (sandbox-relative with a leading '/').
+        // A change set with its repository, its creation time and its author's name and item id as
+        // the login's server names the contributor. Paths of its changes: relative to the component,
+        // or, given the root the component is loaded at, as the client compares them
+        // (sandbox-relative with a leading '/').
         static Dictionary<string, object> ChangeSetDto(Store s, string id, string root = null)
         {
             var cs = s.ChangeSets[id];
+            var author = Contributor(cs.RepositoryUrl, cs.Author);
             return new Dictionary<string, object>
             {
                 { "changeSetItemId", cs.ItemId }, { "componentItemId", cs.ComponentId }, { "changeSetComment", cs.Comment },
-                { "authorContributorName", cs.Author }, { "isActive", cs.Active },
+                { "authorContributorItemId", Str(author, "itemId") ?? cs.Author }, { "authorContributorName", Str(author, "name") ?? cs.Author }, { "isActive", cs.Active },
+                { "lastChangeDate", cs.Created }, { "repositoryUrl", cs.RepositoryUrl }, { "repositoryId", RepositoryId(cs.RepositoryUrl) },
                 { "workItems", (cs.WorkItems ?? new List<string>()).Select(w => WorkItemSync(s, w)).ToList() }, { "oslcLinks", ChangeRequestLinks(cs) },
                 { "changes", new List<object> { new Dictionary<string, object> { { "path", "" }, { "changes", cs.Changes.Select(c => new Dictionary<string, object> {
                     { "pathHint", root == null ? c.Path : "/" + Rel(root, c.Path) }, { "versionableItemId", c.ItemId }, { "versionableItemType", "file" },
