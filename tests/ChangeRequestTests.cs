@@ -5,7 +5,9 @@ using System.Linq;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.client.rest.parameters;
+using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.service.rest;
+using com.ibm.team.filesystem.ui;
 using com.ibm.team.scm.rich.rest.dto;
 using Stubs;
 using Xunit;
@@ -13,9 +15,9 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// Pending Changes' removal of a change-request link (013's operation, as 005's handler
-    /// creates it): the link on the daemon's change set and the back link on the change request,
-    /// which the stand-in server's proxy reaches.
+    /// Pending Changes' change-request links (005's tree) and their removal (013's operation, as
+    /// 005's handler creates it from the link's node): the link on the daemon's change set and the
+    /// back link on the change request, which the stand-in server's proxy reaches.
     /// </summary>
     public partial class WorkItemScmClientTests
     {
@@ -31,35 +33,33 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void AChangeRequestLinkIsRemovedFromAChangeSet()
+        public void AChangeRequestLinkShowsInPendingChangesAndIsRemovedFromItsChangeSet()
         {
             OslcServices oslc = new OslcServices(server);
             string request = "http://127.0.0.1:1/cm/defect/7";
             oslc.AddChangeRequest(request, "Crash on start");
             string sandbox;
             IFilesystemRestClient client = DaemonFor("changerequest", out sandbox);
-            try
-            {
-                ParmsWorkspace ws = new ParmsWorkspace { repositoryUrl = server.RepositoryUri, workspaceItemId = "_wsCR" };
-                string changeSet = FilesystemClient.DefaultInstance.CreateChangeSet(sandbox, new ParmsCreateChangeSet { workspace = ws, componentItemId = "_cCR", comment = "fix crash" }, null).ChangeSetItemId;
-                string changeSetUri = server.RepositoryUri + "resource/itemOid/com.ibm.team.scm.ChangeSet/" + changeSet;
-                client.postAddChangeRequest(new ParmsPostAddChangeRequest { repositoryUrl = server.RepositoryUri, changeSetId = changeSet, targetOslcResourceUri = request, targetLabel = "7: Crash on start" }, null);
-                ChangeRequestUtils.TryAddBackLink(server.RepositoryUri, request, changeSetUri, "fix crash");
-                Assert.Equal(new[] { changeSetUri }, oslc.TrackedBy(request));
-                Assert.Equal("7: Crash on start", Assert.Single(Assert.Single(client.getChangeSets(new ParmsGetChangeSets { changeSetItemIds = new[] { changeSet } }, null)).OslcLinks).LocalDescription);
+            FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, repository, "_wsCR", new[] { new FilesystemClient.FoldersInComponent("_cCR", new[] { "_rootCR" }) }, false, false, "comp", null);
+            File.WriteAllText(Path.Combine(sandbox, "comp", "a.txt"), "one");
+            string changeSet = FilesystemTests.CheckIn(client, sandbox, Path.Combine(sandbox, "comp", "a.txt"), "fix crash");
+            string changeSetUri = server.RepositoryUri + "resource/itemOid/com.ibm.team.scm.ChangeSet/" + changeSet;
+            client.postAddChangeRequest(new ParmsPostAddChangeRequest { repositoryUrl = server.RepositoryUri, changeSetId = changeSet, targetOslcResourceUri = request, targetLabel = "7: Crash on start" }, null);
+            ChangeRequestUtils.TryAddBackLink(server.RepositoryUri, request, changeSetUri, "fix crash");
+            Assert.Equal(new[] { changeSetUri }, oslc.TrackedBy(request));
 
-                // What RemoveChangeRequest (the Pending Changes handler) runs for the selected link.
-                ScmOslcLink link = new ScmOslcLink { TargetUri = request, TargetComment = "7: Crash on start" };
-                ScmChangeSetList selected = new ScmChangeSetList { ChangeSets = new[] { new ScmChangeSet { ItemId = changeSet, OslcLinks = new[] { link } } } };
-                Assert.True(new RemoveChangeRequestOperation(null, selected, new List<ScmOslcLink> { link }, server.RepositoryUri, "Remove").Run(null));
+            // The link's node under its change set in Pending Changes, and what RemoveChangeRequest
+            // (the handler of its menu) runs for it.
+            PCTreeItem node = Assert.Single(FilesystemTests.NextView(sandbox), n => n.Type == PCTreeItemType.BaselineSetMultiRepoElement);
+            Assert.Equal("7: Crash on start", node.Name);
+            ScmOslcLink link = (ScmOslcLink)node.Handle;
+            ChangeSetSyncDTO owner = node.FindHandleOfType<ChangeSetSyncDTO>();
+            Assert.Equal(changeSet, owner.ChangeSetItemId);
+            ScmChangeSetList selected = new ScmChangeSetList { ChangeSets = new[] { new ScmChangeSet { ItemId = owner.ChangeSetItemId, OslcLinks = new[] { link } } } };
+            Assert.True(new RemoveChangeRequestOperation(null, selected, new List<ScmOslcLink> { link }, owner.RepositoryUrl, "Remove").Run(null));
 
-                Assert.Empty(oslc.TrackedBy(request));
-                Assert.Empty(Assert.Single(client.getChangeSets(new ParmsGetChangeSets { changeSetItemIds = new[] { changeSet } }, null)).OslcLinks);
-            }
-            finally
-            {
-                FSServiceInterfaceManager.DefaultInstance.Disconnect(sandbox, null);
-            }
+            Assert.Empty(oslc.TrackedBy(request));
+            Assert.DoesNotContain(FilesystemTests.NextView(sandbox), n => n.Type == PCTreeItemType.BaselineSetMultiRepoElement);
         }
     }
 }

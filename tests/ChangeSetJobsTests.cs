@@ -15,7 +15,7 @@ using Xunit;
 public partial class FilesystemTests
 {
     // The Pending Changes tree of the sandbox's next sync view.
-    static List<PCTreeItem> NextView(string sandbox)
+    internal static List<PCTreeItem> NextView(string sandbox)
     {
         var root = new PCTreeItem(string.Empty, PCTreeItemType.RootElement, null, null);
         PendingChangesTreeBuilder.BuildTree(root, Client(sandbox).getSyncView(null), sandbox, PendingChangesViewMode.FULL);

@@ -1,6 +1,6 @@
 // Stand-in daemon: the change-request links of change sets (Pending Changes' add and remove of a
 // change request). The store keeps each change set's links (the change request's URI and its
-// label); the sync view and the change sets answered list them by their label. The back link on
+// label); the sync view and the change sets answered list them by their label and URI. The back link on
 // the change request is the client's own request to the change request's server.
 using System.Collections.Generic;
 using System.Linq;
@@ -26,7 +26,7 @@ namespace ScmDaemon
         static List<object> ChangeRequestLinks(ChangeSet cs)
         {
             return (cs.ChangeRequests ?? new List<Dictionary<string, string>>()).Select(l => (object)new Dictionary<string, object>
-                { { "localDescription", l["label"] }, { "resolvedDescription", l["label"] } }).ToList();
+                { { "localDescription", l["label"] }, { "resolvedDescription", l["label"] }, { "uri", l["uri"] } }).ToList();
         }
     }
 }

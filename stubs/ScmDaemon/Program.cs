@@ -6,8 +6,8 @@
 //  - per sandbox: <sandbox>/.jazz5/stub-daemon-state.json (loaded components, the base content of
 //    each loaded file, the current change set);
 //  - shared by all daemons: <daemon directory>/repository/store.json (workspaces and streams: their
-//    names, read scope, components, flow targets and load subfolder; change sets with the work items
-//    linked to them; locks; the ids it gives repositories no server answers for), where the daemon directory is the one 008's DaemonUtils reads
+//    names, read scope, components, flow targets and load subfolder; change sets with their
+//    repository, creation time and the work items linked to them; locks; the ids it gives repositories no server answers for), where the daemon directory is the one 008's DaemonUtils reads
 //    (SCM_CONFIG_DIRECTORY, else %LOCALAPPDATA%/jazz-scm/daemons, else ~/.jazz-scm/daemons).
 // A login's repository server, where one answers at its URL, is logged in to with the login's user
 // id and password: the repository id is read there, and the workspaces and streams created and the

@@ -6,6 +6,7 @@ using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.scm.common.wrappers;
+using com.ibm.team.scm.rich.rest.dto;
 
 namespace com.ibm.team.filesystem.ui
 {
@@ -13,9 +14,10 @@ namespace com.ibm.team.filesystem.ui
     /// Builds the Pending Changes tree from a sync view: a node per workspace (in its sandbox), under
     /// it a node per component with changes, and under each component the groups the view mode
     /// shows: Unresolved (local changes and conflicts not checked in), the current patch, Outgoing and Suspended
-    /// change sets, and Incoming change sets, each change set with its changes. The node types are
+    /// change sets, and Incoming change sets, each change set with its changes and change-request links. The node types are
     /// those the context menus are chosen by (Workspace, IncomingChangeSet and IncomingChangeResource
-    /// for the unresolved ones, Outgoing/ChangeSet/ChangeResource, Incoming, Suspended).
+    /// for the unresolved ones, Outgoing/ChangeSet/ChangeResource, Incoming, Suspended, and
+    /// BaselineSetMultiRepoElement for a change-request link).
     /// </summary>
     public static class PendingChangesTreeBuilder
     {
@@ -170,7 +172,11 @@ namespace com.ibm.team.filesystem.ui
             componentNode.Add(new PCTreeItem(name ?? string.Empty, conflicted ? PCTreeItemType.ConflictedChange : PCTreeItemType.PendingChange, componentNode, target));
         }
 
-        /// <summary>A group of change sets (none when the list is empty), each with its changes.</summary>
+        /// <summary>
+        /// A group of change sets (none when the list is empty), each with its changes and its
+        /// change-request links: nodes of the type the Open / Remove change request menus are on, their
+        /// handle the link as those handlers read it.
+        /// </summary>
         private static void AddChangeSets(PCTreeItem componentNode, string groupName, PCTreeItemType groupType, PCTreeItemType changeSetType,
             ChangeSetSyncDTO[] changeSets, ComponentWrapper componentWrapper, string cfa, WrapperContext context)
         {
@@ -209,6 +215,18 @@ namespace com.ibm.team.filesystem.ui
                                 : (change.PotentialConflict ? PCTreeItemType.Conflict : PCTreeItemType.ChangeResource);
                             changeSetNode.Add(new PCTreeItem(LastSegment(change.NewPathHint ?? change.PathHint) ?? change.VersionableName, type, changeSetNode, change));
                         }
+                    }
+                }
+                if (changeSet.OslcLinks != null)
+                {
+                    foreach (OslcLinkDTO link in changeSet.OslcLinks)
+                    {
+                        if (link == null)
+                        {
+                            continue;
+                        }
+                        string label = link.ResolvedDescription ?? link.LocalDescription;
+                        changeSetNode.Add(new PCTreeItem(label ?? link.Uri, PCTreeItemType.BaselineSetMultiRepoElement, changeSetNode, new ScmOslcLink { TargetUri = link.Uri, TargetComment = label }));
                     }
                 }
                 group.Add(changeSetNode);

@@ -14,5 +14,8 @@ namespace com.ibm.team.filesystem.rest.client.sync
 
         [DataMember(Name = "resolvedDescription", Order = 2)]
         public string ResolvedDescription { get; set; }
+
+        [DataMember(Name = "uri", Order = 3)]
+        public string Uri { get; set; }
     }
 }
