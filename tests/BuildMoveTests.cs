@@ -64,5 +64,22 @@ namespace Client.Tests
             Assert.Equal("archive", archiveItem.Name);
             Assert.Equal(new[] { "nightly" }, TreeChildren(provider, projectArea, archiveItem).Select(i => i.Name));
         }
+
+        [Fact]
+        public void TheFolderDialogDoesNotOfferTheFolderBeingMoved()
+        {
+            builds.AddFolder("release", "_pa1");
+            builds.AddFolder("old", "_pa1");
+            ProjectAreaWorkingCopy projectArea = new ProjectAreaWorkingCopy(repository, new ProjectAreaDTO { ItemId = "_pa1", Name = "Project One" });
+            List<TreeItem> top = TreeChildren(new BuildTreeViewDataProvider(projectArea), projectArea, null);
+            BuildFolderWrapper moved = (BuildFolderWrapper)top.Single(i => i.Name == "release").Handle;
+
+            // The folder dialog's provider, as it makes it for a folder being moved: its filter
+            // matches that folder among the wrappers each expansion fetches anew.
+            BuildTreeViewDataProvider dialog = new BuildTreeViewDataProvider(projectArea,
+                new BuildTreeViewDataProviderParms(false, wrapper => moved.Equals(wrapper)));
+
+            Assert.Equal(new[] { "old" }, TreeChildren(dialog, projectArea, null).Select(i => i.Name));
+        }
     }
 }

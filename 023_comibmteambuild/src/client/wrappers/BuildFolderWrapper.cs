@@ -26,5 +26,17 @@ namespace com.ibm.team.build.client.wrappers
         public string Id { get; set; }
         public string OwningProcessArea { get; set; }
         public string OwningProjectArea { get; set; }
+
+        // A folder is the same folder by its item id, whichever fetch made the wrapper.
+        public override bool Equals(object obj)
+        {
+            BuildFolderWrapper other = obj as BuildFolderWrapper;
+            return other != null && string.Equals(ItemId, other.ItemId);
+        }
+
+        public override int GetHashCode()
+        {
+            return ItemId == null ? 0 : ItemId.GetHashCode();
+        }
     }
 }
