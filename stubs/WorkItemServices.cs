@@ -3,8 +3,9 @@
 // take, editable properties, the results of saved queries) and the value set service. It keeps the
 // work items saved through it (with the link commands saved with them) and the values, workflow
 // actions, resolutions and saved queries a test declares, and answers from them; a work item is
-// answered with the links its addLink commands made, by link type. Written from the client's
-// callers only.
+// answered with the links its addLink commands made, by link type, and an attribute whose value is
+// a contributor's item id (owner, creator) as that contributor. Written from the client's callers
+// only.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -23,6 +24,7 @@ namespace Stubs
         private const string ActionValues = "actionValues";
         private const string Resolution = "internalResolution";
 
+        private readonly RepositoryServer server;
         private readonly object stateLock = new object();
         private readonly Dictionary<string, StoredWorkItem> workItems = new Dictionary<string, StoredWorkItem>();
         // attribute id -> (value id -> label)
@@ -34,6 +36,7 @@ namespace Stubs
 
         public WorkItemServices(RepositoryServer server)
         {
+            this.server = server;
             InitialStateGroup = "open";
             server.RegisterService(WorkItemService, "WorkItemDTO2", GetWorkItem);
             server.RegisterService(WorkItemService, "WorkItem2", SaveWorkItem);
@@ -356,7 +359,7 @@ namespace Stubs
                 all["id"] = item.Id.ToString();
                 dto.Add("attributes", all
                     .Where(a => only == null || only.Contains(a.Key))
-                    .Select(a => new JsonObject().Typed(RestDto, "AttributeEntry").Add("key", a.Key).Add("value", Item(a.Value, LabelOf(a.Key, a.Value))))
+                    .Select(a => new JsonObject().Typed(RestDto, "AttributeEntry").Add("key", a.Key).Add("value", ContributorOf(a.Value) ?? Item(a.Value, LabelOf(a.Key, a.Value))))
                     .ToList());
             }
             return dto;
@@ -402,6 +405,17 @@ namespace Stubs
             Dictionary<string, string> known;
             string label;
             return values.TryGetValue(attributeId, out known) && valueId != null && known.TryGetValue(valueId, out label) ? label : valueId;
+        }
+
+        /// <summary>
+        /// A value that is a contributor's item id (an owner, a creator) as a contributor DTO, or
+        /// null.
+        /// </summary>
+        private JsonObject ContributorOf(string value)
+        {
+            JsonObject user = server.ContributorObjectByItemId(value);
+            return user == null ? null : new JsonObject().Typed(RestDto, "ContributorDTO").Add("itemId", user["itemId"])
+                .Add("userId", user["userId"]).Add("name", user["name"]).Add("label", user["name"]).Add("emailAddress", user["emailAddress"]);
         }
 
         private static JsonObject Item(string id, string label)

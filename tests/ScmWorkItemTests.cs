@@ -182,7 +182,7 @@ namespace Client.Tests
 
         // A change set checked in to a sandbox of the stand-in daemon (logged in to the server) and
         // associated with the work item through 054's operation; then the check, while connected.
-        private void WithAssociatedChangeSet(string name, WorkItemDTO workItem, Action<string, string> check)
+        private void WithAssociatedChangeSet(string name, WorkItemDTO workItem, Action<string, string> check, string target = null)
         {
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(FilesystemTests).TypeHandle);
             string sandbox = Path.GetFullPath(Path.Combine(Environment.GetEnvironmentVariable("SCM_CONFIG_DIRECTORY"), "..", name));
@@ -195,7 +195,7 @@ namespace Client.Tests
                 client.postSetWorkspaceTarget(new ParmsWorkspaceTarget
                 {
                     activeWorkspace = new ParmsWorkspace { repositoryUrl = repo, workspaceItemId = "_ws" + name },
-                    targetWorkspace = new ParmsWorkspace { repositoryUrl = repo, workspaceItemId = "_st" + name },
+                    targetWorkspace = new ParmsWorkspace { repositoryUrl = repo, workspaceItemId = target ?? "_st" + name },
                 }, null);
                 FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, repository, "_ws" + name,
                     new[] { new FilesystemClient.FoldersInComponent("_c" + name, new[] { "_root" + name }) }, false, false, "comp", null);

@@ -943,6 +943,9 @@ namespace ScmDaemon
                         Notify("SyncViewDTORefreshNotification", null, null);
                         return null;
                     case "WorkItemHierarchy": return WorkItemHierarchy(p);
+                    // The stream of a work item's code review: the daemon takes no reviews (it
+                    // serves no SubmitForReview), so no work item it is asked of has one.
+                    case "CodeReviewTargetStream": return null;
                 }
             }
             throw new NotFound(service + "/" + method + " is not kept by this stand-in daemon");
