@@ -11,7 +11,9 @@ using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.rest.client.resource;
 using com.ibm.team.filesystem.service.rest;
 using com.ibm.team.foundation.core.operationrunner;
+using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.service.rest.internalimpl;
+using com.ibm.team.scm.client;
 using com.ibm.team.scm.dto2;
 using com.ibm.team.scm.ui.gc;
 using com.ibm.team.scm.ui.handlers;
@@ -27,7 +29,7 @@ namespace Client.Tests
     /// The related artifacts of a file (014's Add, Open and Remove Related Artifacts): the link
     /// types and providers the daemon reads from the stand-in server, the provider's picker, the
     /// link written with the file's properties, listed in a global configuration and removed, and
-    /// the linked artifacts' compact renderings.
+    /// the linked artifacts' compact renderings; the project area the add finds for a file.
     /// </summary>
     public partial class WorkItemScmClientTests
     {
@@ -51,6 +53,20 @@ namespace Client.Tests
             return client.getRelatedArtifacts(parms, null)[0].RelatedArtifacts;
         }
 
+        // A file checked in to the workspace "_ws" + name, its component loaded into the sandbox.
+        private string CheckedInFile(string sandbox, string name)
+        {
+            FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, repository, "_ws" + name,
+                new[] { new FilesystemClient.FoldersInComponent("_c" + name, new[] { "_root" + name }) }, false, false, "comp", null);
+            string file = Path.Combine(sandbox, "comp", "login.cs");
+            File.WriteAllText(file, "class Login {}");
+            FilesystemClient.DefaultInstance.CheckInChanges(sandbox, new ParmsCheckInChanges
+            {
+                paths = new[] { new ParmsCheckInShareablesRequest { sandboxPath = sandbox, resourcesToCheckIn = new[] { file }, newChangeSetComment = "login" } },
+            }, null);
+            return file;
+        }
+
         [Fact]
         public void ARelatedArtifactLinkOfAFileIsAddedListedAndRemoved()
         {
@@ -60,14 +76,7 @@ namespace Client.Tests
             IFilesystemRestClient client = DaemonFor("related", out sandbox);
             try
             {
-                FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, repository, "_wsRelated",
-                    new[] { new FilesystemClient.FoldersInComponent("_cRelated", new[] { "_rootRelated" }) }, false, false, "comp", null);
-                string file = Path.Combine(sandbox, "comp", "login.cs");
-                File.WriteAllText(file, "class Login {}");
-                FilesystemClient.DefaultInstance.CheckInChanges(sandbox, new ParmsCheckInChanges
-                {
-                    paths = new[] { new ParmsCheckInShareablesRequest { sandboxPath = sandbox, resourcesToCheckIn = new[] { file }, newChangeSetComment = "login" } },
-                }, null);
+                string file = CheckedInFile(sandbox, "Related");
 
                 // Add Related Artifacts: the file's link types, then the requirement picked added.
                 FileLinkTypeDTO linkType = Assert.Single(client.getLinkTypes(new ParmsGetLinkTypes { fullResourcePath = file }, null));
@@ -143,6 +152,38 @@ namespace Client.Tests
                 Assert.Equal("1: Users log in", renderings[0].Title);
                 Assert.Null(renderings[0].Error);
                 Assert.NotNull(renderings[1].Error);
+            }
+            finally
+            {
+                FSServiceInterfaceManager.DefaultInstance.Disconnect(sandbox, null);
+            }
+        }
+
+        [Fact]
+        public void AddRelatedArtifactsFindsTheProjectAreaOfAFileInAWorkspaceFlowingToItsStream()
+        {
+            ProcessServices process = new ProcessServices();
+            process.Register(server);
+            string area = process.AddProjectArea("Project One");
+            string stream = ScmClient.DefaultInstance.CreateStream(repository, area, "ProjectArea", "Main", null, new List<string>(), null, null).Workspace.ItemId;
+            string sandbox;
+            IFilesystemRestClient client = DaemonFor("related-area", out sandbox);
+            try
+            {
+                client.postSetWorkspaceTarget(new ParmsWorkspaceTarget
+                {
+                    activeWorkspace = new ParmsWorkspace { repositoryUrl = server.RepositoryUri, workspaceItemId = "_wsArea" },
+                    targetWorkspace = new ParmsWorkspace { repositoryUrl = server.RepositoryUri, workspaceItemId = stream },
+                }, null);
+                string file = CheckedInFile(sandbox, "Area");
+
+                // The handler's steps before its dialogs: the file's share, its repository, then
+                // the project area of the share's workspace (through its flow target's owner).
+                ResourcePropertiesDTO properties = FilesystemClient.DefaultInstance.GetResourcePropertiesFromOSPath(file, null);
+                var shared = TeamRepositoryClient.DefaultInstance.GetTeamRepositoryById(properties.Share.RepositoryId);
+
+                Assert.Equal(area, Handler("FetchProjectArea", shared.ConnectionInfo.RepositoryURI, properties.Share.ContextItemId,
+                    FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(null), new NullProgressMonitor()));
             }
             finally
             {

@@ -507,6 +507,7 @@ namespace ScmDaemon
             public Dictionary<string, List<string>> Subcomponents = new Dictionary<string, List<string>>(); // parent component -> its subcomponents
             public string Description, ReadScope, SandboxSubfolder;
             public bool Stream;
+            public Dictionary<string, object> Owner; // its owner's handle as its server answers it (with the owner's item type name)
             public Dictionary<string, string> FlowTargets = new Dictionary<string, string>(); // flow target -> its direction (incoming, outgoing, incoming_outgoing)
         }
 
@@ -1581,9 +1582,9 @@ namespace ScmDaemon
                 Flag(a, "includeComponents"), Flag(a, "includeComponentHierarchy"), Flag(a, "includeFlowTargets"), Flag(a, "includeSandboxSubfolder"))).ToList() } };
         }
 
-        // A workspace's details: name, description, whether it is a stream, its read scope and, as
-        // asked, its components, component hierarchy, flow targets (the current one first) and load
-        // subfolder.
+        // A workspace's details: name, description, whether it is a stream, its owner, its read
+        // scope and, as asked, its components, component hierarchy, flow targets (the current one
+        // first) and load subfolder.
         static Dictionary<string, object> WorkspaceDetails(Workspace w, bool components, bool hierarchies, bool flows, bool subfolder)
         {
             const string core = "com.ibm.team.filesystem.rest.client.core:";
@@ -1599,6 +1600,7 @@ namespace ScmDaemon
             {
                 { "itemId", w.ItemId }, { "name", w.Name }, { "description", w.Description }, { "repositoryURL", w.RepositoryUrl }, { "repositoryId", RepositoryId(w.RepositoryUrl) },
                 { "stream", w.Stream }, { "readScope", Typed(core + "ReadScopeDTO", new Dictionary<string, object> { { "readScope", w.ReadScope ?? "public_scope" } }) },
+                { "owner", w.Owner },
             };
             if (components)
                 d["components"] = w.Components.Select(c => (object)Typed(core + "WorkspaceComponentDTO", new Dictionary<string, object>
