@@ -145,8 +145,8 @@ namespace com.ibm.team.build.ui
             BuildFolderWrapper buildFolderWrapper = _existingSelection != null && _existingSelection.Type == BuildTreeItemType.BUILD_FOLDER
                 ? _existingSelection.Handle as BuildFolderWrapper
                 : null;
-            // The predicate matches the folder being moved, letting the provider treat it
-            // specially, plausibly so a folder cannot be moved into itself.
+            // The predicate matches the folder being moved (by its item id), which the provider
+            // then leaves out, so a folder is not offered as its own target.
             _buildTreeViewDataProvider = new BuildTreeViewDataProvider(projectAreaWorkingCopy,
                 new BuildTreeViewDataProviderParms(false, buildFolderWrapper != null?new System.Predicate<BuildFolderWrapper>(wrapper => buildFolderWrapper.Equals(wrapper)): null));
             _pendingChildrenComputer = new PendingChildrenComputer(this.Dispatcher);
