@@ -517,6 +517,7 @@ namespace ScmDaemon
             public Dictionary<string, List<string>> Subcomponents = new Dictionary<string, List<string>>(); // parent component -> its subcomponents
             public string Description, ReadScope, ReadScopeDefersTo, SandboxSubfolder;
             public bool Stream;
+            public Dictionary<string, object> Owner; // its owner's handle as its server answers it (with the owner's item type name)
             public Dictionary<string, string> FlowTargets = new Dictionary<string, string>(); // flow target -> its direction (incoming, outgoing, incoming_outgoing)
         }
 
@@ -978,6 +979,9 @@ namespace ScmDaemon
                         Notify("SyncViewDTORefreshNotification", null, null);
                         return null;
                     case "WorkItemHierarchy": return WorkItemHierarchy(p);
+                    // The stream of a work item's code review: the daemon takes no reviews (it
+                    // serves no SubmitForReview), so no work item it is asked of has one.
+                    case "CodeReviewTargetStream": return null;
                 }
             }
             throw new NotFound(service + "/" + method + " is not kept by this stand-in daemon");
@@ -1620,9 +1624,9 @@ namespace ScmDaemon
                 Flag(a, "includeComponents"), Flag(a, "includeComponentHierarchy"), Flag(a, "includeFlowTargets"), Flag(a, "includeSandboxSubfolder"))).ToList() } };
         }
 
-        // A workspace's details: name, description, whether it is a stream, its read scope (and the
-        // item it defers to) and, as asked, its components (with their owners and read scopes),
-        // component hierarchy, flow targets (the current one first) and load subfolder.
+        // A workspace's details: name, description, whether it is a stream, its owner, its read
+        // scope (and the item it defers to) and, as asked, its components (with their owners and
+        // read scopes), component hierarchy, flow targets (the current one first) and load subfolder.
         static Dictionary<string, object> WorkspaceDetails(Workspace w, bool components, bool hierarchies, bool flows, bool subfolder)
         {
             const string core = "com.ibm.team.filesystem.rest.client.core:";
@@ -1638,6 +1642,7 @@ namespace ScmDaemon
             {
                 { "itemId", w.ItemId }, { "name", w.Name }, { "description", w.Description }, { "repositoryURL", w.RepositoryUrl }, { "repositoryId", RepositoryId(w.RepositoryUrl) },
                 { "stream", w.Stream }, { "readScope", ReadScopeDto(w.ReadScope, w.ReadScopeDefersTo) },
+                { "owner", w.Owner },
             };
             if (components)
             {
