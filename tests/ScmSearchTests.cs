@@ -85,6 +85,26 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void AFileSearchMatchingNothingShowsNoRowsAndTheSessionGoesOn()
+        {
+            ScmClient client = ScmClient.DefaultInstance;
+            string bob = TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(repository).ItemId;
+            string core = scm.AddComponent("Core", "com.ibm.team.repository", "Contributor", bob);
+            string workspace = client.CreateWorkspace(repository, "Bob's work", null, null, new List<string> { core }, null).Workspace.ItemId;
+            scm.AddFileVersion(workspace, core, "/src/Main.cs", "class Main {}", scm.AddChangeSet(workspace, core, "start", bob));
+
+            WithDaemon("filesearch-none", () =>
+            {
+                FileSearchData search = new FileSearchData("Files", new ParmsFileSearchCriteria { locationItemId = workspace, name = "*.xml", contextType = "workspace", length = 10 }, repository);
+                search.Compute(null);
+
+                Assert.Empty(search.SearchEntries);
+                Assert.Contains(server.Requests, r => r.Path.EndsWith("GetVersionableIdentifiers"));
+                Assert.Equal("Bob's work", client.GetWorkspace(repository, workspace, null).Workspace.Name);
+            });
+        }
+
+        [Fact]
         public void LoginRecordsWhetherTheServerEnablesSubcomponents()
         {
             scm.ComponentHierarchiesEnabled = true;
