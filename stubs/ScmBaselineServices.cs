@@ -5,7 +5,8 @@
 // server, named "StandIn..." on the SCM service. It keeps, with the state of ScmServices: the
 // baselines each workspace's components stood at, in order (who entered each and when; a
 // component made through PutWorkspace starts at its initial baseline, one added from a seed at the
-// seed workspace's current one or the seed baseline, else at its newest one), baseline comments, the snapshots made of a workspace's current baselines,
+// seed workspace's current one (with the seed's change sets, folders and files of it) or the seed
+// baseline, else at its newest one), baseline comments, the snapshots made of a workspace's current baselines,
 // components' read scopes (answered with the component) and the custom attributes of workspaces, baselines and snapshots.
 // Written from the client's callers only.
 using System;
@@ -36,12 +37,17 @@ namespace Stubs
 
         /// <summary>
         /// A component added to a workspace stands at the seed workspace's current baseline of it,
-        /// else at its newest baseline (none when it has none).
+        /// else at its newest baseline (none when it has none); from a seed workspace or stream it
+        /// starts with the seed's change sets, folders and files of it.
         /// </summary>
         private void EnterComponent(StoredWorkspace ws, string componentId, string seed, string seedId, string userId)
         {
             string kind = seed == null ? null : seed.ToLowerInvariant();
             BaselineEntry from = kind == "workspace" ? Current(seedId, componentId) : null;
+            if (kind == "workspace")
+            {
+                CopyComponent(seedId, ws.ItemId, componentId);
+            }
             string baselineId = kind == "baseline" ? seedId : from != null ? from.BaselineId : null;
             StoredBaseline b = baselineId != null ? baselines.FirstOrDefault(x => x.ItemId == baselineId && x.ComponentId == componentId)
                 : baselines.LastOrDefault(x => x.ComponentId == componentId);

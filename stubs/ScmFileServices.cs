@@ -3,8 +3,8 @@
 // children, their version identifiers and read permissions), a file version's content, a file's
 // blame (the change set of each line of its current version) and the locations of change sets
 // (the workspaces and snapshots among those asked that hold them). It keeps the folders and files
-// of components with their versions (workspace, change set, content) a test declares, and
-// answers from them and the change sets ScmServices keeps. Written from the client's callers only.
+// of components with their versions (workspace, change set, content) a test declares (a workspace
+// seeded from another gets the other's versions of the component too), and answers from them and the change sets ScmServices keeps. Written from the client's callers only.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -211,6 +211,22 @@ namespace Stubs
                     return ServiceAnswer.Error(410, "VersionedContentDeletedException", "The content of " + call.Parameters["itemId"] + " at " + version.StateId + " is deleted");
                 }
                 return ServiceAnswer.Raw("application/octet-stream", version.Content);
+            }
+        }
+
+        /// <summary>A component's change sets and folder and file versions in one workspace or stream, given to another too.</summary>
+        private void CopyComponent(string fromWorkspaceId, string toWorkspaceId, string componentId)
+        {
+            changeSets.AddRange(changeSets.Where(c => c.WorkspaceId == fromWorkspaceId && c.ComponentId == componentId).ToList().Select(c => new StoredChangeSet
+            {
+                ItemId = c.ItemId, WorkspaceId = toWorkspaceId, ComponentId = componentId, Comment = c.Comment, AuthorId = c.AuthorId, Added = c.Added,
+            }));
+            foreach (StoredVersionable item in versionables.Values.Where(v => v.ComponentId == componentId))
+            {
+                item.Versions.AddRange(item.Versions.Where(v => v.WorkspaceId == fromWorkspaceId).ToList().Select(v => new StoredVersion
+                {
+                    StateId = v.StateId, WorkspaceId = toWorkspaceId, ChangeSetId = v.ChangeSetId, Content = v.Content,
+                }));
             }
         }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.repository.client;
@@ -41,6 +42,28 @@ namespace Client.Tests
                 Assert.Equal(new[] { core, docs }.OrderBy(c => c), scm.ComponentsOf(made.DTO.ItemId).Keys.OrderBy(c => c));
                 Assert.All(scm.ComponentsOf(made.DTO.ItemId).Values, seed => Assert.Equal("workspace:" + stream.ItemId, seed));
             });
+        }
+    }
+}
+
+public partial class FilesystemTests
+{
+    // New Repository Workspace from a stream made on the server, then Load of the whole workspace
+    // (the Load wizard's call): the stream's files land in the sandbox.
+    [Fact]
+    public void AWorkspaceMadeFromAStreamLoadsTheStreamsFiles()
+    {
+        using (var server = new Server("seed-files"))
+        {
+            string core = server.Scm.AddComponent("Core", "com.ibm.team.repository", "Contributor", null);
+            string stream = server.Scm.AddStream("Main", server.ProjectAreaId, core);
+            server.Scm.AddFileVersion(stream, core, "/src/a.txt", "from the stream", null);
+            WorkspaceWorkingCopy mine = FilesystemClient.DefaultInstance.CreateWorkspace(server.Repository, "Mine", null, new Workspace { ItemId = stream }, new List<string> { core }, null);
+            string sandbox = NewSandbox("seed-files");
+
+            Assert.NotNull(FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, server.Repository, mine.DTO.ItemId, null, true, false, null, null));
+
+            Assert.Equal("from the stream", File.ReadAllText(Path.Combine(sandbox, "Core", "src", "a.txt")));
         }
     }
 }
