@@ -1,11 +1,11 @@
 // Stand-in Change Summary services of the repository server, part of ScmServices (registered with
 // it): the consolidated changes of change sets (per component: the folders and files that have a
 // version made by one of them, with each change set's change and the item's states before and
-// after them all, the change sets' comments, authors
-// and dates, and the parent folder of the changed items) and the paths of those parent folders in
-// a workspace or stream. Answered from the change sets and the file and folder versions
-// ScmServices keeps; all in one page. Written from the client's callers (001's Change Summary)
-// only.
+// after them all, the change sets' comments, authors and dates, each once however many
+// workspaces hold the change set, and the parent folder of the changed items) and the paths of
+// those parent folders in a workspace or stream. Answered from the change sets and the file and
+// folder versions ScmServices keeps; all in one page. Written from the client's callers (001's
+// Change Summary) only.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -28,7 +28,8 @@ namespace Stubs
             string[] ids = call.Parameters.GetValues("changeSetIds") ?? new string[0];
             lock (stateLock)
             {
-                List<StoredChangeSet> asked = changeSets.Where(c => ids.Contains(c.ItemId)).OrderBy(c => c.Added).ToList();
+                // A change set is kept once per workspace holding it: the first is taken.
+                List<StoredChangeSet> asked = changeSets.Where(c => ids.Contains(c.ItemId)).GroupBy(c => c.ItemId).Select(g => g.First()).OrderBy(c => c.Added).ToList();
                 List<JsonObject> reports = asked.GroupBy(c => c.ComponentId).Select(g => ConsolidatedComponentReport(g.Key, g.ToList())).ToList();
                 return ServiceAnswer.Value(new JsonObject().Typed(RichDto, "ScmConsolidatedChangesReport").Add("reports", reports)
                     .Add("inaccessibleComponentCount", 0).Add("inaccessibleChangeSetIds", ids.Where(id => !asked.Any(c => c.ItemId == id)).ToList()));
@@ -43,7 +44,7 @@ namespace Stubs
                 .OrderBy(v => v.Name, System.StringComparer.Ordinal).ToList();
             List<JsonObject> itemChanges = items.Select(v =>
             {
-                List<StoredVersion> made = v.Versions.Where(x => askedIds.Contains(x.ChangeSetId)).ToList();
+                List<StoredVersion> made = v.Versions.Where(x => askedIds.Contains(x.ChangeSetId)).GroupBy(x => x.StateId).Select(g => g.First()).ToList();
                 return new JsonObject().Typed(RichDto, "ScmConsolidatedItemChanges")
                     .Add("handle", ScmHandle(v.ItemId, v.Folder ? "Folder" : "FileItem", v.Folder ? Scm : Filesystem))
                     .Add("names", new List<object> { v.Name }).Add("parentIds", new List<object> { v.ParentId })

@@ -1,10 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
 using com.ibm.team.filesystem.changesummary.data;
+using com.ibm.team.filesystem.client;
+using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.changesummary.util;
 using com.ibm.team.filesystem.changesummary.view;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
+using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.wrappers;
 using Xunit;
 
@@ -56,6 +59,35 @@ namespace Client.Tests
             Assert.Equal(new[] { "readme.txt", "src" }, folders[0].Children.Select(c => c.Name));
             Assert.Equal(new[] { second, first }, folders[0].Children[0].ReviewEntries.Select(r => r.ItemId));
             Assert.Equal("main.cs", Assert.Single(folders[1].Children).Name);
+        }
+    }
+}
+
+public partial class FilesystemTests
+{
+    // Change Summary of two change sets checked in and delivered through the daemon, which the
+    // server then holds in the workspace and in the stream: each change is listed once.
+    [Fact]
+    public void ChangeSummaryOfTwoDeliveredChangeSetsListsEachChangeOnce()
+    {
+        using (var server = new Server("summary"))
+        {
+            WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
+            string sandbox = NewSandbox("summary-delivered"), url = server.Http.RepositoryUri;
+            server.Load(sandbox, workspace.DTO.ItemId, core);
+            string first = CheckIn(Client(sandbox), sandbox, Write(sandbox, "a.txt", "one"), "first");
+            string second = CheckIn(Client(sandbox), sandbox, Write(sandbox, "b.txt", "two"), "second");
+            FilesystemClient.DefaultInstance.Deliver(sandbox, new ParmsDeliver { deliverWorkspaces = new[] { new ParmsDeliverWorkspace {
+                sourceWorkspace = new ParmsWorkspace { repositoryUrl = url, workspaceItemId = workspace.DTO.ItemId },
+                targetWorkspace = new ParmsWorkspace { repositoryUrl = url, workspaceItemId = main.DTO.ItemId } } } }, null);
+            ChangeSetWrapper[] input = new[] { first, second }.Select(id =>
+                new ChangeSetWrapper(new ComponentWrapper(url, core, "Core", workspace.DTO.ItemId, null), id, null, null, null, null, null, null, null, null)).ToArray();
+
+            ChangeSummaryParentEntry folder = Assert.Single(global::Client.Tests.WorkItemScmClientTests.ChangeSummaryRoots(input, server.Repository).Cast<ChangeSummaryParentEntry>());
+
+            Assert.Equal(new[] { "a.txt", "b.txt" }, folder.Children.Select(c => c.Name));
+            Assert.Equal(new[] { first }, folder.Children[0].ReviewEntries.Select(r => r.ItemId));
+            Assert.Equal(new[] { second }, folder.Children[1].ReviewEntries.Select(r => r.ItemId));
         }
     }
 }
