@@ -253,8 +253,8 @@ namespace Stubs
         }
 
         /// <summary>
-        /// Workspaces and/or streams whose name (or, with matchOwners, owner id) matches the filter:
-        /// "*" matches all, other text matches a part of the name, ignoring case.
+        /// Workspaces and/or streams whose name (or, with matchOwners, owner id) matches the filter,
+        /// ignoring case: a pattern with * or ? matches the whole name, other text a part of it.
         /// </summary>
         private ServiceAnswer WorkspacesByName(ServiceCall call)
         {
@@ -270,7 +270,7 @@ namespace Stubs
             {
                 return ServiceAnswer.Value(WorkspaceList(workspaces.Values
                     .Where(w => w.Stream ? streams : plain)
-                    .Where(w => filter == "*" || w.Name.IndexOf(filter, StringComparison.OrdinalIgnoreCase) >= 0 || (owners && w.OwnerId == filter))
+                    .Where(w => NameMatches(w.Name, filter, filter.IndexOfAny(new[] { '*', '?' }) < 0, true) || (owners && w.OwnerId == filter))
                     .Take(count).ToList()));
             }
         }
@@ -709,9 +709,10 @@ namespace Stubs
             return (long)(time - Epoch).TotalMilliseconds;
         }
 
+        /// <summary>A handle ("…Handle" type) with the item type name of what it names (e.g. com.ibm.team.process.TeamArea).</summary>
         private static JsonObject Handle(string ns, string type, string itemId)
         {
-            return new JsonObject().Typed(ns, type).Add("itemId", itemId);
+            return new JsonObject().Typed(ns, type).Add("itemId", itemId).Add("com.ibm.team.repository.typeName", ns + "." + type.Substring(0, type.Length - "Handle".Length));
         }
 
         /// <summary>The string, number, boolean and null members of a flat JSON object.</summary>
@@ -846,10 +847,15 @@ namespace Stubs
                     && (CreatorId == null || CreatorId == creator)
                     && (After == null || time >= After) && (Before == null || time <= Before)
                     && (Kind == null || Kind == "both" || stream == null || stream == (Kind == "streams"))
-                    && (NamePattern == null || Regex.IsMatch(name, (NameKind.StartsWith("partial") ? "" : "^")
-                        + Regex.Escape(NamePattern).Replace("\\*", ".*").Replace("\\?", ".") + (NameKind.StartsWith("partial") ? "" : "$"),
-                        NameKind.EndsWith("ignorecase") ? RegexOptions.IgnoreCase : RegexOptions.None));
+                    && (NamePattern == null || NameMatches(name, NamePattern, NameKind.StartsWith("partial"), NameKind.EndsWith("ignorecase")));
             }
+        }
+
+        /// <summary>Whether a name matches a pattern (* and ? as wildcards): all of the name, or a part of it when partial.</summary>
+        private static bool NameMatches(string name, string pattern, bool partial, bool ignoreCase)
+        {
+            return Regex.IsMatch(name, (partial ? "" : "^") + Regex.Escape(pattern).Replace("\\*", ".*").Replace("\\?", ".") + (partial ? "" : "$"),
+                ignoreCase ? RegexOptions.IgnoreCase : RegexOptions.None);
         }
 
         private class StoredChangeSet

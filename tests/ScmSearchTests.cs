@@ -13,6 +13,7 @@ using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.service.rest;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.ui.searchdata;
+using com.ibm.team.scm.ui.usercontrols.workspacestreampicker;
 using Stubs;
 using Xunit;
 
@@ -189,6 +190,23 @@ namespace Client.Tests
             var found = (System.Collections.IEnumerable)picker.GetType().GetMethod("PerformSearch").Invoke(picker, new object[] { "dev", repository, null });
             Assert.Equal(new[] { "Developers", "devops" }, found.Cast<com.ibm.team.scm.ui.usercontrols.accessgrouppicker.AccessGroupItem>().Select(g => g.Name).OrderBy(n => n, System.StringComparer.Ordinal));
             Assert.Equal("Testers", Assert.Single(ScmClient.DefaultInstance.GetAccessGroups(repository, new List<string> { testers }, null, null).AccessGroups).Name);
+        }
+
+        [Fact]
+        public void TheStreamPickerFindsAStreamByTheStartOfItsNameWithItsOwner()
+        {
+            ProcessServices process = new ProcessServices();
+            process.Register(server);
+            string team = process.AddTeamArea(process.AddProjectArea("Project X"), "Team A");
+            string pickers = ScmClient.DefaultInstance.CreateStream(repository, team, "TeamArea", "Pickers", null, new List<string>(), null, null).Workspace.ItemId;
+            ScmClient.DefaultInstance.CreateStream(repository, team, "TeamArea", "Old pickers", null, new List<string>(), null, null);
+
+            // The picker (streams only, nothing cached yet) as the user types "Pickers".
+            var found = new SearchHandler().PerformSearch("Pickers", repository, new SearchInputData(repository, true, false, new List<BasicWorkspaceDetails>(), new List<BasicWorkspaceDetails>()), new NullProgressMonitor())
+                .Where(i => i != WorkspaceStreamPickerConstants.DUMMY_WORKSPACE).ToList();
+
+            Assert.Equal(pickers, Assert.Single(found).Workspace.ItemId);
+            Assert.Equal("Pickers [Team A]", found[0].Name);
         }
 
         private IScmRichClientRestService Rich()

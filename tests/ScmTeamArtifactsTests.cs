@@ -22,6 +22,7 @@ using com.ibm.team.repository;
 using com.ibm.team.repository.service.rest.internalimpl;
 using com.ibm.team.scm.common.rest;
 using com.ibm.team.scm.rich.rest.dto;
+using Stubs;
 using Xunit;
 
 namespace Client.Tests
@@ -72,6 +73,32 @@ namespace Client.Tests
         private static IItemContainerRestService Containers(com.ibm.team.repository.common.ITeamRepository repo)
         {
             return RepositoryRestServiceProxy.DefaultInstance.GetServiceInterfaceManagerForRepository(repo).GetModeledRestServiceInterface<IItemContainerRestService>();
+        }
+
+        [Fact]
+        public void AStreamAddedToAFolderIsListedInItWithItsOwner()
+        {
+            ProcessServices process = new ProcessServices();
+            process.Register(server);
+            string team = process.AddTeamArea(process.AddProjectArea("Project X"), "Team A");
+            string stream = ScmClient.DefaultInstance.CreateStream(repository, team, "TeamArea", "Pickers", null, new List<string>(), null, null).Workspace.ItemId;
+            ContainerDataProvider folders = ContainerDataProvider.DefaultInstance;
+            string bob = TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(repository).ItemId;
+            string root = (string)Step(folders, "getContributorRootId", repository.ConnectionInfo.RepositoryURI, new NullProgressMonitor());
+            ItemContainerDTO plans = ((ItemContainerListDTO)Step(folders, "addContainerHelper", new[] { "Plans" }, root, bob, "com.ibm.team.repository", "Contributor", repository, new NullProgressMonitor())).ItemContainers[0];
+
+            // Add to Folder with the stream, then the folder node's listing (populateContainerChildrenNodes,
+            // createStreamNodesHelper) step by step: its streams fetched, their owners looked up by
+            // the owner's item type, the stream node's name with its owner.
+            folders.addToContainerHelper(plans.ItemId, new List<string> { stream }, new List<string> { "com.ibm.team.scm" }, new List<string> { "Workspace" }, repository, new NullProgressMonitor());
+            List<string> held = ((ItemHandleDTO[])Step(folders, "getContainerChildrenHelper", plans.ItemId, repository, new NullProgressMonitor())).Where(h => h.ItemType == "Workspace").Select(h => h.ItemId).ToList();
+            com.ibm.team.scm.Workspace listed = Assert.Single((List<com.ibm.team.scm.Workspace>)Step(folders, "getWorkspacesHelper", held, repository, new NullProgressMonitor()));
+            Assert.Equal("com.ibm.team.process.TeamArea", listed.Owner.TypeName);
+            object[] owners = { new List<string>(), new List<string> { listed.Owner.ItemId }, null, null, repository, new NullProgressMonitor() };
+            Step(folders, "populateProcessAreaDTOInfosHelper", owners);
+            var teamArea = (com.ibm.team.process.common.TeamAreaWorkingCopy)Step(folders, "getTeamAreaWorkingCopyUtil", listed.Owner.ItemId, owners[2], owners[3], repository);
+
+            Assert.Equal("Pickers \u200e(Team A)", new StreamWorkingCopy(teamArea, listed, null).DisplayName);
         }
 
         [Fact]
