@@ -102,6 +102,27 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void ASavedStreamQueryExpandsToItsStreams()
+        {
+            ScmClient client = ScmClient.DefaultInstance;
+            string main = client.CreateStream(repository, "_pa1", "ProjectArea", "Main", null, new List<string>(), null, null).Workspace.ItemId;
+            client.CreateWorkspace(repository, "Bob's work", null, null, new List<string>(), null);
+            QueryItemWorkingCopy query = new QueryItemWorkingCopy(repository, new OwnerEditorInput(TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(repository)),
+                "com.ibm.team.scm.Workspace") { Name = "My streams", SearchCriteria = new WorkspaceSearchCriteria { Type = WorkspaceSearchCriteria.SearchType.STREAM } };
+            ScmQueryItem saved = client.SaveQuery(repository, query.GetSaveParms(), null);
+
+            // The query node's expansion (getWorkspacesForQuery takes the tree node): the query run
+            // with its criteria, the streams it found fetched by id for their nodes.
+            List<object> found = (List<object>)Step(ScmQueryDataProvider.DefaultInstance, "runQueryHelper", new ParmsRunQuery
+            {
+                criteria = new WorkspaceSearchCriteria((ScmWorkspaceQueryCriteria)saved.Criteria).GetCriteriaString(), resultType = "com.ibm.team.scm.Workspace", maxResultSize = 1024,
+            }, repository, new NullProgressMonitor());
+            List<string> streams = found.OfType<ScmWorkspace>().Select(w => w.ItemId).ToList();
+
+            Assert.Equal(new[] { "Main" }, ((List<com.ibm.team.scm.Workspace>)Step(ContainerDataProvider.DefaultInstance, "getWorkspacesHelper", streams, repository, new NullProgressMonitor())).Select(w => w.Name));
+        }
+
+        [Fact]
         public void TheSourceControlNodeListsItsFoldersAndFoldersAreKept()
         {
             ScmClient client = ScmClient.DefaultInstance;

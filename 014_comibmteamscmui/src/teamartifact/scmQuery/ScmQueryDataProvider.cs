@@ -225,7 +225,7 @@ namespace com.ibm.team.scm.ui.teamartifact.scmQuery
             queryParms.resultType = "com.ibm.team.scm.Workspace";
             queryParms.maxResultSize = 1024;
             List<Object> results = runQueryHelper(queryParms, repo, new SubProgressMonitor(monitor, 30));
-            List<com.ibm.team.scm.Workspace> streams = results.OfType<com.ibm.team.scm.Workspace>().ToList();
+            List<string> streams = results.OfType<ScmWorkspace>().Select(w => w.ItemId).ToList();
             queries.AddRange(ContainerDataProvider.DefaultInstance.createStreamNodesHelper(streams, queryItem, repo, new SubProgressMonitor(monitor, 70)));
 
             if (streams.Count >= 1024)
