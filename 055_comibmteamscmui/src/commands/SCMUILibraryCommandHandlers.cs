@@ -227,8 +227,8 @@ namespace com.ibm.team.scm.ui.commands
                             } 
                             e.CanExecute = true;
                             break;
-                        case ScmTreeItemType.REPOSITORY:
-                            e.CanExecute = true;
+                        case ScmTreeItemType.WORKSPACE_GROUP:
+                            e.CanExecute = temp.Handle is ITeamRepository;
                             break;
                         case ScmTreeItemType.CONTAINER:
                             e.CanExecute = true;
@@ -257,7 +257,7 @@ namespace com.ibm.team.scm.ui.commands
              
                 // A repository node is accepted only while its repository is RUNNING; otherwise an
                 // error dialog is shown and the input dialog never opens.
-                if (item.Type == ScmTreeItemType.REPOSITORY &&
+                if (item.Handle is ITeamRepository &&
                      ((item as TreeItem).Handle as ITeamRepository).State != TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     WPFUtil.ShowModalDialog(new ErrorDialog(sender as DependencyObject, ScmUILibraryCommonMessages.Create_Container_Error_Title,
@@ -637,7 +637,7 @@ namespace com.ibm.team.scm.ui.commands
 
                 // Items can be removed only from a folder, a repository node or the Streams node.
                 // Any other parent gets an error dialog and nothing is sent.
-                if (parentNode.Type != ScmTreeItemType.CONTAINER && parentNode.Type != ScmTreeItemType.REPOSITORY
+                if (parentNode.Type != ScmTreeItemType.CONTAINER && !((parentNode as TreeItem).Handle is ITeamRepository)
                     && (parentNode as TreeItem).Handle != ScmTreeItem.StreamsDummyHandle)
                 {
 
