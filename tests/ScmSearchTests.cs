@@ -15,6 +15,7 @@ using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.service.rest;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.ui.searchdata;
+using com.ibm.team.scm.ui.usercontrols.workspacestreampicker;
 using Stubs;
 using Xunit;
 
@@ -87,6 +88,26 @@ namespace Client.Tests
                     rows.Select(r => r.Path + " " + r.FileName + " " + r.VersionDto.ShortVersionId).OrderBy(x => x));
                 Assert.All(rows, r => Assert.Equal("Core", r.Component));
                 Assert.All(rows, r => Assert.Equal("Bob's work", r.LocationName));
+            });
+        }
+
+        [Fact]
+        public void AFileSearchMatchingNothingShowsNoRowsAndTheSessionGoesOn()
+        {
+            ScmClient client = ScmClient.DefaultInstance;
+            string bob = TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(repository).ItemId;
+            string core = scm.AddComponent("Core", "com.ibm.team.repository", "Contributor", bob);
+            string workspace = client.CreateWorkspace(repository, "Bob's work", null, null, new List<string> { core }, null).Workspace.ItemId;
+            scm.AddFileVersion(workspace, core, "/src/Main.cs", "class Main {}", scm.AddChangeSet(workspace, core, "start", bob));
+
+            WithDaemon("filesearch-none", () =>
+            {
+                FileSearchData search = new FileSearchData("Files", new ParmsFileSearchCriteria { locationItemId = workspace, name = "*.xml", contextType = "workspace", length = 10 }, repository);
+                search.Compute(null);
+
+                Assert.Empty(search.SearchEntries);
+                Assert.Contains(server.Requests, r => r.Path.EndsWith("GetVersionableIdentifiers"));
+                Assert.Equal("Bob's work", client.GetWorkspace(repository, workspace, null).Workspace.Name);
             });
         }
 
@@ -175,6 +196,23 @@ namespace Client.Tests
             var found = (System.Collections.IEnumerable)picker.GetType().GetMethod("PerformSearch").Invoke(picker, new object[] { "dev", repository, null });
             Assert.Equal(new[] { "Developers", "devops" }, found.Cast<com.ibm.team.scm.ui.usercontrols.accessgrouppicker.AccessGroupItem>().Select(g => g.Name).OrderBy(n => n, System.StringComparer.Ordinal));
             Assert.Equal("Testers", Assert.Single(ScmClient.DefaultInstance.GetAccessGroups(repository, new List<string> { testers }, null, null).AccessGroups).Name);
+        }
+
+        [Fact]
+        public void TheStreamPickerFindsAStreamByTheStartOfItsNameWithItsOwner()
+        {
+            ProcessServices process = new ProcessServices();
+            process.Register(server);
+            string team = process.AddTeamArea(process.AddProjectArea("Project X"), "Team A");
+            string pickers = ScmClient.DefaultInstance.CreateStream(repository, team, "TeamArea", "Pickers", null, new List<string>(), null, null).Workspace.ItemId;
+            ScmClient.DefaultInstance.CreateStream(repository, team, "TeamArea", "Old pickers", null, new List<string>(), null, null);
+
+            // The picker (streams only, nothing cached yet) as the user types "Pickers".
+            var found = new SearchHandler().PerformSearch("Pickers", repository, new SearchInputData(repository, true, false, new List<BasicWorkspaceDetails>(), new List<BasicWorkspaceDetails>()), new NullProgressMonitor())
+                .Where(i => i != WorkspaceStreamPickerConstants.DUMMY_WORKSPACE).ToList();
+
+            Assert.Equal(pickers, Assert.Single(found).Workspace.ItemId);
+            Assert.Equal("Pickers [Team A]", found[0].Name);
         }
 
         private IScmRichClientRestService Rich()
