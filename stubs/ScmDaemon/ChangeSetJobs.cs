@@ -42,8 +42,9 @@ namespace ScmDaemon
         {
             switch (method)
             {
-                case "SuspendChangeSets": return LeaveWorkspace(p, true);
-                case "DiscardChangeSets": return LeaveWorkspace(p, false);
+                case "SuspendChangeSets":
+                case "DiscardChangeSets":
+                    return LeaveWorkspace(Objects(p, "workspace").FirstOrDefault(), Ids(p), Objects(p, "pendingChangesDilemmaHandler").FirstOrDefault(), method == "SuspendChangeSets");
                 case "ResumeChangeSets": return Resume(p);
                 case "RemoveSuspendedChangeSets":
                     UpdateJobs(j =>
@@ -124,18 +125,18 @@ namespace ScmDaemon
 
         // Suspend (kept as the workspace's suspended change sets) or discard: the change sets leave
         // the workspace, the newest first, and their changes the sandboxes' files. Pending changes in
-        // a sandbox of the workspace stop it when the handler says "cancel".
-        static object LeaveWorkspace(Dictionary<string, List<string>> p, bool suspend)
+        // a sandbox of the workspace stop it when the handler says "cancel". (Submit for review
+        // suspends its change sets here too, Reviews.cs.)
+        static Dictionary<string, object> LeaveWorkspace(Dictionary<string, object> wsParm, List<string> ids, Dictionary<string, object> pending, bool suspend)
         {
-            var wsParm = Objects(p, "workspace").FirstOrDefault();
             string ws = Str(wsParm, "workspaceItemId");
-            if (Instruction(Objects(p, "pendingChangesDilemmaHandler").FirstOrDefault(), "pendingChangesInstruction", "cancel") && PendingChanges(new[] { ws }))
+            if (Instruction(pending, "pendingChangesInstruction", "cancel") && PendingChanges(new[] { ws }))
                 return new Dictionary<string, object> { { "cancelled", true } };
             var left = new List<ChangeSet>();
             UpdateStore(s =>
             {
                 var w = Ws(s, wsParm);
-                foreach (string id in w.ChangeSets.Where(Ids(p).Contains).Reverse().ToList())
+                foreach (string id in w.ChangeSets.Where(ids.Contains).Reverse().ToList())
                 {
                     w.ChangeSets.Remove(id);
                     left.Add(Known(s, id));

@@ -7,7 +7,7 @@
 //    each loaded file, the current change set);
 //  - shared by all daemons: <daemon directory>/repository/store.json (workspaces and streams: their
 //    names, read scope and what it defers to, components, flow targets and load subfolder; change sets with their
-//    repository, creation time and the work items linked to them; locks; the ids it gives repositories no server answers for), where the daemon directory is the one 008's DaemonUtils reads
+//    repository, creation time and the work items linked to them; locks; code reviews per work item (Reviews.cs); the ids it gives repositories no server answers for), where the daemon directory is the one 008's DaemonUtils reads
 //    (SCM_CONFIG_DIRECTORY, else %LOCALAPPDATA%/jazz-scm/daemons, else ~/.jazz-scm/daemons).
 // A login's repository server, where one answers at its URL, is logged in to with the login's user
 // id and password: the repository id is read there, and the workspaces and streams created and the
@@ -534,6 +534,7 @@ namespace ScmDaemon
             public Dictionary<string, Dictionary<string, object>> WorkItemSyncs = new Dictionary<string, Dictionary<string, object>>(); // work item item id -> its id and label
             public Dictionary<string, string> RepositoryIds = new Dictionary<string, string>(); // repository URL -> id, where no server gives one
             public Dictionary<string, List<Dictionary<string, string>>> FileLinks = new Dictionary<string, List<Dictionary<string, string>>>(); // file item id -> its related artifact links
+            public Dictionary<string, Review> Reviews = new Dictionary<string, Review>(); // work item key (WsKey of its repository and item id) -> its review (Reviews.cs)
         }
 
         public class Loaded
@@ -756,6 +757,7 @@ namespace ScmDaemon
             { "FindShareables", "share:FindShareablesDTO" }, { "LoadFiles", "load:LoadFileOperationResultDTO" }, { "SandboxLoadRules", "load:SandboxLoadRulesResultDTO" },
             { "CheckinPolicy", "core:CheckinPolicyDTO" }, { "ContentTransfer", "core:ContentTransferDTO" }, { "SyncViewFilters", "sync:SyncViewFiltersDTO" },
             { "AcceptQueue", "patch:AcceptQueueDTO" }, { "RebuildCopyFileArea", "corruption:RebuildCopyFileAreaDTO" },
+            { "SubmitForReview", "com.ibm.team.filesystem.workitems.rest:SubmitForReviewResultDTO" }, { "CodeReviewTargetStream", "com.ibm.team.scm.rich.rest.dto:ScmWorkspace" },
         };
 
         static Dictionary<string, object> Typed(string qualified, object value)
@@ -979,9 +981,8 @@ namespace ScmDaemon
                         Notify("SyncViewDTORefreshNotification", null, null);
                         return null;
                     case "WorkItemHierarchy": return WorkItemHierarchy(p);
-                    // The stream of a work item's code review: the daemon takes no reviews (it
-                    // serves no SubmitForReview), so no work item it is asked of has one.
-                    case "CodeReviewTargetStream": return null;
+                    case "SubmitForReview": return SubmitForReview(p);
+                    case "CodeReviewTargetStream": return CodeReviewTargetStream(p);
                 }
             }
             throw new NotFound(service + "/" + method + " is not kept by this stand-in daemon");
