@@ -612,12 +612,11 @@ namespace Stubs
             return changes;
         }
 
-        /// <summary>The contributors (of the sessions open on the server) with the given item ids.</summary>
+        /// <summary>The contributors (the server's users) with the given item ids.</summary>
         private ServiceAnswer GetContributors(ServiceCall call)
         {
             string[] ids = call.Parameters.GetValues("contributorItemIds") ?? new string[0];
-            List<JsonObject> found = server.SessionUsers.Distinct().Select(server.ContributorObject)
-                .Where(c => c != null && ids.Contains((string)c["itemId"]))
+            List<JsonObject> found = ids.Distinct().Select(server.ContributorObjectByItemId).Where(c => c != null)
                 .Select(c => new JsonObject().Typed(RichDto, "ScmContributor").Add("itemId", c["itemId"]).Add("userId", c["userId"])
                     .Add("name", c["name"]).Add("emailAddress", c["emailAddress"]))
                 .ToList();

@@ -22,6 +22,10 @@ using com.ibm.team.filesystem.ui;
 using com.ibm.team.foundation.ui.search.data;
 using com.ibm.team.scm.workitem.searchdata;
 using com.ibm.team.workitem.common.wrapper;
+using com.ibm.team.filesystem.changeset.data;
+using com.ibm.team.filesystem.changeset.ui;
+using com.ibm.team.filesystem.ui.data;
+using com.ibm.team.filesystem.workitems.hierarchy;
 using Stubs;
 using Xunit;
 
@@ -227,6 +231,14 @@ namespace Client.Tests
                 ChangesetViewObject found = Assert.IsType<ChangesetViewObject>(Assert.Single(data.SearchEntries));
                 Assert.Equal(changeSet, found.ChangeSetID);
                 Assert.Equal(saved.Id + ": Crash - fix", found.Comment);
+
+                // Its row opened in the change explorer, and the Locate Change Sets wizard's work
+                // item hierarchy, name its author as the server does.
+                string input = ChangeSetExplorerUtil.SetupForOpen(ChangeSetExplorerUtil.GetClient(null), server.RepositoryUri, new[] { changeSet }, null);
+                Assert.Equal("Bob Example", Assert.Single(new RawChangeSetDataProvider(null, input, server.RepositoryUri, false, ChangeSetConfigInput.OpenMode.WORKSPACE,
+                    null, null, null, null, null, null, null, null, null, "workspace", null).GetChangeSets(null)).AuthorContributorName);
+                var node = (WorkItemHierarchyNodeDTO)Assert.Single(FilesystemWorkItemClient.DefaultInstance.ChangesetsforWorkItem(server.RepositoryUri, new List<string> { saved.ItemId }, null, null).Children);
+                Assert.Equal("Bob Example", Assert.Single(node.ChangeSets).Author.FullName);
             });
         }
 

@@ -15,13 +15,20 @@ using com.ibm.team.scm.ui.historyview;
 using com.ibm.team.scm.ui.historyview.view.inputs;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.rest.dto;
+using com.ibm.team.filesystem.changeset.data;
+using com.ibm.team.filesystem.changeset.ui;
+using com.ibm.team.filesystem.changeset.ui.menu.ChangeLog;
+using com.ibm.team.filesystem.ui.data;
+using com.ibm.team.scm.workitem.searchdata;
+using com.ibm.team.workitem.common.wrapper;
 using Xunit;
 
 namespace Client.Tests
 {
     /// <summary>
     /// Show History of a file and of a folder of a stream (030's history input) from the change sets
-    /// the server keeps, and a change set's intermediate states of a file (030's change set history).
+    /// the server keeps, a change set's intermediate states of a file (030's change set history), and
+    /// another user's change set read through the daemon, from history and in the change explorer.
     /// </summary>
     public partial class WorkItemScmClientTests
     {
@@ -88,12 +95,14 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void AnotherUsersChangeSetOpenedFromHistoryListsItsChangesAndWorkItems()
+        public void AnotherUsersChangeSetOpenedFromHistoryOrInChangeExplorerListsItsChangesAndWorkItems()
         {
             string bob = TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(repository).ItemId;
+            server.AddUser("carol", "pw", "Carol Example");
+            string carol = (string)server.ContributorObject("carol")["itemId"];
             string core = scm.AddComponent("Core", "com.ibm.team.process", "ProjectArea", "_pa1");
             WorkspaceDTO stream = ScmClient.DefaultInstance.CreateStream(repository, "_pa1", "ProjectArea", "Main", null, new List<string> { core }, null, null);
-            string main = stream.Workspace.ItemId, start = scm.AddChangeSet(main, core, "start", bob), fix = scm.AddChangeSet(main, core, "fix", "_someone");
+            string main = stream.Workspace.ItemId, start = scm.AddChangeSet(main, core, "start", bob), fix = scm.AddChangeSet(main, core, "fix", carol);
             string file = scm.AddFileVersion(main, core, "/src/a.cs", "one", start);
             scm.AddFileVersion(main, core, "/src/a.cs", "two", fix);
             // The other user's work item, linked to the change set as a work item save links it.
@@ -114,6 +123,22 @@ namespace Client.Tests
             Assert.Equal("/src/a.cs", change.PathHint);
             Assert.True(change.ModifyType);
             Assert.Equal(crash.Id + ": Crash", Assert.Single(opened.WorkItems).Label);
+
+            // Locate Change Sets of the work item, its row opened (ChangeSetDisplay's double click):
+            // the explorer view's input, its change sets, and its Save Change Log.
+            var located = new WorkItemChangeSetsData("ChangeSet", new[] { new WorkItemWrapper(server.RepositoryUri, crash.ItemId, crash.Id) }, repository);
+            located.Compute(null);
+            var explorer = ChangeSetExplorerUtil.GetClient(null);
+            string input = ChangeSetExplorerUtil.SetupForOpen(explorer, server.RepositoryUri, new[] { ((ChangeSetSyncDTO)Assert.Single(located.SearchEntries).DTO).ChangeSetItemId }, null);
+            Assert.Equal("fix", ChangeSetExplorerUtil.GetInputName(explorer, input, null));
+            ChangeSetSyncDTO shown = Assert.Single(new RawChangeSetDataProvider(null, input, server.RepositoryUri, false, ChangeSetConfigInput.OpenMode.WORKSPACE,
+                null, null, null, null, null, null, null, null, null, "workspace", null).GetChangeSets(null));
+            Assert.Equal(new[] { "/src a.cs" }, shown.Changes.Select(f => f.Path + " " + Assert.Single(f.Changes).VersionableName));
+            Assert.Equal("Carol Example", shown.AuthorContributorName);
+            Assert.Equal(crash.Id + ": Crash", Assert.Single(shown.WorkItems).Label);
+            var log = new ChangeLogParms { IncludeChangeSets = true, IncludeChangeSetsCreator = true, ShowChildWorkItems = true, IncludeFSChanges = true };
+            Assert.Equal("Core\n  fix (Carol Example)\n    " + crash.Id + ": Crash\n    /src/a.cs\n",
+                FilesystemClient.DefaultInstance.getChangeLogString(ChangeLogUtils.SetChangeLogParms(input, log), null));
         }
     }
 }

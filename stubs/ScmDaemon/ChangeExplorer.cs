@@ -5,7 +5,8 @@
 // components asked for) and kept in memory under the id it is answered with until it is
 // deallocated. Its name, its components, its change sets with their changes (grouped by folder)
 // and its change log (a text, one line per component, change set, work item and file, as the
-// options ask) are answered from the change sets the store keeps.
+// options ask) are answered from its change sets as the daemon answers them (ChangeSetAnswer: those
+// the store keeps, else read from the login's server).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,10 +29,11 @@ namespace ScmDaemon
         {
             Store s = ReadStore();
             var ids = Ids(p);
+            string repo = One(p, "repositoryUrl");
             return NewChangeExplorerInput(new ChangeExplorerInput
             {
-                RepositoryUrl = One(p, "repositoryUrl"), Outgoing = ids.ToList(),
-                Name = string.Join(", ", ids.Select(id => Known(s, id).Comment)),
+                RepositoryUrl = repo, Outgoing = ids.ToList(),
+                Name = string.Join(", ", ids.Select(id => Str(ChangeSetAnswer(s, repo, null, id) ?? throw new Exception("No change set " + id), "changeSetComment"))),
             });
         }
 
@@ -72,17 +74,35 @@ namespace ScmDaemon
             return input;
         }
 
+        // The input's change sets (of a direction) as the daemon answers them, paths in the context
+        // named (else each one's own), with their changes (a move once, at its new path).
+        static List<Dictionary<string, object>> ChangeExplorerChangeSets(ChangeExplorerInput input, IEnumerable<string> ids, string context = null)
+        {
+            Store s = ReadStore();
+            return ids.Select(id => ChangeSetAnswer(s, input.RepositoryUrl, context, id)).Where(cs => cs != null).ToList();
+        }
+
+        static IEnumerable<Dictionary<string, object>> ChangesOf(Dictionary<string, object> cs)
+        {
+            return Objs(cs, "changes").SelectMany(f => Objs(f, "changes"));
+        }
+
+        // A change's path from the component's root, with a leading '/'.
+        static string ChangePath(Dictionary<string, object> change)
+        {
+            return "/" + (Str(change, "newPathHint") ?? Str(change, "pathHint") ?? "").TrimStart('/');
+        }
+
         // The components with change sets in the input (in the direction asked, else both): all of
         // them changed ones.
         static object ChangeExplorerComponents(Dictionary<string, List<string>> p)
         {
             var input = ChangeExplorerInputOf(One(p, "inputId"));
-            Store s = ReadStore();
             var changeSets = One(p, "incoming") == null ? input.Outgoing.Concat(input.Incoming) : Flag(p, "incoming") ? input.Incoming : input.Outgoing;
             return new Dictionary<string, object>
             {
                 { "addedComponents", new List<string>() }, { "removedComponents", new List<string>() },
-                { "changedComponents", changeSets.Where(s.ChangeSets.ContainsKey).Select(cs => s.ChangeSets[cs].ComponentId).Distinct().ToList() },
+                { "changedComponents", ChangeExplorerChangeSets(input, changeSets).Select(cs => Str(cs, "componentItemId")).Distinct().ToList() },
             };
         }
 
@@ -91,34 +111,23 @@ namespace ScmDaemon
         static object ChangeExplorerStructuralChanges(Dictionary<string, List<string>> p)
         {
             var input = ChangeExplorerInputOf(One(p, "inputId"));
-            Store s = ReadStore();
-            return (Flag(p, "incoming") ? input.Incoming : input.Outgoing).Where(s.ChangeSets.ContainsKey).Select(id =>
+            string context = Str(Obj(Objects(p, "settings").FirstOrDefault(), "context"), "itemId");
+            return ChangeExplorerChangeSets(input, Flag(p, "incoming") ? input.Incoming : input.Outgoing, context).Select(cs =>
             {
-                var cs = s.ChangeSets[id];
-                return (object)new Dictionary<string, object>
+                cs["componentName"] = cs["componentName"] ?? cs["componentItemId"];
+                cs["changes"] = ChangesOf(cs).GroupBy(c => FolderOf(ChangePath(c))).Select(f => new Dictionary<string, object>
                 {
-                    { "changeSetItemId", cs.ItemId }, { "changeSetComment", cs.Comment }, { "authorContributorName", cs.Author }, { "isActive", cs.Active },
-                    { "componentItemId", cs.ComponentId }, { "componentName", ComponentName(s, cs.ComponentId) ?? cs.ComponentId },
-                    { "repositoryUrl", input.RepositoryUrl }, { "repositoryId", RepositoryId(input.RepositoryUrl) },
-                    { "workItems", (cs.WorkItems ?? new List<string>()).Select(w => WorkItemSync(s, w)).ToList() },
-                    { "changes", cs.Changes.GroupBy(c => FolderOf(c.Path)).Select(f => new Dictionary<string, object>
-                    {
-                        { "path", f.Key },
-                        { "changes", f.Select(c => new Dictionary<string, object>
-                        {
-                            { "versionableItemId", c.ItemId }, { "versionableItemType", "file" }, { "versionableName", c.Path.Split('/').Last() },
-                            { "pathHint", "/" + c.Path }, { "addType", c.Before == null }, { "deleteType", c.After == null },
-                            { "modifyType", c.Before != null && c.After != null }, { "contentChange", c.Before != null && c.After != null },
-                        }).ToList() },
-                    }).ToList() },
-                };
+                    { "path", f.Key },
+                    { "changes", f.Select(c => { c["versionableName"] = ChangePath(c).Split('/').Last(); return c; }).ToList() },
+                }).ToList();
+                return (object)cs;
             }).ToList();
         }
 
         static string FolderOf(string path)
         {
             int slash = path.LastIndexOf('/');
-            return slash < 0 ? "/" : "/" + path.Substring(0, slash);
+            return slash <= 0 ? "/" : path.Substring(0, slash);
         }
 
         // The change log: per direction (when asked, of a comparison), per component, each change
@@ -127,27 +136,26 @@ namespace ScmDaemon
         static string ChangeLogString(Dictionary<string, List<string>> p)
         {
             var input = ChangeExplorerInputOf(One(p, "inputID"));
-            Store s = ReadStore();
             string flow = One(p, "flowDirection") ?? "incoming_outgoing";
             var sb = new StringBuilder();
             Action<int, string> line = (depth, text) => sb.Append(new string(' ', depth * 2)).Append(text).Append("\n");
             foreach (bool incoming in new[] { false, true })
             {
-                var ids = (incoming ? input.Incoming : input.Outgoing).Where(s.ChangeSets.ContainsKey).ToList();
-                if (input.Compare && !flow.Contains(incoming ? "incoming" : "outgoing") || ids.Count == 0) continue;
+                if (input.Compare && !flow.Contains(incoming ? "incoming" : "outgoing")) continue;
+                var changeSets = ChangeExplorerChangeSets(input, incoming ? input.Incoming : input.Outgoing);
+                if (changeSets.Count == 0) continue;
                 int depth = 0;
                 if (input.Compare && Flag(p, "showDirectionNodes")) line(depth++, incoming ? "Incoming" : "Outgoing");
-                foreach (var component in ids.Select(id => s.ChangeSets[id]).GroupBy(cs => cs.ComponentId))
+                foreach (var component in changeSets.GroupBy(cs => Str(cs, "componentItemId")))
                 {
-                    line(depth, ComponentName(s, component.Key) ?? component.Key);
+                    line(depth, Str(component.First(), "componentName") ?? component.Key);
                     foreach (var cs in component)
                     {
-                        line(depth + 1, cs.Comment + (Flag(p, "showChangeSetCreator") ? " (" + cs.Author + ")" : ""));
+                        line(depth + 1, Str(cs, "changeSetComment") + (Flag(p, "showChangeSetCreator") ? " (" + Str(cs, "authorContributorName") + ")" : ""));
                         if (Flag(p, "showChangeSetWorkItems"))
-                            foreach (string w in cs.WorkItems ?? new List<string>())
-                                line(depth + 2, (WorkItemSync(s, w).TryGetValue("label", out object label) ? label : w).ToString());
+                            foreach (var w in Objs(cs, "workItems")) line(depth + 2, Str(w, "label") ?? Str(w, "workItemItemId"));
                         if (Flag(p, "showVersionables"))
-                            foreach (var c in cs.Changes) line(depth + 2, "/" + c.Path);
+                            foreach (var c in ChangesOf(cs)) line(depth + 2, ChangePath(c));
                     }
                 }
             }

@@ -1044,19 +1044,23 @@ namespace ScmDaemon
             return s.WorkItemSyncs.TryGetValue(workItemItemId, out var known) ? known : new Dictionary<string, object> { { "workItemItemId", workItemItemId } };
         }
 
-        // The change sets asked for, in the order asked: those the store holds, each with its
-        // component's name, and those the login's repository server holds (ServerChangeSets.cs).
+        // The change sets asked for, in the order asked (paths in the context the settings name).
         static object ChangeSets(Dictionary<string, List<string>> p)
         {
             Store s = ReadStore();
             var ids = p.TryGetValue("changeSetItemIds", out var l) ? l : new List<string>();
-            return ids.Select(id =>
-            {
-                if (!s.ChangeSets.ContainsKey(id)) return ServerChangeSet(p, id);
-                var dto = ChangeSetDto(s, id);
-                dto["componentName"] = ComponentName(s, s.ChangeSets[id].ComponentId);
-                return dto;
-            }).Where(dto => dto != null).ToList();
+            string context = Str(Obj(Objects(p, "settings").FirstOrDefault(), "context"), "itemId");
+            return ids.Select(id => ChangeSetAnswer(s, One(p, "repositoryUrl"), context, id)).Where(dto => dto != null).ToList();
+        }
+
+        // A change set as the daemon answers it: one the store holds, with its component's name, or
+        // one the repository server holds (ServerChangeSets.cs); null where neither does.
+        static Dictionary<string, object> ChangeSetAnswer(Store s, string repo, string context, string id)
+        {
+            if (!s.ChangeSets.ContainsKey(id)) return ServerChangeSet(repo, context, id);
+            var dto = ChangeSetDto(s, id);
+            dto["componentName"] = ComponentName(s, s.ChangeSets[id].ComponentId);
+            return dto;
         }
 
         // A component's name as a workspace holding it has it (null when none does).
@@ -1766,7 +1770,7 @@ namespace ScmDaemon
         }
 
         // The work items asked for (and those linked to the change sets asked for), each with the
-        // change sets linked to it.
+        // change sets linked to it (their authors named as ChangeSetDto names them).
         static object WorkItemHierarchy(Dictionary<string, List<string>> p)
         {
             Store s = ReadStore();
@@ -1778,7 +1782,7 @@ namespace ScmDaemon
                 { "workItem", HierarchyWorkItem(s, wi) }, { "children", new List<object>() },
                 { "changeSets", s.ChangeSets.Values.Where(cs => cs.WorkItems != null && cs.WorkItems.Contains(wi)).Select(cs => new Dictionary<string, object>
                 {
-                    { "itemId", cs.ItemId }, { "comment", cs.Comment }, { "author", new Dictionary<string, object> { { "fullName", cs.Author } } },
+                    { "itemId", cs.ItemId }, { "comment", cs.Comment }, { "author", new Dictionary<string, object> { { "fullName", Str(Contributor(cs.RepositoryUrl, cs.Author), "name") ?? cs.Author } } },
                     { "component", new Dictionary<string, object> { { "itemId", cs.ComponentId }, { "name", ComponentName(s, cs.ComponentId) ?? cs.ComponentId } } },
                 }).ToList() },
             })).ToList();

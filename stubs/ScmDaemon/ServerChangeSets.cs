@@ -16,13 +16,12 @@ namespace ScmDaemon
     {
         static readonly Dictionary<string, Dictionary<string, object>> contributors = new Dictionary<string, Dictionary<string, object>>();
 
-        static Dictionary<string, object> ServerChangeSet(Dictionary<string, List<string>> p, string id)
+        static Dictionary<string, object> ServerChangeSet(string repo, string context, string id)
         {
-            string repo = One(p, "repositoryUrl");
             var cs = Objs(ServerValue(repo, "GET", RichService + "/GetChangeSets", Form("changeSetItemIds", id, "includeReasons", "true")), "changeSets").FirstOrDefault();
             if (cs == null) return null;
             string component = Str(cs, "componentItemId"), author = Str(cs, "authorId");
-            string context = Str(Obj(Objects(p, "settings").FirstOrDefault(), "context"), "itemId") ?? Str(Obj(cs, "context"), "itemId");
+            context = context ?? Str(Obj(cs, "context"), "itemId");
             var comp = Objs(ServerValue(repo, "GET", RichService + "/GetComponents2", Form("componentItemIds", component, "skipComponentsNotFound", "true")), "components").FirstOrDefault();
             var who = Objs(ServerValue(repo, "GET", RichService + "/Contributors", Form("contributorItemIds", author)), "contributors").FirstOrDefault();
             DateTime modified;
