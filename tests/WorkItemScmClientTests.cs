@@ -32,6 +32,8 @@ using com.ibm.team.scm.ui.handlers;
 using com.ibm.team.scm.ui.itemssources.filebrowser;
 using com.ibm.team.scm.ui.historyview.view.inputs;
 using com.ibm.team.scm.ui.searchdata;
+using com.ibm.team.scm.workitem.operations;
+using com.ibm.team.workitem.ui.explorer.attributes;
 using Stubs;
 using Xunit;
 
@@ -466,6 +468,25 @@ namespace Client.Tests
             RepositoryItemViewModel src = tree.FileBrowser[2];
             src.IsExpanded = true;
             Assert.True(SpinWait.SpinUntil(() => src.Children.OfType<RepositoryItemViewModel>().Any(c => c.Path == "/src/main.cs" && c.ItemType == RepositoryItemType.FILE), 10000));
+        }
+
+        [Fact]
+        public void AWorkItemIsLinkedToAChangeSetOnlyTheServerHolds()
+        {
+            string component = scm.AddComponent("Core", "com.ibm.team.process", "ProjectArea", "_pa1");
+            string changeSet = scm.AddChangeSet("_stream", component, "fix", "_bob");
+            WorkItemDTO crash = WorkItemClient.DefaultInstance.SaveWorkItem(projectArea, "defect", null, new[] { "summary" }, new[] { "Crash" }, null, null, null, null).WorkItem;
+            Func<string, AddWorkItemsOperation> link = id => new AddWorkItemsOperation(new List<ChangeSetData> { new ChangeSetData(server.RepositoryUri, "_stream", id, null) },
+                new List<WorkItemSummary> { new WorkItemSummary { ItemId = crash.ItemId, Id = crash.Id } });
+            string sandbox;
+            DaemonFor("serveronly-link", out sandbox);
+
+            Assert.True(link(changeSet).Run(null));
+            // A change set nobody holds is refused before the work item is saved.
+            Assert.ThrowsAny<Exception>(() => link("_csNobody").Run(null));
+
+            WorkItemDTO read = WorkItemClient.DefaultInstance.GetWorkItem(crash.ItemId, repository, false, true, false, false, null);
+            Assert.Equal(new[] { changeSet }, read.LinkTypes.Where(t => t.ItemType == "ChangeSet").SelectMany(t => t.LinkDTOs).Select(l => l.ItemId));
         }
 
         [Fact]

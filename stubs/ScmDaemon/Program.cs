@@ -964,17 +964,19 @@ namespace ScmDaemon
             {
                 switch (method)
                 {
+                    // A change set the store holds, or else the login's server: the link is saved on
+                    // the server (and kept with the store's change set).
                     case "AddWorkItem":
                     case "RemoveWorkItem":
+                        string id = One(p, "changeSetId") ?? "", workItem = One(p, "workItemItemId");
+                        if (!ReadStore().ChangeSets.ContainsKey(id) && ServerChangeSet(One(p, "repositoryUrl"), null, id) == null) throw new Exception("No change set " + id);
                         var linked = SaveLinkOnServer(p, method == "AddWorkItem" ? "addLink" : "removeLink");
                         UpdateStore(s =>
                         {
-                            string id = One(p, "changeSetId") ?? "";
-                            if (!s.ChangeSets.TryGetValue(id, out ChangeSet cs)) throw new Exception("No change set " + id);
-                            string workItem = One(p, "workItemItemId");
+                            if (linked != null) s.WorkItemSyncs[workItem] = linked;
+                            if (!s.ChangeSets.TryGetValue(id, out ChangeSet cs)) return;
                             cs.WorkItems.Remove(workItem);
                             if (method == "AddWorkItem") cs.WorkItems.Add(workItem);
-                            if (linked != null) s.WorkItemSyncs[workItem] = linked;
                         });
                         Notify("SyncViewDTORefreshNotification", null, null);
                         return null;
