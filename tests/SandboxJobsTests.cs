@@ -72,7 +72,7 @@ public partial class FilesystemTests
 public partial class FilesystemTests
 {
     // The file of the sandbox's Pending Changes tree (its wrapper), as the Lock menu gets it.
-    static FileItemWrapper PendingFile(string sandbox, string name)
+    internal static FileItemWrapper PendingFile(string sandbox, string name)
     {
         return (FileItemWrapper)NextView(sandbox).Single(n => n.Type == PCTreeItemType.IncomingChangeResource && n.Name == name).Wrapper;
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.common.wrappers;
@@ -7,14 +8,17 @@ using com.ibm.team.filesystem.ui.searchui;
 using com.ibm.team.process.client.internalimpl;
 using com.ibm.team.process.common;
 using com.ibm.team.repository.client;
+using com.ibm.team.scm;
+using com.ibm.team.scm.client;
 using Stubs;
 using Xunit;
 
 namespace Client.Tests
 {
     // Transfer Locks (029's menu on the locks a lock search finds, 013's operation) through the
-    // stand-in daemon: the next search finds the lock held by the user it was given to, and a lock
-    // the user doesn't hold is not transferred.
+    // stand-in daemon, of a lock taken through the client (Pending Changes' Lock): the next search
+    // finds the lock held by the user it was given to, and a lock the user doesn't hold is not
+    // transferred.
     public partial class WorkItemScmClientTests
     {
         [Fact]
@@ -23,13 +27,19 @@ namespace Client.Tests
             var process = new ProcessServices();
             process.Register(server);
             process.AddContributor("alice", "Alice Example", "alice@example.org");
-            string bob = TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(repository).ItemId;
-            scm.AddLock("_stTransfer", "_cTransfer", bob, "_fileTransfer");
+            string core = scm.AddComponent("Core", "com.ibm.team.process", "ProjectArea", "_pa1");
+            string stream = ScmClient.DefaultInstance.CreateStream(repository, "_pa1", "ProjectArea", "Main", null, new List<string> { core }, null, null).Workspace.ItemId;
             string sandbox;
             DaemonFor("transfer", out sandbox);
             try
             {
-                var search = new LocksSearchData("locks", new Dictionary<string, string> { { "_stTransfer", server.RepositoryUri } });
+                string mine = FilesystemClient.DefaultInstance.CreateWorkspace(repository, "Mine", null, new Workspace { ItemId = stream }, new List<string> { core }, null).DTO.ItemId;
+                FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, repository, mine, new[] { new FilesystemClient.FoldersInComponent(core, new[] { "_root" + core }) }, false, false, "comp", null);
+                File.WriteAllText(Path.Combine(sandbox, "comp", "a.txt"), "one");
+                FileItemWrapper file = FilesystemTests.PendingFile(sandbox, "a.txt");
+                Assert.True(new LockResourcesOperation(new List<FileItemWrapper> { file }).Run(null));
+
+                var search = new LocksSearchData("locks", new Dictionary<string, string> { { stream, server.RepositoryUri } });
                 search.Compute(null);
                 LockWrapper held = ((LockViewObject)Assert.Single(search.SearchEntries)).Lock;
                 ContributorWorkingCopy alice = Assert.Single(ProcessClient.DefaultInstance.GetContributors("Alice%", ContributorSearchField.NAME, false, false, true, null, repository, null));
@@ -39,7 +49,7 @@ namespace Client.Tests
                 search.Compute(null);
                 LockWrapper transferred = ((LockViewObject)Assert.Single(search.SearchEntries)).Lock;
                 Assert.Equal(alice.ItemId, transferred.ContributorItemId);
-                Assert.Equal("_fileTransfer", transferred.FileItemId);
+                Assert.Equal(file.FileItemId, transferred.FileItemId);
 
                 // The user no longer holds it: transferring it again is refused and it stays alice's.
                 Assert.False(new TransferLocksOperation(null, new List<LockWrapper> { transferred }, alice).Run(null));
