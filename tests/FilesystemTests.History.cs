@@ -37,6 +37,10 @@ public partial class FilesystemTests
                 sourceWorkspace = new ParmsWorkspace { repositoryUrl = url, workspaceItemId = workspace.DTO.ItemId },
                 targetWorkspace = new ParmsWorkspace { repositoryUrl = url, workspaceItemId = main.DTO.ItemId } } } };
             string file = Write(sandbox, "a.txt", "one");
+            // Before its first check-in the file is in the share but not on the server, which the
+            // provider's Show History answers as not under source control.
+            var fresh = FilesystemClient.DefaultInstance.GetResourcePropertiesFromOSPath(file, null);
+            Assert.False(fresh.Shared && fresh.Remote);
             CheckIn(Client(sandbox), sandbox, file, "first");
             FilesystemClient.DefaultInstance.Deliver(sandbox, deliver, null);
             File.WriteAllText(file, "two");
@@ -46,6 +50,7 @@ public partial class FilesystemTests
             // Show History of the file: its properties from the daemon, the wrapper as the
             // provider's CreateFileItemWrapperObject makes it, the history input.
             var properties = FilesystemClient.DefaultInstance.GetResourcePropertiesFromOSPath(file, null);
+            Assert.True(properties.Shared && properties.Remote);
             var wrapper = Wrapper(properties, FilesystemClient.DefaultInstance.GetRepositoryUrl(properties.Share.RepositoryId), properties.StateId);
             Assert.Equal(new[] { "second", "first" }, Comments(wrapper));
 
