@@ -51,8 +51,9 @@ namespace Client.Tests
                 Assert.Equal(alice.ItemId, transferred.ContributorItemId);
                 Assert.Equal(file.FileItemId, transferred.FileItemId);
 
-                // The user no longer holds it: transferring it again is refused and it stays alice's.
-                Assert.False(new TransferLocksOperation(null, new List<LockWrapper> { transferred }, alice).Run(null));
+                // The user no longer holds it: transferring it again (from the search's rows before
+                // the transfer, which still name the user) is refused and it stays alice's.
+                Assert.False(new TransferLocksOperation(null, new List<LockWrapper> { held }, alice).Run(null));
                 search.Compute(null);
                 Assert.Equal(alice.ItemId, ((LockViewObject)Assert.Single(search.SearchEntries)).Lock.ContributorItemId);
             }

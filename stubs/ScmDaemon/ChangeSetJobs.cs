@@ -288,9 +288,9 @@ namespace ScmDaemon
         // Each lock named that the current user holds goes to the target contributor: in the
         // daemon's locks and on the lock's repository server (with the stand-ins' own request
         // TransferLocks: the client has none that changes a lock's holder on the server). A lock
-        // whose holder, as the client names it, is neither the login nor the contributor the
-        // login's server answers as current is answered as one the user doesn't hold, and stays
-        // where the handler says "cancel".
+        // whose holder (as the daemon keeps it, else as the client names it) is neither the login
+        // nor the contributor the login's server answers as current is answered as one the user
+        // doesn't hold, and stays where the handler says "cancel".
         static object TransferLocks(Dictionary<string, List<string>> p)
         {
             var handler = Objects(p, "lockDilemmaHandler").FirstOrDefault();
@@ -299,8 +299,9 @@ namespace ScmDaemon
             {
                 string repo = Str(Obj(l, "workspace"), "repositoryUrl"), ws = Str(Obj(l, "workspace"), "workspaceItemId");
                 string comp = Str(l, "componentItemId"), versionable = Str(Obj(l, "versionable"), "itemId"), to = Str(l, "targetContributorItemId");
-                string holder = Str(l, "contributorItemId");
-                bool mine = holder == Me(repo) || holder == Str(ServerValue(repo, "GET", ContributorService + "/CurrentContributor", null), "itemId");
+                string holder = ReadStore().Locks.Where(x => x.WorkspaceId == ws && x.ComponentId == comp && x.VersionableId == versionable).Select(x => x.ContributorId).FirstOrDefault()
+                    ?? Str(l, "contributorItemId"), current = Str(ServerValue(repo, "GET", ContributorService + "/CurrentContributor", null), "itemId");
+                bool mine = holder == Me(repo) || holder == current;
                 if (!mine && !Instruction(handler, "currentUserDoesntOwnLock", "continue"))
                 {
                     notOwned.Add(LockEntryDto(new LockEntry { WorkspaceId = ws, ComponentId = comp, VersionableId = versionable }));
@@ -311,7 +312,7 @@ namespace ScmDaemon
                     foreach (var held in s.Locks.Where(x => x.WorkspaceId == ws && x.ComponentId == comp && x.VersionableId == versionable)) held.ContributorId = to;
                 });
                 ServerText(repo, "POST", "service/" + RichService + "/TransferLocks", Form("streamItemId", ws, "componentItemId", comp,
-                    "versionableItemId", versionable, "contributorItemId", holder, "targetContributorItemId", to));
+                    "versionableItemId", versionable, "contributorItemId", mine ? current : holder, "targetContributorItemId", to));
             }
             Notify("LockedResourcesDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "cancelled", notOwned.Count > 0 }, { "currentUserDoesntOwnLocks", notOwned } };
