@@ -215,7 +215,7 @@ public partial class FilesystemTests
 
     // A rename made in Visual Studio (the file renamed on disk, then joined as one change, as 029's
     // RenameResource does) shows as one move of the file from its old path and checks in as one;
-    // a top-level folder renamed in the Sandbox Explorer re-roots its share.
+    // a top-level folder renamed in the Sandbox Explorer (and again, from its new name) re-roots its share.
     [Fact]
     public void ARenamedFileShowsAndChecksInAsOneMoveAndARenamedTopLevelFolderMovesItsShare()
     {
@@ -248,6 +248,11 @@ public partial class FilesystemTests
 
         Assert.True(File.Exists(Path.Combine(sandbox, "renamed", "new.cs")));
         Assert.Equal("/renamed/new.cs", OutgoingChange(SyncedComponent(sandbox, "_wsRenames", "_cRenames")).NewPathHint);
+
+        // Renamed again, from the name it has now.
+        props = FilesystemClient.DefaultInstance.GetResourceProperties(sandbox, Path.Combine(sandbox, "renamed"), false, null);
+        Assert.False(FilesystemClient.DefaultInstance.RenameInRepository(sandbox, props, "final", "renamed", null).Cancelled);
+        Assert.True(File.Exists(Path.Combine(sandbox, "final", "new.cs")));
     }
 
     [Fact]

@@ -227,9 +227,11 @@ namespace ScmDaemon
             return id;
         }
 
-        static string PathOf(Sandbox sb, string itemId)
+        // The path a versionable of the sandbox has now: the one of its paths on disk (its former
+        // paths keep its id, so a rename's deletion is told as its move).
+        static string PathOf(string sandbox, Sandbox sb, string itemId)
         {
-            return sb.ItemIds.Where(kv => kv.Value == itemId).Select(kv => kv.Key).FirstOrDefault();
+            return sb.ItemIds.Where(kv => kv.Value == itemId && (File.Exists(Full(sandbox, kv.Key)) || Directory.Exists(Full(sandbox, kv.Key)))).Select(kv => kv.Key).FirstOrDefault();
         }
 
         // A top-level folder renamed: the share rooted there is re-rooted at the new name, on disk
@@ -245,7 +247,7 @@ namespace ScmDaemon
                     {
                         for (int i = 0; i < ids.Count && i < names.Count; i++)
                         {
-                            string from = PathOf(sb, ids[i]);
+                            string from = PathOf(sandbox, sb, ids[i]);
                             if (from == null) continue;
                             string to = (from.Contains("/") ? from.Substring(0, from.LastIndexOf('/') + 1) : "") + names[i];
                             Directory.Move(Full(sandbox, from), Full(sandbox, to));
@@ -278,7 +280,7 @@ namespace ScmDaemon
                     {
                         for (int i = 0; i < versionables.Count; i++)
                         {
-                            string from = PathOf(sb, versionables[i]), parent = PathOf(sb, i < parents.Count ? parents[i] : parents.LastOrDefault());
+                            string from = PathOf(sandbox, sb, versionables[i]), parent = PathOf(sandbox, sb, i < parents.Count ? parents[i] : parents.LastOrDefault());
                             if (from == null || parent == null || !sb.Components.Any(l => l.WorkspaceId == ws && (parent == l.Root || parent.StartsWith(l.Root + "/")))) continue;
                             string to = parent + "/" + from.Substring(from.LastIndexOf('/') + 1);
                             MoveOnDisk(sandbox, sb, from, to);
