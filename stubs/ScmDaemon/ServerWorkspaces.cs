@@ -4,7 +4,6 @@
 // is a stream, their owner and their components. What is read is kept in the store like the
 // daemon's own workspaces. Written from the client's callers only.
 using System.Collections.Generic;
-using System.Text.RegularExpressions;
 
 namespace ScmDaemon
 {
@@ -20,11 +19,7 @@ namespace ScmDaemon
             w.Name = Str(ws, "name") ?? w.Name;
             w.Description = Str(ws, "description");
             w.Stream = Flag(ws, "stream");
-            // The owner's item type name, where the handle doesn't carry it, is its class's
-            // ("com.ibm.team.process:ProjectAreaHandle": "com.ibm.team.process.ProjectArea").
             w.Owner = Obj(ws, "owner");
-            if (w.Owner != null && Str(w.Owner, "com.ibm.team.repository.typeName") == null)
-                w.Owner["com.ibm.team.repository.typeName"] = Regex.Replace(Str(w.Owner, "_eQualifiedClassName") ?? "", "Handle$", "").Replace(':', '.');
             foreach (var c in Objs(dto, "components")) w.Components[Str(c, "itemId")] = Str(c, "name") ?? Str(c, "itemId");
         }
     }
