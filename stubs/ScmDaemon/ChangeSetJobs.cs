@@ -32,8 +32,6 @@ namespace ScmDaemon
             public Dictionary<string, PendingPatch> Patches = new Dictionary<string, PendingPatch>();
         }
 
-        const string ContributorService = "com.ibm.team.repository.service.rest.IContributorRestService";
-
         static string JobsPath { get { return Path.Combine(daemonDir, "repository", "change-set-jobs.json"); } }
         static ChangeSetJobsState ReadJobs() { return WithFile(JobsPath, () => new ChangeSetJobsState(), s => false); }
         static void UpdateJobs(Action<ChangeSetJobsState> a) { WithFile(JobsPath, () => new ChangeSetJobsState(), s => { a(s); return true; }); }
@@ -289,7 +287,7 @@ namespace ScmDaemon
         // daemon's locks and on the lock's repository server (with the stand-ins' own request
         // TransferLocks: the client has none that changes a lock's holder on the server). A lock
         // whose holder (as the daemon keeps it, else as the client names it) is neither the login
-        // nor the contributor the login's server answers as current is answered as one the user
+        // nor the login's contributor on its server is answered as one the user
         // doesn't hold, and stays where the handler says "cancel".
         static object TransferLocks(Dictionary<string, List<string>> p)
         {
@@ -300,7 +298,7 @@ namespace ScmDaemon
                 string repo = Str(Obj(l, "workspace"), "repositoryUrl"), ws = Str(Obj(l, "workspace"), "workspaceItemId");
                 string comp = Str(l, "componentItemId"), versionable = Str(Obj(l, "versionable"), "itemId"), to = Str(l, "targetContributorItemId");
                 string holder = ReadStore().Locks.Where(x => x.WorkspaceId == ws && x.ComponentId == comp && x.VersionableId == versionable).Select(x => x.ContributorId).FirstOrDefault()
-                    ?? Str(l, "contributorItemId"), current = Str(ServerValue(repo, "GET", ContributorService + "/CurrentContributor", null), "itemId");
+                    ?? Str(l, "contributorItemId"), current = Str(Contributor(repo, Me(repo)), "itemId");
                 bool mine = holder == Me(repo) || holder == current;
                 if (!mine && !Instruction(handler, "currentUserDoesntOwnLock", "continue"))
                 {

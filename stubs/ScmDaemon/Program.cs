@@ -1258,10 +1258,9 @@ namespace ScmDaemon
                 if (csId == null || !s.ChangeSets.TryGetValue(csId, out var cs) || !cs.Active)
                 {
                     csId = NewId();
-                    cs = new ChangeSet { ItemId = csId, ComponentId = l.ComponentId, Comment = comment ?? "", Active = true, Author = logins.TryGetValue(l.RepositoryUrl ?? "", out string author) ? author : logins.Values.FirstOrDefault() };
+                    cs = new ChangeSet { ItemId = csId, ComponentId = l.ComponentId, Comment = comment ?? "", Active = true, Author = logins.TryGetValue(l.RepositoryUrl ?? "", out string author) ? author : logins.Values.FirstOrDefault(),
+                        RepositoryUrl = l.RepositoryUrl, Created = Millis(DateTime.UtcNow) };
                     s.ChangeSets[csId] = cs;
-                    cs.RepositoryUrl = l.RepositoryUrl;
-                    cs.Created = Millis(DateTime.UtcNow);
                     w.ChangeSets.Add(csId);
                 }
                 foreach (var c in changes)
@@ -1290,9 +1289,8 @@ namespace ScmDaemon
             string comp = One(p, "componentItemId"), csId = NewId();
             UpdateStore(s =>
             {
-                s.ChangeSets[csId] = new ChangeSet { ItemId = csId, ComponentId = comp, Comment = One(p, "comment") ?? "", Active = true, Author = Me(Str(ws, "repositoryUrl")) };
-                s.ChangeSets[csId].RepositoryUrl = Str(ws, "repositoryUrl");
-                s.ChangeSets[csId].Created = Millis(DateTime.UtcNow);
+                s.ChangeSets[csId] = new ChangeSet { ItemId = csId, ComponentId = comp, Comment = One(p, "comment") ?? "", Active = true, Author = Me(Str(ws, "repositoryUrl")),
+                    RepositoryUrl = Str(ws, "repositoryUrl"), Created = Millis(DateTime.UtcNow) };
                 Ws(s, ws).ChangeSets.Add(csId);
             });
             foreach (string sandbox in RegisteredSandboxes().Where(x => File.Exists(SandboxFile(x))))
