@@ -2,7 +2,8 @@
 // the project and team areas, their members, development lines, iterations, plans and planned work
 // items it is given, registers on a RepositoryServer the calls the client's process, admin and plans
 // clients make (IVSClientService, IAdminRestService, IVSClientPlanRestService) and answers each from
-// what it holds and what the call sends. Written from the client's callers only.
+// what it holds and what the call sends (a contributor by item id also from the server's own users).
+// Written from the client's callers only.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -268,7 +269,13 @@ namespace Stubs
 
             server.RegisterService(AdminService, "ContributorByUUID", call => Locked(() =>
             {
+                // The people given here, else the server's own users by the item ids its services hand out.
                 Person person = people.FirstOrDefault(p => p.Id == call.Parameters["uuid"]);
+                JsonObject user = person == null ? server.ContributorObjectByItemId(call.Parameters["uuid"]) : null;
+                if (user != null)
+                {
+                    person = new Person { Name = (string)user["name"], Email = (string)user["emailAddress"] };
+                }
                 if (person == null)
                 {
                     return NotFound("Contributor", call.Parameters["uuid"]);

@@ -38,7 +38,7 @@ namespace Stubs
         private readonly List<StoredChangeSet> changeSets = new List<StoredChangeSet>();
         private readonly List<StoredBaseline> baselines = new List<StoredBaseline>();
         private readonly Dictionary<string, StoredQuery> queries = new Dictionary<string, StoredQuery>();
-        private DateTime clock = new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+        private DateTime clock;
 
         /// <summary>The work item service whose links to change sets are answered as their reasons (none: no reasons).</summary>
         public WorkItemServices WorkItems { get; set; }
@@ -697,14 +697,14 @@ namespace Stubs
                 .Add("itemId", b.ItemId).Add("name", b.Name).Add("comment", b.Comment);
         }
 
-        /// <summary>A contributor by item id, with the name of the user when a session of theirs is open.</summary>
+        /// <summary>A contributor by item id, with the name of the user the server knows by it.</summary>
         private JsonObject ScmContributorObject(string itemId)
         {
             if (itemId == null)
             {
                 return null;
             }
-            JsonObject user = server.SessionUsers.Distinct().Select(server.ContributorObject).FirstOrDefault(c => c != null && (string)c["itemId"] == itemId);
+            JsonObject user = server.ContributorObjectByItemId(itemId);
             return new JsonObject().Typed(RichDto, "ScmContributor").Add("itemId", itemId)
                 .Add("userId", user == null ? null : user["userId"]).Add("name", user == null ? null : user["name"]);
         }
@@ -768,9 +768,12 @@ namespace Stubs
             return members;
         }
 
+        /// <summary>The present time to the millisecond, a millisecond past the last stamp where that is not later.</summary>
         private DateTime Tick()
         {
-            clock = clock.AddSeconds(1);
+            DateTime now = DateTime.UtcNow;
+            now = now.AddTicks(-(now.Ticks % TimeSpan.TicksPerMillisecond));
+            clock = now > clock ? now : clock.AddMilliseconds(1);
             return clock;
         }
 
