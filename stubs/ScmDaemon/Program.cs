@@ -6,7 +6,7 @@
 //  - per sandbox: <sandbox>/.jazz5/stub-daemon-state.json (loaded components, the base content of
 //    each loaded file, the current change set);
 //  - shared by all daemons: <daemon directory>/repository/store.json (workspaces and streams: their
-//    names, read scope and what it defers to, components, flow targets and load subfolder; change sets with their
+//    names, read scope and what it defers to, lock patterns, components, flow targets (with the components each flows) and load subfolder; change sets with their
 //    repository, creation time and the work items linked to them; locks; code reviews per work item (Reviews.cs); the ids it gives repositories no server answers for), where the daemon directory is the one 008's DaemonUtils reads
 //    (SCM_CONFIG_DIRECTORY, else %LOCALAPPDATA%/jazz-scm/daemons, else ~/.jazz-scm/daemons).
 // A login's repository server, where one answers at its URL, is logged in to with the login's user
@@ -519,6 +519,8 @@ namespace ScmDaemon
             public bool Stream;
             public Dictionary<string, object> Owner; // its owner's handle as its server answers it (with the owner's item type name)
             public Dictionary<string, string> FlowTargets = new Dictionary<string, string>(); // flow target -> its direction (incoming, outgoing, incoming_outgoing)
+            public Dictionary<string, List<string>> FlowScopes = new Dictionary<string, List<string>>(); // flow target -> the components it flows (none: all)
+            public string ExclusiveFileLockPatterns; // comma-separated patterns of the files locked when first changed
         }
 
         public class LockEntry
@@ -1532,26 +1534,36 @@ namespace ScmDaemon
             return null;
         }
 
-        // Renames a workspace, changes its flow targets (added, removed, the current one), its
-        // components (added, from a seed workspace with the seed's change sets of them, or removed;
-        // on its server too) and its component hierarchy; answers the workspace as it stands
-        // afterwards.
+        // Renames a workspace, changes its lock patterns, flow targets (added with their direction
+        // and component scope, removed, the current one), its components (added, created, from a
+        // seed workspace with the seed's change sets of them, or removed; on its server too) and its
+        // component hierarchy; answers the workspace as it stands afterwards and the components it
+        // created.
         static object PutWorkspace(Dictionary<string, List<string>> p)
         {
             Workspace w = null;
+            var before = new List<string>();
             var change = Objects(p, "componentHierarchyChanges").FirstOrDefault();
             var components = Objs(Objects(p, "configurationChanges").FirstOrDefault(), "components");
             UpdateStore(s =>
             {
                 w = Ws(s, Objects(p, "workspace").FirstOrDefault());
+                before.AddRange(w.Components.Keys);
                 if (One(p, "name") != null) w.Name = One(p, "name");
+                if (One(p, "exclusiveFileLockPatterns") != null) w.ExclusiveFileLockPatterns = One(p, "exclusiveFileLockPatterns");
                 if (One(p, "description") != null) w.Description = One(p, "description");
                 var scope = Objects(p, "readScope").FirstOrDefault();
                 if (Str(scope, "scope") != null) { w.ReadScope = Str(scope, "scope"); w.ReadScopeDefersTo = Str(scope, "defer_to"); }
-                foreach (var f in Objects(p, "flowTargets")) w.FlowTargets[Str(Obj(f, "workspace"), "workspaceItemId")] = Str(f, "flowDirection") ?? "incoming_outgoing";
+                foreach (var f in Objects(p, "flowTargets"))
+                {
+                    string t = Str(Obj(f, "workspace"), "workspaceItemId");
+                    w.FlowTargets[t] = Str(f, "flowDirection") ?? (w.FlowTargets.TryGetValue(t, out string dir) ? dir : "incoming_outgoing");
+                    if (f.TryGetValue("scopedComponentItemIds", out object scoped) && scoped != null) w.FlowScopes[t] = Strs(f, "scopedComponentItemIds");
+                }
                 foreach (var f in Objects(p, "flowTargetsToRemove"))
                 {
                     w.FlowTargets.Remove(Str(f, "workspaceItemId"));
+                    w.FlowScopes.Remove(Str(f, "workspaceItemId"));
                     if (w.FlowTargetId == Str(f, "workspaceItemId")) w.FlowTargetId = null;
                 }
                 var current = Objects(p, "currentOutgoingFlowTarget").Concat(Objects(p, "currentIncomingFlowTarget")).FirstOrDefault();
@@ -1574,7 +1586,7 @@ namespace ScmDaemon
             });
             if (Str(change, "parentComponentUuid") != null) SubcomponentInfoOnServer(w, Str(change, "parentComponentUuid"));
             Notify("SyncViewDTORefreshNotification", null, null);
-            return new Dictionary<string, object> { { "cancelled", false }, { "workspace", WorkspaceDetails(w, true, true, true, false) } };
+            return new Dictionary<string, object> { { "cancelled", false }, { "workspace", WorkspaceDetails(w, true, true, true, false) }, { "componentsCreated", ComponentsCreated(w, before, components) } };
         }
 
         const string ScmService = "com.ibm.team.scm.common.internal.rest.IScmRestService";
@@ -1612,6 +1624,7 @@ namespace ScmDaemon
                 w.Stream = stream;
                 w.ReadScope = Str(Objects(p, "readScope").FirstOrDefault(), "scope");
                 w.ReadScopeDefersTo = Str(Objects(p, "readScope").FirstOrDefault(), "defer_to");
+                w.ExclusiveFileLockPatterns = One(p, "autoFileLockPatterns");
                 var seed = Objects(p, "seed").FirstOrDefault();
                 if (seed == null) return;
                 var from = Ws(s, seed);
@@ -1621,17 +1634,21 @@ namespace ScmDaemon
             return WorkspaceDetails(w, false, false, false, false);
         }
 
-        // The workspaces asked for as they are kept, each with what is asked of it.
+        // The workspaces asked for as they are kept, each with what is asked of it; one neither the
+        // store nor its server knows is answered as an error.
         static object GetWorkspaceDetails(Dictionary<string, List<string>> p)
         {
             Store s = ReadStore();
-            return new Dictionary<string, object> { { "workspaceDetails", Objects(p, "workspaces").Select(a => (object)WorkspaceDetails(Ws(s, Obj(a, "workspace")),
-                Flag(a, "includeComponents"), Flag(a, "includeComponentHierarchy"), Flag(a, "includeFlowTargets"), Flag(a, "includeSandboxSubfolder"))).ToList() } };
+            var found = Objects(p, "workspaces").Select(a => new { a, w = HeldWs(s, Obj(a, "workspace")) }).ToList();
+            return new Dictionary<string, object> { { "workspaceDetails", found.Where(x => x.w != null).Select(x => (object)WorkspaceDetails(x.w,
+                Flag(x.a, "includeComponents"), Flag(x.a, "includeComponentHierarchy"), Flag(x.a, "includeFlowTargets"), Flag(x.a, "includeSandboxSubfolder"))).ToList() },
+                { "errors", found.Where(x => x.w == null).Select(x => (object)WorkspaceDetailsError(Obj(x.a, "workspace"))).ToList() } };
         }
 
         // A workspace's details: name, description, whether it is a stream, its owner, its read
-        // scope (and the item it defers to) and, as asked, its components (with their owners and
-        // read scopes), component hierarchy, flow targets (the current one first) and load subfolder.
+        // scope (and the item it defers to), its lock patterns and, as asked, its components (with
+        // their owners, read scopes and whether each is at its baseline), component hierarchy, flow
+        // targets (the current one first, each with its component scope) and load subfolder.
         static Dictionary<string, object> WorkspaceDetails(Workspace w, bool components, bool hierarchies, bool flows, bool subfolder)
         {
             const string core = "com.ibm.team.filesystem.rest.client.core:";
@@ -1647,14 +1664,14 @@ namespace ScmDaemon
             {
                 { "itemId", w.ItemId }, { "name", w.Name }, { "description", w.Description }, { "repositoryURL", w.RepositoryUrl }, { "repositoryId", RepositoryId(w.RepositoryUrl) },
                 { "stream", w.Stream }, { "readScope", ReadScopeDto(w.ReadScope, w.ReadScopeDefersTo) },
-                { "owner", w.Owner },
+                { "owner", w.Owner }, { "exclusiveFileLockPatterns", w.ExclusiveFileLockPatterns },
             };
             if (components)
             {
                 var onServer = ComponentsOnServer(w);
                 d["components"] = w.Components.Select(c => (object)Typed(core + "WorkspaceComponentDTO", WithOwner(new Dictionary<string, object>
                 {
-                    { "itemId", c.Key }, { "name", c.Value }, { "rootFolder", c.Value }, { "baseline", ComponentBaseline(w, c.Key) },
+                    { "itemId", c.Key }, { "name", c.Value }, { "rootFolder", c.Value }, { "baseline", ComponentBaseline(w, c.Key) }, { "atBaseline", AtBaseline(w, c.Key) },
                 }, w, onServer))).ToList();
             }
             if (hierarchies)
@@ -1669,6 +1686,7 @@ namespace ScmDaemon
                         { "incomingFlow", dir.StartsWith("incoming") }, { "outgoingFlow", dir.EndsWith("outgoing") },
                         { "currentIncomingFlow", t == w.FlowTargetId }, { "currentOutgoingFlow", t == w.FlowTargetId },
                         { "defaultIncomingFlow", t == w.FlowTargetId }, { "defaultOutgoingFlow", t == w.FlowTargetId },
+                        { "scopedComponentItemIds", w.FlowScopes.TryGetValue(t, out var scope) ? scope : new List<string>() },
                     });
                 }).ToList();
             if (subfolder)

@@ -10,17 +10,18 @@ namespace ScmDaemon
     public static partial class Program
     {
         // Fills a workspace the store doesn't hold from the server of its repository, where one
-        // answers; it stays a bare placeholder (name = id) otherwise.
-        static void ReadFromServer(Workspace w)
+        // answers (true); it stays a bare placeholder (name = id) otherwise.
+        static bool ReadFromServer(Workspace w)
         {
             var dto = ServerValue(w.RepositoryUrl, "GET", ScmService + "/Workspace", Form("workspaceItemId", w.ItemId));
             var ws = Obj(dto, "workspace");
-            if (ws == null) return;
+            if (ws == null) return false;
             w.Name = Str(ws, "name") ?? w.Name;
             w.Description = Str(ws, "description");
             w.Stream = Flag(ws, "stream");
             w.Owner = Obj(ws, "owner");
             foreach (var c in Objs(dto, "components")) w.Components[Str(c, "itemId")] = Str(c, "name") ?? Str(c, "itemId");
+            return true;
         }
     }
 }
