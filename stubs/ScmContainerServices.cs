@@ -7,7 +7,9 @@
 // are enabled, as a test sets it). It keeps the folders with their owner, name and children
 // (items by id, type and namespace) and the change sets a test declares suspended or the stand-in
 // daemon does (its own requests Suspend and Resume on the service "StandInDaemonStore": change sets
-// suspended by the caller, or no longer suspended). Written from the client's callers only.
+// suspended by the caller, or no longer suspended, with the workspace they leave or go back into:
+// while suspended, the workspace's change set searches and histories leave them out). Written from
+// the client's callers only.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,6 +26,8 @@ namespace Stubs
         private readonly Dictionary<string, StoredContainer> containers = new Dictionary<string, StoredContainer>();
         // change set id -> item id of the contributor who suspended it
         private readonly Dictionary<string, string> suspendedBy = new Dictionary<string, string>();
+        // change set id -> item id of the workspace the daemon suspended it from (until resumed there)
+        private readonly Dictionary<string, string> suspendedFrom = new Dictionary<string, string>();
 
         /// <summary>Whether the server enables component hierarchies (subcomponents).</summary>
         public bool ComponentHierarchiesEnabled { get; set; }
@@ -56,25 +60,44 @@ namespace Stubs
             }
         }
 
-        /// <summary>The daemon's change sets suspended by the caller, or (resumed or discarded) no longer suspended.</summary>
+        /// <summary>
+        /// The daemon's change sets suspended by the caller out of a workspace, or (resumed or
+        /// discarded) no longer suspended: resumed ones are back in the workspace named.
+        /// </summary>
         private ServiceAnswer Suspended(ServiceCall call, bool suspended)
         {
             string caller = (string)server.ContributorObject(call.UserId)["itemId"];
-            foreach (string id in call.Parameters.GetValues("changeSetItemIds") ?? new string[0])
+            string workspace = call.Parameters["workspaceItemId"];
+            lock (stateLock)
             {
-                if (suspended)
+                foreach (string id in call.Parameters.GetValues("changeSetItemIds") ?? new string[0])
                 {
-                    SuspendChangeSet(id, caller);
-                }
-                else
-                {
-                    lock (stateLock)
+                    if (suspended)
+                    {
+                        suspendedBy[id] = caller;
+                    }
+                    else
                     {
                         suspendedBy.Remove(id);
+                    }
+                    if (workspace != null && suspended)
+                    {
+                        suspendedFrom[id] = workspace;
+                    }
+                    else if (workspace != null)
+                    {
+                        suspendedFrom.Remove(id);
                     }
                 }
             }
             return ServiceAnswer.Null();
+        }
+
+        /// <summary>Whether a change set is suspended out of the workspace (or stream).</summary>
+        private bool SuspendedFrom(string changeSetId, string workspaceId)
+        {
+            string from;
+            return suspendedFrom.TryGetValue(changeSetId, out from) && from == workspaceId;
         }
 
         /// <summary>The names of the folders in a folder (or an owner's root folder of a context), by name.</summary>

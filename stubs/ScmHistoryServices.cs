@@ -4,7 +4,7 @@
 // that changed something under it), a change set's states of a file (intermediate history), the
 // content status of file states and a file state by its id (compare file states). They answer
 // from the change sets and file versions ScmServices keeps: those a test declares and those the
-// stand-in daemon writes here.
+// stand-in daemon writes here (less those it suspended out of the workspace, until resumed).
 // The daemon's writes are requests the stand-ins invent between themselves (the client has no
 // such request), on the service "StandInDaemonStore": "CheckIn" (a change set of a workspace's
 // component with its changed files: path, item id, base64 content, or that it no longer changes
@@ -54,7 +54,7 @@ namespace Stubs
                 }
                 List<StoredVersion> versions = allInRepository
                     ? item.Versions.GroupBy(v => v.StateId).Select(g => g.First()).ToList()
-                    : item.Versions.Where(v => v.WorkspaceId == p["contextItemId"]).ToList();
+                    : item.Versions.Where(v => v.WorkspaceId == p["contextItemId"] && !SuspendedFrom(v.ChangeSetId, v.WorkspaceId)).ToList();
                 // A change set's intermediate states: its last one stands for it.
                 versions = versions.Where((v, i) => i + 1 == versions.Count || versions[i + 1].ChangeSetId != v.ChangeSetId).ToList();
                 List<JsonObject> entries = new List<JsonObject>();
@@ -98,7 +98,7 @@ namespace Stubs
                 }
                 HashSet<string> touching = new HashSet<string>(versionables.Values.Where(v => !v.Folder && v.ComponentId == folder.ComponentId && Under(v, folder))
                     .SelectMany(v => v.Versions).Where(v => v.WorkspaceId == context).Select(v => v.ChangeSetId));
-                List<StoredChangeSet> history = changeSets.Where(c => c.WorkspaceId == context && touching.Contains(c.ItemId)).ToList();
+                List<StoredChangeSet> history = changeSets.Where(c => c.WorkspaceId == context && touching.Contains(c.ItemId) && !SuspendedFrom(c.ItemId, context)).ToList();
                 List<JsonObject> entries = new List<JsonObject>();
                 for (int i = history.Count - 1; i >= 0 && (PageSize(p) <= 0 || entries.Count < PageSize(p)); i--)
                 {

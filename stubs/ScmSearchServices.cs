@@ -45,7 +45,7 @@ namespace Stubs
                 string contextWorkspace = context != null && snapshots.ContainsKey(context) ? snapshots[context].WorkspaceId : context;
                 List<string> found = changeSets
                     .Where(c => p["suspendedByContributorItemId"] == null || (suspendedBy.ContainsKey(c.ItemId) && suspendedBy[c.ItemId] == p["suspendedByContributorItemId"]))
-                    .Where(c => string.IsNullOrEmpty(context) || c.WorkspaceId == contextWorkspace)
+                    .Where(c => string.IsNullOrEmpty(context) || (c.WorkspaceId == contextWorkspace && !SuspendedFrom(c.ItemId, c.WorkspaceId)))
                     .Where(c => string.IsNullOrEmpty(p["componentItemId"]) || c.ComponentId == p["componentItemId"])
                     .Where(c => string.IsNullOrEmpty(p["authorContributorItemId"]) || c.AuthorId == p["authorContributorItemId"])
                     .Where(c => string.IsNullOrEmpty(p["name"]) || (c.Comment ?? string.Empty).StartsWith(p["name"], StringComparison.OrdinalIgnoreCase))

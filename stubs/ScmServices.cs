@@ -539,7 +539,7 @@ namespace Stubs
             }
             lock (stateLock)
             {
-                List<StoredChangeSet> history = changeSets.Where(c => c.WorkspaceId == p["contextItemId"] && c.ComponentId == p["componentItemId"]).ToList();
+                List<StoredChangeSet> history = changeSets.Where(c => c.WorkspaceId == p["contextItemId"] && c.ComponentId == p["componentItemId"] && !SuspendedFrom(c.ItemId, c.WorkspaceId)).ToList();
                 List<JsonObject> entries = new List<JsonObject>();
                 for (int i = history.Count - 1; i >= 0 && entries.Count < pageSize; i--)
                 {

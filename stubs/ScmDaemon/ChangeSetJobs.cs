@@ -50,7 +50,7 @@ namespace ScmDaemon
                         foreach (var kv in j.Suspended.Where(kv => kv.Key.StartsWith((One(p, "repositoryUrl") ?? "") + "|")))
                             kv.Value.RemoveAll(Ids(p).Contains);
                     });
-                    SuspendedOnServer(One(p, "repositoryUrl"), Ids(p), false);
+                    SuspendedOnServer(One(p, "repositoryUrl"), null, Ids(p), false);
                     break;
                 case "SetChangeSetComment":
                     string commented = Str(Objects(p, "changeSet").FirstOrDefault(), "changeSetItemId") ?? "";
@@ -149,7 +149,7 @@ namespace ScmDaemon
                     if (!j.Suspended.TryGetValue(key, out var suspended)) j.Suspended[key] = suspended = new List<string>();
                     suspended.AddRange(Enumerable.Reverse(left).Select(c => c.ItemId).Where(c => !suspended.Contains(c)));
                 });
-                SuspendedOnServer(Str(wsParm, "repositoryUrl"), left.Select(c => c.ItemId), true);
+                SuspendedOnServer(Str(wsParm, "repositoryUrl"), ws, left.Select(c => c.ItemId), true);
             }
             Notify("SyncViewDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "cancelled", false } };
@@ -181,18 +181,19 @@ namespace ScmDaemon
                 }
             });
             foreach (var cs in back) ApplyToSandboxes(Str(wsParm, "workspaceItemId"), cs, true);
-            SuspendedOnServer(Str(wsParm, "repositoryUrl"), resumed, false);
+            SuspendedOnServer(Str(wsParm, "repositoryUrl"), Str(wsParm, "workspaceItemId"), resumed, false);
             Notify("SyncViewDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "cancelled", false } };
         }
 
         // Change sets the login suspended (or no longer suspends: resumed or discarded), told to the
         // workspace's repository server for Team Artifacts' My Suspended Change Sets, with the
-        // stand-ins' own requests Suspend and Resume (the client has none that tells the server).
-        static void SuspendedOnServer(string repo, IEnumerable<string> ids, bool suspended)
+        // stand-ins' own requests Suspend and Resume (the client has none that tells the server);
+        // with the workspace they leave or (resumed) go back into, none when discarded.
+        static void SuspendedOnServer(string repo, string ws, IEnumerable<string> ids, bool suspended)
         {
-            string form = Form(ids.SelectMany(id => new[] { "changeSetItemIds", id }).ToArray());
-            if (form.Length > 0) ServerText(repo, "POST", "service/" + DaemonStoreService + (suspended ? "/Suspend" : "/Resume"), form);
+            string form = Form(new[] { "workspaceItemId", ws }.Concat(ids.SelectMany(id => new[] { "changeSetItemIds", id })).ToArray());
+            if (ids.Any()) ServerText(repo, "POST", "service/" + DaemonStoreService + (suspended ? "/Suspend" : "/Resume"), form);
         }
 
         // The suspended change sets of a workspace's component, for the sync view.
