@@ -393,7 +393,7 @@ namespace Stubs
                     { "build.IBuildResult.state", r.State }, { "build.IBuildResult.state.old", oldState },
                     { "build.IBuildResult.status", r.Status ?? "OK" }, { "build.IBuildResult.buildDefinitionId", d.Id },
                     { "build.IBuildResult.label", r.Label },
-                });
+                }, Build + ".BuildResult");
         }
 
         private JsonObject Record(Result r)

@@ -3,9 +3,11 @@
 // user=alice or project_area_id=...), registers on a RepositoryServer the service the client's
 // feeds fetch (service/com.ibm.team.repository.common.internal.IFeedService?provider=...) and
 // answers each request with an RSS 2.0 document of the events that match its provider and scope,
-// changed after its "since" time, newest first, at most "maxResults"; each item carries its
-// updated time (atom:updated) and the event's fields (e.g. a build's build.IBuildResult.state) in
-// the syndication namespace. Build events come from the build services. Written from the client's
+// changed after its "since" time, newest first, at most "maxResults"; the channel's link is the
+// server's address, and each item carries the link of the item it tells of on the server
+// (resource/itemOid/<item type>/<item id>, when the event names the item's type), its updated time
+// (atom:updated) and the event's fields (e.g. a build's build.IBuildResult.state) in the
+// syndication namespace. Build events come from the build services. Written from the client's
 // callers only.
 using System;
 using System.Collections.Generic;
@@ -24,27 +26,28 @@ namespace Stubs
 
         private readonly object stateLock = new object();
         private readonly List<FeedEvent> events = new List<FeedEvent>();
+        private RepositoryServer server;
 
         private class FeedEvent
         {
-            public string Provider, Id, Title, Category, ItemId, Description;
+            public string Provider, Id, Title, Category, ItemId, ItemType, Description;
             public Dictionary<string, string> Scope, Fields;
             public DateTime Updated;
         }
 
         /// <summary>
         /// An event of the provider, seen by requests whose query carries the scope's values, with
-        /// its fields (name, value).
+        /// its fields (name, value) and the type of the item it tells of (e.g. com.ibm.team.build.BuildResult).
         /// </summary>
         public void AddEvent(string provider, IDictionary<string, string> scope, string id, string title, string category,
-            string itemId, DateTime updated, string description = "", IDictionary<string, string> fields = null)
+            string itemId, DateTime updated, string description = "", IDictionary<string, string> fields = null, string itemType = null)
         {
             lock (stateLock)
             {
                 events.Add(new FeedEvent
                 {
                     Provider = provider, Scope = new Dictionary<string, string>(scope), Id = id, Title = title,
-                    Category = category, ItemId = itemId, Updated = updated.ToUniversalTime(), Description = description,
+                    Category = category, ItemId = itemId, ItemType = itemType, Updated = updated.ToUniversalTime(), Description = description,
                     Fields = new Dictionary<string, string>(fields ?? new Dictionary<string, string>())
                 });
             }
@@ -52,6 +55,7 @@ namespace Stubs
 
         public void Register(RepositoryServer server)
         {
+            this.server = server;
             server.RegisterService(FeedService, string.Empty, Feed);
         }
 
@@ -82,7 +86,7 @@ namespace Stubs
             return ServiceAnswer.Raw("application/rss+xml", Rss(provider, matching));
         }
 
-        private static string Rss(string provider, List<FeedEvent> items)
+        private string Rss(string provider, List<FeedEvent> items)
         {
             StringBuilder text = new StringBuilder();
             using (XmlWriter writer = XmlWriter.Create(text, new XmlWriterSettings { OmitXmlDeclaration = true }))
@@ -93,13 +97,17 @@ namespace Stubs
                 writer.WriteAttributeString("xmlns", "atom", null, AtomNamespace);
                 writer.WriteStartElement("channel");
                 writer.WriteElementString("title", provider);
-                writer.WriteElementString("link", "http://127.0.0.1/");
+                writer.WriteElementString("link", server.RepositoryUri);
                 writer.WriteElementString("description", provider);
                 foreach (FeedEvent e in items)
                 {
                     writer.WriteStartElement("item");
                     writer.WriteElementString("guid", e.Id);
                     writer.WriteElementString("title", e.Title);
+                    if (e.ItemType != null)
+                    {
+                        writer.WriteElementString("link", server.RepositoryUri + "resource/itemOid/" + e.ItemType + "/" + e.ItemId);
+                    }
                     writer.WriteElementString("description", e.Description);
                     writer.WriteElementString("category", e.Category);
                     writer.WriteElementString("pubDate", e.Updated.ToString("r", CultureInfo.InvariantCulture));

@@ -1,15 +1,23 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using com.ibm.team.build.client;
+using com.ibm.team.build.commands;
+using com.ibm.team.feeds;
+using com.ibm.team.feeds.model;
+using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.foundation.ui.search.data;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.service.rest;
 using com.ibm.team.scm.ui.searchdata;
+using Stubs;
 using Xunit;
 
 // What the stand-in server records and answers for the jobs of several views: a change set the
-// daemon suspends (the workspace's change set search, 005's search input), ...
+// daemon suspends (the workspace's change set search, 005's search input), the link of a build
+// feed's entry (028's news item, opened as the Team Dashboard (010) opens it), ...
 public partial class FilesystemTests
 {
     // The comments of the change sets the workspace's change set search (005) lists.
@@ -38,6 +46,42 @@ public partial class FilesystemTests
 
             Assert.True(new ResumeOperation(new List<ChangeSetArtifact> { Artifact(ChangeSetNode(sandbox, changeSet, PCTreeItemType.Suspended)) }).Run(null));
             Assert.Equal(new[] { "first" }, SearchedInWorkspace(server, workspace.DTO.ItemId));
+        }
+    }
+}
+
+namespace Client.Tests
+{
+    public partial class BuildTests
+    {
+        // The Team Dashboard's double-click (010 FeedListSectionView) makes Uris of the entry's link
+        // and the repository (matching the link under it against contributor links), and hands the
+        // entry to the feeds listeners: the build package's opens build result links with
+        // BuildUrlOpenHandler.
+        [Fact]
+        public void ABuildFeedEntryLinksToItsResultWhichTheDashboardOpens()
+        {
+            FeedServices feeds = new FeedServices();
+            feeds.Register(server);
+            builds.Feeds = feeds;
+            string def = builds.AddDefinition("nightly", "_pa1");
+            builds.AddEngine("engine1", def);
+            BuildClient.DefaultInstance.PostBuildRequest(repository, "nightly", false, null, null);
+            builds.Complete(builds.Results.Single().ItemId, "ERROR", "n1");
+            FeedModel model = new FeedModel("feeds-" + Guid.NewGuid().ToString("N") + ".prefs");
+            FeedManager manager = new FeedManager(model);
+            Channel channel = FeedFactory.DefaultInstance().CreateChannel();
+            channel.setUrl(server.RepositoryUri + "service/" + FeedsConstants.FEED_SERVICE_NAME + "?provider=build&user=" + FeedsConstants.USER_PARAMETER);
+            channel.Info.RepositoryId = server.RepositoryUri;
+            model.AddChannel(channel, new HashSet<string>(), false);
+            manager.LoadManager.LoadChannel(channel, new NullProgressMonitor());
+
+            NewsItem item = channel.getAllItems().Last();
+            string link = server.RepositoryUri + "resource/itemOid/com.ibm.team.build.BuildResult/" + builds.Results.Single().ItemId;
+            Assert.Equal(link, item.getLink());
+            Assert.True(new Uri(server.RepositoryUri).IsBaseOf(new Uri(item.getLink())));
+            Assert.True(new BuildUrlOpenHandler().CanOpen(item.getLink()));
+            manager.LoadManager.CancelChannel(channel);
         }
     }
 }
