@@ -6,9 +6,12 @@
 // and result records, queue, state, tags, delete; resource/itemOid/com.ibm.team.build.
 // BuildResultContributions: a result's contributions with their items and contents;
 // resource/content/<id>: the contents of logs and artifacts) and answers each from what it holds.
-// A request of a definition adds a pending result to it; each change of a result's state (a build
-// completed or abandoned) is written as a build event to the feed service it is given, for the
-// requestor's build feed. Written from the client's callers only.
+// A request of a definition adds a pending result to it, with the definition's properties as the
+// request changed them; each change of a result's state (a build started, completed or abandoned)
+// is written as a build event to the feed service it is given, for the requestor's build feed. A
+// result record names the requestor as the server knows the user and, while the build runs, its
+// activities not yet complete and its time so far against the definition's completed builds.
+// Written from the client's callers only.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,6 +31,7 @@ namespace Stubs
         private readonly List<Folder> folders = new List<Folder>();
         private readonly Dictionary<string, string> contents = new Dictionary<string, string>();
         private int counter;
+        private RepositoryServer server;
 
         /// <summary>The feed service the events of builds (state changes of results) are written to, or null.</summary>
         public FeedServices Feeds { get; set; }
@@ -55,6 +59,8 @@ namespace Stubs
             public bool Personal;
             public long StartTime, TimeTaken;
             public Dictionary<string, string> Properties = new Dictionary<string, string>();
+            // name -> the property as the request sent it (description, kind, ...)
+            internal Dictionary<string, Dictionary<string, object>> Requested = new Dictionary<string, Dictionary<string, object>>();
             public List<Contribution> Contributions = new List<Contribution>();
         }
 
@@ -129,8 +135,25 @@ namespace Stubs
         }
 
         /// <summary>
+        /// What a build engine does when it starts a build (at a time in milliseconds since 1970):
+        /// the result is in progress, and the change is written as a build event.
+        /// </summary>
+        public void Start(string resultItemId, long startTime)
+        {
+            lock (stateLock)
+            {
+                Result r = results.First(x => x.ItemId == resultItemId);
+                string oldState = r.State;
+                r.State = "IN_PROGRESS";
+                r.StartTime = startTime;
+                WriteEvent(r, oldState);
+            }
+        }
+
+        /// <summary>
         /// What a build engine does when it finishes a build: the result is completed with its
-        /// status and label, and the change is written as a build event.
+        /// status and label (and, when it was started, the time it took), and the change is
+        /// written as a build event.
         /// </summary>
         public void Complete(string resultItemId, string status, string label)
         {
@@ -138,6 +161,10 @@ namespace Stubs
             {
                 Result r = results.First(x => x.ItemId == resultItemId);
                 string oldState = r.State;
+                if (r.State == "IN_PROGRESS")
+                {
+                    r.TimeTaken = Now() - r.StartTime;
+                }
                 r.State = "COMPLETED";
                 r.Status = status;
                 r.Label = label;
@@ -153,6 +180,7 @@ namespace Stubs
 
         public void Register(RepositoryServer server)
         {
+            this.server = server;
             server.RegisterResource("resource/virtual/build/definition", call => Locked(() => RequestCheck(call)));
             server.RegisterResource("resource/virtual/build", call => Locked(() => BuildSystem(call)));
             server.RegisterResource("resource/virtual/build/result", call => Locked(() => ResultCall(call)));
@@ -267,10 +295,20 @@ namespace Stubs
                 Requestor = call.UserId,
                 Personal = data.ContainsKey("personalBuild") && data["personalBuild"] is bool && (bool)data["personalBuild"]
             };
+            foreach (KeyValuePair<string, string> p in d.Properties)
+            {
+                r.Properties[p.Key] = p.Value;
+            }
             object[] props = data.ContainsKey("newOrModifiedProperties") ? data["newOrModifiedProperties"] as object[] : null;
             foreach (Dictionary<string, object> p in (props ?? new object[0]).OfType<Dictionary<string, object>>())
             {
                 r.Properties[(string)p["name"]] = p.ContainsKey("value") ? p["value"] as string : null;
+                r.Requested[(string)p["name"]] = p;
+            }
+            object[] deleted = data.ContainsKey("deletedProperties") ? data["deletedProperties"] as object[] : null;
+            foreach (Dictionary<string, object> p in (deleted ?? new object[0]).OfType<Dictionary<string, object>>())
+            {
+                r.Properties.Remove((string)p["name"]);
             }
             results.Add(r);
             return Plain(null);
@@ -401,8 +439,47 @@ namespace Stubs
             Definition d = definitions.First(x => x.ItemId == r.DefinitionId);
             return new JsonObject().Typed(BuildRest, "BuildResultRecordDTO")
                 .Add("buildDefinition", new JsonObject().Typed(Build, "BuildDefinition").Add("itemId", d.ItemId).Add("id", d.Id))
-                .Add("requestor", new JsonObject().Typed("com.ibm.team.repository", "Contributor").Add("userId", r.Requestor).Add("name", r.Requestor))
+                .Add("requestor", server.ContributorObject(r.Requestor))
+                .Add("buildRequests", new List<object> { new JsonObject().Typed(Build, "BuildRequest").Add("buildDefinitionInstance", new JsonObject()
+                    .Typed(Build, "BuildDefinitionInstance").Add("buildDefinitionId", d.Id).Add("properties", r.Properties.Select(p => (object)PropertyObject(r, p.Key)).ToList())) })
+                .Add("percentComplete", PercentComplete(r))
+                .Add("currentBuildActivities", activities.Where(a => r.State == "IN_PROGRESS" && a.ResultId == r.ItemId && a.TimeTaken == 0)
+                    .Select(a => (object)new JsonObject().Typed(Build, "BuildActivity").Add("uniqueId", a.Id).Add("label", a.Label).Add("startTime", a.StartTime)).ToList())
                 .Add("buildResult", ResultObject(r));
+        }
+
+        // A property the build runs with: as the request sent it, or the definition's (its name and value).
+        private static JsonObject PropertyObject(Result r, string name)
+        {
+            Dictionary<string, object> requested;
+            r.Requested.TryGetValue(name, out requested);
+            JsonObject p = new JsonObject().Typed(Build, "BuildProperty").Add("name", name).Add("value", r.Properties[name]);
+            if (requested == null)
+            {
+                return p.Add("genericEditAllowed", true);
+            }
+            foreach (KeyValuePair<string, object> member in requested.Where(m => m.Key != "name" && m.Key != "value"))
+            {
+                p.Add(member.Key, member.Value);
+            }
+            return p;
+        }
+
+        // How far a running build is: its time so far against the average time of the definition's
+        // completed builds (none: 0), short of 100 until it completes.
+        private int PercentComplete(Result r)
+        {
+            List<Result> done = results.Where(x => x.DefinitionId == r.DefinitionId && x.State == "COMPLETED" && x.TimeTaken > 0).ToList();
+            if (r.State != "IN_PROGRESS" || done.Count == 0)
+            {
+                return 0;
+            }
+            return (int)Math.Min(99, Math.Round(100.0 * (Now() - r.StartTime) / done.Average(x => x.TimeTaken)));
+        }
+
+        private static long Now()
+        {
+            return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
         }
 
         // result/<itemId>[/buildstate]: PUT state or tags, DELETE the result.

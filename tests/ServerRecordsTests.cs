@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.ibm.team.build.client;
+using com.ibm.team.build.client.wrappers;
 using com.ibm.team.build.commands;
+using com.ibm.team.build.data;
+using com.ibm.team.build.ui.editors.buildresult;
 using com.ibm.team.feeds;
 using com.ibm.team.feeds.model;
 using com.ibm.team.foundation.core.operationrunner;
@@ -17,7 +20,8 @@ using Xunit;
 
 // What the stand-in server records and answers for the jobs of several views: a change set the
 // daemon suspends (the workspace's change set search, 005's search input), the link of a build
-// feed's entry (028's news item, opened as the Team Dashboard (010) opens it), ...
+// feed's entry (028's news item, opened as the Team Dashboard (010) opens it), a build's result
+// records (023's Builds view rows and result editor), ...
 public partial class FilesystemTests
 {
     // The comments of the change sets the workspace's change set search (005) lists.
@@ -82,6 +86,39 @@ namespace Client.Tests
             Assert.True(new Uri(server.RepositoryUri).IsBaseOf(new Uri(item.getLink())));
             Assert.True(new BuildUrlOpenHandler().CanOpen(item.getLink()));
             manager.LoadManager.CancelChannel(channel);
+        }
+
+        // A running build of a definition that took a minute before: the Builds view's row (023
+        // BuildResultViewObject, from the records BuildClient reads) names the requestor and shows
+        // its percent and activity; the result editor's Properties tab shows the definition's
+        // properties as the request changed them.
+        [Fact]
+        public void TheBuildsViewNamesTheRequestorAndShowsARunningBuildsProgressAndProperties()
+        {
+            server.AddUser("alice", "s3cret", "Alice Example");
+            string def = builds.AddDefinition("nightly", "_pa1", new Dictionary<string, string> { { "target", "debug" }, { "jdk", "8" } });
+            builds.AddEngine("engine1", def);
+            BuildClient client = BuildClient.DefaultInstance;
+            long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            client.PostBuildRequest(repository, "nightly", false, null, null);
+            builds.Start(builds.Results.Last().ItemId, now - 60000);
+            builds.Complete(builds.Results.Last().ItemId, "OK", "n1");
+            client.PostBuildRequest(repository, "nightly", false, new[] { new BuildPropertyData("target", "all", "what to build", false) }, new BuildPropertyData[0]);
+            string running = builds.Results.Last().ItemId;
+            builds.Start(running, now - 30000);
+            builds.AddActivity(running, "Fetching", now - 30000, 1000);
+            builds.AddActivity(running, "Compiling", now - 29000, 0);
+
+            BuildResultViewObject row = BuildResultViewObject.UpdateBuildResultViewObject(
+                Assert.Single(client.GetBuildResultsWithReducedProfile(repository, def, new[] { running })), new BuildResultViewObject());
+            Assert.Equal("Alice Example", row.Requestor);
+            Assert.EndsWith("% (Compiling)", row.Progress);
+            Assert.InRange(int.Parse(row.Progress.Substring(0, row.Progress.IndexOf('%'))), 45, 55);
+            BuildResultEditorData data = new BuildResultEditorData(null);
+            data.InitializeBuildResultWrapper(repository.ConnectionInfo.RepositoryURI, running, new NullProgressMonitor());
+            data.SetPropertiesTabData(new NullProgressMonitor());
+            Assert.Equal(new[] { "jdk=8:", "target=all:what to build" },
+                data.BuildResultPropertyViewObj.BuildPropertyItemList.Select(p => p.Name + "=" + p.Value + ":" + p.Description));
         }
     }
 }
