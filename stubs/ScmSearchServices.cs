@@ -185,7 +185,8 @@ namespace Stubs
 
         /// <summary>
         /// What a new workspace seeded from a stream is proposed: the stream's name, and read
-        /// access deferring to the stream's owner.
+        /// access deferring to the stream's owner (a contributor's item read as its project area
+        /// allows, or as its team area's members may).
         /// </summary>
         private ServiceAnswer NewWorkspaceConfigurationData(ServiceCall call)
         {
@@ -197,6 +198,7 @@ namespace Stubs
                     return ServiceAnswer.Error(404, "ItemNotFoundException", "No stream " + call.Parameters["streamItemId"]);
                 }
                 return ServiceAnswer.Value(new JsonObject().Typed(RichDto, "ScmNewWorkspaceConfigurationData").Add("proposedName", stream.Name)
+                    .Add("readScope", stream.OwnerType == "TeamArea" ? "team_area_private_scope" : "contributor_deferring_scope")
                     .Add("readDefersTo", new JsonObject().Typed(RichDto, "ScmHandle").Add("itemId", stream.OwnerId).Add("itemType", stream.OwnerType)
                         .Add("itemNamespace", "com.ibm.team.process")));
             }

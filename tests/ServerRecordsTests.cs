@@ -13,6 +13,8 @@ using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.foundation.ui.search.data;
 using com.ibm.team.scm.client;
+using com.ibm.team.scm.common;
+using com.ibm.team.scm.ui.wizards.newrepositoryworkspace;
 using com.ibm.team.scm.service.rest;
 using com.ibm.team.scm.ui.searchdata;
 using Stubs;
@@ -21,7 +23,8 @@ using Xunit;
 // What the stand-in server records and answers for the jobs of several views: a change set the
 // daemon suspends (the workspace's change set search, 005's search input), the link of a build
 // feed's entry (028's news item, opened as the Team Dashboard (010) opens it), a build's result
-// records (023's Builds view rows and result editor), ...
+// records (023's Builds view rows and result editor), the read access New Repository Workspace
+// proposes (014's wizard data), ...
 public partial class FilesystemTests
 {
     // The comments of the change sets the workspace's change set search (005) lists.
@@ -119,6 +122,26 @@ namespace Client.Tests
             data.SetPropertiesTabData(new NullProgressMonitor());
             Assert.Equal(new[] { "jdk=8:", "target=all:what to build" },
                 data.BuildResultPropertyViewObj.BuildPropertyItemList.Select(p => p.Name + "=" + p.Value + ":" + p.Description));
+        }
+    }
+}
+
+namespace Client.Tests
+{
+    public partial class WorkItemScmClientTests
+    {
+        // New Repository Workspace from a stream: page 2 fetches the server's configuration data for
+        // the seed stream into the wizard's data, whose visibility the permission page shows.
+        [Fact]
+        public void ANewWorkspaceFromAStreamIsProposedTheStreamOwnersReadScope()
+        {
+            string main = ScmClient.DefaultInstance.CreateStream(repository, "_pa1", "ProjectArea", "Main", null, new List<string>(), null, null).Workspace.ItemId;
+            var data = new NewWorkspaceWizardData { TargetRepository = repository };
+
+            data.ConfigurationData = ScmClient.DefaultInstance.GetNewWorkspaceConfigurationData(repository, main, null);
+
+            Assert.Equal(VisibilityData.CONTRIBUTOR_OWNED_PROJECT_SCOPE, data.Visibility.Visibility);
+            Assert.Equal("_pa1", data.Visibility.DefersToItemId);
         }
     }
 }
