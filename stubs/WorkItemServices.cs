@@ -4,7 +4,8 @@
 // work items saved through it (with the link commands saved with them) and the values, workflow
 // actions, resolutions and saved queries a test declares, and answers from them; a work item is
 // answered with the links its addLink commands made, by link type, and an attribute whose value is
-// a contributor's item id (owner, creator) as that contributor. Written from the client's callers
+// a contributor's item id (owner, creator) as that contributor, and with its address on the server
+// (resource/itemOid/com.ibm.team.workitem.WorkItem/<item id>). Written from the client's callers
 // only.
 using System;
 using System.Collections.Generic;
@@ -351,7 +352,8 @@ namespace Stubs
             JsonObject dto = new JsonObject().Typed(RestDto, "WorkItemDTO")
                 .Add("itemId", item.ItemId)
                 .Add("stateId", item.StateId)
-                .Add("id", item.Id);
+                .Add("id", item.Id)
+                .Add("locationUri", item.ItemId == null ? null : server.RepositoryUri + "resource/itemOid/com.ibm.team.workitem.WorkItem/" + item.ItemId);
             if (includeAttributes)
             {
                 Dictionary<string, string> all = new Dictionary<string, string>(item.Attributes);

@@ -15,6 +15,8 @@ using com.ibm.team.foundation.ui.search.data;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.wizards.newrepositoryworkspace;
+using com.ibm.team.workitem.client.internalimpl;
+using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.scm.service.rest;
 using com.ibm.team.scm.ui.searchdata;
 using Stubs;
@@ -24,7 +26,7 @@ using Xunit;
 // daemon suspends (the workspace's change set search, 005's search input), the link of a build
 // feed's entry (028's news item, opened as the Team Dashboard (010) opens it), a build's result
 // records (023's Builds view rows and result editor), the read access New Repository Workspace
-// proposes (014's wizard data), ...
+// proposes (014's wizard data) and the address of a work item the work items dialog (054) opens.
 public partial class FilesystemTests
 {
     // The comments of the change sets the workspace's change set search (005) lists.
@@ -142,6 +144,24 @@ namespace Client.Tests
 
             Assert.Equal(VisibilityData.CONTRIBUTOR_OWNED_PROJECT_SCOPE, data.Visibility.Visibility);
             Assert.Equal("_pa1", data.Visibility.DefersToItemId);
+        }
+    }
+}
+
+namespace Client.Tests
+{
+    public partial class ScmWorkItemTests
+    {
+        // The work items dialog's Open (054 AddRemoveWorkItemDialog) fetches each selected work item
+        // and opens its location in the web client.
+        [Fact]
+        public void TheWorkItemsDialogOpensAWorkItemAtItsLocation()
+        {
+            WorkItemDTO saved = NewWorkItem("Crash");
+
+            WorkItemDTO fetched = WorkItemClient.DefaultInstance.GetWorkItem(saved.ItemId, repository, false, false, false, false, new NullProgressMonitor());
+
+            Assert.Equal(server.RepositoryUri + "resource/itemOid/com.ibm.team.workitem.WorkItem/" + saved.ItemId, fetched.LocationUri);
         }
     }
 }
