@@ -1,11 +1,12 @@
 // Stand-in search services of the repository server, part of ScmServices (registered with it):
-// the change set query (FindChangeSets: by who suspended them, workspace or snapshot, component,
-// author, comment prefix, modified file and modification time, newest first, in pages), the files
-// of a workspace's components whose names match a pattern, the version identifiers of file
-// versions, the paths of versionables in a workspace or stream, snapshots by name, owner and time,
-// and what a new workspace made from a stream is proposed (its name and read access). It keeps no
-// state of its own: it answers from the change sets, suspensions, file versions, workspaces and
-// snapshots ScmServices keeps. Written from the client's callers only.
+// the change set query (FindChangeSets: by who suspended them, workspace (less those suspended out
+// of it) or snapshot, component, author, comment prefix, modified file and modification time,
+// newest first, in pages), the files of a workspace's components whose names match a pattern, the
+// version identifiers of file versions, the paths of versionables in a workspace or stream,
+// snapshots by name, owner and time, and what a new workspace made from a stream is proposed (its
+// name and read access). It keeps no state of its own: it answers from the change sets,
+// suspensions, file versions, workspaces and snapshots ScmServices keeps. Written from the
+// client's callers only.
 using System;
 using System.Collections.Generic;
 using System.Linq;
