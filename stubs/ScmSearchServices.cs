@@ -1,11 +1,12 @@
 // Stand-in search services of the repository server, part of ScmServices (registered with it):
-// the change set query (FindChangeSets: by who suspended them, workspace or snapshot, component,
-// author, comment prefix, modified file and modification time, newest first, in pages), the files
-// of a workspace's components whose names match a pattern, the version identifiers of file
-// versions, the paths of versionables in a workspace or stream, snapshots by name, owner and time,
-// and what a new workspace made from a stream is proposed (its name and read access). It keeps no
-// state of its own: it answers from the change sets, suspensions, file versions, workspaces and
-// snapshots ScmServices keeps. Written from the client's callers only.
+// the change set query (FindChangeSets: by who suspended them, workspace (less those suspended out
+// of it) or snapshot, component, author, comment prefix, modified file and modification time,
+// newest first, in pages), the files of a workspace's components whose names match a pattern, the
+// version identifiers of file versions, the paths of versionables in a workspace or stream,
+// snapshots by name, owner and time, and what a new workspace made from a stream is proposed (its
+// name and read access). It keeps no state of its own: it answers from the change sets,
+// suspensions, file versions, workspaces and snapshots ScmServices keeps. Written from the
+// client's callers only.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -45,7 +46,7 @@ namespace Stubs
                 string contextWorkspace = context != null && snapshots.ContainsKey(context) ? snapshots[context].WorkspaceId : context;
                 List<string> found = changeSets
                     .Where(c => p["suspendedByContributorItemId"] == null || (suspendedBy.ContainsKey(c.ItemId) && suspendedBy[c.ItemId] == p["suspendedByContributorItemId"]))
-                    .Where(c => string.IsNullOrEmpty(context) || c.WorkspaceId == contextWorkspace)
+                    .Where(c => string.IsNullOrEmpty(context) || (c.WorkspaceId == contextWorkspace && !SuspendedFrom(c.ItemId, c.WorkspaceId)))
                     .Where(c => string.IsNullOrEmpty(p["componentItemId"]) || c.ComponentId == p["componentItemId"])
                     .Where(c => string.IsNullOrEmpty(p["authorContributorItemId"]) || c.AuthorId == p["authorContributorItemId"])
                     .Where(c => string.IsNullOrEmpty(p["name"]) || (c.Comment ?? string.Empty).StartsWith(p["name"], StringComparison.OrdinalIgnoreCase))
@@ -185,7 +186,8 @@ namespace Stubs
 
         /// <summary>
         /// What a new workspace seeded from a stream is proposed: the stream's name, and read
-        /// access deferring to the stream's owner.
+        /// access deferring to the stream's owner (a contributor's item read as its project area
+        /// allows, or as its team area's members may).
         /// </summary>
         private ServiceAnswer NewWorkspaceConfigurationData(ServiceCall call)
         {
@@ -197,6 +199,7 @@ namespace Stubs
                     return ServiceAnswer.Error(404, "ItemNotFoundException", "No stream " + call.Parameters["streamItemId"]);
                 }
                 return ServiceAnswer.Value(new JsonObject().Typed(RichDto, "ScmNewWorkspaceConfigurationData").Add("proposedName", stream.Name)
+                    .Add("readScope", stream.OwnerType == "TeamArea" ? "team_area_private_scope" : "contributor_deferring_scope")
                     .Add("readDefersTo", new JsonObject().Typed(RichDto, "ScmHandle").Add("itemId", stream.OwnerId).Add("itemType", stream.OwnerType)
                         .Add("itemNamespace", "com.ibm.team.process")));
             }
