@@ -10,7 +10,8 @@
 // request changed them; each change of a result's state (a build started, completed or abandoned)
 // is written as a build event to the feed service it is given, for the requestor's build feed. A
 // result record names the requestor as the server knows the user and, while the build runs, its
-// activities not yet complete and its time so far against the definition's completed builds.
+// activities not yet complete and its time so far against the average time of the definition's
+// completed builds.
 // Written from the client's callers only.
 using System;
 using System.Collections.Generic;
@@ -443,6 +444,7 @@ namespace Stubs
                 .Add("buildRequests", new List<object> { new JsonObject().Typed(Build, "BuildRequest").Add("buildDefinitionInstance", new JsonObject()
                     .Typed(Build, "BuildDefinitionInstance").Add("buildDefinitionId", d.Id).Add("properties", r.Properties.Select(p => (object)PropertyObject(r, p.Key)).ToList())) })
                 .Add("percentComplete", PercentComplete(r))
+                .Add("buildAverageData", AverageTimeTaken(r) == 0 ? null : new JsonObject().Typed(Build, "BuildAverageData").Add("averageBuildTimeTaken", (long)AverageTimeTaken(r)))
                 .Add("currentBuildActivities", activities.Where(a => r.State == "IN_PROGRESS" && a.ResultId == r.ItemId && a.TimeTaken == 0)
                     .Select(a => (object)new JsonObject().Typed(Build, "BuildActivity").Add("uniqueId", a.Id).Add("label", a.Label).Add("startTime", a.StartTime)).ToList())
                 .Add("buildResult", ResultObject(r));
@@ -469,12 +471,19 @@ namespace Stubs
         // completed builds (none: 0), short of 100 until it completes.
         private int PercentComplete(Result r)
         {
-            List<Result> done = results.Where(x => x.DefinitionId == r.DefinitionId && x.State == "COMPLETED" && x.TimeTaken > 0).ToList();
-            if (r.State != "IN_PROGRESS" || done.Count == 0)
+            double average = AverageTimeTaken(r);
+            if (r.State != "IN_PROGRESS" || average == 0)
             {
                 return 0;
             }
-            return (int)Math.Min(99, Math.Round(100.0 * (Now() - r.StartTime) / done.Average(x => x.TimeTaken)));
+            return (int)Math.Min(99, Math.Round(100.0 * (Now() - r.StartTime) / average));
+        }
+
+        // The average time the definition's completed builds took (none: 0).
+        private double AverageTimeTaken(Result r)
+        {
+            List<Result> done = results.Where(x => x.DefinitionId == r.DefinitionId && x.State == "COMPLETED" && x.TimeTaken > 0).ToList();
+            return done.Count == 0 ? 0 : done.Average(x => x.TimeTaken);
         }
 
         private static long Now()

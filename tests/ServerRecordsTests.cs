@@ -95,7 +95,7 @@ namespace Client.Tests
 
         // A running build of a definition that took a minute before: the Builds view's row (023
         // BuildResultViewObject, from the records BuildClient reads) names the requestor and shows
-        // its percent and activity; the result editor's Properties tab shows the definition's
+        // its percent, activity and estimated end; the result editor's Properties tab shows the definition's
         // properties as the request changed them.
         [Fact]
         public void TheBuildsViewNamesTheRequestorAndShowsARunningBuildsProgressAndProperties()
@@ -119,6 +119,7 @@ namespace Client.Tests
             Assert.Equal("Alice Example", row.Requestor);
             Assert.EndsWith("% (Compiling)", row.Progress);
             Assert.InRange(int.Parse(row.Progress.Substring(0, row.Progress.IndexOf('%'))), 45, 55);
+            Assert.InRange(row.EstimatedCompletion, now + 30000, now + 35000);
             BuildResultEditorData data = new BuildResultEditorData(null);
             data.InitializeBuildResultWrapper(repository.ConnectionInfo.RepositoryURI, running, new NullProgressMonitor());
             data.SetPropertiesTabData(new NullProgressMonitor());

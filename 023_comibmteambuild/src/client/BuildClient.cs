@@ -338,7 +338,7 @@ namespace com.ibm.team.build.client
             }
             if (record.BuildAverageData != null && BuildResultWrapper.InProgress(wrapper))
             {
-                wrapper.EstimatedCompletion = wrapper.StartTime + record.BuildAverageData.AverageBuildTimeTaken;
+                wrapper.EstimatedCompletion = record.BuildAverageData.AverageBuildTimeTaken;
             }
             return wrapper;
         }
