@@ -1,6 +1,6 @@
 // Stand-in file services of the repository server, part of ScmServices (registered with it): the
-// versionables of a component in a workspace or stream (a folder or file by path, with its
-// children, their version identifiers and read permissions), a file version's content, a file's
+// versionables of a component in a workspace or stream (a folder or file by path, or by item id,
+// current or at a state of it, with its path; with its children, their version identifiers and read permissions), a file version's content, a file's
 // blame (the change set of each line of its current version) and the locations of change sets
 // (the workspaces and snapshots among those asked that hold them). It keeps the folders and files
 // of components with their versions (workspace, change set, content) a test declares (a workspace
@@ -67,18 +67,18 @@ namespace Stubs
         }
 
         /// <summary>
-        /// The folder or file at a path of a component in a workspace or stream, with its children
-        /// when it is a folder (and their version identifiers when asked for).
+        /// The folder or file at a path of a component in a workspace or stream, or with an item id
+        /// there (at the state asked for, else its current one; whichever type is named), with its
+        /// children when it is a folder (and their version identifiers when asked for).
         /// </summary>
         private ServiceAnswer GetVersionable(ServiceCall call)
         {
             NameValueCollection p = call.Parameters;
             string workspaceId = p["contextItemId"], path = p["path"];
-            if (p["contextItemType"] != "Workspace" || path == null)
+            if (p["contextItemType"] != "Workspace" || (path == null && p["itemId"] == null))
             {
-                return ServiceAnswer.Error(400, "IllegalArgumentException", "Versionables are looked up by path in a workspace or stream");
+                return ServiceAnswer.Error(400, "IllegalArgumentException", "Versionables are looked up by path or item id in a workspace or stream");
             }
-            path = Uri.UnescapeDataString(path);
             lock (stateLock)
             {
                 if (!components.ContainsKey(p["componentItemId"] ?? string.Empty) && !versionables.Values.Any(v => v.ComponentId == p["componentItemId"]))
@@ -86,21 +86,38 @@ namespace Stubs
                     return ServiceAnswer.Error(404, "ItemNotFoundException", "No component " + p["componentItemId"]);
                 }
                 StoredVersionable item = Root(p["componentItemId"]);
-                foreach (string name in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+                StoredVersion version;
+                if (path != null)
                 {
-                    item = Children(item, workspaceId).FirstOrDefault(c => c.Name == name);
-                    if (item == null)
+                    path = Uri.UnescapeDataString(path);
+                    foreach (string name in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
                     {
-                        return ServiceAnswer.Error(404, "ItemNotFoundException", "Nothing at " + path);
+                        item = Children(item, workspaceId).FirstOrDefault(c => c.Name == name);
+                        if (item == null)
+                        {
+                            return ServiceAnswer.Error(404, "ItemNotFoundException", "Nothing at " + path);
+                        }
                     }
+                    version = Current(item, workspaceId);
+                }
+                else
+                {
+                    versionables.TryGetValue(p["itemId"], out item);
+                    version = item == null || item.ComponentId != p["componentItemId"] ? null
+                        : p["stateId"] == null ? Current(item, workspaceId) : item.Versions.FirstOrDefault(v => v.StateId == p["stateId"]);
+                    if (version == null)
+                    {
+                        return ServiceAnswer.Error(404, "ItemNotFoundException", "No " + p["itemType"] + " " + p["itemId"] + " in " + workspaceId);
+                    }
+                    path = "/" + string.Join("/", PathOf(item));
                 }
                 bool identifiers = IsTrue(p["includeVersionIdentifier"]);
                 JsonObject answer = new JsonObject().Typed(RichDto, "ScmVersionable")
                     .Add("context", ScmHandle(workspaceId, "Workspace", Scm)).Add("component", ScmHandle(item.ComponentId, "Component", Scm))
-                    .Add("path", path).Add("versionable", VersionableObject(item, workspaceId));
+                    .Add("path", path).Add("versionable", VersionableObject(item, workspaceId, version));
                 if (identifiers)
                 {
-                    answer.Add("versionIdentifier", Identifier(item, workspaceId));
+                    answer.Add("versionIdentifier", Identifier(item, workspaceId, version));
                 }
                 if (item.Folder)
                 {
@@ -252,9 +269,9 @@ namespace Stubs
             return item.Versions.LastOrDefault(v => v.WorkspaceId == workspaceId);
         }
 
-        private static JsonObject VersionableObject(StoredVersionable item, string workspaceId)
+        private static JsonObject VersionableObject(StoredVersionable item, string workspaceId, StoredVersion version = null)
         {
-            StoredVersion current = Current(item, workspaceId);
+            StoredVersion current = version ?? Current(item, workspaceId);
             return new JsonObject().Typed(item.Folder ? Scm : Filesystem, item.Folder ? "Folder" : "FileItem")
                 .Add("itemId", item.ItemId).Add("stateId", current == null ? null : current.StateId)
                 .Add("com.ibm.team.repository.typeName", item.Folder ? Scm + ".Folder" : Filesystem + ".FileItem")
@@ -262,9 +279,9 @@ namespace Stubs
         }
 
         /// <summary>The current version's state id and its number among the versions in the workspace.</summary>
-        private static JsonObject Identifier(StoredVersionable item, string workspaceId)
+        private static JsonObject Identifier(StoredVersionable item, string workspaceId, StoredVersion version = null)
         {
-            StoredVersion current = Current(item, workspaceId);
+            StoredVersion current = version ?? Current(item, workspaceId);
             string number = (item.Versions.Where(v => v.WorkspaceId == workspaceId).ToList().IndexOf(current) + 1).ToString();
             return new JsonObject().Typed(RichDto, "ScmVersionableIdentifier")
                 .Add("stateId", current == null ? null : current.StateId).Add("shortVersionId", number).Add("longVersionId", number);

@@ -108,9 +108,9 @@ namespace ScmDaemon
         {
             EachLoading(ws, cs.ComponentId, (sandbox, sb, l) =>
             {
-                foreach (var c in forward ? cs.Changes : Enumerable.Reverse(cs.Changes))
+                foreach (var c in (forward ? cs.Changes : Enumerable.Reverse(cs.Changes)).Where(c => InShare(l, c.Path) != null))
                 {
-                    string rel = Rel(l.Root, c.Path), content = forward ? c.After : c.Before;
+                    string rel = InShare(l, c.Path), content = forward ? c.After : c.Before;
                     Write64(Full(sandbox, rel), content);
                     if (content == null) sb.Base.Remove(rel); else sb.Base[rel] = content;
                     if (c.ItemId != null) sb.ItemIds[rel] = c.ItemId;

@@ -5,7 +5,9 @@
 // VerifyInSync (the shares of a workspace whose sandbox holds other change sets than the workspace
 // does; reloaded when the instructions say "load", as the other out-of-sync checks do). The loads a
 // request asks for are read here for LoadCFA too: the folders chosen by item id (found among the
-// folders the login's server has in the workspace), or a load rule's text (given, in its file on
+// folders and files the login's server has in the workspace; all of the component when every entry
+// of its root is chosen), a folder or file loaded as a path of the sandbox (Load As: it alone, put
+// there; a share's root: the share as it is loaded), or a load rule's text (given, in its file on
 // disk, or in a file of the workspace) in the form SandboxLoadRules writes it. A component the
 // daemon keeps no change sets of is loaded with the folders and files the login's server has
 // in the workspace (IScmRichClientRestService/Versionable by path, the content from
@@ -32,14 +34,16 @@ namespace ScmDaemon
         static string Under(params string[] folders) { return string.Join("/", folders.Where(x => !string.IsNullOrEmpty(x))); }
 
         // The loads a request asks for: sandbox, folder of the sandbox (none: the component's name),
-        // workspace, component, and the folders of the component chosen (paths in it; none: all of
-        // it). Folders are chosen by item id, or named by a load rule's text.
-        static List<Tuple<string, string, Dictionary<string, object>, string, List<string>>> LoadsAsked(Dictionary<string, List<string>> p)
+        // workspace, component, the folders and files of the component chosen (paths in it; none:
+        // all of it), and the folder or file of the component put at that folder of the sandbox
+        // (none: its root). Folders are chosen by item id, or named by a load rule's text.
+        static List<Tuple<string, string, Dictionary<string, object>, string, List<string>, string>> LoadsAsked(Dictionary<string, List<string>> p)
         {
-            var asked = new List<Tuple<string, string, Dictionary<string, object>, string, List<string>>>();
-            foreach (var c in Objects(p, "componentVersionablesToLoad").Concat(Objects(p, "versionablesToLoad")))
+            var asked = new List<Tuple<string, string, Dictionary<string, object>, string, List<string>, string>>();
+            foreach (var c in Objects(p, "componentVersionablesToLoad"))
                 asked.Add(Tuple.Create(Str(c, "sandboxPath"), LoadPath(c), Obj(c, "workspace"), Str(c, "componentItemId"),
-                    FolderPaths(Obj(c, "workspace"), Str(c, "componentItemId"), Strs(c, "folderItemIds"))));
+                    FolderPaths(Obj(c, "workspace"), Str(c, "componentItemId"), Strs(c, "folderItemIds")), (string)null));
+            asked.AddRange(Objects(p, "versionablesToLoad").Select(VersionableAsked));
             foreach (var rule in Objects(p, "loadRule"))
             {
                 var ws = Obj(rule, "workspace");
@@ -47,22 +51,55 @@ namespace ScmDaemon
                 string text = RuleText(rule, w);
                 if (text != null)
                 {
-                    asked.AddRange(RuleComponents(text).Select(c => Tuple.Create(Str(rule, "sandboxPath"), Under(Str(rule, "subFolder"), c.Item2), ws, c.Item1, c.Item3)));
+                    asked.AddRange(RuleComponents(text).Select(c => Tuple.Create(Str(rule, "sandboxPath"), Under(Str(rule, "subFolder"), c.Item2), ws, c.Item1, c.Item3, (string)null)));
                     continue;
                 }
                 var comps = Str(rule, "componentItemId") != null && Str(rule, "loadRuleFileItemId") == null ? new List<string> { Str(rule, "componentItemId") } : w.Components.Keys.ToList();
-                asked.AddRange(comps.Select(c => Tuple.Create(Str(rule, "sandboxPath"), Str(rule, "subFolder"), ws, c, new List<string>())));
+                asked.AddRange(comps.Select(c => Tuple.Create(Str(rule, "sandboxPath"), Str(rule, "subFolder"), ws, c, new List<string>(), (string)null)));
             }
             return asked;
         }
 
-        // The paths in the component of the folders asked for by item id, as the login's server has
-        // them; none where it has none of them (e.g. the component's root): all of it is loaded.
+        // The paths in the component of the folders and files asked for by item id, as the login's
+        // server has them; none where it has none of them (e.g. the component's root) or they are
+        // every entry of the component's root (a whole load): all of it is loaded.
         static List<string> FolderPaths(Dictionary<string, object> ws, string component, List<string> folderIds)
         {
             if (folderIds.Count == 0) return new List<string>();
-            return ServerVersionables(Str(ws, "repositoryUrl"), Str(ws, "workspaceItemId"), component)
-                .Where(v => IsFolder(v.Value) && folderIds.Contains(Str(v.Value, "itemId"))).Select(v => v.Key).Take(folderIds.Distinct().Count()).ToList();
+            var all = ServerVersionables(Str(ws, "repositoryUrl"), Str(ws, "workspaceItemId"), component).ToList();
+            var chosen = all.Where(v => folderIds.Contains(Str(v.Value, "itemId"))).Select(v => v.Key).Take(folderIds.Distinct().Count()).ToList();
+            return all.Where(v => !v.Key.Contains("/")).All(v => chosen.Contains(v.Key)) ? new List<string>() : chosen;
+        }
+
+        // A versionable loaded as a folder of the sandbox (its relative load path, under its other
+        // name): the root of a share of the sandbox, loaded again as the share is; a folder or file
+        // the login's server has in the workspace, alone; else (the component's root) all of it.
+        static Tuple<string, string, Dictionary<string, object>, string, List<string>, string> VersionableAsked(Dictionary<string, object> c)
+        {
+            string sandbox = Normalize(Str(c, "sandboxPath") ?? SandboxOf(null)), id = Str(c, "versionableItemId"), comp = Str(c, "componentItemId");
+            var ws = Obj(c, "workspace");
+            Sandbox sb = File.Exists(SandboxFile(sandbox)) ? ReadSandbox(sandbox) : new Sandbox();
+            var share = sb.Components.FirstOrDefault(l => l.WorkspaceId == Str(ws, "workspaceItemId") && l.ComponentId == comp && sb.ItemIds.TryGetValue(l.Root, out string root) && root == id);
+            if (share != null) return Tuple.Create(Str(c, "sandboxPath"), LoadPath(c), ws, comp, share.Folders, share.At);
+            var found = ServerVersionables(Str(ws, "repositoryUrl"), Str(ws, "workspaceItemId"), comp).FirstOrDefault(v => Str(v.Value, "itemId") == id);
+            return Tuple.Create(Str(c, "sandboxPath"), LoadPath(c), ws, comp, new List<string>(), found.Key);
+        }
+
+        // Where a file of a share's component (its path in the component) is in the sandbox: under
+        // the share's root, what the share holds (the folder or file it loads, of the folders and
+        // files chosen); null for a file it doesn't hold.
+        static string InShare(Loaded l, string path)
+        {
+            string at = l.At ?? "";
+            if (at != "" && path != at && !path.StartsWith(at + "/")) return null;
+            if (l.Folders.Count > 0 && !l.Folders.Any(f => path == f || path.StartsWith(f + "/"))) return null;
+            return path == at ? l.Root : Rel(l.Root, at == "" ? path : path.Substring(at.Length + 1));
+        }
+
+        // The path in the component of a file of a share (its path in the sandbox).
+        static string InComponent(Loaded l, string rel)
+        {
+            return rel == l.Root ? l.At : Under(l.At, rel.Substring(l.Root.Length + 1));
         }
 
         // The text of the load rule asked for: given, in its file on disk, or in a file of the

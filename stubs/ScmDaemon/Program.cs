@@ -541,7 +541,8 @@ namespace ScmDaemon
         {
             public string RepositoryUrl, WorkspaceId, ComponentId, Root;
             public List<string> Known = new List<string>();   // the workspace's change sets the sandbox holds
-            public List<string> Folders = new List<string>(); // the folders of the component loaded (paths in it), none for all
+            public List<string> Folders = new List<string>(); // the folders and files of the component loaded (paths in it), none for all
+            public string At; // the folder or file of the component loaded at Root (Load As; path in it), none for its root
         }
 
         public class Sandbox
@@ -1150,16 +1151,17 @@ namespace ScmDaemon
                 string root = string.IsNullOrEmpty(r.Item2) ? w.Components[r.Item4] : r.Item2.Trim('/', '\\').Replace('\\', '/');
                 var files = Content(st, w, r.Item4, out var ids);
                 if (files.Count == 0) files = ServerContent(w.RepositoryUrl, w.ItemId, r.Item4, ids);
-                Directory.CreateDirectory(Full(sandbox, root));
-                foreach (string folder in r.Item5) Directory.CreateDirectory(Full(sandbox, Rel(root, folder)));
+                var share = new Loaded { RepositoryUrl = w.RepositoryUrl, WorkspaceId = w.ItemId, ComponentId = r.Item4, Root = root, Folders = r.Item5, At = r.Item6,
+                    Known = w.ChangeSets.Where(c => st.ChangeSets.TryGetValue(c, out var x) && x.ComponentId == r.Item4).ToList() };
+                if (r.Item6 == null || !files.ContainsKey(r.Item6)) Directory.CreateDirectory(Full(sandbox, root));
+                foreach (string folder in r.Item5.Where(x => !files.ContainsKey(x))) Directory.CreateDirectory(Full(sandbox, InShare(share, folder)));
                 UpdateSandbox(sandbox, sb =>
                 {
                     sb.Components.RemoveAll(x => x.ComponentId == r.Item4 && x.WorkspaceId == w.ItemId);
-                    sb.Components.Add(new Loaded { RepositoryUrl = w.RepositoryUrl, WorkspaceId = w.ItemId, ComponentId = r.Item4, Root = root, Folders = r.Item5,
-                        Known = w.ChangeSets.Where(c => st.ChangeSets.TryGetValue(c, out var x) && x.ComponentId == r.Item4).ToList() });
-                    foreach (var f in files.Where(f => r.Item5.Count == 0 || r.Item5.Any(x => f.Key.StartsWith(x + "/"))))
+                    sb.Components.Add(share);
+                    foreach (var f in files.Where(f => InShare(share, f.Key) != null))
                     {
-                        string rel = Rel(root, f.Key);
+                        string rel = InShare(share, f.Key);
                         Write64(Full(sandbox, rel), f.Value);
                         sb.Base[rel] = f.Value;
                         sb.ItemIds[rel] = ids[f.Key];
@@ -1265,7 +1267,7 @@ namespace ScmDaemon
                 }
                 foreach (var c in changes)
                 {
-                    string relInComp = c.Path.Substring(l.Root.Length + 1);
+                    string relInComp = InComponent(l, c.Path);
                     var prev = cs.Changes.FirstOrDefault(x => x.Path == relInComp);
                     if (prev != null) prev.After = c.After;
                     else cs.Changes.Add(new ChangeEntry { Path = relInComp, ItemId = c.ItemId, Before = c.Before, After = c.After });
@@ -1353,9 +1355,9 @@ namespace ScmDaemon
                         foreach (var l in sb.Components.Where(x => x.ComponentId == cs.ComponentId && x.WorkspaceId == Str(wsParm, "workspaceItemId")))
                         {
                             if (removed) l.Known.Remove(csId);
-                            foreach (var c in cs.Changes)
+                            foreach (var c in cs.Changes.Where(c => InShare(l, c.Path) != null))
                             {
-                                string rel = Rel(l.Root, c.Path);
+                                string rel = InShare(l, c.Path);
                                 Write64(Full(sandbox, rel), c.Before);
                                 if (c.Before == null) sb.Base.Remove(rel); else sb.Base[rel] = c.Before;
                             }
@@ -1387,14 +1389,14 @@ namespace ScmDaemon
                         string todo = Str(instructions, pending ? "outOfSyncWithPendingChanges" : "outOfSyncNoPendingChanges");
                         if (string.Equals(todo, "load", StringComparison.OrdinalIgnoreCase))
                         {
-                            var files = Content(st, w, l.ComponentId, out var ids);
-                            foreach (string rel in sb.Base.Keys.Where(k => k.StartsWith(l.Root + "/")).ToList())
+                            var files = Content(st, w, l.ComponentId, out var ids).Where(f => InShare(l, f.Key) != null).ToDictionary(f => f.Key, f => f.Value);
+                            foreach (string rel in sb.Base.Keys.Where(k => k == l.Root || k.StartsWith(l.Root + "/")).ToList())
                             {
-                                if (!files.ContainsKey(rel.Substring(l.Root.Length + 1))) { Write64(Full(sandbox, rel), null); sb.Base.Remove(rel); }
+                                if (!files.ContainsKey(InComponent(l, rel))) { Write64(Full(sandbox, rel), null); sb.Base.Remove(rel); }
                             }
                             foreach (var f in files)
                             {
-                                string rel = Rel(l.Root, f.Key);
+                                string rel = InShare(l, f.Key);
                                 Write64(Full(sandbox, rel), f.Value);
                                 sb.Base[rel] = f.Value;
                                 sb.ItemIds[rel] = ids[f.Key];
@@ -1503,8 +1505,8 @@ namespace ScmDaemon
                             if (st.ChangeSets.TryGetValue(csId, out var cs) && cs.ComponentId == l.ComponentId)
                                 foreach (var c in cs.Changes)
                                 {
-                                    string rel = Rel(l.Root, c.Path);
-                                    if (Conflicted(sandbox, sb, l, c, rel)) continue;
+                                    string rel = InShare(l, c.Path);
+                                    if (rel == null || Conflicted(sandbox, sb, l, c, rel)) continue;
                                     Write64(Full(sandbox, rel), c.After);
                                     if (c.After == null) sb.Base.Remove(rel); else sb.Base[rel] = c.After;
                                     sb.ItemIds[rel] = c.ItemId;

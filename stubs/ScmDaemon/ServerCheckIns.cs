@@ -20,7 +20,7 @@ namespace ScmDaemon
         static void CheckInOnServer(Loaded l, string changeSetId, List<ChangeEntry> changes, string comment)
         {
             CheckInOnServer(l.RepositoryUrl, l.WorkspaceId, l.ComponentId, changeSetId, comment, WithMoves(changes).Select(m => m.Item1).Select(c => new Dictionary<string, object>
-                { { "path", c.Path.Substring(l.Root.Length + 1) }, { "itemId", c.ItemId }, { "content", c.After } }));
+                { { "path", InComponent(l, c.Path) }, { "itemId", c.ItemId }, { "content", c.After } }));
         }
 
         // The invented CheckIn request: the change set (its comment, when one is given) and each

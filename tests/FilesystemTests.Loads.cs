@@ -1,0 +1,163 @@
+using System.IO;
+using System.Linq;
+using com.ibm.team.filesystem.changesummary.data;
+using com.ibm.team.filesystem.client;
+using com.ibm.team.filesystem.client.dilemma;
+using com.ibm.team.filesystem.client.rest.parameters;
+using com.ibm.team.filesystem.common;
+using com.ibm.team.repository.client;
+using com.ibm.team.scm.client;
+using com.ibm.team.scm.common;
+using com.ibm.team.scm.common.wrappers;
+using com.ibm.team.scm.rich.rest.dto;
+using Xunit;
+
+// Issues 34 and 35: loads against the stand-in daemon (a whole workspace with files at a
+// component's root, Load As of a folder and of a file, an out-of-sync reload of a share loaded with
+// chosen folders) and the repository server's versionables by item id (the Load wizard's folder
+// page, Load As from the repository browser, Change Summary's compare).
+public partial class FilesystemTests
+{
+    // The item id of an entry of the workspace's component's root, as the Load wizard lists it.
+    static string RootEntry(Server server, string workspace, string name)
+    {
+        return ScmClient.DefaultInstance.GetBatchChildEntriesForRoot(server.Repository, workspace, null).Single().Report.Entries.Single(e => e.Key == name).Value.ItemId;
+    }
+
+    // The Load wizard's whole load (no folders chosen: every root entry of each component is sent).
+    [Fact]
+    public void AWholeLoadPutsAComponentsRootFilesOnDisk()
+    {
+        using (var server = new Server("load-root-files"))
+        {
+            WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
+            server.Scm.AddFileVersion(workspace.DTO.ItemId, core, "/casks/oak.txt", "oak", null);
+            server.Scm.AddFileVersion(workspace.DTO.ItemId, core, "/tasting.md", "notes", null);
+            string sandbox = NewSandbox("load-root-files");
+
+            FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, server.Repository, workspace.DTO.ItemId, null, true, false, null, null);
+
+            Assert.Equal("oak", File.ReadAllText(Path.Combine(sandbox, "Core", "casks", "oak.txt")));
+            Assert.Equal("notes", File.ReadAllText(Path.Combine(sandbox, "Core", "tasting.md")));
+        }
+    }
+
+    // Load As of a folder from the repository browser: LoadFolderAsHandler fetches the folder by
+    // its id (as a file lookup), LoadFolderAsWizardData starts from its path and loads what the
+    // user types instead (its FoldersToLoad; the wizard is WPF, which Mono can't load).
+    [Fact]
+    public void LoadAsOfAFolderPutsJustItUnderTheNameTyped()
+    {
+        using (var server = new Server("load-folder-as"))
+        {
+            WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
+            server.Scm.AddFileVersion(workspace.DTO.ItemId, core, "/docs/manual.txt", "manual", null);
+            server.Scm.AddFileVersion(workspace.DTO.ItemId, core, "/src/bollard.cs", "class Bollard {}", null);
+            string docs = RootEntry(server, workspace.DTO.ItemId, "docs"), sandbox = NewSandbox("load-folder-as");
+
+            ScmVersionable folder = ScmClient.DefaultInstance.GetFileVersionableForId(server.Repository, "Workspace", workspace.DTO.ItemId, core, docs, false, null);
+            Assert.Equal("/docs", folder.Path);
+            FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, server.Repository, workspace.DTO.ItemId,
+                new[] { new FilesystemClient.FoldersInComponent(core, docs, "folder", "harbor/handbook") }, true, false, null, null);
+
+            Assert.Equal("manual", File.ReadAllText(Path.Combine(sandbox, "harbor", "handbook", "manual.txt")));
+            Assert.Equal(new[] { "manual.txt" }, Directory.GetFileSystemEntries(Path.Combine(sandbox, "harbor", "handbook")).Select(Path.GetFileName).ToArray());
+        }
+    }
+
+    // Load As of a file from the repository browser: LoadFileAsHandler fetches the file by its id,
+    // and the wizard loads it under the name typed in place of its path.
+    [Fact]
+    public void LoadFileAsFromTheRepositoryBrowserPutsJustTheFileUnderTheNameTyped()
+    {
+        using (var server = new Server("load-file-as"))
+        {
+            WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
+            string post = server.Scm.AddFileVersion(workspace.DTO.ItemId, core, "/src/Post.cs", "class Post {}", null);
+            server.Scm.AddFileVersion(workspace.DTO.ItemId, core, "/src/Pier.cs", "class Pier {}", null);
+            string sandbox = NewSandbox("load-file-as");
+
+            ScmVersionable file = ScmClient.DefaultInstance.GetFileVersionableForId(server.Repository, "Workspace", workspace.DTO.ItemId, core, post, false, null);
+            Assert.Equal("/src/Post.cs", file.Path);
+            FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, server.Repository, workspace.DTO.ItemId,
+                new[] { new FilesystemClient.FoldersInComponent(core, post, "file", "pieces/Post.cs") }, true, false, null, null);
+
+            Assert.Equal("class Post {}", File.ReadAllText(Path.Combine(sandbox, "pieces", "Post.cs")));
+            Assert.Equal(new[] { "Post.cs" }, Directory.GetFileSystemEntries(Path.Combine(sandbox, "pieces")).Select(Path.GetFileName).ToArray());
+        }
+    }
+
+    // A share loaded with the src folder only, out of sync after another sandbox checked in changes
+    // to src and doc, is reloaded by a deliver from it (DeliverOperation's out-of-sync instructions).
+    [Fact]
+    public void AnOutOfSyncReloadKeepsAPartlyLoadedSharePartial()
+    {
+        using (var server = new Server("reload-partial"))
+        {
+            string src = SrcAndDoc(server, out WorkspaceWorkingCopy workspace, out string core);
+            string whole = NewSandbox("reload-whole"), chosen = NewSandbox("reload-chosen"), url = server.Http.RepositoryUri;
+            FilesystemClient.DefaultInstance.LoadWorkspace(whole, server.Repository, workspace.DTO.ItemId, null, true, false, null, null);
+            FilesystemClient.DefaultInstance.LoadWorkspace(chosen, server.Repository, workspace.DTO.ItemId, new[] { new FilesystemClient.FoldersInComponent(core, new[] { src }) }, true, false, "comp", null);
+            File.WriteAllText(Path.Combine(whole, "Core", "src", "a.txt"), "changed");
+            File.WriteAllText(Path.Combine(whole, "Core", "doc", "b.txt"), "changed too");
+            CheckIn(Client(whole), whole, Path.Combine(whole, "Core"), "both");
+
+            FilesystemClient.DefaultInstance.Deliver(chosen, new ParmsDeliver { outOfSyncInstructions = new OutOfSyncDilemma().Instruction, deliverWorkspaces = new[] { new ParmsDeliverWorkspace {
+                sourceWorkspace = new ParmsWorkspace { repositoryUrl = url, workspaceItemId = workspace.DTO.ItemId } } } }, null);
+
+            Assert.Equal("changed", File.ReadAllText(Path.Combine(chosen, "comp", "src", "a.txt")));
+            Assert.False(Directory.Exists(Path.Combine(chosen, "comp", "doc")));
+        }
+    }
+
+    // The Load wizard's folder page (LoadRepositoryWorkspacePageFn2.GetFolders; WPF) expands a
+    // folder by its id and lists its folders (with their ids, expanded the same way).
+    [Fact]
+    public void TheLoadWizardsFolderPageExpandsAFolderById()
+    {
+        using (var server = new Server("load-folder-page"))
+        {
+            WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
+            server.Scm.AddFileVersion(workspace.DTO.ItemId, core, "/src/net/knot.cs", "class Knot {}", null);
+            server.Scm.AddFileVersion(workspace.DTO.ItemId, core, "/src/rope.txt", "rope", null);
+
+            ScmVersionable src = ScmClient.DefaultInstance.GetFolderVersionableForId(server.Repository, "Workspace", workspace.DTO.ItemId, core,
+                RootEntry(server, workspace.DTO.ItemId, "src"), false, null);
+            var folders = src.Children.Where(v => v.TypeName == "com.ibm.team.scm.Folder").ToList();
+            Assert.Equal(new[] { "net" }, folders.Select(v => v.Name));
+            ScmVersionable net = ScmClient.DefaultInstance.GetFolderVersionableForId(server.Repository, "Workspace", workspace.DTO.ItemId, core, folders[0].ItemId, false, null);
+
+            Assert.Equal("/src/net", net.Path);
+            Assert.Equal(new[] { "knot.cs" }, net.Children.Select(v => v.Name));
+        }
+    }
+
+    // Change Summary's compare of a change (OpenInCompareEditorOperation.GetFileVersionablePath,
+    // before OpenCompareEditor hands the two states to the daemon): the file at each state, by id.
+    [Fact]
+    public void ChangeSummarysCompareFindsTheFileAtEachStateById()
+    {
+        using (var server = new Server("summary-compare"))
+        {
+            WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
+            string ws = workspace.DTO.ItemId, bob = TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(server.Repository).ItemId;
+            string first = server.Scm.AddChangeSet(ws, core, "start", bob), second = server.Scm.AddChangeSet(ws, core, "edit", bob);
+            server.Scm.AddFileVersion(ws, core, "/docs/readme.txt", "one", first);
+            server.Scm.AddFileVersion(ws, core, "/docs/readme.txt", "two", second);
+            ChangeSetWrapper[] input = new[] { first, second }.Select(id =>
+                new ChangeSetWrapper(new ComponentWrapper(server.Http.RepositoryUri, core, "Core", ws, null), id, null, bob, null, null, null, null, null, null)).ToArray();
+            ChangeSummaryItemEntry readme = global::Client.Tests.WorkItemScmClientTests.ChangeSummaryRoots(input, server.Repository)
+                .Cast<ChangeSummaryParentEntry>().Single(f => f.Path == "/docs/").Children.Single();
+            ChangeSummaryReviewEntry edit = readme.ReviewEntries.Single(r => r.ItemId == second);
+
+            foreach (string state in new[] { edit.BeforeStateId, edit.AfterStateId })
+            {
+                ScmVersionable version = ScmClient.DefaultInstance.GetFileVersionableForId(server.Repository, "Workspace", ws, readme.ParentComponent.ItemId,
+                    edit.VersionableHandle.ItemId, state, false, null);
+                Assert.Equal("/docs/readme.txt", version.Path);
+                Assert.Equal(state, version.Versionable.StateId);
+            }
+            Assert.NotEqual(edit.BeforeStateId, edit.AfterStateId);
+        }
+    }
+}
