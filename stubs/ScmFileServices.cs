@@ -1,8 +1,9 @@
 // Stand-in file services of the repository server, part of ScmServices (registered with it): the
 // versionables of a component in a workspace or stream (a folder or file by path, or by item id,
-// current or at a state of it, with its path; with its children, their version identifiers and read permissions), a file version's content, a file's
-// blame (the change set of each line of its current version) and the locations of change sets
-// (the workspaces and snapshots among those asked that hold them). It keeps the folders and files
+// current or at a state of it, with its path; with its children, their version identifiers and
+// read permissions), a file version's content, a file's blame (the change set of each line of
+// its current version) and the locations of change sets (the workspaces and snapshots among those
+// asked that hold them). It keeps the folders and files
 // of components with their versions (workspace, change set, content) a test declares (a workspace
 // seeded from another gets the other's versions of the component too), and answers from them and the change sets ScmServices keeps. Written from the client's callers only.
 using System;
