@@ -1306,9 +1306,12 @@ namespace ScmDaemon
             return new Dictionary<string, object> { { "changeSetItemId", csId } };
         }
 
+        // The user's locks on the files undone are given up where the request asks to release
+        // them, else answered as locks to release where it leaves that to the user.
         static object UndoLocal(Dictionary<string, List<string>> p)
         {
             var undone = new List<string>();
+            var files = new List<Tuple<string, string>>(); // component, item id of each file undone
             foreach (var req in Objects(p, "undoRequests"))
             {
                 string sandbox = SandboxOf(Str(req, "sandboxPath"));
@@ -1322,11 +1325,22 @@ namespace ScmDaemon
                             if (ids.Count > 0 && !ids.Contains(c.ItemId)) continue;
                             Write64(Full(sandbox, c.Path), c.Before);
                             undone.Add(c.Path);
+                            files.Add(Tuple.Create(l.ComponentId, c.ItemId));
                         }
                 });
             }
+            List<LockEntry> mine = null;
+            Store st = null;
+            UpdateStore(s =>
+            {
+                st = s;
+                mine = s.Locks.Where(x => x.ContributorId == MyContributorId(x.RepositoryUrl) && files.Contains(Tuple.Create(x.ComponentId, x.VersionableId))).ToList();
+                if (Flag(p, "autoReleaseLocks")) s.Locks.RemoveAll(mine.Contains);
+            });
+            if (Flag(p, "autoReleaseLocks")) { UnlockOnServer(mine); Notify("LockedResourcesDTORefreshNotification", null, null); }
             Notify("SyncViewDTORefreshNotification", null, null);
-            return new Dictionary<string, object> { { "cancelled", false }, { "undonePaths", undone } };
+            return new Dictionary<string, object> { { "cancelled", false }, { "undonePaths", undone },
+                { "locksToRelease", One(p, "autoReleaseLocks") == null ? LockReports(st, mine) : new List<Dictionary<string, object>>() } };
         }
 
         static object UndoCheckedIn(Dictionary<string, List<string>> p)
@@ -1437,9 +1451,15 @@ namespace ScmDaemon
             {
                 return new Dictionary<string, object> { { "cancelled", true }, { "delivered", new List<string>() } };
             }
+            // A file the change sets change that another user holds a lock on in the target stops
+            // the deliver (answering those locks); the user's own locks there are given up where
+            // the request asks to release them.
             var delivered = new List<string>();
+            List<Dictionary<string, object>> held = null;
+            var released = new List<LockEntry>();
             UpdateStore(s =>
             {
+                var moves = new List<Tuple<Workspace, Workspace, string>>();
                 foreach (var d in Objects(p, "deliverChangeSetsOrBaselines").Concat(Objects(p, "deliverWorkspaces")).Concat(Objects(p, "deliverComponents")))
                 {
                     var source = Ws(s, Obj(d, "sourceWorkspace"));
@@ -1451,18 +1471,33 @@ namespace ScmDaemon
                     {
                         if (ids.Count > 0 && !ids.Contains(cs)) continue;
                         if (comps.Count > 0 && !comps.Contains(s.ChangeSets[cs].ComponentId)) continue;
-                        if (target.ChangeSets.Contains(cs)) continue;
-                        s.ChangeSets[cs].Active = false;
-                        target.ChangeSets.Add(cs);
-                        target.Components[s.ChangeSets[cs].ComponentId] = source.Components.TryGetValue(s.ChangeSets[cs].ComponentId, out string n) ? n : s.ChangeSets[cs].ComponentId;
-                        delivered.Add(cs);
+                        moves.Add(Tuple.Create(source, target, cs));
                     }
                 }
+                Func<LockEntry, bool> onDelivered = x => moves.Any(m => m.Item2.ItemId == x.WorkspaceId && !m.Item2.ChangeSets.Contains(m.Item3)
+                    && s.ChangeSets[m.Item3].ComponentId == x.ComponentId && s.ChangeSets[m.Item3].Changes.Any(c => c.ItemId == x.VersionableId));
+                var others = s.Locks.Where(x => onDelivered(x) && x.ContributorId != MyContributorId(x.RepositoryUrl)).ToList();
+                if (others.Count > 0) { held = LockReports(s, others); return; }
+                if (Flag(p, "autoReleaseLocks")) released = s.Locks.Where(onDelivered).ToList();
+                s.Locks.RemoveAll(released.Contains);
+                foreach (var m in moves)
+                {
+                    Workspace source = m.Item1, target = m.Item2;
+                    string cs = m.Item3;
+                    if (target.ChangeSets.Contains(cs)) continue;
+                    s.ChangeSets[cs].Active = false;
+                    target.ChangeSets.Add(cs);
+                    target.Components[s.ChangeSets[cs].ComponentId] = source.Components.TryGetValue(s.ChangeSets[cs].ComponentId, out string n) ? n : s.ChangeSets[cs].ComponentId;
+                    delivered.Add(cs);
+                }
             });
+            if (held != null) return new Dictionary<string, object> { { "cancelled", true }, { "delivered", delivered }, { "locksWereHeld", held } };
             foreach (string sandbox in AllSandboxes()) UpdateSandbox(sandbox, sb => sb.Current.Clear());
             ChangeSetsOnServer(delivered);
+            UnlockOnServer(released);
+            if (released.Count > 0) Notify("LockedResourcesDTORefreshNotification", null, null);
             Notify("SyncViewDTORefreshNotification", null, null);
-            return new Dictionary<string, object> { { "cancelled", false }, { "delivered", delivered } };
+            return new Dictionary<string, object> { { "cancelled", false }, { "delivered", delivered }, { "locksWereHeld", new List<object>() } };
         }
 
         static object Accept(Dictionary<string, List<string>> p)
@@ -1681,18 +1716,20 @@ namespace ScmDaemon
 
         // The locks named are taken (or given up) by the current user, in the daemon's locks and on
         // the lock's repository server (with the stand-ins' own requests Lock and Unlock: the client
-        // has none that changes a lock there); a lock another user holds stops where the handler
-        // says "cancel".
+        // has none that changes a lock there); a lock another user holds, or a file to lock that
+        // the stream has changes to that its source workspace lacks, stops where the handler says
+        // "cancel" (the latter answered where the sandboxes hold the file).
         static object LockOrUnlock(Dictionary<string, List<string>> p, bool lockIt)
         {
             var handler = Objects(p, "lockDilemmaHandler").FirstOrDefault();
             var notOwned = new List<Dictionary<string, object>>();
             var done = new List<Dictionary<string, object>>();
+            var incoming = new List<LockEntry>();
             UpdateStore(s =>
             {
                 foreach (var l in Objects(p, "locks"))
                 {
-                    string me = Me(Str(Obj(l, "workspace"), "repositoryUrl"));
+                    string me = MyContributorId(Str(Obj(l, "workspace"), "repositoryUrl"));
                     var e = new LockEntry
                     {
                         RepositoryUrl = Str(Obj(l, "workspace"), "repositoryUrl"),
@@ -1708,6 +1745,13 @@ namespace ScmDaemon
                         notOwned.Add(LockEntryDto(held));
                         continue;
                     }
+                    var source = Obj(l, "sourceWorkspace");
+                    if (lockIt && source != null && !Instruction(handler, "incomingChangeAffectsFileToLock", "continue") && Ws(s, Obj(l, "workspace")).ChangeSets.Except(Ws(s, source).ChangeSets)
+                        .Any(cs => s.ChangeSets.TryGetValue(cs, out var x) && x.Changes.Any(c => c.ItemId == e.VersionableId)))
+                    {
+                        incoming.Add(new LockEntry { WorkspaceId = Str(source, "workspaceItemId"), ComponentId = e.ComponentId, VersionableId = e.VersionableId });
+                        continue;
+                    }
                     if (lockIt) { if (held == null) s.Locks.Add(e); }
                     else if (held != null) s.Locks.Remove(held);
                     done.Add(dto);
@@ -1717,7 +1761,8 @@ namespace ScmDaemon
                 ServerText((string)e["repositoryUrl"], "POST", "service/" + DaemonStoreService + (lockIt ? "/Lock" : "/Unlock"), Form("streamItemId", (string)e["workspaceItemId"],
                     "componentItemId", (string)e["componentItemId"], "versionableItemId", (string)e["versionableItemId"]));
             Notify("LockedResourcesDTORefreshNotification", null, null);
-            return new Dictionary<string, object> { { "cancelled", notOwned.Count > 0 }, { "currentUserDoesntOwnLocks", notOwned }, { lockIt ? "locked" : "unlocked", done } };
+            return new Dictionary<string, object> { { "cancelled", notOwned.Count > 0 || incoming.Count > 0 }, { "currentUserDoesntOwnLocks", notOwned }, { lockIt ? "locked" : "unlocked", done },
+                { "incomingChangesToLockedFiles", incoming.SelectMany(e => SandboxShareables(e.WorkspaceId, e.ComponentId, e.VersionableId)).ToList() } };
         }
 
         // A lock as LockEntryDTO reads it (a lock the current user doesn't hold).
@@ -1737,19 +1782,17 @@ namespace ScmDaemon
             return logins.TryGetValue(repositoryUrl ?? "", out string user) ? user : logins.Values.FirstOrDefault();
         }
 
-        // The current user's locks and the others' ones, by stream and component.
+        // The current user's locks and the others' ones, by stream and component, with the
+        // contributors holding them and where the sandboxes hold the locked files.
         static object LockedResources()
         {
             Store s = ReadStore();
-            Func<bool, List<Dictionary<string, object>>> reports = mine => s.Locks.Where(l => (l.ContributorId == Me(l.RepositoryUrl)) == mine)
-                .GroupBy(l => l.WorkspaceId).Select(g => new Dictionary<string, object>
-                {
-                    { "streamItemId", g.Key }, { "streamName", s.Workspaces.Values.Where(w => w.ItemId == g.Key).Select(w => w.Name).FirstOrDefault() },
-                    { "componentLockReports", g.GroupBy(l => l.ComponentId).Select(c => new Dictionary<string, object> {
-                        { "componentItemId", c.Key },
-                        { "versionableLocks", c.Select(l => new Dictionary<string, object> { { "versionableItemId", l.VersionableId }, { "contributorItemId", l.ContributorId } }).ToList() } }).ToList() },
-                }).ToList();
-            return new Dictionary<string, object> { { "userLocks", reports(true) }, { "teamLocks", reports(false) } };
+            return new Dictionary<string, object>
+            {
+                { "userLocks", LockReports(s, s.Locks.Where(l => l.ContributorId == MyContributorId(l.RepositoryUrl))) },
+                { "teamLocks", LockReports(s, s.Locks.Where(l => l.ContributorId != MyContributorId(l.RepositoryUrl))) },
+                { "owners", LockOwners(s.Locks) }, { "lockedShareables", LockedShareables(s.Locks) },
+            };
         }
 
         // A change set with its repository, its creation time and its author's name and item id as
