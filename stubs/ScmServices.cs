@@ -647,7 +647,7 @@ namespace Stubs
             return new JsonObject().Typed(ScmRestDto, "WorkspaceDTO")
                 .Add("workspace", WorkspaceObject(ws))
                 .Add("components", ws.Components.Keys.Select(id => new JsonObject()
-                    .Typed(Scm, "Component").Add("itemId", id).Add("name", components[id].Name)).ToList());
+                    .Typed(Scm, "Component").Add("itemId", id).Add("name", components[id].Name).Add("rootFolder", Handle(Scm, "FolderHandle", Root(id).ItemId))).ToList());
         }
 
         private static JsonObject WorkspaceObject(StoredWorkspace ws)

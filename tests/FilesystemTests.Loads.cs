@@ -42,6 +42,25 @@ public partial class FilesystemTests
         }
     }
 
+    // The Load wizard's component roots (014 LoadValidator.GetComponentFoldersForWorkspace, in a
+    // WPF progress dialog): each component of the workspace by its root folder, loaded under its name.
+    [Fact]
+    public void TheLoadWizardLoadsEachComponentByItsRootFolder()
+    {
+        using (var server = new Server("load-component-roots"))
+        {
+            WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
+            server.Scm.AddFileVersion(workspace.DTO.ItemId, core, "/casks/oak.txt", "oak", null);
+            string sandbox = NewSandbox("load-component-roots");
+
+            var roots = ScmClient.DefaultInstance.GetComponentsByWorkspace(server.Repository, workspace.DTO.ItemId, null)
+                .Select(c => new FilesystemClient.FoldersInComponent(c.ItemId, c.RootFolder.ItemId, c.Name)).ToArray();
+            FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, server.Repository, workspace.DTO.ItemId, roots, true, false, null, null);
+
+            Assert.Equal("oak", File.ReadAllText(Path.Combine(sandbox, "Core", "casks", "oak.txt")));
+        }
+    }
+
     // Load As of a folder from the repository browser: LoadFolderAsHandler fetches the folder by
     // its id (as a file lookup), LoadFolderAsWizardData starts from its path and loads what the
     // user types instead (its FoldersToLoad; the wizard is WPF, which Mono can't load).
