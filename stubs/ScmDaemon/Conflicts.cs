@@ -92,7 +92,8 @@ namespace ScmDaemon
         }
 
         // The conflicts of a loaded component in its sync view entry (a local conflict whose file
-        // has no local change any more is settled and dropped).
+        // has no local change any more is settled and dropped), their paths as the local changes'
+        // (sandbox-relative with a leading '/').
         static void AddConflicts(string sandbox, Sandbox sb, Loaded l, Dictionary<string, object> component)
         {
             var all = ReadConflicts().Conflicts.Where(x => !x.Merged && x.WorkspaceId == l.WorkspaceId && x.ComponentId == l.ComponentId && (x.Sandbox == null || x.Sandbox == sandbox)).ToList();
@@ -107,11 +108,11 @@ namespace ScmDaemon
             folder["conflicts"] = all.Where(x => x.Sandbox == null).Select(x => new Dictionary<string, object>
             {
                 { "kind", "content" }, { "conflictType", "content" }, { "conflictTypeOutgoing", "modify" }, { "conflictTypeProposed", "modify" }, { "contentConflict", true },
-                { "name", Path.GetFileName(x.Path) }, { "pathHint", x.Path }, { "versionableItemId", x.ItemId }, { "versionableItemType", "file" },
+                { "name", Path.GetFileName(x.Path) }, { "pathHint", "/" + Rel(l.Root, x.Path) }, { "versionableItemId", x.ItemId }, { "versionableItemType", "file" },
             }).ToList();
             folder["localConflicts"] = all.Where(x => x.Sandbox != null).Select(x => new Dictionary<string, object>
             {
-                { "name", Path.GetFileName(x.Path) }, { "localPath", Full(sandbox, Rel(l.Root, x.Path)) }, { "pathHint", x.Path }, { "sandboxPath", sandbox },
+                { "name", Path.GetFileName(x.Path) }, { "localPath", Full(sandbox, Rel(l.Root, x.Path)) }, { "pathHint", "/" + Rel(l.Root, x.Path) }, { "sandboxPath", sandbox },
                 { "versionableItemId", x.ItemId }, { "versionableItemType", "file" }, { "contentType", true }, { "conflictTypeOutgoing", "modify" }, { "conflictTypeProposed", "modify" },
             }).ToList();
         }

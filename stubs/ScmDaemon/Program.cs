@@ -1096,7 +1096,8 @@ namespace ScmDaemon
         }
 
         // The sharing of files and folders of any registered sandbox: the loaded component (and
-        // workspace) each lies in, its item id, whether it has a local change, and its read context.
+        // workspace) each lies in, its item id, whether it has a local change, its read context, a
+        // versioned file's path in the component and state, and the rules ignoring an unversioned one.
         static object ResourceProperties(Dictionary<string, List<string>> p)
         {
             Store s = ReadStore();
@@ -1125,8 +1126,10 @@ namespace ScmDaemon
                     props["local"] = File.Exists(Normalize(path)) || Directory.Exists(Normalize(path));
                     props["remote"] = sb.Base.ContainsKey(rel);
                     AddFileProperties(props, sandbox, rel);
+                    if (sb.Base.ContainsKey(rel)) AddRemoteState(props, share, rel);
                     props["permissionsContext"] = PermissionsContext(share, (string)props["itemId"]);
                 }
+                if (sandbox != null && rel.Length > 0 && !sb.Base.ContainsKey(rel)) AddIgnoreReason(props, sandbox, rel);
                 found.Add(props);
             }
             return new Dictionary<string, object> { { "resourceProperties", found } };
@@ -1752,8 +1755,8 @@ namespace ScmDaemon
             return new Dictionary<string, object> { { "userLocks", reports(true) }, { "teamLocks", reports(false) } };
         }
 
-        // A change set with its repository, its creation time and its author's name and item id as
-        // the login's server names the contributor. Paths of its changes: relative to the component,
+        // A change set with its repository, its creation time (also as the date it shows) and its
+        // author's name and item id as the login's server names the contributor. Paths of its changes: relative to the component,
         // or, given the root the component is loaded at, as the client compares them
         // (sandbox-relative with a leading '/').
         static Dictionary<string, object> ChangeSetDto(Store s, string id, string root = null)
@@ -1764,14 +1767,14 @@ namespace ScmDaemon
             {
                 { "changeSetItemId", cs.ItemId }, { "componentItemId", cs.ComponentId }, { "changeSetComment", cs.Comment },
                 { "authorContributorItemId", Str(author, "itemId") ?? cs.Author }, { "authorContributorName", Str(author, "name") ?? cs.Author }, { "isActive", cs.Active },
-                { "lastChangeDate", cs.Created }, { "repositoryUrl", cs.RepositoryUrl }, { "repositoryId", RepositoryId(cs.RepositoryUrl) },
+                { "lastChangeDate", cs.Created }, { "lastChangeFormattedDate", FormattedDate(cs.Created) }, { "repositoryUrl", cs.RepositoryUrl }, { "repositoryId", RepositoryId(cs.RepositoryUrl) },
                 { "workItems", (cs.WorkItems ?? new List<string>()).Select(w => WorkItemSync(s, w)).ToList() }, { "oslcLinks", ChangeRequestLinks(cs) },
                 { "changes", new List<object> { new Dictionary<string, object> { { "path", "" }, { "changes", WithMoves(cs.Changes).Select(m => ChangeDto(cs, m.Item1, m.Item2, root)).ToList() } } } },
             };
         }
 
         // The work items asked for (and those linked to the change sets asked for), each with the
-        // change sets linked to it (their authors named as ChangeSetDto names them).
+        // change sets linked to it (their authors named as ChangeSetDto names them, their creation time).
         static object WorkItemHierarchy(Dictionary<string, List<string>> p)
         {
             Store s = ReadStore();
@@ -1784,6 +1787,7 @@ namespace ScmDaemon
                 { "changeSets", s.ChangeSets.Values.Where(cs => cs.WorkItems != null && cs.WorkItems.Contains(wi)).Select(cs => new Dictionary<string, object>
                 {
                     { "itemId", cs.ItemId }, { "comment", cs.Comment }, { "author", new Dictionary<string, object> { { "fullName", Str(Contributor(cs.RepositoryUrl, cs.Author), "name") ?? cs.Author } } },
+                    { "lastChangeDate", cs.Created },
                     { "component", new Dictionary<string, object> { { "itemId", cs.ComponentId }, { "name", ComponentName(s, cs.ComponentId) ?? cs.ComponentId } } },
                 }).ToList() },
             })).ToList();

@@ -1,6 +1,7 @@
 // Stand-in daemon, the sandbox, load and file jobs (written from the client's callers in 013, 014,
 // 029, 030, 052): finding a versionable's share in the sandboxes (FindShareables), file properties
-// (the ResourceProperties write; the read answers them), loading a file version from the login's
+// (the ResourceProperties write; the read answers them, with a file's path in its component and
+// its state as the login's server has it), loading a file version from the login's
 // repository server into the sandbox the client names (LoadFiles) and deleting a version's content
 // there (DeleteContent: a content other files hold too only when forced), the load rules of the
 // loaded workspaces (SandboxLoadRules), a versionable's read access, set on the repository server
@@ -146,6 +147,18 @@ namespace ScmDaemon
             props["fileProperties"] = new Dictionary<string, object> { { "executable", f.Executable }, { "contentType", f.ContentType }, { "lineDelimiter", f.LineDelimiter },
                 { "encoding", f.Properties.TryGetValue(EncodingProperty, out string enc) ? enc : null } };
             props["userProperties"] = f.Properties.Where(kv => kv.Key != EncodingProperty).Select(kv => new Dictionary<string, object> { { "key", kv.Key }, { "value", kv.Value } }).ToList();
+        }
+
+        // A versioned file's path in its component, and its state: the one of its current version
+        // in the share's workspace, as the login's server has it at that path (none where no server
+        // answers, or it holds another item there).
+        static void AddRemoteState(Dictionary<string, object> props, Loaded share, string rel)
+        {
+            var segments = rel.Substring(share.Root.Length).Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+            props["remotePath"] = new Dictionary<string, object> { { "segments", segments } };
+            var found = Obj(ServerValue(share.RepositoryUrl, "GET", RichService + "/Versionable", Form("contextItemType", "Workspace", "contextItemId", share.WorkspaceId,
+                "componentItemId", share.ComponentId, "path", "/" + string.Join("/", segments))), "versionable");
+            if (Str(found, "itemId") == (string)props["itemId"]) props["stateId"] = Str(found, "stateId");
         }
 
         // ---------------------------------------------------------------- file versions

@@ -3,8 +3,9 @@
 // becomes a share of a workspace's component, its files new local changes or, when asked, checked
 // in), AddIgnorePatterns/RemoveIgnorePatterns and IgnoredResources (Ignore/Unignore: the rules are
 // kept per sandbox in <sandbox>/.jazz5/stub-daemon-ignores.json; an ignored file that is not
-// versioned is no local change), CombineDeleteAdd (a rename made on disk: the new path keeps the
-// old one's item id, so the sync view shows one move), Shares (the sandbox's shares with their root
+// versioned is no local change, and its resource properties name the rules ignoring it),
+// CombineDeleteAdd (a rename made on disk: the new path keeps the old one's item id, so the sync
+// view shows one move), Shares (the sandbox's shares with their root
 // folder ids), MoveFoldersInWorkspace (a top-level folder renamed: the share's root, on disk too)
 // and MoveVersionablesInWorkspace (Move in Repository: the file or folder moved on disk under the
 // target folder and the move checked in with the request's comment). Folders get item ids as files
@@ -122,9 +123,12 @@ namespace ScmDaemon
             return null;
         }
 
-        // Whether a sandbox-relative path is ignored by a kept rule: its name (or a folder's on
-        // its way down from the rule's folder, for a recursive rule) matches the rule's pattern.
-        static bool Ignored(string sandbox, string rel)
+        // Whether a sandbox-relative path is ignored by a kept rule.
+        static bool Ignored(string sandbox, string rel) { return IgnoringRules(sandbox, rel).Any(); }
+
+        // The kept rules that ignore a sandbox-relative path: its name (or a folder's on its way
+        // down from the rule's folder, for a recursive rule) matches the rule's pattern.
+        static IEnumerable<IgnoreRule> IgnoringRules(string sandbox, string rel)
         {
             foreach (var r in ReadIgnores(sandbox))
             {
@@ -134,9 +138,19 @@ namespace ScmDaemon
                 bool local = r.Scope == "directory-local";
                 if (local && below.Length != 1) continue;
                 string pattern = "^" + Regex.Escape(r.Pattern ?? "").Replace("\\*", ".*").Replace("\\?", ".") + "$";
-                if (below.Any(x => Regex.IsMatch(x, pattern, RegexOptions.IgnoreCase))) return true;
+                if (below.Any(x => Regex.IsMatch(x, pattern, RegexOptions.IgnoreCase))) yield return r;
             }
-            return false;
+        }
+
+        // A resource's properties read as ignored, with the rules ignoring it as its ignore reason
+        // (each rule's pattern, scope and the folder it is kept for).
+        static void AddIgnoreReason(Dictionary<string, object> props, string sandbox, string rel)
+        {
+            var rules = IgnoringRules(sandbox, rel).Select(r => (object)Typed("com.ibm.team.filesystem.rest.client.ignores:JazzIgnoreRuleDTO", new Dictionary<string, object>
+                { { "pattern", r.Pattern }, { "scope", r.Scope }, { "path", new Dictionary<string, object> { { "segments", r.DirectoryPath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries) } } } })).ToList();
+            if (rules.Count == 0) return;
+            props["ignored"] = true;
+            props["ignoreReason"] = new Dictionary<string, object> { { "rules", rules } };
         }
 
         // The files and folders under the roots asked for (sandbox-relative; the whole sandbox

@@ -1,7 +1,7 @@
 // Stand-in daemon: a change set asked for that the store doesn't hold, read from the login's
 // repository server (the client's rich change set, component, contributor, versionable path and
 // work item requests) and answered as the daemon answers its own: comment, component (id and
-// name), author (name and id), last change date, its changes (with their states and paths, in the
+// name), author (name and id), last change date (also formatted), its changes (with their states and paths, in the
 // context the request names, else in the workspace or stream the server gives the change set) and
 // the work items linked to it. Also the login's contributors as their server names them. It keeps
 // nothing of them but the contributors read.
@@ -33,7 +33,7 @@ namespace ScmDaemon
             return new Dictionary<string, object>
             {
                 { "changeSetItemId", id }, { "componentItemId", component }, { "componentName", Str(comp, "name") }, { "changeSetComment", Str(cs, "comment") },
-                { "authorContributorItemId", author }, { "authorContributorName", Str(who, "name") }, { "lastChangeDate", date }, { "repositoryUrl", repo }, { "repositoryId", RepositoryId(repo) },
+                { "authorContributorItemId", author }, { "authorContributorName", Str(who, "name") }, { "lastChangeDate", date }, { "lastChangeFormattedDate", FormattedDate(date) }, { "repositoryUrl", repo }, { "repositoryId", RepositoryId(repo) },
                 { "workItems", Objs(cs, "reasons").Select(r => { ServerWorkItem(repo, Str(r, "location").Split('/').Last(), out var sync); return sync; }).ToList() },
                 { "changes", new List<object> { new Dictionary<string, object> { { "path", "" }, { "changes", changes.Select((c, i) => new Dictionary<string, object>
                 {
@@ -62,6 +62,13 @@ namespace ScmDaemon
         static long Millis(DateTime utc)
         {
             return (long)(utc - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds;
+        }
+
+        // A change set's date as the client shows it without formatting it itself: the local
+        // time's short date and time (none for no date).
+        static string FormattedDate(long millis)
+        {
+            return millis == 0 ? null : new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds(millis).ToLocalTime().ToString("g", CultureInfo.CurrentCulture);
         }
     }
 }
