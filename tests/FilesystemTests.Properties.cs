@@ -9,6 +9,7 @@ using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.ui.data;
 using com.ibm.team.filesystem.rest.client.ignores;
 using com.ibm.team.filesystem.rest.client.sync;
+using com.ibm.team.filesystem.ui;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.dtos;
 using com.ibm.team.process.common;
@@ -111,13 +112,13 @@ public partial class FilesystemTests
     {
         DateTime date = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds(changeSet.LastChangeDate).ToLocalTime();
         Assert.Equal(date.AddTicks(-(date.Ticks % TimeSpan.TicksPerMinute)), DateTime.Parse(changeSet.LastChangeFormattedDate, CultureInfo.CurrentCulture));
-        Assert.Contains(changeSet.LastChangeFormattedDate, ChangeSetUtil.GetToolTip(changeSet));
     }
 
     // Locate Change Sets (020 LocateChangeSetControl.InsertChangeSetsForNode, a WPF control) labels
-    // each change set of a work item with the date of its last change; the change set views' and
-    // history's tooltips show the change sets' formatted dates, of one the daemon holds and of one
-    // it reads from the login's server.
+    // each change set of a work item with the date of its last change; the change set view (006's
+    // tooltips, over RawChangeSetDataProvider's change sets) shows their formatted dates, of one
+    // the daemon holds and of one it reads from the login's server; the change set tooltip the
+    // history view's items give (014 ChangeSetUtil) shows it for the Pending Changes' wrapper.
     [Fact]
     public void LocateChangeSetsAndTheTooltipsShowEachChangeSetsDate()
     {
@@ -146,6 +147,10 @@ public partial class FilesystemTests
             Assert.Equal(new[] { changeSet, elsewhere }, shown.Select(c => c.ChangeSetItemId).OrderBy(id => id == elsewhere));
             Assert.Equal(node.ChangeSets[0].LastChangeDate, shown.Single(c => c.ChangeSetItemId == changeSet).LastChangeDate);
             Assert.All(shown, AssertShowsItsDate);
+            var root = new PCTreeItem(string.Empty, PCTreeItemType.RootElement, null, null);
+            PendingChangesTreeBuilder.BuildTree(root, FilesystemClient.DefaultInstance.GetRefreshSyncView(sandbox, null), sandbox, PendingChangesViewMode.OUTGOING);
+            PCTreeItem outgoing = Nodes(root).Single(n => n.Handle is ChangeSetSyncDTO c && c.ChangeSetItemId == changeSet);
+            Assert.Contains(shown.Single(c => c.ChangeSetItemId == changeSet).LastChangeFormattedDate, ChangeSetUtil.GetToolTip(outgoing.Wrapper));
         }
     }
 }
