@@ -1756,9 +1756,9 @@ namespace ScmDaemon
         }
 
         // A change set with its repository, its creation time (also as the date it shows) and its
-        // author's name and item id as the login's server names the contributor. Paths of its changes: relative to the component,
-        // or, given the root the component is loaded at, as the client compares them
-        // (sandbox-relative with a leading '/').
+        // author's name and item id as the login's server names the contributor. Paths of its
+        // changes: relative to the component, or, given the root the component is loaded at, as the
+        // client compares them (sandbox-relative with a leading '/').
         static Dictionary<string, object> ChangeSetDto(Store s, string id, string root = null)
         {
             var cs = s.ChangeSets[id];
@@ -1774,7 +1774,8 @@ namespace ScmDaemon
         }
 
         // The work items asked for (and those linked to the change sets asked for), each with the
-        // change sets linked to it (their authors named as ChangeSetDto names them, their creation time).
+        // change sets linked to it (their authors named as ChangeSetDto names them; their creation
+        // time as their date).
         static object WorkItemHierarchy(Dictionary<string, List<string>> p)
         {
             Store s = ReadStore();

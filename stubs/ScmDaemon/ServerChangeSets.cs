@@ -1,9 +1,9 @@
 // Stand-in daemon: a change set asked for that the store doesn't hold, read from the login's
 // repository server (the client's rich change set, component, contributor, versionable path and
 // work item requests) and answered as the daemon answers its own: comment, component (id and
-// name), author (name and id), last change date (also formatted), its changes (with their states and paths, in the
-// context the request names, else in the workspace or stream the server gives the change set) and
-// the work items linked to it. Also the login's contributors as their server names them. It keeps
+// name), author (name and id), last change date (also formatted), its changes (with their states
+// and paths, in the context the request names, else in the workspace or stream the server gives
+// the change set) and the work items linked to it. Also the login's contributors as their server names them. It keeps
 // nothing of them but the contributors read.
 using System;
 using System.Collections.Generic;
