@@ -6,7 +6,8 @@
 // baselines each workspace's components stood at, in order (who entered each and when; a
 // component made through PutWorkspace starts at its initial baseline, one added from a seed at the
 // seed workspace's current one (with the seed's change sets, folders and files of it) or the seed
-// baseline, else at its newest one), baseline comments, the snapshots made of a workspace's current baselines,
+// baseline, else at its newest one; one delivered or accepted at a baseline at it), baseline comments,
+// the change sets of the workspace's component a baseline was made of, the snapshots made of a workspace's current baselines,
 // components' read scopes and the items they defer to (answered with the component) and the custom attributes of workspaces, baselines and snapshots.
 // Written from the client's callers only.
 using System;
@@ -21,12 +22,14 @@ namespace Stubs
     {
         private readonly List<BaselineEntry> baselineEntries = new List<BaselineEntry>();
         private readonly Dictionary<string, Dictionary<string, string>> customAttributes = new Dictionary<string, Dictionary<string, string>>();
+        private readonly Dictionary<string, List<string>> baselineChangeSets = new Dictionary<string, List<string>>();
 
         private void RegisterBaselineServices()
         {
             server.RegisterService(ScmService, "StandInWorkspaceBaselines", WorkspaceBaselines);
             server.RegisterService(ScmService, "StandInCreateBaseline", CreateBaseline);
             server.RegisterService(ScmService, "StandInUpdateBaseline", UpdateBaseline);
+            server.RegisterService(ScmService, "StandInEnterBaseline", EnterBaseline);
             server.RegisterService(ScmService, "StandInCreateSnapshot", CreateSnapshot);
             server.RegisterService(ScmService, "StandInUpdateSnapshot", UpdateSnapshot);
             server.RegisterService(ScmService, "StandInDeleteSnapshot", DeleteSnapshot);
@@ -67,7 +70,7 @@ namespace Stubs
             return userId == null ? null : (string)server.ContributorObject(userId)["itemId"];
         }
 
-        /// <summary>The baselines a workspace's components stood at, oldest first, each with who entered it and when.</summary>
+        /// <summary>The baselines a workspace's components stood at, oldest first, each with who entered it and when (and the change sets it was made of).</summary>
         private ServiceAnswer WorkspaceBaselines(ServiceCall call)
         {
             lock (stateLock)
@@ -75,7 +78,8 @@ namespace Stubs
                 string ws = call.Parameters["workspaceItemId"];
                 return ServiceAnswer.Value(new JsonObject().Add("entries", baselineEntries.Where(e => e.WorkspaceId == ws).Select(e => (object)new JsonObject()
                     .Add("componentItemId", e.ComponentId).Add("baseline", BaselineObject(baselines.First(b => b.ItemId == e.BaselineId)))
-                    .Add("addedById", e.ById).Add("dateAdded", Millis(e.Added))).ToList()));
+                    .Add("addedById", e.ById).Add("dateAdded", Millis(e.Added))
+                    .Add("changeSetItemIds", baselineChangeSets.ContainsKey(e.BaselineId) ? baselineChangeSets[e.BaselineId] : new List<string>())).ToList()));
             }
         }
 
@@ -94,8 +98,29 @@ namespace Stubs
                 AddBaseline(component, p["name"], ContributorId(call.UserId));
                 StoredBaseline b = baselines.Last();
                 b.Comment = p["comment"];
+                baselineChangeSets[b.ItemId] = changeSets.Where(c => c.WorkspaceId == ws.ItemId && c.ComponentId == component).Select(c => c.ItemId).Distinct().ToList();
                 baselineEntries.Add(new BaselineEntry { WorkspaceId = ws.ItemId, ComponentId = component, BaselineId = b.ItemId, ById = b.CreatorId, Added = b.Created });
                 return ServiceAnswer.Value(BaselineObject(b));
+            }
+        }
+
+        /// <summary>
+        /// A workspace's component put at a baseline of it (delivered or accepted there), answered
+        /// with the change sets the baseline was made of.
+        /// </summary>
+        private ServiceAnswer EnterBaseline(ServiceCall call)
+        {
+            lock (stateLock)
+            {
+                StoredWorkspace ws;
+                StoredBaseline b = baselines.FirstOrDefault(x => x.ItemId == call.Parameters["baselineItemId"]);
+                if (b == null || !workspaces.TryGetValue(call.Parameters["workspaceItemId"] ?? string.Empty, out ws) || !ws.Components.ContainsKey(b.ComponentId))
+                {
+                    return ServiceAnswer.Error(404, "ItemNotFoundException", "No baseline " + call.Parameters["baselineItemId"] + " of a component in workspace " + call.Parameters["workspaceItemId"]);
+                }
+                baselineEntries.Add(new BaselineEntry { WorkspaceId = ws.ItemId, ComponentId = b.ComponentId, BaselineId = b.ItemId, ById = ContributorId(call.UserId), Added = Tick() });
+                List<string> held;
+                return ServiceAnswer.Value(BaselineObject(b).Add("changeSetItemIds", baselineChangeSets.TryGetValue(b.ItemId, out held) ? held : new List<string>()));
             }
         }
 

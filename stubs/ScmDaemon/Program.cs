@@ -1447,9 +1447,11 @@ namespace ScmDaemon
                         : Ws(s, new Dictionary<string, object> { { "repositoryUrl", source.RepositoryUrl }, { "workspaceItemId", source.FlowTargetId } });
                     var ids = Strs(d, "changeSetItemIds");
                     var comps = Strs(d, "componentItemIds");
+                    var baselines = Strs(d, "baselineItemIds");
+                    ids.AddRange(EnterBaselines(baselines, target));
                     foreach (string cs in source.ChangeSets.ToList())
                     {
-                        if (ids.Count > 0 && !ids.Contains(cs)) continue;
+                        if ((ids.Count > 0 || baselines.Count > 0) && !ids.Contains(cs)) continue;
                         if (comps.Count > 0 && !comps.Contains(s.ChangeSets[cs].ComponentId)) continue;
                         if (target.ChangeSets.Contains(cs)) continue;
                         s.ChangeSets[cs].Active = false;
@@ -1485,9 +1487,11 @@ namespace ScmDaemon
                     var source = Obj(a, "sourceWorkspace") != null ? Ws(s, Obj(a, "sourceWorkspace"))
                         : Ws(s, new Dictionary<string, object> { { "repositoryUrl", w.RepositoryUrl }, { "workspaceItemId", w.FlowTargetId } });
                     var ids = Strs(a, "changeSetItemIds");
+                    var baselines = Strs(a, "baselineItemIds");
+                    ids.AddRange(EnterBaselines(baselines, w));
                     foreach (string cs in source.ChangeSets)
                     {
-                        if ((ids.Count > 0 && !ids.Contains(cs)) || w.ChangeSets.Contains(cs)) continue;
+                        if (((ids.Count > 0 || baselines.Count > 0) && !ids.Contains(cs)) || w.ChangeSets.Contains(cs)) continue;
                         AddAccepted(s, w, source, cs);
                         accepted.Add(cs);
                     }
@@ -1812,6 +1816,9 @@ namespace ScmDaemon
                     if (!s.Workspaces.TryGetValue(group.Key, out var w)) continue;
                     s.Workspaces.TryGetValue(WsKey(w.RepositoryUrl, w.FlowTargetId), out var target);
                     var comps = new List<Dictionary<string, object>>();
+                    var mine = BaselineHistory(w);
+                    var theirs = BaselineHistory(target);
+                    string targetType = target == null ? null : target.Stream ? "stream" : "workspace";
                     foreach (var l in group)
                     {
                         var outgoing = w.ChangeSets.Where(c => s.ChangeSets.ContainsKey(c) && s.ChangeSets[c].ComponentId == l.ComponentId && (target == null || !target.ChangeSets.Contains(c))).ToList();
@@ -1828,6 +1835,10 @@ namespace ScmDaemon
                             { "targetIncomingWorkspaceItemId", w.FlowTargetId }, { "targetOutgoingWorkspaceItemId", w.FlowTargetId },
                             { "targetIncomingWorkspaceName", target?.Name }, { "targetOutgoingWorkspaceName", target?.Name },
                             { "targetIncomingRepositoryUrl", w.RepositoryUrl }, { "targetOutgoingRepositoryUrl", w.RepositoryUrl },
+                            { "targetIncomingRepositoryId", RepositoryId(w.RepositoryUrl) }, { "targetOutgoingRepositoryId", RepositoryId(w.RepositoryUrl) },
+                            { "isTargetIncomingStream", target != null && target.Stream }, { "isTargetOutgoingStream", target != null && target.Stream },
+                            { "localRemovedType", !w.Components.ContainsKey(l.ComponentId) },
+                            { "outgoingBaselines", SyncBaselines(s, mine, theirs, l.ComponentId, l.Root) }, { "incomingBaselines", SyncBaselines(s, theirs, mine, l.ComponentId, l.Root) },
                             { "unresolved", local.Count == 0 ? new List<object>() : new List<object> { new Dictionary<string, object> {
                                 { "path", "/" + l.Root }, { "sandboxPath", sandbox },
                                 { "localChanges", WithMoves(local).Select(m => new Dictionary<string, object> {
@@ -1842,10 +1853,11 @@ namespace ScmDaemon
                     }
                     workspaces.Add(new Dictionary<string, object>
                     {
-                        { "repositoryUrl", w.RepositoryUrl }, { "workspaceItemId", w.ItemId }, { "workspaceName", w.Name },
+                        { "repositoryUrl", w.RepositoryUrl }, { "repositoryId", RepositoryId(w.RepositoryUrl) }, { "workspaceItemId", w.ItemId }, { "workspaceName", w.Name }, { "stream", w.Stream },
                         { "repositoryLoggedIn", logins.ContainsKey(w.RepositoryUrl ?? "") }, { "components", comps },
                         { "targetIncomingWorkspaceItemId", w.FlowTargetId }, { "targetIncomingWorkspaceName", target?.Name }, { "targetIncomingRepositoryUrl", w.RepositoryUrl },
                         { "targetOutgoingWorkspaceItemId", w.FlowTargetId }, { "targetOutgoingWorkspaceName", target?.Name }, { "targetOutgoingRepositoryUrl", w.RepositoryUrl },
+                        { "targetIncomingWorkspaceType", targetType }, { "targetOutgoingWorkspaceType", targetType },
                     });
                 }
             }
@@ -1855,16 +1867,19 @@ namespace ScmDaemon
         static object SyncStatus()
         {
             var view = (Dictionary<string, object>)SyncView();
-            int incoming = 0, outgoing = 0, local = 0;
+            int incoming = 0, outgoing = 0, local = 0, incomingBaselines = 0, outgoingBaselines = 0, componentChanges = 0;
             foreach (Dictionary<string, object> w in (List<Dictionary<string, object>>)view["workspaces"])
                 foreach (Dictionary<string, object> c in (List<Dictionary<string, object>>)w["components"])
                 {
                     incoming += ((System.Collections.ICollection)c["incomingChangeSetsAfterBasis"]).Count;
                     outgoing += ((System.Collections.ICollection)c["outgoingChangeSetsAfterBasis"]).Count;
+                    incomingBaselines += ((System.Collections.ICollection)c["incomingBaselines"]).Count;
+                    outgoingBaselines += ((System.Collections.ICollection)c["outgoingBaselines"]).Count;
+                    if ((bool)c["localRemovedType"]) componentChanges++;
                     foreach (Dictionary<string, object> f in (List<object>)c["unresolved"]) local += ((System.Collections.ICollection)f["localChanges"]).Count;
                 }
             return new Dictionary<string, object> { { "nIncoming", incoming }, { "nOutgoing", outgoing }, { "nLocal", local }, { "nConflict", ConflictCount(view) }, { "nCollision", 0 },
-                { "nIncomingBaselines", 0 }, { "nOutgoingBaselines", 0 }, { "nComponentChanges", 0 } };
+                { "nIncomingBaselines", incomingBaselines }, { "nOutgoingBaselines", outgoingBaselines }, { "nComponentChanges", componentChanges } };
         }
 
         // The sync view's description: one item per workspace of the sandboxes, with its flow

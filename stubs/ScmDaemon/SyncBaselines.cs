@@ -1,0 +1,55 @@
+// Stand-in daemon: baselines in the sync view, delivered and accepted. A component's outgoing
+// baselines are those its workspace's component stood at that its flow target's never did, its
+// incoming ones the other way round (newest first), as the workspaces' baseline histories on
+// their server give them (none where no server answers), each with the change sets it was made of
+// that the store holds. A baseline named in a deliver or accept is entered in the workspace or
+// stream it changes on that server (the stand-ins' own request StandInEnterBaseline: the component
+// there then stands at it), and the change sets it was made of flow with it. It keeps nothing itself.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+
+namespace ScmDaemon
+{
+    public static partial class Program
+    {
+        // A workspace's baseline history on its server, oldest first; none where no server answers.
+        static List<Dictionary<string, object>> BaselineHistory(Workspace w)
+        {
+            return w == null ? new List<Dictionary<string, object>>()
+                : Objs(ServerValue(w.RepositoryUrl, "GET", ScmService + "/StandInWorkspaceBaselines", Form("workspaceItemId", w.ItemId)), "entries");
+        }
+
+        // The baselines one side's component stood at that the other side's never did, newest first,
+        // as BaselineSyncDTO (change set paths as ChangeSetDto gives them under the root).
+        static List<object> SyncBaselines(Store s, List<Dictionary<string, object>> side, List<Dictionary<string, object>> other, string component, string root)
+        {
+            var seen = new HashSet<string>(other.Where(e => Str(e, "componentItemId") == component).Select(e => Str(Obj(e, "baseline"), "itemId")));
+            return side.Where(e => Str(e, "componentItemId") == component && seen.Add(Str(Obj(e, "baseline"), "itemId"))).Reverse().Select(e =>
+            {
+                var b = Obj(e, "baseline");
+                return (object)new Dictionary<string, object>
+                {
+                    { "baselineItemId", Str(b, "itemId") }, { "baselineId", int.Parse(Str(b, "id"), CultureInfo.InvariantCulture) }, { "baselineName", Str(b, "name") },
+                    { "creationDate", Str(b, "creationDate") }, { "changeSetsResolved", true },
+                    { "changeSets", Strs(e, "changeSetItemIds").Where(s.ChangeSets.ContainsKey).Select(c => ChangeSetDto(s, c, root)).ToList() },
+                };
+            }).ToList();
+        }
+
+        // The baselines named entered in the workspace or stream on its server; the change sets they
+        // were made of.
+        static List<string> EnterBaselines(List<string> baselines, Workspace w)
+        {
+            var held = new List<string>();
+            foreach (string b in baselines)
+            {
+                var entered = ServerValue(w.RepositoryUrl, "POST", ScmService + "/StandInEnterBaseline", Form("workspaceItemId", w.ItemId, "baselineItemId", b));
+                if (entered == null) throw new Exception("The baseline " + b + " can't be entered in " + w.Name + " at " + w.RepositoryUrl);
+                held.AddRange(Strs(entered, "changeSetItemIds"));
+            }
+            return held;
+        }
+    }
+}
