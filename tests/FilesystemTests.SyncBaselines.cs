@@ -90,8 +90,9 @@ public partial class FilesystemTests
             using (var view = new PendingChanges(sandbox))
             {
                 server.Load(sandbox, workspace.DTO.ItemId, core);
+                CheckIn(Client(sandbox), sandbox, Write(sandbox, "a.txt", "one"), "first");
                 // The deliver's flow target analysis: the stream, with the project area owning it.
-                FlowTargetData target = FlowTargetAnalyzer.GetTargetsToAnalyze(Nodes(view.Tree(nodes => nodes.Any(n => n.Type == PCTreeItemType.COMPONENT)))).Single();
+                FlowTargetData target = FlowTargetAnalyzer.GetTargetsToAnalyze(Nodes(view.Tree(nodes => nodes.Any(n => n.Type == PCTreeItemType.ChangeSet)))).Single();
                 Assert.True(target.IsStream);
                 Assert.Equal("Project sync-removed", target.ProjectAreaName);
             }
