@@ -61,7 +61,7 @@ namespace Stubs
             public long StartTime, TimeTaken;
             public Dictionary<string, string> Properties = new Dictionary<string, string>();
             // name -> the property as the request sent it (description, kind, ...)
-            internal Dictionary<string, Dictionary<string, object>> Requested = new Dictionary<string, Dictionary<string, object>>();
+            public Dictionary<string, Dictionary<string, object>> Requested = new Dictionary<string, Dictionary<string, object>>();
             public List<Contribution> Contributions = new List<Contribution>();
         }
 
@@ -444,7 +444,7 @@ namespace Stubs
                 .Add("buildRequests", new List<object> { new JsonObject().Typed(Build, "BuildRequest").Add("buildDefinitionInstance", new JsonObject()
                     .Typed(Build, "BuildDefinitionInstance").Add("buildDefinitionId", d.Id).Add("properties", r.Properties.Select(p => (object)PropertyObject(r, p.Key)).ToList())) })
                 .Add("percentComplete", PercentComplete(r))
-                .Add("buildAverageData", AverageTimeTaken(r) == 0 ? null : new JsonObject().Typed(Build, "BuildAverageData").Add("averageBuildTimeTaken", (long)AverageTimeTaken(r)))
+                .Add("buildAverageData", AverageData(r))
                 .Add("currentBuildActivities", activities.Where(a => r.State == "IN_PROGRESS" && a.ResultId == r.ItemId && a.TimeTaken == 0)
                     .Select(a => (object)new JsonObject().Typed(Build, "BuildActivity").Add("uniqueId", a.Id).Add("label", a.Label).Add("startTime", a.StartTime)).ToList())
                 .Add("buildResult", ResultObject(r));
@@ -477,6 +477,13 @@ namespace Stubs
                 return 0;
             }
             return (int)Math.Min(99, Math.Round(100.0 * (Now() - r.StartTime) / average));
+        }
+
+        // The average time the definition's completed builds took, where any completed.
+        private JsonObject AverageData(Result r)
+        {
+            double average = AverageTimeTaken(r);
+            return average == 0 ? null : new JsonObject().Typed(Build, "BuildAverageData").Add("averageBuildTimeTaken", (long)average);
         }
 
         // The average time the definition's completed builds took (none: 0).

@@ -106,7 +106,7 @@ namespace Stubs
                     writer.WriteElementString("title", e.Title);
                     if (e.ItemType != null)
                     {
-                        writer.WriteElementString("link", server.RepositoryUri + "resource/itemOid/" + e.ItemType + "/" + e.ItemId);
+                        writer.WriteElementString("link", server.ItemUri(e.ItemType, e.ItemId));
                     }
                     writer.WriteElementString("description", e.Description);
                     writer.WriteElementString("category", e.Category);

@@ -584,7 +584,7 @@ namespace Stubs
                     if (IsTrue(call.Parameters["includeReasons"]) && WorkItems != null)
                     {
                         dto.Add("reasons", WorkItems.LinkedTo(cs.ItemId).Select(w => (object)new JsonObject().Typed(RichDto, "ScmReason").Add("label", w.Value)
-                            .Add("location", server.RepositoryUri + "resource/itemOid/com.ibm.team.workitem.WorkItem/" + w.Key)).ToList());
+                            .Add("location", server.ItemUri("com.ibm.team.workitem.WorkItem", w.Key))).ToList());
                     }
                     found.Add(dto);
                 }

@@ -353,7 +353,7 @@ namespace Stubs
                 .Add("itemId", item.ItemId)
                 .Add("stateId", item.StateId)
                 .Add("id", item.Id)
-                .Add("locationUri", item.ItemId == null ? null : server.RepositoryUri + "resource/itemOid/com.ibm.team.workitem.WorkItem/" + item.ItemId);
+                .Add("locationUri", item.ItemId == null ? null : server.ItemUri("com.ibm.team.workitem.WorkItem", item.ItemId));
             if (includeAttributes)
             {
                 Dictionary<string, string> all = new Dictionary<string, string>(item.Attributes);

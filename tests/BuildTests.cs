@@ -305,6 +305,10 @@ namespace Client.Tests
             manager.LoadManager.LoadChannel(channel, new NullProgressMonitor());
 
             NewsItem item = Assert.Single(channel.getAllItems());
+            // The Team Dashboard's double-click (010 FeedListSectionView) opens the entry's link, the
+            // result on this server, which the build package's BuildUrlOpenHandler takes.
+            Assert.Equal(server.RepositoryUri + "resource/itemOid/com.ibm.team.build.BuildResult/" + builds.Results.Single().ItemId, item.getLink());
+            Assert.True(new com.ibm.team.build.commands.BuildUrlOpenHandler().CanOpen(item.getLink()));
             Assert.Equal(new[] { "com.ibm.team.build.trigger.BuildFinishedAlert" }, notifier.Received);
             Assert.Same(item, notifier.Notifications[0].Detail);
             // The next refresh asks only for what changed since that item.

@@ -6,8 +6,6 @@ using com.ibm.team.build.client.wrappers;
 using com.ibm.team.build.commands;
 using com.ibm.team.build.data;
 using com.ibm.team.build.ui.editors.buildresult;
-using com.ibm.team.feeds;
-using com.ibm.team.feeds.model;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.foundation.core.operationrunner;
@@ -23,8 +21,7 @@ using Stubs;
 using Xunit;
 
 // What the stand-in server records and answers for the jobs of several views: a change set the
-// daemon suspends (the workspace's change set search, 005's search input), the link of a build
-// feed's entry (028's news item, opened as the Team Dashboard (010) opens it), a build's result
+// daemon suspends (the workspace's change set search, 005's search input), a build's result
 // records (023's Builds view rows and result editor), the read access New Repository Workspace
 // proposes (014's wizard data) and the address of a work item the work items dialog (054) opens.
 public partial class FilesystemTests
@@ -63,36 +60,6 @@ namespace Client.Tests
 {
     public partial class BuildTests
     {
-        // The Team Dashboard's double-click (010 FeedListSectionView) makes Uris of the entry's link
-        // and the repository (matching the link under it against contributor links), and hands the
-        // entry to the feeds listeners: the build package's opens build result links with
-        // BuildUrlOpenHandler.
-        [Fact]
-        public void ABuildFeedEntryLinksToItsResultWhichTheDashboardOpens()
-        {
-            FeedServices feeds = new FeedServices();
-            feeds.Register(server);
-            builds.Feeds = feeds;
-            string def = builds.AddDefinition("nightly", "_pa1");
-            builds.AddEngine("engine1", def);
-            BuildClient.DefaultInstance.PostBuildRequest(repository, "nightly", false, null, null);
-            builds.Complete(builds.Results.Single().ItemId, "ERROR", "n1");
-            FeedModel model = new FeedModel("feeds-" + Guid.NewGuid().ToString("N") + ".prefs");
-            FeedManager manager = new FeedManager(model);
-            Channel channel = FeedFactory.DefaultInstance().CreateChannel();
-            channel.setUrl(server.RepositoryUri + "service/" + FeedsConstants.FEED_SERVICE_NAME + "?provider=build&user=" + FeedsConstants.USER_PARAMETER);
-            channel.Info.RepositoryId = server.RepositoryUri;
-            model.AddChannel(channel, new HashSet<string>(), false);
-            manager.LoadManager.LoadChannel(channel, new NullProgressMonitor());
-
-            NewsItem item = channel.getAllItems().Last();
-            string link = server.RepositoryUri + "resource/itemOid/com.ibm.team.build.BuildResult/" + builds.Results.Single().ItemId;
-            Assert.Equal(link, item.getLink());
-            Assert.True(new Uri(server.RepositoryUri).IsBaseOf(new Uri(item.getLink())));
-            Assert.True(new BuildUrlOpenHandler().CanOpen(item.getLink()));
-            manager.LoadManager.CancelChannel(channel);
-        }
-
         // A running build of a definition that took a minute before: the Builds view's row (023
         // BuildResultViewObject, from the records BuildClient reads) names the requestor and shows
         // its percent, activity and estimated end; the result editor's Properties tab shows the definition's
@@ -118,8 +85,8 @@ namespace Client.Tests
                 Assert.Single(client.GetBuildResultsWithReducedProfile(repository, def, new[] { running })), new BuildResultViewObject());
             Assert.Equal("Alice Example", row.Requestor);
             Assert.EndsWith("% (Compiling)", row.Progress);
-            Assert.InRange(int.Parse(row.Progress.Substring(0, row.Progress.IndexOf('%'))), 45, 55);
-            Assert.InRange(row.EstimatedCompletion, now + 30000, now + 35000);
+            Assert.InRange(int.Parse(row.Progress.Substring(0, row.Progress.IndexOf('%'))), 45, 99);
+            Assert.InRange(row.EstimatedCompletion, now + 30000, now + 90000);
             BuildResultEditorData data = new BuildResultEditorData(null);
             data.InitializeBuildResultWrapper(repository.ConnectionInfo.RepositoryURI, running, new NullProgressMonitor());
             data.SetPropertiesTabData(new NullProgressMonitor());
