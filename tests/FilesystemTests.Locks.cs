@@ -66,21 +66,7 @@ public partial class FilesystemTests
             Assert.False(locks.GetLockInfo(theirs).IsUserLock);
             Assert.Equal("Alice Example", locks.GetLockInfo(theirs).ContributorName);
             Assert.Equal("Main", locks.GetLockInfo(theirs).StreamName);
-        }
-    }
-
-    [Fact]
-    public void TheUsersLockIsHeldByTheLoginsContributor()
-    {
-        using (var server = new Server("lock-holder"))
-        {
-            WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
-            string sandbox = NewSandbox("lock-holder");
-            server.Load(sandbox, workspace.DTO.ItemId, core);
-            Write(sandbox, "a.txt", "one");
-
-            Assert.True(new LockResourcesOperation(new List<FileItemWrapper> { PendingFile(sandbox, "a.txt") }).Run(null));
-
+            // The user's lock is held by the login's contributor, named as the server names it.
             string me = TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(server.Repository).ItemId;
             Assert.Equal(me, Assert.Single(UserLocks(sandbox, main.DTO.ItemId)).ContributorItemId);
             var owner = FilesystemClient.DefaultInstance.GetLockedResources(sandbox, null).Owners.Single(o => o.ContributorItemId == me);

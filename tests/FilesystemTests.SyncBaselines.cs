@@ -23,7 +23,7 @@ using Xunit;
 // accept of its incoming baselines (WorkspaceUpdateByAcceptOperation); the sync view names the
 // stream target (the deliver's flow target analysis, the change summary's default workspace) and
 // a component removed from the workspace as removed; the sync status counts baselines and
-// component changes.
+// component changes on the way.
 public partial class FilesystemTests
 {
     // The workspace's component in the sandbox's sync view, as the pending changes view gives it.
@@ -57,6 +57,7 @@ public partial class FilesystemTests
             server.Load(theirs, other.DTO.ItemId, core);
             CheckIn(Client(mine), mine, Write(mine, "a.txt", "released"), "release");
             string made = MakeBaseline(mine, workspace.DTO.ItemId, "Release 1.0");
+            Assert.Equal(1, FilesystemClient.DefaultInstance.GetSyncStatusForSandbox(mine).NOutgoingBaselines);
             ScmClient.DefaultInstance.AutoLockOptions = ScmClient.DefaultInstance.AutoLockOptions ?? new AutoLockOptions();
 
             // Deliver All: the outgoing baselines, delivered (the change set it was made of with it).
@@ -73,6 +74,7 @@ public partial class FilesystemTests
             cache.SetCurrentCopyFileArea(theirs, null);
             cache.GetIncomingBaselinesInformation(new List<string> { core }, out BaselineSyncInformation[] incoming, null);
             Assert.Equal("Release 1.0", Assert.Single(incoming).baselineSyncDTO.BaselineName);
+            Assert.Equal(1, FilesystemClient.DefaultInstance.GetSyncStatusForSandbox(theirs).NIncomingBaselines);
             Assert.True(new WorkspaceUpdateByAcceptOperation(new List<WorkspaceArtifact>(), new List<ComponentArtifact>(), FileSyncInfoUtil.CreateBaselineArtifacts(theirs, incoming), new List<ChangeSetArtifact>()).Run(null));
             Assert.Equal(made, CurrentBaseline(server, other.DTO.ItemId, core));
             Assert.Equal("released", File.ReadAllText(Path.Combine(theirs, "comp", "a.txt")));
@@ -108,6 +110,7 @@ public partial class FilesystemTests
                 FilesystemClient.DefaultInstance.SaveChangesToWorkspace(server.Repository, workspace.DTO.ItemId, "Mine", null, false, null, null, null, components, remove, null, null, null, null);
 
                 Assert.True(Synced(sandbox, workspace.DTO.ItemId).component.LocalRemovedType);
+                Assert.Equal(1, FilesystemClient.DefaultInstance.GetSyncStatusForSandbox(sandbox).NComponentChanges);
                 Assert.Equal(main.DTO.ItemId, DefaultWorkspace(server, core, main.DTO.ItemId, out name));
                 Assert.Equal("Main", name);
             }
@@ -122,32 +125,5 @@ public partial class FilesystemTests
         for (int i = 0; i < 300 && found != expected; i++, Thread.Sleep(100))
             found = ChangeSummaryUtil.GetDefaultWorkspaceInfo(server.Repository, new List<string> { component }, out name);
         return found;
-    }
-
-    [Fact]
-    public void TheSyncStatusCountsBaselinesAndComponentChanges()
-    {
-        using (var server = new Server("sync-status"))
-        {
-            WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
-            WorkspaceWorkingCopy other = FilesystemClient.DefaultInstance.CreateWorkspace(server.Repository, "Theirs", null, main.DTO, new List<string> { core }, null);
-            string mine = NewSandbox("sync-status-mine"), theirs = NewSandbox("sync-status-theirs");
-            server.Load(mine, workspace.DTO.ItemId, core);
-            server.Load(theirs, other.DTO.ItemId, core);
-            string delivered = MakeBaseline(theirs, other.DTO.ItemId, "Theirs 1");
-            FilesystemClient.DefaultInstance.Deliver(theirs, new ParmsDeliver { deliverChangeSetsOrBaselines = new[] { new ParmsDeliverChangeSetsOrBaselines {
-                sourceWorkspace = new ParmsWorkspace { repositoryUrl = server.Http.RepositoryUri, workspaceItemId = other.DTO.ItemId },
-                targetWorkspace = new ParmsWorkspace { repositoryUrl = server.Http.RepositoryUri, workspaceItemId = main.DTO.ItemId }, baselineItemIds = new[] { delivered } } } }, null);
-            MakeBaseline(mine, workspace.DTO.ItemId, "Mine 1");
-
-            SyncStatusDTO status = FilesystemClient.DefaultInstance.GetSyncStatusForSandbox(mine);
-            Assert.Equal(new[] { 1, 1, 0 }, new[] { status.NIncomingBaselines, status.NOutgoingBaselines, status.NComponentChanges });
-
-            List<ComponentWorkingCopy> components = WorkspaceRegistry.DefaultInstance.GetComponentsForWorkspace(workspace, true, null);
-            var remove = new ComponentEditChanges { ComponentChangesPresent = true };
-            remove.ComponentsToBeDeleted.Add(components.Single());
-            FilesystemClient.DefaultInstance.SaveChangesToWorkspace(server.Repository, workspace.DTO.ItemId, "Mine", null, false, null, null, null, components, remove, null, null, null, null);
-            Assert.Equal(1, FilesystemClient.DefaultInstance.GetSyncStatusForSandbox(mine).NComponentChanges);
-        }
     }
 }
