@@ -1460,8 +1460,10 @@ namespace ScmDaemon
             }
             // A file the change sets change that another user holds a lock on in the target stops
             // the deliver (answering those locks); the user's own locks there are given up where
-            // the request asks to release them.
+            // the request asks to release them. Baselines named are entered in the target only once
+            // the deliver goes ahead.
             var delivered = new List<string>();
+            var enter = new List<Tuple<List<string>, Workspace>>();
             List<Dictionary<string, object>> held = null;
             var released = new List<LockEntry>();
             UpdateStore(s =>
@@ -1475,7 +1477,8 @@ namespace ScmDaemon
                     var ids = Strs(d, "changeSetItemIds");
                     var comps = Strs(d, "componentItemIds");
                     var baselines = Strs(d, "baselineItemIds");
-                    ids.AddRange(EnterBaselines(baselines, target));
+                    ids.AddRange(BaselineHistory(source).Where(e => baselines.Contains(Str(Obj(e, "baseline"), "itemId"))).SelectMany(e => Strs(e, "changeSetItemIds")));
+                    if (baselines.Count > 0) enter.Add(Tuple.Create(baselines, target));
                     foreach (string cs in source.ChangeSets.ToList())
                     {
                         if ((ids.Count > 0 || baselines.Count > 0) && !ids.Contains(cs)) continue;
@@ -1501,6 +1504,7 @@ namespace ScmDaemon
                 }
             });
             if (held != null) return new Dictionary<string, object> { { "cancelled", true }, { "delivered", delivered }, { "locksWereHeld", held } };
+            foreach (var e in enter) EnterBaselines(e.Item1, e.Item2);
             foreach (string sandbox in AllSandboxes()) UpdateSandbox(sandbox, sb => sb.Current.Clear());
             ChangeSetsOnServer(delivered);
             UnlockOnServer(released);
