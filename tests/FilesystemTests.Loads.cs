@@ -129,6 +129,32 @@ public partial class FilesystemTests
         }
     }
 
+    // A workspace with files from the server and a check-in made through the daemon: a second
+    // sandbox's load and an out-of-sync reload (a deliver's instructions) give all of its files.
+    [Fact]
+    public void LoadsAfterACheckInGiveTheServersFilesToo()
+    {
+        using (var server = new Server("load-after-checkin"))
+        {
+            SrcAndDoc(server, out WorkspaceWorkingCopy workspace, out string core);
+            string first = NewSandbox("load-after-first"), second = NewSandbox("load-after-second"), third = NewSandbox("load-after-third");
+            foreach (string sandbox in new[] { first, second })
+                FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, server.Repository, workspace.DTO.ItemId, null, true, false, null, null);
+            File.WriteAllText(Path.Combine(first, "Core", "src", "a.txt"), "changed");
+            CheckIn(Client(first), first, Path.Combine(first, "Core"), "src only");
+
+            FilesystemClient.DefaultInstance.LoadWorkspace(third, server.Repository, workspace.DTO.ItemId, null, true, false, null, null);
+            FilesystemClient.DefaultInstance.Deliver(second, new ParmsDeliver { outOfSyncInstructions = new OutOfSyncDilemma().Instruction, deliverWorkspaces = new[] { new ParmsDeliverWorkspace {
+                sourceWorkspace = new ParmsWorkspace { repositoryUrl = server.Http.RepositoryUri, workspaceItemId = workspace.DTO.ItemId } } } }, null);
+
+            foreach (string sandbox in new[] { second, third })
+            {
+                Assert.Equal("changed", File.ReadAllText(Path.Combine(sandbox, "Core", "src", "a.txt")));
+                Assert.Equal("docs", File.ReadAllText(Path.Combine(sandbox, "Core", "doc", "b.txt")));
+            }
+        }
+    }
+
     // The Load wizard's folder page (LoadRepositoryWorkspacePageFn2.GetFolders; WPF) expands a
     // folder by its id and lists its folders (with their ids, expanded the same way).
     [Fact]

@@ -8,10 +8,11 @@
 // folders and files the login's server has in the workspace; all of the component when every entry
 // of its root is chosen), a folder or file loaded as a path of the sandbox (Load As: it alone, put
 // there; a share's root: the share as it is loaded), or a load rule's text (given, in its file on
-// disk, or in a file of the workspace) in the form SandboxLoadRules writes it. A component the
-// daemon keeps no change sets of is loaded with the folders and files the login's server has
-// in the workspace (IScmRichClientRestService/Versionable by path, the content from
-// IFilesystemContentService). Written from the client's callers only.
+// disk, or in a file of the workspace) in the form SandboxLoadRules writes it. A share is loaded
+// (and reloaded) with the folders and files the login's server has in the workspace, where it
+// answers for the component (IScmRichClientRestService/Versionable by path, the content from
+// IFilesystemContentService; the daemon's check-ins are written there too), else with the
+// daemon's change sets. Written from the client's callers only.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -181,6 +182,17 @@ namespace ScmDaemon
                 Notify("SyncViewDTORefreshNotification", null, null);
             }
             return new Dictionary<string, object> { { "outOfSyncShares", shares } };
+        }
+
+        // The files of a share's component in its workspace (path in the component -> base64
+        // content; their item ids into ids): the login's server's where it answers for the
+        // component, else those the daemon's change sets give.
+        static Dictionary<string, string> ShareContent(Store s, Workspace w, string component, out Dictionary<string, string> ids)
+        {
+            ids = new Dictionary<string, string>();
+            if (ServerValue(w.RepositoryUrl, "GET", RichService + "/Versionable", Form("contextItemType", "Workspace", "contextItemId", w.ItemId, "componentItemId", component, "path", "/")) == null)
+                return Content(s, w, component, out ids);
+            return ServerContent(w.RepositoryUrl, w.ItemId, component, ids);
         }
 
         // The files of a component in a workspace as the repository's server has them (path in

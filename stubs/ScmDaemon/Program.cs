@@ -1154,8 +1154,7 @@ namespace ScmDaemon
                 });
                 Store st = ReadStore();
                 string root = string.IsNullOrEmpty(r.Item2) ? w.Components[r.Item4] : r.Item2.Trim('/', '\\').Replace('\\', '/');
-                var files = Content(st, w, r.Item4, out var ids);
-                if (files.Count == 0) files = ServerContent(w.RepositoryUrl, w.ItemId, r.Item4, ids);
+                var files = ShareContent(st, w, r.Item4, out var ids);
                 var share = new Loaded { RepositoryUrl = w.RepositoryUrl, WorkspaceId = w.ItemId, ComponentId = r.Item4, Root = root, Folders = r.Item5, At = r.Item6,
                     Known = w.ChangeSets.Where(c => st.ChangeSets.TryGetValue(c, out var x) && x.ComponentId == r.Item4).ToList() };
                 if (r.Item6 == null || !files.ContainsKey(r.Item6)) Directory.CreateDirectory(Full(sandbox, root));
@@ -1408,7 +1407,7 @@ namespace ScmDaemon
                         string todo = Str(instructions, pending ? "outOfSyncWithPendingChanges" : "outOfSyncNoPendingChanges");
                         if (string.Equals(todo, "load", StringComparison.OrdinalIgnoreCase))
                         {
-                            var files = Content(st, w, l.ComponentId, out var ids).Where(f => InShare(l, f.Key) != null).ToDictionary(f => f.Key, f => f.Value);
+                            var files = ShareContent(st, w, l.ComponentId, out var ids).Where(f => InShare(l, f.Key) != null).ToDictionary(f => f.Key, f => f.Value);
                             foreach (string rel in sb.Base.Keys.Where(k => k == l.Root || k.StartsWith(l.Root + "/")).ToList())
                             {
                                 if (!files.ContainsKey(InComponent(l, rel))) { Write64(Full(sandbox, rel), null); sb.Base.Remove(rel); }
