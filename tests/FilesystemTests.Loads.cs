@@ -5,6 +5,7 @@ using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.dilemma;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.common;
+using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.repository.client;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
@@ -103,6 +104,29 @@ public partial class FilesystemTests
 
             Assert.Equal("class Post {}", File.ReadAllText(Path.Combine(sandbox, "pieces", "Post.cs")));
             Assert.Equal(new[] { "Post.cs" }, Directory.GetFileSystemEntries(Path.Combine(sandbox, "pieces")).Select(Path.GetFileName).ToArray());
+        }
+    }
+
+    // A file loaded as a share of its own (Load As of a file), edited: the sync view shows the
+    // change, and its check-in puts it in the file's place in the component.
+    [Fact]
+    public void AFileLoadedAsAShareIsCheckedInFromItsPlace()
+    {
+        using (var server = new Server("file-share-checkin"))
+        {
+            WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
+            string post = server.Scm.AddFileVersion(workspace.DTO.ItemId, core, "/src/Post.cs", "class Post {}", null);
+            string sandbox = NewSandbox("file-share"), other = NewSandbox("file-share-other"), file = Path.Combine(sandbox, "pieces", "Post.cs");
+            FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, server.Repository, workspace.DTO.ItemId,
+                new[] { new FilesystemClient.FoldersInComponent(core, post, "file", "pieces/Post.cs") }, true, false, null, null);
+            File.WriteAllText(file, "class Post { int height; }");
+
+            LocalChangeSyncDTO change = Assert.Single(LocalChangesOf(Client(sandbox).getSyncView(null).Workspaces.Single().Components.Single()));
+            Assert.Equal(post, change.TargetVersionableItemId);
+            CheckIn(Client(sandbox), sandbox, file, "taller");
+            FilesystemClient.DefaultInstance.LoadWorkspace(other, server.Repository, workspace.DTO.ItemId, null, true, false, null, null);
+
+            Assert.Equal("class Post { int height; }", File.ReadAllText(Path.Combine(other, "Core", "src", "Post.cs")));
         }
     }
 

@@ -659,11 +659,11 @@ namespace ScmDaemon
             var r = new List<ChangeEntry>();
             string rootDir = Full(sandbox, l.Root);
             var seen = new HashSet<string>();
-            if (Directory.Exists(rootDir))
+            if (Directory.Exists(rootDir) || File.Exists(rootDir)) // a share's folder, or the file it loads
             {
-                foreach (string f in Directory.GetFiles(rootDir, "*", SearchOption.AllDirectories))
+                foreach (string f in File.Exists(rootDir) ? new[] { rootDir } : Directory.GetFiles(rootDir, "*", SearchOption.AllDirectories))
                 {
-                    string rel = Rel(l.Root, f.Substring(rootDir.Length).TrimStart('/', '\\'));
+                    string rel = f == rootDir ? l.Root : Rel(l.Root, f.Substring(rootDir.Length).TrimStart('/', '\\'));
                     if (rel.Contains("/.jazz") || (!sb.Base.ContainsKey(rel) && Ignored(sandbox, rel))) continue;
                     seen.Add(rel);
                     string now = Read64(f);
@@ -672,7 +672,7 @@ namespace ScmDaemon
                 }
             }
             foreach (var kv in sb.Base)
-                if (kv.Key.StartsWith(l.Root + "/") && !seen.Contains(kv.Key))
+                if ((kv.Key == l.Root || kv.Key.StartsWith(l.Root + "/")) && !seen.Contains(kv.Key))
                     r.Add(new ChangeEntry { Path = kv.Key, Before = kv.Value, After = null, ItemId = sb.ItemIds.TryGetValue(kv.Key, out string id) ? id : null });
             return r;
         }
