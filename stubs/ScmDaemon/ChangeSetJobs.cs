@@ -240,10 +240,10 @@ namespace ScmDaemon
                     EachLoading(w.ItemId, cs.ComponentId, (sandbox, sb, l) =>
                         {
                             var patch = new PendingPatch { Sandbox = sandbox, WorkspaceId = w.ItemId, ComponentId = cs.ComponentId, SourceChangeSetId = id };
-                            foreach (var c in reverse ? Enumerable.Reverse(cs.Changes) : cs.Changes)
+                            foreach (var c in (reverse ? Enumerable.Reverse(cs.Changes) : cs.Changes).Where(c => InShare(l, c.Path) != null))
                             {
-                                string file = Full(sandbox, Rel(l.Root, c.Path));
-                                patch.Changes.Add(new ChangeEntry { Path = Rel(l.Root, c.Path), ItemId = c.ItemId, Before = Read64(file), After = reverse ? c.Before : c.After });
+                                string file = Full(sandbox, InShare(l, c.Path));
+                                patch.Changes.Add(new ChangeEntry { Path = InShare(l, c.Path), ItemId = c.ItemId, Before = Read64(file), After = reverse ? c.Before : c.After });
                                 Write64(file, reverse ? c.Before : c.After);
                             }
                             string patchId = NewId();

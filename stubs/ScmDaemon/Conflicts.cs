@@ -97,7 +97,7 @@ namespace ScmDaemon
         static void AddConflicts(string sandbox, Sandbox sb, Loaded l, Dictionary<string, object> component)
         {
             var all = ReadConflicts().Conflicts.Where(x => !x.Merged && x.WorkspaceId == l.WorkspaceId && x.ComponentId == l.ComponentId && (x.Sandbox == null || x.Sandbox == sandbox)).ToList();
-            var settled = all.Where(x => x.Sandbox != null && Read64(Full(sandbox, Rel(l.Root, x.Path))) == (sb.Base.TryGetValue(Rel(l.Root, x.Path), out string b) ? b : null)).ToList();
+            var settled = all.Where(x => x.Sandbox != null && InShare(l, x.Path) is string rel && Read64(Full(sandbox, rel)) == (sb.Base.TryGetValue(rel, out string b) ? b : null)).ToList();
             if (settled.Count > 0) UpdateConflicts(cs => cs.Conflicts.RemoveAll(x => settled.Any(y => Same(x, y))));
             all = all.Except(settled).ToList();
             if (all.Count == 0) return;
@@ -108,11 +108,11 @@ namespace ScmDaemon
             folder["conflicts"] = all.Where(x => x.Sandbox == null).Select(x => new Dictionary<string, object>
             {
                 { "kind", "content" }, { "conflictType", "content" }, { "conflictTypeOutgoing", "modify" }, { "conflictTypeProposed", "modify" }, { "contentConflict", true },
-                { "name", Path.GetFileName(x.Path) }, { "pathHint", "/" + Rel(l.Root, x.Path) }, { "versionableItemId", x.ItemId }, { "versionableItemType", "file" },
+                { "name", Path.GetFileName(x.Path) }, { "pathHint", "/" + (InShare(l, x.Path) ?? Rel(l.Root, x.Path)) }, { "versionableItemId", x.ItemId }, { "versionableItemType", "file" },
             }).ToList();
             folder["localConflicts"] = all.Where(x => x.Sandbox != null).Select(x => new Dictionary<string, object>
             {
-                { "name", Path.GetFileName(x.Path) }, { "localPath", Full(sandbox, Rel(l.Root, x.Path)) }, { "pathHint", "/" + Rel(l.Root, x.Path) }, { "sandboxPath", sandbox },
+                { "name", Path.GetFileName(x.Path) }, { "localPath", Full(sandbox, InShare(l, x.Path)) }, { "pathHint", "/" + InShare(l, x.Path) }, { "sandboxPath", sandbox },
                 { "versionableItemId", x.ItemId }, { "versionableItemType", "file" }, { "contentType", true }, { "conflictTypeOutgoing", "modify" }, { "conflictTypeProposed", "modify" },
             }).ToList();
         }
@@ -152,7 +152,8 @@ namespace ScmDaemon
             });
             EachLoading(x.WorkspaceId, x.ComponentId, (sandbox, sb, l) =>
             {
-                string rel = Rel(l.Root, x.Path);
+                string rel = InShare(l, x.Path);
+                if (rel == null) return;
                 Write64(Full(sandbox, rel), content);
                 if (content == null) sb.Base.Remove(rel); else sb.Base[rel] = content;
             });
@@ -188,8 +189,10 @@ namespace ScmDaemon
                 });
                 EachLoading(x.WorkspaceId, x.ComponentId, (sandbox, sb, l) =>
                 {
-                    Write64(Full(sandbox, Rel(l.Root, x.Path)), x.Mine);
-                    sb.Base[Rel(l.Root, x.Path)] = x.Mine;
+                    string rel = InShare(l, x.Path);
+                    if (rel == null) return;
+                    Write64(Full(sandbox, rel), x.Mine);
+                    sb.Base[rel] = x.Mine;
                 });
                 ResolutionOnServer(x.RepositoryUrl, x.WorkspaceId, x.ComponentId, x.MergedInto, x.Path, x.ItemId, x.Mine, false);
                 UpdateConflicts(cs => { foreach (var y in cs.Conflicts.Where(y => Same(x, y))) { y.Merged = false; y.MergedInto = null; } });
@@ -204,7 +207,7 @@ namespace ScmDaemon
             foreach (string sandbox in RegisteredSandboxes().Where(sb => File.Exists(SandboxFile(sb))))
             {
                 var l = ReadSandbox(sandbox).Components.FirstOrDefault(c => c.WorkspaceId == x.WorkspaceId && c.ComponentId == x.ComponentId);
-                if (l != null) return Read64(Full(sandbox, Rel(l.Root, x.Path)));
+                if (l != null && InShare(l, x.Path) != null) return Read64(Full(sandbox, InShare(l, x.Path)));
             }
             return x.Mine;
         }
@@ -258,8 +261,8 @@ namespace ScmDaemon
             foreach (var x in NamedLocal(p))
             {
                 var l = ReadSandbox(x.Sandbox).Components.FirstOrDefault(c => c.WorkspaceId == x.WorkspaceId && c.ComponentId == x.ComponentId);
-                if (l == null) continue;
-                string file = Full(x.Sandbox, Rel(l.Root, x.Path)), result = Merge(x.Ancestor, Read64(file), x.Proposed);
+                if (l == null || InShare(l, x.Path) == null) continue;
+                string file = Full(x.Sandbox, InShare(l, x.Path)), result = Merge(x.Ancestor, Read64(file), x.Proposed);
                 if (result == null) continue;
                 Write64(file, result);
                 merged.Add(x);

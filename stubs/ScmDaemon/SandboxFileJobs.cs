@@ -79,7 +79,7 @@ namespace ScmDaemon
                 var ids = new Dictionary<string, string>();
                 var files = s.Workspaces.TryGetValue(WsKey(l.RepositoryUrl, l.WorkspaceId), out var w) ? Content(s, w, componentId, out ids) : new Dictionary<string, string>();
                 rel = state.ItemIds.Where(kv => kv.Value == itemId && kv.Key.StartsWith(l.Root + "/") && (state.Base.ContainsKey(kv.Key) || File.Exists(Full(sandbox, kv.Key)))).Select(kv => kv.Key)
-                    .Concat(files.Keys.Where(k => ids[k] == itemId).Select(k => Rel(l.Root, k))).FirstOrDefault();
+                    .Concat(files.Keys.Where(k => ids[k] == itemId && InShare(l, k) != null).Select(k => InShare(l, k))).FirstOrDefault();
                 if (rel != null) { loaded = l; return true; }
             }
             return false;
@@ -154,7 +154,7 @@ namespace ScmDaemon
         // answers, or it holds another item there).
         static void AddRemoteState(Dictionary<string, object> props, Loaded share, string rel)
         {
-            var segments = rel.Substring(share.Root.Length).Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+            var segments = InComponent(share, rel).Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
             props["remotePath"] = new Dictionary<string, object> { { "segments", segments } };
             var found = Obj(ServerValue(share.RepositoryUrl, "GET", RichService + "/Versionable", Form("contextItemType", "Workspace", "contextItemId", share.WorkspaceId,
                 "componentItemId", share.ComponentId, "path", "/" + string.Join("/", segments))), "versionable");
