@@ -107,8 +107,9 @@ public partial class FilesystemTests
         }
     }
 
-    // A file loaded as a share of its own (Load As of a file), edited: the sync view shows the
-    // change, and its check-in puts it in the file's place in the component.
+    // A file loaded as a share of its own (Load As of a file): its properties give its place in
+    // the component and its state there; edited, the sync view shows the change, and its
+    // check-in puts it in that place.
     [Fact]
     public void AFileLoadedAsAShareIsCheckedInFromItsPlace()
     {
@@ -119,6 +120,9 @@ public partial class FilesystemTests
             string sandbox = NewSandbox("file-share"), other = NewSandbox("file-share-other"), file = Path.Combine(sandbox, "pieces", "Post.cs");
             FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, server.Repository, workspace.DTO.ItemId,
                 new[] { new FilesystemClient.FoldersInComponent(core, post, "file", "pieces/Post.cs") }, true, false, null, null);
+            var properties = FilesystemClient.DefaultInstance.GetResourcePropertiesFromOSPath(file, null);
+            Assert.Equal(new[] { "src", "Post.cs" }, properties.RemotePath.Segments);
+            Assert.NotNull(properties.StateId);
             File.WriteAllText(file, "class Post { int height; }");
 
             LocalChangeSyncDTO change = Assert.Single(LocalChangesOf(Client(sandbox).getSyncView(null).Workspaces.Single().Components.Single()));
