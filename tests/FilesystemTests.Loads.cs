@@ -5,6 +5,7 @@ using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.dilemma;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.common;
+using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.repository.client;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
@@ -106,6 +107,33 @@ public partial class FilesystemTests
         }
     }
 
+    // A file loaded as a share of its own (Load As of a file): its properties give its place in
+    // the component and its state there; edited, the sync view shows the change, and its
+    // check-in puts it in that place.
+    [Fact]
+    public void AFileLoadedAsAShareIsCheckedInFromItsPlace()
+    {
+        using (var server = new Server("file-share-checkin"))
+        {
+            WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
+            string post = server.Scm.AddFileVersion(workspace.DTO.ItemId, core, "/src/Post.cs", "class Post {}", null);
+            string sandbox = NewSandbox("file-share"), other = NewSandbox("file-share-other"), file = Path.Combine(sandbox, "pieces", "Post.cs");
+            FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, server.Repository, workspace.DTO.ItemId,
+                new[] { new FilesystemClient.FoldersInComponent(core, post, "file", "pieces/Post.cs") }, true, false, null, null);
+            var properties = FilesystemClient.DefaultInstance.GetResourcePropertiesFromOSPath(file, null);
+            Assert.Equal(new[] { "src", "Post.cs" }, properties.RemotePath.Segments);
+            Assert.NotNull(properties.StateId);
+            File.WriteAllText(file, "class Post { int height; }");
+
+            LocalChangeSyncDTO change = Assert.Single(LocalChangesOf(Client(sandbox).getSyncView(null).Workspaces.Single().Components.Single()));
+            Assert.Equal(post, change.TargetVersionableItemId);
+            CheckIn(Client(sandbox), sandbox, file, "taller");
+            FilesystemClient.DefaultInstance.LoadWorkspace(other, server.Repository, workspace.DTO.ItemId, null, true, false, null, null);
+
+            Assert.Equal("class Post { int height; }", File.ReadAllText(Path.Combine(other, "Core", "src", "Post.cs")));
+        }
+    }
+
     // A share loaded with the src folder only, out of sync after another sandbox checked in changes
     // to src and doc, is reloaded by a deliver from it (DeliverOperation's out-of-sync instructions).
     [Fact]
@@ -126,6 +154,32 @@ public partial class FilesystemTests
 
             Assert.Equal("changed", File.ReadAllText(Path.Combine(chosen, "comp", "src", "a.txt")));
             Assert.False(Directory.Exists(Path.Combine(chosen, "comp", "doc")));
+        }
+    }
+
+    // A workspace with files from the server and a check-in made through the daemon: a second
+    // sandbox's load and an out-of-sync reload (a deliver's instructions) give all of its files.
+    [Fact]
+    public void LoadsAfterACheckInGiveTheServersFilesToo()
+    {
+        using (var server = new Server("load-after-checkin"))
+        {
+            SrcAndDoc(server, out WorkspaceWorkingCopy workspace, out string core);
+            string first = NewSandbox("load-after-first"), second = NewSandbox("load-after-second"), third = NewSandbox("load-after-third");
+            foreach (string sandbox in new[] { first, second })
+                FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, server.Repository, workspace.DTO.ItemId, null, true, false, null, null);
+            File.WriteAllText(Path.Combine(first, "Core", "src", "a.txt"), "changed");
+            CheckIn(Client(first), first, Path.Combine(first, "Core"), "src only");
+
+            FilesystemClient.DefaultInstance.LoadWorkspace(third, server.Repository, workspace.DTO.ItemId, null, true, false, null, null);
+            FilesystemClient.DefaultInstance.Deliver(second, new ParmsDeliver { outOfSyncInstructions = new OutOfSyncDilemma().Instruction, deliverWorkspaces = new[] { new ParmsDeliverWorkspace {
+                sourceWorkspace = new ParmsWorkspace { repositoryUrl = server.Http.RepositoryUri, workspaceItemId = workspace.DTO.ItemId } } } }, null);
+
+            foreach (string sandbox in new[] { second, third })
+            {
+                Assert.Equal("changed", File.ReadAllText(Path.Combine(sandbox, "Core", "src", "a.txt")));
+                Assert.Equal("docs", File.ReadAllText(Path.Combine(sandbox, "Core", "doc", "b.txt")));
+            }
         }
     }
 

@@ -659,11 +659,11 @@ namespace ScmDaemon
             var r = new List<ChangeEntry>();
             string rootDir = Full(sandbox, l.Root);
             var seen = new HashSet<string>();
-            if (Directory.Exists(rootDir))
+            if (Directory.Exists(rootDir) || File.Exists(rootDir)) // a share's folder, or the file it loads
             {
-                foreach (string f in Directory.GetFiles(rootDir, "*", SearchOption.AllDirectories))
+                foreach (string f in File.Exists(rootDir) ? new[] { rootDir } : Directory.GetFiles(rootDir, "*", SearchOption.AllDirectories))
                 {
-                    string rel = Rel(l.Root, f.Substring(rootDir.Length).TrimStart('/', '\\'));
+                    string rel = f == rootDir ? l.Root : Rel(l.Root, f.Substring(rootDir.Length).TrimStart('/', '\\'));
                     if (rel.Contains("/.jazz") || (!sb.Base.ContainsKey(rel) && Ignored(sandbox, rel))) continue;
                     seen.Add(rel);
                     string now = Read64(f);
@@ -672,7 +672,7 @@ namespace ScmDaemon
                 }
             }
             foreach (var kv in sb.Base)
-                if (kv.Key.StartsWith(l.Root + "/") && !seen.Contains(kv.Key))
+                if ((kv.Key == l.Root || kv.Key.StartsWith(l.Root + "/")) && !seen.Contains(kv.Key))
                     r.Add(new ChangeEntry { Path = kv.Key, Before = kv.Value, After = null, ItemId = sb.ItemIds.TryGetValue(kv.Key, out string id) ? id : null });
             return r;
         }
@@ -1154,8 +1154,7 @@ namespace ScmDaemon
                 });
                 Store st = ReadStore();
                 string root = string.IsNullOrEmpty(r.Item2) ? w.Components[r.Item4] : r.Item2.Trim('/', '\\').Replace('\\', '/');
-                var files = Content(st, w, r.Item4, out var ids);
-                if (files.Count == 0) files = ServerContent(w.RepositoryUrl, w.ItemId, r.Item4, ids);
+                var files = ShareContent(st, w, r.Item4, out var ids);
                 var share = new Loaded { RepositoryUrl = w.RepositoryUrl, WorkspaceId = w.ItemId, ComponentId = r.Item4, Root = root, Folders = r.Item5, At = r.Item6,
                     Known = w.ChangeSets.Where(c => st.ChangeSets.TryGetValue(c, out var x) && x.ComponentId == r.Item4).ToList() };
                 if (r.Item6 == null || !files.ContainsKey(r.Item6)) Directory.CreateDirectory(Full(sandbox, root));
@@ -1408,7 +1407,7 @@ namespace ScmDaemon
                         string todo = Str(instructions, pending ? "outOfSyncWithPendingChanges" : "outOfSyncNoPendingChanges");
                         if (string.Equals(todo, "load", StringComparison.OrdinalIgnoreCase))
                         {
-                            var files = Content(st, w, l.ComponentId, out var ids).Where(f => InShare(l, f.Key) != null).ToDictionary(f => f.Key, f => f.Value);
+                            var files = ShareContent(st, w, l.ComponentId, out var ids).Where(f => InShare(l, f.Key) != null).ToDictionary(f => f.Key, f => f.Value);
                             foreach (string rel in sb.Base.Keys.Where(k => k == l.Root || k.StartsWith(l.Root + "/")).ToList())
                             {
                                 if (!files.ContainsKey(InComponent(l, rel))) { Write64(Full(sandbox, rel), null); sb.Base.Remove(rel); }
