@@ -86,40 +86,24 @@ public partial class FilesystemTests
     }
 
     // Load As of a file from the repository browser: LoadFileAsHandler fetches the file by its id,
-    // and the wizard loads it under the name typed in place of its path.
+    // and the wizard loads it alone under the name typed in place of its path, a share of its own:
+    // its properties give its place in the component and its state there; edited, the sync view
+    // shows the change, and its check-in puts it in that place.
     [Fact]
-    public void LoadFileAsFromTheRepositoryBrowserPutsJustTheFileUnderTheNameTyped()
-    {
-        using (var server = new Server("load-file-as"))
-        {
-            WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
-            string post = server.Scm.AddFileVersion(workspace.DTO.ItemId, core, "/src/Post.cs", "class Post {}", null);
-            server.Scm.AddFileVersion(workspace.DTO.ItemId, core, "/src/Pier.cs", "class Pier {}", null);
-            string sandbox = NewSandbox("load-file-as");
-
-            ScmVersionable file = ScmClient.DefaultInstance.GetFileVersionableForId(server.Repository, "Workspace", workspace.DTO.ItemId, core, post, false, null);
-            Assert.Equal("/src/Post.cs", file.Path);
-            FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, server.Repository, workspace.DTO.ItemId,
-                new[] { new FilesystemClient.FoldersInComponent(core, post, "file", "pieces/Post.cs") }, true, false, null, null);
-
-            Assert.Equal("class Post {}", File.ReadAllText(Path.Combine(sandbox, "pieces", "Post.cs")));
-            Assert.Equal(new[] { "Post.cs" }, Directory.GetFileSystemEntries(Path.Combine(sandbox, "pieces")).Select(Path.GetFileName).ToArray());
-        }
-    }
-
-    // A file loaded as a share of its own (Load As of a file): its properties give its place in
-    // the component and its state there; edited, the sync view shows the change, and its
-    // check-in puts it in that place.
-    [Fact]
-    public void AFileLoadedAsAShareIsCheckedInFromItsPlace()
+    public void LoadFileAsFromTheRepositoryBrowserPutsJustTheFileUnderTheNameTypedAndChecksItInFromItsPlace()
     {
         using (var server = new Server("file-share-checkin"))
         {
             WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
             string post = server.Scm.AddFileVersion(workspace.DTO.ItemId, core, "/src/Post.cs", "class Post {}", null);
+            server.Scm.AddFileVersion(workspace.DTO.ItemId, core, "/src/Pier.cs", "class Pier {}", null);
             string sandbox = NewSandbox("file-share"), other = NewSandbox("file-share-other"), file = Path.Combine(sandbox, "pieces", "Post.cs");
+
+            Assert.Equal("/src/Post.cs", ScmClient.DefaultInstance.GetFileVersionableForId(server.Repository, "Workspace", workspace.DTO.ItemId, core, post, false, null).Path);
             FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, server.Repository, workspace.DTO.ItemId,
                 new[] { new FilesystemClient.FoldersInComponent(core, post, "file", "pieces/Post.cs") }, true, false, null, null);
+            Assert.Equal("class Post {}", File.ReadAllText(file));
+            Assert.Equal(new[] { "Post.cs" }, Directory.GetFileSystemEntries(Path.Combine(sandbox, "pieces")).Select(Path.GetFileName).ToArray());
             var properties = FilesystemClient.DefaultInstance.GetResourcePropertiesFromOSPath(file, null);
             Assert.Equal(new[] { "src", "Post.cs" }, properties.RemotePath.Segments);
             Assert.NotNull(properties.StateId);

@@ -68,7 +68,7 @@ namespace ScmDaemon
         {
             if (folderIds.Count == 0) return new List<string>();
             var all = ServerVersionables(Str(ws, "repositoryUrl"), Str(ws, "workspaceItemId"), component).ToList();
-            var chosen = all.Where(v => folderIds.Contains(Str(v.Value, "itemId"))).Select(v => v.Key).Take(folderIds.Distinct().Count()).ToList();
+            var chosen = all.Where(v => folderIds.Contains(Str(v.Value, "itemId"))).Select(v => v.Key).ToList();
             return all.Where(v => !v.Key.Contains("/")).All(v => chosen.Contains(v.Key)) ? new List<string>() : chosen;
         }
 
