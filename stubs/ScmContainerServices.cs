@@ -6,10 +6,10 @@
 // ScmSearchServices.cs) and the rich service's server information (whether component hierarchies
 // are enabled, as a test sets it). It keeps the folders with their owner, name and children
 // (items by id, type and namespace) and the change sets a test declares suspended or the stand-in
-// daemon does (its own requests Suspend and Resume on the service "StandInDaemonStore": change sets
-// suspended by the caller, or no longer suspended, with the workspace they leave or go back into:
-// while suspended, the workspace's change set searches and histories leave them out). Written from
-// the client's callers only.
+// daemon does (its own requests Suspend, Resume and Discard on the service "StandInDaemonStore":
+// change sets suspended by the caller, or no longer suspended, with the workspace they leave or go
+// back into: while suspended or once discarded, the workspace's change set searches, histories and
+// files leave them out). Written from the client's callers only.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,7 +26,7 @@ namespace Stubs
         private readonly Dictionary<string, StoredContainer> containers = new Dictionary<string, StoredContainer>();
         // change set id -> item id of the contributor who suspended it
         private readonly Dictionary<string, string> suspendedBy = new Dictionary<string, string>();
-        // change set id -> item id of the workspace the daemon suspended it from (until resumed there)
+        // change set id -> item id of the workspace the daemon suspended (until resumed there) or discarded it from
         private readonly Dictionary<string, string> suspendedFrom = new Dictionary<string, string>();
 
         /// <summary>Whether the server enables component hierarchies (subcomponents).</summary>
@@ -45,8 +45,9 @@ namespace Stubs
             server.RegisterService(ContainerService, "MoveChildren", MoveChildren);
             server.RegisterService(RichService, "FetchQueryItems", FetchQueryItems);
             server.RegisterService(RichService, "DeleteQueryItems", DeleteQueryItems);
-            server.RegisterService(DaemonStoreService, "Suspend", call => Suspended(call, true));
-            server.RegisterService(DaemonStoreService, "Resume", call => Suspended(call, false));
+            server.RegisterService(DaemonStoreService, "Suspend", call => Suspended(call, true, true));
+            server.RegisterService(DaemonStoreService, "Resume", call => Suspended(call, false, false));
+            server.RegisterService(DaemonStoreService, "Discard", call => Suspended(call, false, true));
             server.RegisterService(RichService, "ServerInfo", call => ServiceAnswer.Value(new JsonObject().Typed(RichDto, "ScmServerInfo")
                 .Add("componentHierarchiesEnabled", ComponentHierarchiesEnabled)));
         }
@@ -62,9 +63,10 @@ namespace Stubs
 
         /// <summary>
         /// The daemon's change sets suspended by the caller out of a workspace, or (resumed or
-        /// discarded) no longer suspended: resumed ones are back in the workspace named.
+        /// discarded) no longer suspended: resumed ones are back in the workspace named, discarded
+        /// ones out of the workspace named (for good).
         /// </summary>
-        private ServiceAnswer Suspended(ServiceCall call, bool suspended)
+        private ServiceAnswer Suspended(ServiceCall call, bool suspended, bool outOfWorkspace)
         {
             string caller = (string)server.ContributorObject(call.UserId)["itemId"];
             string workspace = call.Parameters["workspaceItemId"];
@@ -80,7 +82,7 @@ namespace Stubs
                     {
                         suspendedBy.Remove(id);
                     }
-                    if (workspace != null && suspended)
+                    if (workspace != null && outOfWorkspace)
                     {
                         suspendedFrom[id] = workspace;
                     }

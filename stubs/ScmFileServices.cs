@@ -5,7 +5,8 @@
 // its current version) and the locations of change sets (the workspaces and snapshots among those
 // asked that hold them). It keeps the folders and files
 // of components with their versions (workspace, change set, content) a test declares (a workspace
-// seeded from another gets the other's versions of the component too), and answers from them and the change sets ScmServices keeps. Written from the client's callers only.
+// seeded from another gets the other's versions of the component too), and answers from them and the change sets ScmServices keeps (a
+// workspace's files leave out the versions of change sets the daemon suspended or discarded from it). Written from the client's callers only.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -265,12 +266,13 @@ namespace Stubs
                 .OrderBy(v => v.Name, StringComparer.Ordinal).ToList();
         }
 
-        private static StoredVersion Current(StoredVersionable item, string workspaceId)
+        /// <summary>The item's current version in the workspace: its last one there, less those of change sets suspended or discarded from it.</summary>
+        private StoredVersion Current(StoredVersionable item, string workspaceId)
         {
-            return item.Versions.LastOrDefault(v => v.WorkspaceId == workspaceId);
+            return item.Versions.LastOrDefault(v => v.WorkspaceId == workspaceId && !SuspendedFrom(v.ChangeSetId, workspaceId));
         }
 
-        private static JsonObject VersionableObject(StoredVersionable item, string workspaceId, StoredVersion version = null)
+        private JsonObject VersionableObject(StoredVersionable item, string workspaceId, StoredVersion version = null)
         {
             StoredVersion current = version ?? Current(item, workspaceId);
             return new JsonObject().Typed(item.Folder ? Scm : Filesystem, item.Folder ? "Folder" : "FileItem")
@@ -280,7 +282,7 @@ namespace Stubs
         }
 
         /// <summary>The current version's state id and its number among the versions in the workspace.</summary>
-        private static JsonObject Identifier(StoredVersionable item, string workspaceId, StoredVersion version = null)
+        private JsonObject Identifier(StoredVersionable item, string workspaceId, StoredVersion version = null)
         {
             StoredVersion current = version ?? Current(item, workspaceId);
             string number = (item.Versions.Where(v => v.WorkspaceId == workspaceId).ToList().IndexOf(current) + 1).ToString();

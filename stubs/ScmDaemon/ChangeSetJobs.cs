@@ -42,7 +42,7 @@ namespace ScmDaemon
             {
                 case "SuspendChangeSets":
                 case "DiscardChangeSets":
-                    return LeaveWorkspace(Objects(p, "workspace").FirstOrDefault(), Ids(p), Objects(p, "pendingChangesDilemmaHandler").FirstOrDefault(), method == "SuspendChangeSets");
+                    return LeaveWorkspace(Objects(p, "workspace").FirstOrDefault(), Ids(p), Objects(p, "pendingChangesDilemmaHandler").FirstOrDefault(), method == "SuspendChangeSets", Flag(p, "autoReleaseLocks"));
                 case "ResumeChangeSets": return Resume(p);
                 case "RemoveSuspendedChangeSets":
                     UpdateJobs(j =>
@@ -50,7 +50,7 @@ namespace ScmDaemon
                         foreach (var kv in j.Suspended.Where(kv => kv.Key.StartsWith((One(p, "repositoryUrl") ?? "") + "|")))
                             kv.Value.RemoveAll(Ids(p).Contains);
                     });
-                    SuspendedOnServer(One(p, "repositoryUrl"), null, Ids(p), false);
+                    SuspendedOnServer(One(p, "repositoryUrl"), null, Ids(p), "Resume");
                     break;
                 case "SetChangeSetComment":
                     string commented = Str(Objects(p, "changeSet").FirstOrDefault(), "changeSetItemId") ?? "";
@@ -122,10 +122,11 @@ namespace ScmDaemon
         }
 
         // Suspend (kept as the workspace's suspended change sets) or discard: the change sets leave
-        // the workspace, the newest first, and their changes the sandboxes' files. Pending changes in
-        // a sandbox of the workspace stop it when the handler says "cancel". (Submit for review
-        // suspends its change sets here too, Reviews.cs.)
-        static Dictionary<string, object> LeaveWorkspace(Dictionary<string, object> wsParm, List<string> ids, Dictionary<string, object> pending, bool suspend)
+        // the workspace, the newest first (on the login's server too), and their changes the
+        // sandboxes' files; the user's locks on their files are given up where the request asks to
+        // release them. Pending changes in a sandbox of the workspace stop it when the handler says
+        // "cancel". (Submit for review suspends its change sets here too, Reviews.cs.)
+        static Dictionary<string, object> LeaveWorkspace(Dictionary<string, object> wsParm, List<string> ids, Dictionary<string, object> pending, bool suspend, bool releaseLocks = false)
         {
             string ws = Str(wsParm, "workspaceItemId");
             if (Instruction(pending, "pendingChangesInstruction", "cancel") && PendingChanges(new[] { ws }))
@@ -141,6 +142,7 @@ namespace ScmDaemon
                 }
             });
             foreach (var cs in left) ApplyToSandboxes(ws, cs, false);
+            if (releaseLocks) ReleaseMyLocks(left.SelectMany(cs => cs.Changes.Select(c => Tuple.Create(cs.ComponentId, c.ItemId))));
             if (suspend)
             {
                 UpdateJobs(j =>
@@ -149,8 +151,8 @@ namespace ScmDaemon
                     if (!j.Suspended.TryGetValue(key, out var suspended)) j.Suspended[key] = suspended = new List<string>();
                     suspended.AddRange(Enumerable.Reverse(left).Select(c => c.ItemId).Where(c => !suspended.Contains(c)));
                 });
-                SuspendedOnServer(Str(wsParm, "repositoryUrl"), ws, left.Select(c => c.ItemId), true);
             }
+            SuspendedOnServer(Str(wsParm, "repositoryUrl"), ws, left.Select(c => c.ItemId), suspend ? "Suspend" : "Discard");
             Notify("SyncViewDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "cancelled", false } };
         }
@@ -181,19 +183,20 @@ namespace ScmDaemon
                 }
             });
             foreach (var cs in back) ApplyToSandboxes(Str(wsParm, "workspaceItemId"), cs, true);
-            SuspendedOnServer(Str(wsParm, "repositoryUrl"), Str(wsParm, "workspaceItemId"), resumed, false);
+            SuspendedOnServer(Str(wsParm, "repositoryUrl"), Str(wsParm, "workspaceItemId"), resumed, "Resume");
             Notify("SyncViewDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "cancelled", false } };
         }
 
         // Change sets the login suspended (or no longer suspends: resumed or discarded), told to the
         // workspace's repository server for Team Artifacts' My Suspended Change Sets, with the
-        // stand-ins' own requests Suspend and Resume (the client has none that tells the server);
-        // with the workspace they leave or (resumed) go back into, none when discarded.
-        static void SuspendedOnServer(string repo, string ws, IEnumerable<string> ids, bool suspended)
+        // stand-ins' own requests Suspend, Resume and Discard (the client has none that tells the
+        // server); with the workspace they leave or (resumed) go back into, none when discarded
+        // while suspended.
+        static void SuspendedOnServer(string repo, string ws, IEnumerable<string> ids, string request)
         {
             string form = Form(new[] { "workspaceItemId", ws }.Concat(ids.SelectMany(id => new[] { "changeSetItemIds", id })).ToArray());
-            if (ids.Any()) ServerText(repo, "POST", "service/" + DaemonStoreService + (suspended ? "/Suspend" : "/Resume"), form);
+            if (ids.Any()) ServerText(repo, "POST", "service/" + DaemonStoreService + "/" + request, form);
         }
 
         // The suspended change sets of a workspace's component, for the sync view.

@@ -2,7 +2,8 @@
 // item id (the login's own as its server names it, else the login's user id); locks are reported
 // by stream and component (LockedResources, a deliver's locks held by others, an undo's locks to
 // release), with the contributors holding them named as their server names them, and where the
-// sandboxes hold each locked file. It keeps nothing of its own beyond the daemon's locks.
+// sandboxes hold each locked file. The user's locks on the files of a suspend, discard or undo of
+// checked-in changes are released when it asks. It keeps nothing of its own beyond the daemon's locks.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -68,6 +69,21 @@ namespace ScmDaemon
             {
                 { "lockedShareable", sh }, { "versionableItemId", l.VersionableId }, { "componentItemId", l.ComponentId }, { "streamItemId", l.WorkspaceId },
             })).ToList();
+        }
+
+        // The user's locks on the files (component, item id) given up, in the daemon and on the
+        // locks' servers (a suspend, discard or undo of checked-in changes asked to release them).
+        static void ReleaseMyLocks(IEnumerable<System.Tuple<string, string>> files)
+        {
+            var named = files.ToList();
+            List<LockEntry> mine = null;
+            UpdateStore(s =>
+            {
+                mine = s.Locks.Where(x => x.ContributorId == MyContributorId(x.RepositoryUrl) && named.Contains(System.Tuple.Create(x.ComponentId, x.VersionableId))).ToList();
+                s.Locks.RemoveAll(mine.Contains);
+            });
+            UnlockOnServer(mine);
+            Notify("LockedResourcesDTORefreshNotification", null, null);
         }
 
         // The locks given up on the lock's repository server too (the stand-ins' own request Unlock).

@@ -1350,6 +1350,7 @@ namespace ScmDaemon
                 { "locksToRelease", One(p, "autoReleaseLocks") == null ? LockReports(st, mine) : new List<Dictionary<string, object>>() } };
         }
 
+        // The user's locks on the files of the changes undone are given up where the request asks.
         static object UndoCheckedIn(Dictionary<string, List<string>> p)
         {
             var wsParm = Objects(p, "workspace").FirstOrDefault();
@@ -1382,6 +1383,7 @@ namespace ScmDaemon
                             }
                         }
                     });
+                if (Flag(p, "autoReleaseLocks")) ReleaseMyLocks(cs.Changes.Select(c => Tuple.Create(cs.ComponentId, c.ItemId)));
             }
             Notify("SyncViewDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "cancelled", false } };
