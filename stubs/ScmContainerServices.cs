@@ -99,7 +99,7 @@ namespace Stubs
         private bool SuspendedFrom(string changeSetId, string workspaceId)
         {
             string from;
-            return suspendedFrom.TryGetValue(changeSetId, out from) && from == workspaceId;
+            return changeSetId != null && suspendedFrom.TryGetValue(changeSetId, out from) && from == workspaceId;
         }
 
         /// <summary>The names of the folders in a folder (or an owner's root folder of a context), by name.</summary>
