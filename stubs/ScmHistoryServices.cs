@@ -4,7 +4,8 @@
 // that changed something under it), a change set's states of a file (intermediate history), the
 // content status of file states and a file state by its id (compare file states). They answer
 // from the change sets and file versions ScmServices keeps: those a test declares and those the
-// stand-in daemon writes here (less those it suspended out of the workspace, until resumed).
+// stand-in daemon writes here (less those it suspended or discarded out of the workspace, until
+// resumed or accepted there again).
 // The daemon's writes are requests the stand-ins invent between themselves (the client has no
 // such request), on the service "StandInDaemonStore": "CheckIn" (a change set of a workspace's
 // component with its changed files: path, item id, base64 content, or that it no longer changes
@@ -215,8 +216,8 @@ namespace Stubs
 
         /// <summary>
         /// Change sets delivered or accepted into a workspace or stream (invented request): each
-        /// is added to its history there, and the file states it made elsewhere become versions
-        /// there (their folders with them).
+        /// is added to its history there (back there, when it was suspended or discarded from it),
+        /// and the file states it made elsewhere become versions there (their folders with them).
         /// </summary>
         private ServiceAnswer DaemonAddChangeSets(ServiceCall call)
         {
@@ -226,6 +227,10 @@ namespace Stubs
                 foreach (string id in call.Parameters.GetValues("changeSetItemIds") ?? new string[0])
                 {
                     StoredChangeSet known = changeSets.FirstOrDefault(c => c.ItemId == id);
+                    if (SuspendedFrom(id, target))
+                    {
+                        suspendedFrom.Remove(id);
+                    }
                     if (known == null || ChangeSetIn(id, target) != null)
                     {
                         continue;

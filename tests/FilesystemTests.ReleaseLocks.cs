@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
+using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui;
@@ -14,7 +15,8 @@ using Xunit;
 // What the change set jobs do beyond the sandbox (013's operations against the stand-ins): the
 // user's locks on the files of a suspend, discard or undo of checked-in changes, as the auto-lock
 // options ask (release or hold), and the change sets a suspend or discard takes out of the
-// workspace on the login's server (its change set search, and the files a load reads there).
+// workspace on the login's server (its change set search, and the files a load reads there) until
+// resumed or accepted again.
 public partial class FilesystemTests
 {
     [Fact]
@@ -74,11 +76,14 @@ public partial class FilesystemTests
         ScmClient.DefaultInstance.SearchOptions = new global::Client.Tests.WorkItemScmClientTests.SearchOptions { EntriesToShow = 10 };
         using (var server = new Server("leave-server"))
         {
-            WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out _, out string core);
+            WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
             server.Scm.AddFileVersion(workspace.DTO.ItemId, core, "/kept.txt", "kept", "_csKept");
             string sandbox = NewSandbox("leave-server");
             server.Load(sandbox, workspace.DTO.ItemId, core);
             var first = (ChangeSetWrapper)ChangeSetNode(sandbox, CheckIn(Client(sandbox), sandbox, Write(sandbox, "a.txt", "one"), "first"), PCTreeItemType.ChangeSet).Wrapper;
+            ParmsWorkspace mine = new ParmsWorkspace { repositoryUrl = server.Http.RepositoryUri, workspaceItemId = workspace.DTO.ItemId };
+            ParmsWorkspace stream = new ParmsWorkspace { repositoryUrl = server.Http.RepositoryUri, workspaceItemId = main.DTO.ItemId };
+            FilesystemClient.DefaultInstance.Deliver(sandbox, new ParmsDeliver { deliverWorkspaces = new[] { new ParmsDeliverWorkspace { sourceWorkspace = mine, targetWorkspace = stream } } }, null);
 
             Assert.True(new DiscardOperation(first.RepositoryURL, first.WorkspaceId, new[] { first.ChangeSetId }).Run(null));
             string second = CheckIn(Client(sandbox), sandbox, Write(sandbox, "b.txt", "two"), "second");
@@ -88,6 +93,10 @@ public partial class FilesystemTests
             string other = NewSandbox("leave-server-other");
             server.Load(other, workspace.DTO.ItemId, core);
             Assert.Equal(new[] { "kept.txt" }, Directory.GetFiles(Path.Combine(other, "comp")).Select(Path.GetFileName));
+
+            // Accepted again from the stream, the discarded change set is back in the workspace.
+            FilesystemClient.DefaultInstance.WorkspaceUpdate(new ParmsWorkspaceUpdate { workspaceAcceptDetailed = new[] { new ParmsWorkspaceAcceptDetailed { workspace = mine, sourceWorkspace = stream } } }, null);
+            Assert.Equal(new[] { "first" }, SearchedInWorkspace(server, workspace.DTO.ItemId));
         }
     }
 }
