@@ -14,16 +14,16 @@ using Xunit;
 
 // What the change set jobs do beyond the sandbox (013's operations against the stand-ins): the
 // user's locks on the files of a suspend, discard or undo of checked-in changes, as the auto-lock
-// options ask (release or hold), and the change sets a suspend or discard takes out of the
+// options ask (release or hold; a resume takes them when asked to hold them), and the change sets a suspend or discard takes out of the
 // workspace on the login's server (its change set search, and the files a load reads there) until
 // resumed or accepted again.
 public partial class FilesystemTests
 {
     [Fact]
-    public void ASuspendDiscardOrUndoOfCheckedInChangesReleasesTheUsersLocksOnItsFilesWhenAskedElseKeepsThem()
+    public void ASuspendDiscardOrUndoOfCheckedInChangesReleasesTheUsersLocksOnItsFilesWhenAskedElseKeepsThemAndAResumeTakesThem()
     {
         var options = (AutoLockOptions)(ScmClient.DefaultInstance.AutoLockOptions = ScmClient.DefaultInstance.AutoLockOptions ?? new AutoLockOptions());
-        string suspendAction = options.SuspendLockedAction, discardAction = options.DiscardLockedAction, undoAction = options.UndoLockedAction;
+        string suspendAction = options.SuspendLockedAction, discardAction = options.DiscardLockedAction, undoAction = options.UndoLockedAction, resumeAction = options.ResumeLockedAction;
         try
         {
             using (var server = new Server("release-locks"))
@@ -52,12 +52,15 @@ public partial class FilesystemTests
                 options.SuspendLockedAction = options.DiscardLockedAction = options.UndoLockedAction = "release";
                 Assert.True(new SuspendOperation(new List<ChangeSetArtifact> { Artifact(ChangeSetNode(sandbox, changeSets[0], PCTreeItemType.ChangeSet)) }).Run(null));
                 Assert.Equal(new[] { "b.txt", "c.txt" }, locked());
+                options.ResumeLockedAction = "hold";
+                Assert.True(new ResumeOperation(new List<ChangeSetArtifact> { Artifact(ChangeSetNode(sandbox, changeSets[0], PCTreeItemType.Suspended)) }).Run(null));
+                Assert.Equal(names, locked());
                 var discarded = (ChangeSetWrapper)ChangeSetNode(sandbox, changeSets[1], PCTreeItemType.ChangeSet).Wrapper;
                 Assert.True(new DiscardOperation(discarded.RepositoryURL, discarded.WorkspaceId, new[] { discarded.ChangeSetId }).Run(null));
-                Assert.Equal(new[] { "c.txt" }, locked());
+                Assert.Equal(new[] { "a.txt", "c.txt" }, locked());
                 PCTreeItem change = ChangeSetNode(sandbox, changeSets[2], PCTreeItemType.ChangeSet).Cast<PCTreeItem>().Single(n => n.Name == "c.txt");
                 Assert.True(new UndoCheckedInChangesOperation(new List<ChangeArtifact> { new ChangeArtifact(Artifact(change.Parent), (ChangeSyncDTO)change.Handle) }).Run(null));
-                Assert.Empty(locked());
+                Assert.Equal(new[] { "a.txt" }, locked());
                 Assert.False(File.Exists(files[2]));
             }
         }
@@ -66,6 +69,7 @@ public partial class FilesystemTests
             options.SuspendLockedAction = suspendAction;
             options.DiscardLockedAction = discardAction;
             options.UndoLockedAction = undoAction;
+            options.ResumeLockedAction = resumeAction;
         }
     }
 

@@ -158,7 +158,8 @@ namespace ScmDaemon
         }
 
         // Suspended change sets go back into their workspace, in the order they were suspended, and
-        // their changes into the sandboxes' files.
+        // their changes into the sandboxes' files; the user locks their files in the workspace's
+        // flow target where the request asks to acquire locks.
         static object Resume(Dictionary<string, List<string>> p)
         {
             var wsParm = Objects(p, "workspace").FirstOrDefault();
@@ -173,9 +174,11 @@ namespace ScmDaemon
                 suspended.RemoveAll(resumed.Contains);
             });
             var back = new List<ChangeSet>();
+            string stream = null;
             UpdateStore(s =>
             {
                 var w = Ws(s, wsParm);
+                stream = w.FlowTargetId ?? w.ItemId;
                 foreach (string id in resumed.Where(x => !w.ChangeSets.Contains(x)))
                 {
                     w.ChangeSets.Add(id);
@@ -183,6 +186,7 @@ namespace ScmDaemon
                 }
             });
             foreach (var cs in back) ApplyToSandboxes(Str(wsParm, "workspaceItemId"), cs, true);
+            if (Flag(p, "autoAcquireLocks")) LockForMe(Str(wsParm, "repositoryUrl"), stream, back.SelectMany(cs => cs.Changes.Select(c => Tuple.Create(cs.ComponentId, c.ItemId))));
             SuspendedOnServer(Str(wsParm, "repositoryUrl"), Str(wsParm, "workspaceItemId"), resumed, "Resume");
             Notify("SyncViewDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "cancelled", false } };

@@ -3,7 +3,8 @@
 // by stream and component (LockedResources, a deliver's locks held by others, an undo's locks to
 // release), with the contributors holding them named as their server names them, and where the
 // sandboxes hold each locked file. The user's locks on the files of a suspend, discard or undo of
-// checked-in changes are released when it asks. It keeps nothing of its own beyond the daemon's locks.
+// checked-in changes are released when it asks; a resume takes them when it asks. It keeps
+// nothing of its own beyond the daemon's locks.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -83,6 +84,26 @@ namespace ScmDaemon
                 s.Locks.RemoveAll(mine.Contains);
             });
             UnlockOnServer(mine);
+            Notify("LockedResourcesDTORefreshNotification", null, null);
+        }
+
+        // The files (component, item id) locked by the user in the stream (a resume asked to
+        // acquire locks on its files), where none is held there: in the daemon's locks and on the
+        // stream's server.
+        static void LockForMe(string repo, string stream, IEnumerable<System.Tuple<string, string>> files)
+        {
+            var taken = new List<LockEntry>();
+            UpdateStore(s =>
+            {
+                foreach (var f in files.Distinct().Where(f => !s.Locks.Any(x => x.WorkspaceId == stream && x.ComponentId == f.Item1 && x.VersionableId == f.Item2)))
+                {
+                    var e = new LockEntry { RepositoryUrl = repo, WorkspaceId = stream, ComponentId = f.Item1, VersionableId = f.Item2, ContributorId = MyContributorId(repo) };
+                    s.Locks.Add(e);
+                    taken.Add(e);
+                }
+            });
+            foreach (var e in taken)
+                ServerText(repo, "POST", "service/" + DaemonStoreService + "/Lock", Form("streamItemId", e.WorkspaceId, "componentItemId", e.ComponentId, "versionableItemId", e.VersionableId));
             Notify("LockedResourcesDTORefreshNotification", null, null);
         }
 
