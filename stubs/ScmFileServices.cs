@@ -5,8 +5,9 @@
 // its current version) and the locations of change sets (the workspaces and snapshots among those
 // asked that hold them). It keeps the folders and files
 // of components with their versions (workspace, change set, content) a test declares (a workspace
-// seeded from another gets the other's versions of the component too), and answers from them and the change sets ScmServices keeps (a
-// workspace's files leave out the versions of change sets the daemon suspended or discarded from it). Written from the client's callers only.
+// seeded from another gets the other's versions of the component too), and answers from them and
+// the change sets ScmServices keeps (a workspace's files leave out the versions of change sets the
+// daemon suspended or discarded from it). Written from the client's callers only.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
