@@ -2,7 +2,9 @@
 // item id (the login's own as its server names it, else the login's user id); locks are reported
 // by stream and component (LockedResources, a deliver's locks held by others, an undo's locks to
 // release), with the contributors holding them named as their server names them, and where the
-// sandboxes hold each locked file. It keeps nothing of its own beyond the daemon's locks.
+// sandboxes hold each locked file. The user's locks on the files of a suspend, discard or undo of
+// checked-in changes are released when it asks; a resume takes them when it asks. It keeps
+// nothing of its own beyond the daemon's locks.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -68,6 +70,41 @@ namespace ScmDaemon
             {
                 { "lockedShareable", sh }, { "versionableItemId", l.VersionableId }, { "componentItemId", l.ComponentId }, { "streamItemId", l.WorkspaceId },
             })).ToList();
+        }
+
+        // The user's locks on the files (component, item id) given up, in the daemon and on the
+        // locks' servers (a suspend, discard or undo of checked-in changes asked to release them).
+        static void ReleaseMyLocks(IEnumerable<System.Tuple<string, string>> files)
+        {
+            var named = files.ToList();
+            List<LockEntry> mine = null;
+            UpdateStore(s =>
+            {
+                mine = s.Locks.Where(x => x.ContributorId == MyContributorId(x.RepositoryUrl) && named.Contains(System.Tuple.Create(x.ComponentId, x.VersionableId))).ToList();
+                s.Locks.RemoveAll(mine.Contains);
+            });
+            UnlockOnServer(mine);
+            Notify("LockedResourcesDTORefreshNotification", null, null);
+        }
+
+        // The files (component, item id) locked by the user in the stream (a resume asked to
+        // acquire locks on its files), where none is held there: in the daemon's locks and on the
+        // stream's server.
+        static void LockForMe(string repo, string stream, IEnumerable<System.Tuple<string, string>> files)
+        {
+            var taken = new List<LockEntry>();
+            UpdateStore(s =>
+            {
+                foreach (var f in files.Distinct().Where(f => !s.Locks.Any(x => x.WorkspaceId == stream && x.ComponentId == f.Item1 && x.VersionableId == f.Item2)))
+                {
+                    var e = new LockEntry { RepositoryUrl = repo, WorkspaceId = stream, ComponentId = f.Item1, VersionableId = f.Item2, ContributorId = MyContributorId(repo) };
+                    s.Locks.Add(e);
+                    taken.Add(e);
+                }
+            });
+            foreach (var e in taken)
+                ServerText(repo, "POST", "service/" + DaemonStoreService + "/Lock", Form("streamItemId", e.WorkspaceId, "componentItemId", e.ComponentId, "versionableItemId", e.VersionableId));
+            Notify("LockedResourcesDTORefreshNotification", null, null);
         }
 
         // The locks given up on the lock's repository server too (the stand-ins' own request Unlock).
