@@ -1918,7 +1918,9 @@ namespace ScmDaemon
                         });
                         AddConflicts(sandbox, sb, l, comps[comps.Count - 1]);
                         comps[comps.Count - 1]["currentPatch"] = CurrentPatchOf(l.WorkspaceId, l.ComponentId) ?? PendingPatchOf(sandbox, l);
+                        ComponentState(s, w, target, mine, theirs, comps[comps.Count - 1]);
                     }
+                    comps.AddRange(NotLoaded(s, w, target, mine, theirs, group.Select(l => l.ComponentId).ToList()));
                     workspaces.Add(new Dictionary<string, object>
                     {
                         { "repositoryUrl", w.RepositoryUrl }, { "repositoryId", RepositoryId(w.RepositoryUrl) }, { "workspaceItemId", w.ItemId }, { "workspaceName", w.Name }, { "stream", w.Stream },
@@ -1943,7 +1945,7 @@ namespace ScmDaemon
                     outgoing += ((System.Collections.ICollection)c["outgoingChangeSetsAfterBasis"]).Count;
                     incomingBaselines += ((System.Collections.ICollection)c["incomingBaselines"]).Count;
                     outgoingBaselines += ((System.Collections.ICollection)c["outgoingBaselines"]).Count;
-                    if ((bool)c["localRemovedType"]) componentChanges++;
+                    if (new[] { "localAddedType", "localRemovedType", "targetAddedType", "targetRemovedType" }.Any(k => (bool)c[k])) componentChanges++;
                     foreach (Dictionary<string, object> f in (List<object>)c["unresolved"]) local += ((System.Collections.ICollection)f["localChanges"]).Count;
                 }
             return new Dictionary<string, object> { { "nIncoming", incoming }, { "nOutgoing", outgoing }, { "nLocal", local }, { "nConflict", ConflictCount(view) }, { "nCollision", 0 },
