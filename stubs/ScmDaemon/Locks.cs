@@ -17,10 +17,11 @@ namespace ScmDaemon
             return Str(Contributor(repo, Me(repo)), "itemId") ?? Me(repo);
         }
 
-        // Locks by stream and component (StreamLockReportDTO).
+        // Locks of files by stream and component (StreamLockReportDTO); a component's own lock is no
+        // versionable's.
         static List<Dictionary<string, object>> LockReports(Store s, IEnumerable<LockEntry> locks)
         {
-            return locks.GroupBy(l => l.WorkspaceId).Select(g => new Dictionary<string, object>
+            return locks.Where(l => l.VersionableId != null).GroupBy(l => l.WorkspaceId).Select(g => new Dictionary<string, object>
             {
                 { "streamItemId", g.Key }, { "streamName", s.Workspaces.Values.Where(w => w.ItemId == g.Key).Select(w => w.Name).FirstOrDefault() },
                 { "componentLockReports", g.GroupBy(l => l.ComponentId).Select(c => new Dictionary<string, object> {
