@@ -121,11 +121,12 @@ public partial class FilesystemTests
             // every sync cache's load events after the test).
             var input = FileBrowserHandlerUtil.ShowFileInputFromWorkspace(new WorkspaceWrapper(server.Http.RepositoryUri, workspace.DTO.ItemId, "Mine", null, synced, false));
             var root = new RepositoryItemViewModel(input, null) { Path = "/", ItemType = input.sourceItemType };
+            var loaded = new ManualResetEventSlim();
+            root.ChildLoaded += (o, e) => loaded.Set();
             root.PopulateChildren();
 
-            Func<RepositoryItemViewModel> node = () => root.Children.OfType<RepositoryItemViewModel>().FirstOrDefault(n => n.ComponentId == core);
-            Assert.True(SpinWait.SpinUntil(() => node() != null, 10000));
-            Assert.Equal("lock_orange_ovr.gif", node().Overlay3);
+            Assert.True(loaded.Wait(10000));
+            Assert.Equal("lock_orange_ovr.gif", root.Children.OfType<RepositoryItemViewModel>().Single(n => n.ComponentId == core).Overlay3);
         }
     }
 }
