@@ -97,6 +97,12 @@ namespace ScmDaemon
             return path == at ? l.Root : Rel(l.Root, at == "" ? path : path.Substring(at.Length + 1));
         }
 
+        // Whether a path of the sandbox lies in a share: its root (a file loaded alone) or under it.
+        static bool Holds(Loaded l, string rel)
+        {
+            return rel == l.Root || rel.StartsWith(l.Root + "/");
+        }
+
         // The path in the component of a file of a share (its path in the sandbox).
         static string InComponent(Loaded l, string rel)
         {

@@ -41,7 +41,7 @@ namespace ScmDaemon
             {
                 bool mine = holder.ContributorId == MyContributorId(holder.RepositoryUrl);
                 string name = mine ? Str(Contributor(holder.RepositoryUrl, Me(holder.RepositoryUrl)), "name") ?? Me(holder.RepositoryUrl)
-                    : Str(Objs(ServerValue(holder.RepositoryUrl, "GET", RichService + "/Contributors", Form("contributorItemIds", holder.ContributorId)), "contributors").FirstOrDefault(), "name");
+                    : Str(ContributorById(holder.RepositoryUrl, holder.ContributorId), "name");
                 if (name != null)
                     owners.Add(new Dictionary<string, object> { { "contributorItemId", holder.ContributorId }, { "name", name }, { "currentUser", mine } });
             }
@@ -58,7 +58,7 @@ namespace ScmDaemon
             {
                 Sandbox sb = ReadSandbox(sandbox);
                 foreach (var kv in sb.ItemIds.Where(kv => kv.Value == itemId && (sb.Base.ContainsKey(kv.Key) || File.Exists(Full(sandbox, kv.Key)))))
-                    if (sb.Components.Any(l => (workspaceId == null || l.WorkspaceId == workspaceId) && l.ComponentId == componentId && kv.Key.StartsWith(l.Root + "/")))
+                    if (sb.Components.Any(l => (workspaceId == null || l.WorkspaceId == workspaceId) && l.ComponentId == componentId && Holds(l, kv.Key)))
                         found.Add(Shareable(sandbox, kv.Key));
             }
             return found;

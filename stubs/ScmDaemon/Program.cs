@@ -672,7 +672,7 @@ namespace ScmDaemon
                 }
             }
             foreach (var kv in sb.Base)
-                if ((kv.Key == l.Root || kv.Key.StartsWith(l.Root + "/")) && !seen.Contains(kv.Key))
+                if (Holds(l, kv.Key) && !seen.Contains(kv.Key))
                     r.Add(new ChangeEntry { Path = kv.Key, Before = kv.Value, After = null, ItemId = sb.ItemIds.TryGetValue(kv.Key, out string id) ? id : null });
             return r;
         }
@@ -1111,7 +1111,7 @@ namespace ScmDaemon
                 string sandbox = SandboxOf(path, RegisteredSandboxes().Where(x => File.Exists(SandboxFile(x))));
                 Sandbox sb = sandbox == null ? null : WithNewIds(sandbox);
                 string rel = sandbox == null ? null : Normalize(path).Substring(sandbox.Length).Replace('\\', '/').Trim('/');
-                var share = sb?.Components.FirstOrDefault(x => rel == x.Root || rel.StartsWith(x.Root + "/"));
+                var share = sb?.Components.FirstOrDefault(x => Holds(x, rel));
                 if (share != null)
                 {
                     s.Workspaces.TryGetValue(WsKey(share.RepositoryUrl, share.WorkspaceId), out var w);
@@ -1188,7 +1188,7 @@ namespace ScmDaemon
                     {
                         foreach (var l in sb.Components.Where(x => x.WorkspaceId == ws && x.ComponentId == comp).ToList())
                         {
-                            foreach (string rel in sb.Base.Keys.Where(k => k.StartsWith(l.Root + "/")).ToList())
+                            foreach (string rel in sb.Base.Keys.Where(k => Holds(l, k)).ToList())
                             {
                                 if (Flag(p, "deleteContent")) Write64(Full(sandbox, rel), null);
                                 sb.Base.Remove(rel);
@@ -1410,7 +1410,7 @@ namespace ScmDaemon
                         if (string.Equals(todo, "load", StringComparison.OrdinalIgnoreCase))
                         {
                             var files = ShareContent(st, w, l.ComponentId, out var ids).Where(f => InShare(l, f.Key) != null).ToDictionary(f => f.Key, f => f.Value);
-                            foreach (string rel in sb.Base.Keys.Where(k => k == l.Root || k.StartsWith(l.Root + "/")).ToList())
+                            foreach (string rel in sb.Base.Keys.Where(k => Holds(l, k)).ToList())
                             {
                                 if (!files.ContainsKey(InComponent(l, rel))) { Write64(Full(sandbox, rel), null); sb.Base.Remove(rel); }
                             }

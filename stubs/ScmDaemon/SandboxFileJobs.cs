@@ -47,15 +47,7 @@ namespace ScmDaemon
             foreach (var e in Objects(p, "entries"))
             {
                 string ws = Str(Obj(e, "workspace"), "workspaceItemId"), comp = Str(e, "componentItemId"), item = Str(e, "versionableItemId");
-                var shareables = new List<object>();
-                foreach (string sandbox in RegisteredSandboxes().Where(x => File.Exists(SandboxFile(x))))
-                {
-                    Sandbox sb = ReadSandbox(sandbox);
-                    foreach (var kv in sb.ItemIds.Where(kv => kv.Value == item && (sb.Base.ContainsKey(kv.Key) || File.Exists(Full(sandbox, kv.Key)))))
-                        if (sb.Components.Any(l => (ws == null || l.WorkspaceId == ws) && l.ComponentId == comp && kv.Key.StartsWith(l.Root + "/")))
-                            shareables.Add(Shareable(sandbox, kv.Key));
-                }
-                results.Add(new Dictionary<string, object> { { "shareables", shareables } });
+                results.Add(new Dictionary<string, object> { { "shareables", SandboxShareables(ws, comp, item) } });
             }
             return new Dictionary<string, object> { { "results", results } };
         }
@@ -78,7 +70,7 @@ namespace ScmDaemon
             {
                 var ids = new Dictionary<string, string>();
                 var files = s.Workspaces.TryGetValue(WsKey(l.RepositoryUrl, l.WorkspaceId), out var w) ? Content(s, w, componentId, out ids) : new Dictionary<string, string>();
-                rel = state.ItemIds.Where(kv => kv.Value == itemId && kv.Key.StartsWith(l.Root + "/") && (state.Base.ContainsKey(kv.Key) || File.Exists(Full(sandbox, kv.Key)))).Select(kv => kv.Key)
+                rel = state.ItemIds.Where(kv => kv.Value == itemId && Holds(l, kv.Key) && (state.Base.ContainsKey(kv.Key) || File.Exists(Full(sandbox, kv.Key)))).Select(kv => kv.Key)
                     .Concat(files.Keys.Where(k => ids[k] == itemId && InShare(l, k) != null).Select(k => InShare(l, k))).FirstOrDefault();
                 if (rel != null) { loaded = l; return true; }
             }

@@ -16,6 +16,12 @@ namespace ScmDaemon
     {
         static readonly Dictionary<string, Dictionary<string, object>> contributors = new Dictionary<string, Dictionary<string, object>>();
 
+        // A contributor by item id as the server gives it (its name), or null.
+        static Dictionary<string, object> ContributorById(string repo, string itemId)
+        {
+            return Objs(ServerValue(repo, "GET", RichService + "/Contributors", Form("contributorItemIds", itemId)), "contributors").FirstOrDefault();
+        }
+
         static Dictionary<string, object> ServerChangeSet(string repo, string context, string id)
         {
             var cs = Objs(ServerValue(repo, "GET", RichService + "/GetChangeSets", Form("changeSetItemIds", id, "includeReasons", "true")), "changeSets").FirstOrDefault();
@@ -23,7 +29,7 @@ namespace ScmDaemon
             string component = Str(cs, "componentItemId"), author = Str(cs, "authorId");
             context = context ?? Str(Obj(cs, "context"), "itemId");
             var comp = Objs(ServerValue(repo, "GET", RichService + "/GetComponents2", Form("componentItemIds", component, "skipComponentsNotFound", "true")), "components").FirstOrDefault();
-            var who = Objs(ServerValue(repo, "GET", RichService + "/Contributors", Form("contributorItemIds", author)), "contributors").FirstOrDefault();
+            var who = ContributorById(repo, author);
             DateTime modified;
             long date = DateTime.TryParse(Str(cs, "dateModified"), CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out modified) ? Millis(modified) : 0;
             var changes = Objs(cs, "changes");
