@@ -1,7 +1,9 @@
 using System.IO;
 using System.Linq;
 using com.ibm.team.filesystem.changesummary.data;
+using com.ibm.team.filesystem.changesummary.util;
 using com.ibm.team.filesystem.client;
+using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.client.dilemma;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.common;
@@ -189,10 +191,11 @@ public partial class FilesystemTests
         }
     }
 
-    // Change Summary's compare of a change (OpenInCompareEditorOperation.GetFileVersionablePath,
-    // before OpenCompareEditor hands the two states to the daemon): the file at each state, by id.
+    // Change Summary's compare of a change (OpenInCompareEditorOperation.Run, whose WPF dispatcher
+    // Mono can't load): the file at each state by id, then the daemon's compare of the two states in
+    // the external tool the options name (a script that keeps what it was handed).
     [Fact]
-    public void ChangeSummarysCompareFindsTheFileAtEachStateById()
+    public void ChangeSummarysCompareOpensBothStatesOfTheFileInTheExternalTool()
     {
         using (var server = new Server("summary-compare"))
         {
@@ -206,15 +209,39 @@ public partial class FilesystemTests
             ChangeSummaryItemEntry readme = global::Client.Tests.WorkItemScmClientTests.ChangeSummaryRoots(input, server.Repository)
                 .Cast<ChangeSummaryParentEntry>().Single(f => f.Path == "/docs/").Children.Single();
             ChangeSummaryReviewEntry edit = readme.ReviewEntries.Single(r => r.ItemId == second);
-
-            foreach (string state in new[] { edit.BeforeStateId, edit.AfterStateId })
+            string[] paths = new[] { edit.BeforeStateId, edit.AfterStateId }.Select(state => ScmClient.DefaultInstance.GetFileVersionableForId(server.Repository, "Workspace", ws,
+                readme.ParentComponent.ItemId, edit.VersionableHandle.ItemId, state, false, null).Path).ToArray();
+            Assert.Equal(new[] { "/docs/readme.txt", "/docs/readme.txt" }, paths);
+            string seen = Path.Combine(NewSandbox("summary-compare-tool"), "seen"), script = seen + ".sh";
+            File.WriteAllText(script, "{ basename \"$1\"; cat \"$1\"; echo; basename \"$2\"; cat \"$2\"; } > \"$0.part\" && mv \"$0.part\" \"" + seen + "\"\n");
+            OpenCompareEditor.Options = new CompareOptions { UseExternalEditor = true, SupportsCompare = true, TwoWayExecutable = "/bin/sh", TwoWayRemoteArguments = "\"" + script + "\" \"${file1Path}\" \"${file2Path}\"" };
+            try
             {
-                ScmVersionable version = ScmClient.DefaultInstance.GetFileVersionableForId(server.Repository, "Workspace", ws, readme.ParentComponent.ItemId,
-                    edit.VersionableHandle.ItemId, state, false, null);
-                Assert.Equal("/docs/readme.txt", version.Path);
-                Assert.Equal(state, version.Versionable.StateId);
+                OpenCompareEditor.OpenOnRawChange(server.Http.RepositoryUri, ChangeSummaryUtil.GetCFA(null, true), edit.VersionableHandle.ItemId,
+                    edit.BeforeStateId, paths[0], edit.AfterStateId, paths[1], OpenCompareEditor.Options.UseExternalEditor, null);
             }
-            Assert.NotEqual(edit.BeforeStateId, edit.AfterStateId);
+            finally
+            {
+                OpenCompareEditor.Options = null;
+            }
+
+            for (int i = 0; i < 100 && !File.Exists(seen); i++) System.Threading.Thread.Sleep(100);
+            Assert.Equal("readme.txt\none\nreadme.txt\ntwo", File.ReadAllText(seen));
         }
+    }
+
+    // The external compare options as the options page keeps them (the page is a Visual Studio
+    // dialog page, which Mono can't load).
+    class CompareOptions : IExternalCompareOptions
+    {
+        public string Name { get; set; } public string DisplayName { get; set; } public string TwoWayExecutable { get; set; }
+        public string TwoWayLocalArguments { get; set; } public string TwoWayRemoteArguments { get; set; } public bool SupportsThreeWayCompare { get; set; }
+        public string ThreeWayExecutable { get; set; } public string ThreeWayArguments { get; set; } public bool SupportsAuto { get; set; }
+        public string AutoExecutable { get; set; } public string AutoArguments { get; set; } public bool UseExternalEditor { get; set; }
+        public bool UseExternalAuto { get; set; } public bool SupportsCompare { get; set; } public int ExternalEditorFilterInstruction { get; set; }
+        public string ExternalEditorFilter { get; set; } public int ExternalAutoFilterInstruction { get; set; } public string ExternalAutoFilter { get; set; }
+        public string CompareProperties { get; set; }
+        public void PreOpen() { }
+        public void Save() { }
     }
 }

@@ -990,6 +990,10 @@ namespace ScmDaemon
                     case "CodeReviewTargetStream": return CodeReviewTargetStream(p);
                 }
             }
+            else if (service.EndsWith(".ICompareRestClient") && method == "ShowFileItemCompare")
+            {
+                return ShowFileItemCompare(p);
+            }
             throw new NotFound(service + "/" + method + " is not kept by this stand-in daemon");
         }
 
