@@ -95,6 +95,7 @@ namespace com.ibm.team.scm.ui
             scmClient.HistoryOptions = GetHistoryOptions();
             scmClient.AutoLockOptions = GetAutoLockOptions();
             scmClient.SearchOptions = GetSearchOptions();
+            com.ibm.team.filesystem.client.operations.OpenCompareEditor.Options = GetExternalCompareOptions();
             InitializeExtender();
             RegisterCommands();
             RegisterPendingChangesFilters();
