@@ -566,6 +566,7 @@ namespace ScmDaemon
                 {
                     using (var fs = new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None))
                     {
+                        fs.Lock(0, 1); // FileShare.None keeps out only this process under Mono; the lock keeps out the other daemons too
                         string text = new StreamReader(fs, Encoding.UTF8).ReadToEnd();
                         T value = text.Length == 0 ? fresh() : Json.Deserialize<T>(text);
                         if (work(value))
