@@ -578,7 +578,7 @@ namespace ScmDaemon
                         return value;
                     }
                 }
-                catch (IOException) when (i < 100)
+                catch (IOException) when (i < 600)
                 {
                     Thread.Sleep(50);
                 }
