@@ -73,15 +73,21 @@ namespace ScmDaemon
             })).ToList();
         }
 
-        // The user's locks on the files (component, item id) given up, in the daemon and on the
-        // locks' servers (a suspend, discard or undo of checked-in changes asked to release them).
-        static void ReleaseMyLocks(IEnumerable<System.Tuple<string, string>> files)
+        // The user's locks on the files (component, item id).
+        static List<LockEntry> MyLocksOn(Store s, IEnumerable<System.Tuple<string, string>> files)
         {
             var named = files.ToList();
+            return s.Locks.Where(x => x.ContributorId == MyContributorId(x.RepositoryUrl) && named.Contains(System.Tuple.Create(x.ComponentId, x.VersionableId))).ToList();
+        }
+
+        // The user's locks on the files (component, item id) given up, in the daemon and on the
+        // locks' servers (an undo, a suspend, discard or undo of checked-in changes asked to release them).
+        static void ReleaseMyLocks(IEnumerable<System.Tuple<string, string>> files)
+        {
             List<LockEntry> mine = null;
             UpdateStore(s =>
             {
-                mine = s.Locks.Where(x => x.ContributorId == MyContributorId(x.RepositoryUrl) && named.Contains(System.Tuple.Create(x.ComponentId, x.VersionableId))).ToList();
+                mine = MyLocksOn(s, files);
                 s.Locks.RemoveAll(mine.Contains);
             });
             UnlockOnServer(mine);

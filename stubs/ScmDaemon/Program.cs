@@ -1340,18 +1340,11 @@ namespace ScmDaemon
                         }
                 });
             }
-            List<LockEntry> mine = null;
-            Store st = null;
-            UpdateStore(s =>
-            {
-                st = s;
-                mine = s.Locks.Where(x => x.ContributorId == MyContributorId(x.RepositoryUrl) && files.Contains(Tuple.Create(x.ComponentId, x.VersionableId))).ToList();
-                if (Flag(p, "autoReleaseLocks")) s.Locks.RemoveAll(mine.Contains);
-            });
-            if (Flag(p, "autoReleaseLocks")) { UnlockOnServer(mine); Notify("LockedResourcesDTORefreshNotification", null, null); }
+            if (Flag(p, "autoReleaseLocks")) ReleaseMyLocks(files);
             Notify("SyncViewDTORefreshNotification", null, null);
+            Store st = ReadStore();
             return new Dictionary<string, object> { { "cancelled", false }, { "undonePaths", undone },
-                { "locksToRelease", One(p, "autoReleaseLocks") == null ? LockReports(st, mine) : new List<Dictionary<string, object>>() } };
+                { "locksToRelease", One(p, "autoReleaseLocks") == null ? LockReports(st, MyLocksOn(st, files)) : new List<Dictionary<string, object>>() } };
         }
 
         // The user's locks on the files of the changes undone are given up where the request asks.
