@@ -221,10 +221,14 @@ namespace Stubs
         /// </summary>
         private ServiceAnswer DaemonAddChangeSets(ServiceCall call)
         {
-            string target = call.Parameters["workspaceItemId"];
+            return AddChangeSets(call.Parameters["workspaceItemId"], call.Parameters.GetValues("changeSetItemIds") ?? new string[0]);
+        }
+
+        private ServiceAnswer AddChangeSets(string target, IEnumerable<string> ids)
+        {
             lock (stateLock)
             {
-                foreach (string id in call.Parameters.GetValues("changeSetItemIds") ?? new string[0])
+                foreach (string id in ids)
                 {
                     StoredChangeSet known = changeSets.FirstOrDefault(c => c.ItemId == id);
                     if (SuspendedFrom(id, target))

@@ -1,5 +1,5 @@
 // Stand-in SCM services of the repository server (registered on a RepositoryServer): the SCM
-// service (workspaces and streams: list, search by name, read, create, change components;
+// service (workspaces and streams: list, search by name, read, create, change components and owner;
 // snapshots of a workspace) and the rich client service (components by owner in pages and by id,
 // snapshots by id with their owner, locks, component history with its context; item queries of
 // workspaces, snapshots and baselines by criteria lines, run in pages, saved and read back as
@@ -191,7 +191,8 @@ namespace Stubs
         }
 
         /// <summary>
-        /// Applies the component commands ({cmd, componentItemId | name, seed, seedItemId}) to the
+        /// Applies the component commands ({cmd, componentItemId | name, seed, seedItemId}) and the
+        /// new owner (ownerItemId, ownerItemType: a contributor when none is given) to the
         /// workspace whose current state id is given; a new state id follows.
         /// </summary>
         private ServiceAnswer PutWorkspace(ServiceCall call)
@@ -250,6 +251,11 @@ namespace Stubs
                     {
                         return ServiceAnswer.Error(400, "IllegalArgumentException", "Unknown command " + cmdName);
                     }
+                }
+                if (p["ownerItemId"] != null)
+                {
+                    ws.OwnerId = p["ownerItemId"];
+                    ws.OwnerType = p["ownerItemType"] ?? "Contributor";
                 }
                 ws.StateId = NewId("_s");
                 ws.Modified = Tick();
@@ -655,7 +661,7 @@ namespace Stubs
             return new JsonObject().Typed(Scm, "Workspace")
                 .Add("itemId", ws.ItemId).Add("stateId", ws.StateId).Add("name", ws.Name)
                 .Add("stream", ws.Stream).Add("description", ws.Description).Add("properties", new List<object>())
-                .Add("owner", ws.Stream ? Handle("com.ibm.team.process", ws.OwnerType == "TeamArea" ? "TeamAreaHandle" : "ProjectAreaHandle", ws.OwnerId)
+                .Add("owner", ws.OwnerType != "Contributor" ? Handle("com.ibm.team.process", ws.OwnerType == "TeamArea" ? "TeamAreaHandle" : "ProjectAreaHandle", ws.OwnerId)
                     : Handle(Repository, "ContributorHandle", ws.OwnerId));
         }
 

@@ -868,7 +868,7 @@ namespace ScmDaemon
                     case "UndoLocalChanges": return UndoLocal(p);
                     case "UndoCheckedInChanges": return UndoCheckedIn(p);
                     case "Deliver": return Deliver(p);
-                    case "WorkspaceUpdate": return Accept(p);
+                    case "WorkspaceUpdate": return Objects(p, "workspaceReplaceWithBaseline").Count > 0 ? ReplaceWithBaselines(p) : Accept(p);
                     case "LockResources": return LockOrUnlock(p, true);
                     case "UnlockResources": return LockOrUnlock(p, false);
                     case "LockedResources": return LockedResources();
@@ -1347,7 +1347,8 @@ namespace ScmDaemon
                 { "locksToRelease", One(p, "autoReleaseLocks") == null ? LockReports(st, MyLocksOn(st, files)) : new List<Dictionary<string, object>>() } };
         }
 
-        // The user's locks on the files of the changes undone are given up where the request asks.
+        // The changes undone leave the change set on the login's server too (WorkspaceChanges.cs);
+        // the user's locks on their files are given up where the request asks.
         static object UndoCheckedIn(Dictionary<string, List<string>> p)
         {
             var wsParm = Objects(p, "workspace").FirstOrDefault();
@@ -1366,6 +1367,7 @@ namespace ScmDaemon
                     cs = new ChangeSet { ComponentId = cs.ComponentId, Changes = undo };
                 });
                 if (cs == null) continue;
+                UndoneOnServer(Str(wsParm, "repositoryUrl"), Str(wsParm, "workspaceItemId"), cs.ComponentId, csId, cs.Changes, removed);
                 foreach (string sandbox in AllSandboxes())
                     UpdateSandbox(sandbox, sb =>
                     {
@@ -1407,19 +1409,7 @@ namespace ScmDaemon
                         string todo = Str(instructions, pending ? "outOfSyncWithPendingChanges" : "outOfSyncNoPendingChanges");
                         if (string.Equals(todo, "load", StringComparison.OrdinalIgnoreCase))
                         {
-                            var files = ShareContent(st, w, l.ComponentId, out var ids).Where(f => InShare(l, f.Key) != null).ToDictionary(f => f.Key, f => f.Value);
-                            foreach (string rel in sb.Base.Keys.Where(k => Holds(l, k)).ToList())
-                            {
-                                if (!files.ContainsKey(InComponent(l, rel))) { Write64(Full(sandbox, rel), null); sb.Base.Remove(rel); }
-                            }
-                            foreach (var f in files)
-                            {
-                                string rel = InShare(l, f.Key);
-                                Write64(Full(sandbox, rel), f.Value);
-                                sb.Base[rel] = f.Value;
-                                sb.ItemIds[rel] = ids[f.Key];
-                            }
-                            l.Known = now;
+                            Reload(st, w, sandbox, sb, l);
                         }
                         else
                         {
@@ -1581,11 +1571,11 @@ namespace ScmDaemon
             return null;
         }
 
-        // Renames a workspace, changes its lock patterns, flow targets (added with their direction
-        // and component scope, removed, the current one), its components (added, created, from a
-        // seed workspace with the seed's change sets of them, or removed; on its server too) and its
-        // component hierarchy; answers the workspace as it stands afterwards and the components it
-        // created.
+        // Renames a workspace, changes its owner (on its server too, WorkspaceChanges.cs), lock
+        // patterns, flow targets (added with their direction and component scope, removed, the
+        // current one), its components (added, created, from a seed workspace with the seed's
+        // change sets of them, or removed; on its server too) and its component hierarchy; answers
+        // the workspace as it stands afterwards and the components it created.
         static object PutWorkspace(Dictionary<string, List<string>> p)
         {
             Workspace w = null;
@@ -1599,6 +1589,7 @@ namespace ScmDaemon
                 if (One(p, "name") != null) w.Name = One(p, "name");
                 if (One(p, "exclusiveFileLockPatterns") != null) w.ExclusiveFileLockPatterns = One(p, "exclusiveFileLockPatterns");
                 if (One(p, "description") != null) w.Description = One(p, "description");
+                PutOwner(w, p);
                 var scope = Objects(p, "readScope").FirstOrDefault();
                 if (Str(scope, "scope") != null) { w.ReadScope = Str(scope, "scope"); w.ReadScopeDefersTo = Str(scope, "defer_to"); }
                 foreach (var f in Objects(p, "flowTargets"))
