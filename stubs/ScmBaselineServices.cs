@@ -8,7 +8,8 @@
 // seed workspace's current one (with the seed's change sets, folders and files of it) or the seed
 // baseline, else at its newest one; one delivered or accepted at a baseline at it), baseline comments,
 // the change sets of the workspace's component a baseline was made of, the snapshots made of a workspace's current baselines,
-// components' read scopes and the items they defer to (answered with the component) and the custom attributes of workspaces, baselines and snapshots.
+// components' read scopes and the items they defer to (answered with the component) and the custom attributes of workspaces, baselines and snapshots;
+// a baseline's or snapshot's modification date is the time of its last change (rename, comment, owner, custom attributes).
 // Written from the client's callers only.
 using System;
 using System.Collections.Generic;
@@ -136,6 +137,7 @@ namespace Stubs
                 }
                 b.Name = call.Parameters["name"] ?? b.Name;
                 b.Comment = call.Parameters["comment"] ?? b.Comment;
+                b.Modified = Tick();
                 return ServiceAnswer.Value(BaselineObject(b));
             }
         }
@@ -154,6 +156,7 @@ namespace Stubs
                     return ServiceAnswer.Error(404, "ItemNotFoundException", "No workspace " + p["workspaceItemId"]);
                 }
                 StoredSnapshot s = new StoredSnapshot { ItemId = NewId("_ss"), Name = p["name"], Comment = p["comment"], WorkspaceId = ws.ItemId, CreatorId = ContributorId(call.UserId), Created = Tick() };
+                s.Modified = s.Created;
                 s.BaselineIds.AddRange(ws.Components.Keys.Where(c => named.Contains(c) == includes).Select(c => Current(ws.ItemId, c)).Where(e => e != null).Select(e => e.BaselineId));
                 snapshots[s.ItemId] = s;
                 return ServiceAnswer.Value(SnapshotObject(s));
@@ -178,6 +181,7 @@ namespace Stubs
                 s.Name = p["name"] ?? s.Name;
                 s.Comment = p["comment"] ?? s.Comment;
                 s.WorkspaceId = p["ownerItemId"] ?? s.WorkspaceId;
+                s.Modified = Tick();
                 return ServiceAnswer.Value(SnapshotObject(s));
             }
         }
@@ -285,6 +289,14 @@ namespace Stubs
                     string value;
                     pair.TryGetValue("value", out value);
                     kept[pair["key"]] = value;
+                }
+                foreach (StoredBaseline b in baselines.Where(b => b.ItemId == id))
+                {
+                    b.Modified = Tick();
+                }
+                if (snapshots.ContainsKey(id))
+                {
+                    snapshots[id].Modified = Tick();
                 }
                 return ServiceAnswer.Null();
             }

@@ -177,7 +177,8 @@ namespace Stubs
         /// The daemon's check-in (invented request): the change set (created in the workspace
         /// when new, by the calling user) and a version of each changed file in the workspace,
         /// made by it (a file changed again in the same change set gets another state in it); one
-        /// the change set no longer changes (dropped) loses its states there.
+        /// the change set no longer changes (dropped) loses its states there. Its time is the change
+        /// set's last change (answered as its dateModified).
         /// </summary>
         private ServiceAnswer DaemonCheckIn(ServiceCall call)
         {
@@ -195,6 +196,7 @@ namespace Stubs
                     });
                 }
                 cs.Comment = p["comment"] ?? cs.Comment;
+                cs.Modified = Tick();
                 foreach (string change in p.GetValues("change") ?? new string[0])
                 {
                     Dictionary<string, string> c = FlatObject(change);

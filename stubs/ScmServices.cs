@@ -95,6 +95,7 @@ namespace Stubs
             lock (stateLock)
             {
                 StoredSnapshot s = new StoredSnapshot { ItemId = NewId("_ss"), Name = name, WorkspaceId = workspaceItemId, CreatorId = creatorItemId, Created = Tick() };
+                s.Modified = s.Created;
                 snapshots[s.ItemId] = s;
                 return s.ItemId;
             }
@@ -137,6 +138,7 @@ namespace Stubs
                     ItemId = NewId("_b"), Id = baselines.Count(x => x.ComponentId == componentItemId) + 1, Name = name,
                     ComponentId = componentItemId, CreatorId = creatorItemId, Created = Tick(),
                 };
+                b.Modified = b.Created;
                 baselines.Add(b);
                 return b.ItemId;
             }
@@ -575,7 +577,7 @@ namespace Stubs
                         return ServiceAnswer.Error(404, "ItemNotFoundException", "No change set " + id);
                     }
                     JsonObject dto = new JsonObject().Typed(RichDto, "ScmChangeSet").Add("itemId", cs.ItemId).Add("comment", cs.Comment)
-                        .Add("dateModified", cs.Added.ToString("o", CultureInfo.InvariantCulture)).Add("componentItemId", cs.ComponentId).Add("authorId", cs.AuthorId)
+                        .Add("dateModified", (cs.Modified > cs.Added ? cs.Modified : cs.Added).ToString("o", CultureInfo.InvariantCulture)).Add("componentItemId", cs.ComponentId).Add("authorId", cs.AuthorId)
                         .Add("context", ScmHandle(cs.WorkspaceId, "Workspace", Scm));
                     if (!IsTrue(call.Parameters["excludeChanges"]))
                     {
@@ -684,7 +686,7 @@ namespace Stubs
             return new JsonObject().Typed(RichDto, "ScmSnapshot").Add("name", s.Name)
                 .Add("creator", ScmContributorObject(s.CreatorId))
                 .Add("creationDate", s.Created.ToString("o", CultureInfo.InvariantCulture))
-                .Add("modificationDate", s.Created.ToString("o", CultureInfo.InvariantCulture))
+                .Add("modificationDate", s.Modified.ToString("o", CultureInfo.InvariantCulture))
                 .Add("baselineItemIds", s.BaselineIds.Cast<object>().ToList()).Add("comment", s.Comment).Add("itemId", s.ItemId)
                 .Add("owner", ScmWorkspaceObject(workspaces[s.WorkspaceId]));
         }
@@ -693,7 +695,7 @@ namespace Stubs
         {
             return new JsonObject().Typed(RichDto, "ScmBaseline").Add("id", b.Id.ToString(CultureInfo.InvariantCulture))
                 .Add("component", ComponentObject(components[b.ComponentId]))
-                .Add("creationDate", Millis(b.Created)).Add("creator", ScmContributorObject(b.CreatorId))
+                .Add("creationDate", Millis(b.Created)).Add("modificationDate", Millis(b.Modified)).Add("creator", ScmContributorObject(b.CreatorId))
                 .Add("itemId", b.ItemId).Add("name", b.Name).Add("comment", b.Comment);
         }
 
@@ -806,7 +808,7 @@ namespace Stubs
         private class StoredSnapshot
         {
             public string ItemId, Name, WorkspaceId, CreatorId, Comment;
-            public DateTime Created;
+            public DateTime Created, Modified; // Modified: its last change (rename, comment, owner, custom attributes)
             public readonly List<string> BaselineIds = new List<string>();
         }
 
@@ -814,7 +816,7 @@ namespace Stubs
         {
             public string ItemId, Name, ComponentId, CreatorId, Comment;
             public int Id;
-            public DateTime Created;
+            public DateTime Created, Modified; // Modified: its last change (rename, comment, custom attributes)
         }
 
         private class StoredQuery
@@ -905,7 +907,7 @@ namespace Stubs
         private class StoredChangeSet
         {
             public string ItemId, WorkspaceId, ComponentId, Comment, AuthorId;
-            public DateTime Added;
+            public DateTime Added, Modified; // Modified: its last check-in through the daemon, if later
         }
 
         private class StoredLock

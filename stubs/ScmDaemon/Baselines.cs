@@ -21,14 +21,15 @@ namespace ScmDaemon
     {
         const string Core = "com.ibm.team.filesystem.rest.client.core:";
 
-        // A baseline as the server's baseline query answers it (ScmBaseline), as BaselineDTO.
+        // A baseline as the server's baseline query answers it (ScmBaseline, with the time of its last
+        // change), as BaselineDTO.
         static Dictionary<string, object> BaselineDto(Dictionary<string, object> b, string repo)
         {
             return Typed(Core + "BaselineDTO", new Dictionary<string, object>
             {
                 { "itemId", Str(b, "itemId") }, { "id", int.Parse(Str(b, "id")) }, { "name", Str(b, "name") }, { "comment", Str(b, "comment") },
                 { "componentItemId", Str(Obj(b, "component"), "itemId") }, { "componentName", Str(Obj(b, "component"), "name") },
-                { "repositoryURL", repo }, { "repositoryId", RepositoryId(repo) }, { "creationDate", b["creationDate"] },
+                { "repositoryURL", repo }, { "repositoryId", RepositoryId(repo) }, { "creationDate", b["creationDate"] }, { "modifiedDate", b["modificationDate"] },
                 { "creatorContributorItemId", Str(Obj(b, "creator"), "itemId") }, { "creatorContributorName", Str(Obj(b, "creator"), "name") },
             });
         }

@@ -54,7 +54,7 @@ namespace ScmDaemon
                     break;
                 case "SetChangeSetComment":
                     string commented = Str(Objects(p, "changeSet").FirstOrDefault(), "changeSetItemId") ?? "";
-                    UpdateStore(s => Known(s, commented).Comment = One(p, "comment") ?? "");
+                    UpdateStore(s => { Known(s, commented).Comment = One(p, "comment") ?? ""; Known(s, commented).Touch(); });
                     break;
                 case "SetCurrentChangeSet":
                     string current = One(p, "changeSetItemId") ?? "";
@@ -63,7 +63,7 @@ namespace ScmDaemon
                     EachLoading(Str(Objects(p, "workspace").FirstOrDefault(), "workspaceItemId"), cs.ComponentId, (sandbox, sb, l) => sb.Current[l.ComponentId] = current);
                     break;
                 case "CompleteChangeSets":
-                    UpdateStore(s => { foreach (string id in Ids(p)) Known(s, id).Active = false; });
+                    UpdateStore(s => { foreach (string id in Ids(p)) { Known(s, id).Active = false; Known(s, id).Touch(); } });
                     foreach (string sandbox in RegisteredSandboxes().Where(x => File.Exists(SandboxFile(x))))
                         UpdateSandbox(sandbox, sb => { foreach (var kv in sb.Current.Where(kv => Ids(p).Contains(kv.Value)).ToList()) sb.Current.Remove(kv.Key); });
                     Notify("SyncViewDTORefreshNotification", null, null);
@@ -223,6 +223,8 @@ namespace ScmDaemon
                     var from = Known(s, Str(r, "changeSetItemId") ?? "");
                     var moved = from.Changes.Where(c => c.ItemId == Str(r, "versionableItemId")).ToList();
                     from.Changes.RemoveAll(moved.Contains);
+                    from.Touch();
+                    target.Touch();
                     foreach (var c in moved)
                     {
                         var prev = target.Changes.FirstOrDefault(x => x.ItemId == c.ItemId);

@@ -149,6 +149,7 @@ namespace ScmDaemon
                 csId = last.ItemId;
                 if (content == x.Proposed) last.Changes.Remove(change);
                 else { change.Before = x.Proposed; change.After = content; }
+                last.Touch();
             });
             EachLoading(x.WorkspaceId, x.ComponentId, (sandbox, sb, l) =>
             {

@@ -90,7 +90,7 @@ namespace ScmDaemon
                 foreach (var x in patch.Changes)
                 {
                     string content = SandboxContent(x);
-                    UpdateStore(s => Known(s, patch.TargetChangeSetId).Changes.Add(new ChangeEntry { Path = x.Path, ItemId = x.ItemId, Before = x.Proposed, After = content }));
+                    UpdateStore(s => { Known(s, patch.TargetChangeSetId).Changes.Add(new ChangeEntry { Path = x.Path, ItemId = x.ItemId, Before = x.Proposed, After = content }); Known(s, patch.TargetChangeSetId).Touch(); });
                     ResolutionOnServer(x.RepositoryUrl, x.WorkspaceId, x.ComponentId, patch.TargetChangeSetId, x.Path, x.ItemId, content, false);
                 }
             UpdateCurrentPatches(c => c.Patches.RemoveAll(x => ids.Contains(x.TargetChangeSetId)));

@@ -7,7 +7,7 @@
 //    each loaded file, the current change set);
 //  - shared by all daemons: <daemon directory>/repository/store.json (workspaces and streams: their
 //    names, read scope and what it defers to, lock patterns, components, flow targets (with the components each flows) and load subfolder; change sets with their
-//    repository, creation time and the work items linked to them; locks; code reviews per work item (Reviews.cs); the ids it gives repositories no server answers for), where the daemon directory is the one 008's DaemonUtils reads
+//    repository, creation time, time of their last change and the work items linked to them; locks; code reviews per work item (Reviews.cs); the ids it gives repositories no server answers for), where the daemon directory is the one 008's DaemonUtils reads
 //    (SCM_CONFIG_DIRECTORY, else %LOCALAPPDATA%/jazz-scm/daemons, else ~/.jazz-scm/daemons).
 // A login's repository server, where one answers at its URL, is logged in to with the login's user
 // id and password: the repository id is read there, and the workspaces and streams created and the
@@ -504,6 +504,9 @@ namespace ScmDaemon
             public string ItemId, ComponentId, Comment, Author, RepositoryUrl;
             public bool Active;
             public long Created; // ms since 1970 (UTC)
+            public long Modified; // ms since 1970 (UTC) of its last change after its creation (check-in, comment, completion, changes moved in or out), 0 for none
+            public long LastChange() { return Math.Max(Created, Modified); }
+            public void Touch() { Modified = Millis(DateTime.UtcNow); }
             public List<ChangeEntry> Changes = new List<ChangeEntry>();
             public List<string> WorkItems = new List<string>(); // item ids of the linked work items
             public List<Dictionary<string, string>> ChangeRequests = new List<Dictionary<string, string>>(); // linked change requests (uri, label)
@@ -1282,6 +1285,7 @@ namespace ScmDaemon
                     else cs.Changes.Add(new ChangeEntry { Path = relInComp, ItemId = c.ItemId, Before = c.Before, After = c.After });
                 }
                 cs.Changes.RemoveAll(x => x.Before == null && x.After == null); // added and taken away again in it
+                cs.Touch();
             });
             UpdateSandbox(sandbox, sb =>
             {
@@ -1825,7 +1829,7 @@ namespace ScmDaemon
             };
         }
 
-        // A change set with its repository, its creation time (also as the date it shows) and its
+        // A change set with its repository, the time of its last change (also as the date it shows) and its
         // author's name and item id as the login's server names the contributor. Paths of its
         // changes: relative to the component, or, given the root the component is loaded at, as the
         // client compares them (sandbox-relative with a leading '/').
@@ -1837,15 +1841,15 @@ namespace ScmDaemon
             {
                 { "changeSetItemId", cs.ItemId }, { "componentItemId", cs.ComponentId }, { "changeSetComment", cs.Comment },
                 { "authorContributorItemId", Str(author, "itemId") ?? cs.Author }, { "authorContributorName", Str(author, "name") ?? cs.Author }, { "isActive", cs.Active },
-                { "lastChangeDate", cs.Created }, { "lastChangeFormattedDate", FormattedDate(cs.Created) }, { "repositoryUrl", cs.RepositoryUrl }, { "repositoryId", RepositoryId(cs.RepositoryUrl) },
+                { "lastChangeDate", cs.LastChange() }, { "lastChangeFormattedDate", FormattedDate(cs.LastChange()) }, { "repositoryUrl", cs.RepositoryUrl }, { "repositoryId", RepositoryId(cs.RepositoryUrl) },
                 { "workItems", (cs.WorkItems ?? new List<string>()).Select(w => WorkItemSync(s, w)).ToList() }, { "oslcLinks", ChangeRequestLinks(cs) },
                 { "changes", new List<object> { new Dictionary<string, object> { { "path", "" }, { "changes", WithMoves(cs.Changes).Select(m => ChangeDto(cs, m.Item1, m.Item2, root)).ToList() } } } },
             };
         }
 
         // The work items asked for (and those linked to the change sets asked for), each with the
-        // change sets linked to it (their authors named as ChangeSetDto names them; their creation
-        // time as their date).
+        // change sets linked to it (their authors named as ChangeSetDto names them; the time of their
+        // last change as their date).
         static object WorkItemHierarchy(Dictionary<string, List<string>> p)
         {
             Store s = ReadStore();
@@ -1858,7 +1862,7 @@ namespace ScmDaemon
                 { "changeSets", s.ChangeSets.Values.Where(cs => cs.WorkItems != null && cs.WorkItems.Contains(wi)).Select(cs => new Dictionary<string, object>
                 {
                     { "itemId", cs.ItemId }, { "comment", cs.Comment }, { "author", new Dictionary<string, object> { { "fullName", Str(Contributor(cs.RepositoryUrl, cs.Author), "name") ?? cs.Author } } },
-                    { "lastChangeDate", cs.Created },
+                    { "lastChangeDate", cs.LastChange() },
                     { "component", new Dictionary<string, object> { { "itemId", cs.ComponentId }, { "name", ComponentName(s, cs.ComponentId) ?? cs.ComponentId } } },
                 }).ToList() },
             })).ToList();

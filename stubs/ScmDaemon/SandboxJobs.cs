@@ -6,7 +6,7 @@
 // versioned is no local change, and its resource properties name the rules ignoring it),
 // CombineDeleteAdd (a rename made on disk: the new path keeps the old one's item id, so the sync
 // view shows one move), Shares (the sandbox's shares with their root
-// folder ids), MoveFoldersInWorkspace (a top-level folder renamed: the share's root, on disk too)
+// folder ids; a folder or file loaded under another name says so), MoveFoldersInWorkspace (a top-level folder renamed: the share's root, on disk too)
 // and MoveVersionablesInWorkspace (Move in Repository: the file or folder moved on disk under the
 // target folder and the move checked in with the request's comment). Folders get item ids as files
 // do, kept in the sandbox's state. Paths the client names are full or sandbox-relative (with a
@@ -204,7 +204,7 @@ namespace ScmDaemon
         }
 
         // The shares of a sandbox (of any daemon): workspace, component, root folder (its path and
-        // item id).
+        // item id), and whether it is a folder or file loaded under another name than its own (Load As).
         static object Shares(Dictionary<string, List<string>> p)
         {
             string sandbox = SandboxOf(One(p, "sandboxPath"), RegisteredSandboxes().Where(x => File.Exists(SandboxFile(x))));
@@ -214,7 +214,7 @@ namespace ScmDaemon
             {
                 s.Workspaces.TryGetValue(WsKey(l.RepositoryUrl, l.WorkspaceId), out var w);
                 var share = ShareDto(sandbox, l, w);
-                share["isLoadedWithAnotherName"] = false;
+                share["isLoadedWithAnotherName"] = !string.IsNullOrEmpty(l.At) && l.At.Split('/').Last() != l.Root.Split('/').Last();
                 return share;
             }).ToList();
         }
