@@ -1368,6 +1368,7 @@ namespace ScmDaemon
                     var undo = cs.Changes.Where(c => ids.Count == 0 || ids.Contains(c.ItemId)).ToList();
                     cs.Changes.RemoveAll(undo.Contains);
                     if (cs.Changes.Count == 0) { s.ChangeSets.Remove(csId); Ws(s, wsParm).ChangeSets.Remove(csId); removed = true; }
+                    else cs.Touch();
                     cs = new ChangeSet { ComponentId = cs.ComponentId, Changes = undo };
                 });
                 if (cs == null) continue;
