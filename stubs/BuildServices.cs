@@ -8,10 +8,10 @@
 // resource/content/<id>: the contents of logs and artifacts) and answers each from what it holds.
 // A request of a definition adds a pending result to it, with the definition's properties as the
 // request changed them; each change of a result's state (a build started, completed or abandoned)
-// is written as a build event to the feed service it is given, for the requestor's build feed. A
-// result record names the requestor as the server knows the user and, while the build runs, its
-// activities not yet complete and its time so far against the average time of the definition's
-// completed builds.
+// is written as a build event to the feed service registered on the same server (where one is),
+// for the requestor's build feed. A result record names the requestor as the server knows the user
+// and, while the build runs, its activities not yet complete and its time so far against the
+// average time of the definition's completed builds.
 // Written from the client's callers only.
 using System;
 using System.Collections.Generic;
@@ -33,9 +33,6 @@ namespace Stubs
         private readonly Dictionary<string, string> contents = new Dictionary<string, string>();
         private int counter;
         private RepositoryServer server;
-
-        /// <summary>The feed service the events of builds (state changes of results) are written to, or null.</summary>
-        public FeedServices Feeds { get; set; }
 
         private class Folder
         {
@@ -420,12 +417,13 @@ namespace Stubs
         // A result's state changed (from oldState): the event a build writes to the requestor's build feed.
         private void WriteEvent(Result r, string oldState)
         {
-            if (Feeds == null)
+            FeedServices feeds = server.Feeds;
+            if (feeds == null)
             {
                 return;
             }
             Definition d = definitions.First(x => x.ItemId == r.DefinitionId);
-            Feeds.AddEvent("build", new Dictionary<string, string> { { "user", r.Requestor } }, NewId("event"),
+            feeds.AddEvent("build", new Dictionary<string, string> { { "user", r.Requestor } }, NewId("event"),
                 d.Id + " " + (r.Label ?? r.ItemId) + ": " + r.State + " " + (r.Status ?? "OK"), "com.ibm.team.build.category.BuildResultChanged",
                 r.ItemId, DateTime.UtcNow, string.Empty, new Dictionary<string, string>
                 {

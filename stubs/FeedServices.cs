@@ -7,8 +7,8 @@
 // server's address, and each item carries the link of the item it tells of on the server
 // (resource/itemOid/<item type>/<item id>, when the event names the item's type), its updated time
 // (atom:updated) and the event's fields (e.g. a build's build.IBuildResult.state) in the
-// syndication namespace. Build events come from the build services. Written from the client's
-// callers only.
+// syndication namespace. Build events come from the build services registered on the same server
+// (which find it through the server). Written from the client's callers only.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -56,6 +56,7 @@ namespace Stubs
         public void Register(RepositoryServer server)
         {
             this.server = server;
+            server.Feeds = this;
             server.RegisterService(FeedService, string.Empty, Feed);
         }
 

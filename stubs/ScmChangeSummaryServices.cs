@@ -1,11 +1,11 @@
 // Stand-in Change Summary services of the repository server, part of ScmServices (registered with
 // it): the consolidated changes of change sets (per component: the folders and files that have a
-// version made by one of them, with each change set's change and the item's states before and
-// after them all, the change sets' comments, authors and dates, each once however many
-// workspaces hold the change set, and the parent folder of the changed items) and the paths of
-// those parent folders in a workspace or stream. Answered from the change sets and the file and
-// folder versions ScmServices keeps; all in one page. Written from the client's callers (001's
-// Change Summary) only.
+// version made by one of them, with each change set's change, from the item's state before the
+// change set to the last one it left, and the item's states before and after them all, the change
+// sets' comments, authors and dates, each once however many workspaces hold the change set, and
+// the parent folder of the changed items) and the paths of those parent folders in a workspace or
+// stream. Answered from the change sets and the file and folder versions ScmServices keeps; all in
+// one page. Written from the client's callers (001's Change Summary) only.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -45,20 +45,18 @@ namespace Stubs
             List<JsonObject> itemChanges = items.Select(v =>
             {
                 List<StoredVersion> made = v.Versions.Where(x => askedIds.Contains(x.ChangeSetId)).GroupBy(x => x.StateId).Select(g => g.First()).ToList();
+                // One change per change set: from the item's state before it to the last state it left.
+                var changes = made.GroupBy(x => x.ChangeSetId).Select(g => new { ChangeSetId = g.Key, Before = Before(v, g.First()), After = g.Last() }).ToList();
                 return new JsonObject().Typed(RichDto, "ScmConsolidatedItemChanges")
                     .Add("handle", ScmHandle(v.ItemId, v.Folder ? "Folder" : "FileItem", v.Folder ? Scm : Filesystem))
                     .Add("names", new List<object> { v.Name }).Add("parentIds", new List<object> { v.ParentId })
                     .Add("initialNameIndex", 0).Add("finalNameIndex", 0).Add("initialParentIndex", 0).Add("finalParentIndex", 0)
-                    .Add("kind", made.Select(x => Before(v, x) == null ? AddKind : ModifyKind).Aggregate((a, b) => a | b))
+                    .Add("kind", changes.Select(c => c.Before == null ? AddKind : ModifyKind).Aggregate((a, b) => a | b))
                     .Add("singleLineOfDescent", true)
                     .Add("uniqueStartingState", (Before(v, made[0]) ?? new StoredVersion()).StateId)
                     .Add("uniqueEndingState", made[made.Count - 1].StateId)
-                    .Add("changes", made.Select(x =>
-                    {
-                        StoredVersion before = Before(v, x);
-                        return (object)new JsonObject().Typed(RichDto, "ScmConsolidatedChangeInfo").Add("changeSetId", x.ChangeSetId)
-                            .Add("kind", before == null ? AddKind : ModifyKind).Add("beforeState", StateInfo(before)).Add("afterState", StateInfo(x));
-                    }).ToList());
+                    .Add("changes", changes.Select(c => (object)new JsonObject().Typed(RichDto, "ScmConsolidatedChangeInfo").Add("changeSetId", c.ChangeSetId)
+                        .Add("kind", c.Before == null ? AddKind : ModifyKind).Add("beforeState", StateInfo(c.Before)).Add("afterState", StateInfo(c.After))).ToList());
             }).ToList();
             List<JsonObject> parents = items.Select((v, i) => new { v.ParentId, i }).GroupBy(x => x.ParentId)
                 .Select(g => new JsonObject().Typed(RichDto, "ScmConsolidatedParentInfo").Add("itemId", g.Key).Add("affectedItemIndices", g.Select(x => (object)x.i).ToList())).ToList();

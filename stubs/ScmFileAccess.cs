@@ -43,7 +43,7 @@ namespace Stubs
                 {
                     return ServiceAnswer.Error(404, "ItemNotFoundException", "No version " + call.Parameters["stateId"] + " of " + call.Parameters["itemId"]);
                 }
-                var sharing = versionables.Values.SelectMany(f => f.Versions.Where(v => v.Content != null && v.Content == version.Content && !deletedContent.Contains(v.StateId))
+                var sharing = versionables.Values.SelectMany(f => f.Versions.Where(v => v.Content != null && version.Content != null && v.Content.SequenceEqual(version.Content) && !deletedContent.Contains(v.StateId))
                     .Select(v => Tuple.Create(f, v))).ToList();
                 List<object> claimers = sharing.Where(x => x.Item1 != file).Select(x => (object)("/" + string.Join("/", PathOf(x.Item1)))).Distinct().ToList();
                 if (claimers.Count > 0 && !IsTrue(call.Parameters["force"]))

@@ -1,7 +1,7 @@
 // Stand-in file services of the repository server, part of ScmServices (registered with it): the
 // versionables of a component in a workspace or stream (a folder or file by path, or by item id,
 // current or at a state of it, with its path; with its children, their version identifiers and
-// read permissions), a file version's content, a file's blame (the change set of each line of
+// read permissions), a file version's content (its bytes as kept), a file's blame (the change set of each line of
 // its current version) and the locations of change sets (the workspaces and snapshots among those
 // asked that hold them). It keeps the folders and files
 // of components with their versions (workspace, change set, content) a test declares (a workspace
@@ -12,6 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
+using System.Text;
 using System.Text.RegularExpressions;
 
 namespace Stubs
@@ -64,7 +65,7 @@ namespace Stubs
                     versionables.Remove(item.ItemId);
                     versionables[item.ItemId = fileItemId] = item;
                 }
-                item.Versions.Add(new StoredVersion { StateId = NewId("_s"), WorkspaceId = workspaceItemId, ChangeSetId = changeSetItemId, Content = content });
+                item.Versions.Add(new StoredVersion { StateId = NewId("_s"), WorkspaceId = workspaceItemId, ChangeSetId = changeSetItemId, Content = content == null ? null : Encoding.UTF8.GetBytes(content) });
                 return item.ItemId;
             }
         }
@@ -206,7 +207,7 @@ namespace Stubs
                 string[] owners = new string[0];
                 foreach (StoredVersion version in history)
                 {
-                    string[] next = Lines(version.Content);
+                    string[] next = Lines(version.Content == null ? null : Encoding.UTF8.GetString(version.Content));
                     owners = CarryOver(lines, owners, next, version.ChangeSetId);
                     lines = next;
                 }
@@ -345,7 +346,8 @@ namespace Stubs
 
         private class StoredVersion
         {
-            public string StateId, WorkspaceId, ChangeSetId, Content;
+            public string StateId, WorkspaceId, ChangeSetId;
+            public byte[] Content; // the file's bytes (null for a folder)
         }
     }
 }

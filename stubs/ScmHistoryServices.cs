@@ -16,7 +16,6 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Globalization;
 using System.Linq;
-using System.Text;
 
 namespace Stubs
 {
@@ -207,7 +206,7 @@ namespace Stubs
                     file.Versions.Add(new StoredVersion
                     {
                         StateId = NewId("_s"), WorkspaceId = workspaceId, ChangeSetId = changeSetId,
-                        Content = c["content"] == null ? null : Encoding.UTF8.GetString(Convert.FromBase64String(c["content"])),
+                        Content = c["content"] == null ? null : Convert.FromBase64String(c["content"]),
                     });
                 }
                 return ServiceAnswer.Null();

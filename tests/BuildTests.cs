@@ -282,7 +282,6 @@ namespace Client.Tests
         {
             FeedServices feeds = new FeedServices();
             feeds.Register(server);
-            builds.Feeds = feeds;
             string def = builds.AddDefinition("nightly", "_pa1");
             builds.AddEngine("engine1", def);
             BuildClient.DefaultInstance.PostBuildRequest(repository, "nightly", false, null, null);

@@ -30,13 +30,12 @@ namespace ScmDaemon
             {
                 string state = One(p, side + "StateId"), hint = One(p, side + "PathHint") ?? item, suffix = One(p, side + "LabelSuffix") ?? "";
                 // a side without a state (an added or deleted file) is empty
-                string content = state == null ? "" : ServerText(repo, "GET", "service/" + ContentService + "/" + item, Form("itemId", item, "stateId", state))
+                string content = state == null ? "" : ServerContent64(repo, item, item, state)
                     ?? throw new Exception("The content of " + item + " at " + state + " can't be read at " + repo);
                 name = hint.Split('/', '\\').Last();
                 files.Add(Path.Combine(folder, side, Path.GetFileNameWithoutExtension(name) + suffix + Path.GetExtension(name)));
                 titles.Add(hint + suffix);
-                Directory.CreateDirectory(Path.GetDirectoryName(files.Last()));
-                File.WriteAllText(files.Last(), content);
+                Write64(files.Last(), content);
             }
             var tool = Objects(p, "externalTool").FirstOrDefault();
             string command = Str(tool, "externalTool"), policy = Str(tool, "policy");

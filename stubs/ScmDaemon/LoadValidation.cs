@@ -11,8 +11,8 @@
 // disk, or in a file of the workspace) in the form SandboxLoadRules writes it. A share is loaded
 // (and reloaded) with the folders and files the login's server has in the workspace, where it
 // answers for the component (IScmRichClientRestService/Versionable by path, the content from
-// IFilesystemContentService; the daemon's check-ins are written there too), else with the
-// daemon's change sets. Written from the client's callers only.
+// IFilesystemContentService, byte for byte; the daemon's check-ins are written there too), else
+// with the daemon's change sets. Written from the client's callers only.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -120,7 +120,8 @@ namespace ScmDaemon
             var kept = Content(ReadStore(), w, comp, out var ids).FirstOrDefault(f => ids[f.Key] == file);
             if (kept.Value != null) return Encoding.UTF8.GetString(Convert.FromBase64String(kept.Value));
             var found = ServerVersionables(w.RepositoryUrl, w.ItemId, comp).FirstOrDefault(v => Str(v.Value, "itemId") == file);
-            return found.Value == null ? null : ServerFile(w.RepositoryUrl, w.ItemId, comp, found.Value);
+            string content = found.Value == null ? null : ServerFile(w.RepositoryUrl, w.ItemId, comp, found.Value);
+            return content == null ? null : Encoding.UTF8.GetString(Convert.FromBase64String(content));
         }
 
         // The components a load rule names (as SandboxLoadRules writes them: "component <id>
@@ -208,9 +209,9 @@ namespace ScmDaemon
             var files = new Dictionary<string, string>();
             foreach (var v in ServerVersionables(repo, ws, component).Where(v => !IsFolder(v.Value)))
             {
-                string text = ServerFile(repo, ws, component, v.Value);
-                if (text == null) continue;
-                files[v.Key] = Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
+                string content = ServerFile(repo, ws, component, v.Value);
+                if (content == null) continue;
+                files[v.Key] = content;
                 ids[v.Key] = Str(v.Value, "itemId");
             }
             return files;
@@ -239,7 +240,16 @@ namespace ScmDaemon
 
         static string ServerFile(string repo, string ws, string component, Dictionary<string, object> file)
         {
-            return ServerText(repo, "GET", "service/" + ContentService + "/" + ws + "/" + component, Form("itemId", Str(file, "itemId"), "stateId", Str(file, "stateId")));
+            return ServerContent64(repo, ws + "/" + component, Str(file, "itemId"), Str(file, "stateId"));
+        }
+
+        // A file state's content from the login's server's content service (the path after the
+        // service: the item, or the workspace and component), base64 as the store keeps content;
+        // null where it can't be read.
+        static string ServerContent64(string repo, string path, string itemId, string stateId)
+        {
+            byte[] content = ServerBytes(repo, "GET", "service/" + ContentService + "/" + path, Form("itemId", itemId, "stateId", stateId));
+            return content == null ? null : Convert.ToBase64String(content);
         }
     }
 }

@@ -425,6 +425,13 @@ namespace ScmDaemon
         // server answers (or it refuses): the daemon then keeps to its own state.
         static string ServerText(string repo, string method, string path, string form)
         {
+            byte[] answer = ServerBytes(repo, method, path, form);
+            return answer == null ? null : Encoding.UTF8.GetString(answer);
+        }
+
+        // The bytes the login's server answers (e.g. a file's content), or null.
+        static byte[] ServerBytes(string repo, string method, string path, string form)
+        {
             if (repo == null || !logins.ContainsKey(repo)) return null;
             try
             {
@@ -444,7 +451,7 @@ namespace ScmDaemon
             }
         }
 
-        static string Send(string repo, string method, string path, string form, CookieContainer cookies)
+        static byte[] Send(string repo, string method, string path, string form, CookieContainer cookies)
         {
             var rq = (HttpWebRequest)WebRequest.Create(repo.TrimEnd('/') + "/" + path + (method == "GET" && form != null ? "?" + form : ""));
             rq.Method = method;
@@ -457,8 +464,11 @@ namespace ScmDaemon
                 using (var s = rq.GetRequestStream()) s.Write(b, 0, b.Length);
             }
             using (var rs = rq.GetResponse())
-            using (var r = new StreamReader(rs.GetResponseStream(), Encoding.UTF8))
-                return r.ReadToEnd();
+            using (var m = new MemoryStream())
+            {
+                rs.GetResponseStream().CopyTo(m);
+                return m.ToArray();
+            }
         }
 
         // The value a service of the server answers (body.response.returnValue.value), or null.

@@ -180,14 +180,14 @@ namespace ScmDaemon
                     changed.Add(Shareable(sandbox, rel));
                     continue;
                 }
-                string content = ServerText(repo, "GET", "service/" + ContentService + "/" + l.WorkspaceId + "/" + comp, Form("itemId", item, "stateId", state));
+                string content = ServerContent64(repo, l.WorkspaceId + "/" + comp, item, state);
                 if (content == null) failures.Add(Failure(4, "The content of " + item + " at " + state + " can't be read at " + repo));
                 else toWrite.Add(Tuple.Create(sandbox, rel, content));
             }
             if (changed.Count > 0)
                 return new Dictionary<string, object> { { "cancelled", true }, { "localChangeLocations", changed }, { "fileResults", failures } };
             foreach (var w in toWrite)
-                Write64(Full(w.Item1, w.Item2), Convert.ToBase64String(Encoding.UTF8.GetBytes(w.Item3)));
+                Write64(Full(w.Item1, w.Item2), w.Item3);
             Notify("SyncViewDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "cancelled", false }, { "localChangeLocations", new List<object>() }, { "fileResults", failures } };
         }
