@@ -1476,11 +1476,13 @@ namespace ScmDaemon
                     var ids = Strs(d, "changeSetItemIds");
                     var comps = Strs(d, "componentItemIds");
                     var baselines = Strs(d, "baselineItemIds");
+                    bool all = ids.Count == 0 && baselines.Count == 0;
+                    if (all) baselines = FlowingBaselines(source, target, comps);
                     ids.AddRange(BaselineHistory(source).Where(e => baselines.Contains(Str(Obj(e, "baseline"), "itemId"))).SelectMany(e => Strs(e, "changeSetItemIds")));
                     if (baselines.Count > 0) enter.Add(Tuple.Create(baselines, target));
                     foreach (string cs in source.ChangeSets.ToList())
                     {
-                        if ((ids.Count > 0 || baselines.Count > 0) && !ids.Contains(cs)) continue;
+                        if (!all && !ids.Contains(cs)) continue;
                         if (comps.Count > 0 && !comps.Contains(s.ChangeSets[cs].ComponentId)) continue;
                         moves.Add(Tuple.Create(source, target, cs));
                     }
@@ -1532,11 +1534,15 @@ namespace ScmDaemon
                     var source = Obj(a, "sourceWorkspace") != null ? Ws(s, Obj(a, "sourceWorkspace"))
                         : Ws(s, new Dictionary<string, object> { { "repositoryUrl", w.RepositoryUrl }, { "workspaceItemId", w.FlowTargetId } });
                     var ids = Strs(a, "changeSetItemIds");
+                    var comps = Strs(a, "componentItemIds");
                     var baselines = Strs(a, "baselineItemIds");
+                    bool all = ids.Count == 0 && baselines.Count == 0;
+                    if (all) baselines = FlowingBaselines(source, w, comps);
                     ids.AddRange(EnterBaselines(baselines, w));
                     foreach (string cs in source.ChangeSets)
                     {
-                        if (((ids.Count > 0 || baselines.Count > 0) && !ids.Contains(cs)) || w.ChangeSets.Contains(cs)) continue;
+                        if ((!all && !ids.Contains(cs)) || w.ChangeSets.Contains(cs)) continue;
+                        if (comps.Count > 0 && !(s.ChangeSets.TryGetValue(cs, out var taken) && comps.Contains(taken.ComponentId))) continue;
                         AddAccepted(s, w, source, cs);
                         accepted.Add(cs);
                     }

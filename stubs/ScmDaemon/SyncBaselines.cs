@@ -4,7 +4,9 @@
 // their server give them (none where no server answers), each with the change sets it was made of
 // that the store holds. A baseline named in a deliver or accept is entered in the workspace or
 // stream it changes on that server (the stand-ins' own request StandInEnterBaseline: the component
-// there then stands at it), and the change sets it was made of flow with it. It keeps nothing itself.
+// there then stands at it), and the change sets it was made of flow with it; a deliver or accept of
+// a workspace or of components enters so the baselines outgoing from its source of those components
+// (all where none are named) that the other side holds, oldest first. It keeps nothing itself.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -25,8 +27,7 @@ namespace ScmDaemon
         // as BaselineSyncDTO (change set paths as ChangeSetDto gives them under the root).
         static List<object> SyncBaselines(Store s, List<Dictionary<string, object>> side, List<Dictionary<string, object>> other, string component, string root)
         {
-            var seen = new HashSet<string>(other.Where(e => Str(e, "componentItemId") == component).Select(e => Str(Obj(e, "baseline"), "itemId")));
-            return side.Where(e => Str(e, "componentItemId") == component && seen.Add(Str(Obj(e, "baseline"), "itemId"))).Reverse().Select(e =>
+            return Unmatched(side, other, c => c == component).AsEnumerable().Reverse().Select(e =>
             {
                 var b = Obj(e, "baseline");
                 return (object)new Dictionary<string, object>
@@ -36,6 +37,23 @@ namespace ScmDaemon
                     { "changeSets", Strs(e, "changeSetItemIds").Where(s.ChangeSets.ContainsKey).Select(c => ChangeSetDto(s, c, root)).ToList() },
                 };
             }).ToList();
+        }
+
+        // The history entries of one side's components (those the filter takes) at baselines the
+        // other side's never stood at, each baseline once, oldest first.
+        static List<Dictionary<string, object>> Unmatched(List<Dictionary<string, object>> side, List<Dictionary<string, object>> other, Func<string, bool> components)
+        {
+            var seen = new HashSet<string>(other.Select(e => Str(Obj(e, "baseline"), "itemId")));
+            return side.Where(e => components(Str(e, "componentItemId")) && seen.Add(Str(Obj(e, "baseline"), "itemId"))).ToList();
+        }
+
+        // What a deliver or accept of a workspace or of components (none named: all) moves from one
+        // workspace or stream to the other: the baselines the sync view gives as outgoing from the
+        // source, oldest first, of the components the receiving side holds.
+        static List<string> FlowingBaselines(Workspace from, Workspace to, List<string> components)
+        {
+            return to == null ? new List<string>() : Unmatched(BaselineHistory(from), BaselineHistory(to),
+                c => to.Components.ContainsKey(c) && (components.Count == 0 || components.Contains(c))).Select(e => Str(Obj(e, "baseline"), "itemId")).ToList();
         }
 
         // The baselines named entered in the workspace or stream on its server; the change sets they
