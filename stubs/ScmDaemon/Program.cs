@@ -1503,7 +1503,7 @@ namespace ScmDaemon
                     Workspace source = m.Item1, target = m.Item2;
                     string cs = m.Item3;
                     if (target.ChangeSets.Contains(cs)) continue;
-                    s.ChangeSets[cs].Active = false;
+                    if (s.ChangeSets[cs].Active) { s.ChangeSets[cs].Active = false; s.ChangeSets[cs].Touch(); }
                     target.ChangeSets.Add(cs);
                     target.Components[s.ChangeSets[cs].ComponentId] = source.Components.TryGetValue(s.ChangeSets[cs].ComponentId, out string n) ? n : s.ChangeSets[cs].ComponentId;
                     delivered.Add(cs);
