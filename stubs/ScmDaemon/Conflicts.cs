@@ -5,8 +5,9 @@
 // outgoing ones, so the workspace and its sandboxes keep their own content of the file. One that
 // changes a file with a local change in a sandbox leaves a local conflict there: the incoming
 // content becomes the file's base, the local content stays on disk. The sync view shows them
-// (ConflictSyncDTO, LocalConflictSyncDTO under the component's unresolved folder; counted in the
-// sync status) until resolved:
+// (ConflictSyncDTO, LocalConflictSyncDTO under the component's unresolved folder, each with its id
+// and, where the login's server answers, its ancestor, proposed and selected states (Compare.cs,
+// whose ShowConflictCompare finds it by that id); counted in the sync status) until resolved:
 //  - with proposed (ResolveWithProposed; its evaluation, the GET, answers
 //    nothing): the incoming content; the outgoing change of the file is
 //    dropped from its change set (on the login's server too);
@@ -16,13 +17,14 @@
 //    local change on top of the incoming one; with proposed (an undo of the local change, served
 //    elsewhere) it is gone once the file has no local change;
 //  - a merge undone (UndoMerges, on a change of an outgoing change set that took a merge: the sync
-//    view gives it as a potential conflict with its last merge state, named by the accepted change
-//    set): the change is the workspace's own content again and the conflict is open again;
+//    view gives it as a potential conflict with its last merge state, the proposed state on the
+//    login's server, with no server the accepted change set): the change is the workspace's own
+//    content again and the conflict is open again;
 //  - automatically (AutoResolve, AutoResolveLocalConflicts): where the two sides changed other
 //    lines of a file of the same line count, each line as the side that changed it; others stay.
-// Kept in <daemon directory>/repository/conflicts.json (workspace, component, file item id and path
-// in the component, the sandbox for a local conflict, the ancestor, proposed and own content, the
-// accepted change set, and for a merge the outgoing change set it went into).
+// Kept in <daemon directory>/repository/conflicts.json (its id, workspace, component, file item id
+// and path in the component, the sandbox for a local conflict, the ancestor, proposed and own
+// content, the accepted change set, and for a merge the outgoing change set it went into).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -39,11 +41,13 @@ namespace ScmDaemon
             public string Ancestor, Proposed, Mine;                                        // base64 contents
             public string IncomingChangeSetId, MergedInto; // the accepted change set; the outgoing one it was merged into
             public bool Merged;
+            public int Id; // the conflict's id in the sync view (the compare's request names it)
         }
 
         public class ConflictStore
         {
             public List<Conflict> Conflicts = new List<Conflict>();
+            public int LastId; // the last id given to a conflict
         }
 
         static string ConflictsPath { get { return Path.Combine(daemonDir, "repository", "conflicts.json"); } }
@@ -67,7 +71,7 @@ namespace ScmDaemon
                 }
             if (clashes.Count == 0) { w.ChangeSets.Add(csId); return; }
             w.ChangeSets.Insert(w.ChangeSets.IndexOf(outgoing[0]), csId);
-            UpdateConflicts(cs => { foreach (var c in clashes) { cs.Conflicts.RemoveAll(x => Same(x, c)); cs.Conflicts.Add(c); } });
+            UpdateConflicts(cs => { foreach (var c in clashes) { cs.Conflicts.RemoveAll(x => Same(x, c)); c.Id = ++cs.LastId; cs.Conflicts.Add(c); } });
         }
 
         static bool Same(Conflict a, Conflict b)
@@ -78,14 +82,14 @@ namespace ScmDaemon
         // Whether an accepted change of a file leaves the sandbox's file as it is: the workspace
         // has a conflict on it, or the sandbox has a local change of it to other content (then a
         // local conflict is left, and the incoming content is the file's base).
-        static bool Conflicted(string sandbox, Sandbox sb, Loaded l, ChangeEntry c, string rel)
+        static bool Conflicted(string sandbox, Sandbox sb, Loaded l, string csId, ChangeEntry c, string rel)
         {
             if (ReadConflicts().Conflicts.Any(x => x.Sandbox == null && !x.Merged && x.WorkspaceId == l.WorkspaceId && x.ComponentId == l.ComponentId && x.ItemId == c.ItemId)) return true;
             string now = Read64(Full(sandbox, rel));
             sb.Base.TryGetValue(rel, out string was);
             if (now == was || now == c.After) return false;
             UpdateConflicts(cs => cs.Conflicts.Add(new Conflict { RepositoryUrl = l.RepositoryUrl, WorkspaceId = l.WorkspaceId, ComponentId = l.ComponentId, ItemId = c.ItemId,
-                Path = c.Path, Sandbox = sandbox, Ancestor = was, Proposed = c.After, Mine = now }));
+                Path = c.Path, Sandbox = sandbox, Ancestor = was, Proposed = c.After, Mine = now, IncomingChangeSetId = csId, Id = ++cs.LastId }));
             if (c.After == null) sb.Base.Remove(rel); else sb.Base[rel] = c.After;
             sb.ItemIds[rel] = c.ItemId;
             return true;
@@ -105,16 +109,16 @@ namespace ScmDaemon
             if (unresolved.Count == 0)
                 unresolved.Add(new Dictionary<string, object> { { "path", l.Root }, { "sandboxPath", sandbox }, { "localChanges", new List<object>() } });
             var folder = (Dictionary<string, object>)unresolved[0];
-            folder["conflicts"] = all.Where(x => x.Sandbox == null).Select(x => new Dictionary<string, object>
+            folder["conflicts"] = all.Where(x => x.Sandbox == null).Select(x => WithStates(x, new Dictionary<string, object>
             {
                 { "kind", "content" }, { "conflictType", "content" }, { "conflictTypeOutgoing", "modify" }, { "conflictTypeProposed", "modify" }, { "contentConflict", true },
                 { "name", Path.GetFileName(x.Path) }, { "pathHint", "/" + (InShare(l, x.Path) ?? Rel(l.Root, x.Path)) }, { "versionableItemId", x.ItemId }, { "versionableItemType", "file" },
-            }).ToList();
-            folder["localConflicts"] = all.Where(x => x.Sandbox != null).Select(x => new Dictionary<string, object>
+            })).ToList();
+            folder["localConflicts"] = all.Where(x => x.Sandbox != null).Select(x => WithStates(x, new Dictionary<string, object>
             {
                 { "name", Path.GetFileName(x.Path) }, { "localPath", Full(sandbox, InShare(l, x.Path)) }, { "pathHint", "/" + InShare(l, x.Path) }, { "sandboxPath", sandbox },
                 { "versionableItemId", x.ItemId }, { "versionableItemType", "file" }, { "contentType", true }, { "conflictTypeOutgoing", "modify" }, { "conflictTypeProposed", "modify" },
-            }).ToList();
+            })).ToList();
         }
 
         // The conflicts (local ones too) a sync view shows, for the sync status.
@@ -201,15 +205,22 @@ namespace ScmDaemon
             return new Dictionary<string, object> { { "cancelled", false } };
         }
 
-        // The sandbox's content of a conflicted file (the first sandbox loading its component).
-        static string SandboxContent(Conflict x)
+        // The sandbox's file of a conflicted file (a local conflict's sandbox, else the first sandbox
+        // loading its component), or null; and its content there (none: its own content).
+        static string SandboxFileOf(Conflict x)
         {
-            foreach (string sandbox in RegisteredSandboxes().Where(sb => File.Exists(SandboxFile(sb))))
+            foreach (string sandbox in (x.Sandbox == null ? RegisteredSandboxes() : new[] { x.Sandbox }).Where(sb => File.Exists(SandboxFile(sb))))
             {
                 var l = ReadSandbox(sandbox).Components.FirstOrDefault(c => c.WorkspaceId == x.WorkspaceId && c.ComponentId == x.ComponentId);
-                if (l != null && InShare(l, x.Path) != null) return Read64(Full(sandbox, InShare(l, x.Path)));
+                if (l != null && InShare(l, x.Path) != null) return Full(sandbox, InShare(l, x.Path));
             }
-            return x.Mine;
+            return null;
+        }
+
+        static string SandboxContent(Conflict x)
+        {
+            string file = SandboxFileOf(x);
+            return file == null ? x.Mine : Read64(file);
         }
 
         static object ResolveWithProposed(Dictionary<string, List<string>> p)

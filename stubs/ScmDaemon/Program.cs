@@ -688,8 +688,9 @@ namespace ScmDaemon
         }
 
         // A change of a change set as the sync view gives it (paths as ChangeSetDto's): a move's
-        // path hint is where the file was, its new path hint where it is.
-        static Dictionary<string, object> ChangeDto(ChangeSet cs, ChangeEntry c, ChangeEntry from, string root)
+        // path hint is where the file was, its new path hint where it is; its states as the login's
+        // server holds the change set's changes (Compare.cs).
+        static Dictionary<string, object> ChangeDto(ChangeSet cs, ChangeEntry c, ChangeEntry from, string root, Dictionary<string, Dictionary<string, object>> states)
         {
             Func<string, string> hint = path => root == null ? path : "/" + Rel(root, path);
             string before = (from ?? c).Before;
@@ -698,7 +699,8 @@ namespace ScmDaemon
                 { "pathHint", hint((from ?? c).Path) }, { "newPathHint", from == null ? null : hint(c.Path) }, { "moveType", from != null },
                 { "versionableItemId", c.ItemId }, { "versionableItemType", "file" },
                 { "addType", before == null }, { "deleteType", c.After == null }, { "modifyType", before != null && c.After != null && before != c.After }, { "contentChange", before != c.After },
-                { "lastMergeState", MergedState(cs.ItemId, c.ItemId) }, { "potentialConflict", MergedState(cs.ItemId, c.ItemId) != null },
+                { "beforeStateId", before == null ? null : StateOf(states, c.ItemId, "beforeStateId") }, { "afterStateId", c.After == null ? null : StateOf(states, c.ItemId, "afterStateId") },
+                { "lastMergeState", MergeStartState(cs, c.ItemId) }, { "potentialConflict", MergedState(cs.ItemId, c.ItemId) != null },
             };
         }
 
@@ -991,9 +993,9 @@ namespace ScmDaemon
                     case "CodeReviewTargetStream": return CodeReviewTargetStream(p);
                 }
             }
-            else if (service.EndsWith(".ICompareRestClient") && method == "ShowFileItemCompare")
+            else if (service.EndsWith(".ICompareRestClient") && CompareRequests.ContainsKey(method))
             {
-                return ShowFileItemCompare(p);
+                return CompareRequests[method](p);
             }
             throw new NotFound(service + "/" + method + " is not kept by this stand-in daemon");
         }
@@ -1553,7 +1555,7 @@ namespace ScmDaemon
                                 foreach (var c in cs.Changes)
                                 {
                                     string rel = InShare(l, c.Path);
-                                    if (rel == null || Conflicted(sandbox, sb, l, c, rel)) continue;
+                                    if (rel == null || Conflicted(sandbox, sb, l, csId, c, rel)) continue;
                                     Write64(Full(sandbox, rel), c.After);
                                     if (c.After == null) sb.Base.Remove(rel); else sb.Base[rel] = c.After;
                                     sb.ItemIds[rel] = c.ItemId;
@@ -1833,13 +1835,14 @@ namespace ScmDaemon
         {
             var cs = s.ChangeSets[id];
             var author = Contributor(cs.RepositoryUrl, cs.Author);
+            var states = ServerChanges(cs.RepositoryUrl, cs.Changes.Count == 0 ? null : id);
             return new Dictionary<string, object>
             {
                 { "changeSetItemId", cs.ItemId }, { "componentItemId", cs.ComponentId }, { "changeSetComment", cs.Comment },
                 { "authorContributorItemId", Str(author, "itemId") ?? cs.Author }, { "authorContributorName", Str(author, "name") ?? cs.Author }, { "isActive", cs.Active },
                 { "lastChangeDate", cs.Created }, { "lastChangeFormattedDate", FormattedDate(cs.Created) }, { "repositoryUrl", cs.RepositoryUrl }, { "repositoryId", RepositoryId(cs.RepositoryUrl) },
                 { "workItems", (cs.WorkItems ?? new List<string>()).Select(w => WorkItemSync(s, w)).ToList() }, { "oslcLinks", ChangeRequestLinks(cs) },
-                { "changes", new List<object> { new Dictionary<string, object> { { "path", "" }, { "changes", WithMoves(cs.Changes).Select(m => ChangeDto(cs, m.Item1, m.Item2, root)).ToList() } } } },
+                { "changes", new List<object> { new Dictionary<string, object> { { "path", "" }, { "changes", WithMoves(cs.Changes).Select(m => ChangeDto(cs, m.Item1, m.Item2, root, states)).ToList() } } } },
             };
         }
 
@@ -1914,7 +1917,7 @@ namespace ScmDaemon
                                 { "path", "/" + l.Root }, { "sandboxPath", sandbox },
                                 { "localChanges", WithMoves(local).Select(m => new Dictionary<string, object> {
                                     { "path", "/" + m.Item1.Path }, { "sandboxPath", sandbox }, { "name", Path.GetFileName(m.Item1.Path) },
-                                    { "targetVersionableItemId", m.Item1.ItemId }, { "versionableItemType", "file" },
+                                    { "targetVersionableItemId", m.Item1.ItemId }, { "targetVersionableStateId", TargetState(l, m) }, { "versionableItemType", "file" },
                                     { "moveType", m.Item2 != null }, { "originalPath", m.Item2 == null ? null : "/" + m.Item2.Path },
                                     { "additionType", m.Item1.Before == null && m.Item2 == null }, { "deletionType", m.Item1.After == null },
                                     { "contentType", (m.Item2 ?? m.Item1).Before != null && m.Item1.After != null && (m.Item2 ?? m.Item1).Before != m.Item1.After } }).ToList() } } } },
