@@ -9,10 +9,11 @@
 // here) nothing is opened:
 //  - ShowFileItemCompare: two states of a file in the repository (Change Summary's compare, the
 //    change set views, the history's compares): file1 the before state, file2 the after state,
-//    each named with its label suffix and titled with its path hint and suffix;
+//    each named with its label suffix and titled with its path hint (a side without one: the
+//    other's) and suffix;
 //  - ShowLocalFileChangeCompare: the file on disk (file1, also the merge file: found at the path
 //    the request gives, in its sandbox or as given; empty where it is gone) against a state of it
-//    in the repository (file2; none: empty);
+//    in the repository (file2; none: empty); a folder's writes nothing;
 //  - ShowConflictCompare (by the id the sync view gives a conflict), ShowVersionableChangeCompare
 //    (a workspace component's file: its change in the component's current patch, else its
 //    conflict) and ShowPropertyChangeDetailCompare (the same change; no tool is ever given, and the
@@ -63,7 +64,7 @@ namespace ScmDaemon
             var values = new Dictionary<string, string>();
             foreach (var side in new[] { ("before", "file1"), ("after", "file2") })
             {
-                string hint = One(p, side.Item1 + "PathHint") ?? item, suffix = One(p, side.Item1 + "LabelSuffix") ?? "";
+                string hint = One(p, side.Item1 + "PathHint") ?? One(p, "beforePathHint") ?? One(p, "afterPathHint") ?? item, suffix = One(p, side.Item1 + "LabelSuffix") ?? "";
                 name = hint.Split('/', '\\').Last();
                 string file = Path.Combine(folder, side.Item1, Path.GetFileNameWithoutExtension(name) + suffix + Path.GetExtension(name));
                 WriteState(One(p, "repositoryUrl"), item, One(p, side.Item1 + "StateId"), file);
@@ -76,6 +77,7 @@ namespace ScmDaemon
 
         static string ShowLocalFileChangeCompare(Dictionary<string, List<string>> p)
         {
+            if (One(p, "versionableItemType") != "file") return One(p, "compareProperties"); // a folder has no content (and is given no tool)
             string sandbox = One(p, "sandboxPath"), path = (One(p, "path") ?? "").Replace('\\', '/'), state = One(p, "stateId"), folder = CompareFolder(), name = path.Split('/', '\\').Last();
             string local = new[] { sandbox == null ? null : Full(sandbox, path.TrimStart('/', '\\')), path }.FirstOrDefault(File.Exists);
             if (local == null) Write64(local = Path.Combine(folder, "local", name), "");
