@@ -13,7 +13,7 @@
 //    other's) and suffix;
 //  - ShowLocalFileChangeCompare: the file on disk (file1, also the merge file: found at the path
 //    the request gives, in its sandbox or as given; empty where it is gone) against a state of it
-//    in the repository (file2; none: empty); a folder's writes nothing;
+//    in the repository (file2; none: empty); for a folder (no content, no tool) nothing is written;
 //  - ShowConflictCompare (by the id the sync view gives a conflict), ShowVersionableChangeCompare
 //    (a workspace component's file: its change in the component's current patch, else its
 //    conflict) and ShowPropertyChangeDetailCompare (the same change; no tool is ever given, and the
