@@ -789,7 +789,7 @@ namespace com.ibm.team.filesystem.ui
             if (e.Key == Key.F2)
             {
                 // F2 renames only configuration, component and folder nodes. Enter opens a compare
-                // only for file change nodes backed by a FileItemWrapper.
+                // only for file change nodes.
                 if (selected.Type != PCTreeItemType.CONFIGURATION &&
                     selected.Type != PCTreeItemType.COMPONENT &&
                     selected.Type != PCTreeItemType.FOLDER)
@@ -805,31 +805,41 @@ namespace com.ibm.team.filesystem.ui
 
             if (e.Key == Key.Return)
             {
-                if (selected.Type != PCTreeItemType.FILE_ADD &&
-                    selected.Type != PCTreeItemType.FILE_RENAME &&
-                    selected.Type != PCTreeItemType.FILE_TYPECHANGE &&
-                    selected.Type != PCTreeItemType.FILE_ENCODING &&
-                    selected.Type != PCTreeItemType.FILE_LINEDELIM &&
-                    selected.Type != PCTreeItemType.FILE_CHANGED &&
-                    selected.Type != PCTreeItemType.FILE_DELETED)
-                {
-                    return;
-                }
-                if (!(selected.Wrapper is FileItemWrapper))
-                {
-                    return;
-                }
-
-                if(OpenCompareEditor.Options.UseExternalEditor)
-                {
-                    new OpenInExternalCompareToolHandler(this).ExecuteCommandExplicitly(selected);
-                }
-                else
-                {
-                    new OpenInCompareEditorHandler(this).ExecuteCommandExplicitly(selected);
-                }
-                e.Handled = true;
+                e.Handled = OpenCompare(selected);
             }
+        }
+
+        /// <summary>A double-click on a file change opens its compare, as Enter does.</summary>
+        private void OnMouseDoubleClick_OpenEditor(object sender, MouseButtonEventArgs e)
+        {
+            TreeViewItem clicked = CustomTreeView.FindParentTreeViewItem(e.OriginalSource as DependencyObject);
+            PCTreeItem item = clicked == null ? null : clicked.DataContext as PCTreeItem;
+            e.Handled = item != null && OpenCompare(item);
+        }
+
+        /// <summary>
+        /// Opens the compare of a file change node (unresolved, in an outgoing or an incoming change
+        /// set: the types the tree builder gives them) in the compare editor or the external tool, as
+        /// the options say; false for any other node.
+        /// </summary>
+        private bool OpenCompare(PCTreeItem selected)
+        {
+            if (selected.Type != PCTreeItemType.IncomingChangeResource &&
+                selected.Type != PCTreeItemType.ChangeResource &&
+                selected.Type != PCTreeItemType.Conflict &&
+                selected.Type != PCTreeItemType.PatchResource)
+            {
+                return false;
+            }
+            if(OpenCompareEditor.Options.UseExternalEditor)
+            {
+                new OpenInExternalCompareToolHandler(this).ExecuteCommandExplicitly(selected);
+            }
+            else
+            {
+                new OpenInCompareEditorHandler(this).ExecuteCommandExplicitly(selected);
+            }
+            return true;
         }
 
         /// <summary>

@@ -104,7 +104,7 @@ namespace com.ibm.team.filesystem.ui.handlers
                     }
                     LocalChangeSyncDTO local = (LocalChangeSyncDTO)item.Handle;
                     OpenCompareEditor.OpenOnChangeAndLocal(repositoryUrl, cfa, local.TargetVersionableItemId, local.TargetVersionableStateId,
-                        local.SandboxPath ?? local.Path, externalTool, new SubProgressMonitor(monitor, 1));
+                        local.ResultingPath ?? local.Path ?? local.OriginalPath, externalTool, new SubProgressMonitor(monitor, 1));
                 }
             }
             finally
