@@ -38,30 +38,36 @@ public partial class FilesystemTests
     }
 
     // Another workspace of the stream delivers a.txt and b.txt, which this one accepts; then it
-    // delivers a change of a.txt (incoming here) and this one checks in a change of b.txt.
+    // delivers a change of a.txt (incoming here) and this one checks in a change of b.txt: the
+    // sandbox, and the ids of the incoming and the outgoing change set.
+    static string IncomingAndOutgoing(Server server, string name, out string incoming, out string outgoing)
+    {
+        WorkspaceWorkingCopy mine = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
+        WorkspaceWorkingCopy other = FilesystemClient.DefaultInstance.CreateWorkspace(server.Repository, "Other", null, main.DTO, new List<string> { core }, null);
+        string sandbox = NewSandbox(name), theirs = NewSandbox(name + "-other"), url = server.Http.RepositoryUri;
+        server.Load(sandbox, mine.DTO.ItemId, core);
+        server.Load(theirs, other.DTO.ItemId, core);
+        var deliver = new ParmsDeliver { deliverWorkspaces = new[] { new ParmsDeliverWorkspace {
+            sourceWorkspace = new ParmsWorkspace { repositoryUrl = url, workspaceItemId = other.DTO.ItemId },
+            targetWorkspace = new ParmsWorkspace { repositoryUrl = url, workspaceItemId = main.DTO.ItemId } } } };
+        Write(theirs, "a.txt", "a1");
+        Write(theirs, "b.txt", "b1");
+        CheckIn(Client(theirs), theirs, Path.Combine(theirs, "comp"), "both");
+        FilesystemClient.DefaultInstance.Deliver(theirs, deliver, null);
+        FilesystemClient.DefaultInstance.WorkspaceUpdate(new ParmsWorkspaceUpdate { workspaceAcceptDetailed = new[] { new ParmsWorkspaceAcceptDetailed {
+            workspace = new ParmsWorkspace { repositoryUrl = url, workspaceItemId = mine.DTO.ItemId }, sourceWorkspace = new ParmsWorkspace { repositoryUrl = url, workspaceItemId = main.DTO.ItemId } } } }, null);
+        incoming = CheckIn(Client(theirs), theirs, Write(theirs, "a.txt", "a2"), "incoming");
+        FilesystemClient.DefaultInstance.Deliver(theirs, deliver, null);
+        outgoing = CheckIn(Client(sandbox), sandbox, Write(sandbox, "b.txt", "b2"), "outgoing");
+        return sandbox;
+    }
+
     [Fact]
     public void ComparingAnOutgoingOrIncomingChangeHandsTheToolTheStatesOfItsChangeSet()
     {
         using (var server = new Server("compare-changes"))
         {
-            WorkspaceWorkingCopy mine = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
-            WorkspaceWorkingCopy other = FilesystemClient.DefaultInstance.CreateWorkspace(server.Repository, "Other", null, main.DTO, new List<string> { core }, null);
-            string sandbox = NewSandbox("compare-changes"), theirs = NewSandbox("compare-changes-other"), url = server.Http.RepositoryUri;
-            server.Load(sandbox, mine.DTO.ItemId, core);
-            server.Load(theirs, other.DTO.ItemId, core);
-            var deliver = new ParmsDeliver { deliverWorkspaces = new[] { new ParmsDeliverWorkspace {
-                sourceWorkspace = new ParmsWorkspace { repositoryUrl = url, workspaceItemId = other.DTO.ItemId },
-                targetWorkspace = new ParmsWorkspace { repositoryUrl = url, workspaceItemId = main.DTO.ItemId } } } };
-            Write(theirs, "a.txt", "a1");
-            Write(theirs, "b.txt", "b1");
-            CheckIn(Client(theirs), theirs, Path.Combine(theirs, "comp"), "both");
-            FilesystemClient.DefaultInstance.Deliver(theirs, deliver, null);
-            FilesystemClient.DefaultInstance.WorkspaceUpdate(new ParmsWorkspaceUpdate { workspaceAcceptDetailed = new[] { new ParmsWorkspaceAcceptDetailed {
-                workspace = new ParmsWorkspace { repositoryUrl = url, workspaceItemId = mine.DTO.ItemId }, sourceWorkspace = new ParmsWorkspace { repositoryUrl = url, workspaceItemId = main.DTO.ItemId } } } }, null);
-            string incoming = CheckIn(Client(theirs), theirs, Write(theirs, "a.txt", "a2"), "incoming");
-            FilesystemClient.DefaultInstance.Deliver(theirs, deliver, null);
-            string outgoing = CheckIn(Client(sandbox), sandbox, Write(sandbox, "b.txt", "b2"), "outgoing");
-
+            string sandbox = IncomingAndOutgoing(server, "compare-changes", out string incoming, out string outgoing);
             List<PCTreeItem> view = NextView(sandbox);
             ChangeArtifact Change(string changeSet, string name)
             {
