@@ -7,9 +7,9 @@ using com.ibm.team.filesystem.ui;
 using Xunit;
 
 // Enter or a double-click on a file change of the Pending Changes tree (005 PendingChangesControl's
-// OpenCompare, then OpenInCompareEditorHandler.Open; their WPF command classes Mono can't load): the
-// node types they open as the tree builder gives them, then the handler's compare of each, in the
-// external tool the options name, against the stand-in daemon.
+// OpenCompare, then OpenInCompareEditorHandler.Open; their WPF classes Mono can't load, so the test
+// makes the calls they make): the nodes they open as the tree builder makes them, and the compare
+// of each in the external tool the options name, against the stand-in daemon.
 public partial class FilesystemTests
 {
     // An incoming change of a.txt, an outgoing one of b.txt, and b.txt changed again on disk.
@@ -20,24 +20,10 @@ public partial class FilesystemTests
         {
             string sandbox = IncomingAndOutgoing(server, "pc-compare", out _, out _), local = Write(sandbox, "b.txt", "b3");
 
-            // The nodes Enter and a double-click open (PendingChangesControl.OpenCompare's types).
-            var types = new[] { PCTreeItemType.IncomingChangeResource, PCTreeItemType.ChangeResource, PCTreeItemType.Conflict, PCTreeItemType.PatchResource };
-            List<PCTreeItem> opened = NextView(sandbox).Where(n => types.Contains(n.Type)).OrderBy(n => n.Type).ToList();
+            // The nodes Enter and a double-click open, each opened as OpenInCompareEditorHandler does.
+            List<PCTreeItem> opened = NextView(sandbox).Where(n => n.IsFileChange).OrderBy(n => n.Type).ToList();
             Assert.Equal(new[] { "b.txt", "b.txt", "a.txt" }, opened.Select(n => n.Name).ToArray());
-            List<string[]> handed = opened.Select(node => HandedToTheTool(() =>
-            {
-                // OpenInCompareEditorHandler.Open on the node.
-                string repositoryUrl = node.FindHandleOfType<WorkspaceSyncDTO>().RepositoryUrl, cfa = node.GetSandbox();
-                ChangeSyncDTO change = node.Handle as ChangeSyncDTO;
-                LocalChangeSyncDTO localChange = node.Handle as LocalChangeSyncDTO;
-                if (change != null)
-                {
-                    OpenCompareEditor.OpenOnChangeSync(repositoryUrl, cfa, change, OpenCompareEditor.Options.UseExternalEditor, null);
-                    return;
-                }
-                OpenCompareEditor.OpenOnChangeAndLocal(repositoryUrl, cfa, localChange.TargetVersionableItemId, localChange.TargetVersionableStateId,
-                    localChange.ResultingPath ?? localChange.Path ?? localChange.OriginalPath, OpenCompareEditor.Options.UseExternalEditor, null);
-            })).ToList();
+            List<string[]> handed = opened.Select(node => HandedToTheTool(() => node.OpenCompare(OpenCompareEditor.Options.UseExternalEditor, null))).ToList();
 
             // Outgoing and incoming: the state before the change set against the one it left;
             // unresolved: the file on disk (not the sandbox) against its state in the workspace.

@@ -1,6 +1,7 @@
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.foundation.core.wrappers;
+using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 
 namespace com.ibm.team.filesystem.ui
@@ -83,6 +84,38 @@ namespace com.ibm.team.filesystem.ui
         {
             get { return overlay4; }
             set { overlay4 = value; OnPropertyChanged("Overlay4"); }
+        }
+
+        /// <summary>
+        /// Whether the node is a file change as the tree builder makes it (unresolved, in an outgoing
+        /// or an incoming change set, a conflict): the nodes Enter and a double-click compare.
+        /// </summary>
+        public bool IsFileChange
+        {
+            get
+            {
+                return Type == PCTreeItemType.IncomingChangeResource || Type == PCTreeItemType.ChangeResource ||
+                    Type == PCTreeItemType.Conflict || Type == PCTreeItemType.PatchResource;
+            }
+        }
+
+        /// <summary>
+        /// Opens the compare of a change node: a checked-in change against its before state, a local
+        /// change (not checked in) against its state in the workspace, the file in the sandbox.
+        /// </summary>
+        public void OpenCompare(bool externalTool, IProgressMonitor monitor)
+        {
+            string repositoryUrl = FindHandleOfType<WorkspaceSyncDTO>().RepositoryUrl;
+            string cfa = GetSandbox();
+            ChangeSyncDTO change = Handle as ChangeSyncDTO;
+            if (change != null)
+            {
+                OpenCompareEditor.OpenOnChangeSync(repositoryUrl, cfa, change, externalTool, monitor);
+                return;
+            }
+            LocalChangeSyncDTO local = (LocalChangeSyncDTO)Handle;
+            OpenCompareEditor.OpenOnChangeAndLocal(repositoryUrl, cfa, local.TargetVersionableItemId, local.TargetVersionableStateId,
+                local.ResultingPath ?? local.Path ?? local.OriginalPath, externalTool, monitor);
         }
 
         /// <summary>

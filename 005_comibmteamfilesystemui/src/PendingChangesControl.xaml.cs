@@ -818,16 +818,12 @@ namespace com.ibm.team.filesystem.ui
         }
 
         /// <summary>
-        /// Opens the compare of a file change node (unresolved, in an outgoing or an incoming change
-        /// set: the types the tree builder gives them) in the compare editor or the external tool, as
-        /// the options say; false for any other node.
+        /// Opens the compare of a file change node in the compare editor or the external tool, as the
+        /// options say; false for any other node.
         /// </summary>
         private bool OpenCompare(PCTreeItem selected)
         {
-            if (selected.Type != PCTreeItemType.IncomingChangeResource &&
-                selected.Type != PCTreeItemType.ChangeResource &&
-                selected.Type != PCTreeItemType.Conflict &&
-                selected.Type != PCTreeItemType.PatchResource)
+            if (!selected.IsFileChange)
             {
                 return false;
             }

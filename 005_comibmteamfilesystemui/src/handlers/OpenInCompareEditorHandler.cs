@@ -94,17 +94,7 @@ namespace com.ibm.team.filesystem.ui.handlers
             {
                 foreach (PCTreeItem item in items)
                 {
-                    string repositoryUrl = RepositoryOf(item);
-                    string cfa = item.GetSandbox();
-                    ChangeSyncDTO change = item.Handle as ChangeSyncDTO;
-                    if (change != null)
-                    {
-                        OpenCompareEditor.OpenOnChangeSync(repositoryUrl, cfa, change, externalTool, new SubProgressMonitor(monitor, 1));
-                        continue;
-                    }
-                    LocalChangeSyncDTO local = (LocalChangeSyncDTO)item.Handle;
-                    OpenCompareEditor.OpenOnChangeAndLocal(repositoryUrl, cfa, local.TargetVersionableItemId, local.TargetVersionableStateId,
-                        local.ResultingPath ?? local.Path ?? local.OriginalPath, externalTool, new SubProgressMonitor(monitor, 1));
+                    item.OpenCompare(externalTool, new SubProgressMonitor(monitor, 1));
                 }
             }
             finally
