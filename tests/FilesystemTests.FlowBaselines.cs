@@ -70,6 +70,12 @@ public partial class FilesystemTests
             Assert.All(made, b => Assert.Equal(b.ItemId, CurrentBaseline(server, workspaces[0], b.ComponentItemId)));
             Assert.All(components, c => Assert.Empty(SyncedComponent(sandboxes[0], workspaces[0], c).IncomingBaselines));
             Assert.Equal("extra", File.ReadAllText(Path.Combine(sandboxes[0], "extra", "b.txt")));
+
+            // A workspace made from the stream now stands at its baselines: none older comes in.
+            string late = FilesystemClient.DefaultInstance.CreateWorkspace(server.Repository, "Late", null, main.DTO, components.ToList(), null).DTO.ItemId, box = NewSandbox("flow-workspace-late");
+            server.Load(box, late, components[0]);
+            Assert.True(new WorkspaceUpdateByAcceptOperation(new List<WorkspaceArtifact> { (WorkspaceArtifact)NodeArtifact(box, late) }, new List<ComponentArtifact>(), new List<BaselineArtifact>(), new List<ChangeSetArtifact>()).Run(null));
+            Assert.All(made, b => Assert.Equal(b.ItemId, CurrentBaseline(server, late, b.ComponentItemId)));
         }
     }
 

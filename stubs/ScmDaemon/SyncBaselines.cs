@@ -1,12 +1,13 @@
 // Stand-in daemon: baselines in the sync view, delivered and accepted. A component's outgoing
-// baselines are those its workspace's component stood at that its flow target's never did, its
-// incoming ones the other way round (newest first), as the workspaces' baseline histories on
-// their server give them (none where no server answers), each with the change sets it was made of
-// that the store holds. A baseline named in a deliver or accept is entered in the workspace or
-// stream it changes on that server (the stand-ins' own request StandInEnterBaseline: the component
-// there then stands at it), and the change sets it was made of flow with it; a deliver or accept of
-// a workspace or of components enters so the baselines outgoing from its source of those components
-// (all where none are named) that the other side holds, oldest first. It keeps nothing itself.
+// baselines are those its workspace's component stood at since it last stood at one its flow
+// target's also stood at, its incoming ones the other way round (newest first), as the workspaces'
+// baseline histories on their server give them (none where no server answers), each with the
+// change sets it was made of that the store holds. A baseline named in a deliver or accept is
+// entered in the workspace or stream it changes on that server (the stand-ins' own request
+// StandInEnterBaseline: the component there then stands at it), and the change sets it was made
+// of flow with it; a deliver or accept of a workspace or of components enters so the baselines
+// outgoing from its source of those components (all where none are named) that the other side
+// holds on its server, oldest first. It keeps nothing itself.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -23,8 +24,9 @@ namespace ScmDaemon
                 : Objs(ServerValue(w.RepositoryUrl, "GET", ScmService + "/StandInWorkspaceBaselines", Form("workspaceItemId", w.ItemId)), "entries");
         }
 
-        // The baselines one side's component stood at that the other side's never did, newest first,
-        // as BaselineSyncDTO (change set paths as ChangeSetDto gives them under the root).
+        // The baselines one side's component stood at since it last stood at one the other side's
+        // also stood at, newest first, as BaselineSyncDTO (change set paths as ChangeSetDto gives
+        // them under the root).
         static List<object> SyncBaselines(Store s, List<Dictionary<string, object>> side, List<Dictionary<string, object>> other, string component, string root)
         {
             return Unmatched(side, other, c => c == component).AsEnumerable().Reverse().Select(e =>
@@ -39,21 +41,26 @@ namespace ScmDaemon
             }).ToList();
         }
 
-        // The history entries of one side's components (those the filter takes) at baselines the
-        // other side's never stood at, each baseline once, oldest first.
+        // The history entries of one side's components (those the filter takes) after the last one
+        // of the component at a baseline the other side's stood at, each baseline once, oldest first.
         static List<Dictionary<string, object>> Unmatched(List<Dictionary<string, object>> side, List<Dictionary<string, object>> other, Func<string, bool> components)
         {
-            var seen = new HashSet<string>(other.Select(e => Str(Obj(e, "baseline"), "itemId")));
-            return side.Where(e => components(Str(e, "componentItemId")) && seen.Add(Str(Obj(e, "baseline"), "itemId"))).ToList();
+            var held = new HashSet<string>(other.Select(e => Str(Obj(e, "baseline"), "itemId")));
+            var seen = new HashSet<string>(held);
+            return side.Where((e, i) => components(Str(e, "componentItemId")) && !side.Skip(i).Any(x => Str(x, "componentItemId") == Str(e, "componentItemId")
+                && held.Contains(Str(Obj(x, "baseline"), "itemId"))) && seen.Add(Str(Obj(e, "baseline"), "itemId"))).ToList();
         }
 
         // What a deliver or accept of a workspace or of components (none named: all) moves from one
         // workspace or stream to the other: the baselines the sync view gives as outgoing from the
-        // source, oldest first, of the components the receiving side holds.
+        // source, oldest first, of the components the receiving side holds on its server, where they
+        // are entered.
         static List<string> FlowingBaselines(Workspace from, Workspace to, List<string> components)
         {
-            return to == null ? new List<string>() : Unmatched(BaselineHistory(from), BaselineHistory(to),
-                c => to.Components.ContainsKey(c) && (components.Count == 0 || components.Contains(c))).Select(e => Str(Obj(e, "baseline"), "itemId")).ToList();
+            if (to == null) return new List<string>();
+            var held = Objs(ServerValue(to.RepositoryUrl, "GET", ScmService + "/Workspace", Form("workspaceItemId", to.ItemId)), "components").Select(c => Str(c, "itemId")).ToList();
+            return Unmatched(BaselineHistory(from), BaselineHistory(to), c => held.Contains(c) && (components.Count == 0 || components.Contains(c)))
+                .Select(e => Str(Obj(e, "baseline"), "itemId")).ToList();
         }
 
         // The baselines named entered in the workspace or stream on its server; the change sets they
