@@ -1656,7 +1656,7 @@ namespace ScmDaemon
         // then lists (with the ids and names it gave new ones) are the workspace's.
         static void PutComponentsOnServer(Workspace w, List<Dictionary<string, object>> changes)
         {
-            var now = Obj(ServerValue(w.RepositoryUrl, "GET", ScmService + "/Workspace", Form("workspaceItemId", w.ItemId)), "workspace");
+            var now = Obj(ServerWorkspace(w), "workspace");
             if (now == null) return;
             var form = new StringBuilder(Form("itemId", w.ItemId, "stateId", Str(now, "stateId")));
             foreach (var c in changes)

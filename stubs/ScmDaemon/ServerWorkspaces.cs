@@ -9,11 +9,18 @@ namespace ScmDaemon
 {
     public static partial class Program
     {
+        // The workspace (or stream) as its repository's server answers it (the workspace and its
+        // components), or null where none answers.
+        static Dictionary<string, object> ServerWorkspace(Workspace w)
+        {
+            return ServerValue(w.RepositoryUrl, "GET", ScmService + "/Workspace", Form("workspaceItemId", w.ItemId));
+        }
+
         // Fills a workspace the store doesn't hold from the server of its repository, where one
         // answers (true); it stays a bare placeholder (name = id) otherwise.
         static bool ReadFromServer(Workspace w)
         {
-            var dto = ServerValue(w.RepositoryUrl, "GET", ScmService + "/Workspace", Form("workspaceItemId", w.ItemId));
+            var dto = ServerWorkspace(w);
             var ws = Obj(dto, "workspace");
             if (ws == null) return false;
             w.Name = Str(ws, "name") ?? w.Name;

@@ -58,7 +58,7 @@ namespace ScmDaemon
         static List<string> FlowingBaselines(Workspace from, Workspace to, List<string> components)
         {
             if (to == null) return new List<string>();
-            var held = Objs(ServerValue(to.RepositoryUrl, "GET", ScmService + "/Workspace", Form("workspaceItemId", to.ItemId)), "components").Select(c => Str(c, "itemId")).ToList();
+            var held = Objs(ServerWorkspace(to), "components").Select(c => Str(c, "itemId")).ToList();
             return Unmatched(BaselineHistory(from), BaselineHistory(to), c => held.Contains(c) && (components.Count == 0 || components.Contains(c)))
                 .Select(e => Str(Obj(e, "baseline"), "itemId")).ToList();
         }

@@ -87,7 +87,7 @@ namespace ScmDaemon
             string owner = One(p, "newOwnerItemId"), type = One(p, "newOwnerItemType") ?? "Contributor";
             if (owner == null) return;
             string ns = type == "Contributor" ? "com.ibm.team.repository" : "com.ibm.team.process";
-            var now = Obj(ServerValue(w.RepositoryUrl, "GET", ScmService + "/Workspace", Form("workspaceItemId", w.ItemId)), "workspace");
+            var now = Obj(ServerWorkspace(w), "workspace");
             var after = now == null ? null : ServerValue(w.RepositoryUrl, "POST", ScmService + "/PutWorkspace",
                 Form("itemId", w.ItemId, "stateId", Str(now, "stateId"), "ownerItemId", owner, "ownerItemType", One(p, "newOwnerItemType")));
             w.Owner = Obj(Obj(after, "workspace"), "owner")
