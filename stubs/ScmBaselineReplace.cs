@@ -4,8 +4,12 @@
 // workspace's component then stands at the baseline (entered in its baseline history) and holds the
 // change sets the baseline was made of and no others: those it held besides are discarded out of
 // it (its change set searches, histories and files leave them out), those it lacked are added with
-// their file versions, as a delivered change set is. Written from the client's callers only.
+// their file versions, as a delivered change set is. Replace in Flow Target as the daemon does it
+// (its own request StandInReplaceWithWorkspace) holds a workspace's component so at the change sets
+// another workspace's holds, and puts it at that one's current baseline. Written from the client's
+// callers only.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Stubs
 {
@@ -28,13 +32,51 @@ namespace Stubs
                 {
                     held = new List<string>();
                 }
-                foreach (StoredChangeSet cs in changeSets.FindAll(c => c.WorkspaceId == workspaceId && c.ComponentId == componentId && !held.Contains(c.ItemId)))
-                {
-                    suspendedFrom[cs.ItemId] = workspaceId;
-                }
-                AddChangeSets(workspaceId, held);
+                HoldOnly(workspaceId, componentId, held);
                 return entered;
             }
+        }
+
+        /// <summary>
+        /// A workspace's component replaced with another workspace's (Replace in Flow Target): it
+        /// then holds the change sets the other holds of it and no others, and stands at the other's
+        /// current baseline of it; answered with those change sets.
+        /// </summary>
+        private ServiceAnswer ReplaceWithWorkspace(ServiceCall call)
+        {
+            string workspaceId = call.Parameters["workspaceItemId"] ?? string.Empty, sourceId = call.Parameters["sourceItemId"] ?? string.Empty;
+            string componentId = call.Parameters["componentItemId"] ?? string.Empty;
+            lock (stateLock)
+            {
+                if (!workspaces.ContainsKey(workspaceId) || !workspaces[workspaceId].Components.ContainsKey(componentId) || !workspaces.ContainsKey(sourceId))
+                {
+                    return ServiceAnswer.Error(404, "ItemNotFoundException", "No component " + componentId + " in workspace " + workspaceId + " or no workspace " + sourceId);
+                }
+                List<string> held = HeldChangeSets(sourceId, componentId);
+                HoldOnly(workspaceId, componentId, held);
+                BaselineEntry at = Current(sourceId, componentId), now = Current(workspaceId, componentId);
+                if (at != null && (now == null || now.BaselineId != at.BaselineId))
+                {
+                    baselineEntries.Add(new BaselineEntry { WorkspaceId = workspaceId, ComponentId = componentId, BaselineId = at.BaselineId, ById = ContributorId(call.UserId), Added = Tick() });
+                }
+                return ServiceAnswer.Value(new JsonObject().Add("changeSetItemIds", held));
+            }
+        }
+
+        /// <summary>The change sets a workspace's component holds (less those suspended or discarded out of it).</summary>
+        private List<string> HeldChangeSets(string workspaceId, string componentId)
+        {
+            return changeSets.Where(c => c.WorkspaceId == workspaceId && c.ComponentId == componentId && !SuspendedFrom(c.ItemId, workspaceId)).Select(c => c.ItemId).Distinct().ToList();
+        }
+
+        /// <summary>A workspace's component holding the change sets named and no others: those it held besides are discarded out of it, those it lacked added.</summary>
+        private void HoldOnly(string workspaceId, string componentId, List<string> held)
+        {
+            foreach (StoredChangeSet cs in changeSets.FindAll(c => c.WorkspaceId == workspaceId && c.ComponentId == componentId && !held.Contains(c.ItemId)))
+            {
+                suspendedFrom[cs.ItemId] = workspaceId;
+            }
+            AddChangeSets(workspaceId, held);
         }
     }
 }

@@ -32,6 +32,7 @@ namespace Stubs
             server.RegisterService(ScmService, "StandInUpdateBaseline", UpdateBaseline);
             server.RegisterService(ScmService, "StandInEnterBaseline", EnterBaseline);
             server.RegisterService(ScmService, "StandInReplaceComponent", ReplaceComponent);
+            server.RegisterService(ScmService, "StandInReplaceWithWorkspace", ReplaceWithWorkspace);
             server.RegisterService(ScmService, "StandInCreateSnapshot", CreateSnapshot);
             server.RegisterService(ScmService, "StandInUpdateSnapshot", UpdateSnapshot);
             server.RegisterService(ScmService, "StandInDeleteSnapshot", DeleteSnapshot);
@@ -100,7 +101,7 @@ namespace Stubs
                 AddBaseline(component, p["name"], ContributorId(call.UserId));
                 StoredBaseline b = baselines.Last();
                 b.Comment = p["comment"];
-                baselineChangeSets[b.ItemId] = changeSets.Where(c => c.WorkspaceId == ws.ItemId && c.ComponentId == component && !SuspendedFrom(c.ItemId, ws.ItemId)).Select(c => c.ItemId).Distinct().ToList();
+                baselineChangeSets[b.ItemId] = HeldChangeSets(ws.ItemId, component);
                 baselineEntries.Add(new BaselineEntry { WorkspaceId = ws.ItemId, ComponentId = component, BaselineId = b.ItemId, ById = b.CreatorId, Added = b.Created });
                 return ServiceAnswer.Value(BaselineObject(b));
             }

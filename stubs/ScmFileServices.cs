@@ -5,7 +5,8 @@
 // its current version) and the locations of change sets (the workspaces and snapshots among those
 // asked that hold them). It keeps the folders and files
 // of components with their versions (workspace, change set, content) a test declares (a workspace
-// seeded from another gets the other's versions of the component too), and answers from them and
+// seeded from another gets the other's versions of the component too, less those of change sets
+// suspended or discarded from the other), and answers from them and
 // the change sets ScmServices keeps (a workspace's files leave out the versions of change sets the
 // daemon suspended or discarded from it). Written from the client's callers only.
 using System;
@@ -235,16 +236,16 @@ namespace Stubs
             }
         }
 
-        /// <summary>A component's change sets and folder and file versions in one workspace or stream, given to another too.</summary>
+        /// <summary>A component's change sets and folder and file versions in one workspace or stream (less those suspended or discarded out of it), given to another too.</summary>
         private void CopyComponent(string fromWorkspaceId, string toWorkspaceId, string componentId)
         {
-            changeSets.AddRange(changeSets.Where(c => c.WorkspaceId == fromWorkspaceId && c.ComponentId == componentId).ToList().Select(c => new StoredChangeSet
+            changeSets.AddRange(changeSets.Where(c => c.WorkspaceId == fromWorkspaceId && c.ComponentId == componentId && !SuspendedFrom(c.ItemId, fromWorkspaceId)).ToList().Select(c => new StoredChangeSet
             {
                 ItemId = c.ItemId, WorkspaceId = toWorkspaceId, ComponentId = componentId, Comment = c.Comment, AuthorId = c.AuthorId, Added = c.Added,
             }));
             foreach (StoredVersionable item in versionables.Values.Where(v => v.ComponentId == componentId))
             {
-                item.Versions.AddRange(item.Versions.Where(v => v.WorkspaceId == fromWorkspaceId).ToList().Select(v => new StoredVersion
+                item.Versions.AddRange(item.Versions.Where(v => v.WorkspaceId == fromWorkspaceId && !SuspendedFrom(v.ChangeSetId, fromWorkspaceId)).ToList().Select(v => new StoredVersion
                 {
                     StateId = v.StateId, WorkspaceId = toWorkspaceId, ChangeSetId = v.ChangeSetId, Content = v.Content,
                 }));

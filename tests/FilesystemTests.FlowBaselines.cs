@@ -17,12 +17,18 @@ using Xunit;
 // component flow with its change sets, on the stand-in repository server too.
 public partial class FilesystemTests
 {
-    // The artifact of the sandbox's node of the workspace, or of its component, as the handlers collect it.
-    static PendingChangesArtifact NodeArtifact(string sandbox, string workspaceItemId, string componentItemId = null)
+    // The sandbox's node of the workspace, or of its component, in the Pending Changes view.
+    static PCTreeItem Node(string sandbox, string workspaceItemId, string componentItemId = null)
     {
         return NextView(sandbox).Single(n => componentItemId == null
             ? n.Handle is WorkspaceSyncDTO w && w.WorkspaceItemId == workspaceItemId
-            : n.Handle is ComponentSyncDTO c && c.ComponentItemId == componentItemId && ((WorkspaceSyncDTO)n.Parent.Handle).WorkspaceItemId == workspaceItemId).ToArtifact();
+            : n.Handle is ComponentSyncDTO c && c.ComponentItemId == componentItemId && ((WorkspaceSyncDTO)n.Parent.Handle).WorkspaceItemId == workspaceItemId);
+    }
+
+    // The artifact of the node, as the handlers collect it.
+    static PendingChangesArtifact NodeArtifact(string sandbox, string workspaceItemId, string componentItemId = null)
+    {
+        return Node(sandbox, workspaceItemId, componentItemId).ToArtifact();
     }
 
     // A stream of two components (Core, Extra; Core's files under "comp", Extra's under "extra") and

@@ -16,16 +16,23 @@ namespace ScmDaemon
 {
     public static partial class Program
     {
-        // Pending changes in a sandbox loading a replaced workspace stop it when the handler says
-        // "cancel"; an out-of-sync share stops it as it stops an accept.
-        static object ReplaceWithBaselines(Dictionary<string, List<string>> p)
+        // What stops a replace: an out-of-sync share (as it stops an accept), or pending changes in
+        // a sandbox loading a replaced workspace when the handler says "cancel"; null for nothing.
+        static Dictionary<string, object> ReplaceStopped(Dictionary<string, List<string>> p, List<Dictionary<string, object>> replaces)
         {
             var outOfSync = HandleOutOfSync(p);
             if (outOfSync != null) return outOfSync;
-            var replaces = Objects(p, "workspaceReplaceWithBaseline");
             if (Instruction(Objects(p, "pendingChangesDilemmaHandler").FirstOrDefault(), "pendingChangesInstruction", "cancel")
                 && PendingChanges(replaces.Select(r => Str(Obj(r, "workspace"), "workspaceItemId")).ToList()))
                 return new Dictionary<string, object> { { "cancelled", true } };
+            return null;
+        }
+
+        static object ReplaceWithBaselines(Dictionary<string, List<string>> p)
+        {
+            var replaces = Objects(p, "workspaceReplaceWithBaseline");
+            var stopped = ReplaceStopped(p, replaces);
+            if (stopped != null) return stopped;
             foreach (var r in replaces)
             {
                 Workspace w = null;
@@ -33,19 +40,25 @@ namespace ScmDaemon
                 string baseline = Str(Obj(r, "baseline"), "baselineItemId");
                 var replaced = ServerValue(w.RepositoryUrl, "POST", ScmService + "/StandInReplaceComponent", Form("workspaceItemId", w.ItemId, "baselineItemId", baseline))
                     ?? throw new Exception("The component can't be replaced with the baseline " + baseline + " in " + w.Name + " at " + w.RepositoryUrl);
-                string component = Str(Obj(replaced, "component"), "itemId");
-                var held = Strs(replaced, "changeSetItemIds");
-                UpdateStore(s =>
-                {
-                    w = Ws(s, Obj(r, "workspace"));
-                    w.ChangeSets.RemoveAll(c => s.ChangeSets.TryGetValue(c, out var cs) && cs.ComponentId == component && !held.Contains(c));
-                    w.ChangeSets.AddRange(held.Where(c => s.ChangeSets.ContainsKey(c) && !w.ChangeSets.Contains(c)));
-                });
-                Store st = ReadStore();
-                EachLoading(w.ItemId, component, (sandbox, sb, l) => Reload(st, w, sandbox, sb, l));
+                Holding(Obj(r, "workspace"), Str(Obj(replaced, "component"), "itemId"), Strs(replaced, "changeSetItemIds"));
             }
             Notify("SyncViewDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "cancelled", false } };
+        }
+
+        // A workspace's component holding the change sets named (those the store knows) and no
+        // others of it in the store; each sandbox loading it is reloaded.
+        static void Holding(Dictionary<string, object> workspace, string component, List<string> held)
+        {
+            Workspace w = null;
+            UpdateStore(s =>
+            {
+                w = Ws(s, workspace);
+                w.ChangeSets.RemoveAll(c => s.ChangeSets.TryGetValue(c, out var cs) && cs.ComponentId == component && !held.Contains(c));
+                w.ChangeSets.AddRange(held.Where(c => s.ChangeSets.ContainsKey(c) && !w.ChangeSets.Contains(c)));
+            });
+            Store st = ReadStore();
+            EachLoading(w.ItemId, component, (sandbox, sb, l) => Reload(st, w, sandbox, sb, l));
         }
 
         // A share's files put as its workspace holds them (the login's server's, where it answers
