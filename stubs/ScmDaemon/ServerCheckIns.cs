@@ -3,8 +3,10 @@
 // The requests are invented between the stand-ins (the client has no such request): the service
 // "StandInDaemonStore" of the stand-in server, "CheckIn" (a change set of a workspace's component
 // with each changed file's path in the component, item id and base64 content, or that it no longer
-// changes the file) and "AddChangeSets" (change sets now in a workspace or stream). Nothing is
-// kept here beyond the daemon's store.
+// changes the file) and "AddChangeSets" (change sets now in a workspace or stream). A component
+// the receiving workspace or stream holds that its copy on the server lacks (one made in a
+// workspace and delivered) is added to it there first, by the put the workspace editor sends.
+// Nothing is kept here beyond the daemon's store.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -41,18 +43,33 @@ namespace ScmDaemon
         }
 
         // Change sets delivered or accepted: each workspace or stream of the store now holding
-        // some of them gets them on its server.
+        // some of them gets them on its server, with their components it holds.
         static void ChangeSetsOnServer(ICollection<string> changeSetIds)
         {
             if (changeSetIds.Count == 0) return;
-            foreach (var w in ReadStore().Workspaces.Values)
+            Store s = ReadStore();
+            foreach (var w in s.Workspaces.Values)
             {
                 var held = changeSetIds.Where(w.ChangeSets.Contains).ToList();
                 if (held.Count == 0) continue;
+                ComponentsOnServer(w, held.Where(s.ChangeSets.ContainsKey).Select(id => s.ChangeSets[id].ComponentId));
                 var form = new StringBuilder(Form("workspaceItemId", w.ItemId));
                 foreach (string id in held) form.Append('&').Append(Form("changeSetItemIds", id));
                 ServerText(w.RepositoryUrl, "POST", "service/" + DaemonStoreService + "/AddChangeSets", form.ToString());
             }
+        }
+
+        // Components of a workspace or stream of the store (of those named) that its copy on the
+        // server lacks, added to it there (without a seed: the server enters the component's latest
+        // baseline; its change sets are added apart).
+        static void ComponentsOnServer(Workspace w, IEnumerable<string> componentIds)
+        {
+            var onServer = ServerWorkspace(w);
+            if (onServer == null) return;
+            var listed = Objs(onServer, "components").Select(c => Str(c, "itemId")).ToList();
+            var added = componentIds.Distinct().Where(c => w.Components.ContainsKey(c) && !listed.Contains(c))
+                .Select(c => new Dictionary<string, object> { { "cmd", "addComponent" }, { "componentItemId", c } }).ToList();
+            if (added.Count > 0) PutComponentsOnServer(w, added);
         }
     }
 }

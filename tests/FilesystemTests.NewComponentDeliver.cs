@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using com.ibm.team.filesystem.client;
+using com.ibm.team.filesystem.client.operations;
+using com.ibm.team.filesystem.ui;
+using com.ibm.team.scm;
+using com.ibm.team.scm.client;
+using com.ibm.team.scm.common;
+using Xunit;
+
+// A component made in a workspace (the New Component dialog's call, 013's
+// CreateNewComponentForWorkspace), given files by sharing a folder into it and delivered on the
+// workspace node (013's DeliverOperation): the stream on the server holds it, and a workspace made
+// there from the stream's components loads its files.
+public partial class FilesystemTests
+{
+    [Fact]
+    public void ANewComponentDeliveredIsInTheStreamOnTheServerAndAWorkspaceOfTheStreamLoadsIt()
+    {
+        using (var server = new Server("new-component-deliver"))
+        {
+            string mine = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core).DTO.ItemId, sandbox = NewSandbox("new-component-deliver");
+            server.Load(sandbox, mine, core);
+            Workspace ws = ScmClient.DefaultInstance.GetWorkspace(server.Repository, mine, null).Workspace;
+            string docs = FilesystemClient.DefaultInstance.CreateNewComponentForWorkspace(server.Repository, ws, "Docs", null)
+                .Cast<ComponentWorkingCopy>().Single(c => c.Name == "Docs").ItemId;
+
+            string folder = Path.Combine(sandbox, "docs");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "guide.txt"), "read me");
+            Component component = ScmClient.DefaultInstance.GetComponentByIdFromWorkspace(server.Repository, mine, docs, null);
+            FilesystemClient.DefaultInstance.ShareToComponent(sandbox, server.Repository, ws, component, false, new[] { folder }, null, null);
+            CheckIn(Client(sandbox), sandbox, folder, "docs");
+            ScmClient.DefaultInstance.AutoLockOptions = ScmClient.DefaultInstance.AutoLockOptions ?? new AutoLockOptions();
+            Assert.True(new DeliverOperation(new List<WorkspaceArtifact> { (WorkspaceArtifact)NodeArtifact(sandbox, mine) }, new List<ComponentArtifact>(),
+                new List<BaselineArtifact>(), new List<ChangeSetArtifact>()).Run(null));
+
+            List<string> onServer = ScmClient.DefaultInstance.GetComponentIdsByWorkspace(server.Repository, main.DTO.ItemId, null);
+            Assert.Contains(docs, onServer);
+            string late = ScmClient.DefaultInstance.CreateWorkspace(server.Repository, "Late", null, main.DTO, onServer, null).Workspace.ItemId;
+            Assert.Equal(new[] { "guide.txt=read me" }, Loaded(server, "new-component-deliver-late", late, docs));
+        }
+    }
+}
