@@ -2,7 +2,8 @@
 // load asked for, by components and folders or by load rule, checked against the workspaces kept:
 // a component the workspace doesn't hold is an invalid request, two requests for one folder of a
 // sandbox overlap, a folder already on disk that no share of the sandbox holds collides, a
-// workspace another registered sandbox (of this machine) loads is named with that sandbox) and
+// workspace another sandbox loads is named with that sandbox and its host, as the store keeps them
+// (LoadsRemembered.cs), also once that sandbox's daemon has ended) and
 // VerifyInSync (the shares of a workspace whose sandbox holds other change sets than the workspace
 // does; reloaded when the instructions say "load", as the other out-of-sync checks do). The loads a
 // request asks for are read here for LoadCFA too: the folders chosen by item id (found among the
@@ -147,7 +148,7 @@ namespace ScmDaemon
             var invalid = new List<object>();
             var collisions = new List<object>();
             var targets = new List<Tuple<string, string, string>>(); // sandbox, folder, component
-            var elsewhere = new List<Tuple<string, string>>(); // workspace name, another registered sandbox loading it
+            var elsewhere = new List<Tuple<string, string, string>>(); // workspace name, another sandbox loading it, its host
             foreach (var a in asked)
             {
                 var w = Ws(s, a.Item3);
@@ -159,8 +160,7 @@ namespace ScmDaemon
                 string sandbox = Normalize(a.Item1 ?? SandboxOf(null));
                 string root = string.IsNullOrEmpty(a.Item2) ? w.Components[a.Item4] : a.Item2.Trim('/', '\\').Replace('\\', '/');
                 targets.Add(Tuple.Create(sandbox, root, a.Item4));
-                elsewhere.AddRange(RegisteredSandboxes().Select(Normalize).Where(x => x != sandbox && File.Exists(SandboxFile(x))
-                    && ReadSandbox(x).Components.Any(l => l.RepositoryUrl == w.RepositoryUrl && l.WorkspaceId == w.ItemId)).Select(x => Tuple.Create(w.Name, x)));
+                elsewhere.AddRange(LoadsElsewhere(s, w, sandbox).Select(x => Tuple.Create(w.Name, x.Sandbox, x.Host)));
                 bool shared = File.Exists(SandboxFile(sandbox)) && ReadSandbox(sandbox).Components.Any(l => l.Root == root);
                 if (!shared && Directory.Exists(Full(sandbox, root)) && Directory.EnumerateFileSystemEntries(Full(sandbox, root)).Any())
                     collisions.Add(new Dictionary<string, object> { { "detail", Full(sandbox, root) + " is already on disk" },
@@ -169,7 +169,7 @@ namespace ScmDaemon
             var overlapping = targets.GroupBy(t => t.Item1 + "|" + t.Item2).Where(g => g.Select(t => t.Item3).Distinct().Count() > 1)
                 .Select(g => (object)new Dictionary<string, object>()).ToList();
             return new Dictionary<string, object> { { "overlappingLoadRequests", overlapping }, { "invalidLoadRequests", invalid }, { "collisions", collisions },
-                { "multipleSandboxLoads", elsewhere.Distinct().Select(e => (object)new Dictionary<string, object> { { "remoteLoadConflictWorkspaceName", e.Item1 }, { "remoteLoadConflictPath", e.Item2 }, { "remoteLoadConflictHostName", Environment.MachineName } }).ToList() } };
+                { "multipleSandboxLoads", elsewhere.Distinct().Select(e => (object)new Dictionary<string, object> { { "remoteLoadConflictWorkspaceName", e.Item1 }, { "remoteLoadConflictPath", e.Item2 }, { "remoteLoadConflictHostName", e.Item3 } }).ToList() } };
         }
 
         // The shares of the workspace (of its components asked for) that are out of sync, in any

@@ -550,6 +550,7 @@ namespace ScmDaemon
             public Dictionary<string, string> RepositoryIds = new Dictionary<string, string>(); // repository URL -> id, where no server gives one
             public Dictionary<string, List<Dictionary<string, string>>> FileLinks = new Dictionary<string, List<Dictionary<string, string>>>(); // file item id -> its related artifact links
             public Dictionary<string, Review> Reviews = new Dictionary<string, Review>(); // work item key (WsKey of its repository and item id) -> its review (Reviews.cs)
+            public List<SandboxLoad> Loads = new List<SandboxLoad>(); // where each workspace is loaded (LoadsRemembered.cs)
         }
 
         public class Loaded
@@ -1193,6 +1194,7 @@ namespace ScmDaemon
                 });
                 loaded.Add(new Dictionary<string, object> { { "sandboxPath", sandbox }, { "componentItemId", r.Item4 }, { "workspaceItemId", w.ItemId }, { "path", root } });
             }
+            RememberLoads(AllSandboxes());
             WriteSandboxList();
             Notify("SyncViewDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "cancelled", false }, { "sharesLoaded", loaded } };
@@ -1217,6 +1219,7 @@ namespace ScmDaemon
                         }
                     });
             }
+            RememberLoads(AllSandboxes());
             Notify("SyncViewDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "cancelled", false } };
         }

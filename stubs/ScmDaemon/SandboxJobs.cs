@@ -45,6 +45,7 @@ namespace ScmDaemon
             var ids = Objects(p, "workspaces").Select(w => Str(w, "workspaceItemId")).ToList();
             foreach (string sandbox in AllSandboxes().Where(x => File.Exists(SandboxFile(x))))
                 UpdateSandbox(sandbox, sb => sb.Components.RemoveAll(l => ids.Contains(l.WorkspaceId)));
+            RememberLoads(AllSandboxes());
             Notify("SyncViewDTORefreshNotification", null, null);
             return null;
         }
@@ -90,6 +91,7 @@ namespace ScmDaemon
                         if (changes.Count > 0) Commit(sandbox, l, changes, null, "");
                     }
             }
+            RememberLoads(AllSandboxes());
             WriteSandboxList();
             Notify("SyncViewDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "shareOverlaps", new List<object>() } };
