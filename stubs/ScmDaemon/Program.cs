@@ -883,7 +883,7 @@ namespace ScmDaemon
                     case "UndoLocalChanges": return UndoLocal(p);
                     case "UndoCheckedInChanges": return UndoCheckedIn(p);
                     case "Deliver": return Deliver(p);
-                    case "WorkspaceUpdate": return Objects(p, "workspaceReplaceWithBaseline").Count > 0 ? ReplaceWithBaselines(p) : Accept(p);
+                    case "WorkspaceUpdate": return Objects(p, "workspaceReplaceWithBaseline").Count > 0 ? ReplaceWithBaselines(p) : Objects(p, "workspaceReplaceWithHistory").Count > 0 ? ReplaceWithHistory(p) : Accept(p);
                     case "LockResources": return LockOrUnlock(p, true);
                     case "UnlockResources": return LockOrUnlock(p, false);
                     case "LockedResources": return LockedResources();

@@ -16,16 +16,23 @@ namespace ScmDaemon
 {
     public static partial class Program
     {
-        // Pending changes in a sandbox loading a replaced workspace stop it when the handler says
-        // "cancel"; an out-of-sync share stops it as it stops an accept.
-        static object ReplaceWithBaselines(Dictionary<string, List<string>> p)
+        // What stops a replace (the answer), or null: pending changes in a sandbox loading a
+        // replaced workspace when the handler says "cancel"; an out-of-sync share, as it stops an accept.
+        static object ReplaceStopped(Dictionary<string, List<string>> p, List<Dictionary<string, object>> replaces)
         {
             var outOfSync = HandleOutOfSync(p);
             if (outOfSync != null) return outOfSync;
-            var replaces = Objects(p, "workspaceReplaceWithBaseline");
             if (Instruction(Objects(p, "pendingChangesDilemmaHandler").FirstOrDefault(), "pendingChangesInstruction", "cancel")
                 && PendingChanges(replaces.Select(r => Str(Obj(r, "workspace"), "workspaceItemId")).ToList()))
                 return new Dictionary<string, object> { { "cancelled", true } };
+            return null;
+        }
+
+        static object ReplaceWithBaselines(Dictionary<string, List<string>> p)
+        {
+            var replaces = Objects(p, "workspaceReplaceWithBaseline");
+            var stopped = ReplaceStopped(p, replaces);
+            if (stopped != null) return stopped;
             foreach (var r in replaces)
             {
                 Workspace w = null;
