@@ -9,7 +9,8 @@
 // baseline, else at its newest one; one delivered or accepted at a baseline at it), baseline comments,
 // the change sets of the workspace's component a baseline was made of, the snapshots made of a workspace's current baselines,
 // components' read scopes and the items they defer to (answered with the component) and the custom attributes of workspaces, baselines and snapshots;
-// a baseline's or snapshot's modification date is the time of its last change (rename, comment, owner, custom attributes).
+// a baseline's or snapshot's modification date is the time of its last change (rename, comment, owner, custom attributes),
+// and a baseline's modifier the contributor who made that change (its creator until then).
 // Written from the client's callers only.
 using System;
 using System.Collections.Generic;
@@ -139,6 +140,7 @@ namespace Stubs
                 b.Name = call.Parameters["name"] ?? b.Name;
                 b.Comment = call.Parameters["comment"] ?? b.Comment;
                 b.Modified = Tick();
+                b.ModifierId = ContributorId(call.UserId);
                 return ServiceAnswer.Value(BaselineObject(b));
             }
         }
@@ -294,6 +296,7 @@ namespace Stubs
                 foreach (StoredBaseline b in baselines.Where(b => b.ItemId == id))
                 {
                     b.Modified = Tick();
+                    b.ModifierId = ContributorId(call.UserId);
                 }
                 if (snapshots.ContainsKey(id))
                 {

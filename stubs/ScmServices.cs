@@ -136,7 +136,7 @@ namespace Stubs
                 StoredBaseline b = new StoredBaseline
                 {
                     ItemId = NewId("_b"), Id = baselines.Count(x => x.ComponentId == componentItemId) + 1, Name = name,
-                    ComponentId = componentItemId, CreatorId = creatorItemId, Created = Tick(),
+                    ComponentId = componentItemId, CreatorId = creatorItemId, ModifierId = creatorItemId, Created = Tick(),
                 };
                 b.Modified = b.Created;
                 baselines.Add(b);
@@ -702,7 +702,7 @@ namespace Stubs
             return new JsonObject().Typed(RichDto, "ScmBaseline").Add("id", b.Id.ToString(CultureInfo.InvariantCulture))
                 .Add("component", ComponentObject(components[b.ComponentId]))
                 .Add("creationDate", Millis(b.Created)).Add("modificationDate", Millis(b.Modified)).Add("creator", ScmContributorObject(b.CreatorId))
-                .Add("itemId", b.ItemId).Add("name", b.Name).Add("comment", b.Comment);
+                .Add("modifier", ScmContributorObject(b.ModifierId)).Add("itemId", b.ItemId).Add("name", b.Name).Add("comment", b.Comment);
         }
 
         /// <summary>A contributor by item id, with the name of the user the server knows by it.</summary>
@@ -820,9 +820,9 @@ namespace Stubs
 
         private class StoredBaseline
         {
-            public string ItemId, Name, ComponentId, CreatorId, Comment;
+            public string ItemId, Name, ComponentId, CreatorId, ModifierId, Comment;
             public int Id;
-            public DateTime Created, Modified; // Modified: its last change (rename, comment, custom attributes)
+            public DateTime Created, Modified; // Modified (by ModifierId): its last change (rename, comment, custom attributes)
         }
 
         private class StoredQuery

@@ -22,7 +22,7 @@ namespace ScmDaemon
         const string Core = "com.ibm.team.filesystem.rest.client.core:";
 
         // A baseline as the server's baseline query answers it (ScmBaseline, with the time of its last
-        // change), as BaselineDTO.
+        // change and who made it), as BaselineDTO.
         static Dictionary<string, object> BaselineDto(Dictionary<string, object> b, string repo)
         {
             return Typed(Core + "BaselineDTO", new Dictionary<string, object>
@@ -31,6 +31,7 @@ namespace ScmDaemon
                 { "componentItemId", Str(Obj(b, "component"), "itemId") }, { "componentName", Str(Obj(b, "component"), "name") },
                 { "repositoryURL", repo }, { "repositoryId", RepositoryId(repo) }, { "creationDate", b["creationDate"] }, { "modifiedDate", b["modificationDate"] },
                 { "creatorContributorItemId", Str(Obj(b, "creator"), "itemId") }, { "creatorContributorName", Str(Obj(b, "creator"), "name") },
+                { "modifierContributorName", Str(Obj(b, "modifier"), "name") },
             });
         }
 
