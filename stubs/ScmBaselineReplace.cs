@@ -8,6 +8,7 @@
 // (its own request StandInReplaceWithWorkspace) holds a workspace's component so at the change sets
 // another workspace's holds, and puts it at that one's current baseline. Written from the client's
 // callers only.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -74,7 +75,7 @@ namespace Stubs
         {
             foreach (StoredChangeSet cs in changeSets.FindAll(c => c.WorkspaceId == workspaceId && c.ComponentId == componentId && !held.Contains(c.ItemId)))
             {
-                suspendedFrom[cs.ItemId] = workspaceId;
+                suspendedFrom.Add(Tuple.Create(cs.ItemId, workspaceId));
             }
             AddChangeSets(workspaceId, held);
         }

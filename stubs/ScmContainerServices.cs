@@ -26,8 +26,8 @@ namespace Stubs
         private readonly Dictionary<string, StoredContainer> containers = new Dictionary<string, StoredContainer>();
         // change set id -> item id of the contributor who suspended it
         private readonly Dictionary<string, string> suspendedBy = new Dictionary<string, string>();
-        // change set id -> item id of the workspace the daemon suspended (until resumed there) or discarded it from
-        private readonly Dictionary<string, string> suspendedFrom = new Dictionary<string, string>();
+        // (change set id, item id of a workspace the daemon suspended it (until resumed there) or discarded it from)
+        private readonly HashSet<Tuple<string, string>> suspendedFrom = new HashSet<Tuple<string, string>>();
 
         /// <summary>Whether the server enables component hierarchies (subcomponents).</summary>
         public bool ComponentHierarchiesEnabled { get; set; }
@@ -84,11 +84,11 @@ namespace Stubs
                     }
                     if (workspace != null && outOfWorkspace)
                     {
-                        suspendedFrom[id] = workspace;
+                        suspendedFrom.Add(Tuple.Create(id, workspace));
                     }
                     else if (workspace != null)
                     {
-                        suspendedFrom.Remove(id);
+                        suspendedFrom.Remove(Tuple.Create(id, workspace));
                     }
                 }
             }
@@ -98,8 +98,7 @@ namespace Stubs
         /// <summary>Whether a change set is suspended out of the workspace (or stream).</summary>
         private bool SuspendedFrom(string changeSetId, string workspaceId)
         {
-            string from;
-            return changeSetId != null && suspendedFrom.TryGetValue(changeSetId, out from) && from == workspaceId;
+            return suspendedFrom.Contains(Tuple.Create(changeSetId, workspaceId));
         }
 
         /// <summary>The names of the folders in a folder (or an owner's root folder of a context), by name.</summary>

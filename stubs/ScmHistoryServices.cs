@@ -232,10 +232,7 @@ namespace Stubs
                 foreach (string id in ids)
                 {
                     StoredChangeSet known = changeSets.FirstOrDefault(c => c.ItemId == id);
-                    if (SuspendedFrom(id, target))
-                    {
-                        suspendedFrom.Remove(id);
-                    }
+                    suspendedFrom.Remove(Tuple.Create(id, target));
                     if (known == null || ChangeSetIn(id, target) != null)
                     {
                         continue;

@@ -64,8 +64,7 @@ namespace ScmDaemon
                     break;
                 case "CompleteChangeSets":
                     UpdateStore(s => { foreach (string id in Ids(p)) { Known(s, id).Active = false; Known(s, id).Touch(); } });
-                    foreach (string sandbox in RegisteredSandboxes().Where(x => File.Exists(SandboxFile(x))))
-                        UpdateSandbox(sandbox, sb => { foreach (var kv in sb.Current.Where(kv => Ids(p).Contains(kv.Value)).ToList()) sb.Current.Remove(kv.Key); });
+                    NoLongerCurrent(Ids(p));
                     Notify("SyncViewDTORefreshNotification", null, null);
                     return new Dictionary<string, object>();
                 case "RelocateChanges": Relocate(p); break;
@@ -324,6 +323,13 @@ namespace ScmDaemon
             }
             Notify("LockedResourcesDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "cancelled", notOwned.Count > 0 }, { "currentUserDoesntOwnLocks", notOwned } };
+        }
+
+        // Completed change sets are no longer current in the sandboxes.
+        static void NoLongerCurrent(ICollection<string> ids)
+        {
+            foreach (string sandbox in RegisteredSandboxes().Where(x => File.Exists(SandboxFile(x))))
+                UpdateSandbox(sandbox, sb => { foreach (var kv in sb.Current.Where(kv => ids.Contains(kv.Value)).ToList()) sb.Current.Remove(kv.Key); });
         }
     }
 }

@@ -1516,9 +1516,9 @@ namespace ScmDaemon
                 }
             });
             if (held != null) return new Dictionary<string, object> { { "cancelled", true }, { "delivered", delivered }, { "locksWereHeld", held } };
+            ChangeSetsOnServer(delivered);
             foreach (var e in enter) EnterBaselines(e.Item1, e.Item2);
             foreach (string sandbox in AllSandboxes()) UpdateSandbox(sandbox, sb => sb.Current.Clear());
-            ChangeSetsOnServer(delivered);
             UnlockOnServer(released);
             if (released.Count > 0) Notify("LockedResourcesDTORefreshNotification", null, null);
             Notify("SyncViewDTORefreshNotification", null, null);

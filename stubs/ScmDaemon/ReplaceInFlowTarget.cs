@@ -26,6 +26,7 @@ namespace ScmDaemon
                 Workspace target = null, source = null;
                 var named = new List<string>();
                 var added = new List<string>();
+                var completed = new List<string>();
                 bool served = false;
                 UpdateStore(s =>
                 {
@@ -33,19 +34,18 @@ namespace ScmDaemon
                     source = Ws(s, Obj(r, "sourceWorkspace"));
                     var comps = Strs(r, "componentItemIds");
                     named.AddRange(source.Components.Keys.Where(c => comps.Count == 0 || comps.Contains(c)));
-                    var onServer = ServerWorkspace(target);
-                    served = onServer != null;
-                    added.AddRange(named.Where(c => !Objs(onServer, "components").Any(x => Str(x, "itemId") == c)));
                     foreach (string c in named) if (!target.Components.ContainsKey(c)) target.Components[c] = source.Components[c];
-                    if (served && added.Count > 0)
-                        PutComponentsOnServer(target, added.Select(c => new Dictionary<string, object> { { "cmd", "addComponent" }, { "componentItemId", c },
-                            { "seed", new Dictionary<string, object> { { "itemTypeId", "workspace" }, { "itemId", source.ItemId } } } }).ToList());
+                    var put = ComponentsOnServer(target, named, source);
+                    served = put != null;
+                    if (served) added.AddRange(put);
                     foreach (var cs in source.ChangeSets.Where(s.ChangeSets.ContainsKey).Select(x => s.ChangeSets[x]).Where(x => named.Contains(x.ComponentId) && x.Active))
                     {
                         cs.Active = false;
                         cs.Touch();
+                        completed.Add(cs.ItemId);
                     }
                 });
+                NoLongerCurrent(completed);
                 foreach (string c in named)
                 {
                     var replaced = !served || added.Contains(c) ? null

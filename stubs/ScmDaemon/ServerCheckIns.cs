@@ -60,16 +60,19 @@ namespace ScmDaemon
         }
 
         // Components of a workspace or stream of the store (of those named) that its copy on the
-        // server lacks, added to it there (without a seed: the server enters the component's latest
-        // baseline; its change sets are added apart).
-        static void ComponentsOnServer(Workspace w, IEnumerable<string> componentIds)
+        // server lacks, added to it there and answered (null where no server answers). Without a
+        // seed the server enters the component's latest baseline and its change sets are added
+        // apart; with a seed workspace it takes the seed's change sets and baseline of it.
+        static List<string> ComponentsOnServer(Workspace w, IEnumerable<string> componentIds, Workspace seed = null)
         {
             var onServer = ServerWorkspace(w);
-            if (onServer == null) return;
+            if (onServer == null) return null;
             var listed = Objs(onServer, "components").Select(c => Str(c, "itemId")).ToList();
-            var added = componentIds.Distinct().Where(c => w.Components.ContainsKey(c) && !listed.Contains(c))
-                .Select(c => new Dictionary<string, object> { { "cmd", "addComponent" }, { "componentItemId", c } }).ToList();
-            if (added.Count > 0) PutComponentsOnServer(w, added);
+            var added = componentIds.Distinct().Where(c => w.Components.ContainsKey(c) && !listed.Contains(c)).ToList();
+            if (added.Count > 0)
+                PutComponentsOnServer(w, added.Select(c => new Dictionary<string, object> { { "cmd", "addComponent" }, { "componentItemId", c },
+                    { "seed", seed == null ? null : new Dictionary<string, object> { { "itemTypeId", "workspace" }, { "itemId", seed.ItemId } } } }).ToList());
+            return added;
         }
     }
 }
