@@ -15,6 +15,25 @@ using Xunit;
 // there from the stream's components loads its files.
 public partial class FilesystemTests
 {
+    // A component made in the workspace loaded in the sandbox, its folder (a file with the text)
+    // shared into it, checked in and delivered on the workspace node: the component's id.
+    static string DeliveredNewComponent(Server server, string sandbox, string workspace, string name, string file, string text)
+    {
+        Workspace ws = ScmClient.DefaultInstance.GetWorkspace(server.Repository, workspace, null).Workspace;
+        string made = FilesystemClient.DefaultInstance.CreateNewComponentForWorkspace(server.Repository, ws, name, null)
+            .Cast<ComponentWorkingCopy>().Single(c => c.Name == name).ItemId;
+        string folder = Path.Combine(sandbox, name.ToLowerInvariant());
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, file), text);
+        Component component = ScmClient.DefaultInstance.GetComponentByIdFromWorkspace(server.Repository, workspace, made, null);
+        FilesystemClient.DefaultInstance.ShareToComponent(sandbox, server.Repository, ws, component, false, new[] { folder }, null, null);
+        CheckIn(Client(sandbox), sandbox, folder, name);
+        ScmClient.DefaultInstance.AutoLockOptions = ScmClient.DefaultInstance.AutoLockOptions ?? new AutoLockOptions();
+        Assert.True(new DeliverOperation(new List<WorkspaceArtifact> { (WorkspaceArtifact)NodeArtifact(sandbox, workspace) }, new List<ComponentArtifact>(),
+            new List<BaselineArtifact>(), new List<ChangeSetArtifact>()).Run(null));
+        return made;
+    }
+
     [Fact]
     public void ANewComponentDeliveredIsInTheStreamOnTheServerAndAWorkspaceOfTheStreamLoadsIt()
     {
@@ -22,19 +41,7 @@ public partial class FilesystemTests
         {
             string mine = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core).DTO.ItemId, sandbox = NewSandbox("new-component-deliver");
             server.Load(sandbox, mine, core);
-            Workspace ws = ScmClient.DefaultInstance.GetWorkspace(server.Repository, mine, null).Workspace;
-            string docs = FilesystemClient.DefaultInstance.CreateNewComponentForWorkspace(server.Repository, ws, "Docs", null)
-                .Cast<ComponentWorkingCopy>().Single(c => c.Name == "Docs").ItemId;
-
-            string folder = Path.Combine(sandbox, "docs");
-            Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, "guide.txt"), "read me");
-            Component component = ScmClient.DefaultInstance.GetComponentByIdFromWorkspace(server.Repository, mine, docs, null);
-            FilesystemClient.DefaultInstance.ShareToComponent(sandbox, server.Repository, ws, component, false, new[] { folder }, null, null);
-            CheckIn(Client(sandbox), sandbox, folder, "docs");
-            ScmClient.DefaultInstance.AutoLockOptions = ScmClient.DefaultInstance.AutoLockOptions ?? new AutoLockOptions();
-            Assert.True(new DeliverOperation(new List<WorkspaceArtifact> { (WorkspaceArtifact)NodeArtifact(sandbox, mine) }, new List<ComponentArtifact>(),
-                new List<BaselineArtifact>(), new List<ChangeSetArtifact>()).Run(null));
+            string docs = DeliveredNewComponent(server, sandbox, mine, "Docs", "guide.txt", "read me");
 
             List<string> onServer = ScmClient.DefaultInstance.GetComponentIdsByWorkspace(server.Repository, main.DTO.ItemId, null);
             Assert.Contains(docs, onServer);

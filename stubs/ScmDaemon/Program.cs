@@ -1537,6 +1537,7 @@ namespace ScmDaemon
             }
             var accepted = new List<string>();
             var touched = new List<Workspace>();
+            var joined = new List<Tuple<Workspace, List<string>, Workspace>>();
             UpdateStore(s =>
             {
                 foreach (var a in Objects(p, "workspaceAcceptDetailed").Concat(Objects(p, "workspaceAccept")))
@@ -1548,6 +1549,9 @@ namespace ScmDaemon
                     var comps = Strs(a, "componentItemIds");
                     var baselines = Strs(a, "baselineItemIds");
                     bool all = ids.Count == 0 && baselines.Count == 0;
+                    var joining = all || comps.Count > 0 ? NewInTarget(w, source, comps) : new List<string>();
+                    foreach (string c in joining) w.Components[c] = source.Components[c];
+                    if (joining.Count > 0) joined.Add(Tuple.Create(w, joining, source));
                     if (all) baselines = FlowingBaselines(source, w, comps);
                     ids.AddRange(EnterBaselines(baselines, w));
                     foreach (string cs in source.ChangeSets)
@@ -1578,6 +1582,7 @@ namespace ScmDaemon
                     foreach (var l in sb.Components.Where(x => touched.Any(w => w.ItemId == x.WorkspaceId)))
                         l.Known.AddRange(accepted.Where(c => st.ChangeSets.TryGetValue(c, out var x) && x.ComponentId == l.ComponentId && !l.Known.Contains(c)));
                 });
+            foreach (var j in joined) ComponentsOnServer(j.Item1, j.Item2, j.Item3);
             ChangeSetsOnServer(accepted);
             Notify("SyncViewDTORefreshNotification", null, null);
             return new Dictionary<string, object> { { "cancelled", false }, { "accepted", accepted } };

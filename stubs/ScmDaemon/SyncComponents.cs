@@ -34,6 +34,16 @@ namespace ScmDaemon
             c["targetIncomingRepositoryLoggedIn"] = c["targetOutgoingRepositoryLoggedIn"] = logins.ContainsKey(w.RepositoryUrl ?? "");
         }
 
+        // The components of the flow target an accept adds to the workspace: those named that the
+        // workspace lacks, or (none named) those the sync view gives as added in the target.
+        static List<string> NewInTarget(Workspace w, Workspace target, List<string> named)
+        {
+            var scope = w.FlowScopes.TryGetValue(target.ItemId, out var sc) && sc.Count > 0 ? sc : null;
+            var held = named.Count > 0 ? new List<string>() : BaselineHistory(w).Select(e => Str(e, "componentItemId")).ToList();
+            return target.Components.Keys.Where(c => !w.Components.ContainsKey(c)
+                && (named.Count > 0 ? named.Contains(c) : (scope == null || scope.Contains(c)) && !held.Contains(c))).ToList();
+        }
+
         // The workspace's components the sandbox doesn't load and those its flow target adds (in the
         // flow's scope), as not loaded: their change sets and baselines (paths relative to the
         // component), suspended change sets and current patch.
