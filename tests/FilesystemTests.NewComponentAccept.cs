@@ -1,15 +1,17 @@
 using System.Collections.Generic;
+using System.Linq;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
+using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
 using Xunit;
 
 // A component new in the flow target (made in another workspace and delivered to the stream),
-// accepted on its incoming node in the Pending Changes view (005's AcceptHandler runs 013's
-// WorkspaceUpdateByAcceptOperation): the workspace holds it, on the server too, and a later load of
-// the workspace has its files.
+// accepted on its incoming node in the Pending Changes view (013's WorkspaceUpdateByAcceptOperation,
+// as 005's AcceptHandler runs it): the workspace holds it, on the server too (at the stream's
+// baseline of it), and a later load of the workspace has its files.
 public partial class FilesystemTests
 {
     [Fact]
@@ -24,10 +26,15 @@ public partial class FilesystemTests
             server.Load(sandbox, maker, core);
             string gates = DeliveredNewComponent(server, sandbox, maker, "Gates", "gate.txt", "open");
             Assert.True(SyncedComponent(box, mine, gates).TargetAddedType);
+            // A newer baseline the stream doesn't stand at: the accept takes the stream's.
+            WorkspaceSyncDTO made = Client(sandbox).getSyncView(null).Workspaces.Single(w => w.WorkspaceItemId == maker);
+            Assert.True(new CreateBaselineOperation(new List<ComponentArtifact> { new ComponentArtifact(new WorkspaceArtifact(sandbox, made),
+                made.Components.Single(c => c.ComponentItemId == gates)) }, "Later", null).Run(null));
 
             var accepting = (ComponentArtifact)NodeArtifact(box, mine, gates);
             Assert.True(new WorkspaceUpdateByAcceptOperation(new List<WorkspaceArtifact>(), new List<ComponentArtifact> { accepting }, new List<BaselineArtifact>(), new List<ChangeSetArtifact>()).Run(null));
             Assert.Contains(gates, ScmClient.DefaultInstance.GetComponentIdsByWorkspace(server.Repository, mine, null));
+            Assert.Equal(CurrentBaseline(server, main.DTO.ItemId, gates), CurrentBaseline(server, mine, gates));
             Assert.False(SyncedComponent(box, mine, gates).TargetAddedType);
             Assert.Empty(SyncedComponent(box, mine, gates).IncomingChangeSetsAfterBasis);
             Assert.Equal(new[] { "gate.txt=open" }, Loaded(server, "new-component-accept-late", mine, gates));

@@ -35,7 +35,8 @@ namespace ScmDaemon
         }
 
         // The components of the flow target an accept adds to the workspace: those named that the
-        // workspace lacks, or (none named) those the sync view gives as added in the target.
+        // workspace lacks, or (none named) those of the flow's scope its baseline history on the
+        // server shows it never held (not removed in the workspace).
         static List<string> NewInTarget(Workspace w, Workspace target, List<string> named)
         {
             var scope = w.FlowScopes.TryGetValue(target.ItemId, out var sc) && sc.Count > 0 ? sc : null;
