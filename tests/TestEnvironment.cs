@@ -37,13 +37,21 @@ namespace Client.Tests
         /// <summary>
         /// Ends a test's daemons as the provider does when a solution closes: each sandbox is
         /// disconnected (deregistered, its daemon told to shut down), so later logins are not sent
-        /// to them.
+        /// to them; the daemons' shared store is then emptied.
         /// </summary>
         internal static void DisconnectDaemons()
         {
             foreach (string area in com.ibm.team.filesystem.client.FSServiceInterfaceManager.DefaultInstance.GetLocalFileAreas())
             {
                 try { com.ibm.team.filesystem.client.FSServiceInterfaceManager.DefaultInstance.Disconnect(area, null); } catch (Exception) { }
+            }
+            // The next test starts from an empty daemon store: the daemons read it whole on each
+            // request, so one kept from every earlier test slows each later one.
+            string daemons = Environment.GetEnvironmentVariable("SCM_CONFIG_DIRECTORY");
+            string store = daemons == null ? null : Path.Combine(daemons, "repository");
+            foreach (string file in store != null && Directory.Exists(store) ? Directory.GetFiles(store, "*.json") : new string[0])
+            {
+                try { File.Delete(file); } catch (Exception) { }
             }
         }
     }
