@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using System.Linq;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
-using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
@@ -27,9 +25,7 @@ public partial class FilesystemTests
             string gates = DeliveredNewComponent(server, sandbox, maker, "Gates", "gate.txt", "open");
             Assert.True(SyncedComponent(box, mine, gates).TargetAddedType);
             // A newer baseline the stream doesn't stand at: the accept takes the stream's.
-            WorkspaceSyncDTO made = Client(sandbox).getSyncView(null).Workspaces.Single(w => w.WorkspaceItemId == maker);
-            Assert.True(new CreateBaselineOperation(new List<ComponentArtifact> { new ComponentArtifact(new WorkspaceArtifact(sandbox, made),
-                made.Components.Single(c => c.ComponentItemId == gates)) }, "Later", null).Run(null));
+            Assert.True(new CreateBaselineOperation(new List<ComponentArtifact> { Synced(sandbox, maker, gates) }, "Later", null).Run(null));
 
             var accepting = (ComponentArtifact)NodeArtifact(box, mine, gates);
             Assert.True(new WorkspaceUpdateByAcceptOperation(new List<WorkspaceArtifact>(), new List<ComponentArtifact> { accepting }, new List<BaselineArtifact>(), new List<ChangeSetArtifact>()).Run(null));

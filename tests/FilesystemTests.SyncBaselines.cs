@@ -26,11 +26,12 @@ using Xunit;
 // component changes on the way.
 public partial class FilesystemTests
 {
-    // The workspace's component in the sandbox's sync view, as the pending changes view gives it.
-    static ComponentArtifact Synced(string sandbox, string workspaceItemId)
+    // The workspace's component (its only one where none is named) in the sandbox's sync view, as
+    // the pending changes view gives it.
+    static ComponentArtifact Synced(string sandbox, string workspaceItemId, string componentItemId = null)
     {
         WorkspaceSyncDTO synced = Client(sandbox).getSyncView(null).Workspaces.Single(w => w.WorkspaceItemId == workspaceItemId);
-        return new ComponentArtifact(new WorkspaceArtifact(sandbox, synced), synced.Components.Single());
+        return new ComponentArtifact(new WorkspaceArtifact(sandbox, synced), synced.Components.Single(c => componentItemId == null || c.ComponentItemId == componentItemId));
     }
 
     static string MakeBaseline(string sandbox, string workspaceItemId, string name)

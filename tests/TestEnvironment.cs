@@ -48,8 +48,8 @@ namespace Client.Tests
             // The next test starts from an empty daemon store: the daemons read it whole on each
             // request, so one kept from every earlier test slows each later one.
             string daemons = Environment.GetEnvironmentVariable("SCM_CONFIG_DIRECTORY");
-            string store = daemons == null ? null : Path.Combine(daemons, "repository");
-            foreach (string file in store != null && Directory.Exists(store) ? Directory.GetFiles(store, "*.json") : new string[0])
+            if (daemons == null || !Directory.Exists(Path.Combine(daemons, "repository"))) return;
+            foreach (string file in Directory.GetFiles(Path.Combine(daemons, "repository"), "*.json"))
             {
                 try { File.Delete(file); } catch (Exception) { }
             }
