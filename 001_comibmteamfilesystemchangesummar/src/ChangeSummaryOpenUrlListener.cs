@@ -115,7 +115,10 @@ namespace com.ibm.team.filesystem.changesummary
             {
                 if (this.CanOpen(e.Href))
                 {
-                    this.Open(e.RepositoryURL, e.Href);
+                    if (string.IsNullOrEmpty(e.RepositoryURL))
+                        this.Open((DependencyObject)null, e.Href);
+                    else
+                        this.Open(e.RepositoryURL, e.Href);
                 }
             }
         }
