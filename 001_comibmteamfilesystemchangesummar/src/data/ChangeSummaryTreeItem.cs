@@ -162,13 +162,13 @@ namespace com.ibm.team.filesystem.changesummary.data {
 
         protected override event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
         /// <summary>
-        /// Subscriptions made through INotifyPropertyChanged are forwarded to the base collection's
+        /// Subscriptions made through INotifyPropertyChanged are forwarded to this class's
         /// event.
         /// </summary>
         event System.ComponentModel.PropertyChangedEventHandler System.ComponentModel.INotifyPropertyChanged.PropertyChanged
         {
-            add { base.PropertyChanged += value; }
-            remove { base.PropertyChanged -= value; }
+            add { this.PropertyChanged += value; }
+            remove { this.PropertyChanged -= value; }
         }
 
         protected void OnPropertyChanged(string propertyName)
