@@ -383,10 +383,10 @@ namespace com.ibm.team.filesystem.ui.codetools
             // FxCop's /o appears twice: the first names the .fxcop result, the second the .xml log
             // that IfAnalysisSucceed scans. User arguments follow them.
             if (!string.IsNullOrEmpty(configData.Arguments))
-                return string.Format(@"/f:{0} /o:{1} /o:{2} {3} /searchgac /c /s /q",
+                return string.Format(@"/f:""{0}"" /o:""{1}"" /o:""{2}"" {3} /searchgac /c /s /q",
                     pData.OutFileName, GetOutPutFileName(pData.OutFileName), GetLogFileName(pData.OutFileName), configData.Arguments);
             else
-                return string.Format(@"/f:{0} /o:{1} /o:{2} /searchgac /c /s /q",
+                return string.Format(@"/f:""{0}"" /o:""{1}"" /o:""{2}"" /searchgac /c /s /q",
                     pData.OutFileName, GetOutPutFileName(pData.OutFileName), GetLogFileName(pData.OutFileName));
         }
 
