@@ -52,9 +52,8 @@ namespace com.ibm.team.filesystem.ui.handlers {
 
             if (control.FilterProjects != null) {
                 ProjectsReloadHandler.ProjectFiles = control.FilterProjects(TreeItemsUtil.GetIncomingFileList(treeItemList));
-                // Only more than one affected project triggers the prompt; a single project goes
-                // ahead without asking.
-                if (ProjectsReloadHandler.ProjectFiles.Count > 1) {
+                // Any affected project triggers the prompt.
+                if (ProjectsReloadHandler.ProjectFiles.Count > 0) {
                     VerifyProjectsReload(handler);
                     // A null choice means Cancel and stops the operation.
                     if (!ProjectsReloadHandler.UserChoice.HasValue)
