@@ -119,7 +119,7 @@ namespace com.ibm.team.filesystem.ui.handlers.web
                         MenuContributionRegistry.INSTANCE.CollectContextMenuItemContributions(selection, e.ContributedMenu);
                         e.Handled = true;
                     };
-                    (e.Dispatcher ?? Dispatcher.CurrentDispatcher).BeginInvoke(DispatcherPriority.Send, myCollect);
+                    (e.Dispatcher ?? Dispatcher.CurrentDispatcher).Invoke(DispatcherPriority.Send, myCollect);
                 }
             }
         }
