@@ -94,7 +94,7 @@ namespace com.ibm.team.filesystem.ui.handlers.web
             }
 
             // Split the query
-            string[] arguments = url.Split('&');
+            string[] arguments = (csIdIndex != -1 ? url.Substring(csIdIndex + 1) : url).Split('&');
             foreach (string arg in arguments)
             {
                 if (arg.StartsWith(SCM_WS_TOKEN) && arg.Length > SCM_WS_TOKEN.Length)
