@@ -354,9 +354,16 @@ namespace com.ibm.team.filesystem.ui.searchui
                             // selectedLocation keeps its earlier value, which may be null or
                             // another location.
                             changeSelectedLocation(repo, bw.ItemId);
-                            LocationData wsStreamData = new LocationData(selectedLocation.ItemId, selectedLocation.Name, selectedLocation.Stream);
-                            locationData.Insert(0, wsStreamData);
-                            this.locationCombo.SelectedItem = wsStreamData;
+                            if (selectedLocation == null)
+                            {
+                                this.locationCombo.SelectedIndex = this.locationCombo.Items.IndexOf(this.locationCombo.SelectionBoxItem);
+                            }
+                            else
+                            {
+                                LocationData wsStreamData = new LocationData(selectedLocation.ItemId, selectedLocation.Name, selectedLocation.Stream);
+                                locationData.Insert(0, wsStreamData);
+                                this.locationCombo.SelectedItem = wsStreamData;
+                            }
                         }
                         else
                         {
