@@ -134,9 +134,12 @@ namespace com.ibm.team.filesystem.ui.searchui
             // OnRepositorySelect, which resets the owner, component and stream lists.
             this.FillRepositoryInfo();
 
-            // Owner choices are added a second time here because no OnRepositorySelect runs when
-            // no repository is selected. In that case the combo would otherwise be empty.
-            AddUserSelections(this.ownedByCombo.DataContext as ObservableCollection<UserData>);
+            // Owner choices are added here only if the list is still empty, because no
+            // OnRepositorySelect runs when no repository is selected.
+            if (ownedByUserData.Count == 0)
+            {
+                AddUserSelections(this.ownedByCombo.DataContext as ObservableCollection<UserData>);
+            }
             ownedByCombo.SelectedIndex = 0;
 
             maxResultsLabel.Content = FilesystemUIResources.MaxResults;
@@ -417,8 +420,13 @@ namespace com.ibm.team.filesystem.ui.searchui
         private void CheckComponentAndWorksapce()
         {
             this.errorText.Content = String.Empty;
-            if (GetComponentID() != null && GetLocationID() != null && this.selectedLocation != null)
+            string locationID = GetLocationID();
+            if (GetComponentID() != null && locationID != null)
             {
+                if (this.selectedLocation == null || !locationID.Equals(this.selectedLocation.ItemId))
+                {
+                    this.selectedLocation = ScmClient.DefaultInstance.GetWorkspace(GetRepositoryInfo().GetRepository(), locationID, null).Workspace;
+                }
                 string componentID = GetComponentID();
                 foreach (ComponentFlow cf in this.selectedLocation.CurrentComponentFlows)
                 {
