@@ -167,7 +167,7 @@ namespace com.ibm.team.filesystem.changeset.ui
 			}
 			else
 			{
-				parms.SavedAreaLocations.Remove(newLocation);
+				if (fileName != newLocation) parms.SavedAreaLocations.Remove(newLocation);
 				_Area_Location_Combo.SelectedItem = fileName;
 			}
 		}
