@@ -222,12 +222,11 @@ namespace com.ibm.team.filesystem.changeset.ui
                     return;
                 }
 
-                string[] urlParams = url.Split('&');
+                string[] urlParams = (op2 != -1 ? url.Substring(op2 + 1) : url).Split('&');
                 foreach (string argument in urlParams)
                 {
                     // The workspace is found by the prefix "workspace", and one character, the
-                    // '=', is skipped. The first token is checked too, but it usually holds the
-                    // path.
+                    // '=', is skipped. Only the query after '?' is split into tokens.
                     if (argument.Length > SCM_WS_TOKEN.Length && argument.StartsWith(SCM_WS_TOKEN))
                     {
                         workspaceID = argument.Substring(SCM_WS_TOKEN.Length + 1);
