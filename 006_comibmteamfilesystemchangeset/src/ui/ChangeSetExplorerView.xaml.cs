@@ -198,6 +198,7 @@ namespace com.ibm.team.filesystem.changeset.ui
             }
             finally
             {
+                SyncEventsMediator.DefaultInstance.SyncViewEvent -= new SyncEventsMediator.SyncViewHandler(SyncViewEventFired);
                 SyncEventsMediator.DefaultInstance.SyncViewEvent += new SyncEventsMediator.SyncViewHandler(SyncViewEventFired);
                 ViewUnderProcessing(false);
             }
