@@ -166,6 +166,10 @@ namespace com.ibm.team.filesystem.changeset.ui
                     this.UpdateControls();
                 }
             }
+            else
+            {
+                this.UpdateControls();
+            }
         }
 
         #endregion
