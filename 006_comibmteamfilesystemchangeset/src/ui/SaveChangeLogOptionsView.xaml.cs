@@ -68,7 +68,7 @@ namespace com.ibm.team.filesystem.changeset.ui
 
         void _File_Checked(object sender, RoutedEventArgs e)
         {
-            string s = ChangeLogOptions._Area_Location_Combo.SelectedItem as string;
+            string s = (ChangeLogOptions._Area_Location_Combo.SelectedItem as string) ?? ChangeLogOptions._Area_Location_Combo.Text;
             checkValidityOfSaveLocation(s);
         }
 
