@@ -46,7 +46,7 @@ namespace com.ibm.team.foundation.core.utils
                 Projects projs = _dte2.Solution.Projects;
                 if(projs != null) 
                 {
-                    foreach (Project p in projs)
+                    foreach (Project p in GetAllProjects(projs))
                     {
                         try
                         {
@@ -67,6 +67,38 @@ namespace com.ibm.team.foundation.core.utils
         }
 
 
+        private static List<Project> GetAllProjects(Projects projs)
+        {
+            List<Project> result = new List<Project>();
+            foreach (Project p in projs)
+            {
+                AddProject(p, result);
+            }
+            return result;
+        }
+
+        private static void AddProject(Project p, List<Project> result)
+        {
+            if (p == null)
+            {
+                return;
+            }
+            if (p.Kind == ProjectKinds.vsProjectKindSolutionFolder)
+            {
+                if (p.ProjectItems != null)
+                {
+                    foreach (ProjectItem item in p.ProjectItems)
+                    {
+                        AddProject(item.SubProject, result);
+                    }
+                }
+            }
+            else
+            {
+                result.Add(p);
+            }
+        }
+
         public static com.ibm.team.foundation.core.data.ProjectInfo[] GetProjectInfo(List<string> projectNames)
         {
             DTE dte = Package.GetGlobalService(typeof(DTE)) as DTE;
@@ -79,7 +111,7 @@ namespace com.ibm.team.foundation.core.utils
                 Projects projs = _dte2.Solution.Projects;
                 if (projs != null)
                 {
-                    foreach (Project p in projs)
+                    foreach (Project p in GetAllProjects(projs))
                     {
                         try
                         {
