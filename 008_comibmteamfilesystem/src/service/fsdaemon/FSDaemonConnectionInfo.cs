@@ -57,8 +57,9 @@ namespace com.ibm.team.filesystem.service.fsdaemon
             }
 
             // The file is opened with FileMode.Open, so a file deleted after the Exists check
-            // makes File.Open throw before the try block below.
-            using (BinaryReader r = new BinaryReader(File.Open(lockPath, FileMode.Open))) {
+            // makes File.Open throw; the outer try block then returns null.
+            try {
+            using (BinaryReader r = new BinaryReader(File.Open(lockPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))) {
                 try {
                     int p = 0;
                     StringBuilder keyBuilder = new StringBuilder();
@@ -82,6 +83,9 @@ namespace com.ibm.team.filesystem.service.fsdaemon
                 } catch (System.IO.IOException) {
                     return null;
                 }
+            }
+            } catch (System.IO.IOException) {
+                return null;
             }
         }
 
