@@ -225,7 +225,7 @@ namespace com.ibm.team.process.ui.authentication
         {
             Repository = repository;
             TextBlock_bottom.Text = null;
-            if (!message.Equals(String.Empty))
+            if (!String.IsNullOrEmpty(message))
             {
                 TextBlock_bottom.Text = message;
             }
