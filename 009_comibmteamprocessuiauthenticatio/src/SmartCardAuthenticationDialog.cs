@@ -201,9 +201,9 @@ namespace com.ibm.team.process.ui.authentication
 			  	return true;
 		}
 		
-			// exp is set only when no smart card info was provided; a lookup that simply found
-			// nothing returns false with exp null.
-			if (!repository.ConnectionInfo.IsSmartCardInfoProvided())
+			// exp is set only when smart card info was provided but no certificate was found for
+			// it; without that info, false is returned with exp null.
+			if (repository.ConnectionInfo.IsSmartCardInfoProvided())
 		{
 				exp = new InvalidCredentialException(String.Format(resources.AuthenticationUIResources.ErrorReadingCertificateForAlias, repository.ConnectionInfo.ConnectionSmartCardInfo.Alias));
 			}
