@@ -581,6 +581,10 @@ namespace com.ibm.team.feeds.view
       string searchText = this.tbox_search.Text;
       TextToSearchFilter filter = (TextToSearchFilter)this.textFilter.Filter;
       filter.SearchText = this.tbox_search.Text;
+      if (filterManager == null)
+      {
+        return;
+      }
       // if there is a search filter then add it to the list
       if (!string.IsNullOrEmpty(searchText))
       {
@@ -657,7 +661,10 @@ namespace com.ibm.team.feeds.view
         FeedHelper.MarkAllNewsRead(fChannel);
       }
       // Re-applies the filters after the channel's items are marked read.
-      filterManager.ApplyFilter();
+      if (filterManager != null)
+      {
+        filterManager.ApplyFilter();
+      }
     }
 
   }
