@@ -56,8 +56,10 @@ namespace com.ibm.team.foundation.ui
                 Uri uri = e.NewValue as Uri;
                 if (uri != null)
                 {
-                    // A new Uri replaces both decoder and animation, but a running animation keeps
-                    // the old one until Show is called again.
+                    // A new Uri replaces both decoder and animation; a running animation is stopped
+                    // first and restarted with the new one.
+                    bool wasRunning = DependencyPropertyHelper.GetValueSource(animatedImg, AnimatedImage.FrameIndexProperty).IsAnimated;
+                    animatedImg.StopAnimation();
                     animatedImg.decoder = new GifBitmapDecoder(uri, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
                     // Runs at five frames per second: 12 frames give 2 seconds plus 0.4*1000 = 400
                     // ms, so 2.4 s in all.
@@ -66,7 +68,10 @@ namespace com.ibm.team.foundation.ui
                     // Shows the first frame straight away so the image is not blank before Show is
                     // called.
                     animatedImg.Source = animatedImg.decoder.Frames[0];
-                    
+                    if (wasRunning)
+                    {
+                        animatedImg.StartAnimation();
+                    }
                 }
             }
         }
