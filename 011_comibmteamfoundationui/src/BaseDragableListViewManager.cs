@@ -41,10 +41,10 @@ namespace com.ibm.team.foundation.ui
             /// <returns>null if no parent of specified type exists in elements hierarchy</returns>
             public static object GetParent(object child, Type parentType)
             {
-                // Matches the exact type only, so subclasses of parentType are not found.
+                // Matches parentType and any subclass of it.
                 for (DependencyObject item = child as DependencyObject; item != null; item = VisualTreeHelper.GetParent(item))
                 {
-                    if (item.GetType() == parentType)
+                    if (parentType.IsInstanceOfType(item))
                         return item;
                 }
                 return null;
