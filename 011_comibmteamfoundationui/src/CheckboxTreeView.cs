@@ -24,9 +24,11 @@ namespace com.ibm.team.foundation.ui
             set
             {
                 isCheckedBindingName = value;
-                // The path change reaches only bindings set after this point, since Binding
+                // The new path is carried by a new style based on the current one, since Binding
                 // objects cannot be changed once in use.
-                isCheckedBinding.Path = new PropertyPath(value); 
+                Style itemContainerStyle = new Style(typeof(TreeViewItem), this.ItemContainerStyle);
+                itemContainerStyle.Setters.Add(new Setter(IsItemCheckedProperty, new Binding(value)));
+                this.ItemContainerStyle = itemContainerStyle;
             }
         }
         private string isCheckedBindingName = "IsChecked";
@@ -111,6 +113,10 @@ namespace com.ibm.team.foundation.ui
 
         private static void OnMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {   
+            if (e.ChangedButton != MouseButton.Left)
+            {
+                return;
+            }
             ToggleItemCheckedState(sender as DependencyObject);
             e.Handled = true;
         }
