@@ -95,7 +95,7 @@ namespace com.ibm.team.foundation.ui
             }
             // A CoreException's severity decides the icon and the default code. Anything else is
             // shown as an error.
-            Severity severity = (e is CoreException) ? ((CoreException)e).Status.Severity : Severity.ERROR;
+            Severity severity = (e is CoreException && ((CoreException)e).Status != null) ? ((CoreException)e).Status.Severity : Severity.ERROR;
             DisplayErrorWarningSevereException(parentWindow, dialogTitle, severity, dialogMessage, e);
         }
 
@@ -126,7 +126,7 @@ namespace com.ibm.team.foundation.ui
             {
                 dialogMessage = e.Message;
             }
-            Severity severity = (e is CoreException) ? ((CoreException)e).Status.Severity : Severity.ERROR;
+            Severity severity = (e is CoreException && ((CoreException)e).Status != null) ? ((CoreException)e).Status.Severity : Severity.ERROR;
             DisplayErrorWarningSevereException(parentWindow, dialogTitle, severity, dialogMessage, e);
         }
 
@@ -137,7 +137,7 @@ namespace com.ibm.team.foundation.ui
             {
                 dialogMessage = e.Message;
             }
-            Severity severity = (e is CoreException) ? ((CoreException)e).Status.Severity : Severity.ERROR;
+            Severity severity = (e is CoreException && ((CoreException)e).Status != null) ? ((CoreException)e).Status.Severity : Severity.ERROR;
             DisplayErrorWarningSevereException(parentWindow, dialogTitle, severity, dialogMessage, e);
         }
 
