@@ -334,7 +334,7 @@ namespace com.ibm.team.foundation.ui
                     // Cancellation is rethrown at once rather than treated as a provider failure.
                     if (e is OperationCanceledException)
                     {
-                        throw;
+                        throw e;
                     }
                     // Other failures are logged and the remaining providers still run; only the
                     // last exception is kept.
