@@ -26,7 +26,7 @@ namespace com.ibm.team.foundation.ui
             {
                 defaultView.Filter = delegate(object target)
                 {
-                    return (CellContentProvider(target, filterColumn).Equals(filterValue));
+                    return (Object.Equals(CellContentProvider(target, filterColumn), filterValue));
                 };
             }
 
