@@ -493,12 +493,12 @@ namespace com.ibm.team.foundation.ui
         }
 
         /// <summary>
-        /// Acts on child's own collection. Moving an item to its own index leaves the order
+        /// Acts on this item's collection. Moving an item to its own index leaves the order
         /// unchanged but still raises a Move notification there.
         /// </summary>
         public void RefreshTreeItem(TreeItem child, int oldIndex)
         {
-            child.MoveItem(oldIndex, oldIndex);
+            MoveItem(oldIndex, oldIndex);
         }
 
         public static void InsertByName(List<TreeItem> childList, TreeItem newChild)
