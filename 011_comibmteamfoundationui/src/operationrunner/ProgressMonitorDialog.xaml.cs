@@ -61,8 +61,8 @@ namespace com.ibm.team.foundation.ui.operationrunner
         }
 
         /// <summary>
-        /// The wait cursor is set before the finished check, so InvokeClose, which restores it when
-        /// blocking, must still run even when the operation already finished.
+        /// The wait cursor is set before the finished check, so it is restored here when the
+        /// operation already finished.
         /// </summary>
         public void Show(bool blocking, EventHandler cancelHandler)
         {
@@ -80,6 +80,10 @@ namespace com.ibm.team.foundation.ui.operationrunner
             {
                 if (isFinished)
                 {
+                    if (blocking)
+                    {
+                        Mouse.OverrideCursor = oldCursor;
+                    }
                     return;
                 }
             }
