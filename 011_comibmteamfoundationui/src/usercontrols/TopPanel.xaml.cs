@@ -114,6 +114,9 @@ namespace com.ibm.team.foundation.ui.usercontrols
             this.TitleColor = Brushes.Black;
             this.SummaryColor = Brushes.Black;
             this.TitleFontWeight = FontWeights.Normal;
+            this.TitleSize = 16;
+            this.SummarySize = 12;
+            this.ClearError();
 
             panelAction = new NoOpTopPanelActionHandler();
         }
