@@ -166,15 +166,15 @@ namespace com.ibm.team.foundation.ui.util
                 // The HTML body starts right after the formatted header, so StartHTML is the
                 // header length itself.
                 int startHTMLIndex = totalCharsForTheFormat;
-                int endHTMLIndex = totalCharsForTheFormat + htmlFormatString.ToString().Length;
+                int endHTMLIndex = totalCharsForTheFormat + Encoding.UTF8.GetByteCount(htmlFormatString.ToString());
                 int startFragmentIndex = htmlFormatString.ToString().IndexOf(HTML_START_FRAGMENT_COMMENT, 0);
                 // StartFragment points just past the "<!--StartFragment-->" marker. If the marker
                 // is missing, it falls back to the start of the HTML.
-                startFragmentIndex = startFragmentIndex >= 0 ? totalCharsForTheFormat + startFragmentIndex + HTML_START_FRAGMENT_COMMENT.Length : totalCharsForTheFormat;
+                startFragmentIndex = startFragmentIndex >= 0 ? totalCharsForTheFormat + Encoding.UTF8.GetByteCount(htmlFormatString.ToString().Substring(0, startFragmentIndex)) + HTML_START_FRAGMENT_COMMENT.Length : totalCharsForTheFormat;
                 int endFragmentIndex = htmlFormatString.ToString().IndexOf(HTML_END_FRAGMENT_COMMENT, 0);
                 // EndFragment points at the start of the "<!--EndFragment-->" marker. If the
                 // marker is missing, it falls back to EndHTML.
-                endFragmentIndex = endFragmentIndex >= 0 ? totalCharsForTheFormat + endFragmentIndex : endHTMLIndex;
+                endFragmentIndex = endFragmentIndex >= 0 ? totalCharsForTheFormat + Encoding.UTF8.GetByteCount(htmlFormatString.ToString().Substring(0, endFragmentIndex)) : endHTMLIndex;
 
                 StringBuilder htmlSettingString = new StringBuilder();
                 // The selection bounds are written equal to the fragment bounds. Every number is
@@ -331,11 +331,11 @@ namespace com.ibm.team.foundation.ui.util
 
                 htmlFormatString.Append(POSTHEADER_FOR_HTML_FORMAT);
                 int startHTMLIndex = totalCharsForTheFormat;
-                int endHTMLIndex = totalCharsForTheFormat + htmlFormatString.ToString().Length;
+                int endHTMLIndex = totalCharsForTheFormat + Encoding.UTF8.GetByteCount(htmlFormatString.ToString());
                 int startFragmentIndex = htmlFormatString.ToString().IndexOf(HTML_START_FRAGMENT_COMMENT, 0);
-                startFragmentIndex = startFragmentIndex >= 0 ? totalCharsForTheFormat + startFragmentIndex + HTML_START_FRAGMENT_COMMENT.Length : totalCharsForTheFormat;
+                startFragmentIndex = startFragmentIndex >= 0 ? totalCharsForTheFormat + Encoding.UTF8.GetByteCount(htmlFormatString.ToString().Substring(0, startFragmentIndex)) + HTML_START_FRAGMENT_COMMENT.Length : totalCharsForTheFormat;
                 int endFragmentIndex = htmlFormatString.ToString().IndexOf(HTML_END_FRAGMENT_COMMENT, 0);
-                endFragmentIndex = endFragmentIndex >= 0 ? totalCharsForTheFormat + endFragmentIndex : endHTMLIndex;
+                endFragmentIndex = endFragmentIndex >= 0 ? totalCharsForTheFormat + Encoding.UTF8.GetByteCount(htmlFormatString.ToString().Substring(0, endFragmentIndex)) : endHTMLIndex;
                 StringBuilder htmlSettingString = new StringBuilder();
                 // The layout matches StringToHtmlObjectConverter: the selection equals the
                 // fragment, and every number is padded to 10 digits.
