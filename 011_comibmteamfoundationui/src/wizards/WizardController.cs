@@ -121,8 +121,8 @@ namespace com.ibm.team.foundation.ui.wizards
 
         virtual public bool UserInputValidationStatus(RTCPage currentPage, bool inputOk)
         {
-            // The default implementation reports input as invalid regardless of inputOk.
-            return false;
+            // The default implementation reports the input status as given by inputOk.
+            return inputOk;
         }
 
         virtual public bool HandleBack(RTCPage currentPage)
