@@ -129,9 +129,9 @@ namespace com.ibm.team.foundation.ui.wpf
             if (parent != null && !parent.Equals(IntPtr.Zero))
             {
                 WindowInteropHelper mineHelper = new WindowInteropHelper(child);
-                // The child's handle must already exist. WindowInteropHelper.Handle is zero before
-                // the window's source is created.
-                SetParent(mineHelper.Handle, parent);
+                // The child's handle is created here if it does not exist yet, since
+                // WindowInteropHelper.Handle is zero before the window's source is created.
+                SetParent(mineHelper.EnsureHandle(), parent);
             }
         }
 
