@@ -558,6 +558,8 @@ namespace com.ibm.team.repository.service.transport.http
         /// </summary>
         private ServerResponse HandleProtocolErrors(ITeamRepository repository, HttpWebRequest request, int timeout, bool sendCredentials, WebException e, IProgressMonitor monitor)
         {
+            if (e.Response != null)
+                e.Response.Close();
             // The status code is checked before the Unauthorized and proxy checks because
             // e.Response may be null or not HTTP.
             if (e.Response is HttpWebResponse)
@@ -615,9 +617,13 @@ namespace com.ibm.team.repository.service.transport.http
                 // As long as we keep redirects we need to continue to redirect.
                 while (IsRedirectResponse(webResponse) && redirectCount < MAX_REDIRECTS)
                 {
-                    // The Location header is used as it is; a relative or missing value makes
-                    // WebRequest.Create fail.
-                    redirectedRequest = (HttpWebRequest)WebRequest.Create(webResponse.Headers["Location"]);
+                    // The Location header is resolved against the response URI; a missing or
+                    // unusable value is reported as a connection error.
+                    String location = webResponse.Headers["Location"];
+                    Uri locationUri;
+                    if (location == null || !Uri.TryCreate(webResponse.ResponseUri, location, out locationUri))
+                        throw new RepositoryConnectionException("Redirect response has no valid Location header", repository);
+                    redirectedRequest = (HttpWebRequest)WebRequest.Create(locationUri);
                     RTCTrace.Msg(TraceLevel.Warning, "Configuring the redirect request with Uri " + webResponse.ResponseUri);
                     serverResponse = SendRequestHandleRedirects(redirectedRequest, timeout,
                                                                 sendCredentials);
@@ -636,6 +642,8 @@ namespace com.ibm.team.repository.service.transport.http
             }
             catch (WebException webException)
             {
+                if (webException.Response != null)
+                    webException.Response.Close();
                 Uri requestUri = redirectedRequest == null ? null : redirectedRequest.RequestUri;
                 RTCTrace.Msg(TraceLevel.Warning, String.Format("Exception sending redirected request for {0}: {1}", requestUri, webException));
                 if (webException.Status == WebExceptionStatus.Timeout)
@@ -749,6 +757,8 @@ namespace com.ibm.team.repository.service.transport.http
             {
                 // process the authentication response
                 ProcessAuthHeaders(webException.Response, httpWebRequest, out authRequired, monitor);
+                if (webException.Response != null)
+                    webException.Response.Close();
             }
             finally
             {
