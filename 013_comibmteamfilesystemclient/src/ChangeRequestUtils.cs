@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Security;
 using System.Text;
 using System.Xml;
 using com.ibm.team.foundation.core.operationrunner;
@@ -240,9 +241,8 @@ namespace com.ibm.team.filesystem.client
             String String1 = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><oslc_cm:Collection xmlns:oslc_cm=\"http://open-services.net/xmlns/cm/1.0/\" oslc_cm:totalCount=\"0\" xmlns:calm=\"http://jazz.net/xmlns/prod/jazz/calm/1.0/\" xmlns:rdf=\"http://www.w3.org/1999/02/22-rdf-syntax-ns#\" >";
             string String2 = "</oslc_cm:Collection>";
 
-            // The URI and comment are inserted without XML escaping, so a comment holding quotes
-            // or '<' gives a malformed body.
-            String String3 = String.Format("<calm:tracksChanges rdf:resource=\"{0}\" oslc_cm:label=\"{1}\"/>", changeSetUri, changeSetComment);
+            // The URI and comment are XML-escaped before being inserted as attribute values.
+            String String3 = String.Format("<calm:tracksChanges rdf:resource=\"{0}\" oslc_cm:label=\"{1}\"/>", SecurityElement.Escape(changeSetUri), SecurityElement.Escape(changeSetComment));
 
             string body = String1 + items2 + String3 + String2;
             PutData(consumerRepo, urlToPut, body, String.Empty);
