@@ -31,7 +31,7 @@ namespace com.ibm.team.filesystem.client
             {
                 // This client will bootstrap the SPI Client connection. If configuration is not valid, the given exception will cause UI to popup.
                 if (bDefaultCFAInitialized == false) {
-                    ContributeLogPaths.instance.defaultCFAclient = FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(null);
+                    ContributeLogPaths.Instance.defaultCFAclient = FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(null);
                     bDefaultCFAInitialized = true;
                 }
             }
@@ -47,8 +47,8 @@ namespace com.ibm.team.filesystem.client
             {
                 if (bInitialized == false)
                 {
-                    ContributeLogPaths.instance.client = FSServiceInterfaceManager.DefaultInstance.GetDebugRestClient(null);
-                    ContributeLogPaths.instance.client.postInstall(null);
+                    ContributeLogPaths.Instance.client = FSServiceInterfaceManager.DefaultInstance.GetDebugRestClient(null);
+                    ContributeLogPaths.Instance.client.postInstall(null);
                     bInitialized = true;
                 }
             }
@@ -60,8 +60,8 @@ namespace com.ibm.team.filesystem.client
             {
                 if (bInitialized == false)
                 {
-                    ContributeLogPaths.instance.client = FSServiceInterfaceManager.DefaultInstance.GetDebugRestClient(localFileArea, null);
-                    ContributeLogPaths.instance.client.postInstall(null);
+                    ContributeLogPaths.Instance.client = FSServiceInterfaceManager.DefaultInstance.GetDebugRestClient(localFileArea, null);
+                    ContributeLogPaths.Instance.client.postInstall(null);
                     bInitialized = true;
                 }
             }
@@ -82,8 +82,11 @@ namespace com.ibm.team.filesystem.client
         void contributePaths(object sender, EventArgs e)
         {
             // Adds the user configuration path that the debug client reports to the diagnostic zip
-            // each time a bundle is built.
-            Logger.AddLogFileToZip(ContributeLogPaths.instance.client.getDebugInformation(null).UserConfigurationPath);
+            // each time a bundle is built, once the debug client has been created.
+            IDebugRestClient debugClient = ContributeLogPaths.instance.client;
+            if (debugClient == null)
+                return;
+            Logger.AddLogFileToZip(debugClient.getDebugInformation(null).UserConfigurationPath);
         }
     }
 }
