@@ -352,10 +352,22 @@ namespace com.ibm.team.filesystem.client
             }
             // One unit per area, so total work equals the number of sandboxes; with none, the loop
             // is skipped and the monitor still completes.
-            monitor = ProgressMonitorUtil.BeginWork(monitor, operation, fileAreas.Count);
+            List<CopyFileArea> areas;
+            while (true)
+            {
+                using (var l = new TimedLock<object>(this, 5000))
+                {
+                    if (l.HasLock)
+                    {
+                        areas = new List<CopyFileArea>(fileAreas.Values);
+                        break;
+                    }
+                }
+            }
+            monitor = ProgressMonitorUtil.BeginWork(monitor, operation, areas.Count);
             try
             {
-                foreach (CopyFileArea area in fileAreas.Values)
+                foreach (CopyFileArea area in areas)
                 {
                     area.NotifyLoginStateChange(repository, new SubProgressMonitor(monitor, 1));
                 }
