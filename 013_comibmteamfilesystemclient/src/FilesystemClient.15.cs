@@ -6,13 +6,16 @@ namespace com.ibm.team.filesystem.client {
 
         /// <summary>
         /// Returns the baselines in the hierarchy of the given baseline set, as the REST client
-        /// reports them. Unlike the other methods here, this one never calls BeginWork on the
-        /// monitor; it splits it straight into sub-monitors of 2 and 8 ticks.
+        /// reports them. Like the other methods here, it calls BeginWork on the monitor and then
+        /// splits it into sub-monitors of 2 and 8 ticks.
         /// </summary>
         public com.ibm.team.filesystem.rest.client.core.BaselineDTO[ ] GetBaselineSetHierarchyResult( string repositoryURI, 
                                                                                        string baselineSetItemId,
                                                                                        com.ibm.team.foundation.core.operationrunner.IProgressMonitor monitor )
         {
+            monitor = com.ibm.team.foundation.core.operationrunner.ProgressMonitorUtil.BeginWork( monitor, 
+                                                                        String.Empty,
+                                                                        10 );
             try{
                 // Getting the REST client is charged 2 ticks of the monitor and the request itself
                 // 8, the same split used by every call in these files.
