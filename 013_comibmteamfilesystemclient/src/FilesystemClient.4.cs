@@ -94,7 +94,7 @@ namespace com.ibm.team.filesystem.client
               }
               else
               {
-                break;
+                recomputePaths[i] = paths[i];
               }
             }
             recomputeParams.paths = recomputePaths;
