@@ -274,9 +274,10 @@ namespace com.ibm.team.filesystem.client {
                 // send the request
                 rest.postRemoveIgnorePatterns(requestDTO, new SubProgressMonitor(monitor, 5));
             } catch (Exception e) {
-                // Exceptions from the removal are traced here and not rethrown, so the caller
-                // returns normally even when the server request failed.
+                // Exceptions from the removal are traced here and rethrown, so the caller
+                // sees the failure when the server request failed.
                 RTCTrace.Msg(System.Diagnostics.TraceLevel.Warning, e.ToString());
+                throw;
             }finally {
                 monitor.Done();
             }
