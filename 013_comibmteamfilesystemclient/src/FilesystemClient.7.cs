@@ -371,9 +371,12 @@ namespace com.ibm.team.filesystem.client
 
                             SourceArtifactVisibility sav = new SourceArtifactVisibility(readScopeDTO.ReadScope, defersToId, defersToName);
 
-                            // This line assumes the owner was found above. With no matching owner,
-                            // swc is still null at this point.
-                            swc.StreamVisibility = sav;
+                            // With no matching owner found above, swc is still null at this point
+                            // and no visibility is set.
+                            if (swc != null)
+                            {
+                                swc.StreamVisibility = sav;
+                            }
                         }
                     }
 
@@ -633,7 +636,7 @@ namespace com.ibm.team.filesystem.client
                                         // An error marks a slot only when both its repository URL
                                         // and its workspace id match the query, so the same
                                         // workspace id in another repository is left unaffected.
-                                        if (error.RepositoryUrl.Equals(q.RepositoryUrl) && error.WorkspaceId.Equals(q.WorkspaceId))
+                                        if (String.Equals(error.RepositoryUrl, q.RepositoryUrl) && error.WorkspaceId.Equals(q.WorkspaceId))
                                         {
                                             errored = true;
                                             rtVal[i] = null;
