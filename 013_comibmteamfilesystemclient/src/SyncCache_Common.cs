@@ -487,6 +487,10 @@ namespace com.ibm.team.filesystem.client
                             {
                                 foreach (UnresolvedFolderSyncDTO fDTO in cDTO.Unresolved)
                                 {
+                                    if (fDTO.LocalChanges == null)
+                                    {
+                                        continue;
+                                    }
                                     foreach (LocalChangeSyncDTO cfDTO in fDTO.LocalChanges)
                                     {
                                         // The path matches only when the sandbox path plus the
@@ -2791,6 +2795,7 @@ namespace com.ibm.team.filesystem.client
                 }
                 //prepare arrays for lookup - initalize and fill
                 Dictionary<String, SyncInfo> new_path2SyncData = new Dictionary<string, SyncInfo>(StringComparer.OrdinalIgnoreCase);
+                HashSet<string> seenComponentIds = new HashSet<string>();
                 if (tempSyncViewDTO.Workspaces != null)
                 {
                     foreach (WorkspaceSyncDTO workspaceDTO in tempSyncViewDTO.Workspaces)
@@ -2912,13 +2917,12 @@ namespace com.ibm.team.filesystem.client
                                     }
                                 }
                                 //update component id to DTO map
-                                ComponentSyncDTO returnDto;
-                                // An entry is added the first time a component id is seen and
-                                // never replaced. A component listed under two workspaces keeps
+                                // An entry is set the first time a component id is seen in each
+                                // refresh. A component listed under two workspaces keeps
                                 // the DTO from the first one seen.
-                                if (!componentId2DTOMap.TryGetValue(componentDTO.ComponentItemId, out returnDto))
+                                if (seenComponentIds.Add(componentDTO.ComponentItemId))
                                 {
-                                    componentId2DTOMap.Add(componentDTO.ComponentItemId, componentDTO);
+                                    componentId2DTOMap[componentDTO.ComponentItemId] = componentDTO;
                                 }
                             }
                         }
@@ -3148,16 +3152,30 @@ namespace com.ibm.team.filesystem.client
             Boolean isParentIgnored = false;
             foreach (String folder in ignFolders)
             {
-                // Here the raw resourcePath is compared by prefix, while ignored files are matched
-                // against the relative path. A folder prefix also matches siblings that share the
-                // same leading characters.
-                if (resourcePath.StartsWith(folder))
+                // The relative path is compared against the folder and the paths beneath it.
+                if (IsUnderFolder(relativePath, folder))
                 {
                     isParentIgnored = true;
                     break;
                 }
             }
             return isParentIgnored;
+        }
+
+        private static Boolean IsUnderFolder(String path, String folder)
+        {
+            if (!path.StartsWith(folder))
+            {
+                return false;
+            }
+            if (path.Length == folder.Length || folder.Length == 0)
+            {
+                return true;
+            }
+            char last = folder[folder.Length - 1];
+            char next = path[folder.Length];
+            return last == Path.DirectorySeparatorChar || last == Path.AltDirectorySeparatorChar
+                || next == Path.DirectorySeparatorChar || next == Path.AltDirectorySeparatorChar;
         }
 
         protected Boolean IsLocked(SyncInfo syncInfo, String resourceFullPath)
@@ -3279,6 +3297,10 @@ namespace com.ibm.team.filesystem.client
                 {
                     foreach (WorkspaceSyncDTO workspaceDTO in syncViewDTO.Workspaces)
                     {
+                        if (workspaceDTO.Components == null)
+                        {
+                            continue;
+                        }
                         foreach (ComponentSyncDTO componentDTO in workspaceDTO.Components)
                         {
                             if (!componentDTO.ComponentItemId.Equals(componentItemId))
