@@ -179,10 +179,11 @@ namespace com.ibm.team.filesystem.client.operations
                     subMonitor.Done();
                 }
 
-                if (locks.Length == 0)
+                if (arrayCount == 0)
                 {
                     return false;
                 }
+                Array.Resize(ref locks, arrayCount);
 
                 // This is the last chance to cancel before the server call.
                 ProgressMonitorUtil.CheckCancel(monitor);
@@ -357,15 +358,16 @@ namespace com.ibm.team.filesystem.client.operations
                     subMonitor.BeginWork(FilesystemClientResources.FilesystemClient_Operation_LockingResources, 10 * resourcesDTO.ResourceProperties.Length);
                     foreach (ResourcePropertiesDTO propertiesDTO in resourcesDTO.ResourceProperties)
                     {
-                        String flowTargetStreamId = GetFlowTargetStreamId(propertiesDTO, defaultFlow, new SubProgressMonitor(subMonitor, 8));
+                        String flowTargetRepositoryUrl;
+                        String flowTargetStreamId = GetFlowTargetStreamId(propertiesDTO, defaultFlow, out flowTargetRepositoryUrl, new SubProgressMonitor(subMonitor, 8));
                         if (!String.IsNullOrEmpty(flowTargetStreamId))
                         {
-                            // The same repository URL is used for both the target stream and the
-                            // source workspace of this request.
+                            // The target stream is named in its own repository and the source
+                            // workspace in the share's.
                             String repositoryUrl = FilesystemClient.DefaultInstance.GetRepositoryUrl(propertiesDTO.Share.RepositoryId);
                             ParmsLock parmsLock = new ParmsLock();
                             parmsLock.workspace = new ParmsWorkspace();
-                            parmsLock.workspace.repositoryUrl = repositoryUrl;
+                            parmsLock.workspace.repositoryUrl = flowTargetRepositoryUrl;
                             parmsLock.workspace.workspaceItemId = flowTargetStreamId;
                             parmsLock.componentItemId = propertiesDTO.Share.ComponentItemId;
                             parmsLock.versionable = new ParmsVersionable();
@@ -493,8 +495,9 @@ namespace com.ibm.team.filesystem.client.operations
         /// The path-based variant resolves a file's stream flow target. A resource without a share,
         /// or with an unknown repository, yields null.
         /// </summary>
-        private static String GetFlowTargetStreamId(ResourcePropertiesDTO propertiesDTO, Boolean defaultFlow, IProgressMonitor monitor)
+        private static String GetFlowTargetStreamId(ResourcePropertiesDTO propertiesDTO, Boolean defaultFlow, out String flowTargetRepositoryUrl, IProgressMonitor monitor)
         {
+            flowTargetRepositoryUrl = null;
             string fileName = Path.GetFileName(propertiesDTO.FullPath);
             monitor = ProgressMonitorUtil.BeginWork(monitor, String.Format(FilesystemClientResources.FilesystemClient_Operation_LockingFile, fileName), 10);
             try
@@ -504,13 +507,12 @@ namespace com.ibm.team.filesystem.client.operations
                     String repoUrl = FilesystemClient.DefaultInstance.GetRepositoryUrl(propertiesDTO.Share.RepositoryId);
                     if (repoUrl != null)
                     {
-                        String flowTargetRepositoryUrl;
                         String flowTargetId = GetFlowTargetId(fileName, repoUrl, propertiesDTO.Share.ContextItemId, defaultFlow, out flowTargetRepositoryUrl, new SubProgressMonitor(monitor, 4));
                         if (!String.IsNullOrEmpty(flowTargetRepositoryUrl) && !String.IsNullOrEmpty(flowTargetId))
                         {
-                            // The target is looked up with the share's repository URL, not with
-                            // the returned flow target URL.
-                            return GetFlowTargetStreamId(fileName, repoUrl, flowTargetId, new SubProgressMonitor(monitor, 6));
+                            // The target is looked up with the returned flow target URL, not with
+                            // the share's repository URL.
+                            return GetFlowTargetStreamId(fileName, flowTargetRepositoryUrl, flowTargetId, new SubProgressMonitor(monitor, 6));
                         }
                     }
                 }
