@@ -131,7 +131,7 @@ namespace com.ibm.team.filesystem.client.operations
                 // The external tool is only requested for file items. For other item types, or
                 // when the caller did not ask for it, null is sent and the service shows its own
                 // compare view.
-                parms.externalTool = change.VersionableItemType.Equals("file") && externalCompareEditor ? GetTwoWayLocalExternalTool() : null;
+                parms.externalTool = change.VersionableItemType.Equals("file") && externalCompareEditor ? GetTwoWayRemoteExternalTool() : null;
                 parms.compareProperties = GetCompareProperties();
                 
                 SetCompareProperties(compareClient.postShowFileItemCompare(parms, new SubProgressMonitor(monitor, 8)));     
