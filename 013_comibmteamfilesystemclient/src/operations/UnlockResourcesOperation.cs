@@ -326,13 +326,13 @@ namespace com.ibm.team.filesystem.client.operations
                     subMonitor.BeginWork(FilesystemClientResources.FilesystemClient_Operation_UnlockingResources, 10 * resourcesDTO.ResourceProperties.Length);
                     foreach (ResourcePropertiesDTO resourceProperties in resourcesDTO.ResourceProperties)
                     {
-                        string flowTargetStreamId = GetFlowTargetStreamId(resourceProperties, defaultFlow, new SubProgressMonitor(subMonitor, 8));
+                        string flowTargetRepositoryUrl;
+                        string flowTargetStreamId = GetFlowTargetStreamId(resourceProperties, defaultFlow, out flowTargetRepositoryUrl, new SubProgressMonitor(subMonitor, 8));
                         if (!string.IsNullOrEmpty(flowTargetStreamId))
                         {
                             ParmsUnlock parms = new ParmsUnlock();
                             parms.workspace = new ParmsWorkspace();
                             // use the flow target to lock repo/workspace id
-                            string flowTargetRepositoryUrl = FilesystemClient.DefaultInstance.GetRepositoryUrl(resourceProperties.Share.RepositoryId);
                             parms.workspace.repositoryUrl = flowTargetRepositoryUrl;
                             parms.workspace.workspaceItemId = flowTargetStreamId;
                             // component id
@@ -347,9 +347,8 @@ namespace com.ibm.team.filesystem.client.operations
                             if (!string.IsNullOrEmpty(sourceWorkspaceId))
                             {
                                 ParmsWorkspace parmsSourceWorkspace = new ParmsWorkspace();
-                                // The source workspace reuses the same repository URL as the flow
-                                // target.
-                                parmsSourceWorkspace.repositoryUrl = flowTargetRepositoryUrl;
+                                // The source workspace is in the share's repository.
+                                parmsSourceWorkspace.repositoryUrl = FilesystemClient.DefaultInstance.GetRepositoryUrl(resourceProperties.Share.RepositoryId);
                                 parmsSourceWorkspace.workspaceItemId = sourceWorkspaceId;
                                 parms.sourceWorkspace = parmsSourceWorkspace;
                             }
@@ -466,8 +465,9 @@ namespace com.ibm.team.filesystem.client.operations
         /// <summary>
         /// propertiesDTO must not be null, because FullPath is read before any check.
         /// </summary>
-        private static string GetFlowTargetStreamId(ResourcePropertiesDTO propertiesDTO, bool defaultFlow, IProgressMonitor monitor)
+        private static string GetFlowTargetStreamId(ResourcePropertiesDTO propertiesDTO, bool defaultFlow, out string flowTargetWorkspaceUri, IProgressMonitor monitor)
         {
+            flowTargetWorkspaceUri = null;
             string fileName = Path.GetFileName(propertiesDTO.FullPath);
             monitor = ProgressMonitorUtil.BeginWork(monitor, string.Format(FilesystemClientResources.FilesystemClient_Operation_UnlockingFile, fileName), 10);
             try
@@ -479,14 +479,13 @@ namespace com.ibm.team.filesystem.client.operations
                     if (flowTargetRepositoryUrl != null)
                     {
                         // Get flow target repository url and workspace id by using the default flow
-                        string flowTargetWorkspaceUri;
-                        // The out value is the flow entry's repository URL. It is only checked for
-                        // being non-empty, and the share's URL is used for the stream lookup.
+                        // The out value is the flow entry's repository URL, and it is used for the
+                        // stream lookup.
                         string flowTargetStreamId = GetFlowTargetId(fileName, flowTargetRepositoryUrl, propertiesDTO.Share.ContextItemId, defaultFlow, out flowTargetWorkspaceUri, new SubProgressMonitor(monitor, 4));
                         if (!string.IsNullOrEmpty(flowTargetWorkspaceUri) && !string.IsNullOrEmpty(flowTargetStreamId))
                         {
                             // Get outgoing target stream
-                            return GetFlowTargetStreamId(fileName, flowTargetRepositoryUrl, flowTargetStreamId, new SubProgressMonitor(monitor, 6));
+                            return GetFlowTargetStreamId(fileName, flowTargetWorkspaceUri, flowTargetStreamId, new SubProgressMonitor(monitor, 6));
                         }
                     }
                 }
