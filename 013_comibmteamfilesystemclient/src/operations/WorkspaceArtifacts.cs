@@ -182,9 +182,9 @@ namespace com.ibm.team.filesystem.client.operations {
         }
 
         public override int GetHashCode() {
-            // When localChanges is null every instance gets the factor 7, so artifacts that check
-            // in a whole change set share a hash within one component.
-            return componentArtifact.GetHashCode() * (localChanges != null ? localChanges.GetHashCode() : 7);
+            // Every instance gets the factor 7, because Equals lets a null list match any list, so
+            // the local changes cannot take part in the hash.
+            return componentArtifact.GetHashCode() * 7;
         }
 
         /// <summary>
