@@ -121,6 +121,7 @@ namespace com.ibm.team.filesystem.client.operations
                         }
                     }
                 }
+                Array.Resize(ref parmsList, i);
                 parms.workspaceReplaceWithWorkspace = parmsList;
                 
                 monitor.Worked(2);
