@@ -61,7 +61,7 @@ namespace com.ibm.team.filesystem.client.operations
                 {
                     baselineCount++;
                 }
-                if (workpaceToReplaceArtifact.latestFromFlowTarget)
+                else if (workpaceToReplaceArtifact.latestFromFlowTarget)
                 { 
                     workspaceCount ++;
                 }
