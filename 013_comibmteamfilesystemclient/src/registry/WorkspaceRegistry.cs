@@ -745,10 +745,12 @@ namespace com.ibm.team.filesystem.client.registry
         /// <param name="workspace">The workspace working copy representing the new workspace</param>
         public void UpdateWorkspace(WorkspaceWorkingCopy workspace)
         {
+            // Call initialize workspace just to be sure that we've created the object
+            InitializeWorkspaces(null);
+
             lock (lockData)
             {
-                // This assumes InitializeWorkspaces has already run. If it has not,
-                // myworkspaceData is null here.
+                // InitializeWorkspaces has run above, so myworkspaceData exists here.
                 myworkspaceData.UpdateWorkspace(workspace);
             }
         }
