@@ -681,7 +681,7 @@ namespace com.ibm.team.scm.ui
                         {
                             pendingNewFolders = new Dictionary<SelectComponentPage.Handle, Folder>();
                         }
-                        pendingNewFolders.Add(selectedHandle, newFolder);
+                        pendingNewFolders[selectedHandle] = newFolder;
                     }
                     else
                     {
