@@ -218,7 +218,7 @@ namespace com.ibm.team.scm.ui
 
 		private void NewRepoWSTreeItem_Selected(NewRepoWSTreeItem item)
 		{
-			this.newComponentButton.IsEnabled = item != null && item.Type == NewRepoWSTreeItemType.STREAM;
+			this.newComponentButton.IsEnabled = item != null && item.Type == NewRepoWSTreeItemType.STREAM && item.Handle is StreamWorkingCopy;
 			this.ActionButton.IsEnabled = item != null && item.Type == NewRepoWSTreeItemType.COMPONENT;	
 		}
 
