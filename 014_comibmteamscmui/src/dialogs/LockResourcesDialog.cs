@@ -155,7 +155,7 @@ namespace com.ibm.team.scm.ui.dialogs
                     Dispatcher.BeginInvoke(DispatcherPriority.Background, new ThreadStart(delegate() {
                         // Dialog state is judged from the root items just built, since the tree
                         // does not yet hold them when this is queued.
-                        EvaluateDialogState(result);
+                        EvaluateDialogState(GetCheckedItems(result));
                     }));
                 }
                 else
@@ -170,7 +170,7 @@ namespace com.ibm.team.scm.ui.dialogs
 					{
 						// Items already ticked elsewhere in the tree decide the tick state of
 						// matching children below.
-						IList<TreeItem> checkedItems = GetAllCheckedItems();
+						IList<TreeItem> checkedItems = (IList<TreeItem>)Dispatcher.Invoke(new Func<IList<TreeItem>>(GetAllCheckedItems));
 
                         // if this workspace is associated to a flow fetch those flows
 						if ((workspace.Flows != null) && (workspace.Flows.Length > 0))
