@@ -211,13 +211,19 @@ namespace com.ibm.team.scm.ui.handlers
                 ParmsGetVersionablePermissions parm = new ParmsGetVersionablePermissions();
                 parm.componentId = componentId_ReadAccessArguments.Key;
 
-                parm.versionableItemId = new string[componentId_ReadAccessArguments.Value.Count];
-                parm.versionableItemType = new string[componentId_ReadAccessArguments.Value.Count];
-                parm.versionableItemTypeNamespace = new string[componentId_ReadAccessArguments.Value.Count];
-
-                for (int i = 0; i < componentId_ReadAccessArguments.Value.Count; i++)
+                int versionableCount = 0;
+                foreach (ReadAccessHandlerArguments componentArg in componentId_ReadAccessArguments.Value)
                 {
-                    foreach (VersionableInfo info in componentId_ReadAccessArguments.Value[i].versionables)
+                    versionableCount += componentArg.versionables.Count;
+                }
+
+                parm.versionableItemId = new string[versionableCount];
+                parm.versionableItemType = new string[versionableCount];
+                parm.versionableItemTypeNamespace = new string[versionableCount];
+
+                for (int argIndex = 0, i = 0; argIndex < componentId_ReadAccessArguments.Value.Count; argIndex++)
+                {
+                    foreach (VersionableInfo info in componentId_ReadAccessArguments.Value[argIndex].versionables)
                     {
                         parm.versionableItemId[i] = info.ItemID;
                         // "File" or "FileItem" in any case maps to FileItem. The three
@@ -241,6 +247,7 @@ namespace com.ibm.team.scm.ui.handlers
                             parm.versionableItemType[i] = VERSIONABLE_FOLDER_ITEM_TYPE;
                             parm.versionableItemTypeNamespace[i] = VERSIONABLE_FOLDER_ITEM_NAMESPACE;
                         }
+                        i++;
                     }
                 }
 
@@ -396,18 +403,26 @@ namespace com.ibm.team.scm.ui.handlers
                 return;
             }
 
+            // A null result means the fetch rejected the arguments. Nothing is shown in that case.
+            if (results == null)
+            {
+                return;
+            }
+
             visibilityDataList = getReportForArgsWithNoPermission(args, results, visibilityDataList);
 
-            // Result i is paired with args[i].
+            // Results follow the order of the per-component requests, so result i belongs to
+            // the i-th component.
+            List<ParmsGetVersionablePermissions> parms = GetComponentsAndVersionablesFromArgs(args);
             for (int argsIndex = 0; argsIndex < results.Count; argsIndex++)
             {
 
                 ScmVersionablePermissionsResult result = results[argsIndex];
 
-                ReadAccessHandlerArguments arg = args[argsIndex];
+                ReadAccessHandlerArguments arg = args.Find(x => x.componentID == parms[argsIndex].componentId);
                
-                    // Only the value from the last processed argument reaches the dialog.
-                    folderAltertProperty = args[argsIndex].IsFolderSelected;
+                    // The dialog is told whether any selected argument is a folder.
+                    folderAltertProperty = args.Exists(x => x.IsFolderSelected);
                 
 
                 if (result == null)
