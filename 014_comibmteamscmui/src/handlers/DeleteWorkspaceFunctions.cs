@@ -123,7 +123,7 @@ namespace com.ibm.team.scm.ui.handlers
                     monitor.Done();
                 }
             },
-            new object(),
+            workspaceWC,
             UnloadComplete);
         }
 
@@ -142,7 +142,7 @@ namespace com.ibm.team.scm.ui.handlers
             if (error != null)
             {
                 TFU.ExceptionHandler.Handle(hd, SCMUILibraryResources.UNLOAD_FAILED_TITLE,
-                    String.Format(SCMUILibraryResources.UNLOAD_WORKSPACE_FAILED_MESSAGE, workspaceWC.DTO.Name),
+                    String.Format(SCMUILibraryResources.UNLOAD_WORKSPACE_FAILED_MESSAGE, ((SC.WorkspaceWorkingCopy)input).DTO.Name),
                     error);
             }
             else
@@ -203,7 +203,7 @@ namespace com.ibm.team.scm.ui.handlers
                     monitor.Done();
                 }
             },
-            new object(),
+            workspaceWC,
             DeleteComplete);
         }
 
@@ -223,7 +223,7 @@ namespace com.ibm.team.scm.ui.handlers
                 if (error != null)
                 {
                     TFU.ExceptionHandler.Handle(hd, SCMUILibraryResources.DELETE_WORKSPACE_FAILED_TITLE,
-                        String.Format(SCMUILibraryResources.DELETE_WORKSPACE_FAILED_MESSAGE, workspaceWC.DTO.Name),
+                        String.Format(SCMUILibraryResources.DELETE_WORKSPACE_FAILED_MESSAGE, ((SC.WorkspaceWorkingCopy)input).DTO.Name),
                         error);
                 }
                 else
