@@ -143,7 +143,7 @@ namespace com.ibm.team.scm.ui.handlers
                         monitor.Done();
                     }
                 },
-                new Object(), new OperationRunner<Object, ComponentWorkingCopy>.RunCompleted(UnloadComplete));
+                componentWC, new OperationRunner<Object, ComponentWorkingCopy>.RunCompleted(UnloadComplete));
         }
 
         /// <summary>
@@ -154,11 +154,15 @@ namespace com.ibm.team.scm.ui.handlers
         {
             // A failed unload stops here, so the component is deleted only after a successful
             // unload.
+            if (isCancelled)
+            {
+                return;
+            }
             if (error != null)
             {
                 ExceptionHandler.Handle(parent, 
                     SCMUILibraryResources.UNLOAD_FAILED_TITLE,
-                    string.Format(SCMUILibraryResources.UNLOAD_COMPONENT_FAILED_MESSAGE, componentWC.Name), error);
+                    string.Format(SCMUILibraryResources.UNLOAD_COMPONENT_FAILED_MESSAGE, ((ComponentWorkingCopy)input).Name), error);
                 return;
             }
             DeleteComponent(componentWC);
@@ -378,10 +382,6 @@ namespace com.ibm.team.scm.ui.handlers
                                 {
                                     ScmEventMediator.DefaultInstance.OnRefreshComponentsForWorkspace(this, workspaceWC);
                                 }
-                                // For workspaces, DeleteComponent runs again for the first
-                                // component in each pair, which starts a second blocking delete
-                                // with its own progress dialog.
-                                DeleteComponent(componentWC);
                             }
                             tuples.Add(tuple);
                         }
