@@ -34,7 +34,7 @@ namespace com.ibm.team.scm.ui.handlers
             {
                 var view = (TreeView) parameter;
                 var item = (TreeItem) view.SelectedItem;
-                if (item.Handle is WorkspaceWorkingCopy)
+                if (item != null && item.Handle is WorkspaceWorkingCopy)
                 {
                     e.CanExecute = true;
                     return;
