@@ -38,7 +38,7 @@ namespace com.ibm.team.scm.ui.handlers
             {
                 var view = (TreeView)parameter;
                 var item = (TreeItem)view.SelectedItem;
-                if (!(item.Handle is ComponentWorkingCopy))
+                if (item == null || !(item.Handle is ComponentWorkingCopy))
                 {
                     e.CanExecute = false;
                     return;
