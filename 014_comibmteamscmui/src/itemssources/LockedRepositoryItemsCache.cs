@@ -140,7 +140,7 @@ namespace com.ibm.team.scm.ui.itemssources
                                                                     ContributorName = GetContributorName(lockedBy.ItemId),
                                                                     FileId = versionableHandle.ItemId,
                                                                     IsUserLock = IsLockHeldByCurrentUser(currDynConfiguration, lockedBy),
-                                                                    StreamId = targetWorkspaceItemId,
+                                                                    StreamId = targetStreamId,
                                                                     StreamName = streamName
                                                                 };
                                                                 // Ends the search in this contributor's list only;
@@ -252,7 +252,7 @@ namespace com.ibm.team.scm.ui.itemssources
                                                         ContributorName = GetContributorName(lockedBy.ItemId),
                                                         FileId = versionableHandle.ItemId,
                                                         IsUserLock = IsLockHeldByCurrentUser(currDynConfiguration, lockedBy),
-                                                        StreamId = targetWorkspaceItemId,
+                                                        StreamId = targetStreamId,
                                                         StreamName = streamName
                                                     };
                                                     // Add throws if the same versionable appears twice
@@ -283,6 +283,13 @@ namespace com.ibm.team.scm.ui.itemssources
                                     {
                                         contributorIdToNameDictionary.Add(currDynamicConfiguration.ItemId, currDynamicConfiguration.Name);
                                     }
+                                }
+                            }
+                            foreach (var bufferedLockInfo in lockedResourcesInfoBuffer.Values)
+                            {
+                                if (bufferedLockInfo.ContributorName == null)
+                                {
+                                    bufferedLockInfo.ContributorName = GetContributorName(bufferedLockInfo.ContributorId);
                                 }
                             }
                         }
