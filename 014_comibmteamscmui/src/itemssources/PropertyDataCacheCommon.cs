@@ -228,9 +228,9 @@ namespace com.ibm.team.scm.ui.itemssources
         /// <param name="type">Type to set</param>
         public virtual void SetType(string type)
         {
-            // Unlike the other setters this does not call MarkDirty, so a symlink type set here is
-            // never in changedProperties and ApplyChanges does not send it.
+            // Like the other setters this records the change, so ApplyChanges sends the symlink type.
             resourcePropertyData.SymlinkProperties.Type = type;
+            MarkDirty(ChangeableProperty.SYMLINKTYPE);
         }
         /// <summary>
         /// Public so callers can force the next ResourceProps read in the in-place subclass to
@@ -288,10 +288,10 @@ namespace com.ibm.team.scm.ui.itemssources
         public void ClearChanges()
         {
             bool isException;
-            foreach(ChangeableProperty key in changedProperties.Keys)
+            foreach(ChangeableProperty key in changedProperties.Keys.ToList())
             {
-                // Assigning to an existing key does not add or remove keys, so it is allowed while
-                // enumerating Keys on .NET Framework.
+                // The keys are copied first, so assigning to the dictionary while looping is
+                // allowed on .NET Framework.
                 changedProperties[key] = false;
             }
             // The exception flag goes to a local, so the field keeps its earlier value; a failed
