@@ -378,7 +378,7 @@ namespace com.ibm.team.scm.ui.itemssources
         /// <summary>
         /// Returns true when any lock exists on the item. lockedBy is null when the result is
         /// false. It is empty when a lock exists but its holder could not be resolved, and
-        /// otherwise holds the contributor's item id, not the contributor's name. Relies on
+        /// otherwise holds the contributor's name. Relies on
         /// ComponentId and ItemId already being set.
         /// </summary>
         private bool IsResourceLocked(string resourcePath, string streamId, out string lockedBy, ITeamRepository repository, IProgressMonitor monitor)
@@ -465,7 +465,7 @@ namespace com.ibm.team.scm.ui.itemssources
                     // The lock is still reported even when its holder cannot be found.
                     return true;
                 }
-                lockedBy = contributors.Contributors[0].ItemId;
+                lockedBy = contributors.Contributors[0].Name;
             }
             finally
             {
