@@ -54,6 +54,11 @@ namespace com.ibm.team.scm.ui.itemssources.filebrowser
               // and collection as they were.
               if (!ValidateInput(input)) throw new Exception(SCMUILibraryResources.InvalidInput);
 
+              if (_rootNode != null)
+              {
+                  _rootNode.ChildLoaded -= new EventHandler(__rootViewModel_ChildLoaded);
+              }
+
               _rootNode = new RepositoryItemViewModel(input, null);
               _rootNode.Path = "/";
               _rootNode.ItemType = input.sourceItemType;
@@ -101,6 +106,7 @@ namespace com.ibm.team.scm.ui.itemssources.filebrowser
 
           private void RegisterEventListeners()
           {
+              SyncEventsMediator.DefaultInstance.LoadedComponentsEvent -= OnComponentsLoadedEvent;
               SyncEventsMediator.DefaultInstance.LoadedComponentsEvent += OnComponentsLoadedEvent;
           }
 
