@@ -1215,9 +1215,9 @@ namespace com.ibm.team.scm.ui.itemssources.filebrowser
                 }
                 else
                 {
-                    // ComponentName is tried first as the name to show for a team lock; only when
-                    // it is null is the contributor name looked up from the cache by id.
-                    String contributorName = lockInfo.ComponentName ?? this.input.LockedItemsCache.GetContributorName(lockInfo.ContributorId);
+                    // The name to show for a team lock is the contributor name, looked up from
+                    // the cache by id.
+                    String contributorName = this.input.LockedItemsCache.GetContributorName(lockInfo.ContributorId);
 
                     return String.Format(SCMUILibraryResources.ResourceLockedDecorator,
                         contributorName, lockInfo.StreamName);
