@@ -81,6 +81,7 @@ namespace com.ibm.team.scm.ui.itemssources.filebrowser
                         // Children are already loaded, so there is nothing to fetch.
                         if (HasRealChildren())
                         {
+                            _isExpanded = value;
                             return;
                         }
                         // A node with no children at all gets no load and is just marked expanded.
