@@ -217,7 +217,7 @@ namespace com.ibm.team.scm.ui.jazzproperties
                                      previousDecision = "continue";
 
                                      //Try to resubmit the request after the user has performed the action to deal with the exception
-                                     SetPropertiesWithProgress(dto, change, progressMessage, dispatcher);
+                                     result = SetPropertiesWithProgress(dto, change, progressMessage, dispatcher);
                                  }
                                  else if (dialog.Result == MessageBoxResult.Cancel)
                                  {
@@ -228,7 +228,7 @@ namespace com.ibm.team.scm.ui.jazzproperties
 
                                      // Also resubmits, this time telling the server to fail the
                                      // invalid MIME type.
-                                     SetPropertiesWithProgress(dto, change, progressMessage, dispatcher);
+                                     result = SetPropertiesWithProgress(dto, change, progressMessage, dispatcher);
                                  }
                              }
                              );
