@@ -114,8 +114,8 @@ namespace com.ibm.team.scm.ui.searchdata {
                 //Step 1: Get Baseline ItemIDs with ScmClient
                 List<ScmBaseline> scmBaselineList = ScmClient.DefaultInstance.GetBaselines(searchCriteria.GetCriteriaString(), maxResults, teamRepository, new SubProgressMonitor(monitor, 50));
 
-                // Stays null when the first query finds nothing, which leaves the previous results
-                // in place.
+                // Stays null when the first query finds nothing; the previous results are then
+                // cleared below.
                 GetBaselinesDTO result = null;
 
                 //Step 2: Get Baseline DTO with FilesystemClient
@@ -128,6 +128,8 @@ namespace com.ibm.team.scm.ui.searchdata {
                     parmsGetBaselines.repositoryUrl = teamRepository.ConnectionInfo.RepositoryURI;
                     parmsGetBaselines.baselineItemIds = GetBaselineItemIdsHelper(scmBaselineList).ToArray();
                     result = FilesystemClient.DefaultInstance.GetBaselines(parmsGetBaselines, new SubProgressMonitor(monitor, 50));
+                } else {
+                    resultCollection.Clear();
                 }
 
                 // Results are cleared only once a usable reply arrives, so an empty or failed
