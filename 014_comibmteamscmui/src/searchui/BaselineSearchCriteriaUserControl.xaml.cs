@@ -29,7 +29,7 @@ namespace com.ibm.team.scm.ui.searchui
     /// ticks with the UTC date passed in.
     /// </summary>
     readonly private DateTime date1970 = new DateTime(1970, 1, 1, 0, 0, 0, 0);
-    private bool userControlIsEnabled;
+    private bool userControlIsEnabled = true;
 
     #region EventHandling
 
