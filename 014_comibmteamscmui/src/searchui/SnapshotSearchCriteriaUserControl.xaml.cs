@@ -259,7 +259,7 @@ namespace com.ibm.team.scm.ui.searchui
             // user selected "Any Streams and Workspaces"
             else if (locationData != null && locationData.IsAnyLocationNode)
             {
-                ownedByCombo.SelectedItem = dataContext.SelectAnyLocation();
+                ownedByCombo.SelectedIndex = dataContext.SelectAnyLocation();
             }
             // user has selected a stream or a workspace from the list
             else
