@@ -102,12 +102,14 @@ namespace com.ibm.team.scm.ui.searchui {
       /// query. Requires data.SelectedWorkspace to be set, which page 1 guarantees.
       /// </summary>
       public void FetchSnaphots(String searchPattern) {
-         // The list stays disabled and the wait cursor stays on until WorkerCompleted restores
-         // them, on every outcome including cancel and error.
+         // The list stays disabled and the wait cursor stays on until WorkerCompleted of the
+         // latest search restores them, on every outcome including error.
          this.SnapshotListControl.IsEnabled = false;
 
          // Set the cursor to waiting.
-         oldCursor = Mouse.OverrideCursor;
+         if (Mouse.OverrideCursor != Cursors.Wait) {
+            oldCursor = Mouse.OverrideCursor;
+         }
          Mouse.OverrideCursor = Cursors.Wait;
 
          IProgressViewer progressViewer = new HiddenProgressViewer();
@@ -175,9 +177,11 @@ namespace com.ibm.team.scm.ui.searchui {
             }
          } finally {
             // Runs for every outcome, including the early returns, so the page is never left
-            // disabled with a wait cursor.
-            this.SnapshotListControl.IsEnabled = true;
-            Mouse.OverrideCursor = oldCursor;
+            // disabled with a wait cursor; a cancelled run leaves this to the newer search.
+            if (!isCancelled) {
+               this.SnapshotListControl.IsEnabled = true;
+               Mouse.OverrideCursor = oldCursor;
+            }
          }
       }
 
