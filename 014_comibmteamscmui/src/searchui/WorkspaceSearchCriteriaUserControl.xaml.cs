@@ -459,6 +459,8 @@ namespace com.ibm.team.scm.ui.searchui
                     {
                         // dialog was canceled, so retreive the information from the data context
                         componentCombo.SelectedIndex = dataContext.GetSelectedComponentIndex();
+                        e.Handled = true;
+                        return;
                     }
                 }
                 else if (selectedComponent != null)
