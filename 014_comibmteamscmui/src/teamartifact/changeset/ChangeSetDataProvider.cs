@@ -882,6 +882,7 @@ namespace com.ibm.team.scm.ui.teamartifact.changeset
                 monitor = ProgressMonitorUtil.BeginWork(monitor, string.Empty, 10);
                 do
                 {
+                    int countBeforePage = searchResult.Count;
                     itemQueryPageDTO = restService.getFindChangeSets(p, new SubProgressMonitor(monitor, 8));
                     if (itemQueryPageDTO != null && itemQueryPageDTO.ResultItemIds != null && itemQueryPageDTO.ResultItemIds.Length > 0)
                     {
@@ -907,6 +908,10 @@ namespace com.ibm.team.scm.ui.teamartifact.changeset
                         break;
                     }
                     else if (searchResult.Count == maxResults)
+                    {
+                        break;
+                    }
+                    else if (searchResult.Count == countBeforePage)
                     {
                         break;
                     }
