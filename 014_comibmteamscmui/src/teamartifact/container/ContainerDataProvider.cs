@@ -1433,7 +1433,7 @@ namespace com.ibm.team.scm.ui.teamartifact.container
                 {
                     workspaceDetailsUtil.Add(detail.ItemId, detail);
                     ReadScopeDTO readScopeDTO = detail.ReadScope;
-                    IAuditableHandle visibility = readScopeDTO.DefersTo;
+                    IAuditableHandle visibility = readScopeDTO != null ? readScopeDTO.DefersTo : null;
                     // Only access-group read scopes need names fetched; project and team area
                     // scopes use the owner's name set below.
                     if (visibility is IAccessGroupHandle && !accessGroupItemIds.Contains(visibility.ItemId))
