@@ -888,9 +888,10 @@ namespace com.ibm.team.scm.ui.teamartifact.stream
 								comp.Name = component.DisplayName;
 
 							comp.SetTooltip();
-							item.Remove(comp);
+							TreeItem compParent = comp.Parent;
+							compParent.Remove(comp);
 
-							item.InsertBySortAttribute(comp);
+							compParent.InsertBySortAttribute(comp);
 							item.SetTooltip();
 						}
 	                }
@@ -1270,9 +1271,10 @@ namespace com.ibm.team.scm.ui.teamartifact.stream
 			    dirtyComponents == null)
 				return;
 
-			// This only finds stream nodes directly under the root, so streams nested inside All
-			// Streams are not found and are skipped.
+			// Stream nodes are looked up directly under the root first, then inside All Streams.
 			ScmTreeItem streamTreeItem = FindStreamTreeItem (workingCopy.DTO.ItemId);
+			if (streamTreeItem == null)
+				streamTreeItem = FindStreamTreeItemInAllStreams (workingCopy.DTO.ItemId);
 			if (streamTreeItem == null)
 				return;
 			
@@ -1315,6 +1317,23 @@ namespace com.ibm.team.scm.ui.teamartifact.stream
 					{
 						return streamItem;
 					}
+				}
+			}
+			return null;
+		}
+		
+		private ScmTreeItem FindStreamTreeItemInAllStreams(String itemId)
+		{
+			foreach (TreeItem subItem in rootItem.SubItems)
+			{
+				if (subItem.Handle != ScmTreeItem.AllStreamsDummyHandle)
+					continue;
+				foreach (TreeItem child in subItem.SubItems)
+				{
+					ScmTreeItem streamItem = child as ScmTreeItem;
+					StreamWorkingCopy streamWc = streamItem == null ? null : streamItem.Handle as StreamWorkingCopy;
+					if (streamWc != null && streamWc.DTO.ItemId.Equals(itemId))
+						return streamItem;
 				}
 			}
 			return null;
