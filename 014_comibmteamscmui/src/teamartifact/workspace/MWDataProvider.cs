@@ -636,8 +636,12 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace
                 return;
             }
 
-            // This result is not null-checked before it is enumerated below.
+            // A repository without a group node in this tree has nowhere to show the workspace.
             ScmTreeItem repoWorkspacesNode = ScmTreeItemUtil.FindWorkspaceGroup(this.rootItem, workspace.Parent); // the repository workspaces (the node nested under the repo url)
+            if (repoWorkspacesNode == null)
+            {
+                return;
+            }
 
             System.Collections.IEnumerator enumRep = repoWorkspacesNode.GetEnumerator();
             ScmTreeItem allReposWorkspacesNode = null; // the "my repositories" node (second child of the repo url node)
@@ -852,6 +856,10 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace
         private void WorkspaceGroup_Refreshed(object sender, WorkspaceRepositoryEventArgs e)
         {
             ScmTreeItem workspaceGroupItem = ScmTreeItemUtil.FindWorkspaceGroup(this.rootItem, e.repository);
+            if (workspaceGroupItem == null)
+            {
+                return;
+            }
             // This locks on the found group item, which must not be null here.
             lock (workspaceGroupItem)
             {
@@ -883,9 +891,10 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace
 
                     try
                     {
-                        // This path does not clear the group before adding items.
+                        // The group is cleared after the fetch and before the items are added.
                         List<TreeItem> workspaceTreeItems = PopulateInBackground(workspaceGroupItem, new SubProgressMonitor(monitor, 80));
                         workspaceTreeItems.Sort(new TreeItemComparator());
+                        workspaceGroupItem.Clear();
                         foreach (TreeItem treeItem in workspaceTreeItems)
                         {
                             workspaceGroupItem.Add(treeItem);
