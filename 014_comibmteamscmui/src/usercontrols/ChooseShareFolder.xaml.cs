@@ -191,11 +191,19 @@ namespace com.ibm.team.scm.ui.usercontrols
         private void ComputePossibleSandboxes()
         {
             this.AncestorComboBox.Items.Clear();
+            this.ButtonPanel.EnableActionButton = false;
 
             try
             {
                 if (!string.IsNullOrEmpty(this.ShareFolder) && Directory.Exists(this.ShareFolder))
                 {
+                    if (SandboxUtil.IsAnExistingSandbox(ResilientPath.GetResilientPath(this.ShareFolder)))
+                    {
+                        TopStackPanel.OnError(SCMUILibraryResources.EXISTING_SANDBOX_NO_SHARE);
+                        this.ButtonPanel.EnableActionButton = false;
+                        return;
+                    }
+
                     string existingRoot = SandboxUtil.FindExistingSandboxInParentHieracrchy(this.ShareFolder);
 
                     // Unlike ComputeParent, this checks only for null, so an empty result would be
