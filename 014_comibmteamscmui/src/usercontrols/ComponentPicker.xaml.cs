@@ -124,6 +124,7 @@ namespace com.ibm.team.scm.ui.usercontrols
             }
 
             this.SetOwnedUserInfo();
+            CancelSearch();
             PerformSearch(this.TextBox_SearchString.Text, data, Block_Progress);
         }
 
