@@ -294,9 +294,13 @@ namespace com.ibm.team.scm.ui.usercontrols {
                     runner.Run(determineAuthURLS, uri, navigate);
                     return;
                 }
+                // same repository: keep the previously determined authorization urls
+                navigate(uri, allowedNavigationPrefixes, false, null);
+                return;
             }
 
             // otherwise we don't need authorization urls
+            RepositoryURL = repositoryURL;
             navigate(uri, null, false, null);
         }
 
