@@ -82,7 +82,7 @@ namespace com.ibm.team.scm.ui.usercontrols.baselinepicker
              delayTimer.Stop();
              // Any running fetch is cancelled before a new one starts; its completion then returns
              // early on the cancelled flag, so stale results never replace newer ones in the list.
-             if (runner != null)
+             if (runner != null && nameBeginsWith.Text != null && nameBeginsWith.Text != searchData.NameFilter)
             {
                 try
                 {
@@ -164,12 +164,12 @@ namespace com.ibm.team.scm.ui.usercontrols.baselinepicker
             nameFilterButton.IsChecked = true;
             handleUIOnFilterModeChange(true);
             resetContext(null, null, false);
-            // A null filter is treated as empty. With an empty filter the fetch starts at once,
-            // because setting the text box to the same empty text raises no TextChanged. A
-            // non-empty filter is left to the TextChanged timer, which fetches once the delay
-            // expires.
+            // A null filter is treated as empty. With an empty filter, or one equal to the text
+            // already in the box, the fetch starts at once, because setting the text box to the
+            // same text raises no TextChanged. Any other filter is left to the TextChanged timer,
+            // which fetches once the delay expires.
             nameFilter = nameFilter == null ? "" : nameFilter;
-            if (nameFilter.Length == 0)
+            if (nameFilter.Length == 0 || nameFilter == nameBeginsWith.Text)
             {
                 searchData.NameFilter = nameFilter;
                 FetchBaselines(searchData);
