@@ -113,9 +113,8 @@ namespace com.ibm.team.scm.ui.usercontrols.workspacepermission
                     break;
 
                 case ItemType.Stream:
-                    // The Stream case assigns the workspace private text to the public button as
-                    // well.
-                    this.publicButtonText.Text = SCMUILibraryResources.VisibilitySelectionPage_PrivateTextForWorkspace;
+                    // The Stream case uses the workspace public and private texts.
+                    this.publicButtonText.Text = SCMUILibraryResources.VisibilitySelectionPage_PublicTextForWorkspace;
                     this.privateButtonText.Text = SCMUILibraryResources.VisibilitySelectionPage_PrivateTextForWorkspace;
 
                     if(permissionData != null && FilesystemClient.TEAM_AREA.Equals(permissionData.OwnerType))
