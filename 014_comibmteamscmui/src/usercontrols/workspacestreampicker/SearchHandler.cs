@@ -358,9 +358,12 @@ namespace com.ibm.team.scm.ui.usercontrols.workspacestreampicker
                                 // The fetched owner is written back to the cached entry so later
                                 // searches skip this call.
                                 curWs.Owner = wsDets.Owner;
-                                // A null Owner in the details here throws and ends the whole local
-                                // search.
-                                this.AddToMap(wsDets.Owner.ItemId, wsDets.Owner.TypeName, userList, paList, taList);
+                                // A null Owner in the details is skipped and later shows no owner
+                                // name.
+                                if (wsDets.Owner != null)
+                                {
+                                    this.AddToMap(wsDets.Owner.ItemId, wsDets.Owner.TypeName, userList, paList, taList);
+                                }
                             }
                         }
                     }
