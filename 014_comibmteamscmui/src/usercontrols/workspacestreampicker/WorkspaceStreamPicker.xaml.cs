@@ -477,9 +477,9 @@ namespace com.ibm.team.scm.ui.usercontrols.workspacestreampicker
                 if (data != null)
                 {
                     data.SearchCriteria = new ParmsSearchCriteria(searchCriteria, type, repository, null);
+                    CancelSearch();
                     EmbeddedProgressViewer pViewer = new EmbeddedProgressViewer(Block_Progress, true);
-                    // A new runner replaces the old one without cancelling it; only the timer path
-                    // calls CancelSearch first.
+                    // Any earlier runner is cancelled above before the new one replaces it.
                     this.runner = new OperationRunner<ParmsSearchCriteria, object>(pViewer);
                     this.runner.IsBlocking = false;
 
