@@ -79,10 +79,11 @@ namespace com.ibm.team.scm.ui.util
 			                             				SCMUILibraryResources.CompareWithPrevious,
 			                             				SCMUILibraryResources.ERROR_RESOURCE_PROPERTIES, error);
 			                             		}
+			                             		return;
 			                             	}
-			                             	// Reached even after an error has been handled,
-			                             	// because that branch does not return; properties may
-			                             	// then be unset.
+			                             	// Reached only when the lookup ended without an error,
+			                             	// because the error branch returns; properties are
+			                             	// then set.
 			                             	if (properties.PermissionsContext != null && !properties.PermissionsContext.Accessible)
 			                             	{
 			                             		BasicMessageDialogWithDetails noAccessPrompt = new BasicMessageDialogWithDetails(
@@ -154,10 +155,10 @@ namespace com.ibm.team.scm.ui.util
 			         	}, null,
 			                             delegate(object nulObject, ResourcePropertyData result, bool isCancelled, Exception error)
 			                             {
-			                             	// A null result ends quietly, and this check runs
-			                             	// before the error check, so an error arriving with no
-			                             	// result is never reported.
-			                             	if (isCancelled || result == null)
+			                             	// A null result with no error ends quietly; an error
+			                             	// arriving with no result goes on to the error check
+			                             	// and is reported.
+			                             	if (isCancelled || (result == null && error == null))
 			                             	{
 			                             		return;
 			                             	}
