@@ -177,8 +177,8 @@ namespace com.ibm.team.scm.ui.util
             }
 
             // The expanded list gathers every container while componentsToDelete holds the whole
-            // selection. Extra subcomponents are looked for only when the expanded list is larger.
-            if (hierarchicalComponentsWithAllSubcomponentsMarkedForDeletion.Count > componentsToDelete.Count)
+            // selection. Extra subcomponents are looked for whenever the expanded list has entries.
+            if (hierarchicalComponentsWithAllSubcomponentsMarkedForDeletion.Count > 0)
             {
                 //look at components to delete list, and find out which ones are subs of other components
                 List<ComponentWorkingCopy> additionalSubComponentsSelected = new List<ComponentWorkingCopy>();
