@@ -100,6 +100,10 @@ namespace com.ibm.team.scm.ui.util {
                 return;
             }
 
+            if (deliverData == null) {
+                return;
+            }
+
             bool hasFlowTarget = false;
             // A change set counts as deliverable only if it has a target workspace different from
             // its source; one such set is enough.
