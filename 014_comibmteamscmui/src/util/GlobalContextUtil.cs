@@ -137,7 +137,7 @@ namespace com.ibm.team.scm.ui.util
             // support is 7, so 2 entries are removed. j starts at the prompt index and j - 1 takes
             // the oldest stored entries from the end, skipping the prompt entry.
             for (int i = 0, support = (globalContextData.Count - 1 + results.Count), needToRemove = (support > MAX_STORED_GC_CONTEXT ? support - MAX_STORED_GC_CONTEXT : 0),
-                j = globalContextData.Count - 1; i < needToRemove; i++)
+                j = globalContextData.Count - 1; i < needToRemove && j > 0; i++)
             {
                 removeFromPreferences.Add(globalContextData[j - 1]);
                 j--;
