@@ -103,7 +103,7 @@ namespace com.ibm.team.scm.ui.util
                 }
             },
             new object(),
-            null);
+            MoveCompleted);
         }
 
         /// <summary>
