@@ -103,7 +103,10 @@ namespace com.ibm.team.scm.ui.util
                 // first build up the list of all of the ids we have selected
                 foreach (HierarchicalComponentWorkingCopy candidate in candidatesForDeletion)
                 {
-                    candidateComponentIds.Add(candidate.ItemId);
+                    if (candidate != null)
+                    {
+                        candidateComponentIds.Add(candidate.ItemId);
+                    }
                 }
                 // Sorting groups equal ids next to each other, so each id's count in the list is
                 // the length of its run. For example, ids [a,b,a] become [a,a,b], giving a count
