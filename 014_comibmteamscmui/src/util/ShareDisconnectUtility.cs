@@ -63,8 +63,8 @@ namespace com.ibm.team.scm.ui.util
                 try
                 {
                     List<string> outOfSync;
-                    // An out-of-sync workspace throws inside this try block, so the catch below
-                    // only logs it and the share still goes ahead.
+                    // An out-of-sync workspace throws inside this try block and is rethrown by
+                    // the catch below, so the share does not go ahead.
                     Boolean outOfSyncWorkspaceExists = FilesystemUtil.AreThereOutOfSyncWorkspaces(out outOfSync, new SubProgressMonitor(monitor, 5));
                     if (outOfSyncWorkspaceExists)
                     {
@@ -77,6 +77,10 @@ namespace com.ibm.team.scm.ui.util
                     toRefreshList.CopyTo(toRefresh, 0);
 
                     fsclient.RefreshResources(sandbox, toRefresh, new SubProgressMonitor(monitor, 5));
+                }
+                catch (WorkspaceOutofSyncException)
+                {
+                    throw;
                 }
                 catch (Exception e)
                 {
