@@ -121,10 +121,9 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
             }
             else
             {
-                // When the page is not stream-based, MyRepository is read here without a null
-                // check, so it must already be set. The TextChanged handler raised by setting the
-                // name above may already have set this button.
-                Button_Next.IsEnabled = (data.MyRepository.State == TeamRepositoryState.Connected);
+                // Next needs a repository that is set and connected. The TextChanged handler
+                // raised by setting the name above may already have set this button.
+                Button_Next.IsEnabled = (data.MyRepository != null) && (data.MyRepository.State == TeamRepositoryState.Connected);
             }
 
             // If the workspace source page is not open/reachable from this page, don't allow a back button push.
@@ -356,9 +355,8 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
 
         private void RepositoryWorkspaceDescription_TextChanged(object sender, TextChangedEventArgs e)
         {
-			// Clearing the box to empty leaves the previous description in data, so an emptied
-			// description is not stored.
-			if (!String.IsNullOrEmpty(TextBox_RepositoryWorkspaceDescription.Text))
+			// Clearing the box to empty stores the empty description in data.
+			if (TextBox_RepositoryWorkspaceDescription.Text != null)
             {
                 data.WorkspaceDescription = TextBox_RepositoryWorkspaceDescription.Text;
             }
