@@ -139,6 +139,17 @@ namespace com.ibm.team.scm.ui.wizards.changeflowtarget
         {
             // Radio clicks search at once with the current text, without the typing delay.
             GetCurrentRadioSelection();
+            if (this.runner != null)
+            {
+                try
+                {
+                    this.runner.Cancel();
+                }
+                catch (Exception ex)
+                {
+                    RTCTrace.Msg(TraceLevel.Warning, "FlowTargetPicker::RecomputeResults: the previous search may still be running " + ex);
+                }
+            }
             PerformSearch(TextBox_SearchString.Text, currentRadioSelection);
         }
 
