@@ -165,6 +165,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace {
             // is automatically enabled.
             chooseLocalRadio.IsChecked = true;
             data.LocalLoadRuleFile = localPathTextbox.Text;
+            dataValidated = false;
             UpdateButtons();
         }
 
