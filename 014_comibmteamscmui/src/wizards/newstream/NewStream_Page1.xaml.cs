@@ -194,6 +194,7 @@ namespace com.ibm.team.scm.ui.wizards.newstream
 			}
 			else 
 			{
+				data.TeamArea = null;
 				data.ProjectArea = e.ProjectArea;
 				this.ButtonPanel.EnableNextButton = true;
 			}
