@@ -93,6 +93,7 @@ namespace com.ibm.team.scm.ui.wizards.replacebaseline
         void OnPreferenceChanged(object sender, RoutedEventArgs e)
         {
             ChangeButtonEnablement();
+            data.ReplaceWithHierarchy = checkbox_replaceHierarchy.IsChecked.Value;
 
             //Remember the user preference for the checkbox between sessions:
             ScmPreferences.Instance.ReplaceBaselineWithHierarchy = checkbox_replaceHierarchy.IsChecked.Value;
