@@ -102,9 +102,8 @@ namespace com.ibm.team.scm.ui.wizards.selectionwizard
             item2.Content = SCMUILibraryResources.NEW_DROPDOWN;
             SearchRepository.Items.Add(item2);
 
-            // This resets the search target to the wizard's repository, even when url named
-            // another one.
-            data.RepositoryForSelectedComponent = data.Repository;
+            // The search target follows the repository selected in the combo.
+            data.RepositoryForSelectedComponent = TeamPlatform.GetTeamRepositoryClient().GetTeamRepository((SearchRepository.SelectedItem as ComboBoxItem).Content as string);
         }
 
         /// <summary>
@@ -608,6 +607,10 @@ namespace com.ibm.team.scm.ui.wizards.selectionwizard
             if (selectedOwner.DisplayName.Equals(OwnerData.CurrentUserNode.DisplayName))
             {
                 ownerId = GetCurrentUserItemId();
+                if (ownerId == null)
+                {
+                    return;
+                }
             }
             else
             {
