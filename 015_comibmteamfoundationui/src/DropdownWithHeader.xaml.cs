@@ -55,11 +55,13 @@ namespace com.ibm.team.foundation.ui
             if (show && !dropdownVisible)
             {
                 DropDown.Visibility = Visibility.Visible;
+                this.ShowDropdown = Visibility.Visible;
                 this.OnPropertyChanged("ShowDropdown");
             }
             else if (!show && dropdownVisible)
             { 
                 DropDown.Visibility = Visibility.Collapsed;
+                this.ShowDropdown = Visibility.Collapsed;
                 this.OnPropertyChanged("ShowDropdown");
             }                
         }
