@@ -23,7 +23,7 @@ namespace com.ibm.team.workitem.common.web.location
 			// The repository URI is trimmed of one trailing slash so that the web URL builder can
 			// always insert exactly one separator before the relative part.
 			hostName = GetHostName(repository.ConnectionInfo.RepositoryURI);
-            publicHostName = GetHostName(repository.ServerInfo.PublicUri);
+            publicHostName = repository.ServerInfo.PublicUri == null ? null : GetHostName(repository.ServerInfo.PublicUri);
 		}
         
 		public ITeamRepository Repository
