@@ -146,7 +146,7 @@ namespace com.ibm.team.process.ui.favorites
             foreach (TreeItem treeItem in parent)
             {
                 WrapperData childData = treeItem.Handle as WrapperData;
-                if (childData !=null && data.RepoURL.Equals(childData.RepoURL) && data.ItemId.Equals(childData.ItemId))
+                if (childData !=null && String.Equals(data.RepoURL, childData.RepoURL) && data.ItemId.Equals(childData.ItemId))
                 {
                     MessageDialog.Info((DependencyObject)null, FavoritesResources.PreventingDuplicates, FavoritesResources.PreventingDuplicatesMsg);
                     return true;
