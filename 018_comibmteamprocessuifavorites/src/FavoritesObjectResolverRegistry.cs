@@ -251,7 +251,7 @@ namespace com.ibm.team.process.ui.favorites
 
         /// <summary>
         /// When checkRepository is set, only items whose repository is connected are kept. The
-        /// repository must be known by id, otherwise reading its State throws.
+        /// repository must be known by id, otherwise the item is skipped.
         /// </summary>
         public void GetChildItems(TreeItem root, IDictionary<String, List<TreeItem>> typeTreeMap, bool checkRepository)
         {
@@ -270,7 +270,7 @@ namespace com.ibm.team.process.ui.favorites
                                 ITeamRepository repo = TeamRepositoryClient.DefaultInstance.GetTeamRepositoryById(wrapperData.RepoId);
                                 if (checkRepository)
                                 {
-                                    if (repo.State == TeamRepositoryState.CONNECTED)
+                                    if (repo != null && repo.State == TeamRepositoryState.CONNECTED)
                                     {
                                         AddToMap(childitem, wrapperData, typeTreeMap);
                                     }
