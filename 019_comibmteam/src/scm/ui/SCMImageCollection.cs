@@ -316,7 +316,7 @@ namespace com.ibm.team.scm.ui
             {
                 // A null stream means no resource was found for the URI; that case returns null
                 // without logging, while exceptions are logged.
-                StreamResourceInfo iconStream = System.Windows.Application.GetContentStream(GetImageUri(iconName));
+                StreamResourceInfo iconStream = System.Windows.Application.GetResourceStream(GetImageUri(iconName));
 
                 if (iconStream != null)
                 {
