@@ -228,9 +228,9 @@ namespace com.ibm.team.scm.workitem.handlers
                 return;
             }
 
-            // Splitting on "&" leaves the part before the first "&", including the path and "?",
-            // as the first token, so a workspace given first after "?" is not matched here.
-            string[] tokens = url.Split('&');
+            // Only the text after the first "?" is split on "&", so a workspace given first
+            // after "?" is matched as well.
+            string[] tokens = url.Substring(queryIndex + 1).Split('&');
             foreach (string token in tokens)
             {
                 if (token.StartsWith(SCM_WS_TOKEN) && token.Length > SCM_WS_TOKEN.Length)
