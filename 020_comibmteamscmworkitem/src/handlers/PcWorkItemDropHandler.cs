@@ -117,9 +117,11 @@ namespace com.ibm.team.scm.workitem.handlers
                     return;
                 }
 
-                // csItem is not null-checked, so a Grid with another DataContext throws outside
-                // any try block.
+                // A Grid with another DataContext is ignored.
                 var csItem = element.DataContext as PCTreeItem;
+                if (csItem == null){
+                    return;
+                }
 
                 //get the changeset
                 var cswrapper = (csItem.Wrapper) as ChangeSetWrapper;
