@@ -637,7 +637,7 @@ namespace com.ibm.team.scm.workitem.wizards
         // repository. When a work item has no item id, it is looked up by its number.
         foreach (WorkItemWrapper item in handleMap)
         {
-          if (result.ContainsKey(item.RepositoryURL))
+          if (result.ContainsKey(item.RepositoryURL) && !string.IsNullOrEmpty(item.WorkItemItemID))
           {
             result[item.RepositoryURL].Add(item.WorkItemItemID);
           }
@@ -648,7 +648,14 @@ namespace com.ibm.team.scm.workitem.wizards
           else
           {
             WorkItemWrapper insetedItem = WorkItemWrapperUtil.GetWorkItemWrapperById(RepositoryConnectionUtils.ValidateRepositoryConnection(this, item.RepositoryURL), item.WorkItemID.ToString(), new SubProgressMonitor(monitor, 1));
-            result.Add(item.RepositoryURL, new[] { insetedItem.WorkItemItemID }.ToList());
+            if (result.ContainsKey(item.RepositoryURL))
+            {
+              result[item.RepositoryURL].Add(insetedItem.WorkItemItemID);
+            }
+            else
+            {
+              result.Add(item.RepositoryURL, new[] { insetedItem.WorkItemItemID }.ToList());
+            }
           }
         }
 
@@ -2204,6 +2211,11 @@ namespace com.ibm.team.scm.workitem.wizards
       if (exception != null)
       {
         RTCTrace.Msg(System.Diagnostics.TraceLevel.Error, exception.Message);
+        SetTargetMsg();
+        return;
+      }
+      if (result == null)
+      {
         SetTargetMsg();
         return;
       }
