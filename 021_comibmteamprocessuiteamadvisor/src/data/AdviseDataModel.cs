@@ -43,9 +43,11 @@ namespace com.ibm.team.process.ui.teamadvisor.data
 
         public IEnumerable<OperationData> GetData()
         {
-            // Returns the live list without the lock, so changes made while a caller enumerates it
-            // can make the enumeration throw.
-            return this.MessageData;
+            // Returns a snapshot taken under the lock, so later changes do not affect the caller's enumeration.
+            lock (dataLock)
+            {
+                return this.MessageData.ToList();
+            }
         }
 
         public void AddItem(OperationData item)
