@@ -136,7 +136,8 @@ namespace com.ibm.team.process.ui.teamadvisor.util
 
                     //////////////////////////////////////////////
                     #region Replace Monospace tag
-                    amlString = ReplaceTag(amlString, MONO_TAG, FD_PARAGRAPH_TAG);
+                    amlString = amlString.Replace(String.Format("<{0}>", MONO_TAG), "<Span FontFamily=\"Global Monospace\">");
+                    amlString = amlString.Replace(String.Format("</{0}>", MONO_TAG), "</Span>");
                     #endregion
 
                     //////////////////////////////////////////////
