@@ -675,10 +675,24 @@ namespace com.ibm.team.repository.service.rest.internalimpl
                     {
                         // This is a hack put in place to deal with the fact that Jazz supports requiring POST for 
                         // authorization instead of GET.
-                        requestState.IsRetry = true;
-                        base.PerformRequest(requestState);
+                        // The retry runs on a fresh RequestState, whose outcome replaces this one's.
+                        RequestState retryRequestState = new RequestState(requestState.MethodCallMessage, mon);
+                        try
+                        {
+                            retryRequestState.IsRetry = true;
+                            base.PerformRequest(retryRequestState);
+                            requestState.ThrownException = retryRequestState.ThrownException;
+                            requestState.ReturnObject = retryRequestState.ReturnObject;
+                        }
+                        finally
+                        {
+                            retryRequestState.Clear();
+                        }
                     }
-                    requestState.ThrownException = new WebAuthenticationFailedException(webConnectionInfo.ServerUrl);
+                    else
+                    {
+                        requestState.ThrownException = new WebAuthenticationFailedException(webConnectionInfo.ServerUrl);
+                    }
                 } 
                 else if (ex is WebAuthenticationFailedException)
                 {
@@ -698,9 +712,8 @@ namespace com.ibm.team.repository.service.rest.internalimpl
         private Boolean ShouldRetry(RequestState rs)
         {
             HttpWebRequest request = rs.Request;
-            // The comparison is case-sensitive against lowercase "get", while ConfigureRequest
-            // sets the upper-case form, so the result depends on what Method holds at this point.
-            if (webConnectionInfo.HasCredentials() && request.Method == "get")
+            // The comparison ignores case, since ConfigureRequest sets the upper-case form.
+            if (webConnectionInfo.HasCredentials() && String.Equals(request.Method, "get", StringComparison.OrdinalIgnoreCase))
             {
                 return true;
             }
