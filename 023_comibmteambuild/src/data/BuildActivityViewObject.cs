@@ -51,6 +51,8 @@ namespace com.ibm.team.build.data
         /// <param name="activityWrappers">The collection of activities to be handed to the object.</param>
         public void UpdateData(List<BuildActivityWrapper> activityWrappers, bool buildComplete)
         {
+            IncompleteActivities = 0;
+
             // Re-form the tree to make sure they're connected properly.
             BuildActivityGraph(activityWrappers);
 
