@@ -362,9 +362,9 @@ namespace com.ibm.team.build.data
                 monitor = ProgressMonitorUtil.BeginWork(monitor, BuildUIResources.FetchingBuildData, 100);
                 monitor.Worked(25);
 
-                // No fallback to the constructor project area here, unlike the definition
-                // providers; a null result throws on the next line.
-                ProjectAreaWorkingCopy pa = BuildUtil.GetProjectArea(parent);
+                // Like the definition providers, the constructor project area is used when the
+                // tree item yields none.
+                ProjectAreaWorkingCopy pa = BuildUtil.GetProjectArea(parent) ?? _projectArea;
                 var repo = pa.Parent;
 
                 List<BuildEngineWrapper> bes = BuildClient.DefaultInstance.GetEngines(pa.Parent, pa.DTO.ItemId);
