@@ -45,9 +45,10 @@ namespace com.ibm.team.build.data
 		public void UpdateData(List<BuildResultContributionWrapper> wrappers)
 		{
 			m_contributorWrappers = wrappers;
-			// populateLinks assigns _links directly, so this call raises no Links change
-			// notification.
+			// populateLinks assigns _links directly, so the Links change notification is
+			// raised here.
 			populateLinks();
+			OnPropertyChanged("Links");
 
 			Value = wrappers.Count.ToString() + (wrappers.Count > 1 ? " " + BuildUIResources.BuildResultEditorLinks
 				: " " + BuildUIResources.BuildResultEditorLink);
