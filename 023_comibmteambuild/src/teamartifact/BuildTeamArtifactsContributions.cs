@@ -50,6 +50,7 @@ namespace com.ibm.team.build.teamartifact
 		    // The key concatenates the repository URI with the project area item id, so the same
 		    // project area in two repositories gets separate providers.
 		    String key = GetDataProviderKey(projectAreaWorkingCopy);
+			lock (_buildDataProviders) {
 			if (_buildDataProviders.ContainsKey(key))
 			{
 				provider = _buildDataProviders[key];
@@ -58,6 +59,7 @@ namespace com.ibm.team.build.teamartifact
 			{
 				provider = new BuildTreeViewDataProvider(projectAreaWorkingCopy);
 				_buildDataProviders[key] = provider;
+			}
 			}
 			return provider;
 		}
@@ -220,8 +222,10 @@ namespace com.ibm.team.build.teamartifact
             if (e.GetProjectAreas() != null && projectAreas.Count > 0) {
                 foreach (ProjectAreaWorkingCopy pACopy in projectAreas) {
                     var key = GetDataProviderKey( pACopy );
+                    lock (_buildDataProviders) {
                     if (_buildDataProviders.ContainsKey(key)) {
                         _buildDataProviders[key].RemoveBuildContribution();
+                    }
                     }
                 }
             }
@@ -235,9 +239,11 @@ namespace com.ibm.team.build.teamartifact
 	        if (disconnectedProjectAreas != null && disconnectedProjectAreas.Count > 0) {
 	            foreach (ProjectAreaWorkingCopy pACopy in disconnectedProjectAreas) {
 	                var key = GetDataProviderKey( pACopy );
+	                lock (_buildDataProviders) {
 	                if (_buildDataProviders.ContainsKey( key )) {
 	                    _buildDataProviders[key].RemoveBuildContribution();
 	                    _buildDataProviders.Remove( key );
+	                }
 	                }
 	            }
 	        }
