@@ -708,6 +708,13 @@ namespace com.ibm.team.build.ui
                     return;
                 }
 
+                // Handle exception.
+                if (exception != null)
+                {
+                    ExceptionHandler.Handle(BuildUIResources.FetchingBuildResultsTitle, BuildUIResources.ErrorFetchingBuildData, exception);
+                    return;
+                }
+
                 if (result != null && result.Count > 0)
                 {
                     const int BATCH_SIZE = 10;
