@@ -96,11 +96,27 @@ namespace com.ibm.team.build.ui.editors.buildresult
                 /*isCanceled*/ bool isCanceled, 
                 /*exception*/ Exception exception)
         {
-            // If there is any error, no need to update the UI
             if (isCanceled || (exception != null))
             {
-                // A cancelled or failed fetch leaves the tab disabled with the pending header, and
-                // no loading-completed event is raised.
+                // A cancelled or failed fetch still restores the header, enables the tab and
+                // raises the loading-completed event on the UI thread.
+                if (exception != null)
+                {
+                    RTCTrace.Exception(exception);
+                }
+                if (BeData != null && tab != null)
+                {
+                    tab.Dispatcher.BeginInvoke(DispatcherPriority.DataBind, new ThreadStart(delegate()
+                    {
+                        if (BeData == null)
+                        {
+                            return;
+                        }
+                        BeData.GetController().SetTabItemHeader(com.ibm.team.build.resources.BuildUIResources.ExternalLinksTab, com.ibm.team.build.resources.BuildUIResources.ExternalLinksTab);
+                        EnableTab();
+                        BeData.GetController().OnTabCompletedLoadingEvent(this, new EventArgs());
+                    }));
+                }
                 return;
             }
 
