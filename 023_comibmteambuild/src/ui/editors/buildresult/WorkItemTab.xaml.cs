@@ -130,12 +130,20 @@ namespace com.ibm.team.build.ui.editors.buildresult
         }
 
         /// <summary>
-        /// On cancel, error or a null result the tab stays disabled and the pending header remains.
+        /// On cancel, error or a null result the tab is re-enabled and its header restored.
         /// </summary>
         private void FinishAssociatedWorkItem(WorkItemTab tab, BuildResultWrapper result, bool isCanceled, Exception exception)
         {
-            if (isCanceled || exception != null)
+            if (isCanceled || exception != null || result == null)
             {
+                tab.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.DataBind, new System.Threading.ThreadStart(delegate()
+                    {
+                        if (BeData != null)
+                        {
+                            BeData.GetController().SetTabItemHeader(BuildUIResources.WorkItemsContribName, BuildUIResources.WorkItemsContribName);
+                        }
+                        EnableTab();
+                    }));
                 return;
             }
 
