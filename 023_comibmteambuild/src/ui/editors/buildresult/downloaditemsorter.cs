@@ -59,13 +59,13 @@ namespace com.ibm.team.build.ui.editors.buildresult
                         comp = null == x.Name ? 1 : x.Name.CompareTo(y.Name);
                         break;
                     case "SizeInternal":
-                        // Differences that overflow int wrap around when cast, so large sizes or
-                        // time gaps can give the wrong sign.
+                        // Differences that overflow int wrap around when cast, so large sizes
+                        // can give the wrong sign.
                         comp = (int)(x.SizeInternal - y.SizeInternal);
                         comp = 0 == comp ? (null == x.Name ? 1 : x.Name.CompareTo(y.Name)) : comp;
                         break;
                     case "ContributedTime":
-                        comp = (int)(x.ContributedTime - y.ContributedTime);
+                        comp = x.ContributedTime.CompareTo(y.ContributedTime);
                         comp = 0 == comp ? (null == x.Name ? 1 : x.Name.CompareTo(y.Name)) : comp;
                         break;
                     default:
