@@ -53,6 +53,11 @@ namespace com.ibm.team.build.util
             {
                 return string.Empty;
             }
+            fileName = Path.GetFileName(fileName);
+            if (string.IsNullOrEmpty(fileName) || fileName == "." || fileName == "..")
+            {
+                return string.Empty;
+            }
 
             string folderToSave = GetFolderToSave(fileName);
             if( string.IsNullOrEmpty( folderToSave ))
