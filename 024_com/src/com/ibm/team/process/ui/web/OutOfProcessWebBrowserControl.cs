@@ -182,11 +182,11 @@ namespace com.ibm.team.process.ui.web
 
         private void InitializePipes()
         {
-            // The key is built from the local time down to milliseconds, for example
-            // 20240102-030405678, and is appended to every pipe name. This keeps several editors
+            // The key is built from the local time down to milliseconds plus a unique suffix, for
+            // example 20240102-030405678-<guid>, and is appended to every pipe name. This keeps several editors
             // in one IDE from sharing pipes. The same key is passed to the browser process on its
             // command line, so both sides derive identical names.
-            pipeKey = DateTime.Now.ToString("yyyyMMdd-HHmmssfff");
+            pipeKey = DateTime.Now.ToString("yyyyMMdd-HHmmssfff") + "-" + Guid.NewGuid().ToString("N");
             pageActionEventsPipeName = "pageaction_events" + pipeKey;
             urlEventsPipeName = "test_events" + pipeKey;
             menuEventsPipeName = "contribute_menu" + pipeKey;
@@ -1262,14 +1262,20 @@ namespace com.ibm.team.process.ui.web
         /// </summary>
         protected override void Dispose(bool disposing)
         {
-            if (disposing && (components != null))
+            if (disposing)
             {
-                components.Dispose();
+                if (components != null)
+                {
+                    components.Dispose();
+                }
 
-                // Pipes are closed before the browser process is killed. This cleanup runs only
-                // when the component container exists.
+                // Pipes are closed before the browser process is killed. The process is killed
+                // only when it was started and is still running.
                 this.ClosePipes();
-                this.KillBrowserProcess();
+                if (childBrowserProcess != null && !childBrowserProcess.HasExited)
+                {
+                    this.KillBrowserProcess();
+                }
             }
             base.Dispose(disposing);
         }
