@@ -104,12 +104,16 @@ namespace com.ibm.team.process.ui.web
         void PostDocumentCompleted()
         {
             HtmlDocument doc = WebBrowser.Document;
-            // ClickEventAdded ensures the NewWindow and Click handlers are attached at most once
-            // for the life of this control.
-            if (doc != null && !ClickEventAdded)
+            // ClickEventAdded ensures the NewWindow handler is attached at most once for the life
+            // of this control. The Click handler is bound once to each loaded document.
+            if (doc != null)
             {
-                ClickEventAdded = true;
-                this.webBrowser1.NewWindow += WebBrowser1_NewWindow;
+                if (!ClickEventAdded)
+                {
+                    ClickEventAdded = true;
+                    this.webBrowser1.NewWindow += WebBrowser1_NewWindow;
+                }
+                doc.Click -= new HtmlElementEventHandler(doc_Click);
                 doc.Click += new HtmlElementEventHandler(doc_Click);
             }
         }
