@@ -4,8 +4,9 @@ using System.Runtime.Serialization;
 namespace com.ibm.team.scm.rich.rest.dto
 {
     /// <summary>
-    /// Carries no DataContract attribute, so it does not use the contract's namespace and naming.
+    /// Carries a DataContract attribute, so it uses the contract's namespace and naming.
     /// </summary>
+    [DataContract(Namespace = "com.ibm.team.scm.rich.rest.dto")]
     public class ScmComponentList2 : Value
     {
         [DataMember(Name = "components", Order = 1)]
