@@ -281,10 +281,8 @@ namespace com.ibm.team.feeds
 
             if (fChannel.IsExternalFeed)
             {
-                // Credentials are copied only when the user changed, using fCachedUserId to detect
-                // it.
-                if (fChannel.ExternalAuthenticationNeeded
-                    && !fChannel.Username.Equals(fCachedUserId))
+                // Credentials are copied on every request that needs authentication.
+                if (fChannel.ExternalAuthenticationNeeded)
                 {
                     if (webConnectionInfo.NetworkCredentials != null)
                     {
@@ -328,9 +326,8 @@ namespace com.ibm.team.feeds
                         }
                     };
 
-                    // BeginInvoke does not wait, so result is usually still null when read below
-                    // and this call returns null; the retried data is not returned from here.
-                    FeedManager.getDefault().Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Input, (Delegate)t);
+                    // Invoke waits for the dialog and the retry, so result holds the retried data.
+                    FeedManager.getDefault().Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Input, (Delegate)t);
                   
                     responseStr = result;
                 }
