@@ -133,11 +133,14 @@ namespace com.ibm.team.feeds {
         }
 
         /// <summary>
-        /// IsExclusionFilter decides which list is searched.
+        /// Scope-group filters are also looked up in the scope list; IsExclusionFilter decides which other list is searched.
         /// </summary>
         private bool ExistsFilter(ItemViewerFilter filter) {
             if (null == filter) {
                 return false;
+            }
+            if (filter.Group == ItemViewerFilter.GROUP_SCOPE && scopeFilters.IndexOf(filter) > -1) {
+                return true;
             }
             if (filter.IsExclusionFilter && exclusionFilters.IndexOf(filter) > -1) {
                 return true;
