@@ -273,6 +273,12 @@ namespace com.ibm.team.scm.ui
 				vsRunningDocTableEventsCookie = 0;
 			}
 
+			FSServiceInterfaceManager.DefaultInstance.CopyFileAreaConnected
+				-= new ProgressMonitorEventHandler<CfaEventArgs>(FSServiceInterfaceManager_CopyFileAreaAdded);
+			SyncEventsMediator.DefaultInstance.SyncStatusEvent -= new SyncEventsMediator.SyncStatusHandler(OnSyncStatusEventHandler);
+			SyncEventsMediator.DefaultInstance.SandboxCorruptionEvent -= this.SyncCache_SandboxCorruptionEvent;
+			SyncEventsMediator.DefaultInstance.SandboxMigrationEvent -= this.SyncCache_SandboxMigrationEvent;
+
 			// Clearing the dispatcher makes OnSyncStatusEventHandler drop any later events.
 			sccProviderServiceDispatcher = null;
 		}
