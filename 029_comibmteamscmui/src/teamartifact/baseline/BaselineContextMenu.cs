@@ -62,9 +62,9 @@ namespace com.ibm.team.scm.ui.teamartifact.baseline
 
 	        CustomTreeView backingView = selection.ParentView as CustomTreeView;
 
-	        // Cast runs before the type check below, so a selection holding a non-baseline element
-	        // throws here instead of returning quietly.
-	        List<BaselineWrapper> wrapperlist = selection.SelectedElements.Cast<BaselineWrapper>().ToList<BaselineWrapper>();
+	        // Only baseline elements are taken here; the type check below returns quietly
+	        // for a selection holding a non-baseline element.
+	        List<BaselineWrapper> wrapperlist = selection.SelectedElements.OfType<BaselineWrapper>().ToList<BaselineWrapper>();
 	        if (wrapperlist == null || wrapperlist.Count == 0)
 	        {
 	            return;
