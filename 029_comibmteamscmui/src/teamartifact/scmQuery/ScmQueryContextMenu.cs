@@ -63,10 +63,10 @@ namespace com.ibm.team.scm.ui.teamartifact.scmQuery
         {
             CustomTreeView selectedTreeView = (object)selection.ParentView as CustomTreeView;
             // The cast works only when SelectedElements is an ScmQueryItemWrapper array; any other
-            // element array yields null here, and the count check below would then throw.
+            // element array yields null here, and the check below then contributes nothing.
             ICollection<ScmQueryItemWrapper> queries = selection.SelectedElements as ScmQueryItemWrapper[];
 
-            if (queries.Count == 0)
+            if (queries == null || queries.Count == 0)
             {
                 return;
             }
