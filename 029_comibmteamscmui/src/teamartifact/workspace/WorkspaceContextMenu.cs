@@ -26,14 +26,13 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace {
             AutomationProperties.SetAutomationId(parentContextMenu, "RtcNetSCM_ContextMenuID");
             parentContextMenu.IsOpen = true;
             parentContextMenu.IsEnabled = true;
-            // Only ScmTreeItem entries are wrapped; anything else in the selection is skipped. A
-            // handle that is not a WorkspaceWorkingCopy leaves treeItem null, and the next line
-            // throws.
+            // Only ScmTreeItem entries whose handle is a WorkspaceWorkingCopy are wrapped; anything
+            // else in the selection is skipped.
             List<object> selectedItems = selectedTreeView.GetSelectedItems();
             List<WorkspaceWrapper> selectedWorkspaces = new List<WorkspaceWrapper>();
             foreach (object selectedItem in selectedItems) {
                 ScmTreeItem scmItem = selectedItem as ScmTreeItem;
-                if (scmItem != null) {
+                if (scmItem != null && scmItem.Handle is WorkspaceWorkingCopy) {
                     WorkspaceWorkingCopy treeItem = scmItem.Handle as WorkspaceWorkingCopy;
                     WorkspaceWrapper w = new WorkspaceWrapper(treeItem.Parent.ConnectionInfo.RepositoryURI, treeItem.DTO.ItemId, treeItem.DTO.Name, treeItem.DTO, null, treeItem.DTO.Stream);
                     // TanView marks these wrappers as coming from this tree;
