@@ -217,7 +217,7 @@ namespace com.ibm.team.scm.ui.historyview.standalone
         {
             if (window != null)
             {
-                return Instance.window.History_View;
+                return window.History_View;
             }
             return null;
         }
