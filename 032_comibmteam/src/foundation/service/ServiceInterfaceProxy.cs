@@ -285,7 +285,7 @@ namespace com.ibm.team.foundation.service
                 IAsyncResult webRequestResult = request.BeginGetResponse(new AsyncCallback(ResponseCallback), rs);
                 // The wait polls every DEFAULT_TIMEOUT milliseconds, so ScanTimeoutCallback can
                 // abort the request once the monitor is cancelled.
-                rs.WaitHandle = ThreadPool.RegisterWaitForSingleObject(webRequestResult.AsyncWaitHandle, new WaitOrTimerCallback(ScanTimeoutCallback), rs, DEFAULT_TIMEOUT , true);
+                rs.WaitHandle = ThreadPool.RegisterWaitForSingleObject(rs.RequestDone, new WaitOrTimerCallback(ScanTimeoutCallback), rs, DEFAULT_TIMEOUT , false);
 
                 // This is signalled by ResponseCallback on error or cancel, or by ReadCallback
                 // when reading stops.
@@ -300,6 +300,11 @@ namespace com.ibm.team.foundation.service
             }
             finally
             {
+                if (rs.WaitHandle != null)
+                {
+                    rs.WaitHandle.Unregister(null);
+                }
+
                 // Dispose of response
                 CloseRequest(rs);
 
@@ -540,6 +545,7 @@ namespace com.ibm.team.foundation.service
             }
             catch (WebException e)
             {
+                continueRead = false;
                 if (e.Status == WebExceptionStatus.ProtocolError)
                 {
                     HttpWebResponse httpWebResponse = (HttpWebResponse)(e.Response);
@@ -553,6 +559,7 @@ namespace com.ibm.team.foundation.service
             }
             catch (Exception e)
             {
+                continueRead = false;
                 // Something wrong deserializing the error
                 if (e is com.ibm.team.foundation.service.jsondeserializer.DeserializerException)
                 {
@@ -655,8 +662,8 @@ namespace com.ibm.team.foundation.service
             if (rs != null)
             {
                 // The timer fires every interval with timedOut true; it aborts only after
-                // cancellation, through either the flag or the monitor. The registration is set to
-                // run once, so it fires a single time.
+                // cancellation, through either the flag or the monitor. The registration repeats
+                // until it is unregistered when the request ends.
                 if (timedOut && rs.RequestCanceled)
                 {
                     RTCTrace.Msg(TraceLevel.Warning, String.Format("Request {0}: Cancelling", rs.RequestId)); // $NON-NLS-1$
