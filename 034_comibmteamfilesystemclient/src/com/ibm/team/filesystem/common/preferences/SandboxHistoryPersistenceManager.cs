@@ -89,14 +89,22 @@ namespace com.ibm.team.filesystem.common.preferences
         public void StoreSandboxHistoryEntry(List<SandboxWorkingCopy> historyList)
         {
             // Clears everything first so the stored set matches the list exactly. Each entry is
-            // then re-added, and the merge below runs per entry as well as once at the end.
+            // then re-added with a per-entry merge; entries not in the list are then dropped and
+            // the result is saved without a further merge.
             sandboxHistoryPreferences.ClearPreferences();
 
             foreach (SandboxWorkingCopy entry in historyList)
             {
                 StoreSandboxHistoryEntry(entry);
             }
-            MergeAndSave();
+            foreach (UserPreference pref in sandboxHistoryPreferences.GetPreferences(HISTORYENTRY))
+            {
+                if (!historyList.Any(e => pref.Id != null && string.Equals(pref.Id, e.DisplayName, StringComparison.OrdinalIgnoreCase)))
+                {
+                    sandboxHistoryPreferences.RemovePreference(pref);
+                }
+            }
+            Save();
         }
 
         /// <summary>
