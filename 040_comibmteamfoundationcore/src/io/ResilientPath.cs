@@ -80,7 +80,7 @@ namespace com.ibm.team.foundation.core.io
             // A leading separator is stripped from path2, or Path.Combine would treat it as rooted
             // and drop path1.
             path2 = path2.TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
-            path2 = GetResilientPath(path2);
+            path2 = GetResilientPath(path2) ?? string.Empty;
             return Path.Combine(path1, path2);
         }
 
@@ -454,7 +454,7 @@ namespace com.ibm.team.foundation.core.io
                 return false;
             }
 
-            if (s.Trim() == string.Empty)
+            if (s != null && s.Trim() == string.Empty)
             {
                 return false;
             }
