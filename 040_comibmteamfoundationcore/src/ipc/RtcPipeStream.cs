@@ -84,10 +84,9 @@ namespace com.ibm.team.foundation.core.ipc
                     int len = outBuffer.Length;
                     if (len > UInt16.MaxValue)
                     {
-                        // Longer strings are cut to 65535 bytes, which is an odd count, so the
-                        // last UTF-16 character is split. Example: 40000 chars is 80000 bytes,
-                        // sent as 65535.
-                        len = (int)UInt16.MaxValue;
+                        // Longer strings are cut to 65534 bytes, an even count, so no UTF-16
+                        // code unit is split.
+                        len = (int)UInt16.MaxValue & ~1;
                     }
                     ioStream.WriteByte((byte)(len / 256));
                     ioStream.WriteByte((byte)(len & 255));
