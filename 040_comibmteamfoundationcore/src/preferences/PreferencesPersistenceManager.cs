@@ -222,7 +222,7 @@ namespace com.ibm.team.foundation.core.preferences
                     // Truncating writes an empty root first, and the full document then overwrites
                     // it. A crash between the two steps leaves only the empty root.
                     CreateOrTruncatePreferencesFile(true);
-                    fileStream = new FileStream(fileName, FileMode.Open);
+                    fileStream = new FileStream(fileName, FileMode.Create);
                     doc.Save(fileStream);
                     fileStream.Flush();
                     fileStream.Close();
