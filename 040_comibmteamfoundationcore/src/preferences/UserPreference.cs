@@ -199,14 +199,14 @@ namespace com.ibm.team.foundation.core.preferences {
                 throw new PreferenceException(CoreResources.NULL_PREF);
             }
             // Removes every child with the same type and id. Id is compared with Equals on the
-            // candidate's Id, so a candidate built without an id throws here.
+            // candidate's Id, and a candidate built without an id matches on type only.
             childPreferences.RemoveAll(
                 delegate(UserPreference child)
                 {
                     // Remove entry if matches
                     if (candidate.Type.Equals(child.Type))
                     {
-                        if (candidate.Id.Equals(child.Id))
+                        if (candidate.Id == null || candidate.Id.Equals(child.Id))
                         {
                             return true;
                         }
@@ -279,7 +279,7 @@ namespace com.ibm.team.foundation.core.preferences {
                 delegate(UserPreference child)
                 {
                     // Include entries that match the type and id
-                    if (type.Equals(child.Type) && id.Equals(child.Id))
+                    if (type.Equals(child.Type) && (id == null || id.Equals(child.Id)))
                     {
                         return true;
                     }
