@@ -367,7 +367,7 @@ namespace com.ibm.team.foundation.core.preferences {
         {
             // RemoveAll also drops the declaration, so both are rebuilt before saving. If the
             // first load failed, isLoaded is false and Save writes nothing.
-            Clear();
+            document.RemoveAll();
             document.AppendChild(document.CreateXmlDeclaration("1.0", null, "yes")); //$NON-NLS-1$ //$NON-NLS-2$ //$NON-NLS-3$
             XmlElement element = document.CreateElement(preferenceGroupName);
             document.AppendChild(element);
@@ -561,7 +561,9 @@ namespace com.ibm.team.foundation.core.preferences {
         /// </returns>
         private UserPreference[] GetPreferences(UserPreference toMatch) {
             List<UserPreference> preferences = new List<UserPreference>();
-            GetPreferences(document.DocumentElement as XmlNode, toMatch, preferences);
+            lock (lockData) {
+                GetPreferences(document.DocumentElement as XmlNode, toMatch, preferences);
+            }
             return preferences.ToArray();
         }
 
@@ -635,6 +637,8 @@ namespace com.ibm.team.foundation.core.preferences {
         public void Clear() {
             /* No resets on this area */
             document.RemoveAll();
+            document.AppendChild(document.CreateXmlDeclaration("1.0", null, "yes")); //$NON-NLS-1$ //$NON-NLS-2$ //$NON-NLS-3$
+            document.AppendChild(document.CreateElement(preferenceGroupName));
         }
 
         /// <summary>
