@@ -24,7 +24,11 @@ namespace com.ibm.team.foundation.core.quickdiff {
 		}
 		
 		public int length() {
-			return result[0].Length;
+			int count= 0;
+			foreach (int index in result[0])
+				if (index != -1)
+					count++;
+			return count;
 		}
 		public int[] getLCSIndices1() {
 			return result[0];
@@ -74,6 +78,8 @@ namespace com.ibm.team.foundation.core.quickdiff {
 				lcs[0][tail1]= tail1;
 				lcs[1][tail1]= tail2;
 			}
+			
+			lcs_rec(input, head, tail1, head, tail2, new int[2, 2 * max_differences + 2], new int[3], lcs);
 			
 			return lcs;
 		}
@@ -289,6 +295,8 @@ namespace com.ibm.team.foundation.core.quickdiff {
 			int maxLowerRightDiag= Math.Min(M, limit); // m vs. max
 			
 			int[][] progress= new int[Math.Max(maxUpperRightDiag - minLowerRightDiag, maxLowerRightDiag - minUpperLeftDiag) / 2 + 1][];
+			for (int p= 0; p < progress.Length; p++)
+				progress[p]= new int[3];
 			int progressCounter= 0;
 			/*... information coming from below ... */
 			for (int downRight= minLowerRightDiag; downRight <= maxUpperRightDiag; downRight += 2) {
