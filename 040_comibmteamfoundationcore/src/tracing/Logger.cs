@@ -70,8 +70,8 @@ namespace com.ibm.team.foundation.core.tracing
                 String applLoc = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), APP_DIR);
                 if (!Directory.Exists(applLoc))
                     Directory.CreateDirectory(applLoc);
-                // This retries with the next counter value on every failure and has no limit, so
-                // an error that keeps happening makes it loop forever.
+                // This retries with the next counter value while the file tried already exists;
+                // a failure on a file that does not exist ends the attempt.
                 while (true)
                 {
                     try
@@ -90,6 +90,8 @@ namespace com.ibm.team.foundation.core.tracing
                     }
                     catch
                     {
+                        if (!File.Exists(FilePath))
+                            throw;
                         Timestamp = string.Format("{0}-{1}", DateTime.Now.ToString("yyyyMMdd-HHmm"), ++unique);//$NON-NLS-1$  //$NON-NLS-2$
                         fn = string.Format("{0}-{1}.txt", String.IsNullOrEmpty(Logger.FileNamePrefix) ? "trace" : Logger.FileNamePrefix, Timestamp);//$NON-NLS-1$ 
                     }
