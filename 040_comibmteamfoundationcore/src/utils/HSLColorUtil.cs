@@ -16,12 +16,12 @@ namespace com.ibm.team.foundation.core.utils
             // This is the 60-degree sector of the hue, from 0 to 6. Hues of 360 or more fall
             // through to black before the offset is added.
             float magicHelper = (hue / 60f);
-            // magic2 is the chroma. The branch below 0.5 does not multiply by saturation.
-            if (luminosity < 0.5) magic2 = 2 * luminosity;
+            // magic2 is the chroma. Both branches multiply by saturation.
+            if (luminosity < 0.5) magic2 = 2 * luminosity * saturation;
             else magic2 = ((2 - 2 * luminosity) * saturation);
             magic1 = 2 * luminosity - magic2;
             float Rf, Gf, Bf;
-            float magicHelperMod = (((int)magicHelper % 2 == 0) ? 0 : magic2);
+            float magicHelperMod = magic2 * (1 - System.Math.Abs(magicHelper % 2 - 1));
             if (magicHelper < 1)
             {
                 Rf = magic2;
