@@ -63,11 +63,13 @@ namespace com.ibm.team.reports.teamartifact {
 			ReportsTreeViewDataProvider provider;
 
 			String key = GetDataProviderKey(projectAreaWorkingCopy);
-			if (reportsDataProviders.ContainsKey(key)) {
-				provider = reportsDataProviders[key];
-			} else {
-				provider = new ReportsTreeViewDataProvider(projectAreaWorkingCopy);
-				reportsDataProviders[key] = provider;
+			lock (reportsDataProviders) {
+				if (reportsDataProviders.ContainsKey(key)) {
+					provider = reportsDataProviders[key];
+				} else {
+					provider = new ReportsTreeViewDataProvider(projectAreaWorkingCopy);
+					reportsDataProviders[key] = provider;
+				}
 			}
 			return provider;
 		}
@@ -184,8 +186,10 @@ namespace com.ibm.team.reports.teamartifact {
 			if (pas != null && pas.Count > 0) {
 				foreach (ProjectAreaWorkingCopy paWorkingCopy in pas) {
 					String key = GetDataProviderKey(paWorkingCopy);
-					if (reportsDataProviders.ContainsKey(key)) {
-						reportsDataProviders[key].ClearData();
+					lock (reportsDataProviders) {
+						if (reportsDataProviders.ContainsKey(key)) {
+							reportsDataProviders[key].ClearData();
+						}
 					}
 				}
 			}
@@ -195,9 +199,11 @@ namespace com.ibm.team.reports.teamartifact {
 			if (disconnectedProjectAreas != null && disconnectedProjectAreas.Count > 0) {
 				foreach (ProjectAreaWorkingCopy paWorkingCopy in disconnectedProjectAreas) {
 					String key = GetDataProviderKey(paWorkingCopy);
-					if (reportsDataProviders.ContainsKey(key)) {
-						reportsDataProviders[key].ClearData();
-						reportsDataProviders.Remove(key);
+					lock (reportsDataProviders) {
+						if (reportsDataProviders.ContainsKey(key)) {
+							reportsDataProviders[key].ClearData();
+							reportsDataProviders.Remove(key);
+						}
 					}
 				}
 			}
