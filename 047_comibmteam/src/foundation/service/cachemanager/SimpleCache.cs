@@ -152,7 +152,10 @@ namespace com.ibm.team.foundation.service.cachemanager
         /// <returns>a collection containing objects</returns>
         public ICollection<object> GetAllObjects()
         {
-            return this.cache.Values;
+            lock (cacheLock)
+            {
+                return new List<object>(this.cache.Values);
+            }
         }
 
         /// <summary>
