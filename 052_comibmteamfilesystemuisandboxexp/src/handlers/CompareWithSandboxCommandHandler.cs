@@ -32,11 +32,11 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
         public CompareWithSandboxICommandHandler(System.Windows.Controls.TreeView parentUI, ICommand command) : base(parentUI, command)
         {
             parent = parentUI;
-            // The cast assumes the tree has a selected TreeItem when the handler is built. A null
-            // selection throws on the Handle access below.
+            // The selection is read when the handler is built, as each context menu opening builds
+            // one; a null selection leaves the path null.
             TreeItem sandboxItem = (TreeItem)parent.SelectedItem;
             sandbox = SyncCache.Instance.GetCopyFileArea();
-            if (sandboxItem.Handle is SandboxItemWrapper)
+            if (sandboxItem != null && sandboxItem.Handle is SandboxItemWrapper)
             {
                 wrapper = sandboxItem.Handle as SandboxItemWrapper;
                 fileOrFolderFullName = GetSandboxItemPath(wrapper, sandbox);
