@@ -36,10 +36,10 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
         {
             parent = parentUI;
             // Casts the current selection while the handler is being built; a null selection
-            // throws here.
+            // leaves the item fields at their defaults.
             TreeItem selectedItem = (TreeItem) parent.SelectedItem;
             sandbox = SyncCache.Instance.GetCopyFileArea();
-            if (selectedItem.Handle is SandboxItemWrapper)
+            if (selectedItem != null && selectedItem.Handle is SandboxItemWrapper)
             {
                 wrapper = selectedItem.Handle as SandboxItemWrapper;
                 fileOrFolderFullName = GetSandboxItemPath(wrapper, sandbox);
