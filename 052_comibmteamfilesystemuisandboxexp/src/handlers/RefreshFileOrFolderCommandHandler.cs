@@ -60,6 +60,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
         {
             object parameter = e.Parameter;
             List<string> resourcesToRefresh = new List<string>();
+            sandbox = SyncCache.Instance.GetCopyFileArea();
 
             // The toolbar button always refreshes the entire work area, whatever is selected in
             // the tree.
@@ -83,7 +84,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
                             string path = GetSandboxItemPath(wrapper, sandbox);
                             // Selecting the work area root refreshes everything, so the loop stops
                             // and no further paths need collecting.
-                            if (sandbox.Equals(path, StringComparison.OrdinalIgnoreCase))
+                            if (string.Equals(sandbox, path, StringComparison.OrdinalIgnoreCase))
                             {
                                 isSandboxIncludedInRefresh = true;
                                 break;
@@ -114,8 +115,8 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
             foreach (string current in refreshList)
             {
                 // A listed path that contains the new path is replaced by it, once only. The match
-                // is a case-insensitive substring test, so it is not limited to parent folders.
-                if (current.ToLower().Contains(path.ToLower()))
+                // is case-insensitive and limited to the path itself or folders below it.
+                if (IsSameOrUnder(current, path))
                 {
                     if (!included)
                     {
@@ -123,7 +124,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
                         temp.Add(path);
                     }
                 }
-                else if (!path.ToLower().Contains(current.ToLower()))
+                else if (!IsSameOrUnder(path, current))
                 {
                     temp.Add(current);
                 }
@@ -144,6 +145,17 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
 
             refreshList.Clear();
             refreshList.AddRange(temp);
+        }
+
+        private static bool IsSameOrUnder(string candidate, string folder)
+        {
+            if (string.Equals(candidate, folder, StringComparison.OrdinalIgnoreCase))
+            {
+                return true;
+            }
+            string prefix = folder.TrimEnd('\\', '/');
+            return candidate.StartsWith(prefix + "\\", StringComparison.OrdinalIgnoreCase)
+                || candidate.StartsWith(prefix + "/", StringComparison.OrdinalIgnoreCase);
         }
 
         protected object RunOperation(string[] resourcesToRefresh, IProgressMonitor monitor)
