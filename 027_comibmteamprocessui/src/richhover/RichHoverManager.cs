@@ -609,6 +609,8 @@ namespace com.ibm.team.process.ui.richhover
             }
             catch (WebException e)
             {
+                if (e.Response != null)
+                    e.Response.Close();
                 if (e.Response is HttpWebResponse)
                 {
                     if ((e.Response as HttpWebResponse).StatusCode == HttpStatusCode.Unauthorized)
