@@ -290,7 +290,7 @@ namespace com.ibm.team.filesystem.changesummary
             string rRepoURL = repo.ConnectionInfo.RepositoryURI;
             // A URL under the public URI is compared against that URI instead of the connection
             // URI, so links using either host form match.
-            if (url.StartsWith(repo.ServerInfo.PublicUri))
+            if (repo.ServerInfo.PublicUri != null && url.StartsWith(repo.ServerInfo.PublicUri))
                 rRepoURL = repo.ServerInfo.PublicUri;
 
             // A trailing slash is added so joining with the service path gives
