@@ -62,7 +62,7 @@ namespace com.ibm.team.build.commands
             String repoURI = repo.ConnectionInfo.RepositoryURI;
             // When the link uses the server's public URI, that prefix is matched instead of the
             // connection URI, so links from either address are recognised.
-            if (url.StartsWith(repo.ServerInfo.PublicUri))
+            if (repo.ServerInfo.PublicUri != null && url.StartsWith(repo.ServerInfo.PublicUri))
             {
                 repoURI = repo.ServerInfo.PublicUri;
             }
