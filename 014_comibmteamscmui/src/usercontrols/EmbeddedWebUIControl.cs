@@ -578,7 +578,7 @@ namespace com.ibm.team.scm.ui.usercontrols {
                     // get the server public uri (only if the connection is already established)
                     string serverPublicUri = null;
                     ITeamRepository repository = FindRepository(repoUri);
-                    if (repository != null && repository.ServerInfo != null) {
+                    if (repository != null && repository.ServerInfo != null && repository.ServerInfo.PublicUri != null) {
                         serverPublicUri = repository.ServerInfo.PublicUri;
                         if (!serverPublicUri.EndsWith("/")) {
                             serverPublicUri += "/";
