@@ -79,9 +79,8 @@ namespace com.ibm.team.foundation.ui
         {
             try
             {
-                // Reads from a file system path rooted at the current drive, not from the assembly
-                // resources the other lookups use.
-                return System.Drawing.Image.FromFile(@"/images/" + iconName);
+                System.Windows.Resources.StreamResourceInfo iconStream = System.Windows.Application.GetResourceStream(GetImageUri(iconName));
+                return iconStream != null ? System.Drawing.Image.FromStream(iconStream.Stream) : null;
             }
             catch (Exception e)
             {
