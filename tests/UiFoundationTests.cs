@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
 using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.preferences;
 using com.ibm.team.foundation.ui.dialogs.preferences;
@@ -49,6 +51,17 @@ namespace Client.Tests
             UserPreferences prefs = UserPreferences.GetCurrentPreferences("dialogstore.prefs");
             UserPreferences.SetPreference(prefs, "IgnoreAndRemove", "IgnoreAndRemove", true.ToString());
             Assert.True(new DoNotAskAgainCheckbox("IgnoreAndRemove", "label").DoNotShowAgain());
+        }
+
+        [Fact]
+        public void AnHtmlLinkCopyCountsItsOffsetsInUtf8Bytes()
+        {
+            string html = ClipboardUtils.StringToHtmlObjectConverter("Nächtlich 1", "https://example.org/b");
+            byte[] bytes = Encoding.UTF8.GetBytes(html);
+            int start = int.Parse(Regex.Match(html, "StartFragment:(\\d+)").Groups[1].Value);
+            int end = int.Parse(Regex.Match(html, "EndFragment:(\\d+)").Groups[1].Value);
+            Assert.Equal(bytes.Length, int.Parse(Regex.Match(html, "EndHTML:(\\d+)").Groups[1].Value));
+            Assert.Equal("<a href=\"https://example.org/b\"  class=\"link\">Nächtlich 1</a>", Encoding.UTF8.GetString(bytes, start, end - start));
         }
     }
 }
