@@ -133,6 +133,28 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void AnOutsideFeedRefusingTheGetIsFetchedAgainByPost()
+        {
+            using (RepositoryServer server = new RepositoryServer())
+            {
+                // An outside feed whose server asks for POST to authorize: the GET is refused.
+                server.RegisterResource("proxy", call => call.HttpMethod == "GET" ? ServiceAnswer.Error(401, "NotLoggedInException", "Not logged in")
+                    : ServiceAnswer.Raw("application/rss+xml", "<rss version='2.0'><channel><title>News</title><item><title>Release 2 out</title><guid>n1</guid></item></channel></rss>"));
+                FeedModel model = NewModel();
+                FeedManager manager = new FeedManager(model);
+                Channel channel = FeedFactory.DefaultInstance().CreateChannel();
+                channel.setUrl(server.RepositoryUri + "proxy");
+                channel.IsExternalFeed = true;
+                model.AddChannel(channel, new HashSet<string>(), false);
+
+                manager.LoadManager.LoadChannel(channel, new NullProgressMonitor());
+
+                Assert.Equal("Release 2 out", Assert.Single(channel.getAllItems()).getTitle());
+                manager.LoadManager.CancelChannel(channel);
+            }
+        }
+
+        [Fact]
         public void ServerFeedIsFetchedThroughTheFeedServiceForTheUser()
         {
             using (RepositoryServer server = new RepositoryServer())
