@@ -34,9 +34,9 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
             base(parentUI, SandboxExplorerCommands.RenameInRepository)
         {
             parent = parentUI;
-            // A null SelectedItem throws while the handler is being constructed.
+            // A null SelectedItem leaves the item fields at their defaults.
             TreeItem selectedItem = (TreeItem)parent.SelectedItem;
-            if (selectedItem.Handle is SandboxItemWrapper)
+            if (selectedItem != null && selectedItem.Handle is SandboxItemWrapper)
             {
                 wrapper = selectedItem.Handle as SandboxItemWrapper;
                 fileSystemInfo = wrapper.Handle;
