@@ -30,10 +30,10 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
         public DisconnectFromSandboxCommandHandler(System.Windows.Controls.TreeView parentUI) : base(parentUI, SandboxExplorerCommands.DisconnectFromRepository)
         {
             parent = parentUI;
-            // The selection is read in the constructor and assumes a selected TreeItem exists.
-            // fileSystemInfo is set only when the handle is a wrapper.
+            // The selection is read in the constructor; fileSystemInfo is set only when a selected
+            // TreeItem's handle is a wrapper.
             TreeItem sandboxItem = (TreeItem)parent.SelectedItem;
-            if(sandboxItem.Handle is SandboxItemWrapper) {
+            if(sandboxItem != null && sandboxItem.Handle is SandboxItemWrapper) {
                 wrapper = sandboxItem.Handle as SandboxItemWrapper;
                 fileSystemInfo = wrapper.Handle;
             }
