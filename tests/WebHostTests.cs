@@ -157,5 +157,21 @@ namespace Client.Tests
             }
             Assert.Contains("Error reported from embedded browser page: widget failed", written.ToString());
         }
+
+        [Fact]
+        public void AMessageOverTheLengthLimitArrivesCutWithoutAHalfCharacter()
+        {
+            string key = "t" + Guid.NewGuid().ToString("N");
+            using (NamedPipeServerStream parent = new NamedPipeServerStream("custom" + key, PipeDirection.InOut, 1))
+            using (NamedPipeClientStream editor = new NamedPipeClientStream(".", "custom" + key, PipeDirection.InOut))
+            {
+                Task connected = Task.Run(() => parent.WaitForConnection());
+                editor.Connect(10000);
+                Assert.True(connected.Wait(10000));
+                Task written = Task.Run(() => new RtcPipeStream(editor).WriteString(new string('a', 40000)));
+                Assert.Equal(new string('a', 32767), new RtcPipeStream(parent).ReadString());
+                Assert.True(written.Wait(10000));
+            }
+        }
     }
 }
