@@ -93,11 +93,9 @@ namespace com.ibm.team.scm.workitem.handlers
                                     e.ContributedMenu.Add(menuItem);
                                 }
                             }
-                            // Handled is set inside the queued call, so it only takes effect once
-                            // the dispatcher runs it.
                             e.Handled = true;
                         };
-                        (e.Dispatcher ?? Dispatcher.CurrentDispatcher).BeginInvoke(DispatcherPriority.Send, command);
+                        (e.Dispatcher ?? Dispatcher.CurrentDispatcher).Invoke(DispatcherPriority.Send, command);
                     }
 
                 }
