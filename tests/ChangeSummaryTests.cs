@@ -60,6 +60,19 @@ namespace Client.Tests
             Assert.Equal(new[] { second, first }, folders[0].Children[0].ReviewEntries.Select(r => r.ItemId));
             Assert.Equal("main.cs", Assert.Single(folders[1].Children).Name);
         }
+
+        // Expand All on the tree: the view bound to a node is told it expanded.
+        [Fact]
+        public void ExpandingTheChangeSummaryTreeNotifiesItsView()
+        {
+            ChangeSummaryTreeItem root = new ChangeSummaryTreeItem(null, null);
+            List<string> changed = new List<string>();
+            ((System.ComponentModel.INotifyPropertyChanged)root).PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+
+            ChangeSummaryUtil.ExpandCollapseNodes(root, true);
+
+            Assert.Equal(new[] { "IsExpanded" }, changed);
+        }
     }
 }
 
