@@ -6,6 +6,7 @@ using System.Reflection;
 using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.preferences;
 using com.ibm.team.process.ui.authentication;
+using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using Xunit;
 
@@ -58,6 +59,17 @@ namespace Client.Tests
             Assert.Equal(new[] { "one" }, Read(again, "GetHostNames"));
             Assert.Equal(new[] { "EXAMPLE.ORG" }, Read(again, "GetKerberosRealms"));
             Assert.Empty(Read(again, "GetCertificateStores"));
+        }
+
+        // A smart card login whose connection names no smart card fails as invalid, without an error.
+        [Fact]
+        public void TheSmartCardCheckOfAConnectionWithoutSmartCardInfoFails()
+        {
+            ITeamRepository repository = TeamPlatform.GetTeamRepositoryClient().CreateNewRepositoryConnection(
+                new TeamRepositoryConnectionInfo { RepositoryURI = "https://smartcard.example:9443/ccm/" });
+            Exception exp;
+            Assert.False(new SmartCardAuthenticationDialog((System.Windows.Threading.Dispatcher)null).ValidateUserAuthenticationInfo(repository, out exp));
+            Assert.Null(exp);
         }
     }
 }
