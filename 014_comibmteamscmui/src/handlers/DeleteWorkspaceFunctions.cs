@@ -145,7 +145,7 @@ namespace com.ibm.team.scm.ui.handlers
                     String.Format(SCMUILibraryResources.UNLOAD_WORKSPACE_FAILED_MESSAGE, ((SC.WorkspaceWorkingCopy)input).DTO.Name),
                     error);
             }
-            else
+            else if (!isCancelled)
             {
                 DeleteWorkspace(workspaceWC);
             }
