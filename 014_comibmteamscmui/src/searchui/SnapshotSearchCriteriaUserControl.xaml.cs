@@ -313,8 +313,6 @@ namespace com.ibm.team.scm.ui.searchui
             }
             set
             {
-                // The field starts false, so setting false first is a no-op and leaves the
-                // controls as UpdateControls set them.
                 if (value == userControlIsEnabled)
                 {
                     return;
@@ -329,6 +327,6 @@ namespace com.ibm.team.scm.ui.searchui
             }
         }
         #endregion
-        private bool userControlIsEnabled = false;
+        private bool userControlIsEnabled = true;
     }
 }
