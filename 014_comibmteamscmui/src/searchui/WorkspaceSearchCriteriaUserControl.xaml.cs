@@ -21,7 +21,7 @@ namespace com.ibm.team.scm.ui.searchui
     {
         private readonly WorkspaceSearchCriteriaData dataContext;
         private readonly ITeamRepositoryClient repositoryClient = TeamPlatform.GetTeamRepositoryClient();
-        private bool userControlIsEnabled;
+        private bool userControlIsEnabled = true;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
