@@ -203,6 +203,25 @@ public partial class FilesystemTests
     }
 
     [Fact]
+    public void ChangeAccessOfASelectionOfTwoFilesAsksForTheReadContextOfBoth()
+    {
+        using (var server = new LoggedIn("access-two"))
+        {
+            string component = server.Scm.AddComponent("Core", "com.ibm.team.repository", "Contributor", "_dave");
+            string a = server.Scm.AddFileVersion("_wsAccessTwo", component, "/a.txt", "text", "_csAccessTwo");
+            string b = server.Scm.AddFileVersion("_wsAccessTwo", component, "/b.txt", "text", "_csAccessTwo");
+            var selection = new ReadAccessHandlerArguments
+            {
+                repositoryURL = server.Http.RepositoryUri, componentID = component,
+                versionables = new List<VersionableInfo> { new VersionableInfo { ItemID = a, Type = "File" }, new VersionableInfo { ItemID = b, Type = "File" } },
+            };
+
+            var results = AccessPermissionHandler.HandleAccessOperationMultipleSelectionRun(new List<ReadAccessHandlerArguments> { selection }, null);
+            Assert.Equal(new[] { a, b }.OrderBy(i => i), results.Single().Reports.SelectMany(r => r.Items).OrderBy(i => i));
+        }
+    }
+
+    [Fact]
     public void ThePropertiesWindowsReadAccessNamesTheTeamAreaAFileIsGivenTo()
     {
         using (var server = new Server("read-access"))
