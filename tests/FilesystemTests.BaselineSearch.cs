@@ -6,7 +6,8 @@ using com.ibm.team.scm.ui.searchdata;
 using Xunit;
 
 // The baseline search's "added by" column (BaselineSearchData, as the Search Baselines handler
-// makes it): the contributor who last changed each baseline, its creator until then.
+// makes it): the contributor who last changed each baseline, its creator until then; a search run
+// again shows only what it finds then.
 public partial class FilesystemTests
 {
     [Fact]
@@ -36,6 +37,23 @@ public partial class FilesystemTests
             Assert.Equal("checked", changed.Description);
             Assert.Equal("bob", changed.Creator);
             Assert.Equal("Alice Ames", changed.AddedBy);
+        }
+    }
+
+    [Fact]
+    public void ABaselineSearchRunAgainThatNowMatchesNothingShowsNothing()
+    {
+        using (var server = new Server("baseline-none"))
+        {
+            server.WorkspaceOnStream(out _, out string core);
+            var criteria = new BaselineSearchCriteria { Component = new ComponentAndBaselineFilter(core, string.Empty) };
+            var search = new BaselineSearchData("Baselines", server.Repository.ConnectionInfo.RepositoryURI, criteria, 10);
+            search.Compute(null);
+            Assert.Single(search.SearchEntries);
+
+            criteria.NamePattern = "no such baseline";
+            search.Compute(null);
+            Assert.Empty(search.SearchEntries);
         }
     }
 }
