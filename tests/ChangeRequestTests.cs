@@ -61,5 +61,17 @@ namespace Client.Tests
             Assert.Empty(oslc.TrackedBy(request));
             Assert.DoesNotContain(FilesystemTests.NextView(sandbox), n => n.Type == PCTreeItemType.BaselineSetMultiRepoElement);
         }
+
+        // A change set comment with a quote, an ampersand and a '<' (013's back link PUT).
+        [Fact]
+        public void ABackLinkIsAddedForAChangeSetWhoseCommentHoldsXmlCharacters()
+        {
+            OslcServices oslc = new OslcServices(server);
+            string request = "http://127.0.0.1:1/cm/defect/8";
+            oslc.AddChangeRequest(request, "Crash on save");
+            string changeSetUri = server.RepositoryUri + "resource/itemOid/com.ibm.team.scm.ChangeSet/_csXml";
+            ChangeRequestUtils.TryAddBackLink(server.RepositoryUri, request, changeSetUri, "fix \"save\" & <load>");
+            Assert.Equal(new[] { changeSetUri }, oslc.TrackedBy(request));
+        }
     }
 }
