@@ -13,6 +13,7 @@ using com.ibm.team.filesystem.ui;
 using com.ibm.team.repository.client;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
+using com.ibm.team.scm.common.wrappers;
 using Xunit;
 
 // Locks as the client reads them from the stand-in daemon (issue 34): the lock decoration of a
@@ -196,6 +197,26 @@ public partial class FilesystemTests
 
             Assert.True(new LockResourcesOperation(new List<FileItemWrapper> { PendingFile(sandbox, "a.txt") }) { ContinueOnIncoming = true }.Run(null));
             Assert.Single(UserLocks(sandbox, main.DTO.ItemId));
+        }
+    }
+
+    // A file of the stream itself, which flows to no stream, is skipped; the other file is locked.
+    [Fact]
+    public void AFileWithNoStreamFlowTargetIsSkippedAndTheOtherFileLocked()
+    {
+        using (var server = new Server("locks-skipped"))
+        {
+            WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
+            string sandbox = NewSandbox("locks-skipped");
+            server.Load(sandbox, workspace.DTO.ItemId, core);
+            Write(sandbox, "a.txt", "one");
+            FileItemWrapper file = PendingFile(sandbox, "a.txt");
+            var stream = new WorkspaceWrapper(server.Http.RepositoryUri, main.DTO.ItemId, "Main", null, null, true);
+            var inStream = new FileItemWrapper(new ComponentWrapper(stream, core, "Core", null), file.FileItemId, "a.txt", null);
+
+            Assert.False(new LockResourcesOperation(new List<FileItemWrapper> { inStream }).Run(null));
+            Assert.True(new LockResourcesOperation(new List<FileItemWrapper> { file, inStream }).Run(null));
+            Assert.Equal(file.FileItemId, UserLocks(sandbox, main.DTO.ItemId).Single().VersionableItemId);
         }
     }
 }
