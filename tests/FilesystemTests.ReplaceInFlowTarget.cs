@@ -58,4 +58,22 @@ public partial class FilesystemTests
             Assert.Equal("extra change", SyncedComponent(mine, workspaces[0], extra).IncomingChangeSetsAfterBasis.Single().ChangeSetComment);
         }
     }
+
+    // A selected workspace wrapper without sync data is left out of the request.
+    [Fact]
+    public void ReplaceInFlowTargetLeavesOutAWorkspaceWrapperWithoutSyncData()
+    {
+        using (var server = new Server("replace-flow-bare"))
+        {
+            DeliveredFromTheirs(server, "replace-flow-bare", out StreamWorkingCopy main, out string[] components, out string[] workspaces, out string[] sandboxes);
+            string mine = sandboxes[0];
+            CheckIn(Client(mine), mine, Write(mine, "c.txt", "mine"), "mine");
+
+            var workspace = (WorkspaceWrapper)Node(mine, workspaces[0]).Wrapper;
+            var bare = new WorkspaceWrapper(server.Http.RepositoryUri, workspaces[0], "Mine", null, null, false);
+            Assert.True(new WorkspaceUpdateByReplaceInFlowTargetOperation(new List<WorkspaceWrapper> { bare, workspace }, new List<ComponentWrapper>()).Run(null));
+
+            Assert.Equal(new[] { new[] { "c.txt=mine" }, new string[0] }, FromStream(server, "replace-flow-bare", main, components));
+        }
+    }
 }
