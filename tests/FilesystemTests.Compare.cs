@@ -19,12 +19,13 @@ public partial class FilesystemTests
 {
     // Runs the compare with a script as the two-way and three-way tool; each file it was handed
     // (file1, file2, then ancestor and merge file): its path, then its content, a line each.
-    static string[] HandedToTheTool(Action compare)
+    static string[] HandedToTheTool(Action compare, bool localReversed = false)
     {
         string seen = Path.Combine(NewSandbox("compare-tool-" + Guid.NewGuid().ToString("N")), "seen"), script = seen + ".sh";
         string args = "\"" + script + "\" \"${file1Path}\" \"${file2Path}\"";
         File.WriteAllText(script, "for f in \"$@\"; do echo \"$f\"; cat \"$f\"; echo; done > \"$0.part\" && mv \"$0.part\" \"" + seen + "\"\n");
-        OpenCompareEditor.Options = new CompareOptions { UseExternalEditor = true, SupportsCompare = true, TwoWayExecutable = "/bin/sh", TwoWayLocalArguments = args,
+        OpenCompareEditor.Options = new CompareOptions { UseExternalEditor = true, SupportsCompare = true, TwoWayExecutable = "/bin/sh",
+            TwoWayLocalArguments = localReversed ? "\"" + script + "\" \"${file2Path}\" \"${file1Path}\"" : args,
             TwoWayRemoteArguments = args, ThreeWayExecutable = "/bin/sh", ThreeWayArguments = args + " \"${ancestorFilePath}\" \"${mergeFilePath}\"" };
         try { compare(); }
         finally { OpenCompareEditor.Options = null; }
@@ -77,6 +78,9 @@ public partial class FilesystemTests
             // An incoming change: its state before the change set against the one it left.
             Assert.Equal(new[] { "a1", "a2" }, Contents(HandedToTheTool(() =>
                 OpenCompareEditor.ToCompare(new OpenCompareEditor.CompareEditorArgs { Artifact = Change(incoming, "a.txt"), OpenExternalCompare = true }, null))));
+            // Two states of the repository: the tool is started with the remote arguments, not the local ones.
+            Assert.Equal(new[] { "a1", "a2" }, Contents(HandedToTheTool(() =>
+                OpenCompareEditor.ToCompare(new OpenCompareEditor.CompareEditorArgs { Artifact = Change(incoming, "a.txt"), OpenExternalCompare = true }, null), true)));
             // A change of the active outgoing change set: the file on disk against its state before it.
             string[] handed = HandedToTheTool(() =>
                 OpenCompareEditor.ToCompare(new OpenCompareEditor.CompareEditorArgs { Artifact = Change(outgoing, "b.txt"), OpenExternalCompare = true }, null));
