@@ -93,11 +93,10 @@ namespace com.ibm.team.scm.ui.teamartifact.Container
             // object.
             TreeItem selItem = (TreeItem)parent.SelectedItem;
             // `as ContainerWrapper[]` gives null when the selected elements are not stored as a
-            // ContainerWrapper array, and the Count check below would then throw. The array is
-            // only what this depends on, not anything the type check further down can guard.
+            // ContainerWrapper array, and the check below then contributes nothing.
             ICollection<ContainerWrapper> elements = selection.SelectedElements as ContainerWrapper[];
             
-            if (elements.Count == 0)
+            if (elements == null || elements.Count == 0)
             {
                 return;
             }
