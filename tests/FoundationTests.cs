@@ -91,5 +91,48 @@ namespace Client.Tests
             Assert.Null(cache.GetObject("a"));
             Assert.Throws<TeamFoundationException>(() => cache.GetObject(null));
         }
+
+        public interface ISlowService
+        {
+            string getAnswer(IProgressMonitor monitor);
+        }
+
+        private class SlowServiceProxy : com.ibm.team.foundation.service.WebRequestInvocationProxy
+        {
+            private readonly string baseUri;
+            public SlowServiceProxy(string baseUri) : base(typeof(ISlowService)) { this.baseUri = baseUri; }
+            protected override void InitializeCall(com.ibm.team.foundation.service.RequestState requestState) { }
+            protected override void EndCall(com.ibm.team.foundation.service.RequestState requestState) { }
+            protected override string GetBaseURI() { return baseUri; }
+        }
+
+        private class CancelableMonitor : NullProgressMonitor, IProgressMonitor
+        {
+            public volatile bool Cancel;
+            bool IProgressMonitor.Canceled { get { return Cancel; } }
+        }
+
+        [Fact]
+        public void ARequestToAServerThatDoesNotAnswerEndsWhenItsMonitorIsCancelledLater()
+        {
+            // A server that takes the request and never answers; the monitor is cancelled after
+            // the first half-second check (the check used to run only once).
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                var service = (ISlowService)new SlowServiceProxy("http://127.0.0.1:" + ((System.Net.IPEndPoint)listener.LocalEndpoint).Port + "/").GetTransparentProxy();
+                var monitor = new CancelableMonitor();
+                var call = System.Threading.Tasks.Task.Run(() => service.getAnswer(monitor));
+                Thread.Sleep(1500);
+                monitor.Cancel = true;
+                Assert.True(((IAsyncResult)call).AsyncWaitHandle.WaitOne(10000));
+                Assert.IsType<OperationCanceledException>(call.Exception.InnerException);
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
     }
 }
