@@ -158,7 +158,7 @@ namespace com.ibm.team.filesystem.changeset.ui
                 string repoUrl = repo.ConnectionInfo.RepositoryURI;
                 // When the URL uses the server's public URI, that URI is the prefix to compare, so
                 // links that use a public host name still match.
-                if (url.StartsWith(repo.ServerInfo.PublicUri)) //then use public uri instead
+                if (repo.ServerInfo.PublicUri != null && url.StartsWith(repo.ServerInfo.PublicUri)) //then use public uri instead
                 {
                     repoUrl = repo.ServerInfo.PublicUri;
                 }
