@@ -110,8 +110,11 @@ namespace com.ibm.team.filesystem.ui.searchui
 
             ToggleSearchByButtons(false);
 
-            AddUserSelections(suspendCombo.DataContext as ObservableCollection<UserData>);
-            AddUserSelections(creatorCombo.DataContext as ObservableCollection<UserData>);
+            if (creatorUserData.Count == 0)
+            {
+                AddUserSelections(suspendCombo.DataContext as ObservableCollection<UserData>);
+                AddUserSelections(creatorCombo.DataContext as ObservableCollection<UserData>);
+            }
             this.suspendCombo.SelectedIndex = this.creatorCombo.SelectedIndex = 0;
 
             maxResultsLabel.Content = FilesystemUIResources.MaxResults;
