@@ -124,7 +124,10 @@ namespace com.ibm.team.filesystem.ui.searchui
             creatorCombo.DataContext = creatorUserData;
             repoCombo.DataContext = repositoryData;
             FillRepositoryInfo();
-            AddUserSelections();
+            if (creatorUserData.Count == 0)
+            {
+                AddUserSelections();
+            }
 
             maxResultsTextBox.DataContext = this;
             // Loads the limit saved by the last successful search. OnSearch writes it back.
