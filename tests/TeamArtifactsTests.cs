@@ -55,6 +55,19 @@ namespace Client.Tests
             Assert.Equal("_pa1", data.OwiningPA);
         }
 
+        // Gathering a folder's favorites to refresh them leaves out one whose repository the
+        // client does not know, instead of failing on it.
+        [Fact]
+        public void AFavoriteOfAnUnknownRepositoryIsLeftOutWhenAFolderIsGathered()
+        {
+            TreeItem root = new TreeItem("Favorites", null, null);
+            WrapperData query = new WrapperData { Name = "Old", ItemId = "_q2", TypeId = "com.ibm.team.workitem.query", RepoId = "_gone" };
+            root.Add(new FavoritesTreeViewItem("Old", TATreeItemType.FAVOURITES_OBJECT, root, query));
+            var map = new Dictionary<string, List<TreeItem>>();
+            FavoritesObjectResolverRegistry.DefaultInstance.GetChildItems(root, map, true);
+            Assert.Empty(map);
+        }
+
         private const string Advice =
             "<problem>" +
             "<fRequires value=\"workitem-and-comment\"/>" +
