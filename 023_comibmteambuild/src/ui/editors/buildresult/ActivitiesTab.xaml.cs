@@ -46,7 +46,7 @@ namespace com.ibm.team.build.ui.editors.buildresult
 
         /// <summary>
         /// Shows a pending header and disables the tab, then fetches activities on a background
-        /// job; the tab is enabled again only when the fetch ends without cancel or error.
+        /// job; the tab is enabled again when the fetch ends, also on cancel or error.
         /// </summary>
         public override void Initialize()
         {
@@ -86,8 +86,9 @@ namespace com.ibm.team.build.ui.editors.buildresult
 
         private void FinishActivitiesDataFetch(ActivitiesTab tab, object nullObj, bool isCanceled, Exception exception)
         {
-            // On cancel or failure the tab stays disabled and keeps its pending header.
-            if (isCanceled || exception != null) { return; }
+            // On cancel or failure the exception is traced; the header and tab are still restored
+            // below, only the data context is not set.
+            if (exception != null) { RTCTrace.Exception(exception); }
             if ((this.BeData == null) || (tab == null)) { return; }
 
             try
@@ -105,7 +106,7 @@ namespace com.ibm.team.build.ui.editors.buildresult
                         _displayTab = true;
                         BeData.GetController().SetTabItemHeader(BuildUIResources.ActivitiesTab, BuildUIResources.ActivitiesTab);
 
-                        this.DataContext = BeData.BrActivityViewObject;
+                        if (!isCanceled && exception == null) { this.DataContext = BeData.BrActivityViewObject; }
                         EnableTab();
                     }
                 });
