@@ -70,13 +70,13 @@ namespace com.ibm.team.build.ui.editors.buildresult {
 		}
 
 		/// <summary>
-		/// After a cancel or an error the tab stays disabled and its header keeps the pending text.
-		/// OnTabCompletedLoadingEvent is never raised in that case.
+		/// After a cancel or an error the exception is traced, the header restored, the tab enabled
+		/// and OnTabCompletedLoadingEvent raised, all on the UI thread.
 		/// </summary>
 		private void FinishArtifactsFetch( ArtifactsContributionTab tab, Object nullObj, bool isCanceled, Exception exception ) {
 
-			if (isCanceled || exception != null) {
-				return;
+			if (exception != null) {
+				com.ibm.team.RTC.NET.diagnostic.RTCTrace.Exception( exception );
 			}
 
 			if (this.BeData == null || tab == null) {
@@ -88,6 +88,10 @@ namespace com.ibm.team.build.ui.editors.buildresult {
 			tab.Dispatcher.BeginInvoke( System.Windows.Threading.DispatcherPriority.DataBind, new System.Threading.ThreadStart( ( ) => {
 				lock (tab._updateLockObj) {
 					try {
+						if (isCanceled || exception != null) {
+							this.BeData.GetController( ).SetTabItemHeader( BuildUIResources.ArtifactsTab, BuildUIResources.ArtifactsTab );
+							return;
+						}
 						this._displayTab = true;
 						this.BeData.GetController( ).SetTabItemHeader( BuildUIResources.ArtifactsTab, BuildUIResources.ArtifactsTab );
 						// If there is no artifact data, the tab is marked as hidden. The finally
