@@ -101,12 +101,11 @@ namespace com.ibm.team.build.ui.editors.buildresult
             /*isCanceled*/ bool isCanceled, 
             /*exception*/ Exception exception)
         {
-            // If there is any error, no need to update the UI
-            if (isCanceled || (exception != null))
+            // On cancel or error the exception is traced; the UI update below then only restores
+            // the header, enables the tab and raises the loading-completed event.
+            if (exception != null)
             {
-                // On cancel or error the tab stays disabled, keeps its pending header, and does
-                // not raise the loading-completed event.
-                return;
+                RTCTrace.Exception(exception);
             }
 
             // BeData might be disposed already, this could be for any reason
@@ -124,6 +123,11 @@ namespace com.ibm.team.build.ui.editors.buildresult
                 {
                     try
                     {
+                        if (isCanceled || (exception != null))
+                        {
+                            BeData.GetController().SetTabItemHeader(BuildUIResources.PropertiesTab, BuildUIResources.PropertiesTab);
+                            return;
+                        }
                         // Marks the tab as displayable before binding; a failure while binding
                         // still leaves it enabled through the finally block.
                         _displayTab = true;
