@@ -110,14 +110,14 @@ namespace com.ibm.team.build.ui.editors.buildresult
         }
 
          /// <summary>
-         /// On cancel or error the tab is never re-enabled and OnTabCompletedLoadingEvent is never
-         /// raised.
+         /// On cancel or error the exception is traced; the header is restored, the tab re-enabled
+         /// and OnTabCompletedLoadingEvent raised on the dispatcher thread.
          /// </summary>
          private void FinishTestsDataFetch(TestsContributionTab tab, List<JUnitTestComponentWrapper> testComponentWrappers, bool isCanceled, Exception exception)
         {
-            if (isCanceled || exception != null)
+            if (exception != null)
             {
-                return;
+                RTCTrace.Exception(exception);
             }
 
             if (BeData == null || tab == null)
@@ -133,6 +133,11 @@ namespace com.ibm.team.build.ui.editors.buildresult
                 {
                     try
                     {
+                        if (isCanceled || exception != null)
+                        {
+                            BeData.GetController().SetTabItemHeader(BuildUIResources.TestsTab, BuildUIResources.TestsTab);
+                            return;
+                        }
                         // _displayTab starts true and is cleared on each early exit, so empty test
                         // data leaves the tab hidden.
                         _displayTab = true;
