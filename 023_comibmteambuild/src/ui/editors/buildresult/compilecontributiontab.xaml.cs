@@ -123,14 +123,14 @@ namespace com.ibm.team.build.ui.editors.buildresult {
         }
 
         /// <summary>
-        /// On cancel or error it returns early. In that case the tab stays disabled and the pending
-        /// header is never reset, because neither step has run yet.
+        /// On cancel or error the exception is traced; the UI update then only resets the pending
+        /// header, enables the tab and raises the completion event.
         /// </summary>
         private void FinishCompileFetch(CompileContributionTab tab,
            List<CompileComponentWrapper> wrappers,
             bool isCanceled, Exception exception) {
-            if (isCanceled || exception != null) {
-                return;
+            if (exception != null) {
+                RTCTrace.Exception(exception);
             }
 
             if (BeData == null || tab == null) {
@@ -146,6 +146,10 @@ namespace com.ibm.team.build.ui.editors.buildresult {
                     {
                         lock (tab.UpdateLockObj) {
                             try {
+                                if (isCanceled || exception != null) {
+                                    BeData.GetController().SetTabItemHeader(BuildUIResources.CompileTab, BuildUIResources.CompileTab);
+                                    return;
+                                }
                                 // _displayTab is set to true first and cleared on each empty-data
                                 // exit below. The finally block still enables the tab and raises
                                 // the completion event on every path.
