@@ -96,13 +96,13 @@ namespace com.ibm.team.build.ui.editors.buildresult {
         }
 
         /// <summary>
-        /// Like the compile tab, it returns early on cancel or error, leaving the tab disabled with
-        /// the pending header.
+        /// Like the compile tab, on cancel or error it traces the exception and the UI update only
+        /// restores the header, enables the tab and reports loading as complete.
         /// </summary>
         private void FinishLogsDatFetch(LogContributionTab tab,
             object nullObj, bool isCanceled, Exception exception) {
-            if (isCanceled || exception != null) {
-                return;
+            if (exception != null) {
+                RTCTrace.Exception(exception);
             }
 
             if (BeData == null || tab == null) {
@@ -118,6 +118,10 @@ namespace com.ibm.team.build.ui.editors.buildresult {
                     {
                         lock (tab.UpdateLockObj) {
                             try {
+                                if (isCanceled || exception != null) {
+                                    BeData.GetController().SetTabItemHeader(BuildUIResources.LogsTab, BuildUIResources.LogsTab);
+                                    return;
+                                }
 
                                 DisableTab();
                                 _displayTab = true;
