@@ -3,6 +3,7 @@ using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.ui.sandboxexplorer.commands;
 using com.ibm.team.filesystem.ui.sandboxexplorer.events;
 using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
+using com.ibm.team.foundation.core.io;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.status;
 using com.ibm.team.foundation.ui;
@@ -116,7 +117,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
             {
                 // A listed path that contains the new path is replaced by it, once only. The match
                 // is case-insensitive and limited to the path itself or folders below it.
-                if (IsSameOrUnder(current, path))
+                if (ResilientPath.IsSameOrChildOf(current, path))
                 {
                     if (!included)
                     {
@@ -124,7 +125,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
                         temp.Add(path);
                     }
                 }
-                else if (!IsSameOrUnder(path, current))
+                else if (!ResilientPath.IsSameOrChildOf(path, current))
                 {
                     temp.Add(current);
                 }
@@ -145,17 +146,6 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
 
             refreshList.Clear();
             refreshList.AddRange(temp);
-        }
-
-        private static bool IsSameOrUnder(string candidate, string folder)
-        {
-            if (string.Equals(candidate, folder, StringComparison.OrdinalIgnoreCase))
-            {
-                return true;
-            }
-            string prefix = folder.TrimEnd('\\', '/');
-            return candidate.StartsWith(prefix + "\\", StringComparison.OrdinalIgnoreCase)
-                || candidate.StartsWith(prefix + "/", StringComparison.OrdinalIgnoreCase);
         }
 
         protected object RunOperation(string[] resourcesToRefresh, IProgressMonitor monitor)

@@ -1306,7 +1306,12 @@ namespace com.ibm.team.scm.ui.teamartifact.stream
 		
 		public ScmTreeItem FindStreamTreeItem(String itemId)
 		{
-			IEnumerator<TreeItem> iterator = rootItem.GetEnumerator ();
+			return FindStreamTreeItem(rootItem, itemId);
+		}
+		
+		private static ScmTreeItem FindStreamTreeItem(TreeItem parent, String itemId)
+		{
+			IEnumerator<TreeItem> iterator = parent.GetEnumerator ();
 			iterator.Reset ();
 			while (iterator.MoveNext ()) {
 				TreeItem item = iterator.Current;
@@ -1326,15 +1331,8 @@ namespace com.ibm.team.scm.ui.teamartifact.stream
 		{
 			foreach (TreeItem subItem in rootItem.SubItems)
 			{
-				if (subItem.Handle != ScmTreeItem.AllStreamsDummyHandle)
-					continue;
-				foreach (TreeItem child in subItem.SubItems)
-				{
-					ScmTreeItem streamItem = child as ScmTreeItem;
-					StreamWorkingCopy streamWc = streamItem == null ? null : streamItem.Handle as StreamWorkingCopy;
-					if (streamWc != null && streamWc.DTO.ItemId.Equals(itemId))
-						return streamItem;
-				}
+				if (subItem.Handle == ScmTreeItem.AllStreamsDummyHandle)
+					return FindStreamTreeItem(subItem, itemId);
 			}
 			return null;
 		}
