@@ -18,8 +18,7 @@ using com.ibm.team.foundation.ui.wpf;
 namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
 {
     /// <summary>
-    /// Renames the file or folder that was selected when the handler was built, not the one
-    /// selected at execution time.
+    /// Renames the file or folder that is selected at execution time.
     /// </summary>
     class RenameFileOrFolderCommandHandler : SandboxAbstractCommandHandler
     {
@@ -55,10 +54,15 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
                 if (sandboxTreeItem != null)
                 {
                     Object handle = sandboxTreeItem.Handle;
-                    // The handle check only gates the call; the path used afterwards is the
-                    // fileSystemInfo captured in the constructor.
+                    // The path used afterwards is taken from the currently selected item.
                     if (handle is SandboxItemWrapper)
                     {
+                        wrapper = handle as SandboxItemWrapper;
+                        fileSystemInfo = wrapper.Handle;
+                        if (fileSystemInfo == null)
+                        {
+                            return;
+                        }
                         // DirectoryInfo tells the utility whether it is renaming a folder or a
                         // file.
                         RenameFilesUtility_VS.RenameFileOrFolder(sandbox, fileSystemInfo.FullName, fileSystemInfo is DirectoryInfo);
