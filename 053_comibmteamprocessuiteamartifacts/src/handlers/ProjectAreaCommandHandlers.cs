@@ -224,9 +224,9 @@ namespace com.ibm.team.process.ui.teamartifacts.handlers
                         {
                             isExpanded = true;
                         }
-                        // This is a hard cast, so a selected TATreeItem whose Handle is some other
-                        // type throws an InvalidCastException here. A null Handle is skipped.
-                        ProjectAreaWorkingCopy item_Handle = (ProjectAreaWorkingCopy)item.Handle;
+                        // A selected TATreeItem whose Handle is null or some other type is
+                        // skipped.
+                        ProjectAreaWorkingCopy item_Handle = item.Handle as ProjectAreaWorkingCopy;
                         ProjectAreaItem projItem = null;
                         if (item_Handle != null)
                         {
