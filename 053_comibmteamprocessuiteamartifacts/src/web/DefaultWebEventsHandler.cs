@@ -41,8 +41,14 @@ using Microsoft.VisualStudio.Shell;
 		/// </summary>
 		private void WebBrowserProcessLinkClicked(object sender, WebBrowserEventArgument e)
 		{
-			// Throws on a missing or relative href, before the catch in OpenWebURL can log it.
-			OpenWebURL(new System.Uri(e.Href));
+			// A missing or relative href is only traced as a warning.
+			Uri webUrl;
+			if (!Uri.TryCreate(e.Href, UriKind.Absolute, out webUrl))
+			{
+				RTCTrace.Msg(TraceLevel.Warning, "DefaultWebEventsHandler::WebBrowserProcessLinkClicked : invalid url - " + e.Href);
+				return;
+			}
+			OpenWebURL(webUrl);
 		}
 
 		/// <summary>
