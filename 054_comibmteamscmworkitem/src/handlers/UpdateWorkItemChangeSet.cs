@@ -31,21 +31,27 @@ namespace com.ibm.team.scm.workitem.handlers
             // makes the cast null, and the loop then throws.
             WorkItemHistoryWrapper[] wis = sender as WorkItemHistoryWrapper[];
             List<String> wiIds = new List<string>();
+            bool syncRaised = false;
             //Raise SyncCacheEvent in case any changeset or component has associated modified workitem in PCV 
             foreach (WorkItemWrapper wi in wis)
             {
                 wiIds.Add(wi.WorkItemItemID);
+                if (syncRaised)
+                {
+                    continue;
+                }
                 List<PCTreeItem> changeSets = PendingChangesView.GetChangeSetsAssociatedWithWorkitem(wi.WorkItemItemID, PCTreeItemType.INCOMING_CHANGE_SET__FOR_OBSERVED_COMPONENT);
                 if (changeSets != null && changeSets.Count > 0)
                 {
                     PendingChangesSynchronizer.RaiseSyncCacheEvent();
-                    break;
+                    syncRaised = true;
+                    continue;
                 }
                 List<PCTreeItem> outgoingChangeSets = PendingChangesView.GetChangeSetsAssociatedWithWorkitem(wi.WorkItemItemID, PCTreeItemType.OUTGOING_CHANGESET);
                 if (outgoingChangeSets != null && outgoingChangeSets.Count > 0)
                 {
                     PendingChangesSynchronizer.RaiseSyncCacheEvent();
-                    break;
+                    syncRaised = true;
                 }
             }
             if(wiIds.Count > 0)
