@@ -199,6 +199,7 @@ namespace com.ibm.team.scm.workitem.wizards
 	    }
         void getCodeReviewTargetStreamCompleted(object argument, object result, bool isCanceled, Exception exception)
 	    {
+		    updateFinishButtonEnablement();
 		    if (isCanceled) { return; }
 
 		    if (exception != null)
