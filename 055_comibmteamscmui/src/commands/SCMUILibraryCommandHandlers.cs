@@ -434,7 +434,7 @@ namespace com.ibm.team.scm.ui.commands
                 TreeView treeView = (TreeView)routedCommandSource;
                 TreeItem selectedItem = (TreeItem)treeView.SelectedItem;
                 List<object> selectedItems = (treeView as CustomTreeView).GetSelectedItems();
-                object selectedItemParent = selectedItem.Parent;
+                object selectedItemParent = selectedItem != null ? selectedItem.Parent : null;
 
                 if (selectedItem is ScmTreeItem)
                 {
@@ -583,7 +583,7 @@ namespace com.ibm.team.scm.ui.commands
                 TreeView treeView = (TreeView)routedCommandSource;
                 TreeItem selectedItem = (TreeItem)treeView.SelectedItem;
                 List<object> selectedItems = (treeView as CustomTreeView).GetSelectedItems();
-                object selectedItemParent = selectedItem.Parent;
+                object selectedItemParent = selectedItem != null ? selectedItem.Parent : null;
 
                 if (selectedItem is ScmTreeItem)
                 {
@@ -1126,7 +1126,7 @@ namespace com.ibm.team.scm.ui.commands
             {
                 TreeItem selectedItem = (TreeItem)((TreeView)routedCommandSource).SelectedItem;
                 // Compared by reference with the shared dummy handle.
-                if (selectedItem.Handle == ScmTreeItem.MySuspendedChangeSetsDummyHandle)
+                if (selectedItem != null && selectedItem.Handle == ScmTreeItem.MySuspendedChangeSetsDummyHandle)
                 {
                     e.CanExecute = true;
                 }
