@@ -84,7 +84,7 @@ namespace com.ibm.team.scm.ui.dialogs
         }
 
         /// <summary>
-        /// Only items whose ListBoxItem container has been generated and is selected are collected.
+        /// Every selected item is collected, whether or not its ListBoxItem container has been generated.
         /// In flow-all mode the list stays empty, the same as the empty ScopedComponentItemIds that
         /// means all components.
         /// </summary>
@@ -94,11 +94,10 @@ namespace com.ibm.team.scm.ui.dialogs
             this.SelectedComponents.Clear();
             if(!FlowAllComponents)
             {
-                foreach (Object o in ListBox_Components.Items)
+                foreach (Object o in ListBox_Components.SelectedItems)
                 {
                     ListBox_ComponentDetailItem c = o as ListBox_ComponentDetailItem;
-                    ListBoxItem lbi = ListBox_Components.ItemContainerGenerator.ContainerFromItem(o) as ListBoxItem;
-                    if(lbi != null && c != null && lbi.IsSelected)
+                    if(c != null)
                     {
                         SelectedComponents.Add(c.ComponentId);
                     }
