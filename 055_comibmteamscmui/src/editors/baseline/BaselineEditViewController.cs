@@ -230,18 +230,15 @@ namespace com.ibm.team.scm.ui.editors.baseline
                 //if an exception was thrown, enable editor tab and return
                 if (error != null)
                 {
-                    if (error is com.ibm.team.repository.TeamRepositoryException)
-                    {
-                        // The edits were not saved, so the page stays dirty, the user can retry,
-                        // and the tab is re-enabled.
-                        editor.Dirty = true;
-                        tabControl.EnableEditorTab();
-                        String title = ScmUILibrary_VSResources.Save_Snapshot_Failed_Title;
-                        String message = String.Format(ScmUILibrary_VSResources.Save_Baseline_Failed_Message, this.data.BaselineName);
-                        ExceptionHandler.Handle(Parent, title, message, error);
-                    }
-                    // Errors other than TeamRepositoryException return here without re-enabling
-                    // the tab or reporting the error.
+                    // The edits were not saved, so the page stays dirty, the user can retry,
+                    // and the tab is re-enabled.
+                    editor.Dirty = true;
+                    tabControl.EnableEditorTab();
+                    String title = ScmUILibrary_VSResources.Save_Snapshot_Failed_Title;
+                    String message = String.Format(ScmUILibrary_VSResources.Save_Baseline_Failed_Message, this.data.BaselineName);
+                    ExceptionHandler.Handle(Parent, title, message, error);
+                    // Every error returns here after the tab is re-enabled and the error is
+                    // reported.
                     return;
                 }
 
@@ -549,19 +546,18 @@ namespace com.ibm.team.scm.ui.editors.baseline
 
         public bool IsBaselineNameChanged()
         {
-            // These checks throw if the original value was null, because Equals is called on the
-            // original.
-            return !this.originalBaselineName.Equals(this.BaselineName);
+            // These checks treat a null value as an empty string.
+            return !String.Equals(this.originalBaselineName ?? String.Empty, this.BaselineName ?? String.Empty);
         }
 
         public bool AreTagsChanged()
         {
-            return !this.originalTags.Equals(this.Tags);
+            return !String.Equals(this.originalTags ?? String.Empty, this.Tags ?? String.Empty);
         }
 
         public bool IsDescriptionChanged()
         {
-            return !this.originalDescription.Equals(this.Description);
+            return !String.Equals(this.originalDescription ?? String.Empty, this.Description ?? String.Empty);
         }
 
         private static void AssertNotNull(string name, object arg)
