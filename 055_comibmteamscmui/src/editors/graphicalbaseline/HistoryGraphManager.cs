@@ -128,6 +128,12 @@ namespace com.ibm.team.scm.ui.editors.graphicalbaseline
                 return false;
             }
 
+            string[] urlSplit = url.Contains( "#" ) ? url.Split( '#' )[1].Split( '&' ) : new string[0];
+            if ( urlSplit.Length < 2 || urlSplit[1].Split( '=' ).Length < 2 )
+            {
+                return false;
+            }
+
             if ( graph == null )
             {
                 graph = new HistoryGraph();
@@ -138,9 +144,8 @@ namespace com.ibm.team.scm.ui.editors.graphicalbaseline
             graph.RepositoryId = data.Repository.RepositoryId;
             graph.ComponentId = data.ComponentId;
             // Expects the fragment to hold componentId first and contextId second, as FormURL
-            // writes it. A URL without '#' or with fewer than two '&' parts throws
-            // IndexOutOfRangeException.
-            string[] urlSplit = url.Split( '#' )[1].Split( '&' );
+            // writes it. A URL without '#' or with fewer than two '&' parts returns false
+            // above and changes nothing.
             string[] contextIds = urlSplit[1].Split( '=' )[1].Split( ',' );
             graph.ContextIds = new List<String>();
             graph.ContextIds.AddRange( contextIds );
