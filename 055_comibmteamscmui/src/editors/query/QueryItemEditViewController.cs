@@ -602,8 +602,8 @@ namespace com.ibm.team.scm.ui.editors.query
 				{
 					if (error is TeamRepositoryException)
 					{
-						// Any failure that is not a TeamRepositoryException is dropped here with
-						// no message, and the editor stays disabled.
+						// Any failure that is not a TeamRepositoryException is reported in the
+						// else branch below, which re-enables the editor.
 						if ((error as TeamRepositoryException).RemoteExceptionType.Equals("com.ibm.team.repository.common.PermissionDeniedException"))
 						{
 							// Close the editor if the query was saved
@@ -639,6 +639,15 @@ namespace com.ibm.team.scm.ui.editors.query
 							string message = string.Format(ScmUILibrary_VSResources.Save_Query_Failed_Message, GetQueryName());
 							ExceptionHandler.Handle(Parent, title, message, error);
 						}
+					}
+					else
+					{
+						editor.Dirty = true;
+						EnableEditorTabs();
+
+						string title = ScmUILibrary_VSResources.Save_Query_Failed_Title;
+						string message = string.Format(ScmUILibrary_VSResources.Save_Query_Failed_Message, GetQueryName());
+						ExceptionHandler.Handle(Parent, title, message, error);
 					}
 				}
 				else
