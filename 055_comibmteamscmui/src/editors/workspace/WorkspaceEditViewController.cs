@@ -994,6 +994,14 @@ namespace com.ibm.team.scm.ui.editors.workspace
                             ExceptionHandler.Handle(Parent, title, message, error);
                         }
                     }
+                    else
+                    {
+                        editor.Dirty = true;
+                        tabControl.EnableEditorTab();
+                        string title = ScmUILibrary_VSResources.Save_Workspace_Failed_Title;
+                        string message = data.IsStream ? String.Format(ScmUILibrary_VSResources.Save_Stream_Failed_Message, data.WorkspaceName) : String.Format(ScmUILibrary_VSResources.Save_Workspace_Failed_Message, data.WorkspaceName);
+                        ExceptionHandler.Handle(Parent, title, message, error);
+                    }
                 }
                 else 
                 {
