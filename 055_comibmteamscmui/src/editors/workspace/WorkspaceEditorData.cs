@@ -415,6 +415,10 @@ namespace com.ibm.team.scm.ui.editors.workspace
     {
       // The first original with the same key decides the result. A key with no original counts as
       // changed.
+      if (originalCustomAttributes == null)
+      {
+        return true;
+      }
       foreach (Property prop in originalCustomAttributes)
       {
         if (prop.Key.Equals(data.Name))
