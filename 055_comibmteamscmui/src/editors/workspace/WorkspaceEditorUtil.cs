@@ -157,8 +157,12 @@ namespace com.ibm.team.scm.ui.editors.workspace
 
             ProjectAreaWorkingCopy projectArea = null;
 
-            // newWorkspace can be null here if the server lookup returned nothing, and Owner is
-            // then dereferenced without a check.
+            // newWorkspace can be null here if the server lookup returned nothing, and null is
+            // then returned.
+            if (newWorkspace == null)
+            {
+                return res;
+            }
             OwnerType ot = GetOwnerType(newWorkspace.Owner);
             if (ot.Equals(OwnerType.PROJECT_AREA))
             {
