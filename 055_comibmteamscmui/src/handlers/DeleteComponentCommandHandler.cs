@@ -32,7 +32,8 @@ namespace com.ibm.team.scm.ui.handlers
          {
             // When the parameter is a tree view, the focused item must be a component. Any other
             // parameter leaves the command enabled.
-            if (!(((TreeItem)((TreeView)target).SelectedItem).Handle is ComponentWorkingCopy))
+            TreeItem selectedItem = ((TreeView)target).SelectedItem as TreeItem;
+            if (selectedItem == null || !(selectedItem.Handle is ComponentWorkingCopy))
             {
                e.CanExecute = false;
                return;
