@@ -31,7 +31,8 @@ namespace com.ibm.team.scm.ui.handlers
             {
                 // Unlike component deletion, a parameter that is not a tree view disables the
                 // command.
-                if (((TreeItem)((TreeView)target).SelectedItem).Handle is WorkspaceWorkingCopy)
+                object selectedItem = ((TreeView)target).SelectedItem;
+                if (selectedItem != null && ((TreeItem)selectedItem).Handle is WorkspaceWorkingCopy)
                 {                    
                         e.CanExecute = true;
                         return;
