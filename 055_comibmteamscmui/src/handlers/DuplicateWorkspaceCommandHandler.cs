@@ -129,12 +129,13 @@ namespace com.ibm.team.scm.ui.handlers
         }
 
         /// <summary>
-        /// Assumes the tree view has a selected item that is a TreeItem; a null selection or
-        /// another item type throws here.
+        /// Expects the tree view's selected item to be a TreeItem; a null selection or
+        /// another item type yields null.
         /// </summary>
         private static com.ibm.team.scm.common.StreamWorkingCopy GetStreamWorkingCopy(TreeView treeView)
         {   
-            return ((com.ibm.team.foundation.ui.TreeItem)treeView.SelectedItem).Handle as com.ibm.team.scm.common.StreamWorkingCopy ;
+            com.ibm.team.foundation.ui.TreeItem item = treeView.SelectedItem as com.ibm.team.foundation.ui.TreeItem;
+            return item == null ? null : item.Handle as com.ibm.team.scm.common.StreamWorkingCopy ;
         }
 
         /// <summary>
