@@ -597,9 +597,9 @@ namespace com.ibm.team.foundation.ui.annotation.handler
                     }
                     else if (change.iOldEndLine < change.iNewEndLine)
                     {
-                        // Lines after the start line are counted as new; the start line itself
-                        // keeps its history.
-                        for (int k = change.iStartLine + 1; k <= change.iNewEndLine; k++)
+                        // Lines after the old end line are counted as new; the lines up to it
+                        // keep their history.
+                        for (int k = change.iOldEndLine + 1; k <= change.iNewEndLine; k++)
                         {
                             addedLines.Add(k);
                         }
@@ -609,7 +609,7 @@ namespace com.ibm.team.foundation.ui.annotation.handler
                     else if (change.iNewEndLine < change.iOldEndLine)
                     {
                         //This is delete case, 
-                        removedLineRanges.Add(new LineRange(change.iStartLine + 1, change.iOldEndLine));
+                        removedLineRanges.Add(new LineRange(change.iNewEndLine + 1, change.iOldEndLine));
                     }
                 }
 
