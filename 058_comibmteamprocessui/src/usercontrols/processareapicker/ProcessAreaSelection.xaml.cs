@@ -71,7 +71,7 @@ namespace com.ibm.team.process.ui.usercontrols.processareapicker
         {
             // An item is checked when its id is absent from this list, so the list names excluded
             // areas and the change records compare against it.
-            orgProcessAreasList = selectedProcessAreas;
+            orgProcessAreasList = selectedProcessAreas ?? new List<string>();
             if (orgProcessAreasList != null && orgProcessAreasList.Count > 0)
                 Button_DeSelectAll.IsEnabled = true;
             EmbeddedProgressViewer embeddedProgressViewer = new EmbeddedProgressViewer(Block_Progress, true, null);
