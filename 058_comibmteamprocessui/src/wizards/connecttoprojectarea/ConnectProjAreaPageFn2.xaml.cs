@@ -39,6 +39,7 @@ namespace com.ibm.team.process.ui.wizards.connecttoprojectarea
             // IncludeArchivedProjects resolves as soon as the XAML is loaded.
             data = controller.WizardData as ConnectToProjectAreaWizardData;
             DataContext = data;
+            allItemsCheckStrategy = new ConnectProjectAreaCheckStrategy(Dispatcher);
 
             InitializeComponent();
 
