@@ -249,4 +249,20 @@ public partial class FilesystemTests
             Assert.Equal("Snap 2", Assert.Single(Snapshots(server, workspace.DTO.ItemId)).Name);
         }
     }
+
+    [Fact]
+    public void TheBaselineEditorSendsOnlyTheEditedFieldOfABaselineWithNoCommentOrTags()
+    {
+        using (var server = new Server("baseline-edit"))
+        {
+            WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out StreamWorkingCopy main, out string core);
+            BaselineDTO baseline = FilesystemClient.DefaultInstance.GetBaselines(server.Repository, workspace.DTO.ItemId, core, null).BaselineHistoryEntriesInWorkspace.Single().Baseline;
+            var edited = new BaselineEditorData(server.Repository, new BaselineWrapper(baseline.ItemId, baseline.RepositoryURL, baseline.Id, baseline.Name, core, "Core", null, null, baseline));
+            // The save's checks (RunSaveOperation): only the description typed in is sent.
+            edited.Description = "reviewed";
+            Assert.True(edited.IsDescriptionChanged());
+            Assert.False(edited.AreTagsChanged() || edited.IsBaselineNameChanged());
+        }
+    }
+
 }
