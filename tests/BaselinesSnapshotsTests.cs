@@ -265,4 +265,20 @@ public partial class FilesystemTests
         }
     }
 
+    [Fact]
+    public void TheStreamEditorCreatesANewStreamWithACustomAttribute()
+    {
+        using (var server = new Server("new-stream"))
+        {
+            // New Stream: the editor's data for a stream not yet made, an attribute added and
+            // saved as its RunSaveOperation does, then the stream reloaded by its ID.
+            var data = new WorkspaceEditorData(true) { Repository = server.Repository, WorkspaceName = "Release" };
+            data.CustomAttributesListSource.Add(new CustomAttributeData("release", "2.0"));
+            data.WorkspaceDetails = FilesystemClient.DefaultInstance.SaveChangesToWorkspace(server.Repository, null, "Release", null, true, server.ProjectArea, null, null,
+                data.ExistingComponents, data.ComponentChanges, data.ExistingFlowTargets, data.FlowTargetChanges, null, data.GetCustomAttributeChanges(), null);
+            Assert.Equal("Release", ScmClient.DefaultInstance.GetWorkspace(server.Repository, data.WorkspaceId, null).Workspace.Name);
+            Property saved = Assert.Single(FilesystemClient.DefaultInstance.GetWorkspaceCustomAttributes(server.Repository, data.WorkspaceId, null).CustomAttributes);
+            Assert.Equal("release=2.0", saved.Key + "=" + saved.Value);
+        }
+    }
 }
