@@ -245,16 +245,13 @@ namespace com.ibm.team.scm.ui.editors.snapshot
 
                 if (error != null)
                 {
-                    // Only TeamRepositoryException is reported. The editor is kept dirty so the
-                    // same changes can be saved again.
-                    if (error is TeamRepositoryException)
-                    {
-                        editor.Dirty = true;
-                        tabControl.EnableEditorTab();
-                        string title = ScmUILibrary_VSResources.Save_Snapshot_Failed_Title;
-                        string message = string.Format(ScmUILibrary_VSResources.Save_Snapshot_Failed_Message, data.SnapshotName);
-                        ExceptionHandler.Handle(Parent, title, message, error);
-                    }
+                    // The error is reported. The editor is kept dirty so the same changes can be
+                    // saved again.
+                    editor.Dirty = true;
+                    tabControl.EnableEditorTab();
+                    string title = ScmUILibrary_VSResources.Save_Snapshot_Failed_Title;
+                    string message = string.Format(ScmUILibrary_VSResources.Save_Snapshot_Failed_Message, data.SnapshotName);
+                    ExceptionHandler.Handle(Parent, title, message, error);
                     return;
                 }
 
