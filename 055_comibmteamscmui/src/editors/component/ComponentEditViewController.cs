@@ -534,8 +534,6 @@ namespace com.ibm.team.scm.ui.editors.component
             {
                 if (error != null)
                 {
-                    // Only TeamRepositoryException is handled. Any other error leaves the editor
-                    // disabled and dirty, and no message is shown.
                     if (error is com.ibm.team.repository.TeamRepositoryException)
                     {
                         if ((error as com.ibm.team.repository.TeamRepositoryException).RemoteExceptionType.Equals("com.ibm.team.repository.common.PermissionDeniedException"))
@@ -562,6 +560,14 @@ namespace com.ibm.team.scm.ui.editors.component
                             string msg = string.Format(ScmUILibrary_VSResources.Save_Component_Failed_Message, data.ComponentName);
                             ExceptionHandler.Handle(this.Parent, title, msg, error);
                         }
+                    }
+                    else
+                    {
+                        editor.Dirty = true;
+                        tabControl.EnableEditorTab();
+                        string title = ScmUILibrary_VSResources.Save_Component_Failed_Title;
+                        string msg = string.Format(ScmUILibrary_VSResources.Save_Component_Failed_Message, data.ComponentName);
+                        ExceptionHandler.Handle(this.Parent, title, msg, error);
                     }
                 }
                 else
