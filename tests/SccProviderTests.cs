@@ -129,6 +129,16 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void AGraphUrlWithoutItsFragmentChangesNothing()
+        {
+            ITeamRepository repository = new com.ibm.team.repository.client.internalimpl.TeamRepositoryClient("scc-provider-tests.prefs").CreateNewRepositoryConnection(new TeamRepositoryConnectionInfo
+                { RepositoryURI = "https://localhost/jazz/", Name = "graph" });
+            HistoryGraphManager manager = new HistoryGraphManager(new GraphicalBaselineInput("_comp", "_s1", "Comp", repository));
+            Assert.False(manager.UpdateHistoryGraph("https://localhost/jazz/ShowGraphicalBaselines", false));
+            Assert.False(manager.UpdateHistoryGraph("https://localhost/jazz/ShowGraphicalBaselines#componentId=_comp", false));
+        }
+
+        [Fact]
         public void TheCustomGlyphsComeAsAnImageListOfFourCutFromTheStrip()
         {
             // The shell asks the registered service; it is built without the shell's solution and
