@@ -534,35 +534,24 @@ namespace com.ibm.team.scm.ui.editors.component
             {
                 if (error != null)
                 {
-                    if (error is com.ibm.team.repository.TeamRepositoryException)
+                    if (error is com.ibm.team.repository.TeamRepositoryException && (error as com.ibm.team.repository.TeamRepositoryException).RemoteExceptionType.Equals("com.ibm.team.repository.common.PermissionDeniedException"))
                     {
-                        if ((error as com.ibm.team.repository.TeamRepositoryException).RemoteExceptionType.Equals("com.ibm.team.repository.common.PermissionDeniedException"))
+                        // A permission error after the save succeeded comes from the reload:
+                        // the changes are stored but the component can no longer be read, so
+                        // the editor is closed. If the save itself was denied, the editor
+                        // stays open and only the warning is shown.
+                        if (saveSucceeded)
                         {
-                            // A permission error after the save succeeded comes from the reload:
-                            // the changes are stored but the component can no longer be read, so
-                            // the editor is closed. If the save itself was denied, the editor
-                            // stays open and only the warning is shown.
-                            if (saveSucceeded)
-                            {
-                                CloseEditor(false);
-                            }
+                            CloseEditor(false);
+                        }
 
-                            MessageDialog.Warn(editor, ScmUILibrary_VSResources.Component_Permission_Changed_Visibility_Error_Title, ScmUILibrary_VSResources.Component_Permission_Changed_Visibility_Error);
-                            RTCTrace.Msg(TraceLevel.Warning, "Error editing component " + error);
-                        }
-                        else
-                        {
-                            // Stays dirty and the tab is enabled again, so the user can retry the
-                            // save or fix the input.
-                            editor.Dirty = true;
-                            tabControl.EnableEditorTab();
-                            string title = ScmUILibrary_VSResources.Save_Component_Failed_Title;
-                            string msg = string.Format(ScmUILibrary_VSResources.Save_Component_Failed_Message, data.ComponentName);
-                            ExceptionHandler.Handle(this.Parent, title, msg, error);
-                        }
+                        MessageDialog.Warn(editor, ScmUILibrary_VSResources.Component_Permission_Changed_Visibility_Error_Title, ScmUILibrary_VSResources.Component_Permission_Changed_Visibility_Error);
+                        RTCTrace.Msg(TraceLevel.Warning, "Error editing component " + error);
                     }
                     else
                     {
+                        // Stays dirty and the tab is enabled again, so the user can retry the
+                        // save or fix the input.
                         editor.Dirty = true;
                         tabControl.EnableEditorTab();
                         string title = ScmUILibrary_VSResources.Save_Component_Failed_Title;

@@ -600,48 +600,36 @@ namespace com.ibm.team.scm.ui.editors.query
 
 				if (error != null)
 				{
-					if (error is TeamRepositoryException)
+					// Any failure other than a refused permission is reported in the else
+					// branch below, which re-enables the editor.
+					if (error is TeamRepositoryException && (error as TeamRepositoryException).RemoteExceptionType.Equals("com.ibm.team.repository.common.PermissionDeniedException"))
 					{
-						// Any failure that is not a TeamRepositoryException is reported in the
-						// else branch below, which re-enables the editor.
-						if ((error as TeamRepositoryException).RemoteExceptionType.Equals("com.ibm.team.repository.common.PermissionDeniedException"))
+						// Close the editor if the query was saved
+						if (saveSucceeded)
 						{
-							// Close the editor if the query was saved
-							if (saveSucceeded)
-							{
-								CloseEditor(false);
-							}
+							CloseEditor(false);
+						}
 
-							// Show the user a huge, obnoxious error dialog that the save failed
-							if (NewFlag && !saveSucceeded)
-							{
-								WPFUtil.ShowModalDialog(new ErrorDialog(editor, ScmUILibrary_VSResources.Query_Permission_Changed_Visibility_Error_Title, new Status(Severity.ERROR, error.Message)));
-							}
-							else if (NewFlag && (containerNode != null) && saveSucceeded)
-							{
-								// Let the user know that they don't have permissions to add the query to the container ... but query has been saved. 
-								WPFUtil.ShowModalDialog(new ErrorDialog(editor, ScmUILibrary_VSResources.NO_FOLDER_PERMISSIONS_TITLE, new Status(Severity.ERROR, string.Format(ScmUILibrary_VSResources.CANNOT_CREATE_QUERY_UNDER_FOLDER_MESSAGE, GetQueryName()))));
-							}
-							else
-							{
-								MessageDialog.Warn(editor, ScmUILibrary_VSResources.Query_Permission_Changed_Visibility_Error_Title, ScmUILibrary_VSResources.Query_Permission_Changed_Visibility_Error);
-								RTCTrace.Msg(TraceLevel.Warning, "Error editing query " + error);
-							}
+						// Show the user a huge, obnoxious error dialog that the save failed
+						if (NewFlag && !saveSucceeded)
+						{
+							WPFUtil.ShowModalDialog(new ErrorDialog(editor, ScmUILibrary_VSResources.Query_Permission_Changed_Visibility_Error_Title, new Status(Severity.ERROR, error.Message)));
+						}
+						else if (NewFlag && (containerNode != null) && saveSucceeded)
+						{
+							// Let the user know that they don't have permissions to add the query to the container ... but query has been saved. 
+							WPFUtil.ShowModalDialog(new ErrorDialog(editor, ScmUILibrary_VSResources.NO_FOLDER_PERMISSIONS_TITLE, new Status(Severity.ERROR, string.Format(ScmUILibrary_VSResources.CANNOT_CREATE_QUERY_UNDER_FOLDER_MESSAGE, GetQueryName()))));
 						}
 						else
 						{
-							// This allows the save button to be enabled again, but leaves the editor open on the off chance that the problem 
-							// was just some kind of conflict problem.
-							editor.Dirty = true;
-							EnableEditorTabs();
-
-							string title = ScmUILibrary_VSResources.Save_Query_Failed_Title;
-							string message = string.Format(ScmUILibrary_VSResources.Save_Query_Failed_Message, GetQueryName());
-							ExceptionHandler.Handle(Parent, title, message, error);
+							MessageDialog.Warn(editor, ScmUILibrary_VSResources.Query_Permission_Changed_Visibility_Error_Title, ScmUILibrary_VSResources.Query_Permission_Changed_Visibility_Error);
+							RTCTrace.Msg(TraceLevel.Warning, "Error editing query " + error);
 						}
 					}
 					else
 					{
+						// This allows the save button to be enabled again, but leaves the editor open on the off chance that the problem 
+						// was just some kind of conflict problem.
 						editor.Dirty = true;
 						EnableEditorTabs();
 

@@ -938,64 +938,53 @@ namespace com.ibm.team.scm.ui.editors.workspace
                 if (error != null)
                 {
                     // This is an error.  Could be network.  Could be permissions. Let's check.
-                    if (error is TeamRepositoryException)
+                    // Permission denial on a stream is handled apart from other errors. It is
+                    // told apart by the remote exception type name, and the branch depends on
+                    // saveSucceeded and NewFlag.
+                    if (error is TeamRepositoryException && ((error as TeamRepositoryException).RemoteExceptionType.Equals("com.ibm.team.repository.common.PermissionDeniedException")) && data.IsStream)
                     {
-                        // Permission denial on a stream is handled apart from other errors. It is
-                        // told apart by the remote exception type name, and the branch depends on
-                        // saveSucceeded and NewFlag.
-                        if (((error as TeamRepositoryException).RemoteExceptionType.Equals("com.ibm.team.repository.common.PermissionDeniedException")) && data.IsStream) 
-                        {
-                            // Depending if it was a save, or a new stream, several things can happen.
-                            // 1. If it was a save, we will refresh what the visibility should be with the initial read scope.
-                            // 2. If it was a new stream, then we need to err.
+                        // Depending if it was a save, or a new stream, several things can happen.
+                        // 1. If it was a save, we will refresh what the visibility should be with the initial read scope.
+                        // 2. If it was a new stream, then we need to err.
 
-                            // Close the editor if we were saving so the user doesn't see the stale data to work with before the editor closes.
-                            if (saveSucceeded)
-                            {
-                                // If the data reached the server before a later step was refused,
-                                // the editor is closed so that stale values cannot be edited
-                                // further.
-                                this.CloseEditor(false);
-                            }
-                            // Not saved and new means the stream was never created.
-                            if (NewFlag && !saveSucceeded)
-                            {
-                                // This was a new stream and we need to show an error.
-                                WPFUtil.ShowModalDialog(
-                                    new ErrorDialog(editor,
-                                                        ScmUILibrary_VSResources.CREATE_NEW_STREAM_ERROR, 
-                                                        new Status(Severity.ERROR, error.Message)));
-                            } 
-                            // Fix for 245803 - Needed to show a different warning for this.
-                            else if (NewFlag && containerNode != null && saveSucceeded)
-                            {
-                                WPFUtil.ShowModalDialog(
-                                    new ErrorDialog(editor,
-                                                        ScmUILibrary_VSResources.NO_FOLDER_PERMISSIONS_TITLE, 
-                                                        new Status(Severity.ERROR, String.Format(ScmUILibrary_VSResources.CANNOT_CREATE_STREAM_UNDER_FOLDER_MESSAGE, data.WorkspaceName))));
-                            }
-                            else
-                            {
-                                // We tried to save this, so show an error, notify the user this operation will not complete.
-                                MessageDialog.Warn(editor, 
-                                                       ScmUILibrary_VSResources.Stream_Permission_Changed_Visibility_Error_Title,
-                                                       ScmUILibrary_VSResources.Stream_Permission_Changed_Visibility_Error);
-                                RTCTrace.Msg(TraceLevel.Warning, "Error editing stream "+error);
-                            }
-                        } 
-                        else 
+                        // Close the editor if we were saving so the user doesn't see the stale data to work with before the editor closes.
+                        if (saveSucceeded)
                         {
-                            // Other failures keep the edits: the editor stays dirty and the tab is
-                            // enabled again, so the user can retry.
-                            editor.Dirty = true;
-                            tabControl.EnableEditorTab();
-                            string title = ScmUILibrary_VSResources.Save_Workspace_Failed_Title;
-                            string message = data.IsStream ? String.Format(ScmUILibrary_VSResources.Save_Stream_Failed_Message, data.WorkspaceName) : String.Format(ScmUILibrary_VSResources.Save_Workspace_Failed_Message, data.WorkspaceName);
-                            ExceptionHandler.Handle(Parent, title, message, error);
+                            // If the data reached the server before a later step was refused,
+                            // the editor is closed so that stale values cannot be edited
+                            // further.
+                            this.CloseEditor(false);
                         }
-                    }
-                    else
+                        // Not saved and new means the stream was never created.
+                        if (NewFlag && !saveSucceeded)
+                        {
+                            // This was a new stream and we need to show an error.
+                            WPFUtil.ShowModalDialog(
+                                new ErrorDialog(editor,
+                                                    ScmUILibrary_VSResources.CREATE_NEW_STREAM_ERROR, 
+                                                    new Status(Severity.ERROR, error.Message)));
+                        } 
+                        // Fix for 245803 - Needed to show a different warning for this.
+                        else if (NewFlag && containerNode != null && saveSucceeded)
+                        {
+                            WPFUtil.ShowModalDialog(
+                                new ErrorDialog(editor,
+                                                    ScmUILibrary_VSResources.NO_FOLDER_PERMISSIONS_TITLE, 
+                                                    new Status(Severity.ERROR, String.Format(ScmUILibrary_VSResources.CANNOT_CREATE_STREAM_UNDER_FOLDER_MESSAGE, data.WorkspaceName))));
+                        }
+                        else
+                        {
+                            // We tried to save this, so show an error, notify the user this operation will not complete.
+                            MessageDialog.Warn(editor, 
+                                                   ScmUILibrary_VSResources.Stream_Permission_Changed_Visibility_Error_Title,
+                                                   ScmUILibrary_VSResources.Stream_Permission_Changed_Visibility_Error);
+                            RTCTrace.Msg(TraceLevel.Warning, "Error editing stream "+error);
+                        }
+                    } 
+                    else 
                     {
+                        // Other failures keep the edits: the editor stays dirty and the tab is
+                        // enabled again, so the user can retry.
                         editor.Dirty = true;
                         tabControl.EnableEditorTab();
                         string title = ScmUILibrary_VSResources.Save_Workspace_Failed_Title;
