@@ -49,7 +49,7 @@ using EnvDTE80;
 
 namespace com.ibm.team.scm.ui
 {
-    // The start of the package: what the attributes on JazzSccProvider (JazzSccProvider.2.cs)
+    // The start of the package: what the attributes on JazzSccProvider (JazzSccProvider.Package.cs)
     // promise is created and handed on here.
     public sealed partial class JazzSccProvider
     {
