@@ -12,7 +12,7 @@ using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.historyview.handlers;
 using Xunit;
 
-// Issue 38: the compares of 013 OpenCompareEditor as the Pending Changes view (005) and the
+// The compares of 013 OpenCompareEditor as the Pending Changes view (005) and the
 // history view (030) open them, in the external tool the options name (029's External Compare
 // Tools), against the stand-in daemon: a script stands for the tool and keeps what it is handed.
 public partial class FilesystemTests

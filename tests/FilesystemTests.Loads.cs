@@ -15,7 +15,7 @@ using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.rich.rest.dto;
 using Xunit;
 
-// Issues 34 and 35: loads against the stand-in daemon (a whole workspace with files at a
+// Loads against the stand-in daemon (a whole workspace with files at a
 // component's root, Load As of a folder and of a file, an out-of-sync reload of a share loaded with
 // chosen folders) and the repository server's versionables by item id (the Load wizard's folder
 // page, Load As from the repository browser, Change Summary's compare).

@@ -4,7 +4,7 @@ using com.ibm.team.filesystem.client;
 using com.ibm.team.scm.common;
 using Xunit;
 
-// Issue 42 (item 4): a workspace's load is remembered after its sandbox's daemon has ended.
+// A workspace's load is remembered after its sandbox's daemon has ended.
 public partial class FilesystemTests
 {
     // The Load wizard's load (014 LoadWizardData.LoadWorkspace, whose pages are WPF) makes its

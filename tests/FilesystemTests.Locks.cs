@@ -16,7 +16,7 @@ using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.wrappers;
 using Xunit;
 
-// Locks as the client reads them from the stand-in daemon (issue 34): the lock decoration of a
+// Locks as the client reads them from the stand-in daemon: the lock decoration of a
 // locked file (013's LockedResourcesCache, filled by the sandbox's sync cache), the holder by the
 // login's contributor, and the locks and incoming changes a deliver, an undo and a lock answer
 // (013's operations, with the auto-lock options the package start gives).

@@ -13,7 +13,7 @@ using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.ui.editors.baseline;
 using Xunit;
 
-// Issue 38: a workspace loaded in a second sandbox, a folder loaded under another name, and the
+// A workspace loaded in a second sandbox, a folder loaded under another name, and the
 // dates of change sets, baselines and snapshots after their later changes.
 public partial class FilesystemTests
 {

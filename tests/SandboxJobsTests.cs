@@ -17,7 +17,7 @@ using com.ibm.team.scm.common;
 using Stubs;
 using Xunit;
 
-// Issue 22's sandbox jobs against the stand-in daemon (and, where the login's server has the data,
+// Sandbox jobs against the stand-in daemon (and, where the login's server has the data,
 // the stand-in repository server): per-file sync states as the client looks them up, workspaces and
 // streams made on the server by another client, a workspace flowing to its seed stream, the Load
 // wizard's validation and load (of chosen folders, by a load rule), and Unload (keeping or deleting
