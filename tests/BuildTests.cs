@@ -304,7 +304,7 @@ namespace Client.Tests
             manager.LoadManager.LoadChannel(channel, new NullProgressMonitor());
 
             NewsItem item = Assert.Single(channel.getAllItems());
-            // The Team Dashboard's double-click (010 FeedListSectionView) opens the entry's link, the
+            // The Team Dashboard's double-click (FeedListSectionView) opens the entry's link, the
             // result on this server, which the build package's BuildUrlOpenHandler takes.
             Assert.Equal(server.RepositoryUri + "resource/itemOid/com.ibm.team.build.BuildResult/" + builds.Results.Single().ItemId, item.getLink());
             Assert.True(new com.ibm.team.build.commands.BuildUrlOpenHandler().CanOpen(item.getLink()));

@@ -10,9 +10,9 @@ using com.ibm.team.filesystem.service.rest;
 using com.ibm.team.filesystem.ui.data;
 using Xunit;
 
-// The change explorer (006) as its view sets it up on the daemon: Compare With of a workspace and
-// its stream (the input's change sets with their changed files, as the explorer's tree reads them)
-// and the change log that Change Summary saves for its change sets.
+// The change explorer (com.ibm.team.filesystem.changeset) as its view sets it up on the daemon:
+// Compare With of a workspace and its stream (the input's change sets with their changed files, as
+// the explorer's tree reads them) and the change log that Change Summary saves for its change sets.
 public partial class FilesystemTests
 {
     // A workspace whose stream holds its first change set; two more change sets are outgoing.

@@ -15,9 +15,10 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// Pending Changes' change-request links (005's tree) and their removal (013's operation, as
-    /// 005's handler creates it from the link's node): the link on the daemon's change set and the
-    /// back link on the change request, which the stand-in server's proxy reaches.
+    /// Pending Changes' change-request links (in its tree) and their removal
+    /// (RemoveChangeRequestOperation, as the RemoveChangeRequest handler creates it from the link's
+    /// node): the link on the daemon's change set and the back link on the change request, which
+    /// the stand-in server's proxy reaches.
     /// </summary>
     public partial class WorkItemScmClientTests
     {
@@ -62,7 +63,8 @@ namespace Client.Tests
             Assert.DoesNotContain(FilesystemTests.NextView(sandbox), n => n.Type == PCTreeItemType.BaselineSetMultiRepoElement);
         }
 
-        // A change set comment with a quote, an ampersand and a '<' (013's back link PUT).
+        // A change set comment with a quote, an ampersand and a '<'
+        // (ChangeRequestUtils.TryAddBackLink's PUT).
         [Fact]
         public void ABackLinkIsAddedForAChangeSetWhoseCommentHoldsXmlCharacters()
         {

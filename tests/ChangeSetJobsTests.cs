@@ -13,10 +13,11 @@ using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui.teamartifact.changeset;
 using Xunit;
 
-// The change set jobs of the Pending Changes view and the provider's menus (005, 029) through 013's
-// operations, made from the nodes of the Pending Changes tree as the handlers make them, against the
-// stand-in daemon; each checked in the next sync view (and the sandbox's files; a suspend also in Team
-// Artifacts' My Suspended Change Sets of the stand-in server).
+// The change set jobs of the Pending Changes view and the provider's menus through the operations
+// of com.ibm.team.filesystem.client.operations, made from the nodes of the Pending Changes tree as
+// the handlers make them, against the stand-in daemon; each checked in the next sync view (and the
+// sandbox's files; a suspend also in Team Artifacts' My Suspended Change Sets of the stand-in
+// server).
 public partial class FilesystemTests
 {
     // The Pending Changes tree of the sandbox's next sync view.
@@ -43,7 +44,7 @@ public partial class FilesystemTests
     }
 
     // Team Artifacts' My Suspended Change Sets of the login's repository, as its folder reads them
-    // (014's list, filled from the server's change set search).
+    // (ChangeSetDataProvider's list, filled from the server's change set search).
     static List<string> MySuspended(ITeamRepository repository)
     {
         ChangeSetDataProvider.DefaultInstance.InitializeSuspendedChangeSetList(repository, new NullProgressMonitor());

@@ -14,9 +14,9 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// Change Summary (001) of change sets kept by the stand-in server: the steps its content
-    /// control runs (consolidated changes, their parent paths in the change sets' workspace) and
-    /// the tree it shows.
+    /// Change Summary (com.ibm.team.filesystem.changesummary) of change sets kept by the stand-in
+    /// server: the steps its content control runs (consolidated changes, their parent paths in the
+    /// change sets' workspace) and the tree it shows.
     /// </summary>
     public partial class WorkItemScmClientTests
     {

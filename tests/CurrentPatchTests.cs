@@ -8,8 +8,8 @@ using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui;
 using Xunit;
 
-// Move conflicts (005's Pending Changes menu on a conflict of the Unresolved folder: 005
-// MoveConflictsHandler -> 013 MoveConflictsOperation -> CreateCurrentPatch) against the stand-in
+// Move conflicts (the Pending Changes menu on a conflict of the Unresolved folder:
+// MoveConflictsHandler -> MoveConflictsOperation -> CreateCurrentPatch) against the stand-in
 // daemon, checked in the next sync view.
 public partial class FilesystemTests
 {

@@ -6,9 +6,9 @@ using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui;
 using Xunit;
 
-// The component's current patch in the Pending Changes tree (005 PendingChangesTreeBuilder) and
-// Merge patch on its node (005's menu on a ConflictedChange node: MergePatchHandler ->
-// 013 MergePatchOperation -> FilesystemClient.MergePatches) against the stand-in daemon.
+// The component's current patch in the Pending Changes tree (PendingChangesTreeBuilder) and
+// Merge patch on its node (the Pending Changes menu on a ConflictedChange node: MergePatchHandler
+// -> MergePatchOperation -> FilesystemClient.MergePatches) against the stand-in daemon.
 public partial class FilesystemTests
 {
     [Fact]

@@ -13,7 +13,7 @@ using com.ibm.team.scm.ui.util;
 using Stubs;
 using Xunit;
 
-// Annotate of a file of the solution (029's AnnotationUtils, as the source-control provider starts
+// Annotate of a file of the solution (AnnotationUtils, as the source-control provider starts
 // it): the blame of the repository version (the stand-in repository server), carried over to the
 // local file by BlameCalculator, with the change sets' details from the daemon.
 public partial class FilesystemTests
@@ -52,7 +52,7 @@ public partial class FilesystemTests
             ScmVersionable current = ScmClient.DefaultInstance.GetVersionableForPath(repository, "Workspace", "_wsAnnotate", "_cAnnotate", "/a.txt", false, null);
             string fileItemId = current.Versionable.ItemId;
 
-            // What 029's AnnotationUtils.GetBlames calls, in its order (it can't be loaded here: its
+            // What AnnotationUtils.GetBlames calls, in its order (it can't be loaded here: its
             // parameters hold a CommandHandler, whose command binding is WPF): the repository's
             // blame, the repository version (as GetPathForRemoteFile fetches it), BlameCalculator
             // over the local file, the change sets' details.

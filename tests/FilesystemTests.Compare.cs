@@ -12,9 +12,10 @@ using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.historyview.handlers;
 using Xunit;
 
-// The compares of 013 OpenCompareEditor as the Pending Changes view (005) and the
-// history view (030) open them, in the external tool the options name (029's External Compare
-// Tools), against the stand-in daemon: a script stands for the tool and keeps what it is handed.
+// The compares of OpenCompareEditor as the Pending Changes view (com.ibm.team.filesystem.ui) and
+// the history view (com.ibm.team.scm.ui.historyview) open them, in the external tool the options
+// name (ExternalCompareOptionsPage, External Compare Tools), against the stand-in daemon: a script
+// stands for the tool and keeps what it is handed.
 public partial class FilesystemTests
 {
     // Runs the compare with a script as the two-way and three-way tool; each file it was handed
@@ -89,7 +90,8 @@ public partial class FilesystemTests
         }
     }
 
-    // The Pending Changes view's compare of an unresolved change (013 ToCompare on its artifact).
+    // The Pending Changes view's compare of an unresolved change (OpenCompareEditor.ToCompare on
+    // its artifact).
     [Fact]
     public void ComparingAnUnresolvedChangeHandsTheToolTheFileOnDiskAndItsStateInTheWorkspace()
     {
@@ -111,8 +113,9 @@ public partial class FilesystemTests
         }
     }
 
-    // The history view's Compare with Previous of a file's change set (030): the change set read
-    // through the daemon, the file's state before it against the one it left.
+    // The history view's Compare with Previous of a file's change set
+    // (com.ibm.team.scm.ui.historyview): the change set read through the daemon, the file's state
+    // before it against the one it left.
     [Fact]
     public void ComparingAVersionInAFilesHistoryWithThePreviousHandsTheToolBothStates()
     {
@@ -137,9 +140,9 @@ public partial class FilesystemTests
         }
     }
 
-    // A conflict of an accept in the Pending Changes view opened for merging (013 ToMerge): the
-    // three-way tool gets the workspace's own content, the proposed one, their ancestor and the
-    // sandbox's file to merge into.
+    // A conflict of an accept in the Pending Changes view opened for merging
+    // (OpenCompareEditor.ToMerge): the three-way tool gets the workspace's own content, the
+    // proposed one, their ancestor and the sandbox's file to merge into.
     [Fact]
     public void OpeningAConflictForMergingHandsTheToolItsThreeStatesAndTheSandboxsFile()
     {

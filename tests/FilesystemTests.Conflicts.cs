@@ -8,9 +8,9 @@ using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui;
 using Xunit;
 
-// Conflicts of an accept in the Pending Changes view (005's tree over the daemon's sync view) and
-// their resolution by the operations that 005's Resolve handlers run (013), against the stand-in
-// daemon.
+// Conflicts of an accept in the Pending Changes view (its tree over the daemon's sync view) and
+// their resolution by the operations (com.ibm.team.filesystem.client.operations) that its Resolve
+// handlers run, against the stand-in daemon.
 public partial class FilesystemTests
 {
     // Two workspaces of one stream hold a.txt and b.txt; the other one changes both and delivers,

@@ -11,8 +11,8 @@ using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.editors;
 using Xunit;
 
-// Deliver and Accept on a workspace or component node of the Pending Changes view (005's
-// DeliverHandler and AcceptHandler collect the node's artifact and run 013's DeliverOperation or
+// Deliver and Accept on a workspace or component node of the Pending Changes view (its
+// DeliverHandler and AcceptHandler collect the node's artifact and run DeliverOperation or
 // WorkspaceUpdateByAcceptOperation) against the stand-in daemon: the baselines of the workspace or
 // component flow with its change sets, on the stand-in repository server too.
 public partial class FilesystemTests

@@ -13,7 +13,7 @@ using Xunit;
 
 // Show History of a file checked in and delivered through the daemon: the history the stand-in
 // repository server keeps of it (the daemon writes its check-ins and delivers there), read by
-// 030's history input as the source-control provider's Show History opens it.
+// the history input ChangeSetsFromFile as the source-control provider's Show History opens it.
 public partial class FilesystemTests
 {
     // The comments of the change sets Show History lists for a file.

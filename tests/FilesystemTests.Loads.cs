@@ -45,7 +45,7 @@ public partial class FilesystemTests
         }
     }
 
-    // The Load wizard's component roots (014 LoadValidator.GetComponentFoldersForWorkspace, in a
+    // The Load wizard's component roots (LoadValidator.GetComponentFoldersForWorkspace, in a
     // WPF progress dialog): each component of the workspace by its root folder, loaded under its name.
     [Fact]
     public void TheLoadWizardLoadsEachComponentByItsRootFolder()

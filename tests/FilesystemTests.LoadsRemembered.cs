@@ -7,7 +7,7 @@ using Xunit;
 // A workspace's load is remembered after its sandbox's daemon has ended.
 public partial class FilesystemTests
 {
-    // The Load wizard's load (014 LoadWizardData.LoadWorkspace, whose pages are WPF) makes its
+    // The Load wizard's load (LoadWizardData.LoadWorkspace, whose pages are WPF) makes its
     // sandbox current first, which ends the daemon of the sandbox current before; its validation of
     // a later load of the first workspace still names the first sandbox.
     [Fact]

@@ -17,9 +17,10 @@ using com.ibm.team.scm.common.wrappers;
 using Xunit;
 
 // Locks as the client reads them from the stand-in daemon: the lock decoration of a
-// locked file (013's LockedResourcesCache, filled by the sandbox's sync cache), the holder by the
+// locked file (LockedResourcesCache, filled by the sandbox's sync cache), the holder by the
 // login's contributor, and the locks and incoming changes a deliver, an undo and a lock answer
-// (013's operations, with the auto-lock options the package start gives).
+// (DeliverOperation, UndoLocalChangesOperation and LockResourcesOperation, with the auto-lock
+// options the package start gives).
 public partial class FilesystemTests
 {
     // Another user of the stand-in server locks the file in the stream, from a daemon of their own.

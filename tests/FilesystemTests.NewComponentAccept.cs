@@ -7,8 +7,8 @@ using com.ibm.team.scm.common;
 using Xunit;
 
 // A component new in the flow target (made in another workspace and delivered to the stream),
-// accepted on its incoming node in the Pending Changes view (013's WorkspaceUpdateByAcceptOperation,
-// as 005's AcceptHandler runs it): the workspace holds it, on the server too (at the stream's
+// accepted on its incoming node in the Pending Changes view (WorkspaceUpdateByAcceptOperation,
+// as AcceptHandler runs it): the workspace holds it, on the server too (at the stream's
 // baseline of it), and a later load of the workspace has its files.
 public partial class FilesystemTests
 {

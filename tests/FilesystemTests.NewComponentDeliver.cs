@@ -9,10 +9,10 @@ using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
 using Xunit;
 
-// A component made in a workspace (the New Component dialog's call, 013's
-// CreateNewComponentForWorkspace), given files by sharing a folder into it and delivered on the
-// workspace node (013's DeliverOperation): the stream on the server holds it, and a workspace made
-// there from the stream's components loads its files.
+// A component made in a workspace (the New Component dialog's call,
+// FilesystemClient.CreateNewComponentForWorkspace), given files by sharing a folder into it and
+// delivered on the workspace node (DeliverOperation): the stream on the server holds it, and a
+// workspace made there from the stream's components loads its files.
 public partial class FilesystemTests
 {
     // A component made in the workspace loaded in the sandbox, its folder (a file with the text)

@@ -6,7 +6,7 @@ using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui;
 using Xunit;
 
-// Enter or a double-click on a file change of the Pending Changes tree (005 PendingChangesControl's
+// Enter or a double-click on a file change of the Pending Changes tree (PendingChangesControl's
 // OpenCompare, then OpenInCompareEditorHandler.Open; their WPF classes Mono can't load, so the test
 // makes the calls they make): the nodes they open as the tree builder makes them, and the compare
 // of each in the external tool the options name, against the stand-in daemon.

@@ -28,10 +28,11 @@ using Stubs;
 using Xunit;
 
 // What the client shows of a sandbox's files and change sets from the stand-in daemon's answers:
-// an ignored file and the rule ignoring it (052's Sandbox Explorer overlay, 014's Unignore list),
-// a file's remote path and state (014's properties extenders over ResourcePropertyData), a
-// conflict's file in the sync cache (029's source-control glyph), and change set dates (020's
-// Locate Change Sets rows from the work item hierarchy, the change set views' tooltips).
+// an ignored file and the rule ignoring it (the Sandbox Explorer's overlay, UnIgnoreListWindow's
+// list), a file's remote path and state (the com.ibm.team.scm.ui.jazzproperties extenders over
+// ResourcePropertyData), a conflict's file in the sync cache (SccProviderService's source-control
+// glyph), and change set dates (the Locate Change Sets rows from the work item hierarchy, the
+// change set views' tooltips).
 public partial class FilesystemTests
 {
     // A path in a component as PathUtil.GetResourcePath gives it: with '/' on Windows, with the
@@ -39,7 +40,7 @@ public partial class FilesystemTests
     static string Slashed(string path) { return path.Replace('/', Path.AltDirectorySeparatorChar); }
 
     // The Sandbox Explorer reads an ignored file's properties (its overlay); the Unignore window
-    // (014 UnIgnoreListWindow.ComputeInitialPatternList, which runs under a WPF window) lists the
+    // (UnIgnoreListWindow.ComputeInitialPatternList, which runs under a WPF window) lists the
     // rules of its ignore reason, and its OK removes them as FilesystemUtil.UnIgnoreWithProgress does.
     [Fact]
     public void AnIgnoredFileReadsIgnoredWithItsRuleAndTheUnignoreListShowsIt()
@@ -65,8 +66,9 @@ public partial class FilesystemTests
         Assert.False(client.GetResourceProperties(sandbox, log, false, null).Ignored);
     }
 
-    // The properties window's extenders (014's, as BasicResourceExtenderProvider.CreateExtender
-    // makes it past its WPF progress runner, and 029's Solution Explorer one) over the file's
+    // The properties window's extenders (com.ibm.team.scm.ui.jazzproperties' FileResourceExtender,
+    // as BasicResourceExtenderProvider.CreateExtender makes it past its WPF progress runner, and
+    // the Solution Explorer one of com.ibm.team.scm.ui.extender) over the file's
     // ResourcePropertyData: its path in the component, its states, and the state id of the version
     // the repository holds.
     [Fact]
@@ -92,7 +94,7 @@ public partial class FilesystemTests
         }
     }
 
-    // The source-control glyph of a solution file (029 SccProviderService.GetSccGlyph) is chosen
+    // The source-control glyph of a solution file (SccProviderService.GetSccGlyph) is chosen
     // from the sync cache's status of its path: a conflict in the workspace, and a local one.
     [Fact]
     public void AConflictMarksItsFileInTheSyncCache()
@@ -114,11 +116,11 @@ public partial class FilesystemTests
         Assert.Equal(date.AddTicks(-(date.Ticks % TimeSpan.TicksPerMinute)), DateTime.Parse(changeSet.LastChangeFormattedDate, CultureInfo.CurrentCulture));
     }
 
-    // Locate Change Sets (020 LocateChangeSetControl.InsertChangeSetsForNode, a WPF control) labels
-    // each change set of a work item with the date of its last change; the change set view (006's
-    // tooltips, over RawChangeSetDataProvider's change sets) shows their formatted dates, of one
-    // the daemon holds and of one it reads from the login's server; the change set tooltip the
-    // history view's items give (014 ChangeSetUtil) shows it for the Pending Changes' wrapper.
+    // Locate Change Sets (LocateChangeSetControl.InsertChangeSetsForNode, a WPF control) labels
+    // each change set of a work item with the date of its last change; the change set view (the
+    // view's tooltips, over RawChangeSetDataProvider's change sets) shows their formatted dates, of
+    // one the daemon holds and of one it reads from the login's server; the change set tooltip the
+    // history view's items give (ChangeSetUtil) shows it for the Pending Changes' wrapper.
     [Fact]
     public void LocateChangeSetsAndTheTooltipsShowEachChangeSetsDate()
     {

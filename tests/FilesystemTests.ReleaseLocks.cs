@@ -12,11 +12,12 @@ using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.wrappers;
 using Xunit;
 
-// What the change set jobs do beyond the sandbox (013's operations against the stand-ins): the
-// user's locks on the files of a suspend, discard or undo of checked-in changes, as the auto-lock
-// options ask (release or hold; a resume takes them when asked to hold them), and the change sets a suspend or discard takes out of the
-// workspace on the login's server (its change set search, and the files a load reads there) until
-// resumed or accepted again.
+// What the change set jobs do beyond the sandbox (the operations of
+// com.ibm.team.filesystem.client.operations against the stand-ins): the user's locks on the files
+// of a suspend, discard or undo of checked-in changes, as the auto-lock options ask (release or
+// hold; a resume takes them when asked to hold them), and the change sets a suspend or discard
+// takes out of the workspace on the login's server (its change set search, and the files a load
+// reads there) until resumed or accepted again.
 public partial class FilesystemTests
 {
     [Fact]

@@ -8,8 +8,8 @@ using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.wrappers;
 using Xunit;
 
-// Replace in Flow Target on a workspace or component node of the Pending Changes view (005's
-// ReplaceWorkspaceHandler and 029's ReplaceInFlowTargetMenuContribution run 013's
+// Replace in Flow Target on a workspace or component node of the Pending Changes view (its
+// ReplaceWorkspaceHandler and the provider's ReplaceInFlowTargetMenuContribution run
 // WorkspaceUpdateByReplaceInFlowTargetOperation with the node's wrapper) against the stand-in
 // daemon: the stream takes the workspace's change sets and baselines, on the stand-in server too.
 public partial class FilesystemTests

@@ -9,9 +9,9 @@ using com.ibm.team.scm.ui;
 using com.ibm.team.scm.ui.embeddedwebui;
 using Xunit;
 
-// Replace with a state of the workspace's history: the embedded history page's hook (014's
-// ReplaceInWorkspaceHook, its PerformRollback as invokeOperation runs it once the user agreed),
-// 013's WorkspaceUpdateByRollbackOperation through the daemon, seen in the sandbox, a new load and
+// Replace with a state of the workspace's history: the embedded history page's hook
+// (ReplaceInWorkspaceHook, its PerformRollback as invokeOperation runs it once the user agreed),
+// WorkspaceUpdateByRollbackOperation through the daemon, seen in the sandbox, a new load and
 // the workspace's change set search on the server.
 public partial class FilesystemTests
 {

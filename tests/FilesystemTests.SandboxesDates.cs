@@ -17,7 +17,7 @@ using Xunit;
 // dates of change sets, baselines and snapshots after their later changes.
 public partial class FilesystemTests
 {
-    // The Load wizard's validation (014 LoadValidator, whose warning is a WPF dialog) of a load
+    // The Load wizard's validation (LoadValidator, whose warning is a WPF dialog) of a load
     // into a second sandbox: the workspace, the first sandbox and its host are named.
     [Fact]
     public void LoadingAWorkspaceIntoASecondSandboxNamesTheFirst()
@@ -36,8 +36,8 @@ public partial class FilesystemTests
         }
     }
 
-    // The Sandbox Explorer's menu (052, its top-level folder test): a folder loaded with Load As
-    // under another name says so; one loaded under its own name doesn't.
+    // The Sandbox Explorer's menu (SandboxExplorerContextMenu, its top-level folder test): a folder
+    // loaded with Load As under another name says so; one loaded under its own name doesn't.
     [Fact]
     public void AFolderLoadedUnderAnotherNameReadsSo()
     {

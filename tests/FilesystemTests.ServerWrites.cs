@@ -12,8 +12,9 @@ using com.ibm.team.scm.common;
 using Xunit;
 
 // Workspace changes made through the daemon that reach the login's server: Replace With Baseline
-// (029's Replace With, 013's WorkspaceUpdateByReplaceComponentOperation), undo of checked-in changes
-// and the workspace editor's owner change, seen in a load into a new sandbox and on the server.
+// (ComponentReplaceWithMenuContribution's Replace With,
+// WorkspaceUpdateByReplaceComponentOperation), undo of checked-in changes and the workspace
+// editor's owner change, seen in a load into a new sandbox and on the server.
 public partial class FilesystemTests
 {
     static string[] Files(string sandbox)

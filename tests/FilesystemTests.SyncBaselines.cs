@@ -19,7 +19,7 @@ using Xunit;
 
 // Baselines and components in the sync view of the stand-in daemon, kept on the stand-in
 // repository server: a baseline made in a workspace is outgoing, delivered to the stream by
-// Deliver All's baseline step (013 DeliverOperation) and accepted in another workspace by the
+// Deliver All's baseline step (DeliverOperation) and accepted in another workspace by the
 // accept of its incoming baselines (WorkspaceUpdateByAcceptOperation); the sync view names the
 // stream target (the deliver's flow target analysis, the change summary's default workspace) and
 // a component removed from the workspace as removed; the sync status counts baselines and

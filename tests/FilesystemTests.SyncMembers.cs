@@ -19,8 +19,9 @@ using Xunit;
 // a component added in the stream is incoming (the file browser opens it in the stream, the
 // change summary's default workspace is the stream), one added to the workspace outgoing, both
 // counted by the sync status; a component changed since its baseline is marked dirty for the
-// Team Artifacts' baseline decoration (013's sync cache event); a component locked in the stream
-// by another user is decorated as the team's lock in the repository file browser (014).
+// Team Artifacts' baseline decoration (SyncEventsMediator's DirtyComponentsEvent); a component
+// locked in the stream by another user is decorated as the team's lock in the repository file
+// browser (RepositoryItemViewModel).
 public partial class FilesystemTests
 {
     static string AddComponent(Server server, string workspaceItemId, string name, bool stream, string newComponent)

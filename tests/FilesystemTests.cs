@@ -29,12 +29,12 @@ using com.ibm.team.scm.common.editors;
 using Stubs;
 using Xunit;
 
-// The filesystem daemon stream (008, 034): the daemon that 008 starts for a sandbox (the stand-in
+// The filesystem daemon stream: the daemon that FilesystemDaemon starts for a sandbox (the stand-in
 // in stubs/ScmDaemon, copied to <test dir>/scmtools/eclipse/scm.exe) and the sandbox jobs called
-// on it with 034's parameters: load, check-in, deliver and accept through 013's FilesystemClient as
-// the program calls them, the rest through 008's proxies; the Pending Changes view's jobs (005's tree
-// over 013's sync cache), and, with the stand-in repository server, locks and the workspace and
-// stream lists and editor.
+// on it with their Parms* parameters: load, check-in, deliver and accept through FilesystemClient
+// as the program calls them, the rest through FSDaemonRestInvocationProxy's proxies; the Pending
+// Changes view's jobs (PendingChangesTreeBuilder over SyncCache), and, with the stand-in repository
+// server, locks and the workspace and stream lists and editor.
 public partial class FilesystemTests : IClassFixture<FilesystemTests.Daemons>, IDisposable
 {
     public void Dispose()
@@ -107,7 +107,8 @@ public partial class FilesystemTests : IClassFixture<FilesystemTests.Daemons>, I
         return FSDaemonRestInvocationProxy.CreateDaemonProxy<IFilesystemRestClient>(connection);
     }
 
-    // The sandbox's client as 013 reaches it: its copy file area and the daemon started for it.
+    // The sandbox's client as FSServiceInterfaceManager reaches it: its copy file area and the
+    // daemon started for it.
     static IFilesystemRestClient Client(string sandbox)
     {
         return FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(sandbox, null);
@@ -434,8 +435,8 @@ public partial class FilesystemTests : IClassFixture<FilesystemTests.Daemons>, I
     }
 
     // The Pending Changes view of a sandbox: the sandbox's sync cache made current (as the provider
-    // does for an open solution), each sync view its event carries turned into the tree by 005's
-    // tree builder.
+    // does for an open solution), each sync view its event carries turned into the tree by
+    // PendingChangesTreeBuilder.
     sealed class PendingChanges : IDisposable
     {
         readonly string sandbox;

@@ -161,7 +161,7 @@ namespace Client.Tests
             string team = process.AddTeamArea(alpha, "Team");
             ProjectAreaWorkingCopy area = client.GetProjectAreaByUUID(repository, alpha, null);
             client.ConnectProjectAreas(new List<ProjectAreaWorkingCopy> { area });
-            // As 053's filter dialog stores an excluded team area.
+            // As TeamArtifactTWUserControl's filter dialog stores an excluded team area.
             TeamAreaWorkingCopy teamArea = Assert.Single(client.GetTeamAreaHierarchyForProjectArea(area, null));
             TANFilterManager filter = TANFilterManager.GetInstance();
             filter.AddProcessAreaFilter(teamArea.Repository.RepositoryId, teamArea.Parent.DTO.ItemId, teamArea.ItemId, false);

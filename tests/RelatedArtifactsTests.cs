@@ -26,10 +26,11 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The related artifacts of a file (014's Add, Open and Remove Related Artifacts): the link
-    /// types and providers the daemon reads from the stand-in server, the provider's picker, the
-    /// link written with the file's properties, listed in a global configuration and removed, and
-    /// the linked artifacts' compact renderings; the project area the add finds for a file.
+    /// The related artifacts of a file (RelatedArtifactsLinkedToFileCommandHandler's Add, Open and
+    /// Remove Related Artifacts): the link types and providers the daemon reads from the stand-in
+    /// server, the provider's picker, the link written with the file's properties, listed in a
+    /// global configuration and removed, and the linked artifacts' compact renderings; the project
+    /// area the add finds for a file.
     /// </summary>
     public partial class WorkItemScmClientTests
     {

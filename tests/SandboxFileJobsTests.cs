@@ -26,13 +26,14 @@ using Stubs;
 using Xunit;
 
 // The sandbox, load and file jobs of the stand-in daemon, each through the client code its menu or
-// page runs: Annotate's lookup of the local file (029 AnnotationUtils -> FindShareables), the file
-// properties page (014 PropertiesGetSetter's changes -> the ResourceProperties write, then the read), the
-// history view's Load and Delete Content (030 -> LoadFiles, DeleteContent), Change Access (014
-// AccessPermissionHandler -> SetVersionablePermissions, read back from the repository server, and
-// the properties window's Read Access naming the team area),
-// Generate Load Rules (052 -> SandboxLoadRules), and the requests the client sends on its own: the
-// check-in and transfer options, the Pending Changes filters and Repair.
+// page runs: Annotate's lookup of the local file (AnnotationUtils -> FindShareables), the file
+// properties page (PropertiesGetSetter's changes -> the ResourceProperties write, then the read),
+// the history view's Load and Delete Content (LoadFileOperation, DeleteContentOperation ->
+// LoadFiles, DeleteContent), Change Access (AccessPermissionHandler -> SetVersionablePermissions,
+// read back from the repository server, and the properties window's Read Access naming the team
+// area), Generate Load Rules (CreateLoadRuleCommandHandler -> SandboxLoadRules), and the requests
+// the client sends on its own: the check-in and transfer options, the Pending Changes filters and
+// Repair.
 public partial class FilesystemTests
 {
     // The sync cache's current sandbox (the open solution's) for the time of a test.
@@ -307,7 +308,7 @@ public partial class FilesystemTests
         Assert.Equal(7, FilesystemClient.DefaultInstance.GetMaxChangesInChangesets(null));
     }
 
-    // Options > Repair metadata (014 SccProviderOptionsControl -> FilesystemClient.Repair). The
+    // Options > Repair metadata (SccProviderOptionsControl -> FilesystemClient.Repair). The
     // corruption listener the sync cache registers is told of a corrupt sandbox too, but the
     // notification channel can't resolve notification classes under Mono (Assembly.GetTypes of the
     // client fails on its WPF types), so that report is not followed here.

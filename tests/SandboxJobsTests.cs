@@ -48,7 +48,7 @@ public partial class FilesystemTests
         }
     }
 
-    // The glyph of a Solution Explorer item (029 SccProviderService.GetSccGlyph) is chosen from the
+    // The glyph of a Solution Explorer item (SccProviderService.GetSccGlyph) is chosen from the
     // sync cache's status of its path, which the cache looks up sandbox-relative, as
     // FilesystemClient.GetRelativePath gives it on Windows ("/comp/done.txt"; under Mono a full
     // path is not taken as rooted and the alternate separator is '\', so the relative path is
@@ -213,9 +213,10 @@ public partial class FilesystemTests
         return Assert.Single(Assert.Single(component.OutgoingChangeSetsAfterBasis).Changes.SelectMany(f => f.Changes));
     }
 
-    // A rename made in Visual Studio (the file renamed on disk, then joined as one change, as 029's
-    // RenameResource does) shows as one move of the file from its old path and checks in as one;
-    // a top-level folder renamed in the Sandbox Explorer (and again, from its new name) re-roots its share.
+    // A rename made in Visual Studio (the file renamed on disk, then joined as one change, as
+    // SccProviderService's RenameResource does) shows as one move of the file from its old path and
+    // checks in as one; a top-level folder renamed in the Sandbox Explorer (and again, from its new
+    // name) re-roots its share.
     [Fact]
     public void ARenamedFileShowsAndChecksInAsOneMoveAndARenamedTopLevelFolderMovesItsShare()
     {
@@ -297,8 +298,8 @@ public partial class FilesystemTests
         return ScmClient.DefaultInstance.GetBatchChildEntriesForRoot(server.Repository, workspace.DTO.ItemId, null).Single().Report.Entries.Single(e => e.Key == "src").Value.ItemId;
     }
 
-    // 014's LoadWizardData (its pages are WPF, which Mono can't load) validates on Finish through
-    // the validator's call (055 LoadValidator_VS: by folders, or by load rule) and then loads with
+    // LoadWizardData (its pages are WPF, which Mono can't load) validates on Finish through
+    // the validator's call (LoadValidator_VS: by folders, or by load rule) and then loads with
     // its FoldersToLoad (null for the whole workspace) and SandboxSubfolder: those calls are made.
     [Fact]
     public void TheLoadWizardValidatesAndLoadsAWholeWorkspaceAndChosenFolders()
@@ -322,7 +323,7 @@ public partial class FilesystemTests
             Assert.Equal("from the server", File.ReadAllText(Path.Combine(chosen, "comp", "src", "a.txt")));
             Assert.False(Directory.Exists(Path.Combine(chosen, "comp", "doc")));
 
-            // Pending Changes' reload out of sync: what is out of sync (014 LoadValidator's first
+            // Pending Changes' reload out of sync: what is out of sync (LoadValidator's first
             // step), then the load of its shares.
             File.WriteAllText(Path.Combine(whole, "Core", "src", "a.txt"), "changed");
             CheckIn(Client(whole), whole, Path.Combine(whole, "Core", "src", "a.txt"), "changed");
@@ -334,9 +335,9 @@ public partial class FilesystemTests
         }
     }
 
-    // Generate Load Rules (052 CreateLoadRules: the sandbox's rule written to its file) of a
-    // sandbox loading one folder, then the Load wizard by that local rule file (014 LoadValidator's
-    // HandleLoadRule, LoadWizardData's load by rule) into another sandbox.
+    // Generate Load Rules (CreateLoadRuleCommandHandler.CreateLoadRules: the sandbox's rule written
+    // to its file) of a sandbox loading one folder, then the Load wizard by that local rule file
+    // (LoadValidator's HandleLoadRule, LoadWizardData's load by rule) into another sandbox.
     [Fact]
     public void ALoadByAGeneratedRuleLoadsOnlyTheFoldersItNames()
     {

@@ -16,9 +16,9 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The source control package's registration (029): what its attributes write for the shell
-    /// to find the provider, its solution properties and its option pages; and the graphical
-    /// baseline editor of 055 reopening with the history the user widened.
+    /// The source control package's registration (JazzSccProvider): what its attributes write for
+    /// the shell to find the provider, its solution properties and its option pages; and the
+    /// graphical baseline editor (HistoryGraphManager) reopening with the history the user widened.
     /// </summary>
     public class SccProviderTests
     {

@@ -14,11 +14,11 @@ namespace Client.Tests
     public partial class WorkItemScmClientTests
     {
         /// <summary>
-        /// New Repository Workspace from a stream: the name the wizard proposes (014's page 2 reads
-        /// the server's configuration data for the seed stream), the stream's components page 3
-        /// lists (all kept selected), then the workspace made as the wizard's controller makes it
-        /// (through the daemon, each component seeded from the stream): it gets the stream's
-        /// components, there and on the server.
+        /// New Repository Workspace from a stream: the name the wizard proposes
+        /// (NewRepositoryWorkspace_Page2 reads the server's configuration data for the seed
+        /// stream), the stream's components page 3 lists (all kept selected), then the workspace
+        /// made as the wizard's controller makes it (through the daemon, each component seeded from
+        /// the stream): it gets the stream's components, there and on the server.
         /// </summary>
         [Fact]
         public void ANewWorkspaceFromAStreamGetsTheStreamsComponents()

@@ -22,9 +22,9 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The SCM searches (005's change set and 014's file search inputs, as their handlers show
-    /// them), the server information read at login (014's ComponentHierarchyManager) and the
-    /// requests of the compare wizards, against the stand-in server's SCM services.
+    /// The SCM searches (the search inputs ChangeSetSearchData and FileSearchData, as their
+    /// handlers show them), the server information read at login (ComponentHierarchyManager) and
+    /// the requests of the compare wizards, against the stand-in server's SCM services.
     /// </summary>
     public partial class WorkItemScmClientTests
     {

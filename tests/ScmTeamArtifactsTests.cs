@@ -28,9 +28,10 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// Team Artifacts' source control node of a repository (014's data providers as 029's expand
-    /// handler and 055's folder commands call them) against the stand-in server's SCM services,
-    /// with the stand-in daemon for the change sets and workspace details it resolves.
+    /// Team Artifacts' source control node of a repository (the com.ibm.team.scm.ui.teamartifact
+    /// data providers as ScmTeamArtifactsContributions' expand handler and
+    /// SCMUILibraryCommandHandlers' folder commands call them) against the stand-in server's SCM
+    /// services, with the stand-in daemon for the change sets and workspace details it resolves.
     /// </summary>
     public partial class WorkItemScmClientTests
     {

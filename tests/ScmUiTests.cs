@@ -9,8 +9,8 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The SCM UI library (014): a saved query turned back into search criteria and those into the
-    /// query's criteria lines, and the command labels read from its resources.
+    /// The SCM UI library (com.ibm.team.scm.ui): a saved query turned back into search criteria and
+    /// those into the query's criteria lines, and the command labels read from its resources.
     /// </summary>
     public class ScmUiTests
     {

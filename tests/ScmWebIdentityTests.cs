@@ -8,9 +8,9 @@ namespace Client.Tests
     public partial class WorkItemScmClientTests
     {
         /// <summary>
-        /// The embedded web control (014) asks the repository's identity endpoint which
-        /// authorization server it uses (the lookup SetBrowserUrl runs for a repository logged in
-        /// by OIDC) and lets the browser navigate there.
+        /// The embedded web control (EmbeddedWebUIControl) asks the repository's identity endpoint
+        /// which authorization server it uses (the lookup SetBrowserUrl runs for a repository
+        /// logged in by OIDC) and lets the browser navigate there.
         /// </summary>
         [Fact]
         public void TheEmbeddedWebControlAllowsTheAuthorizationServerTheIdentityEndpointNames()

@@ -13,8 +13,9 @@ using Xunit;
 
 namespace Client.Tests
 {
-    // A work item taken off a change set and linked to it again (054's operations through the
-    // stand-in daemon), as Locate Change Sets (020) then finds it on the repository server.
+    // A work item taken off a change set and linked to it again (RemoveWorkItemsOperation and
+    // AddWorkItemsOperation through the stand-in daemon), as Locate Change Sets
+    // (WorkItemChangeSetsData) then finds it on the repository server.
     public partial class ScmWorkItemTests
     {
         private IEnumerable<ISearchResultObject> LocateChangeSets(WorkItemDTO workItem)

@@ -32,8 +32,9 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The work items of change sets (054): opening them as web links and resolving them, through
-    /// 054's operations against the stand-in repository server and its work item services.
+    /// The work items of change sets: opening them as web links and resolving them, through the
+    /// operations of com.ibm.team.scm.workitem.operations against the stand-in repository server
+    /// and its work item services.
     /// </summary>
     public partial class ScmWorkItemTests : IDisposable
     {
@@ -185,7 +186,7 @@ namespace Client.Tests
         }
 
         // A change set checked in to a sandbox of the stand-in daemon (logged in to the server) and
-        // associated with the work item through 054's operation; then the check, while connected.
+        // associated with the work item by AddWorkItemsOperation; then the check, while connected.
         private void WithAssociatedChangeSet(string name, WorkItemDTO workItem, Action<string, string> check, string target = null)
         {
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(FilesystemTests).TypeHandle);

@@ -21,12 +21,13 @@ using Stubs;
 using Xunit;
 
 // What the stand-in server records and answers for the jobs of several views: a change set the
-// daemon suspends (the workspace's change set search, 005's search input), a build's result
-// records (023's Builds view rows and result editor), the read access New Repository Workspace
-// proposes (014's wizard data) and the address of a work item the work items dialog (054) opens.
+// daemon suspends (the workspace's change set search, ChangeSetSearchData), a build's result
+// records (the Builds view's BuildResultViewObject rows and result editor), the read access New
+// Repository Workspace proposes (NewWorkspaceWizardData) and the address of a work item the work
+// items dialog (AddRemoveWorkItemDialog) opens.
 public partial class FilesystemTests
 {
-    // The comments of the change sets the workspace's change set search (005) lists.
+    // The comments of the change sets that the workspace's ChangeSetSearchData lists.
     static List<string> SearchedInWorkspace(Server server, string workspace)
     {
         var search = new ChangeSetSearchData("ChangeSets", new ParmsChangeSetSearchCriteria { contextHandleItemId = workspace, contextType = "workspace", length = 10 }, server.Repository);
@@ -60,8 +61,8 @@ namespace Client.Tests
 {
     public partial class BuildTests
     {
-        // A running build of a definition that took a minute before: the Builds view's row (023
-        // BuildResultViewObject, from the records BuildClient reads) names the requestor and shows
+        // A running build of a definition that took a minute before: the Builds view's row
+        // (BuildResultViewObject, from the records BuildClient reads) names the requestor and shows
         // its percent, activity and estimated end; the result editor's Properties tab shows the definition's
         // properties as the request changed them.
         [Fact]
@@ -120,7 +121,7 @@ namespace Client.Tests
 {
     public partial class ScmWorkItemTests
     {
-        // The work items dialog's Open (054 AddRemoveWorkItemDialog) fetches each selected work item
+        // The work items dialog's Open (AddRemoveWorkItemDialog) fetches each selected work item
         // and opens its location in the web client.
         [Fact]
         public void TheWorkItemsDialogOpensAWorkItemAtItsLocation()

@@ -14,7 +14,7 @@ using Xunit;
 // Change Summary of a change set that changed a component's subcomponents: the subcomponent added
 // in the workspace (the daemon writes the parent component's ".subcomponent_info" to the stand-in
 // server in a change set of the workspace), found by Locate Change Sets, its consolidated changes
-// as 001's content control computes them, and the subcomponents it asks the daemon for.
+// as ChangeSummaryContentControl computes them, and the subcomponents it asks the daemon for.
 public partial class FilesystemTests
 {
     [Fact]

@@ -15,8 +15,9 @@ using Xunit;
 
 namespace Client.Tests
 {
-    // Team Artifacts stream (053, 018, 021, 027): the non-WPF logic behind the tree's favorites,
-    // the Team Advisor and the link hovers.
+    // Team Artifacts stream (the teamartifacts, favorites, teamadvisor and richhover namespaces of
+    // com.ibm.team.process.ui): the non-WPF logic behind the tree's favorites, the Team Advisor and
+    // the link hovers.
     public class TeamArtifactsTests
     {
         // The tree's root node (TATreeItem) carries WPF font fields that Mono can't load, so the

@@ -17,8 +17,9 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// RtcWebuiHost.exe (part 039) and its browser form (026, 017), run under Mono and Xvfb; the
-    /// test plays the parent editor's side of the pipes with 040's RtcPipeStream.
+    /// RtcWebuiHost.exe (WinFormsBrowserProgram) and its browser forms (WinFormsBrowserForm,
+    /// WorkItemBrowserForm, QueryBrowserForm), run under Mono and Xvfb; the test plays the parent
+    /// editor's side of the pipes with RtcPipeStream.
     /// </summary>
     public class WebHostTests
     {

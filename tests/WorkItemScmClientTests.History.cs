@@ -26,9 +26,10 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// Show History of a file and of a folder of a stream (030's history input) from the change sets
-    /// the server keeps, a change set's intermediate states of a file (030's change set history), and
-    /// another user's change set read through the daemon, from history and in the change explorer.
+    /// Show History of a file and of a folder of a stream (the history input ChangeSetsFromFile)
+    /// from the change sets the server keeps, a change set's intermediate states of a file
+    /// (ChangeSetHistoryProvider), and another user's change set read through the daemon, from
+    /// history and in the change explorer.
     /// </summary>
     public partial class WorkItemScmClientTests
     {

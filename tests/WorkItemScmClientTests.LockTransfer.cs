@@ -15,10 +15,10 @@ using Xunit;
 
 namespace Client.Tests
 {
-    // Transfer Locks (029's menu on the locks a lock search finds, 013's operation) through the
-    // stand-in daemon, of a lock taken through the client (Pending Changes' Lock): the next search
-    // finds the lock held by the user it was given to, and a lock the user doesn't hold is not
-    // transferred.
+    // Transfer Locks (TransferLocksMenuContribution on the locks a lock search finds,
+    // TransferLocksOperation) through the stand-in daemon, of a lock taken through the client
+    // (Pending Changes' Lock): the next search finds the lock held by the user it was given to, and
+    // a lock the user doesn't hold is not transferred.
     public partial class WorkItemScmClientTests
     {
         [Fact]

@@ -40,10 +40,12 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The work item client (003, 016) and the SCM client (043, 049) against the stand-in
-    /// repository server and its work item and SCM services; the files of components there: the
-    /// repository file browser (014's tree, filled as 033's handlers open it) and the search of
-    /// Locate Change Sets in its targets (020's call of the SCM client).
+    /// The work item client (com.ibm.team.workitem.client and .common) and the SCM client
+    /// (ScmClient and IScmRestService) against the stand-in repository server and its work item and
+    /// SCM services; the files of components there: the repository file browser
+    /// (RepositoryFileTree, filled as the com.ibm.team.scm.ui.filebrowser handlers open it) and the
+    /// search of Locate Change Sets in its targets (LocateChangeSetControl's call of
+    /// ScmClient.GetChangeSetLocations).
     /// </summary>
     public partial class WorkItemScmClientTests : IDisposable
     {
@@ -454,7 +456,7 @@ namespace Client.Tests
             scm.AddFileVersion("_ws1", component, "/readme.txt", "two", second);
             scm.AddFileVersion("_ws1", component, "/docs/guide.txt", "read me", second);
             scm.AddFileVersion("_ws2", component, "/elsewhere.txt", "not in _ws1", scm.AddChangeSet("_ws2", component, "other", "_bob"));
-            // What 029's package start sets: the browser asks for the version identifiers.
+            // What JazzSccProvider sets at start: the browser asks for the version identifiers.
             ScmClient.DefaultInstance.VersionIdentifierOptions = DefaultVersionIdentifierOptions.Instance;
             ComponentWrapper wrapper = new ComponentWrapper(new WorkspaceWrapper(server.RepositoryUri, "_ws1", "Dev", null, null, false), component, "Core", null);
             RepositoryFileTree tree = new RepositoryFileTree();

@@ -10,8 +10,9 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The embedded history page's "create workspace" (014's hook, through 013's client): a new
-    /// workspace from a state in a component's history, on the server and the daemon.
+    /// The embedded history page's "create workspace" (CreateWorkspaceFromHistoryHook, through
+    /// FilesystemClient): a new workspace from a state in a component's history, on the server and
+    /// the daemon.
     /// </summary>
     public partial class WorkItemScmClientTests
     {
