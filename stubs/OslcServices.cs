@@ -11,7 +11,8 @@
 //    by URI, in a global configuration or not). The link types, providers and dialogs are read by
 //    the stand-in daemon with requests the stand-ins invent between themselves (service/
 //    stub.IRelatedArtifactsService/...: the client has none).
-// Written from the client's callers (013's ChangeRequestUtils, 014's related artifacts) only.
+// Written from the client's callers (ChangeRequestUtils, RelatedArtifactsLinkedToFileCommandHandler
+// and its dialogs) only.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,8 @@
 // sets' comments, authors and dates, each once however many workspaces hold the change set, and
 // the parent folder of the changed items) and the paths of those parent folders in a workspace or
 // stream. Answered from the change sets and the file and folder versions ScmServices keeps; all in
-// one page. Written from the client's callers (001's Change Summary) only.
+// one page. Written from the client's callers (Change Summary,
+// com.ibm.team.filesystem.changesummary) only.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
