@@ -1,5 +1,6 @@
 // Part of the stand-in daemon: the change set jobs of the Pending Changes view and the provider's
-// menus, written from their callers in 013/005/029. It serves suspend, resume, discard and removal
+// menus, written from their callers in com.ibm.team.filesystem.client, com.ibm.team.filesystem.ui
+// and com.ibm.team.scm.ui. It serves suspend, resume, discard and removal
 // of suspended change sets; comment, current change set, complete and relocate; accept as patch
 // (Reverse), merge and removal of a pending patch; and the transfer of locks. Besides the store it
 // keeps <daemon directory>/repository/change-set-jobs.json: the suspended change sets of each

@@ -1,4 +1,4 @@
-// Stand-in daemon: the compare service (ICompareRestClient, written from 013 OpenCompareEditor), a
+// Stand-in daemon: the compare service (ICompareRestClient, written from OpenCompareEditor), a
 // stand-in for the daemon's compare window. Each request's states are written to files of a new
 // temp folder (one subfolder per side, each file named after the file) and, where an external
 // tool is given (the client's command line: the quoted executable, then the arguments with

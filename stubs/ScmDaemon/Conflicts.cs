@@ -1,5 +1,6 @@
 // Stand-in daemon: conflicts left by an accept and their resolution, written from the callers in
-// 013 (the resolve operations) and 005 (the Pending Changes tree, which reads them from the sync
+// com.ibm.team.filesystem.client.operations (the resolve operations) and
+// com.ibm.team.filesystem.ui (the Pending Changes tree, which reads them from the sync
 // view). An accepted change set that changes a file the accepting workspace changed too in an
 // outgoing change set leaves a conflict in the workspace: the accepted change set goes under the
 // outgoing ones, so the workspace and its sandboxes keep their own content of the file. One that

@@ -1,6 +1,7 @@
 // Stand-in daemon: conflicts moved into a current patch (CreateCurrentPatch), written from the
-// callers in 013 (MoveConflictsOperation, the port operations and the ports cache, which read the
-// reply and the component's current patch as UpdateCurrentPatchResultDTO / CurrentPatchDTO) and 005
+// callers in com.ibm.team.filesystem.client (MoveConflictsOperation, the port operations and the
+// ports cache, which read the reply and the component's current patch as
+// UpdateCurrentPatchResultDTO / CurrentPatchDTO) and com.ibm.team.filesystem.ui
 // (the Pending Changes menu, which offers the move on a conflict of the unresolved folder and opens
 // the port editor on the change set the current patch targets). The workspace conflicts named
 // (those left by an accept, see Conflicts.cs) leave the workspace's unresolved conflicts and become
@@ -8,7 +9,7 @@
 // of the first one moved, its target a new active change set of the workspace's component (with the
 // source's comment), which takes the changes once they are resolved. The files keep their content.
 // The sync view and the accept queue show the current patch. Merge patch and Remove pending
-// patches (MergePatch, RemovePatch; 005's Pending Changes tree gives the patch's node its target
+// patches (MergePatch, RemovePatch; PendingChangesTreeBuilder gives the patch's node its target
 // change set, whose id they send as the pending patch id) end it: merged, each of its changes goes
 // into the target change set as the sandbox's content of the file (on the login's server too);
 // removed, the target takes none of them; either way the files keep their content. Kept in <daemon

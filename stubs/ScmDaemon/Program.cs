@@ -1,18 +1,20 @@
-// Stand-in for the local filesystem daemon: the `scm` tool that part 008 (FilesystemDaemon) starts
+// Stand-in for the local filesystem daemon: the `scm` tool that FilesystemDaemon starts
 // as `scm [-nl <lang>] daemon start ["<sandbox>"] -c <ms> -i <ms>`. Written from the callers in
-// 008/013 only. It prints "Port: N" and "Key: HEX" on stdout, listens on 127.0.0.1 on a port chosen
-// at start, refuses any request without the right X-Secret-Key header, and answers
-// /service/<name>/<method> from the state it keeps on disk:
+// com.ibm.team.filesystem.service and com.ibm.team.filesystem.client only. It prints "Port: N" and
+// "Key: HEX" on stdout, listens on 127.0.0.1 on a port chosen at start, refuses any request
+// without the right X-Secret-Key header, and answers /service/<name>/<method> from the state it
+// keeps on disk:
 //  - per sandbox: <sandbox>/.jazz5/stub-daemon-state.json (loaded components, the base content of
 //    each loaded file, the current change set);
 //  - shared by all daemons: <daemon directory>/repository/store.json (workspaces and streams: their
 //    names, read scope and what it defers to, lock patterns, components, flow targets (with the components each flows) and load subfolder; change sets with their
-//    repository, creation time, time of their last change and the work items linked to them; locks; code reviews per work item (Reviews.cs); the ids it gives repositories no server answers for), where the daemon directory is the one 008's DaemonUtils reads
+//    repository, creation time, time of their last change and the work items linked to them; locks; code reviews per work item (Reviews.cs); the ids it gives repositories no server answers for), where the daemon directory is the one DaemonUtils reads
 //    (SCM_CONFIG_DIRECTORY, else %LOCALAPPDATA%/jazz-scm/daemons, else ~/.jazz-scm/daemons).
 // A login's repository server, where one answers at its URL, is logged in to with the login's user
 // id and password: the repository id is read there, and the workspaces and streams created and the
 // components added or removed through the daemon are created and changed there too.
-// It also registers itself there as 008 expects (<dir>/<id>/sandboxes, location, alivelock, lock).
+// It also registers itself there as DaemonUtils expects (<dir>/<id>/sandboxes, location, alivelock,
+// lock).
 // Notifications (refresh keys, request progress) are kept in a queue that /notifications hands out.
 // A work item associated with a change set through it is linked on the repository server the
 // request names too (a session of the login it was given; the work item save request with an

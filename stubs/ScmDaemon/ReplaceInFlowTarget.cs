@@ -1,5 +1,5 @@
 // Stand-in daemon: Replace in Flow Target (the workspace update's workspaceReplaceWithWorkspace,
-// sent by 013's WorkspaceUpdateByReplaceInFlowTargetOperation). Each entry's target (the flow
+// sent by WorkspaceUpdateByReplaceInFlowTargetOperation). Each entry's target (the flow
 // target: a stream or a workspace) takes its source workspace's configuration of the components
 // named (all of the source's where none are): on the target's server (the stand-ins' own request
 // StandInReplaceWithWorkspace: the component there then holds the source's change sets of it and

@@ -1,6 +1,7 @@
-// Stand-in daemon: code reviews of change sets (054's Submit for review: SubmitForReview, and the
-// CodeReviewTargetStream its handler and wizard ask per work item), written from their callers in
-// 054/013. The store keeps one review per work item: its change sets, the stream it targets (the
+// Stand-in daemon: code reviews of change sets (Submit for review: SubmitForReview, and the
+// CodeReviewTargetStream its handler and wizard ask per work item), written from their callers
+// (SubmitChangeSetForReviewHandler, SubmitChangeSetForReviewOperation, FilesystemWorkItemClient).
+// The store keeps one review per work item: its change sets, the stream it targets (the
 // one the request names, else the flow target of the change sets' workspace, which the handler
 // hands the wizard), its reviewers, comment, approval subject and due date as sent. Out-of-sync
 // sandboxes stop a submission as a deliver's do; unreachable work items (those the login's server

@@ -1,5 +1,7 @@
-// Stand-in daemon, the sandbox, load and file jobs (written from the client's callers in 013, 014,
-// 029, 030, 052): finding a versionable's share in the sandboxes (FindShareables), file properties
+// Stand-in daemon, the sandbox, load and file jobs (written from the client's callers in
+// com.ibm.team.filesystem.client, com.ibm.team.scm.ui, com.ibm.team.scm.ui.historyview and
+// com.ibm.team.filesystem.ui.sandboxexplorer): finding a versionable's share in the sandboxes
+// (FindShareables), file properties
 // (the ResourceProperties write; the read answers them, with a file's path in its component and
 // its state as the login's server has it), loading a file version from the login's
 // repository server into the sandbox the client names (LoadFiles) and deleting a version's content

@@ -1,7 +1,7 @@
 // Stand-in daemon: a workspace's component hierarchy changes as versions of the parent
 // component's ".subcomponent_info" file (its subcomponent ids, one a line) on the login's
 // repository server, and SubComponentInfo (the subcomponents added and removed between two states
-// of that file, as 001's Change Summary asks). A hierarchy change (PutWorkspace's
+// of that file, as ChangeSummaryUtil.GetSubComponentInfo asks). A hierarchy change (PutWorkspace's
 // componentHierarchyChanges) is written to the server in a new change set of the workspace's parent
 // component, through the stand-ins' invented check-in request (see ServerCheckIns.cs); the server
 // keeps the change set and file versions, so its change summary lists the file. The change set is
