@@ -6,7 +6,7 @@ namespace com.ibm.team.filesystem.ui
     /// <summary>
     /// The filters the Pending Changes view applies to the local changes it lists: each filter
     /// answers, for a change's path in its sandbox, whether the view leaves it out. A host adds its
-    /// filters (029's package: <c>ExcludeNonSolutionItemsFilter</c>) when it starts.
+    /// filters (JazzSccProvider: <c>ExcludeNonSolutionItemsFilter</c>) when it starts.
     /// </summary>
     public static class PendingChangesFilterProvider
     {

@@ -70,8 +70,9 @@ namespace com.ibm.team.scm.ui
             RTCTrace.Msg(TraceLevel.Info, string.Format(CultureInfo.CurrentUICulture, "Entering Initialize() of: {0}", this.ToString()));
             base.Initialize();
 
-            // ProvideService(typeof(SccProviderService)): the service the shell, 020 and 044 ask
-            // for; registering the provider makes it known to the source control manager.
+            // ProvideService(typeof(SccProviderService)): the service the shell,
+            // com.ibm.team.scm.workitem and com.ibm.team.scm.build ask for; registering the
+            // provider makes it known to the source control manager.
             sccService = new SccProviderService(this);
             ((IServiceContainer)this).AddService(typeof(SccProviderService), sccService, true);
             IVsRegisterScciProvider registerScciProvider = GetService(typeof(IVsRegisterScciProvider)) as IVsRegisterScciProvider;

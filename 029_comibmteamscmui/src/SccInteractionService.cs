@@ -12,7 +12,7 @@ namespace com.ibm.team.scm.ui
     /// <summary>
     /// The dialogs of the share workflow, created by JazzSccProvider.CreateService for
     /// SSccInteractionService: a progress dialog, the sandbox location prompt and the share
-    /// wizard of 014 (ShareWizardLauncher) in a navigation window.
+    /// wizard (ShareWizardLauncher) in a navigation window.
     /// </summary>
     public class SccInteractionService : ISccInteractionService
     {

@@ -13,9 +13,10 @@ namespace com.ibm.team.repository.common
             SSL_CERTIFICATE,
             KERBEROS,
             WINDOWSINTEGRATED,
-            // A login made by a script, not by a user (051 keeps its display name).
+            // A login made by a script, not by a user (ContributorClient keeps its display name).
             SCRIPTED,
-            // Other names the callers use; 051 stores the number, so members above keep their order.
+            // Other names the callers use; TeamRepositoryPersistenceManager stores the number, so
+            // members above keep their order.
             CERTIFICATE = SSL_CERTIFICATE, SMART_CARD = SMARTCARD, HTTPS_KERBEROS = KERBEROS, WINDOWS_INTEGRATED = WINDOWSINTEGRATED
         }
         public static int DEFAULT_TIMEOUT = 480;

@@ -26,8 +26,8 @@ namespace com.ibm.team.scm.ui.util
         SCM_QUERIES_FOLDER,
         SCM_SUSPENDED_CS_FOLDER,
         INFO,
-        // Named by 055's command handlers (repository node, all-components/all-workspaces nodes,
-        // query-managed nodes); no provider of this part creates them.
+        // Named by SCMUILibraryCommandHandlers (repository node, all-components/all-workspaces
+        // nodes, query-managed nodes); no data provider creates them.
         REPOSITORY,
         ALLCOMPONENTS,
         ALLWORKSPACES,

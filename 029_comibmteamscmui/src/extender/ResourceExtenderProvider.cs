@@ -16,7 +16,7 @@ namespace com.ibm.team.scm.ui.extender
     /// ObjectExtenders for each category in providedCATIDs: the Properties window then shows the
     /// Jazz properties of the file or folder selected in Solution Explorer. ShowJazzProperties
     /// asks it for the extender of a path directly. The extender kind follows the resource, as
-    /// 014's BasicResourceExtenderProvider chooses it: ignored, symbolic link, file, or folder.
+    /// BasicResourceExtenderProvider chooses it: ignored, symbolic link, file, or folder.
     /// </summary>
     [ComVisible(true)]
     [ClassInterface(ClassInterfaceType.None)]
@@ -64,7 +64,7 @@ namespace com.ibm.team.scm.ui.extender
 
         /// <summary>
         /// A new extender for the resource at path, its property data read now (computeFully as
-        /// for 014's properties dialog).
+        /// for ResourcePropertyData.ShowJazzPropertiesDialog).
         /// </summary>
         public ResourceExtender GetExtender(string path, bool computeFully, PROPERTIES_EDIT_MODE mode)
         {

@@ -8,7 +8,7 @@ using com.ibm.team.scm.ui.resources;
 namespace com.ibm.team.scm.ui.menucontributions
 {
     /// <summary>
-    /// Copy URL on one change set: its web link goes to the clipboard (014's copy URL command).
+    /// Copy URL on one change set: its web link goes to the clipboard (CopyUrlCommandHandler).
     /// </summary>
     public class CopyUrlTextChangeSetMenuContribution : MenuContribution
     {

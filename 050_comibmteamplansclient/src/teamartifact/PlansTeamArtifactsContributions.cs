@@ -19,7 +19,7 @@ namespace com.ibm.team.plans.teamartifact
 {
     /// <summary>
     /// Contributes the plans to the Team Artifacts tree: under each connected project area a Plans
-    /// node holding the current iterations that have plans, each with its plans (from 050's
+    /// node holding the current iterations that have plans, each with its plans (from
     /// PlansClient). Double click or Enter on a plan opens it in the web UI; plans added to the
     /// favorites are resolved and opened the same way. Like the other contributions, each
     /// instance subscribes again, so the package creates one.

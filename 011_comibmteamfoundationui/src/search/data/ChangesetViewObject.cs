@@ -8,8 +8,8 @@ namespace com.ibm.team.foundation.ui.search.data
     /// <summary>
     /// One change set row in search results and work item change set lists. A refresh replaces
     /// the DTO and the shown values of an existing row, so the shown values notify their change.
-    /// Here because this namespace is the one all its callers (005 search results, 020 work item
-    /// change sets) import.
+    /// Here because this namespace is the one all its callers (the search results of
+    /// com.ibm.team.filesystem.ui, the work item change sets of com.ibm.team.scm.workitem) import.
     /// </summary>
     public class ChangesetViewObject : ISearchResultObject, INotifyPropertyChanged
     {

@@ -96,7 +96,7 @@ namespace com.ibm.team.filesystem.common.wrappers
             get { return componentWrapper.GetContextId(); }
         }
 
-        /// <summary>A file seen without a describing DTO (014's repository file browser).</summary>
+        /// <summary>A file seen without a describing DTO (RepositoryItemViewModel).</summary>
         public FileItemWrapper(ComponentWrapper componentWrapper, string fileItemId, string name, string fileItemStateId)
             : this(componentWrapper, fileItemId, name, fileItemStateId, null)
         {
