@@ -264,7 +264,6 @@ namespace com.ibm.team.scm.ui.handlers
             {
                 return;
             }
-            List<IHierarchicalComponentWorkingCopy> result = null;
             //Get title
             ProgressMonitorDialog dialog = new ProgressMonitorDialog(parent,
                                                                      SCMUILibraryResources.REMOVE_COMPONENT_TITLE);
