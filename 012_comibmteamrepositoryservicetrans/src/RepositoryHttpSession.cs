@@ -830,8 +830,8 @@ namespace com.ibm.team.repository.service.transport.http
                             catch (AuthenticationFailedException authException)
                             {
                                 int? status = authException.StatusCode;
-                                if (status.HasValue && status == 401) {
-                                	responseCode = 401;
+                                if (status.HasValue && status == (int)HttpStatusCode.Unauthorized) {
+                                	responseCode = (int)HttpStatusCode.Unauthorized;
                                 }
                                 // Returns on an authentication failure, but the finally below
                                 // still runs, so a 401 can still start the interactive retry.
@@ -841,7 +841,7 @@ namespace com.ibm.team.repository.service.transport.http
                             {
                                 // Any sign that login is still needed triggers the interactive
                                 // attempt; only a clean silent response clears authrequired.
-                                if ((serverResponse != null && (serverResponse.AuthRequired || serverResponse.WebResponse.StatusCode == HttpStatusCode.Unauthorized || serverResponse.WebResponse.GetResponseHeader("X-JSA-LOGIN-REQUIRED") == "true")) || (responseCode == 401))
+                                if ((serverResponse != null && (serverResponse.AuthRequired || serverResponse.WebResponse.StatusCode == HttpStatusCode.Unauthorized || serverResponse.WebResponse.GetResponseHeader("X-JSA-LOGIN-REQUIRED") == "true")) || (responseCode == (int)HttpStatusCode.Unauthorized))
                                 {
                                     //No point in re-authenticating if no url to authenticate
                                     if (reauthenticate == true)
