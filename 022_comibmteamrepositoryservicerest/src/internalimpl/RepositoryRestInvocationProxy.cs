@@ -210,7 +210,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
                 // A server error carrying status 401 is handled like
                 // AuthenticationRequiredException, so it triggers the same re-login and retry
                 // path.
-                if (status == 401 && status.HasValue)
+                if (status == (int)HttpStatusCode.Unauthorized && status.HasValue)
                     retryInvocation = true;
             }
 

@@ -441,7 +441,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
                 int? statusCode = e.StatusCode;
                 // Status 410 Gone is reported as deleted versioned content. All other errors pass
                 // through unchanged.
-                if (statusCode == 410 && statusCode.HasValue)
+                if (statusCode == (int)HttpStatusCode.Gone && statusCode.HasValue)
                     return new com.ibm.team.foundation.dtos.VersionedContentDeletedException(e);
             }
 
