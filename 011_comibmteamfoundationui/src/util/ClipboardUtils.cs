@@ -311,7 +311,7 @@ namespace com.ibm.team.foundation.ui.util
 
             try
             {
-                Dictionary<string, Uri>.KeyCollection man = htmlUrlList.Keys;
+                Dictionary<string, Uri>.KeyCollection captions = htmlUrlList.Keys;
                 StringBuilder htmlFormatString = new StringBuilder();
                 // This uses the same 157-character header offset that StringToHtmlObjectConverter
                 // computes.
@@ -319,7 +319,7 @@ namespace com.ibm.team.foundation.ui.util
                 htmlFormatString.Append(PREHEADER1_FOR_HTML_FORMAT);
                 htmlFormatString.Append(PREHEADER2_FOR_HTML_FORMAT);
 
-                foreach (string str in man)
+                foreach (string str in captions)
                 {
                     if (htmlUrlList.ContainsKey(str))
                     {
