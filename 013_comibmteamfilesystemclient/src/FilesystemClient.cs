@@ -580,7 +580,7 @@ namespace com.ibm.team.filesystem.client {
                 // Each loaded workspace gets one unit of this sub-monitor, so progress advances
                 // per server check.
                 IProgressMonitor newMonitor = new SubProgressMonitor(monitor, loadedWorkspaces.Count);
-                bool hasStuff = false;
+                bool hasOutOfSyncShares = false;
                 foreach(WorkspaceWrapper wrapper in loadedWorkspaces) {
                     // The result is cast straight to VerifyInSyncResultDTO, so a different result
                     // type throws here.
@@ -594,12 +594,12 @@ namespace com.ibm.team.filesystem.client {
                             outOfSyncComponentNames.Add(share.ComponentName);
                         }
                         
-                        hasStuff = true;
+                        hasOutOfSyncShares = true;
                     }
                 }
                 // This is true exactly when at least one name was collected. An empty set of
                 // loaded workspaces gives false and an empty list.
-                return hasStuff;
+                return hasOutOfSyncShares;
             }
             finally
             {
