@@ -528,16 +528,16 @@ namespace com.ibm.team.scm.ui {
                     initialSelections.AddRange(selectedItems);
                     return initialSelections;
                 }
-                bool iss = false;
+                bool hasSelectionInRoot = false;
                 foreach (string selected in selectedItems) {
                     // Selections outside this root are left out. A root with no selection inside
                     // it adds itself, so every root has at least one initial selection.
                     if (ResilientPath.IsSameOrChildOf(selected, shareRoot)) {
                         initialSelections.Add(selected);
-                        iss = true;
+                        hasSelectionInRoot = true;
                     }
                 }
-                if (!iss) {
+                if (!hasSelectionInRoot) {
                     initialSelections.Add(shareRoot);
                 }
             }

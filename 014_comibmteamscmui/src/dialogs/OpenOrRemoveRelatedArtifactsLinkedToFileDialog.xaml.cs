@@ -346,15 +346,15 @@ namespace com.ibm.team.scm.ui.dialogs
         private void CheckBox_Checked(object sender, RoutedEventArgs e)
         {
             CheckBox cBox = sender as CheckBox;
-            TreeItem footBall = cBox.DataContext as TreeItem;
+            TreeItem treeItem = cBox.DataContext as TreeItem;
 
             // Ticking a type node pushes its state down to all of its links. The action button is
             // then re-evaluated from the links only.
-            if (footBall.SubItems.Count > 0)
+            if (treeItem.SubItems.Count > 0)
             {
-                foreach (TreeItem child in footBall.SubItems)
+                foreach (TreeItem child in treeItem.SubItems)
                 {
-                    child.IsTicked = footBall.IsTicked;
+                    child.IsTicked = treeItem.IsTicked;
                 }
             }
 
