@@ -2295,11 +2295,11 @@ namespace com.ibm.team.scm.ui
 			if (addSolutionToSourceControl || hashUncontrolledProjects.Keys.Count > 0) {
 				string dir = cache.GetCopyFileArea();
 
-				bool assume2 = false;
-				// The cache is switched only when it holds no sandbox or a different one. assume2
+				bool switchedSandbox = false;
+				// The cache is switched only when it holds no sandbox or a different one. switchedSandbox
 				// tells SetSolutionPathName whether that switch happened.
 				if (dir == null || !ResilientPath.Equals(dir, sandbox)) {
-					assume2 = true;
+					switchedSandbox = true;
 					new OperationRunner<Object, Object>(interactionService.GetProgressViewer(ScmUIResources.SHARE_TITLE)) { IsBlocking = true, CanCancel = false }.Run(
 					delegate(Object nullObj, IProgressMonitor monitor) {
 						monitor = ProgressMonitorUtil.BeginWork(monitor, ScmUIResources.SHARING_SELECTED, 10);
@@ -2313,7 +2313,7 @@ namespace com.ibm.team.scm.ui
 					}, null, null);
 				}
 
-				syncCache.SetSolutionPathName(sccProvider.GetSolutionFileName(), assume2);
+				syncCache.SetSolutionPathName(sccProvider.GetSolutionFileName(), switchedSandbox);
 			}
 
 
