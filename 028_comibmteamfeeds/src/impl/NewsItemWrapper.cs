@@ -150,7 +150,6 @@ namespace com.ibm.team.feeds.impl
 			this.itemType = itemType;
 			this.fileName = fileName;
 			this.handle = handle;
-			this.icon = icon;
 		}
 
 		/// <summary>
