@@ -149,7 +149,7 @@ namespace com.ibm.team.scm.common
                 {
                     // Assumes ParentProjectArea and its DTO are a ProcessAreaDTO. A different type
                     // throws an invalid cast.
-                    ProcessAreaDTO projArea = (ProcessAreaDTO) ParentProjectArea.DTO;
+                    ProcessAreaDTO projArea = ParentProjectArea.DTO;
                     return projArea.Name;
                 }
                 else if (StreamVisibility.Visibility.Equals(VisibilityData.TEAM_AREA_OWNED_PRIVATE_SCOPE) && (!(null==ParentTeamArea)))
@@ -182,7 +182,7 @@ namespace com.ibm.team.scm.common
             }
             else
             {
-                ProcessAreaDTO projArea = (ProcessAreaDTO) ParentProjectArea.DTO;
+                ProcessAreaDTO projArea = ParentProjectArea.DTO;
                 teamAreaName = projArea.Name;
             }
             // The lock is detected from the user name property alone. Whether it belongs to the

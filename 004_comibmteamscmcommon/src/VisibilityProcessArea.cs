@@ -25,9 +25,9 @@ namespace com.ibm.team.scm.common
         {
             // Requires the project area DTO to be a ProcessAreaDTO and a RepoItemDTO. Otherwise
             // the cast throws.
-            ProcessAreaDTO projArea = (ProcessAreaDTO) projectArea.DTO;
+            ProcessAreaDTO projArea = projectArea.DTO;
             this.Name = projArea.Name;
-            this.ItemId = ((RepoItemDTO) projectArea.DTO).ItemId;
+            this.ItemId = projectArea.DTO.ItemId;
             this.IsProjectArea = true;
         }
 

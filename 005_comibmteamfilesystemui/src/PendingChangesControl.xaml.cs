@@ -197,7 +197,7 @@ namespace com.ibm.team.filesystem.ui
         /// </summary>
         protected void SetShowAllTargetsOption(bool showFlowTargets, bool setPref)
         {
-            var runner = new OperationRunner<object, object>((IProgressViewer)new VsStatusbarProgressViewer((DispatcherObject)this, string.Empty))
+            var runner = new OperationRunner<object, object>(new VsStatusbarProgressViewer(this, string.Empty))
             {
                 IsBlocking = true
             };
@@ -621,9 +621,9 @@ namespace com.ibm.team.filesystem.ui
                 {
                     // This blocks the UI thread until the resource properties are fetched. A
                     // failed fetch leaves propertyDTO null, which shows the not-shared hint.
-                    var progressMonitor = new VsStatusbarProgressViewer((DispatcherObject)this, FilesystemUIResources.FetchingRepositories);
+                    var progressMonitor = new VsStatusbarProgressViewer(this, FilesystemUIResources.FetchingRepositories);
                     ResourcePropertiesDTO  propertyDTO = null;
-                    new OperationRunner<object, object>((IProgressViewer)progressMonitor)
+                    new OperationRunner<object, object>(progressMonitor)
                     {
                         IsBlocking = true
                     }.Run((obj, monitor) =>

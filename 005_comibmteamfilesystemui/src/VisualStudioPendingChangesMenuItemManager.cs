@@ -163,7 +163,7 @@ namespace com.ibm.team.filesystem.ui
                                 // The "New" submenu (change set, baseline) goes into the first
                                 // group with relevance 9.
                                 ContributedMenuItem newSubmenu = new ContributedMenuItem();
-                                ((HeaderedItemsControl)newSubmenu).Header = FilesystemUIResources.NewMenuItem;
+                                newSubmenu.Header = FilesystemUIResources.NewMenuItem;
                                 newSubmenu.MenuGroup = MenuGroup.TOP_LEVEL;
                                 newSubmenu.Relevance = 9;
                                 newSubmenu.Items.Add(new NewChangeSetHandler(control).GetContributedMenuItem());

@@ -99,7 +99,7 @@ namespace com.ibm.team.process.ui.authentication {
             if (repo != null) {
                 // The cast yields null when the parent is not a FrameworkElement.
                 ProgressMonitorDialog monitor =
-                    new ProgressMonitorDialog((DependencyObject)(parent as FrameworkElement),
+                    new ProgressMonitorDialog(parent as FrameworkElement,
                                               resources.AuthenticationUIResources.Login);
                 CommonLoginUtils.Login(parent, repo, true, monitor);
             }

@@ -409,7 +409,7 @@ namespace com.ibm.team.process.ui.authentication
                 }
                 // This uses Text, not SelectedValue. Any text that matches no known type falls
                 // back to USERNAME_PASSWORD.
-                string selKey = (string)ComboBox_AuthType.Text;
+                string selKey = ComboBox_AuthType.Text;
                 if (AuthenticationUIResources.SSL_CERTIFICATE_AUTH_TYPE.Equals(selKey))
                 {
                     connectionInfo.AuthType = ConnectionInformation.AuthenticationType.CERTIFICATE;
@@ -724,7 +724,7 @@ namespace com.ibm.team.process.ui.authentication
             {
                 if (string.IsNullOrEmpty(ComboBox_UserID.Text))
                 {
-                    string hostname = (string)ComboBox_uriAlias.Text;
+                    string hostname = ComboBox_uriAlias.Text;
                     RepositoryConnectionPageError(String.Format(AuthenticationUIResources.USER_ID_REQUIRED, hostname), RepositoryConnectionPageErrorID.INVALID_USER);
                 }
                 else

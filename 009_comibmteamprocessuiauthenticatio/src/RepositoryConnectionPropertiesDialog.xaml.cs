@@ -26,7 +26,7 @@ namespace com.ibm.team.process.ui.authentication
             InitializeComponent();
 
             // Set action handler for button panel, which will auto-wire the buttons
-            this.ButtonPanel.SetActionHandler(this as IDialogAction);
+            this.ButtonPanel.SetActionHandler(this);
 
             // Pass repository to connection page
             this.ConnectionPage.TeamRepository = repository;

@@ -43,7 +43,7 @@ namespace com.ibm.team.process.ui.authentication
         public static ITeamRepository ValidateRepositoryConnection(Dispatcher dispatcher, string repositoryURI)
         {
             if (dispatcher != null && !dispatcher.CheckAccess())
-                return (ITeamRepository) dispatcher.Invoke(new Func<ITeamRepository>(() => ValidateRepositoryConnection(dispatcher, repositoryURI)));
+                return dispatcher.Invoke(new Func<ITeamRepository>(() => ValidateRepositoryConnection(dispatcher, repositoryURI)));
             return ValidateRepositoryConnection((DependencyObject) null, repositoryURI);
         }
 

@@ -18,7 +18,7 @@ namespace com.ibm.team.foundation.ui
             // whatever its children are.
             if (item.IsChecked != true)
             {
-                bool? checkState = HasCheckedChildren(item) ? null : (bool?)false;
+                bool? checkState = HasCheckedChildren(item) ? null : false;
                 SetCheckedState(item, false, false, checkState);
             }
 

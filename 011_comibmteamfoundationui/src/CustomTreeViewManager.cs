@@ -203,7 +203,7 @@ namespace com.ibm.team.foundation.ui
             }
             // Items holds containers when they were added directly and data objects when the tree
             // is bound, so the lookup key is chosen to match. An empty control returns -1.
-            object item = control.Items[0] is TreeViewItem ? tvi : (object)tvi.Header;
+            object item = control.Items[0] is TreeViewItem ? tvi : tvi.Header;
             return control.Items.IndexOf(item);
         }
 

@@ -120,7 +120,7 @@ namespace com.ibm.team.repository.service.transport.http
                     if (sendCredentials)
                     {
                         NetworkCredential basicCred = new NetworkCredential(repository.ConnectionInfo.LoginDisplayName, repository.ConnectionInfo.Password);
-                        httpWebRequest.Credentials = (ICredentials)basicCred;
+                        httpWebRequest.Credentials = basicCred;
                     }
                     break;
                 

@@ -405,8 +405,8 @@ namespace com.ibm.team.filesystem.client
                 parmsVerifyInSync.sandboxUpdateDilemmaHandler = updateDilemmaHandler;
                 // Ticks are 1 for the client, 2 for the call, and 1 from the finally block, which
                 // adds up to the 4 declared in BeginWork.
-                return (VerifyInSyncResultDTO)(FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(new SubProgressMonitor(monitor, 1))
-                .getVerifyInSync(parmsVerifyInSync, new SubProgressMonitor(monitor, 2)));
+                return FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(new SubProgressMonitor(monitor, 1))
+                .getVerifyInSync(parmsVerifyInSync, new SubProgressMonitor(monitor, 2));
             }
             catch (Exception ex)
             {

@@ -148,7 +148,7 @@ namespace com.ibm.team.filesystem.client
 				{
 					if (newOwner is ProjectAreaWorkingCopy)
 					{
-						newOwnerItemId = ((RepoItemDTO)(newOwner as ProjectAreaWorkingCopy).DTO).ItemId;
+						newOwnerItemId = (newOwner as ProjectAreaWorkingCopy).DTO.ItemId;
 						newOwnerItemType = PROJECT_AREA;
 					}
 					else if (newOwner is TeamAreaWorkingCopy)

@@ -315,10 +315,10 @@ namespace com.ibm.team.filesystem.client
                 // When the project area or team area owns the stream, its own name is put in the
                 // map, so a read scope that defers to that owner gets a name without another
                 // server call.
-                if (workspace.Owner.ItemId.Equals(((RepoItemDTO)projectArea.DTO).ItemId))
+                if (workspace.Owner.ItemId.Equals(projectArea.DTO.ItemId))
                 {
                     swc = new StreamWorkingCopy(projectArea, workspace);
-                    nameIdMap.Add(((RepoItemDTO)projectArea.DTO).ItemId, ((ProcessAreaDTO)projectArea.DTO).Name);
+                    nameIdMap.Add(projectArea.DTO.ItemId, projectArea.DTO.Name);
                 }
                 else
                 {
@@ -469,11 +469,11 @@ namespace com.ibm.team.filesystem.client
                     // with that area's name. An access group in the read scope overrides both the
                     // id and the name. Any other kind of defer-to handle is ignored, and the owner
                     // stays as the default.
-                    if (workspace.Owner.ItemId.Equals(((RepoItemDTO)projectArea.DTO).ItemId))
+                    if (workspace.Owner.ItemId.Equals(projectArea.DTO.ItemId))
                     {
                         swc = new StreamWorkingCopy(projectArea, workspace);
-                        defersToId = ((RepoItemDTO)projectArea.DTO).ItemId;
-                        defersToName = ((ProcessAreaDTO)projectArea.DTO).Name;
+                        defersToId = projectArea.DTO.ItemId;
+                        defersToName = projectArea.DTO.Name;
                     }
                     else
                     {

@@ -584,7 +584,7 @@ namespace com.ibm.team.filesystem.client {
                 foreach(WorkspaceWrapper wrapper in loadedWorkspaces) {
                     // The result is cast straight to VerifyInSyncResultDTO, so a different result
                     // type throws here.
-                    VerifyInSyncResultDTO result = (VerifyInSyncResultDTO)
+                    VerifyInSyncResultDTO result =
                        DefaultInstance.GetOutOfSyncItems(wrapper.RepositoryURL, wrapper.ItemId, null, false, new SubProgressMonitor(newMonitor, 1));
                     
                     // Names are added per out-of-sync share. The same component name can appear

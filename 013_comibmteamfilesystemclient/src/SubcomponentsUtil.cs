@@ -47,7 +47,7 @@ namespace com.ibm.team.filesystem.client
                         HierarchicalComponentWorkingCopy wrapper = CreateWorkingCopy(repository, workspace, comp, null, null);
                         if (wrapper != null)
                         {
-                            componentList.Add(wrapper as IHierarchicalComponentWorkingCopy);
+                            componentList.Add(wrapper);
                         }
                     }
                 }

@@ -1415,7 +1415,7 @@ namespace com.ibm.team.filesystem.changesummary.view
                                     {
                                         monitor = ProgressMonitorUtil.BeginWork(monitor, ChangeSummaryViewResources.OpenInCompareEditor_Title, 100);
                                         try {
-                                            ChangeSummaryUtil.OpenInCompareEditor(instance, m_dataModel.RepositoryURI, ((com.ibm.team.foundation.core.preferences.IExternalCompareConfiguration)com.ibm.team.filesystem.client.operations.OpenCompareEditor.Options).UseExternalEditor, new SubProgressMonitor(monitor, 100));
+                                            ChangeSummaryUtil.OpenInCompareEditor(instance, m_dataModel.RepositoryURI, com.ibm.team.filesystem.client.operations.OpenCompareEditor.Options.UseExternalEditor, new SubProgressMonitor(monitor, 100));
                                         } finally {
                                             monitor.Done();
                                         }
@@ -1500,7 +1500,7 @@ namespace com.ibm.team.filesystem.changesummary.view
                                 {
                                     monitor = ProgressMonitorUtil.BeginWork(monitor, ChangeSummaryViewResources.OpenInCompareEditor_Title, 100);
                                     try {
-                                        ChangeSummaryUtil.OpenInCompareEditor(instance, m_dataModel.RepositoryURI, ((com.ibm.team.foundation.core.preferences.IExternalCompareConfiguration)com.ibm.team.filesystem.client.operations.OpenCompareEditor.Options).UseExternalEditor,
+                                        ChangeSummaryUtil.OpenInCompareEditor(instance, m_dataModel.RepositoryURI, com.ibm.team.filesystem.client.operations.OpenCompareEditor.Options.UseExternalEditor,
                                                                                new SubProgressMonitor(monitor, 100));
                                     } finally {
                                         monitor.Done();

@@ -81,7 +81,7 @@ namespace com.ibm.team.workitem.client.operations
                     {
                         // Integer split of 1000 ticks, for example 3 reports get 333 each. With
                         // more than 1000 reports each gets 0.
-                        int ticks = (int) 1000 / reports.Length;                     
+                        int ticks = 1000 / reports.Length;                     
                         foreach(OperationReportDTO operationReportDTO in reports)
                         {	                
                             // Severity 4 reports are not refetched; the other reports have their

@@ -48,7 +48,7 @@ namespace com.ibm.team.filesystem.ui.handlers
                 List<string> baselineIds = new List<string>(wrapper.BaselineIds.Length);
                 baselineIds.AddRange(wrapper.BaselineIds);
                 ITeamRepository repo = TeamPlatform.GetTeamRepositoryClient().GetTeamRepository(wrapper.RepositoryURL);
-                NewStreamWizardController controller = new NewStreamWizardController((DependencyObject)null, baselineIds, repo);
+                NewStreamWizardController controller = new NewStreamWizardController(null, baselineIds, repo);
                 controller.Show();
             }
             catch (System.Exception ex)

@@ -48,7 +48,7 @@ namespace com.ibm.team.filesystem.ui.handlers
                 List<string> baselineIds = new List<string>(wrapper.BaselineIds.Length);
                 baselineIds.AddRange(wrapper.BaselineIds);
                 NewRepositoryWorkspaceWizardController controller = new NewRepositoryWorkspaceWizardController(
-                        (DependencyObject)null, repo, baselineIds);
+                        null, repo, baselineIds);
                 controller.Show();
             }
             catch (System.Exception ex)

@@ -54,7 +54,7 @@ namespace com.ibm.team.filesystem.ui.menucontributions
             if (selection.Count == 1 && selection.AreAllOfType(typeof(WorkspaceWrapper)))
             {
                 // context menu
-                workspaceWrapper = ((object[])selection.SelectedElements)[0] as WorkspaceWrapper;
+                workspaceWrapper = selection.SelectedElements[0] as WorkspaceWrapper;
                 // A workspace shown outside a LIST view clears enabled, which disables the Load items.
                 if (workspaceWrapper != null
                     && workspaceWrapper.ViewHint != WrapperViewContext.LIST)
@@ -88,7 +88,7 @@ namespace com.ibm.team.filesystem.ui.menucontributions
                 // Determine the workspace of the selected components
                 //context menu has multi Selection
                 List<string> componentIdList = new List<string>(selection.Count);
-                foreach (ComponentWrapper componentWrapper in (object[])selection.SelectedElements)
+                foreach (ComponentWrapper componentWrapper in selection.SelectedElements)
                 {
                     // The first component fixes the workspace; any later component from a
                     // different workspace cancels the whole contribution.
@@ -143,7 +143,7 @@ namespace com.ibm.team.filesystem.ui.menucontributions
             // Load as...
             if (selection.Count == 1 && selection.AreAllOfType(typeof(ComponentWrapper)))
             {
-                LoadComponentAsHandler handler2 = new LoadComponentAsHandler(((object[])selection.SelectedElements)[0] as ComponentWrapper);
+                LoadComponentAsHandler handler2 = new LoadComponentAsHandler(selection.SelectedElements[0] as ComponentWrapper);
                 loadMenuItem = new ContributedMenuItem();
                 loadMenuItem.Header = FilesystemUIResources.LoadAs_Menu;
                 loadMenuItem.MenuGroup = MenuGroup.EDITING;

@@ -45,7 +45,7 @@ namespace com.ibm.team.filesystem.ui.menucontributions
             }
             else
             {
-                SearchWorkspaceStreamInContextHandler handler = new SearchWorkspaceStreamInContextHandler(((object[])selection.SelectedElements)[0] as ContributorWrapper, this.searchViewProvider);
+                SearchWorkspaceStreamInContextHandler handler = new SearchWorkspaceStreamInContextHandler(selection.SelectedElements[0] as ContributorWrapper, this.searchViewProvider);
 
                 menuItem.Command = SearchCommands.SearchWorkspaceStreams;
                 menuItem.CommandBindings.Add(handler.Binding);

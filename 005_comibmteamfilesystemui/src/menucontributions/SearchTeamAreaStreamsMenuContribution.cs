@@ -46,7 +46,7 @@ namespace com.ibm.team.filesystem.ui.menucontributions
             }
             else
             {
-                SearchWorkspaceStreamInContextHandler handler = new SearchWorkspaceStreamInContextHandler(((object[])selection.SelectedElements)[0] as TeamAreaWrapper, this.searchViewProvider);
+                SearchWorkspaceStreamInContextHandler handler = new SearchWorkspaceStreamInContextHandler(selection.SelectedElements[0] as TeamAreaWrapper, this.searchViewProvider);
                 menuItem.Command = SearchCommands.SearchStreams;
                 menuItem.CommandBindings.Add(handler.Binding);
             }

@@ -57,7 +57,7 @@ namespace com.ibm.team.filesystem.ui.menucontributions
             WorkspaceWrapper     workspaceWrapper = null;
             bool isStream = false;
             List<string>  componentIdList  = new List<string>(selection.Count);
-            foreach (ComponentWrapper componentWrapper in (object[])selection.SelectedElements){
+            foreach (ComponentWrapper componentWrapper in selection.SelectedElements){
                 if (workspaceWrapper == null) {
                     workspaceWrapper = componentWrapper.WorkspaceWrapper;
                     if (workspaceWrapper == null) return;

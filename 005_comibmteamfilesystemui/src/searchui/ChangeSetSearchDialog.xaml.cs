@@ -846,7 +846,7 @@ namespace com.ibm.team.filesystem.ui.searchui
             {
                 // The file browser is scoped to the chosen location and, if one is chosen, the
                 // component. It is enabled only when a location is chosen.
-                RepositoryFileSelectionDialog dialog = new RepositoryFileSelectionDialog(this, info.GetRepository(), GetLocationID(), GetComponentID(), (IProgressMonitor)null);
+                RepositoryFileSelectionDialog dialog = new RepositoryFileSelectionDialog(this, info.GetRepository(), GetLocationID(), GetComponentID(), null);
 
                 WPFUtil.ShowModalDialog(dialog);
 

@@ -269,7 +269,7 @@ namespace com.ibm.team.filesystem.ui.searchui {
                 if (processAreaPickerDialog.SelectedProjectArea != null) {
                     // The project area id is used for both the item id and the user id slots; the
                     // team area below does the same.
-                    this.ownedUserData.Add(new UserData(((RepoItemDTO)processAreaPickerDialog.SelectedProjectArea.DTO).ItemId, ((ProcessAreaDTO)processAreaPickerDialog.SelectedProjectArea.DTO).Name, ((RepoItemDTO)processAreaPickerDialog.SelectedProjectArea.DTO).ItemId, OwnerType.PROJECT_AREA));
+                    this.ownedUserData.Add(new UserData(processAreaPickerDialog.SelectedProjectArea.DTO.ItemId, processAreaPickerDialog.SelectedProjectArea.DTO.Name, processAreaPickerDialog.SelectedProjectArea.DTO.ItemId, OwnerType.PROJECT_AREA));
                 }
                 // add the team area's name
                 if (processAreaPickerDialog.SelectedTeamArea != null) {

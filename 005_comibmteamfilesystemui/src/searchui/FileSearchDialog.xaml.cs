@@ -347,7 +347,7 @@ namespace com.ibm.team.filesystem.ui.searchui
             // On cancel or error it keeps its previous value.
             var runner = new OperationRunner<object, com.ibm.team.scm.Workspace>(viewer) { IsBlocking = true };
 
-            runner.Run((OperationRunner<object, com.ibm.team.scm.Workspace>.RunWithProgress)((o, monitor) =>
+            runner.Run((o, monitor) =>
             {
                 try
                 {
@@ -359,7 +359,7 @@ namespace com.ibm.team.filesystem.ui.searchui
                     // fetch throws.
                     monitor.Done();
                 }
-            }), workspaceItemId, ((OperationRunner<object, com.ibm.team.scm.Workspace>.RunCompleted)((o, workspaceDTO, isCancelled, error) =>
+            }, workspaceItemId, (o, workspaceDTO, isCancelled, error) =>
             {
                 if (isCancelled)
                 {
@@ -372,7 +372,7 @@ namespace com.ibm.team.filesystem.ui.searchui
                 }
                 selectedLocation = workspaceDTO;
                 return;
-            })));
+            });
         }
 
         private void initializeValidator()

@@ -25,7 +25,7 @@ namespace com.ibm.team.filesystem.ui.searchui
         public SnapshotSearchDialog(DependencyObject parent)
         {
             this.InitializeComponent();
-            WPFUtil.ParentToWin32Window(parent, (Window)this);
+            WPFUtil.ParentToWin32Window(parent, this);
             SearchControl.OnSearchCompleted += SearchControl_OnSearchCompleted;
         }
 

@@ -243,7 +243,7 @@ namespace com.ibm.team.filesystem.ui.searchui
             {
                 if (viewObject != null)
                 {
-                    WorksapceStreamViewObject selectedObject = viewObject as WorksapceStreamViewObject;
+                    WorksapceStreamViewObject selectedObject = viewObject;
                     ScmWorkspace ws = selectedObject.DTO as ScmWorkspace;
                     if (ws != null)
                     {

@@ -131,7 +131,7 @@ namespace com.ibm.team.filesystem.ui.util
                     {
                         // Server error data may carry per-item messages; when it does they are
                         // shown in a detail dialog and the generic handler is skipped.
-                        RenameExceptionDetails details = ParseExceptionForDetails((error as TeamRepositoryException).ErrorStatusData as JSONObject);
+                        RenameExceptionDetails details = ParseExceptionForDetails((error as TeamRepositoryException).ErrorStatusData);
                         if (details != null)
                         {
                             WPFUtil.ShowModalDialog(new DetailedMultipleMessageDialog(null, FileSystemUILibraryConstants.RenameInRepositoryFailedTitle,

@@ -61,7 +61,7 @@ namespace com.ibm.team.filesystem.client.registry
         /// <returns>قم بارجاع ستريم</returns>
         public StreamWorkingCopy GetStreamWorkingCopy(Workspace stream)
         {
-            return GetStreamWorkingCopy(((Item)stream).ItemId);
+            return GetStreamWorkingCopy(stream.ItemId);
         }
 
         /// <param name="streamId">رقم الهوية الخاص بالستريم</param>
@@ -72,7 +72,7 @@ namespace com.ibm.team.filesystem.client.registry
             {
                 // This scan is not locked, so a concurrent add or remove under instanceLock can
                 // make the enumeration throw.
-                if (((Item)streamWC.DTO).ItemId.Equals(streamId))
+                if (streamWC.DTO.ItemId.Equals(streamId))
                 {
                     return streamWC;
                 }
@@ -211,7 +211,7 @@ namespace com.ibm.team.filesystem.client.registry
             // The cached copy is found by item id and updated field by field, so references to it
             // held elsewhere stay valid. If the stream is not cached, nothing is added and null is
             // returned.
-            StreamWorkingCopy swc =  GetStreamWorkingCopy(((Item)stream.DTO).ItemId);
+            StreamWorkingCopy swc =  GetStreamWorkingCopy(stream.DTO.ItemId);
             if (swc != null)
             {
                 swc.DTO = stream.DTO;
@@ -262,7 +262,7 @@ namespace com.ibm.team.filesystem.client.registry
             {
                 // Streams are matched by item id, not by reference, so a different working copy of
                 // the same stream also removes it. Only the first match is removed.
-                if (((Item)str.DTO).ItemId.Equals(((Item)stream.DTO).ItemId))
+                if (str.DTO.ItemId.Equals(stream.DTO.ItemId))
                 {
                     streamToRemove = str;
                     break;
@@ -327,7 +327,7 @@ namespace com.ibm.team.filesystem.client.registry
                 // this instance waits until the components have been fetched.
                 lock (instanceLock)
                 {
-                    String key = ((Item)stream.DTO).ItemId;
+                    String key = stream.DTO.ItemId;
                     
                     // An empty entry is added before the server call. If that call throws, the key
                     // stays mapped to an empty list, so a later GetComponentList without refresh
@@ -350,7 +350,7 @@ namespace com.ibm.team.filesystem.client.registry
                             // The server call fills subcomponents through an out parameter. Both
                             // lists are then combined into a tree rooted at the stream's
                             // components.
-                            List<WorkspaceComponentDTO> comps = FilesystemClient.DefaultInstance.GetComponentsWithHierarchyForWorkspace(projectArea.Parent, ((Item)stream.DTO).ItemId, out subcomponents, new SubProgressMonitor(monitor, 85));
+                            List<WorkspaceComponentDTO> comps = FilesystemClient.DefaultInstance.GetComponentsWithHierarchyForWorkspace(projectArea.Parent, stream.DTO.ItemId, out subcomponents, new SubProgressMonitor(monitor, 85));
                             list.AddRange(SubcomponentsUtil.CreateComponentHierarchy(stream.Repository, stream.DTO, comps, subcomponents));
                         }
                     }
@@ -371,7 +371,7 @@ namespace com.ibm.team.filesystem.client.registry
         /// <param name="stream">متغير الستريم</param>
         public void RemoveAllComponentsFromStream(StreamWorkingCopy stream)
         {
-            String key = ((Item)stream.DTO).ItemId;
+            String key = stream.DTO.ItemId;
             lock (instanceLock)
             {
                 if (componentsByStream.ContainsKey(key))
@@ -406,7 +406,7 @@ namespace com.ibm.team.filesystem.client.registry
         {
             // This check and the reads below are not taken under instanceLock. A refresh or
             // removal on another thread can change the entry between the check and the read.
-            if (refresh || !componentsByStream.ContainsKey(((Item)stream.DTO).ItemId)) //refrsh local copy
+            if (refresh || !componentsByStream.ContainsKey(stream.DTO.ItemId)) //refrsh local copy
             {             
                 RefreshComponentsCacheForStream(stream, monitor);
             }
@@ -414,11 +414,11 @@ namespace com.ibm.team.filesystem.client.registry
             {
                 monitor.Done();
             }
-            if (componentsByStream.ContainsKey(((Item)stream.DTO).ItemId))
+            if (componentsByStream.ContainsKey(stream.DTO.ItemId))
             {
                 // The cached hierarchy is flattened into a new list on each call. Changes to the
                 // returned list do not reach the cache.
-                return SubcomponentsUtil.ConvertComponentTreeToFlatList(componentsByStream[((Item)stream.DTO).ItemId]);
+                return SubcomponentsUtil.ConvertComponentTreeToFlatList(componentsByStream[stream.DTO.ItemId]);
             }
             return null;
         }
@@ -432,7 +432,7 @@ namespace com.ibm.team.filesystem.client.registry
         /// <returns>قائمة الكومبوننتات من هيمركي وستريم</returns>
         public List<IHierarchicalComponentWorkingCopy> GetHierarchicalComponentList(StreamWorkingCopy stream, bool refreshFlag, IProgressMonitor monitor)
         {
-            if (refreshFlag || !componentsByStream.ContainsKey(((Item)stream.DTO).ItemId))
+            if (refreshFlag || !componentsByStream.ContainsKey(stream.DTO.ItemId))
             { //refrsh local copy; if entry for stream doesnot exist yet
                 RefreshComponentsCacheForStream(stream, monitor);
             }
@@ -440,11 +440,11 @@ namespace com.ibm.team.filesystem.client.registry
             {
                 monitor.Done();
             }
-            if (componentsByStream.ContainsKey(((Item)stream.DTO).ItemId))
+            if (componentsByStream.ContainsKey(stream.DTO.ItemId))
             {
                 // The cached list itself is returned, so changes a caller makes to it change the
                 // cache directly.
-                return componentsByStream[((Item)stream.DTO).ItemId];
+                return componentsByStream[stream.DTO.ItemId];
             }
             return null;
         }
@@ -459,7 +459,7 @@ namespace com.ibm.team.filesystem.client.registry
             lock (instanceLock) //synchronous access
             {
 
-                String key = ((Item)stream.DTO).ItemId;
+                String key = stream.DTO.ItemId;
                 List<IHierarchicalComponentWorkingCopy> list;
                 // Nothing is stored when the stream has no cache entry yet, so the components are
                 // dropped. The entry must first be created by GetComponentList,
@@ -485,9 +485,9 @@ namespace com.ibm.team.filesystem.client.registry
             {
                 foreach (StreamWorkingCopy streamWC in streamList)
                 {
-                    if (componentsByStream.ContainsKey(((Item)streamWC.DTO).ItemId))
+                    if (componentsByStream.ContainsKey(streamWC.DTO.ItemId))
                     {
-                        List<IHierarchicalComponentWorkingCopy> cachedComps = componentsByStream[((Item)streamWC.DTO).ItemId];
+                        List<IHierarchicalComponentWorkingCopy> cachedComps = componentsByStream[streamWC.DTO.ItemId];
                         foreach (ComponentWorkingCopy comp in compList)
                             SubcomponentsUtil.UpdateAllAffectedNodesInTree(cachedComps, comp);
                     }

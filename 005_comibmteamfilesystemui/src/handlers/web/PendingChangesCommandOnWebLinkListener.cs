@@ -121,7 +121,7 @@ namespace com.ibm.team.filesystem.ui.handlers.web
                         case "Command_CopyURL":
                             // Only the first change set is copied, even when several links were
                             // selected.
-                            myHandler = new CopyUrlTextChangeSetCommandHandler(null, (ChangeSetWrapper)itemList[0]);
+                            myHandler = new CopyUrlTextChangeSetCommandHandler(null, itemList[0]);
                             break;
                     }
 

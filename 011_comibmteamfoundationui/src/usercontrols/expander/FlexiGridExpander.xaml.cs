@@ -43,7 +43,7 @@ namespace com.ibm.team.foundation.ui.usercontrols.expander
                     Height = new GridLength(1, GridUnitType.Auto),MinHeight = 25
                 };
                 SectionViewGrid.RowDefinitions.Add(rowDefinition);
-                Grid.SetRow(section as UserControl, SectionViewGrid.RowDefinitions.Count - 1);
+                Grid.SetRow(section, SectionViewGrid.RowDefinitions.Count - 1);
                 rowDefinitionofSections.Add(expanderItem, rowDefinition);
                 SectionViewGrid.Children.Add(section);
                 GridSplitter gridSplitter = GetGridSplitterforSection();
@@ -84,7 +84,7 @@ namespace com.ibm.team.foundation.ui.usercontrols.expander
             };
             // Adding an item already in the map throws on the Add below.
             SectionViewGrid.RowDefinitions.Add(rowDefinition);
-            Grid.SetRow(expander as UserControl, SectionViewGrid.RowDefinitions.Count - 1);
+            Grid.SetRow(expander, SectionViewGrid.RowDefinitions.Count - 1);
             rowDefinitionofSections.Add(expanderItem, rowDefinition);
             SectionViewGrid.Children.Add(expander);
             GridSplitter gridSplitter = GetGridSplitterforSection();
