@@ -198,7 +198,7 @@ namespace com.ibm.team.scm.ui.dialogs
 				// Components loaded in the local sync cache get a different icon; the rest keep
 				// the default.
 				if (cache.IsLoadedComponent(component.Repository.ConnectionInfo.RepositoryURI,
-					((com.ibm.team.repository.Item)component.Parent).ItemId, component.ItemId))
+					component.Parent.ItemId, component.ItemId))
 				{
 					displayItem.Icon = ScmTreeItemUtil.GetIconUri("compont_obj.gif");
 				}

@@ -51,7 +51,7 @@ namespace com.ibm.team.scm.ui.dialogs {
             // InitializeComponent must run first so that buttonPanel, propertyGrid and
             // baselineTree exist before they are used below.
             this.InitializeComponent();
-            WPFUtil.ParentToWin32Window(parent, (Window)(this));
+            WPFUtil.ParentToWin32Window(parent, this);
             this.parent = parent;
             this.buttonPanel.SetActionHandler(this);
             this.baselineDTO = baselineDTO;

@@ -170,7 +170,7 @@ namespace com.ibm.team.scm.ui.dialogs
 					{
 						// Items already ticked elsewhere in the tree decide the tick state of
 						// matching children below.
-						IList<TreeItem> checkedItems = (IList<TreeItem>)Dispatcher.Invoke(new Func<IList<TreeItem>>(GetAllCheckedItems));
+						IList<TreeItem> checkedItems = Dispatcher.Invoke(new Func<IList<TreeItem>>(GetAllCheckedItems));
 
                         // if this workspace is associated to a flow fetch those flows
 						if ((workspace.Flows != null) && (workspace.Flows.Length > 0))

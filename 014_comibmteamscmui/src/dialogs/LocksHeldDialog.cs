@@ -91,11 +91,11 @@ namespace com.ibm.team.scm.ui.dialogs {
                 this(parent, locks, global::System.Drawing.SystemIcons.Question) {
             if (toRelease) {
                 TextBlock_DetailsMessage.Text = SCMUILibraryResources.LocksToReleaseLabel;
-                TextBlock_Message.Text = String.Format(SCMUILibraryResources.LocksHeldDialog_ReleaseLockMessage, (object)message);
+                TextBlock_Message.Text = String.Format(SCMUILibraryResources.LocksHeldDialog_ReleaseLockMessage, message);
             }
             else {
                 TextBlock_DetailsMessage.Text = SCMUILibraryResources.LocksToAcquireLabel;
-                TextBlock_Message.Text = String.Format(SCMUILibraryResources.LocksHeldDialog_AcquireLockMessage, (object)message);
+                TextBlock_Message.Text = String.Format(SCMUILibraryResources.LocksHeldDialog_AcquireLockMessage, message);
             }
             
             RememberCheckBox.Visibility = Visibility.Visible;
@@ -122,7 +122,7 @@ namespace com.ibm.team.scm.ui.dialogs {
         /// </summary>
         private LocksHeldDialog(DependencyObject parent, StreamLockReportDTO[] locks, Icon icon) {
             this.InitializeComponent();
-            WPFUtil.ParentToWin32Window(parent, (Window)(this));
+            WPFUtil.ParentToWin32Window(parent, this);
 
             // Turns the Win32 system icon into a WPF bitmap and sizes the image to the icon's own
             // pixel size.

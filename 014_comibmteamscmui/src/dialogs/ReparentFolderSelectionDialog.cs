@@ -32,7 +32,7 @@ namespace com.ibm.team.scm.ui.dialogs {
         /// <param name="monitor">a progress monitor to report status to</param>
         public ReparentFolderSelectionDialog(DependencyObject parent, ITeamRepository repository, string workspaceId, string componentId, IProgressMonitor monitor) {
             this.InitializeComponent();
-            WPFUtil.ParentToWin32Window(parent, (Window)(this));
+            WPFUtil.ParentToWin32Window(parent, this);
             this.ButtonPanel.SetActionHandler(this);
             // OK starts disabled and is enabled only when a folder is selected.
             this.ButtonPanel.EnableActionButton = false;

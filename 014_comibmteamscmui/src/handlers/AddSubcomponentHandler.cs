@@ -125,7 +125,7 @@ namespace com.ibm.team.scm.ui.handlers
                 if ((operation) is AddSubcomponentOperation)
                 {
                     // The type check above guarantees the cast succeeds.
-                    AddSubcomponentOperation subOp = (AddSubcomponentOperation)operation as AddSubcomponentOperation;
+                    AddSubcomponentOperation subOp = (AddSubcomponentOperation)operation;
                     List<IHierarchicalComponentWorkingCopy> wcList = subOp.Result;
                     ScmEventMediator.DefaultInstance.OnComponentHierarchyChanged(this, repository, this.workspace, wcList);                    
                 }

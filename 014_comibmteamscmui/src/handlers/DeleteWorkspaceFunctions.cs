@@ -83,7 +83,7 @@ namespace com.ibm.team.scm.ui.handlers
         protected void UnloadAndDeleteWorkspace(String cfa, SC.WorkspaceWorkingCopy workspaceWC)
         {
             OROD.ProgressMonitorDialog dialog =
-                new OROD.ProgressMonitorDialog((DependencyObject)hd as FrameworkElement, SCMUILibraryResources.UNLOAD_WORKSPACE_TITLE);
+                new OROD.ProgressMonitorDialog(hd as FrameworkElement, SCMUILibraryResources.UNLOAD_WORKSPACE_TITLE);
             OperationRunner<object, SC.WorkspaceWorkingCopy> runner = new OPRRUN.OperationRunner<object, SC.WorkspaceWorkingCopy>(dialog);
             runner.IsBlocking = true;
 

@@ -71,7 +71,7 @@ namespace com.ibm.team.scm.ui.handlers
                     int iter = 0;
                     foreach (string resourcePath in resourcePathsSet)
                     {
-                        osPathArray[iter++] = filesystemClient.GetOSPath(sandboxRoot, resourcePath, (IProgressMonitor)null);
+                        osPathArray[iter++] = filesystemClient.GetOSPath(sandboxRoot, resourcePath, null);
                     }
                     // Now find the Project/Component root directly below the sandbox root
                     string projectRoot = osPathArray[0]; // initializing
@@ -155,7 +155,7 @@ namespace com.ibm.team.scm.ui.handlers
                 string sandboxRoot = SyncCache.Instance.GetCopyFileArea();
                 // Repository and workspace are taken from the first selected resource, so all
                 // rules go to that workspace.
-                string repositoryUri = ((com.ibm.team.foundation.core.wrappers.Wrapper)resourceWrappers[0]).RepositoryURL;
+                string repositoryUri = resourceWrappers[0].RepositoryURL;
                 string workspaceId = resourceWrappers[0].WorkspaceId;
                 monitor.Worked(2);
                 ProgressMonitorUtil.CheckCancel(monitor);

@@ -163,7 +163,7 @@ namespace com.ibm.team.scm.ui.handlers
                                    // The component's parent is cast to an Item to obtain the
                                    // owning workspace id; a parent that is not an Item throws
                                    // here.
-                                   parmCreateBaselineRequests[i].workspace.workspaceItemId = ((com.ibm.team.repository.Item)compWC.Parent).ItemId;
+                                   parmCreateBaselineRequests[i].workspace.workspaceItemId = compWC.Parent.ItemId;
                                    i++;
                                }
                                monitor.Worked(1);
@@ -209,7 +209,7 @@ namespace com.ibm.team.scm.ui.handlers
                 // update the baseline information
                 foreach (ComponentWorkingCopy componentWC in componentWCs)
                 {
-                    string compItemId = ((com.ibm.team.repository.Item)componentWC.Parent).ItemId;
+                    string compItemId = componentWC.Parent.ItemId;
                     string repUri = componentWC.Repository.ConnectionInfo.RepositoryURI;
                     bool compRootWasProcessed = false;
                     foreach (String compId in compWCList)

@@ -53,7 +53,7 @@ namespace com.ibm.team.scm.ui.handlers
             List<string> osPaths = new List<string>();
             foreach (string resourcePath in resourcePathsSet)
             {
-                osPaths.Add(filesystemClient.GetOSPath(sandboxRoot,resourcePath,(IProgressMonitor)null));
+                osPaths.Add(filesystemClient.GetOSPath(sandboxRoot,resourcePath,null));
             }
             // The share root is taken from the first path only, so every selected resource is
             // treated as belonging to that one share.

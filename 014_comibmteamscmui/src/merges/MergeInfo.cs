@@ -381,7 +381,7 @@ namespace com.ibm.team.scm.ui.merges
                 colIndex = (int)stateToColumnMap[afterState];
 
                 if (colIndex != -1)
-                    reverse[colIndex] = (string)afterState;
+                    reverse[colIndex] = afterState;
             }
 
             beforeStatesList.Clear();

@@ -80,7 +80,7 @@ namespace com.ibm.team.scm.ui.searchdata
                 }
                 if(dto.CreatorItemId != null)
                 {
-                    Creator = new ContributorWorkingCopy(dto.CreatorItemId, (ITeamRepository) null);
+                    Creator = new ContributorWorkingCopy(dto.CreatorItemId, null);
                 }
                 if(dto.ModifiedAfterFilter != null)
                 {
@@ -98,7 +98,7 @@ namespace com.ibm.team.scm.ui.searchdata
                     {
                         // Each filter is cast, so a filter whose runtime type is not
                         // ScmCustomAttributeFilter throws here.
-                        Filters[i++] = (ScmCustomAttributeFilter)dtoFilter;
+                        Filters[i++] = dtoFilter;
                     }
                 }
             }

@@ -223,7 +223,7 @@ namespace com.ibm.team.scm.ui.searchui
         {
             for (int i = 0; i < repositoryData.Count; i++)
             {
-                if (repositoryData[i].GetRepository() != null && ((repositoryData[i].GetRepository() as ITeamRepository).Equals(repository)))
+                if (repositoryData[i].GetRepository() != null && (repositoryData[i].GetRepository().Equals(repository)))
                 {
                     SelectedRepository = repositoryData[i];
                     return i;

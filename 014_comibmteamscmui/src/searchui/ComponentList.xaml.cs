@@ -22,7 +22,7 @@ namespace com.ibm.team.scm.ui.searchui
       InitializeComponent();
       // Takes the ownership of the window from the parent's Win32 handle, so the modal dialog
       // stays on top of the host.
-      parent.ParentToWin32Window((Window)this);
+      parent.ParentToWin32Window(this);
       Picker.InitPicker(repository);
       Picker.ComponentDoubleClicked += OnFinish;
       Picker.ComponentSelectionChanged += OnSelectionChanged;

@@ -243,7 +243,7 @@ namespace com.ibm.team.scm.ui.util
                     }
                     else if (stream.ParentProjectArea != null)
                     {
-                        processArea = ((ProcessAreaDTO)stream.ParentProjectArea.DTO).Name;
+                        processArea = stream.ParentProjectArea.DTO.Name;
                     }
                     SourceArtifactVisibility vis = stream.StreamVisibility;
                     if (vis != null)

@@ -100,7 +100,7 @@ namespace com.ibm.team.scm.ui.util
         /// </summary>
         public static List<ScmTreeItem> FindStream(TreeItem allStreamsNode, StreamWorkingCopy stream)
         {
-            TreeItem item = new ScmTreeItem(stream.DTO.Name, ScmTreeItemType.STREAM, allStreamsNode as TreeItem, stream);
+            TreeItem item = new ScmTreeItem(stream.DTO.Name, ScmTreeItemType.STREAM, allStreamsNode, stream);
             List<ScmTreeItem> list = ContainerDataProvider.DefaultInstance.FetchNodesFromTANViewUtil(item as ScmTreeItem);
             if (list.Count > 0)
             {
@@ -145,7 +145,7 @@ namespace com.ibm.team.scm.ui.util
         {
             ScmTreeItem foundWs = FindWorkspaceGroup(rootItem, workspace.Parent);
             // This item is built but never used; the lookup uses the group and the workspace id.
-            TreeItem item = new ScmTreeItem(workspace.DTO.Name, ScmTreeItemType.WORKSPACE, foundWs as TreeItem, workspace);
+            TreeItem item = new ScmTreeItem(workspace.DTO.Name, ScmTreeItemType.WORKSPACE, foundWs, workspace);
             List<ScmTreeItem> children = ContainerDataProvider.DefaultInstance.FetchNodesFromTANViewUtil(foundWs, workspace.DTO.ItemId);
             return children;
         }

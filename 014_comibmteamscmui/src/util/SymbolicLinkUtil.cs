@@ -42,7 +42,7 @@ namespace com.ibm.team.scm.ui.util
                 UInt32 outBufferSize;
                 REPARSE_DATA_BUFFER outBuffer = new REPARSE_DATA_BUFFER();
                 bool ret = Win32.DeviceIoControl(h, FSCTL_GET_REPARSE_POINT, IntPtr.Zero, 0,
-                    out outBuffer, (UInt32) MAXIMUM_REPARSE_DATA_BUFFER_SIZE, out outBufferSize, IntPtr.Zero);
+                    out outBuffer, MAXIMUM_REPARSE_DATA_BUFFER_SIZE, out outBufferSize, IntPtr.Zero);
 
                 // Failure is judged from the call's result; its error is read before CloseHandle.
                 lastError = Marshal.GetLastWin32Error();

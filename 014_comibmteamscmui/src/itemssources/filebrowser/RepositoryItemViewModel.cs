@@ -561,7 +561,7 @@ namespace com.ibm.team.scm.ui.itemssources.filebrowser
         {
             // The dummy child is put back only if there were children, so a node with nothing in
             // it does not show an expander after it is collapsed.
-            int childrenCount = (int)Children.Count;
+            int childrenCount = Children.Count;
             Children.Clear();
 
             // re-add dummy item
@@ -1163,7 +1163,7 @@ namespace com.ibm.team.scm.ui.itemssources.filebrowser
             {
                 // A null component list gives an empty array, so the component loop simply adds
                 // nothing.
-                return (COMP.Component[])workspaceDto.Components;
+                return workspaceDto.Components;
             }
         }
 

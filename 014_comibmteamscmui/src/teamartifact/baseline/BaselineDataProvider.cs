@@ -204,7 +204,7 @@ namespace com.ibm.team.scm.ui.teamartifact.baseline
 
                 // Each stale occurrence gets its own copy, because one node instance cannot sit
                 // under several parents.
-                ScmTreeItem parentNew = (ScmTreeItem)(selectedNode as ScmTreeItem).NodeCopy();
+                ScmTreeItem parentNew = (selectedNode as ScmTreeItem).NodeCopy();
                 parentNew.Parent = parent;
                 // Inserted by sort attribute rather than at the old position, so a renamed
                 // baseline moves to its sorted place.

@@ -238,7 +238,7 @@ namespace com.ibm.team.scm.ui.teamartifact.changeset
                 }
                 else if (exception != null)
                 {
-                    RTCTrace.Msg(TraceLevel.Error, (Object)exception);
+                    RTCTrace.Msg(TraceLevel.Error, exception);
                     return;
                 }
 
@@ -421,7 +421,7 @@ namespace com.ibm.team.scm.ui.teamartifact.changeset
                 }
                 return null;
             },
-            (object)new object(), null);
+            new object(), null);
         }
 
 
@@ -434,7 +434,7 @@ namespace com.ibm.team.scm.ui.teamartifact.changeset
             // While the folder still has its unresolved placeholder, nothing is inserted.
             // Expanding it later builds the nodes from the cache, which this event has already
             // updated.
-            if (PendingChildrenComputer.HasUnresolvedChildren((TreeItem)mySuspendedCSFolderNode))
+            if (PendingChildrenComputer.HasUnresolvedChildren(mySuspendedCSFolderNode))
                 return;
 
             ITeamRepository repo = TeamRepositoryClient.DefaultInstance.GetTeamRepository(repositoryURL);
@@ -460,7 +460,7 @@ namespace com.ibm.team.scm.ui.teamartifact.changeset
             }
             else if (exception != null)
             {
-                RTCTrace.Msg(TraceLevel.Error, (Object)exception);
+                RTCTrace.Msg(TraceLevel.Error, exception);
 
                 ErrorDialog error = new ErrorDialog(null, SCMUILibraryResources.ERROR_CREATING_SUSPENDED_CHANGESETS, new com.ibm.team.foundation.core.status.Status(com.ibm.team.foundation.core.Severity.ERROR, exception.Message));
                 WPFUtil.ShowModalDialog(error);
@@ -519,7 +519,7 @@ namespace com.ibm.team.scm.ui.teamartifact.changeset
             }
             else if (exception != null)
             {
-                RTCTrace.Msg(TraceLevel.Error, (Object)exception);
+                RTCTrace.Msg(TraceLevel.Error, exception);
 
                 ErrorDialog error = new ErrorDialog(null, SCMUILibraryResources.ERROR_CREATING_SUSPENDED_CHANGESETS, new com.ibm.team.foundation.core.status.Status(com.ibm.team.foundation.core.Severity.ERROR, exception.Message));
                 WPFUtil.ShowModalDialog(error);
@@ -612,7 +612,7 @@ namespace com.ibm.team.scm.ui.teamartifact.changeset
 
             // The walk goes down only into children that are already resolved. Unexpanded subtrees
             // get the right context when they are built, because node creation reads the cache.
-            if (!PendingChildrenComputer.HasUnresolvedChildren((TreeItem)selectedNode))
+            if (!PendingChildrenComputer.HasUnresolvedChildren(selectedNode))
             {
                 foreach (TreeItem childNode in selectedNode.SubItems)
                 {
@@ -699,7 +699,7 @@ namespace com.ibm.team.scm.ui.teamartifact.changeset
             {
                 var component = (componentWrapper.DescribingDTO as ScmComponent2);
 
-                ScmHandle owner = (component as ScmComponent).Owner;
+                ScmHandle owner = component.Owner;
                 String ownerItemID = owner.ItemId;
                 // The owner's name is looked up only for components owned by a contributor. A
                 // reply with zero or several matches keeps the plain component name.

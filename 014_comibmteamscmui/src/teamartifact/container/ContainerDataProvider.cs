@@ -1476,7 +1476,7 @@ namespace com.ibm.team.scm.ui.teamartifact.container
                     streamWC = new StreamWorkingCopy(paWC, stream, getPAItemId(parentNode));
 
                     visibilityId = paWC.DTO.ItemId;
-                    visibilityName = (paWC.DTO as ProcessAreaDTO).Name;
+                    visibilityName = paWC.DTO.Name;
                 }
                 else
                 {

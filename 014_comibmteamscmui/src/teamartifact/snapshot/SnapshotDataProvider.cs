@@ -207,7 +207,7 @@ namespace com.ibm.team.scm.ui.teamartifact.snapshot {
 
             List<ProjectAreaWorkingCopy> projectAreas = ProcessClient.DefaultInstance.GetLoggedInProjectAreas();
             foreach (ProjectAreaWorkingCopy projectArea in projectAreas) {
-                projectAreaUUIDs.Add(((RepoItemDTO)projectArea.DTO).ItemId);
+                projectAreaUUIDs.Add(projectArea.DTO.ItemId);
             }
             // The repository URL is also used as an owner id, so nodes under the repository root
             // are removed too.

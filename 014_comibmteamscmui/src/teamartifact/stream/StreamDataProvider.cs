@@ -581,7 +581,7 @@ namespace com.ibm.team.scm.ui.teamartifact.stream
 				else if (o is StreamWorkingCopy)
 				{
 					StreamWorkingCopy streamWorkingCopy = o as StreamWorkingCopy;
-					List<IHierarchicalComponentWorkingCopy> componentWorkingCopies = registry.GetComponentHierarchyForStream(projectArea, (StreamWorkingCopy)streamWorkingCopy, false, new SubProgressMonitor(monitor, 20));
+					List<IHierarchicalComponentWorkingCopy> componentWorkingCopies = registry.GetComponentHierarchyForStream(projectArea, streamWorkingCopy, false, new SubProgressMonitor(monitor, 20));
 					
 					List<ScmTreeItem> comps = CreateComponentTree(componentWorkingCopies, parent);
 					foreach (ScmTreeItem comp in comps)

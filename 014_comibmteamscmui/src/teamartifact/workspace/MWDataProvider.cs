@@ -571,12 +571,12 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace
 
                 // old owner is the contributor, new owner isn't remove workspace
                 if (currentContributor.ItemId.Equals(e.oldContributor.ItemId) &&
-                    !currentContributor.ItemId.Equals(((IItemHandle)e.workspace.DTO.Owner).ItemId))
+                    !currentContributor.ItemId.Equals(e.workspace.DTO.Owner.ItemId))
                 {
                     RemoveWorkspace(e.workspace);
                 }
                 else if (!currentContributor.ItemId.Equals(e.oldContributor.ItemId) &&
-                          currentContributor.ItemId.Equals(((IItemHandle)e.workspace.DTO.Owner).ItemId))
+                          currentContributor.ItemId.Equals(e.workspace.DTO.Owner.ItemId))
                 {
                     AddWorkspace(e.workspace, new List<ComponentWorkingCopy>(), true);
                 }
@@ -691,7 +691,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace
             {
                 if (workspaceTreeItem != null)
                 {
-                    ((TreeItem)workspaceTreeItem.Parent).Remove(workspaceTreeItem);
+                    workspaceTreeItem.Parent.Remove(workspaceTreeItem);
                 }
             }
         }
@@ -707,7 +707,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace
                 Contributor contributor = TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(e.workspace.Parent);
                 // Workspaces owned by other users are ignored, because the tree lists only the
                 // current contributor's workspaces.
-                if (contributor.ItemId.Equals(((IItemHandle)e.workspace.DTO.Owner).ItemId))
+                if (contributor.ItemId.Equals(e.workspace.DTO.Owner.ItemId))
                 {
                     OperationRunner<object, object> runner = new OperationRunner<object, object>(new HiddenProgressViewer());
                     runner.Run(delegate(object input, IProgressMonitor monitor)
@@ -738,7 +738,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace
                                             // look renamed.
                                             if (!workspaceName.Equals(e.workspace.DTO.Name))
                                             {
-                                                TreeItem parent = (TreeItem)workspaceTreeItem.Parent;
+                                                TreeItem parent = workspaceTreeItem.Parent;
                                                 // The item is removed before renaming and inserted
                                                 // again afterwards, so that it lands in sorted
                                                 // position under the new name.
@@ -792,7 +792,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace
                                 // at least one tree node shows the workspace, and once per
                                 // matching node.
                                 registry.UpdateWorkspace(e.workspace);
-                                TreeItem parent = (TreeItem)workspaceTreeItem.Parent;
+                                TreeItem parent = workspaceTreeItem.Parent;
                                 parent.Remove(workspaceTreeItem);
                                 // 8 / count is integer division and is 0 once more than 8 nodes
                                 // match.
@@ -1411,7 +1411,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace
                                             childItem.Name = component.DisplayName;
                                             childItem.SetTooltip();
                                         }
-                                        var parent = (TreeItem)childItem.Parent;
+                                        var parent = childItem.Parent;
                                         // The item is removed and inserted again so that it is
                                         // re-sorted under its new name.
                                         parent.Remove(childItem);

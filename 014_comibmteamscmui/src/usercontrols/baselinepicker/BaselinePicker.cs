@@ -272,8 +272,8 @@ namespace com.ibm.team.scm.ui.usercontrols.baselinepicker
                 ParmsGetBaselines parms = new ParmsGetBaselines();
                 parms.repositoryUrl = data.RepositoryURL;
                 parms.componentItemId = data.ComponentID;   
-                parms.workspaceItemId = (string)data.WorkspaceID;           // data.WorkspaceID should be empty in Repository search case or else UI will be incorrect
-                parms.baselineNameFilter = (string)data.NameFilter;
+                parms.workspaceItemId = data.WorkspaceID;           // data.WorkspaceID should be empty in Repository search case or else UI will be incorrect
+                parms.baselineNameFilter = data.NameFilter;
                 // A limit is only set for workspace or stream queries; repository searches are
                 // sent without one.
                 if (parms.workspaceItemId != null)

@@ -152,13 +152,13 @@ namespace com.ibm.team.scm.ui.usercontrols.workspacestreampicker
                     // search.
                     switch(selectionType) {
                         case SelectionType.STREAM:
-                            result = this.scmclient.GetStreamsBasedOnCriteria(repository, searchText, (int?)256, new SubProgressMonitor(monitor, 50));
+                            result = this.scmclient.GetStreamsBasedOnCriteria(repository, searchText, 256, new SubProgressMonitor(monitor, 50));
                             break;
                         case SelectionType.WORKSPACE:
-                            result = this.scmclient.GetWorkspacesBasedOnCriteria(repository, searchText, (int?)256, new SubProgressMonitor(monitor, 50));
+                            result = this.scmclient.GetWorkspacesBasedOnCriteria(repository, searchText, 256, new SubProgressMonitor(monitor, 50));
                             break;
                         default:
-                            result = this.scmclient.GetWorkspacesAndStreamsBasedOnCriteria(repository, searchText, (int?)256, new SubProgressMonitor(monitor, 50));
+                            result = this.scmclient.GetWorkspacesAndStreamsBasedOnCriteria(repository, searchText, 256, new SubProgressMonitor(monitor, 50));
                             break;
                     }
 

@@ -81,7 +81,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace {
                 data.RemoteLoadRuleFile = TrimPath(dlg.SelectedPath);
                 remotePathTextbox.Text = data.RemoteLoadRuleFile;
                 data.LoadRuleComponentId = dlg.ParentComponentId;
-                data.LoadRuleFileItemId = ((Item)dlg.SelectedResource).ItemId;
+                data.LoadRuleFileItemId = dlg.SelectedResource.ItemId;
                 UpdateButtons();
             }
 

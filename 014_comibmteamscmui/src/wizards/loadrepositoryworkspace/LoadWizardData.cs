@@ -492,7 +492,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
                 if (error is TeamRepositoryException)
                 {
                     TeamRepositoryException tExcep = error as TeamRepositoryException;
-                    List<String> individualMessages = ParseExceptionForDetails(tExcep.ErrorStatusData as JSONObject);
+                    List<String> individualMessages = ParseExceptionForDetails(tExcep.ErrorStatusData);
                     if (individualMessages != null && individualMessages.Count > 0)
                     {
                         DetailedMultipleMessageDialog messageDialog 

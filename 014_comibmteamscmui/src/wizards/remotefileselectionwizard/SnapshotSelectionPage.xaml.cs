@@ -36,7 +36,7 @@ namespace com.ibm.team.scm.ui.wizards.remotefileselectionwizard
         {
             Controller = controller;
 
-            data = ((WizardController)controller).WizardData as RemoteFileSelectionData;
+            data = controller.WizardData as RemoteFileSelectionData;
 
             InitializeComponent();
 

@@ -886,7 +886,7 @@ namespace com.ibm.team.scm.ui.wizards.selectionwizard
           // Contains, which makes each Contains call linear.
           if (!result.Contains(baseline))
           {
-            HierarchicalBaselineWorkingCopy parent = baseline as HierarchicalBaselineWorkingCopy;
+            HierarchicalBaselineWorkingCopy parent = baseline;
             if (parent.HasSubItems)
             {
               List<HierarchicalBaselineWorkingCopy> subcomponentsWC = BaselineHierarchyUtil.GetAllChildBaselines(parent);
@@ -1042,7 +1042,7 @@ namespace com.ibm.team.scm.ui.wizards.selectionwizard
         {
           newcomponentState = controller.GetComponentFromSelectedStreamOrWorkspace(out isStream, new SubProgressMonitor(monitor, 20));
           return null;
-        }), null, (OperationRunner<object, object>.RunCompleted)null);
+        }), null, null);
         // The component is missing from the chosen container. The error names a stream or a
         // workspace according to isStream.
         if (newcomponentState == null)
@@ -1079,7 +1079,7 @@ namespace com.ibm.team.scm.ui.wizards.selectionwizard
         {
           isThere = controller.GetComponentFromSelectedSnapshot(new SubProgressMonitor(monitor, 20));
           return null;
-        }), null, (OperationRunner<object, object>.RunCompleted)null);
+        }), null, null);
         if (!isThere)
         {
           errorMessage = SCMUILibraryResources.NO_COMPONENT_FOR_REPLACE_IN_SNAPSHOT;

@@ -33,7 +33,7 @@ namespace com.ibm.team.scm.ui.wizards.selectionwizard
             : base()
         {
             Controller = controller;
-            data = ((com.ibm.team.foundation.ui.wizards.WizardController)controller).WizardData as SelectionWizardData;
+            data = controller.WizardData as SelectionWizardData;
             InitializeComponent();
             ButtonPanel.SetNavigationHandler(this);
             DataContext = data;
