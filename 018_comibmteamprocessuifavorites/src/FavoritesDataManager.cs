@@ -148,7 +148,7 @@ namespace com.ibm.team.process.ui.favorites
                 WrapperData childData = treeItem.Handle as WrapperData;
                 if (childData !=null && String.Equals(data.RepoURL, childData.RepoURL) && data.ItemId.Equals(childData.ItemId))
                 {
-                    MessageDialog.Info((DependencyObject)null, FavoritesResources.PreventingDuplicates, FavoritesResources.PreventingDuplicatesMsg);
+                    MessageDialog.Info(null, FavoritesResources.PreventingDuplicates, FavoritesResources.PreventingDuplicatesMsg);
                     return true;
                 }
             }
@@ -187,7 +187,7 @@ namespace com.ibm.team.process.ui.favorites
             {
                 if (treeItem.Type == TATreeItemType.FAVOURITES_FOLDER && folderName.Equals(treeItem.Name))
                 {
-                    MessageDialog.Info((DependencyObject)null, FavoritesResources.PreventingDuplicates, FavoritesResources.DuplicateFolderMsg);
+                    MessageDialog.Info(null, FavoritesResources.PreventingDuplicates, FavoritesResources.DuplicateFolderMsg);
                     return true;
                 }
             }

@@ -327,7 +327,7 @@ namespace com.ibm.team.feeds
                     };
 
                     // Invoke waits for the dialog and the retry, so result holds the retried data.
-                    FeedManager.getDefault().Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Input, (Delegate)t);
+                    FeedManager.getDefault().Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Input, t);
                   
                     responseStr = result;
                 }

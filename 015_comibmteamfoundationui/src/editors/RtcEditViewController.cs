@@ -365,7 +365,7 @@ namespace com.ibm.team.foundation.ui.editors
         private IProgressViewer StatusViewer()
         {
             IClientUIProvider provider = ClientUIEnvironment.CurrentClientUIProvider;
-            return provider != null ? provider.GetStatusViewer(Dispatcher.CurrentDispatcher, caption) : (IProgressViewer)new HiddenProgressViewer();
+            return provider != null ? provider.GetStatusViewer(Dispatcher.CurrentDispatcher, caption) : new HiddenProgressViewer();
         }
     }
 }

@@ -54,7 +54,7 @@ namespace com.ibm.team.foundation.ui.operationrunner
 
 		public void ShowUnhandledException(string exceptionMessage, System.Exception e)
 		{
-			ExceptionHandler.HandleException((System.Windows.DependencyObject)null, title, exceptionMessage, e);
+			ExceptionHandler.HandleException(null, title, exceptionMessage, e);
 		}
 
 		/// <summary>

@@ -28,7 +28,7 @@ namespace com.ibm.team.workitem.common.expression
 		/// <param name="attributeIdentifier">the attribute identifier, such as &quot;workItem.shortTitle&quot;</param>
 		/// <param name="operation">the operation, such as AttributeOperations.OPERATOR_EXISTS</param>
 		/// <seealso cref="AttributeOperations"/>
-		public AttributeExpression(string attributeIdentifier, string operation) : this(attributeIdentifier, operation, null as List<string>, null) { }
+		public AttributeExpression(string attributeIdentifier, string operation) : this(attributeIdentifier, operation, null, null) { }
 
 		/// <summary>
 		/// Creates a new expression with the specified attribute identifier,
@@ -49,7 +49,7 @@ namespace com.ibm.team.workitem.common.expression
 		/// <param name="variables">the list of variables</param>
 		/// <seealso cref="AttributeVariable"/>
 		/// <seealso cref="AttributeOperations"/>
-		public AttributeExpression(string attributeIdentifier, string operation, List<AttributeVariable> variables) : this(attributeIdentifier, operation, null as List<string>, variables) { }
+		public AttributeExpression(string attributeIdentifier, string operation, List<AttributeVariable> variables) : this(attributeIdentifier, operation, null, variables) { }
 
 		/// <summary>
 		/// Creates a new expression with the specified attribute identifier,

@@ -42,7 +42,7 @@ namespace com.ibm.team.workitem.common.expression {
 		/// </summary>
 		/// <param name="expression">expression for the filter, which indicates, which work items to return</param>
 		/// <param name="selectClause">select clause for the list of columns</param>
-		public Statement(Expression expression, SelectClause selectClause) : this(expression, selectClause, null as List<SortCriteria>) { }
+		public Statement(Expression expression, SelectClause selectClause) : this(expression, selectClause, null) { }
 
 		/// <summary>
 		/// Constructs a statement using the specified expression, select clause and sort criteria.

@@ -88,7 +88,7 @@ namespace com.ibm.team.scm.workitem.handlers
 
                         // Every link becomes an entry, even when parsing left the change-set or
                         // workspace id null.
-                        foreach (string link in (string[])args.Links)
+                        foreach (string link in args.Links)
                         {
                             string changeSetId;
                             string workspaceID;
@@ -117,7 +117,7 @@ namespace com.ibm.team.scm.workitem.handlers
                     List<WorkItemWrapper> workItemWrappers = new List<WorkItemWrapper>(args.Links.Length);
                     if ("com.ibm.team.workitem.WorkItem".Equals(args.LinkType))
                     {
-                        foreach (String url in (String[])args.Links)
+                        foreach (String url in args.Links)
                         {
                             String wiid = null;
                             // Stays -1 unless a positive number parses, so the id lookup below is
@@ -174,7 +174,7 @@ namespace com.ibm.team.scm.workitem.handlers
                     {
                         // Header menu items are wrapped by numeric id only, without a fetch, so
                         // oid and summary stay null.
-                        foreach (String url in (String[])args.Links)
+                        foreach (String url in args.Links)
                         {
                             int? id = WorkItemURIUtil.GetId(url);
                             if (id.HasValue)

@@ -31,7 +31,7 @@ namespace com.ibm.team.scm.workitem.menucontributions
                 var service = Microsoft.VisualStudio.Shell.Package.GetGlobalService(typeof(SccProviderService)) as SccProviderService;
                 if (service != null)
                 {
-                    return service.GetSearchView() as SearchView;
+                    return service.GetSearchView();
                 }
 
                 return null;

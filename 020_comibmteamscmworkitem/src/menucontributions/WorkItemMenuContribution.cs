@@ -51,10 +51,10 @@ namespace com.ibm.team.scm.workitem.menucontributions
             {
                 // SelectedElements is cast to object[] each time; a selection whose elements are
                 // not an array would throw here.
-                WorkItemWrapper[] workItems = new WorkItemWrapper[((object[])selection.SelectedElements).Length];
-                for(int i=0; i<(((object[])selection.SelectedElements).Length); i++)
+                WorkItemWrapper[] workItems = new WorkItemWrapper[selection.SelectedElements.Length];
+                for(int i=0; i<(selection.SelectedElements.Length); i++)
                 {
-                    workItems[i] = ((object[])selection.SelectedElements)[i] as WorkItemWrapper;
+                    workItems[i] = selection.SelectedElements[i] as WorkItemWrapper;
                 }
 
                 result.Add(CreateMenu(workItems));

@@ -141,7 +141,7 @@ namespace com.ibm.team.scm.workitem.wizards
         {
           // Each constructor that takes targets starts a search once all targets are added.
           // AddToTargetListView also searches after each target.
-          AddToTargetListView(new BasicWorkspaceDetails(item.ItemId, item.RepositoryURL, item.Name, item.IsStream, (IAuditableHandle)null));
+          AddToTargetListView(new BasicWorkspaceDetails(item.ItemId, item.RepositoryURL, item.Name, item.IsStream, null));
         }
       }
       GetResultsForTargetAndDisplay(currentTargetsDisplayed);
@@ -1238,7 +1238,7 @@ namespace com.ibm.team.scm.workitem.wizards
         List<BasicWorkspaceDetails> results = new List<BasicWorkspaceDetails>();
         foreach (WorkspaceSyncDTO item in syncView.Workspaces)
         {
-          results.Add(new BasicWorkspaceDetails(item.WorkspaceItemId, item.RepositoryUrl, item.WorkspaceName, item.IsStream, (IAuditableHandle)null));
+          results.Add(new BasicWorkspaceDetails(item.WorkspaceItemId, item.RepositoryUrl, item.WorkspaceName, item.IsStream, null));
           // Incoming and outgoing flow targets are added as streams, along with the workspace
           // itself and each component's flow targets.
           if (!String.IsNullOrEmpty(item.TargetIncomingWorkspaceItemId))
@@ -1247,7 +1247,7 @@ namespace com.ibm.team.scm.workitem.wizards
               item.TargetIncomingRepositoryUrl,
               item.TargetIncomingWorkspaceName,
               true,
-              (IAuditableHandle)null));
+              null));
           }
           if (!String.IsNullOrEmpty(item.TargetOutgoingWorkspaceItemId))
           {
@@ -1255,7 +1255,7 @@ namespace com.ibm.team.scm.workitem.wizards
               item.TargetOutgoingRepositoryUrl,
               item.TargetOutgoingWorkspaceName,
               true,
-              (IAuditableHandle)null));
+              null));
           }
           if (item.Components != null)
           {
@@ -1267,7 +1267,7 @@ namespace com.ibm.team.scm.workitem.wizards
                   component.TargetIncomingRepositoryUrl,
                   component.TargetIncomingWorkspaceName,
                   true,
-                  (IAuditableHandle)null));
+                  null));
               }
 
               if (!String.IsNullOrEmpty(component.TargetOutgoingWorkspaceItemId))
@@ -1276,7 +1276,7 @@ namespace com.ibm.team.scm.workitem.wizards
                   component.TargetOutgoingRepositoryUrl,
                   component.TargetOutgoingWorkspaceName,
                   true,
-                  (IAuditableHandle)null));
+                  null));
               }
             }
           }
@@ -1485,7 +1485,7 @@ namespace com.ibm.team.scm.workitem.wizards
           if (baseE != null && baseE.RemoteExceptionType== "com.ibm.team.repository.common.PermissionDeniedException")
           {
             string inaccessibleItemId=null;
-            JSONObject data = baseE.ErrorData as JSONObject;
+            JSONObject data = baseE.ErrorData;
             if (data != null)
             {
               inaccessibleItemId = data.Get("itemId") as string;
@@ -2381,7 +2381,7 @@ namespace com.ibm.team.scm.workitem.wizards
             else if (dragObject is WorkspaceStreamDragObject)
             {
               WorkspaceStreamDragObject workspaceStreamDragobject = (dragObject as WorkspaceStreamDragObject);
-              AddToTargetListView(new BasicWorkspaceDetails(workspaceStreamDragobject.ItemId, workspaceStreamDragobject.RepositoryURL, workspaceStreamDragobject.Description, workspaceStreamDragobject.IsStream, (IAuditableHandle)null));
+              AddToTargetListView(new BasicWorkspaceDetails(workspaceStreamDragobject.ItemId, workspaceStreamDragobject.RepositoryURL, workspaceStreamDragobject.Description, workspaceStreamDragobject.IsStream, null));
             }
             else if (dragObject is BaselineDragObject)
             {

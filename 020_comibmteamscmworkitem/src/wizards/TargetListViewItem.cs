@@ -96,7 +96,7 @@ namespace com.ibm.team.scm.workitem.wizards
                     // Example: 3 of 8 gives 37.5, a quarter icon; 4 of 8 gives exactly 50, the
                     // half icon; 5 of 8 gives a three-quarter icon. Total is nonzero here because
                     // zero total with zero found already took the empty branch.
-                    float percentage = (float)ChangesetList.Count / (float)total * 100;
+                    float percentage = ChangesetList.Count / (float)total * 100;
                     if (percentage < 50)
                         ResultIcon = SCMImageCollection.GetImageUri(SCMImageCollection.LCS_MATCH_QUARTER_FULL);
                     else if (percentage > 50)

@@ -267,7 +267,7 @@ namespace com.ibm.team.process.ui.teamadvisor.view
                     Run t = new Run(action.ActionTitle);
                     // The cast to AdviseData needs SubOperationData to derive from AdviseData;
                     // otherwise it throws.
-                    AdviseActionLink hyperlink = new AdviseActionLink(t, ((AdviseData)subOperationData).RepositoryURL, eventArgs.Data, action.ActionMethod);
+                    AdviseActionLink hyperlink = new AdviseActionLink(t, subOperationData.RepositoryURL, eventArgs.Data, action.ActionMethod);
                     var tableImage = ImageUtil.GetImage(ImageUtil.ACTION_HINT);
                     // Action icons are drawn at a fixed 16 by 16 so they match the text line
                     // height.

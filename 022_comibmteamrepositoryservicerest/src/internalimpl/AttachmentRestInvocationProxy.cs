@@ -24,7 +24,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
 
        public static T CreateServerRestProxy<T>(ITeamRepository repository, AcquireCookieContainer acquireCookieContainer)
        {
-           return (T)(Object)new AttachmentRestInvocationProxy(typeof(T), repository, acquireCookieContainer).GetTransparentProxy();
+           return (T)new AttachmentRestInvocationProxy(typeof(T), repository, acquireCookieContainer).GetTransparentProxy();
        }
 
        internal AttachmentRestInvocationProxy(Type myType, ITeamRepository repository, AcquireCookieContainer acquireCookieContainer)

@@ -20,7 +20,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
    {
        public static T CreateServerRestProxy<T>(ITeamRepository repository, AcquireCookieContainer acquireCookieContainer)
        {
-           return (T)(Object)new BuildRestInvocationProxy(typeof(T), repository, acquireCookieContainer).GetTransparentProxy();
+           return (T)new BuildRestInvocationProxy(typeof(T), repository, acquireCookieContainer).GetTransparentProxy();
        }
 
        internal BuildRestInvocationProxy(Type myType, ITeamRepository repository, AcquireCookieContainer acquireCookieContainer)

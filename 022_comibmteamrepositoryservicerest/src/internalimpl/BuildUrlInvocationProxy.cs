@@ -15,7 +15,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
 	{
 		public static T CreateServerRestProxy<T>(ITeamRepository repository, AcquireCookieContainer acquireCookieContainer)
 		{
-			return (T)(Object)new BuildUrlInvocationProxy(typeof(T), repository, acquireCookieContainer).GetTransparentProxy();
+			return (T)new BuildUrlInvocationProxy(typeof(T), repository, acquireCookieContainer).GetTransparentProxy();
 		}
 
 		internal BuildUrlInvocationProxy(Type myType, ITeamRepository repository, AcquireCookieContainer acquireCookieContainer)

@@ -16,7 +16,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
    {
        public static T CreateServerRestProxy<T>(ITeamRepository repository, AcquireCookieContainer acquireCookieContainer)
        {
-           return (T)(Object)new CALMLinkDocumentRestInvocationProxy(typeof(T), repository, acquireCookieContainer).GetTransparentProxy();
+           return (T)new CALMLinkDocumentRestInvocationProxy(typeof(T), repository, acquireCookieContainer).GetTransparentProxy();
        }
 
         internal CALMLinkDocumentRestInvocationProxy(Type myType, ITeamRepository repository, AcquireCookieContainer acquireCookieContainer)

@@ -539,14 +539,14 @@ namespace com.ibm.team.repository.service.rest.internalimpl
                 // A known repository gets repository-specific exceptions, which EndCall matches to
                 // raise events and retry. Without one, every case becomes
                 // WebAuthenticationFailedException.
-                rs.ThrownException = isRepositoryKnown ? (Exception) new AuthenticationRequiredException(repository): 
+                rs.ThrownException = isRepositoryKnown ? new AuthenticationRequiredException(repository): 
                                                          new WebAuthenticationFailedException(webConnectionInfo.ServerUrl);
             } 
             else if (rs.Response.StatusCode == HttpStatusCode.ProxyAuthenticationRequired)
             {
                 if (repository != null && repository.ConnectionInfo.IsProxyEnabled)
                 {
-                    rs.ThrownException = isRepositoryKnown ? (Exception)new ProxyAuthenticationRequiredException(repository) :
+                    rs.ThrownException = isRepositoryKnown ? new ProxyAuthenticationRequiredException(repository) :
                                                          new WebAuthenticationFailedException(webConnectionInfo.ServerUrl);
 
                 }
@@ -566,13 +566,13 @@ namespace com.ibm.team.repository.service.rest.internalimpl
                 {
                     if (authMsg.Equals("authfailed"))
                     {
-                        rs.ThrownException = isRepositoryKnown ? (Exception)new AuthenticationFailedException(repository) :
+                        rs.ThrownException = isRepositoryKnown ? new AuthenticationFailedException(repository) :
                                                                  new WebAuthenticationFailedException(webConnectionInfo.ServerUrl);
                     } 
 
                     if (authMsg.Equals("authrequired"))
                     {
-                        rs.ThrownException = isRepositoryKnown ? (Exception)new AuthenticationRequiredException(repository) :
+                        rs.ThrownException = isRepositoryKnown ? new AuthenticationRequiredException(repository) :
                                                                  new WebAuthenticationFailedException(webConnectionInfo.ServerUrl);
                     }
                 }
@@ -612,7 +612,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
                     // the current session is a RepositoryHttpSession.
                     if (authfailed && repository.ConnectionInfo.IsOidcAuthentication && ex is TeamRepositoryException)
                     {
-                        RepositoryHttpSession session = (RepositoryHttpSession)RepositoryRestServiceProxy.DefaultInstance.GetCurrentSessionForRepository(repository);
+                        RepositoryHttpSession session = RepositoryRestServiceProxy.DefaultInstance.GetCurrentSessionForRepository(repository);
                         IProgressMonitor subMonitor = null;
                         if (mon != null)
                         {

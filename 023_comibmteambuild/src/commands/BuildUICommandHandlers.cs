@@ -1234,7 +1234,7 @@ namespace com.ibm.team.build.commands
                         // The web URI is filled with repository URL, project area name and item
                         // id; any failure, including a project area without a ProcessAreaDTO, is
                         // swallowed and nothing opens.
-                        BuildUtil.OpenBuildResultWebUI(String.Format(BuildUIConstants.BUILD_DEFITION_WEB_URI, wrapper.RepositoryURL, ((ProcessAreaDTO)BuildUtil.GetProjectArea(item).DTO).Name, wrapper.ItemId));
+                        BuildUtil.OpenBuildResultWebUI(String.Format(BuildUIConstants.BUILD_DEFITION_WEB_URI, wrapper.RepositoryURL, BuildUtil.GetProjectArea(item).DTO.Name, wrapper.ItemId));
                     }
                 }
             }
@@ -1265,7 +1265,7 @@ namespace com.ibm.team.build.commands
                     if (item != null && item.Handle is  BuildEngineWrapper)
                     {
                         BuildEngineWrapper wrapper = item.Handle as BuildEngineWrapper;
-                        BuildUtil.OpenBuildResultWebUI(String.Format(BuildUIConstants.BUILD_ENGINE_WEB_URI, wrapper.RepositoryURL, ((ProcessAreaDTO)BuildUtil.GetProjectArea(item).DTO).Name, wrapper.ItemId));
+                        BuildUtil.OpenBuildResultWebUI(String.Format(BuildUIConstants.BUILD_ENGINE_WEB_URI, wrapper.RepositoryURL, BuildUtil.GetProjectArea(item).DTO.Name, wrapper.ItemId));
                     }
                 }
             }

@@ -142,7 +142,7 @@ namespace com.ibm.team.build.data
             List<BuildContributionViewObject> sortList = new List<BuildContributionViewObject>();
             sortList.AddRange(ContributionViewObjects);
             ContributionViewObjects.Clear();
-            sortList.Sort((IComparer<BuildContributionViewObject>)
+            sortList.Sort(
                     new ContributionViewObjectSorter());
             foreach (BuildContributionViewObject obj in sortList) {
                 ContributionViewObjects.Add(obj);

@@ -401,7 +401,7 @@ namespace com.ibm.team.build.data
 
 			foreach (JUnitTestTreeViewItem item in _rootItems)
 			{
-				JUnitTestTreeViewItem treeitem = (JUnitTestTreeViewItem)item;
+				JUnitTestTreeViewItem treeitem = item;
 				if (ShouldShowItem(treeitem))
 				{
 					treeItems.Add(item);

@@ -61,7 +61,7 @@ namespace com.ibm.team.build.feeds
             FeedManager fm = FeedManager.getDefault();
             // Registered for user feeds, the type CreateChannel gives build channels, so build
             // news gets the build colours.
-            fm.AddLabelProvider(FeedTypes.USER_FEED, (IItemViewerLabelProvider)labelProvider, true);
+            fm.AddLabelProvider(FeedTypes.USER_FEED, labelProvider, true);
         }
 
         /**

@@ -67,7 +67,7 @@ namespace com.ibm.team.build.teamartifact
 		private string GetDataProviderKey ( ProjectAreaWorkingCopy pACopy ) {
             // Assumes the working copy has a connected parent and that its DTO is a RepoItemDTO;
             // otherwise this throws instead of returning a key.
-            return pACopy.Parent.ConnectionInfo.RepositoryURI + ((RepoItemDTO)pACopy.DTO).ItemId;
+            return pACopy.Parent.ConnectionInfo.RepositoryURI + pACopy.DTO.ItemId;
         }
 
 		internal BuildTreeViewDataProvider GetDataProvider(BuildTreeViewItem item) {
