@@ -268,7 +268,7 @@ namespace com.ibm.team.scm.ui
             {
                 extenders.Add(resourceExtenderProvider.GetExtender(path, true, default(PROPERTIES_EDIT_MODE)));
             }
-            dialog = new PropertyBrowserDialog((DependencyObject)null, (string)null, extenders);
+            dialog = new PropertyBrowserDialog(null, null, extenders);
             // The property browser is refreshed on close only when asked for, as for the
             // Properties command.
             if (refreshBrowser)
@@ -283,7 +283,7 @@ namespace com.ibm.team.scm.ui
         {
             // The refresh event carries an object array of resource extenders. Each one is marked
             // dirty so it reloads its values.
-            foreach (object extender in (object[])e.ResourceExtenders)
+            foreach (object extender in e.ResourceExtenders)
             {
                 ((ResourceExtender)extender).MarkDirty();
             }
@@ -596,7 +596,7 @@ namespace com.ibm.team.scm.ui
                     monitor.Done();
                 }
                 return null;
-            }, null, (OperationRunner<object, object>.RunCompleted)null);
+            }, null, null);
         }
 
         protected override void Dispose(bool disposing)
@@ -739,7 +739,7 @@ namespace com.ibm.team.scm.ui
                 {
                     frame.CloseFrame(65792u);
                 }
-                ((WindowPane)window).Dispose();
+                window.Dispose();
             }
             catch (Exception ex)
             {
@@ -753,7 +753,7 @@ namespace com.ibm.team.scm.ui
             // Graphical baseline editors are keyed by "graph" plus the component ID, so each
             // component has at most one editor. An existing one is refreshed rather than
             // duplicated.
-            RtcEditViewController controller = RtcEditorManager.DefaultInstance.GetController((DependencyObject)null, "graph" + input.ComponentId, out exists, GraphicalBaselineEditViewControllerFactory.DefaultInstance);
+            RtcEditViewController controller = RtcEditorManager.DefaultInstance.GetController(null, "graph" + input.ComponentId, out exists, GraphicalBaselineEditViewControllerFactory.DefaultInstance);
             if (exists)
             {
                 controller.RefreshContext(input);
@@ -767,7 +767,7 @@ namespace com.ibm.team.scm.ui
         public bool IsGraphicalBaselineViewOpen(GraphicalBaselineInput input)
         {
             bool exists;
-            RtcEditorManager.DefaultInstance.GetController((DependencyObject)null, "graph" + input.ComponentId, out exists, GraphicalBaselineEditViewControllerFactory.DefaultInstance);
+            RtcEditorManager.DefaultInstance.GetController(null, "graph" + input.ComponentId, out exists, GraphicalBaselineEditViewControllerFactory.DefaultInstance);
             return exists;
         }
 
@@ -811,7 +811,7 @@ namespace com.ibm.team.scm.ui
 
         public HistoryView GetHistoryView()
         {
-            return GetHistoryView((IHistoryInput)null);
+            return GetHistoryView(null);
         }
 
         public HistoryView GetHistoryView(IHistoryInput input)
@@ -933,12 +933,12 @@ namespace com.ibm.team.scm.ui
 
         private void ShowToolWindow_FileBrowser(object sender, EventArgs e)
         {
-            GetToolWindow_FileBrowser((ParmsRepositoryFileBrowser)null);
+            GetToolWindow_FileBrowser(null);
         }
 
         public RepositoryFileBrowserToolWindow GetToolWindow_FileBrowser()
         {
-            return GetToolWindow_FileBrowser((ParmsRepositoryFileBrowser)null);
+            return GetToolWindow_FileBrowser(null);
         }
 
         public RepositoryFileBrowserToolWindow GetToolWindow_FileBrowser(ParmsRepositoryFileBrowser input)
@@ -1850,7 +1850,7 @@ namespace com.ibm.team.scm.ui
             selectedPaths.AddRange(files);
             string sandbox = null;
             string shareDirectory = sccService.GetTopLevelShare(out sandbox);
-            List<string> canonicalPaths = SymbolicLinkUtil.GetCanonicalPath((IList<string>)selectedPaths, sandbox);
+            List<string> canonicalPaths = SymbolicLinkUtil.GetCanonicalPath(selectedPaths, sandbox);
             foreach (string path in canonicalPaths)
             {
                 // Each path sets shareDirectory and sandbox again, so the values from the last
@@ -1861,7 +1861,7 @@ namespace com.ibm.team.scm.ui
             {
                 return;
             }
-            IgnoreUnignoreUtility.Ignore(sandbox, shareDirectory, (IList<string>)canonicalPaths);
+            IgnoreUnignoreUtility.Ignore(sandbox, shareDirectory, canonicalPaths);
         }
 
         private void Exec_icmdUnIgnore(object sender, EventArgs e)
@@ -1887,7 +1887,7 @@ namespace com.ibm.team.scm.ui
             selectedPaths.AddRange(files);
             string sandbox = null;
             string shareDirectory = sccService.GetTopLevelShare(out sandbox);
-            List<string> canonicalPaths = SymbolicLinkUtil.GetCanonicalPath((IList<string>)selectedPaths, sandbox);
+            List<string> canonicalPaths = SymbolicLinkUtil.GetCanonicalPath(selectedPaths, sandbox);
             foreach (string path in canonicalPaths)
             {
                 shareDirectory = sccService.GetTopLevelShare(path, out sandbox);
@@ -1896,7 +1896,7 @@ namespace com.ibm.team.scm.ui
             {
                 return;
             }
-            IgnoreUnignoreUtility.Unignore(sandbox, shareDirectory, (IList<string>)canonicalPaths);
+            IgnoreUnignoreUtility.Unignore(sandbox, shareDirectory, canonicalPaths);
         }
 
         private void Exec_icmdUndo(object sender, EventArgs e)
@@ -1939,7 +1939,7 @@ namespace com.ibm.team.scm.ui
             {
                 return;
             }
-            new OperationRunner<object, ResourcePropertiesDTO[]>(new ProgressMonitorDialog((DependencyObject)null, ScmUIResources.UNDO_FILES)).Run((object nullObj, IProgressMonitor monitor) =>
+            new OperationRunner<object, ResourcePropertiesDTO[]>(new ProgressMonitorDialog(null, ScmUIResources.UNDO_FILES)).Run((object nullObj, IProgressMonitor monitor) =>
             {
                 monitor = ProgressMonitorUtil.BeginWork(monitor, ScmUIResources.GETTING_RESOURCE_PROPERTIES_LIST, 10);
                 try
@@ -1975,7 +1975,7 @@ namespace com.ibm.team.scm.ui
                 }
                 // Undo still runs after an error is reported. It then uses whatever item IDs were
                 // gathered, possibly none.
-                CheckinUndoUtility.Undo(sandbox, sharedir, (IList<string>)files, (IList<string>)itemIds);
+                CheckinUndoUtility.Undo(sandbox, sharedir, files, itemIds);
             });
         }
 
@@ -2089,7 +2089,7 @@ namespace com.ibm.team.scm.ui
                 string selectedFile = files[0];
                 string fileName = ResilientPath.GetFileName(selectedFile);
                 string canonicalPath = SymbolicLinkUtil.GetCanonicalPath(selectedFile, sandbox);
-                new OperationRunner<object, ResourcePropertiesDTO>(new ProgressMonitorDialog((DependencyObject)null, ScmUIResources.Annotating_File)).Run((object nullObj, IProgressMonitor monitor) =>
+                new OperationRunner<object, ResourcePropertiesDTO>(new ProgressMonitorDialog(null, ScmUIResources.Annotating_File)).Run((object nullObj, IProgressMonitor monitor) =>
                 {
                     monitor = ProgressMonitorUtil.BeginWork(monitor, ScmUIResources.GETTING_RESOURCE_PROPERTIES_LIST, 10);
                     try
@@ -2134,7 +2134,7 @@ namespace com.ibm.team.scm.ui
                                 return;
                             }
                             CommandHandler historyHandler = new FileHistoryHandler(this, fileItem, true);
-                            AnnotationUtils.Instance.BeginAnnotate(GetHistoryView((IHistoryInput)null), fileItem, fileProperty.FullPath, false, historyHandler);
+                            AnnotationUtils.Instance.BeginAnnotate(GetHistoryView(null), fileItem, fileProperty.FullPath, false, historyHandler);
                         }
                         catch (Exception ex)
                         {
@@ -2146,10 +2146,10 @@ namespace com.ibm.team.scm.ui
                     {
                         if (!fileProperty.Shared)
                         {
-                            ExceptionHandler.Handle(ScmUIResources.Annotate_Title, string.Format(ScmUIResources.Annotate_PathNotShared, fileProperty.Path), (Exception)null);
+                            ExceptionHandler.Handle(ScmUIResources.Annotate_Title, string.Format(ScmUIResources.Annotate_PathNotShared, fileProperty.Path), null);
                             return;
                         }
-                        ExceptionHandler.Handle(ScmUIResources.Annotate_Title, ScmUIResources.Annotate_cannotHandleInputErrorMessage, (Exception)null);
+                        ExceptionHandler.Handle(ScmUIResources.Annotate_Title, ScmUIResources.Annotate_cannotHandleInputErrorMessage, null);
                     }
                 });
             }
@@ -2179,7 +2179,7 @@ namespace com.ibm.team.scm.ui
                 {
                     return;
                 }
-                List<string> canonicalPaths = SymbolicLinkUtil.GetCanonicalPath((IList<string>)files, sandbox);
+                List<string> canonicalPaths = SymbolicLinkUtil.GetCanonicalPath(files, sandbox);
                 MoveInSolutionHelper moveHelper = new MoveInSolutionHelper();
                 moveHelper.MoveFilesOrFolders(sandbox, canonicalPaths);
             }
@@ -3177,7 +3177,7 @@ namespace com.ibm.team.scm.ui
             string workspaceName = fileResource.Share.ContextName;
             string componentId = fileResource.Share.ComponentItemId;
             string componentName = fileResource.Share.ComponentName;
-            return new FileItemWrapper(new ComponentWrapper(new WorkspaceWrapper(repositoryUrl, workspaceId, workspaceName, (Workspace)null, (Value)null, false), componentId, componentName, (Value)null), fileResource.ItemId, fileName, fileResource.StateId, (Value)null);
+            return new FileItemWrapper(new ComponentWrapper(new WorkspaceWrapper(repositoryUrl, workspaceId, workspaceName, null, null, false), componentId, componentName, null), fileResource.ItemId, fileName, fileResource.StateId, null);
         }
 
         private bool HasNoSymlinkParentOrTargetIsInSandbox(string file)
@@ -3390,7 +3390,7 @@ namespace com.ibm.team.scm.ui
                             // Stream events open the stream by ID with an empty name.
                             string streamId = newsItemParms["itemId"];
                             string streamName = string.Empty;
-                            CommandHandler openHandler = new OpenWorkspaceCommandHandler(new WorkspaceWrapper(repositoryUri, streamId, streamName, (Workspace)null, (Value)null, true), (DependencyObject)null);
+                            CommandHandler openHandler = new OpenWorkspaceCommandHandler(new WorkspaceWrapper(repositoryUri, streamId, streamName, null, null, true), null);
                             openHandler.ExecuteCommandExplicitly(this);
                             return true;
                         case "com.ibm.team.scm.eventCategory.baselineDelivery":
@@ -3492,7 +3492,7 @@ namespace com.ibm.team.scm.ui
                         if (fileItem != null)
                         {
                             ShowToolWindow_PendingChangesView();
-                            new OpenLocalFileUtility((DependencyObject)null, fileItem).StartOpenLocalFileOperation();
+                            new OpenLocalFileUtility(null, fileItem).StartOpenLocalFileOperation();
                         }
                     }
                 }

@@ -25,12 +25,12 @@ namespace com.ibm.team.scm.ui
 
         public IProgressViewer GetProgressViewer(string title)
         {
-            return new ProgressMonitorDialog((DependencyObject)null, title);
+            return new ProgressMonitorDialog(null, title);
         }
 
         public bool? GetSandboxLocation(ref string sandbox)
         {
-            InputDialog dialog = new InputDialog((DependencyObject)null, ScmUIResources.SandboxLocationTitle, ScmUIResources.SandboxLocationMessage, sandbox);
+            InputDialog dialog = new InputDialog(null, ScmUIResources.SandboxLocationTitle, ScmUIResources.SandboxLocationMessage, sandbox);
             WPFUtil.ShowModalDialog(dialog);
             if (string.IsNullOrEmpty(dialog.Result))
             {

@@ -198,7 +198,7 @@ namespace com.ibm.team.scm.ui
 			// use the sync cache that knows how to handle Jazz SCC integration with VS SCC means.
 			SyncCache.Instance.CurrentSyncCache = new SyncCache_VS
 			{
-			    ScmFunctions = (IScmFunctions)sccProvider
+			    ScmFunctions = sccProvider
 			};
 			// Corruption and migration notices are posted to the main thread before any repair UI
 			// runs.
@@ -409,7 +409,7 @@ namespace com.ibm.team.scm.ui
 
 			// A non-null project list asks for the solution glyph and a full refresh of each
 			// listed project.
-			List<object> projects = (List<object>)e.pscp2Projects;
+			List<object> projects = e.pscp2Projects;
 			if (projects != null) {
 				paths[0] = sccProvider.GetSolutionFileName();
 				if (!string.IsNullOrEmpty(paths[0])) {
@@ -2682,7 +2682,7 @@ namespace com.ibm.team.scm.ui
 		public void CheckinFiles(string[] files) {
 			// Pending saves are written first. If the save does not return S_OK, nothing is
 			// checked in.
-			if ((int)VSConstants.S_OK != ((IVsSolution)sccProvider.GetService(typeof(SVsSolution))).SaveSolutionElement((UInt32)__VSSLNSAVEOPTIONS.SLNSAVEOPT_SaveIfDirty, null, 0)) {
+			if (VSConstants.S_OK != ((IVsSolution)sccProvider.GetService(typeof(SVsSolution))).SaveSolutionElement((UInt32)__VSSLNSAVEOPTIONS.SLNSAVEOPT_SaveIfDirty, null, 0)) {
 				return;
 			}
 
@@ -2855,22 +2855,22 @@ namespace com.ibm.team.scm.ui
 
 			pdwImageListHandle = customSccGlyphsImageList.Handle;
 
-			return (int)VSConstants.S_OK;
+			return VSConstants.S_OK;
 		}
 		#endregion
 
 		#region IVsRunningDocTableEvents
 
 		public int OnAfterAttributeChange(uint docCookie, uint grfAttribs) {
-			return (int)VSConstants.S_OK;
+			return VSConstants.S_OK;
 		}
 
 		public int OnAfterDocumentWindowHide(uint docCookie, IVsWindowFrame pFrame) {
-			return (int)VSConstants.S_OK;
+			return VSConstants.S_OK;
 		}
 
 		public int OnAfterFirstDocumentLock(uint docCookie, uint dwRDTLockType, uint dwReadLocksRemaining, uint dwEditLocksRemaining) {
-			return (int)VSConstants.S_OK;
+			return VSConstants.S_OK;
 		}
 
 		public int OnAfterSave(uint docCookie) {
@@ -2906,15 +2906,15 @@ namespace com.ibm.team.scm.ui
 					}
 				}
 			}
-			return (int)VSConstants.S_OK;
+			return VSConstants.S_OK;
 		}
 
 		public int OnBeforeDocumentWindowShow(uint docCookie, int fFirstShow, IVsWindowFrame pFrame) {
-			return (int)VSConstants.S_OK;
+			return VSConstants.S_OK;
 		}
 
 		public int OnBeforeLastDocumentUnlock(uint docCookie, uint dwRDTLockType, uint dwReadLocksRemaining, uint dwEditLocksRemaining) {
-			return (int)VSConstants.S_OK;
+			return VSConstants.S_OK;
 		}
 
 		#endregion
@@ -2930,13 +2930,13 @@ namespace com.ibm.team.scm.ui
 			// The callee prunes the hashtable. S_OK is returned even when nothing ends up shared.
 			AddProjectsToSourceControl(ref loadedControllableProjects, true);
 
-			return (int)VSConstants.S_OK;
+			return VSConstants.S_OK;
 		}
 
 		//IVsSccControlNewSolution
 		public int GetDisplayStringForAction(out string pbstrActionName) {
 			pbstrActionName = ScmUIResources.SHARE_SOLUTION_IN_JAZZ;
-			return (int)VSConstants.S_OK;
+			return VSConstants.S_OK;
 		}
 
 		#endregion

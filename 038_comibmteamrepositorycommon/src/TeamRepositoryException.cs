@@ -17,7 +17,7 @@ namespace com.ibm.team.repository
     public class TeamRepositoryException : Exception
     {
         public TeamRepositoryException(String message)
-            : this(message, (Exception)null)
+            : this(message, null)
         {
         }
 

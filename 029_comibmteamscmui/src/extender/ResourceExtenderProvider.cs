@@ -95,7 +95,7 @@ namespace com.ibm.team.scm.ui.extender
             }
             else
             {
-                extender = ignored ? (ResourceExtender)new IgnoredResourceExtender() : new ResourceExtender(cache);
+                extender = ignored ? new IgnoredResourceExtender() : new ResourceExtender(cache);
             }
             extender.Init(path);
             return extender;

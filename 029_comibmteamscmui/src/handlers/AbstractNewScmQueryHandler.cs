@@ -71,7 +71,7 @@ namespace com.ibm.team.scm.ui.handlers
         {
             // The cast back to TreeItem dereferences the item without a null check, so a
             // non-ScmTreeItem selection throws here.
-            if ((selectedItem as TreeItem).Handle == ScmTreeItem.AllScmQueriesContainerDummyHandle)
+            if (selectedItem.Handle == ScmTreeItem.AllScmQueriesContainerDummyHandle)
             {
                 ProjectAreaWorkingCopy projectWC = GetProjectAreWorkingCopy(selectedItem);
                 if (projectWC != null)
@@ -79,7 +79,7 @@ namespace com.ibm.team.scm.ui.handlers
                     return new com.ibm.team.scm.ui.editors.query.OwnerEditorInput(projectWC);
                 }
             }
-            else if ((selectedItem as TreeItem).Handle == ScmTreeItem.MyScmQueriesContainerDummyHandle)
+            else if (selectedItem.Handle == ScmTreeItem.MyScmQueriesContainerDummyHandle)
             {
                 ITeamRepository repo = GetTeamRepository(selectedItem);
                 if (repo != null)
@@ -91,9 +91,9 @@ namespace com.ibm.team.scm.ui.handlers
                     }
                 }
             }
-            else if ((selectedItem as TreeItem).Handle is ContainerWrapper)
+            else if (selectedItem.Handle is ContainerWrapper)
             {
-                ContainerWrapper containerWrapper = (selectedItem as TreeItem).Handle as ContainerWrapper;
+                ContainerWrapper containerWrapper = selectedItem.Handle as ContainerWrapper;
                 ITeamRepository repo = GetTeamRepository(selectedItem);
                 if (repo != null)
                 {

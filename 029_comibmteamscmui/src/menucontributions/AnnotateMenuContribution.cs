@@ -92,16 +92,16 @@ namespace com.ibm.team.scm.ui.menucontributions
     /// </summary>
     private static bool IsRemoteFile(FileItemWrapper wrapper)
     {
-      if((wrapper.ViewHint.HasValue) && ((WrapperViewContext)wrapper.ViewHint.Value == WrapperViewContext.PendingChanges ||
-                                         (WrapperViewContext)wrapper.ViewHint.Value == WrapperViewContext.SandboxExplorer))
+      if((wrapper.ViewHint.HasValue) && (wrapper.ViewHint.Value == WrapperViewContext.PendingChanges ||
+                                         wrapper.ViewHint.Value == WrapperViewContext.SandboxExplorer))
       {
         return false;
       }
 
-      if((wrapper.ViewHint.HasValue) && ((WrapperViewContext)wrapper.ViewHint.Value == WrapperViewContext.HistoryTreeWorkspace ||
-                                         (WrapperViewContext)wrapper.ViewHint.Value == WrapperViewContext.HistoryTreeComponentSnapshot ||
-                                         (WrapperViewContext)wrapper.ViewHint.Value == WrapperViewContext.RepositoryFileBrowser ||
-                                         (WrapperViewContext)wrapper.ViewHint.Value == WrapperViewContext.Default))
+      if((wrapper.ViewHint.HasValue) && (wrapper.ViewHint.Value == WrapperViewContext.HistoryTreeWorkspace ||
+                                         wrapper.ViewHint.Value == WrapperViewContext.HistoryTreeComponentSnapshot ||
+                                         wrapper.ViewHint.Value == WrapperViewContext.RepositoryFileBrowser ||
+                                         wrapper.ViewHint.Value == WrapperViewContext.Default))
       {
         return true;
       }

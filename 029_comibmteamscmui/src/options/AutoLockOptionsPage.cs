@@ -74,7 +74,7 @@ namespace com.ibm.team.scm.ui.options
                 AutoLockOptionsControl uc = new AutoLockOptionsControl();
                 // The control binds to this page through the options interface, so its edits land
                 // on the page properties.
-                uc.DataContext = (IAutoLockOptions)this;
+                uc.DataContext = this;
                 host.Child = uc;
 
                 return host;

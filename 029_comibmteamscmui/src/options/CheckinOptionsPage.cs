@@ -70,7 +70,7 @@ namespace com.ibm.team.scm.ui.options
 				host = new ElementHost();
 				CheckinOptionsControl cc = new CheckinOptionsControl();
 				// The control works on this page through the check-in options interface.
-				cc.CheckinOptionsPage = (ICheckinOptions)this;
+				cc.CheckinOptionsPage = this;
 				host.Child = cc;
 				return host;
 			}

@@ -400,7 +400,7 @@ namespace com.ibm.team.scm.ui.teamartifact
                     {
                         // All-workspaces nodes are only filled when they sit directly under a
                         // repository item.
-                        if (!(((TreeItem)curParent).Parent.Handle is ITeamRepository))
+                        if (!(curParent.Parent.Handle is ITeamRepository))
                         {
                             return newChildren;
                         }
@@ -491,7 +491,7 @@ namespace com.ibm.team.scm.ui.teamartifact
                 switch (scmItem.Type)
                 {
                     case ScmTreeItemType.WORKSPACE_GROUP:
-                        object networkHandle = ((TreeItem)scmItem).Handle;
+                        object networkHandle = scmItem.Handle;
 
                         if (networkHandle is ITeamRepository)
                         {
@@ -503,13 +503,13 @@ namespace com.ibm.team.scm.ui.teamartifact
                         }
                         break;
                     case ScmTreeItemType.WORKSPACE:
-                        if (((TreeItem)scmItem).Handle is WorkspaceWorkingCopy)
+                        if (scmItem.Handle is WorkspaceWorkingCopy)
                         {
                             WorkspaceContextMenu.ExportWorkspaceContextMenu(e, treeView);
                         }
                         break;
                     case ScmTreeItemType.STREAM:
-                        if (((TreeItem)scmItem).Handle is StreamWorkingCopy)
+                        if (scmItem.Handle is StreamWorkingCopy)
                         {
                             StreamContextMenu.ExportWorkspaceContextMenu(e, treeView);
                         }
@@ -545,12 +545,12 @@ namespace com.ibm.team.scm.ui.teamartifact
                         // Component menus are offered only when the handle is a component and the
                         // parent is a workspace, stream, component folder or component. Any other
                         // placement returns with no menu.
-                        if (!(((TreeItem)scmItem).Handle is ComponentWorkingCopy) && !(((TreeItem)scmItem).Handle is IHierarchicalComponentWorkingCopy))
+                        if (!(scmItem.Handle is ComponentWorkingCopy) && !(scmItem.Handle is IHierarchicalComponentWorkingCopy))
                         {
                             return;
                         }
 
-                        object parentNetworkHandle = ((TreeItem)scmItem).Parent.Handle;
+                        object parentNetworkHandle = scmItem.Parent.Handle;
                         if (!(parentNetworkHandle is WorkspaceWorkingCopy) && !(parentNetworkHandle is StreamWorkingCopy) && !(parentNetworkHandle is ComponentFolderWorkingCopy)
                             && !(parentNetworkHandle is ComponentWorkingCopy))
                         {
@@ -575,7 +575,7 @@ namespace com.ibm.team.scm.ui.teamartifact
 
                     case SandboxHistoryTreeItemType.SANDBOX:
 
-                        object networkHandle = ((TreeItem)sbHistoryItem).Handle;
+                        object networkHandle = sbHistoryItem.Handle;
                         if (networkHandle is SandboxWorkingCopy)
                         {
                             // When one sandbox is selected and its directory no longer exists on
@@ -938,20 +938,20 @@ namespace com.ibm.team.scm.ui.teamartifact
                         // skipped, and if none remain no drag starts.
                         if (scmTreeItem.Type == ScmTreeItemType.STREAM || scmTreeItem.Type == ScmTreeItemType.WORKSPACE)
                         {
-                            Object scmHandle = ((TreeItem)scmTreeItem).Handle;
+                            Object scmHandle = scmTreeItem.Handle;
                             if (scmHandle is StreamWorkingCopy)
                             {
                                 StreamWorkingCopy stream = scmHandle as StreamWorkingCopy;
                                 // Streams take their repository URI from Repository, while
                                 // workspaces take it from Parent. The last argument marks the
                                 // object as a stream (true) or a workspace (false).
-                                selectedWsAndStreams.Add(new WorkspaceStreamDragObject(((Item)stream.DTO).ItemId,
+                                selectedWsAndStreams.Add(new WorkspaceStreamDragObject(stream.DTO.ItemId,
                                    stream.Repository.ConnectionInfo.RepositoryURI, stream.DisplayName, true));
                             }
                             else if (scmHandle is WorkspaceWorkingCopy)
                             {
                                 WorkspaceWorkingCopy ws = scmHandle as WorkspaceWorkingCopy;
-                                selectedWsAndStreams.Add(new WorkspaceStreamDragObject(((Item)ws.DTO).ItemId,
+                                selectedWsAndStreams.Add(new WorkspaceStreamDragObject(ws.DTO.ItemId,
                                      ws.Parent.ConnectionInfo.RepositoryURI, ws.DTO.Name, false));
                             }
                         }

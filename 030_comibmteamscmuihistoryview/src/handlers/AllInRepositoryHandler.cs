@@ -37,7 +37,7 @@ namespace com.ibm.team.scm.ui.historyview.handlers {
 				historyView.ShowHistory(fireChangeSetsInput);
 			}
 			if (input is BaselineResultInput) {
-				global::com.ibm.team.scm.common.wrappers.ComponentWrapper baseComponent = new global::com.ibm.team.scm.common.wrappers.ComponentWrapper(((BaselineResultInput) (input as BaselineResultInput)).componentWrapper);
+				global::com.ibm.team.scm.common.wrappers.ComponentWrapper baseComponent = new global::com.ibm.team.scm.common.wrappers.ComponentWrapper((input as BaselineResultInput).componentWrapper);
 				BaselineResultInput baselirresultinput = new BaselineResultInput(baseComponent);
 				historyView.ShowHistory(baselirresultinput);
 			}

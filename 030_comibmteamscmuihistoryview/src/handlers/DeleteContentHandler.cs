@@ -64,7 +64,7 @@ namespace com.ibm.team.scm.ui.historyview.handlers
 					var teamRepositoryException = error as global::com.ibm.team.repository.TeamRepositoryException;
 					// Claimers are read from the exception's ErrorData; any other error shape
 					// yields null and falls through to the base error handling.
-					var claimerData = ParseExceptionForClaimers(teamRepositoryException.ErrorData as JSONObject);
+					var claimerData = ParseExceptionForClaimers(teamRepositoryException.ErrorData);
 					if (claimerData != null && claimerData.Claimers.Count > 0)
 					{
 						// In test context the claimer list is stored for TestHandler to return,

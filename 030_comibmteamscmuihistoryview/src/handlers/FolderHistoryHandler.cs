@@ -17,7 +17,7 @@ namespace com.ibm.team.scm.ui.historyview.handlers
         {
             // A folder is wrapped as a file item so the file history machinery can be reused; the
             // two trailing values are left empty.
-            return new FileItemWrapper(folderWrapper.ComponentWrapper, folderWrapper.FolderId, folderWrapper.FolderItem.Name, null, (Value)null);
+            return new FileItemWrapper(folderWrapper.ComponentWrapper, folderWrapper.FolderId, folderWrapper.FolderItem.Name, null, null);
 		}
         
         /// <summary>

@@ -27,7 +27,7 @@ namespace com.ibm.team.scm.ui.historyview.handlers {
 		protected override void PerformExecute(Object sender, ExecutedRoutedEventArgs args) {
 			IHistoryInput input = historyView.GetCurrentInput();
 			if (input is BaselineResultInput) {
-				BaselineResultInput baselinesInput = (BaselineResultInput) (input as BaselineResultInput);
+				BaselineResultInput baselinesInput = input as BaselineResultInput;
 				// Component must be set before the base call, which presumably opens the graph for
 				// it.
 				Component = baselinesInput.componentWrapper;

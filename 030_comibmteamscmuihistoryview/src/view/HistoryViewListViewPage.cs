@@ -300,7 +300,7 @@ namespace com.ibm.team.scm.ui.historyview.view
 		/// </summary>
 		private void CheckVersionIdPreference(out bool showVersionIdInHistory, out bool showVersionIdInIntermediateHistory)
 		{
-			IVersionIdentifierOptions defaultOptions = (IVersionIdentifierOptions)ScmClient.DefaultInstance.VersionIdentifierOptions;
+			IVersionIdentifierOptions defaultOptions = ScmClient.DefaultInstance.VersionIdentifierOptions;
 
 			showVersionIdInHistory = IsFileHistory() && defaultOptions != null && defaultOptions.ShowVersionInHistory;
 			showVersionIdInIntermediateHistory = IsFileHistory() && defaultOptions != null && defaultOptions.ShowVersionInIntermediateHistory;

@@ -75,7 +75,7 @@ namespace com.ibm.team.scm.ui.historyview.view
                 if (ScriptingMediatorProvider != null)
                 {
                     ScriptingMediator = ScriptingMediatorProvider.getScriptingMediator(
-                        (ScriptingMediatorInput) input,
+                         input,
                         OperationHistory.WebBrowser,
                         Dispatcher.CurrentDispatcher);
                 }

@@ -118,7 +118,7 @@ namespace com.ibm.team.repository.common.data
             int lkey;
             foreach (byte element in publicKeyBytes)
             {
-                temp = ((int)element);
+                temp = element;
                 hkey = key << 16;
                 hkey = hkey & mask;
                 lkey = temp << 16;

@@ -86,7 +86,7 @@ namespace com.ibm.team.foundation.core.ipc
                     {
                         // Longer strings are cut to 65534 bytes, an even count, so no UTF-16
                         // code unit is split.
-                        len = (int)UInt16.MaxValue & ~1;
+                        len = UInt16.MaxValue & ~1;
                     }
                     ioStream.WriteByte((byte)(len / 256));
                     ioStream.WriteByte((byte)(len & 255));

@@ -173,7 +173,7 @@ namespace com.ibm.team.foundation.core.preferences {
         {
             // The cast cannot fail for a non-null argument, so only null is caught here. The same
             // child may be added more than once.
-            UserPreference child = preference as UserPreference;
+            UserPreference child = preference;
             if (child == null)
             {
                 throw new PreferenceException(CoreResources.NULL_PREF);
@@ -193,7 +193,7 @@ namespace com.ibm.team.foundation.core.preferences {
         /// </exception>
         public void RemoveChildPreference(UserPreference preference)
         {
-            UserPreference candidate = preference as UserPreference;
+            UserPreference candidate = preference;
             if (candidate == null)
             {
                 throw new PreferenceException(CoreResources.NULL_PREF);

@@ -193,7 +193,7 @@ namespace com.ibm.team.foundation.core.preferences {
         public void AddPreference(UserPreference preference) {
             // The preference goes under the root element and is not saved to disk until Save is
             // called.
-            AddPreference(document.DocumentElement as XmlNode, preference);
+            AddPreference(document.DocumentElement, preference);
         }
 
         /// <summary>
@@ -245,7 +245,7 @@ namespace com.ibm.team.foundation.core.preferences {
             // Removes every top-level entry with the same type, or with the same type and id when
             // an id is set, then adds the one given. Other entries of that type are lost.
             RemovePreference(preference);
-            AddPreference(document.DocumentElement as XmlNode, preference);
+            AddPreference(document.DocumentElement, preference);
         }
 
         /// <summary>
@@ -562,7 +562,7 @@ namespace com.ibm.team.foundation.core.preferences {
         private UserPreference[] GetPreferences(UserPreference toMatch) {
             List<UserPreference> preferences = new List<UserPreference>();
             lock (lockData) {
-                GetPreferences(document.DocumentElement as XmlNode, toMatch, preferences);
+                GetPreferences(document.DocumentElement, toMatch, preferences);
             }
             return preferences.ToArray();
         }

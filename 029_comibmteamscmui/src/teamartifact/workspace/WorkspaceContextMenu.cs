@@ -89,7 +89,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace {
             List<object> selectedTreeViewItems = new List<object>();
             if (parentTreeView != null) {
                 foreach (object selectedTreeViewItem in parentTreeView.GetSelectedItems()) {
-                    selectedTreeViewItems.Add(((ScmTreeItem)(selectedTreeViewItem as ScmTreeItem)).Handle);
+                    selectedTreeViewItems.Add((selectedTreeViewItem as ScmTreeItem).Handle);
                 }
             }
 
@@ -143,7 +143,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace {
             // mixed multi-selection is judged by that one item alone.
             List<object> treeSelectedItems = parentTreeView.GetSelectedItems();
             if (treeSelectedItems[0] is ScmTreeItem) {
-                ScmTreeItem s_parent = (ScmTreeItem)(treeSelectedItems[0] as ScmTreeItem);
+                ScmTreeItem s_parent = treeSelectedItems[0] as ScmTreeItem;
                 object parentRepo = s_parent.Parent.Handle;
                 // Move and remove are offered only when the workspace sits directly under a
                 // repository node or inside a folder.

@@ -205,7 +205,7 @@ namespace com.ibm.team.scm.ui.historyview.view.inputs {
     /// are placed into the resource format, and control characters are removed from the result.
     /// </summary>
     public static string GetComment(int? baselineId, string baselineName) {
-      return LabelUtil.RemoveControlCharacters(string.Format(ScmUIHistoryViewResources.BaselineResultInput_entry_comment, (object)baselineId, (object)baselineName));
+      return LabelUtil.RemoveControlCharacters(string.Format(ScmUIHistoryViewResources.BaselineResultInput_entry_comment, baselineId, baselineName));
     }
 
     private static Uri GetImageUri(BaselineDTO entry) {

@@ -271,7 +271,7 @@ namespace com.ibm.team.scm.ui.historyview.view.inputs {
 				// With no known state id, the file state is resolved from the change set instead.
 				IFileStateProvider fileStateProvider = befStateId == null ?
                     new AfterChangeSetFileStateProvider(wrapper, selectedChangeSet.ChangeSetId) :
-                    (IFileStateProvider)new SimpleFileStateProvider(befStateId);
+                    new SimpleFileStateProvider(befStateId);
 
 				loadCommandMenuItem.CommandBindings.Add(new LoadFileHandler(historyView, wrapper, fileStateProvider).Binding);
 

@@ -213,7 +213,7 @@ namespace com.ibm.team.foundation.service
                 }
                 
                 object result = requestState.ReturnObject;
-                return new System.Runtime.Remoting.Messaging.ReturnMessage(result, mc.Args, mc.ArgCount, mc.LogicalCallContext, (System.Runtime.Remoting.Messaging.IMethodCallMessage)mc);
+                return new System.Runtime.Remoting.Messaging.ReturnMessage(result, mc.Args, mc.ArgCount, mc.LogicalCallContext, mc);
             }
             finally
             {

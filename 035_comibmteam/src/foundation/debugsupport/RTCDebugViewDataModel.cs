@@ -172,7 +172,7 @@ namespace com.ibm.team.foundation.debugsupport
 
             // The collection is bound to the list, so it may only be changed on the UI thread.
             dispatcherObject.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal,
-                (Action)(() =>
+                () =>
                 {
                     RTCLog log = new RTCLog(s);
                     _rtcLogCollection.Insert(0,log);
@@ -185,7 +185,7 @@ namespace com.ibm.team.foundation.debugsupport
                     // Refreshes the metric cells, since RequestNumber raises no change
                     // notification of its own.
                     log.FireChangeEvents();
-                }));
+                });
         }
 
         public void applyFilter()
@@ -309,7 +309,7 @@ namespace com.ibm.team.foundation.debugsupport
         public void clearLog()
         {
             dispatcherObject.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal,
-                (Action)(() => { _rtcLogCollection.Clear(); }));
+                () => { _rtcLogCollection.Clear(); });
         }
 
         /// <summary>

@@ -290,7 +290,7 @@ namespace com.ibm.team.process.client.internalimpl
                 for (int index = 0; index < projectAreaDtos.Length; index++)
                 {
                     ProjectAreaWorkingCopy processArea = new ProjectAreaWorkingCopy(repository, projectAreaDtos[index], ProjectAreaState.STATE_LOGGED_IN);
-                    projectAreas.Add((ProjectAreaWorkingCopy)processArea);
+                    projectAreas.Add(processArea);
                 }
 
                 // Sorted by name with the culture-aware string comparison; a null name on the
@@ -739,7 +739,7 @@ namespace com.ibm.team.process.client.internalimpl
                     {
                         if (projectAreaItemIds.Contains(projectArea.DTO.ItemId))
                         {
-                            areasFromMemory.Add((ProcessAreaDTO) projectArea.DTO);
+                            areasFromMemory.Add(projectArea.DTO);
                             projectsToQuery.Remove(projectArea.DTO.ItemId);
                         }
                     }

@@ -49,7 +49,7 @@ namespace com.ibm.team.foundation.core.operationrunner.internalimpl
             IsBusy = true;
             monitor = new ViewerProgressMonitor(viewers);
             SynchronizationContext context = SynchronizationContext.Current;
-            EventHandler cancelHandler = WorkerSupportsCancellation ? (s, e) => CancelRun() : (EventHandler) null;
+            EventHandler cancelHandler = WorkerSupportsCancellation ? (s, e) => CancelRun() : null;
 
             ThreadPool.QueueUserWorkItem(delegate
             {

@@ -57,7 +57,7 @@ namespace com.ibm.team.filesystem.common
                     monitor = ProgressMonitorUtil.BeginWork(monitor, String.Format(FilesystemCommonResources.ACQUIRE_LOCK_FOR_FILE, path), steps);
                     DateTime deadline;
                     // A timeout of zero or less never enters the loop and returns false.
-                    for (deadline = DateTime.Now.AddMilliseconds((double)timeout); DateTime.Now.CompareTo(deadline) < 0; )
+                    for (deadline = DateTime.Now.AddMilliseconds(timeout); DateTime.Now.CompareTo(deadline) < 0; )
                     {
                         FileLock fileLock = new FileLock(path);
                         if (fileLock.acquireLock())

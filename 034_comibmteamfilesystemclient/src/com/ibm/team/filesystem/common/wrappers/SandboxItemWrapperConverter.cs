@@ -42,9 +42,9 @@ namespace com.ibm.team.filesystem.common.wrappers
             {
                 return null;
             }
-            WorkspaceWrapper workspace = new WorkspaceWrapper(repositoryUrl, wrapper.ContextItemId, wrapper.ContextName ?? string.Empty, (Workspace)null, (Value)null, !wrapper.IsWorkspaceContext);
-            ComponentWrapper component = new ComponentWrapper(workspace, wrapper.ComponentItemId, wrapper.ComponentName, (Value)null);
-            return new FileItemWrapper(component, wrapper.FileId, wrapper.Handle.Name, wrapper.StateId, (Value)null);
+            WorkspaceWrapper workspace = new WorkspaceWrapper(repositoryUrl, wrapper.ContextItemId, wrapper.ContextName ?? string.Empty, null, null, !wrapper.IsWorkspaceContext);
+            ComponentWrapper component = new ComponentWrapper(workspace, wrapper.ComponentItemId, wrapper.ComponentName, null);
+            return new FileItemWrapper(component, wrapper.FileId, wrapper.Handle.Name, wrapper.StateId, null);
         }
     }
 }
