@@ -453,7 +453,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer
 
             // F2 acts on the current tree selection, wherever within the tree the key event came
             // from.
-            TreeItem item = (TreeItem)((TreeView)TreeView_SandboxExplorer).SelectedItem;
+            TreeItem item = (TreeItem)TreeView_SandboxExplorer.SelectedItem;
             if (item == null)
             {
                 return;

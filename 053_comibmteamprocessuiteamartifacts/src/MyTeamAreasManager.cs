@@ -55,7 +55,7 @@ namespace com.ibm.team.process.ui.teamartifacts
             // user, yields an empty list rather than null.
             if (currentlyLoggedInContributor != null && currentlyLoggedInContributor is Contributor)
             {
-                List<TeamAreaWrapper> allTeamAreas = ProcessClient.DefaultInstance.GetTeamAreasForUser(repository, ((Contributor)currentlyLoggedInContributor).UserId);
+                List<TeamAreaWrapper> allTeamAreas = ProcessClient.DefaultInstance.GetTeamAreasForUser(repository, currentlyLoggedInContributor.UserId);
 
                 if (allTeamAreas != null)
                 {
@@ -101,7 +101,7 @@ namespace com.ibm.team.process.ui.teamartifacts
                         {
                             // The DTO cast assumes every working copy carries a RepoItemDTO. Any
                             // other DTO type throws InvalidCastException.
-                            finalTeamAreaList.AddRange(GetMyTeamAreasForProjectArea(projectAreaWorkingCopy.Parent, ((RepoItemDTO) projectAreaWorkingCopy.DTO).ItemId));
+                            finalTeamAreaList.AddRange(GetMyTeamAreasForProjectArea(projectAreaWorkingCopy.Parent, projectAreaWorkingCopy.DTO.ItemId));
                             
                         }
 
@@ -211,7 +211,7 @@ namespace com.ibm.team.process.ui.teamartifacts
                                 TeamAreaWrapper wrapper = myTA.Handle as TeamAreaWrapper;
                                 if (wrapper != null)
                                 {
-                                    if (wrapper.ParentProjectId.Equals(((RepoItemDTO)projectAreaWorkingCopy.DTO).ItemId))
+                                    if (wrapper.ParentProjectId.Equals(projectAreaWorkingCopy.DTO.ItemId))
                                     {
                                         teamAreasToRemove.Add(myTA);
                                    

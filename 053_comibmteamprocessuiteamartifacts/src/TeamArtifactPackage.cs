@@ -546,7 +546,7 @@ namespace com.ibm.team.process.ui.teamartifacts {
         private void AboutRTC(object sender, EventArgs e)
         {
             // The dialog has no owner window passed in.
-            WPFUtil.ShowModalDialog(new AboutRTC(null) as System.Windows.Window);
+            WPFUtil.ShowModalDialog(new AboutRTC(null));
         }
 
         private const string SubmitBugUrl = "https://support.example/web/projects#action=newWorkItem";

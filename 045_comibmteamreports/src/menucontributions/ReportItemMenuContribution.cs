@@ -22,7 +22,7 @@ namespace com.ibm.team.reports.menucontributions
             {
                 // Safe only because the guard above has already checked the count and the type.
                 // SelectedElements is assumed to be an object array.
-                var selection1 = ((object[])selection.SelectedElements)[0] as ReportWrapper;
+                var selection1 = selection.SelectedElements[0] as ReportWrapper;
 
                 // Open is the one item that takes the tree view as its parameter instead of the
                 // report. The handler is expected to read the selected node from the tree.

@@ -21,7 +21,7 @@ namespace com.ibm.team.reports.menucontributions
         {
             if (selection != null && selection.Count == 1 && selection.AreAllOfType(typeof(ReportsFolderWrapper)))
             {
-                var folder = (ReportsFolderWrapper)((object[])selection.SelectedElements)[0];
+                var folder = (ReportsFolderWrapper)selection.SelectedElements[0];
                 // System root folders are marked not modifiable when they are loaded, so they
                 // never get rename or delete.
                 if (folder.Modifiable)

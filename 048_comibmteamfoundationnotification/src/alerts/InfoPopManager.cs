@@ -191,7 +191,7 @@ namespace com.ibm.team.foundation.notificationframework.alerts
         {
             for (int i = 0; i < fPopupQueue.Count; i++)
             {
-                InfoPop infoPop = (InfoPop)this.fPopupQueue[i];
+                InfoPop infoPop = this.fPopupQueue[i];
                 if (infoPop.MouseInPopup)
                 {
                     return true;

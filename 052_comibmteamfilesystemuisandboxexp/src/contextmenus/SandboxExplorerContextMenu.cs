@@ -203,7 +203,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.contextmenus
                 // This branch runs only for exactly one selected object, so the tree view's single
                 // SelectedItem is taken to be that same item. The cast to TreeItem assumes the
                 // tree holds only TreeItem nodes.
-                TreeItem treeItem = (TreeItem)((TreeView)selectedTreeView).SelectedItem;
+                TreeItem treeItem = (TreeItem)selectedTreeView.SelectedItem;
 
                 if (treeItem.Handle is SandboxItemWrapper)
                 {

@@ -43,7 +43,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
             // A parameter that is not a CustomTreeView is ignored without any message.
             if (selected is com.ibm.team.foundation.ui.CustomTreeView)
             {
-                foreach (Object item in (List<Object>)((CustomTreeView)selected).GetSelectedItems())
+                foreach (Object item in ((CustomTreeView)selected).GetSelectedItems())
                 {
                     if (item is SandboxTreeItem)
                     {

@@ -37,7 +37,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
             List<string> pathList = new List<string>();
             if (selected is com.ibm.team.foundation.ui.CustomTreeView)
             {
-                foreach (Object item in (List<Object>)((CustomTreeView)selected).GetSelectedItems())
+                foreach (Object item in ((CustomTreeView)selected).GetSelectedItems())
                 {
                     if (item is SandboxTreeItem)
                     {

@@ -44,7 +44,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
             List<FileSystemInfo> fileSystemInfoList = new List<FileSystemInfo>();
             if (selected is com.ibm.team.foundation.ui.CustomTreeView)
             {
-                foreach (Object item in (List<Object>)((CustomTreeView)selected).GetSelectedItems())
+                foreach (Object item in ((CustomTreeView)selected).GetSelectedItems())
                 {
                     if (item is SandboxTreeItem)
                     {

@@ -43,7 +43,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
             // nothing.
             if (selected is com.ibm.team.foundation.ui.CustomTreeView)
             {
-                foreach (Object item in (List<Object>)((CustomTreeView)selected).GetSelectedItems())
+                foreach (Object item in ((CustomTreeView)selected).GetSelectedItems())
                 {
                     if (item is SandboxTreeItem)
                     {
@@ -77,7 +77,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
                 scmPreferences.PickChangeSetsCallback = delegate(DeliverData deliverData)
                 {
                     DeliverChangeSetDialog dialog = new DeliverChangeSetDialog(deliverData);
-                    if (WPFUtil.ShowModalDialog((System.Windows.Window)dialog) != true)
+                    if (WPFUtil.ShowModalDialog(dialog) != true)
                     {
                         return null;
                     }

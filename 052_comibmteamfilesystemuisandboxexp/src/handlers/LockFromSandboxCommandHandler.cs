@@ -73,7 +73,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
             get
             {
                 // The copy file area path is put into the failure text as its format argument.
-                return String.Format(SandboxExplorerResources.LOCK_FAILED_MESSAGE, (String)sandbox);
+                return String.Format(SandboxExplorerResources.LOCK_FAILED_MESSAGE, sandbox);
             }
         }
 

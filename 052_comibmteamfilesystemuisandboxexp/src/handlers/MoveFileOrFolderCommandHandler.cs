@@ -78,7 +78,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
             {
                 // Both arguments stay at their initial values, so the message shows a null name
                 // and an empty destination.
-                return String.Format(SandboxExplorerResources.MOVE_IN_REPOSITORY_FAILED_MESSAGE, (String)fileOrFolderFullName, (String)moveDestination);
+                return String.Format(SandboxExplorerResources.MOVE_IN_REPOSITORY_FAILED_MESSAGE, fileOrFolderFullName, moveDestination);
             }
         }
 

@@ -81,7 +81,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
                 // Work split: 10 at start, then 20 each for source lookup, destination lookup,
                 // move and refresh, plus 10 in finally, for 100 in total.
                 monitor = ProgressMonitorUtil.BeginWork(monitor, String.Format(SandboxExplorerResources.MOVE_IN_REPOSITORY_MESSAGE,
-                    (String) fileOrFolderFullName, (String)destinatinFolder), totalWork);
+                     fileOrFolderFullName, destinatinFolder), totalWork);
                 monitor.Worked(10);
                 FilesystemClient client = FilesystemClient.DefaultInstance;
                 ResourcePropertiesDTO sourceProperties = client.GetResourceProperties(sandbox, fileOrFolderFullName, false, new SubProgressMonitor(monitor, 20));
@@ -155,7 +155,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
             {
                 // moveDestination is never assigned after its initialization, so the message
                 // always shows an empty destination.
-                return String.Format(SandboxExplorerResources.MOVE_IN_REPOSITORY_FAILED_MESSAGE, (String)fileOrFolderFullName, (String)moveDestination);
+                return String.Format(SandboxExplorerResources.MOVE_IN_REPOSITORY_FAILED_MESSAGE, fileOrFolderFullName, moveDestination);
             }
         }
 

@@ -64,7 +64,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
                 String path = SyncCache.Instance.GetCopyFileArea();
                 // Uses an empty string when the path is null, so the failure message can still be
                 // built even if the area was cleared after the command started.
-                return String.Format(SandboxExplorerResources.OPEN_PROJECT_SOLUTION_FAILED_MESSAGE, (String)path == null ? string.Empty : path);
+                return String.Format(SandboxExplorerResources.OPEN_PROJECT_SOLUTION_FAILED_MESSAGE, path == null ? string.Empty : path);
             }
         }
     }

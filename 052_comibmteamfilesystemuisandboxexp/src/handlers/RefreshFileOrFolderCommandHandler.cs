@@ -77,7 +77,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
                     if (selected is SandboxTreeItem)
                     {
                         SandboxTreeItem sti = selected as SandboxTreeItem;
-                        object itemHandle = ((TreeItem)sti).Handle;
+                        object itemHandle = sti.Handle;
                         if (itemHandle is SandboxItemWrapper)
                         {
                             SandboxItemWrapper wrapper = itemHandle as SandboxItemWrapper;

@@ -86,7 +86,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
             {
                 // newFileOrFolderName stays empty after its initialization, and fileSystemInfo
                 // being null here throws.
-                return String.Format(SandboxExplorerResources.RENAME_IN_REPOSITORY_FAILED_MESSAGE, (string)fileSystemInfo.Name, (String)newFileOrFolderName);
+                return String.Format(SandboxExplorerResources.RENAME_IN_REPOSITORY_FAILED_MESSAGE, fileSystemInfo.Name, newFileOrFolderName);
             }
         }
 

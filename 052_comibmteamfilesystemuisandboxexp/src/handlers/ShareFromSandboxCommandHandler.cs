@@ -197,7 +197,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
         {
             get
             {
-                return String.Format(SandboxExplorerResources.SHARE_IN_REPOSITORY_FAILED_MESSAGE, (string)fileSystemInfo.FullName);
+                return String.Format(SandboxExplorerResources.SHARE_IN_REPOSITORY_FAILED_MESSAGE, fileSystemInfo.FullName);
             }
         }
     }

@@ -66,7 +66,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.teamartifact
         {
             List<SandboxWorkingCopy> result = new List<SandboxWorkingCopy>();
             CustomTreeView customTreeView = treeView as CustomTreeView;
-            IEnumerable<object> selected = customTreeView != null ? (IEnumerable<object>)customTreeView.GetSelectedItems() : new object[] { treeView.SelectedItem };
+            IEnumerable<object> selected = customTreeView != null ? customTreeView.GetSelectedItems() : new object[] { treeView.SelectedItem };
             foreach (object item in selected)
             {
                 SandboxWorkingCopy sandbox = item is TreeItem ? ((TreeItem)item).Handle as SandboxWorkingCopy : null;

@@ -81,7 +81,7 @@ namespace com.ibm.team.process.ui.teamartifacts.contextmenus
                 // The menu is opened before its items are added by ContributeItemsToContextMenu.
                 contextMenu.IsOpen = true;
                 contextMenu.IsEnabled = true;
-                ContextMenuHelper.ContributeItemsToContextMenu(Selection.CreateFromSingle(selectedTreeView, (Object)contributor_wrapper), contextMenu);
+                ContextMenuHelper.ContributeItemsToContextMenu(Selection.CreateFromSingle(selectedTreeView, contributor_wrapper), contextMenu);
             }
         }
     }

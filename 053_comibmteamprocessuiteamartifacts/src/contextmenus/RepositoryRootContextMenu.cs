@@ -20,7 +20,7 @@ namespace com.ibm.team.process.ui.teamartifacts.contextmenus
         internal static void CreateRepositoryRootContextMenu(ContextMenuEventArgs e, CustomTreeView selectedTreeView)
         {
             //check if there is any selection
-            Object selectedElement = ((TreeView)selectedTreeView).SelectedItem;
+            Object selectedElement = selectedTreeView.SelectedItem;
             ContextMenu contextMenu = new ContextMenu();
             TreeItem selectedTreeItem = selectedElement as TATreeItem;
 

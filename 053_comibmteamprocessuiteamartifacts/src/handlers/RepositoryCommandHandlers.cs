@@ -133,7 +133,7 @@ namespace com.ibm.team.process.ui.teamartifacts.handlers
 
                 CustomTreeView tree = (CustomTreeView)parameter;
 
-                TATreeItem taItem = ((System.Windows.Controls.TreeView)tree).SelectedItem as TATreeItem;
+                TATreeItem taItem = tree.SelectedItem as TATreeItem;
 
                 if (taItem != null)
                 {
@@ -250,7 +250,7 @@ namespace com.ibm.team.process.ui.teamartifacts.handlers
 
                 CustomTreeView tree = (CustomTreeView)parameter;
 
-                object selectedItem = ((System.Windows.Controls.TreeView)tree).SelectedItem;
+                object selectedItem = tree.SelectedItem;
 
                 if (selectedItem is TATreeItem) {
                     ITeamRepository repo = ((TATreeItem)selectedItem).Handle as ITeamRepository;
@@ -341,7 +341,7 @@ namespace com.ibm.team.process.ui.teamartifacts.handlers
         private static ITeamRepository GetRepository(CustomTreeView treeViewItem) {
 
             if (treeViewItem != null) {
-                TATreeItem item = ((System.Windows.Controls.TreeView)treeViewItem).SelectedItem as TATreeItem;
+                TATreeItem item = treeViewItem.SelectedItem as TATreeItem;
                 if (item != null) {
                     return item.Handle as ITeamRepository;
                 }

@@ -43,7 +43,7 @@ namespace com.ibm.team.scm.workitem.operations
                         WorkItemDTO workItem = WorkItemClient.DefaultInstance.GetWorkItemAttributes(workItemData.WorkItemItemId, null, teamRepository, new string[] { "id", "projectArea" }, new SubProgressMonitor(monitor, 25));
                         // A missing work item ends the run with false, keeping the links already
                         // built for earlier entries.
-                        if ((object)workItem == null)
+                        if (workItem == null)
                             return false;
 
                         // Zero means no id was found, so the id stored in workItemData is used
@@ -59,8 +59,8 @@ namespace com.ibm.team.scm.workitem.operations
                                     // The value under the "id" key is expected to be a UIItemDTO
                                     // whose Id is numeric text; the cast throws if it is another
                                     // type.
-                                    UIItemDTO dto = (UIItemDTO)(object)workItem.Attributes[i].Value;
-                                    if ((object)dto != null)
+                                    UIItemDTO dto = (UIItemDTO)workItem.Attributes[i].Value;
+                                    if (dto != null)
                                     {
                                         if (int.TryParse(dto.Id, out id))
                                             workItem.Id = id;

@@ -125,7 +125,7 @@ namespace com.ibm.team.scm.workitem.util
       // through its out parameters.
       OperationRunner<object, ShareResultDTO> runner = new OperationRunner<object, ShareResultDTO>(progressMonitor) { IsBlocking = true };
 
-      runner.Run((OperationRunner<object, ShareResultDTO>.RunWithProgress)ShareOperation, new object(), (OperationRunner<object, ShareResultDTO>.RunCompleted)ShareCompleted);
+      runner.Run(ShareOperation, new object(), ShareCompleted);
     }
 
     #region ShareCompletion

@@ -38,7 +38,7 @@ namespace com.ibm.team.scm.workitem.wizards
             // modify size to content if exists
             if (m_wizardDialog != null)
             {
-                ((Window)m_wizardDialog).SizeToContent = SizeToContent.WidthAndHeight;
+                m_wizardDialog.SizeToContent = SizeToContent.WidthAndHeight;
             }
 
             if (currentPage is CombineOrDuplicateChangeSetsWizard_Page1)

@@ -51,7 +51,7 @@ namespace com.ibm.team.scm.workitem.wizards
         {
             // The runner is blocking, so projArea is assigned by the time Run returns and the
             // checks below can read it; cancellation or an error leaves it null.
-            var runner = new OperationRunner<object,object>(new ProgressMonitorDialog((DependencyObject)this, this.Title));
+            var runner = new OperationRunner<object,object>(new ProgressMonitorDialog(this, this.Title));
             runner.IsBlocking = true;
 
             ProjectAreaWorkingCopy projArea = null;
@@ -92,7 +92,7 @@ namespace com.ibm.team.scm.workitem.wizards
             // area, so the user is told and the field is left unset.
             if (foundProjectArea == null) 
             {
-                MessageDialog.Info((DependencyObject)this, Title, WorkItemUIResourceUtil.SetupWorkItemViewPage_NOT_CONNECTED_TO_PROJECT_AREA);
+                MessageDialog.Info(this, Title, WorkItemUIResourceUtil.SetupWorkItemViewPage_NOT_CONNECTED_TO_PROJECT_AREA);
                 return;
             }
             projectAreaForNewWorkItemCreation = foundProjectArea;                
@@ -106,7 +106,7 @@ namespace com.ibm.team.scm.workitem.wizards
             workItemSelectionUserControl.multipleSelection = multiSelection;
 
             //setup button panel
-            ButtonPanel.SetNavigationHandler((IWizardNavigation)this);
+            ButtonPanel.SetNavigationHandler(this);
 
             SetResourceStrings();
 

@@ -258,7 +258,7 @@ namespace com.ibm.team.scm.ui.commands
                 // A repository node is accepted only while its repository is RUNNING; otherwise an
                 // error dialog is shown and the input dialog never opens.
                 if (item.Handle is ITeamRepository &&
-                     ((item as TreeItem).Handle as ITeamRepository).State != TeamRepositoryState.STATE_LOGGED_IN)
+                     (item.Handle as ITeamRepository).State != TeamRepositoryState.STATE_LOGGED_IN)
                 {
                     WPFUtil.ShowModalDialog(new ErrorDialog(sender as DependencyObject, ScmUILibraryCommonMessages.Create_Container_Error_Title,
                                                                 new com.ibm.team.foundation.core.status.Status(Severity.ERROR, ScmUILibraryCommonMessages.Create_Container_Error_Message)));
@@ -366,7 +366,7 @@ namespace com.ibm.team.scm.ui.commands
                 if (selectedItem.Type == ScmTreeItemType.CONTAINER)
                 {
                     InputDialog dialog = new InputDialog(sender as DependencyObject, com.ibm.team.scm.ui.resources.ScmUILibrary_VSResources.RENAME_FOLDER_TITLE,
-                       com.ibm.team.scm.ui.resources.ScmUILibrary_VSResources.RENAME_FOLDER, (selectedItem as TreeItem).Name);
+                       com.ibm.team.scm.ui.resources.ScmUILibrary_VSResources.RENAME_FOLDER, selectedItem.Name);
 
                     WPFUtil.ShowModalDialog(dialog);
                     String userInput = (String.IsNullOrEmpty(dialog.Result)) ? null : dialog.Result.Trim();
@@ -395,7 +395,7 @@ namespace com.ibm.team.scm.ui.commands
             else if (exception != null)
             {
                 RTCDiagClient.Msg(TraceLevel.Error, exception);
-                WPFUtil.ShowModalDialog(new ErrorDialog((selectedItem as TreeItem).Handle as DependencyObject, com.ibm.team.scm.ui.resources.ScmUILibrary_VSResources.Error_Title,
+                WPFUtil.ShowModalDialog(new ErrorDialog(selectedItem.Handle as DependencyObject, com.ibm.team.scm.ui.resources.ScmUILibrary_VSResources.Error_Title,
                                                         new com.ibm.team.foundation.core.status.Status(Severity.ERROR, exception.Message)));
             }
             else
@@ -403,12 +403,12 @@ namespace com.ibm.team.scm.ui.commands
                 // The node is taken out, renamed, then reinserted by sort attribute so its
                 // position follows the new name. Renaming in place would leave it where the old
                 // name sorted.
-                ScmTreeItem parent = (selectedItem as TreeItem).Parent as ScmTreeItem;
+                ScmTreeItem parent = selectedItem.Parent as ScmTreeItem;
                 parent.Remove(selectedItem);
-                (selectedItem as TreeItem).Name = userInput;
+                selectedItem.Name = userInput;
                 // The tooltip is rebuilt after the Name change so it does not show the old name.
                 selectedItem.SetTooltip();
-                (parent as TreeItem).InsertBySortAttribute(selectedItem);
+                parent.InsertBySortAttribute(selectedItem);
             }
         }
 
@@ -493,14 +493,14 @@ namespace com.ibm.team.scm.ui.commands
                 if (items[0] is ScmTreeItem)
                 {
                     ScmTreeItem selectedItem = items[0] as ScmTreeItem;
-                    ScmTreeItem parentNode = ((selectedItem as TreeItem).Parent as ScmTreeItem);
+                    ScmTreeItem parentNode = (selectedItem.Parent as ScmTreeItem);
                     List<object> selectedItemHandles = new List<object>();
 
                     // only showing containers on dialog, if containers are not existed then nothing to add.
                     foreach (object selItem in items)
                     {
                         // The dialog receives the handles of everything being moved.
-                        selectedItemHandles.Add((selItem as ScmTreeItem as TreeItem).Handle);
+                        selectedItemHandles.Add((selItem as ScmTreeItem).Handle);
                     }
                     AddToContainerDialog moveToFolderDialog = new AddToContainerDialog(selectedItemHandles, true);
                     moveToFolderDialog.ShowDialog();
@@ -540,7 +540,7 @@ namespace com.ibm.team.scm.ui.commands
             else if (exception != null)
             {
                 RTCDiagClient.Msg(TraceLevel.Error, exception);
-                WPFUtil.ShowModalDialog(new ErrorDialog((destinationFolder as TreeItem).Handle as DependencyObject, com.ibm.team.scm.ui.resources.ScmUILibrary_VSResources.Error_Title,
+                WPFUtil.ShowModalDialog(new ErrorDialog(destinationFolder.Handle as DependencyObject, com.ibm.team.scm.ui.resources.ScmUILibrary_VSResources.Error_Title,
                                                             new com.ibm.team.foundation.core.status.Status(Severity.ERROR, exception.Message)));
             }
             else
@@ -555,7 +555,7 @@ namespace com.ibm.team.scm.ui.commands
                         if (item is ScmTreeItem)
                         {
                             (item as ScmTreeItem).Parent = destinationFolder;
-                            (destinationFolder as TreeItem).InsertBySortAttribute(item as ScmTreeItem);
+                            destinationFolder.InsertBySortAttribute(item as ScmTreeItem);
                         }
                     }
                 }
@@ -633,15 +633,15 @@ namespace com.ibm.team.scm.ui.commands
                 CustomTreeView treeView = (CustomTreeView)routedCommandSource;
                 List<object> items = treeView.GetSelectedItems();
                 ScmTreeItem selectedItem = items[0] as ScmTreeItem;
-                ScmTreeItem parentNode = (selectedItem as TreeItem).Parent as ScmTreeItem;
+                ScmTreeItem parentNode = selectedItem.Parent as ScmTreeItem;
 
                 // Items can be removed only from a folder, a repository node or the Streams node.
                 // Any other parent gets an error dialog and nothing is sent.
-                if (parentNode.Type != ScmTreeItemType.CONTAINER && !((parentNode as TreeItem).Handle is ITeamRepository)
-                    && (parentNode as TreeItem).Handle != ScmTreeItem.StreamsDummyHandle)
+                if (parentNode.Type != ScmTreeItemType.CONTAINER && !(parentNode.Handle is ITeamRepository)
+                    && parentNode.Handle != ScmTreeItem.StreamsDummyHandle)
                 {
 
-                    WPFUtil.ShowModalDialog(new ErrorDialog((parentNode as TreeItem).Handle as DependencyObject, ScmUILibraryCommonMessages.Remove_From_Container_Error_Title,
+                    WPFUtil.ShowModalDialog(new ErrorDialog(parentNode.Handle as DependencyObject, ScmUILibraryCommonMessages.Remove_From_Container_Error_Title,
                                                                 new com.ibm.team.foundation.core.status.Status(Severity.ERROR, ScmUILibraryCommonMessages.Remove_From_Container_Error_Message)));
                     return;
                 }
@@ -651,7 +651,7 @@ namespace com.ibm.team.scm.ui.commands
 
                 // The wording depends only on the first selected item. A folder there gets the
                 // delete wording even if other kinds of item are also selected.
-                if ((selectedItem as TreeItem).Handle is ContainerWrapper)
+                if (selectedItem.Handle is ContainerWrapper)
                 {
                     confirmationDlgTitle = com.ibm.team.scm.ui.resources.ScmUILibrary_VSResources.CONFIRM_DELETE_TITLE;
                     confirmationDlgMessage = com.ibm.team.scm.ui.resources.ScmUILibrary_VSResources.CONFIRM_DELETE_FOLDERS_MESSAGE;
@@ -663,7 +663,7 @@ namespace com.ibm.team.scm.ui.commands
                 }
 
                 BasicMessageDialog dialog = new BasicMessageDialog(
-                   (selectedItem as TreeItem).Handle as DependencyObject,
+                   selectedItem.Handle as DependencyObject,
                    confirmationDlgTitle,
                    confirmationDlgMessage,
                    SystemIcons.Warning,
@@ -713,7 +713,7 @@ namespace com.ibm.team.scm.ui.commands
                         if (teamRepositoryException.RemoteExceptionType.Equals("com.ibm.team.containers.common.ItemContainerHasChildrenException"))
                         {
                             BasicMessageDialog dialog = new BasicMessageDialog(
-                                (parentNode as TreeItem).Handle as DependencyObject,
+                                parentNode.Handle as DependencyObject,
                                 ScmUILibraryCommonMessages.Remove_From_Container_Confirm_Title,
                                 ScmUILibraryCommonMessages.Remove_From_Container_Confirm_Message,
                                 SystemIcons.Warning,
@@ -740,7 +740,7 @@ namespace com.ibm.team.scm.ui.commands
                         }
                         else
                         {
-                            WPFUtil.ShowModalDialog(new ErrorDialog((parentNode as TreeItem).Handle as DependencyObject, ScmUILibraryCommonMessages.Remove_From_Container_Error_Title,
+                            WPFUtil.ShowModalDialog(new ErrorDialog(parentNode.Handle as DependencyObject, ScmUILibraryCommonMessages.Remove_From_Container_Error_Title,
                                                                         new com.ibm.team.foundation.core.status.Status(Severity.ERROR, teamRepositoryException.Message)));
                             RTCDiagClient.Msg(TraceLevel.Error, teamRepositoryException);
                         }
@@ -785,7 +785,7 @@ namespace com.ibm.team.scm.ui.commands
                 if (exception != null)
                 {
                     RTCDiagClient.Msg(TraceLevel.Error, exception);
-                    WPFUtil.ShowModalDialog(new ErrorDialog((parentNode as TreeItem).Handle as DependencyObject, ScmUILibraryCommonMessages.Remove_From_Container_Error_Title,
+                    WPFUtil.ShowModalDialog(new ErrorDialog(parentNode.Handle as DependencyObject, ScmUILibraryCommonMessages.Remove_From_Container_Error_Title,
                                                                 new com.ibm.team.foundation.core.status.Status(Severity.ERROR, exception.Message)));
                 }
                 else
@@ -873,7 +873,7 @@ namespace com.ibm.team.scm.ui.commands
                 // does not depend on the order the fetch returns.
                 foreach (TreeItem query in result)
                 {
-                    (allQueriesNode as TreeItem).InsertBySortAttribute(query);
+                    allQueriesNode.InsertBySortAttribute(query);
                 }
             }
         }
@@ -893,7 +893,7 @@ namespace com.ibm.team.scm.ui.commands
             if (routedCommandSource is TreeView)
             {
                 TreeItem selItem = (TreeItem)((TreeView)routedCommandSource).SelectedItem;
-                if (selItem is ScmTreeItem && ((selItem as ScmTreeItem) as TreeItem).Handle is ScmQueryItemWrapper)
+                if (selItem is ScmTreeItem && (selItem as ScmTreeItem).Handle is ScmQueryItemWrapper)
                 {
                     e.CanExecute = true;
                     return;
@@ -926,7 +926,7 @@ namespace com.ibm.team.scm.ui.commands
             else if (exception != null)
             {
                 RTCDiagClient.Msg(TraceLevel.Error, exception);
-                WPFUtil.ShowModalDialog(new ErrorDialog((queryNode as TreeItem).Handle as DependencyObject, com.ibm.team.scm.ui.resources.ScmUILibrary_VSResources.Error_Title,
+                WPFUtil.ShowModalDialog(new ErrorDialog(queryNode.Handle as DependencyObject, com.ibm.team.scm.ui.resources.ScmUILibrary_VSResources.Error_Title,
                                                             new com.ibm.team.foundation.core.status.Status(Severity.ERROR, exception.Message)));
             }
         }
@@ -951,7 +951,7 @@ namespace com.ibm.team.scm.ui.commands
             if (routedCommandSource is TreeView)
             {
                 TreeItem selItem = (TreeItem)((TreeView)routedCommandSource).SelectedItem;
-                if (selItem is ScmTreeItem && ((selItem as ScmTreeItem) as TreeItem).Handle is ScmQueryItemWrapper)
+                if (selItem is ScmTreeItem && (selItem as ScmTreeItem).Handle is ScmQueryItemWrapper)
                 {
                     e.CanExecute = true;
                     return;
@@ -968,7 +968,7 @@ namespace com.ibm.team.scm.ui.commands
                 var selectedItem = ((TreeView)routedCommandSource).SelectedItem as ScmTreeItem;
                 // The dialog is seeded with the query wrapper's Name. Any null along the chain
                 // (node, handle, non-query handle or name) gives an empty string instead.
-                String name = ((selectedItem != null) && ((selectedItem as TreeItem).Handle != null) && ((selectedItem as TreeItem).Handle is ScmQueryItemWrapper) && (((selectedItem as TreeItem).Handle as ScmQueryItemWrapper).Name != null)) ? ((selectedItem as TreeItem).Handle as ScmQueryItemWrapper).Name : String.Empty;
+                String name = ((selectedItem != null) && (selectedItem.Handle != null) && (selectedItem.Handle is ScmQueryItemWrapper) && ((selectedItem.Handle as ScmQueryItemWrapper).Name != null)) ? (selectedItem.Handle as ScmQueryItemWrapper).Name : String.Empty;
                 InputDialog dialog = new InputDialog(sender as DependencyObject, com.ibm.team.scm.ui.resources.ScmUILibrary_VSResources.RENAME_SCM_QUERY_TITLE,
                     com.ibm.team.scm.ui.resources.ScmUILibrary_VSResources.RENAME_SCM_QUERY, name);
 
@@ -998,7 +998,7 @@ namespace com.ibm.team.scm.ui.commands
             else if (exception != null)
             {
                 RTCDiagClient.Msg(TraceLevel.Error, exception);
-                WPFUtil.ShowModalDialog(new ErrorDialog((selectedItem as TreeItem).Handle as DependencyObject, com.ibm.team.scm.ui.resources.ScmUILibrary_VSResources.Error_Title,
+                WPFUtil.ShowModalDialog(new ErrorDialog(selectedItem.Handle as DependencyObject, com.ibm.team.scm.ui.resources.ScmUILibrary_VSResources.Error_Title,
                                                         new com.ibm.team.foundation.core.status.Status(Severity.ERROR, exception.Message)));
             }
             else
@@ -1030,7 +1030,7 @@ namespace com.ibm.team.scm.ui.commands
              if (routedCommandSource is TreeView)
             {
                 TreeItem selItem = (TreeItem)((TreeView)routedCommandSource).SelectedItem;
-                if (selItem is ScmTreeItem && ((selItem as ScmTreeItem) as TreeItem).Handle is ScmQueryItemWrapper)
+                if (selItem is ScmTreeItem && (selItem as ScmTreeItem).Handle is ScmQueryItemWrapper)
                 {
                     e.CanExecute = true;
                     return;
@@ -1051,7 +1051,7 @@ namespace com.ibm.team.scm.ui.commands
                 // three selected queries.
                 if (items.Count == 1)
                 {
-                    confirmationDlgMsg = String.Format(com.ibm.team.scm.ui.resources.ScmUILibrary_VSResources.CONFIRM_DELETE_SINGLE_SCM_QUERY, (items[0] as ScmTreeItem as TreeItem).Name);
+                    confirmationDlgMsg = String.Format(com.ibm.team.scm.ui.resources.ScmUILibrary_VSResources.CONFIRM_DELETE_SINGLE_SCM_QUERY, (items[0] as ScmTreeItem).Name);
                 }
                 else
                 {
@@ -1059,7 +1059,7 @@ namespace com.ibm.team.scm.ui.commands
                 }
 
                 BasicMessageDialog dialog = new BasicMessageDialog(
-                    (items[0] as ScmTreeItem as TreeItem).Handle as DependencyObject, 
+                    (items[0] as ScmTreeItem).Handle as DependencyObject, 
                     com.ibm.team.scm.ui.resources.ScmUILibrary_VSResources.CONFIRM_DELETE_TITLE, 
                     confirmationDlgMsg,
                     SystemIcons.Warning,

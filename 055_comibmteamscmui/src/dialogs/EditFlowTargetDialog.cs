@@ -170,7 +170,7 @@ namespace com.ibm.team.scm.ui.dialogs
                         // This asks the repository for the logged-in contributor once per
                         // component. It marks components owned by that user.
                         if(teamrepo.internalimpl.TeamRepositoryClient.DefaultInstance.GetCurrentLoggedInContributor(this.repository).
-                                ItemId.Equals(((repository.IItemHandle)component.Owner).ItemId))
+                                ItemId.Equals(component.Owner.ItemId))
                         {
                             isCurrentUser = true;
                         }

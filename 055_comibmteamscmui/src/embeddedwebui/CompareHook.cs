@@ -65,7 +65,7 @@ namespace com.ibm.team.scm.ui.embeddedwebui
                 JSONObject remoteReference = reference.Get("remoteReference") as JSONObject;
                 // Every entry in dates must already be a DateTime, or the cast throws before any
                 // comparison starts.
-                List<DateTime> dates = ((List<object>)GetListField("dates", reference)).ConvertAll( delegate(object date) { return (DateTime)date; });
+                List<DateTime> dates = GetListField("dates", reference).ConvertAll( delegate(object date) { return (DateTime)date; });
                 
                 this.Compare(localReference, remoteReference, dates); //workspaces
             }

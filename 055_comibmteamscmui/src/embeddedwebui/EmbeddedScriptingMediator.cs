@@ -238,7 +238,7 @@ namespace com.ibm.team.scm.ui.embeddedwebui
                 String previOp = ScmUILibrary_VSResources.PREVIOUS_OPERATION;
                 ChangeSetConfigInput input = new ChangeSetConfigInput()
                 {
-                    ChangeSetIDs = (String[])null,
+                    ChangeSetIDs = null,
                     IsInComing = false,
                     Mode = ChangeSetConfigInput.OpenMode.BASELINE_AND_ONECOMPONENT,
                     RepositoryURL = Input.Repository.ConnectionInfo.RepositoryURI,
@@ -465,7 +465,7 @@ namespace com.ibm.team.scm.ui.embeddedwebui
                 ParmsGetChangeSets parms = new ParmsGetChangeSets();
                 // Only the change set headers are fetched. includeChanges is false here, unlike
                 // the structural compare.
-                parms.changeSetItemIds = (String[])changeSets.ToArray();
+                parms.changeSetItemIds = changeSets.ToArray();
                 parms.repositoryUrl = Input.Repository.ConnectionInfo.RepositoryURI;
                 parms.settings = new ParmsResolveChangeSet()
                 {

@@ -168,7 +168,7 @@ namespace com.ibm.team.scm.ui.handlers
                   // For a project-area owner, the owner id and the project-area id are the same
                   // value.
                   newProjectAreaId = newOwnerId;
-                  newOwnerName = ((ProcessAreaDTO)selectedProjectArea.DTO).Name;
+                  newOwnerName = selectedProjectArea.DTO.Name;
                   teamAreaPrivateVisibility = false;
                }
 
@@ -229,11 +229,11 @@ namespace com.ibm.team.scm.ui.handlers
                // matching selected field is set by CreateOperation.
                if (ownerType.Equals(FilesystemClient.TEAM_AREA))
                {
-                  component.Owner.OptionalProjectAreaName = ((ProcessAreaDTO)selectedTeamArea.Parent.DTO).Name;
+                  component.Owner.OptionalProjectAreaName = selectedTeamArea.Parent.DTO.Name;
                }
                else if (ownerType.Equals(FilesystemClient.PROJECT_AREA))
                {
-                  component.Owner.OptionalProjectAreaName = ((ProcessAreaDTO)selectedProjectArea.DTO).Name;
+                  component.Owner.OptionalProjectAreaName = selectedProjectArea.DTO.Name;
                }
                
                // Visibility follows the owner. A team area restricted to itself gets the
@@ -272,7 +272,7 @@ namespace com.ibm.team.scm.ui.handlers
                   {
                      if (projectArea.DTO.ItemId.Equals(newProjectAreaId))
                      {
-                        string projectAreaName = ((ProcessAreaDTO)projectArea.DTO).Name;
+                        string projectAreaName = projectArea.DTO.Name;
                         component.Owner.OptionalProjectAreaName = projectAreaName;
                         break;
                      }

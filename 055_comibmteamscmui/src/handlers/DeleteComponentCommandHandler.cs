@@ -88,14 +88,14 @@ namespace com.ibm.team.scm.ui.handlers
                 if (item is ScmTreeItem)
                 {
                    ScmTreeItem mySelected = (ScmTreeItem)item;
-                   ComponentWorkingCopy theComp = ((TreeItem)mySelected).Handle as ComponentWorkingCopy;
+                   ComponentWorkingCopy theComp = mySelected.Handle as ComponentWorkingCopy;
 
                    if (theComp != null)
                    {
                      
                       componentsSelected.Add(theComp);
 
-                      TreeItem compParent = ((TreeItem)mySelected).Parent;
+                      TreeItem compParent = mySelected.Parent;
                       bool isLoaded = true;
 					  bool hasOutgoingChanges = false;
                       bool hasUnresolvedChanges = false;

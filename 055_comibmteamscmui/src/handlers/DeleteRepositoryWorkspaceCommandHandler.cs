@@ -68,7 +68,7 @@ namespace com.ibm.team.scm.ui.handlers
                     if (item is ScmTreeItem)
                     {
                         ScmTreeItem mySelected = (ScmTreeItem)item;
-                        WorkspaceWorkingCopy theWksp = ((TreeItem)mySelected).Handle as WorkspaceWorkingCopy;
+                        WorkspaceWorkingCopy theWksp = mySelected.Handle as WorkspaceWorkingCopy;
 
                         if (theWksp != null)
                         {

@@ -89,7 +89,7 @@ namespace com.ibm.team.scm.ui.handlers
             {
                 if (this.wrapper != null)
                 {
-                    new OperationRunner<WorkspaceWrapper, com.ibm.team.scm.common.StreamWorkingCopy>((IProgressViewer)new com.ibm.team.foundation.ui.operationrunner.VsStatusbarProgressViewer(
+                    new OperationRunner<WorkspaceWrapper, com.ibm.team.scm.common.StreamWorkingCopy>(new com.ibm.team.foundation.ui.operationrunner.VsStatusbarProgressViewer(
                         sender as DependencyObject, ScmUILibrary_VSResources.FETCHING_STREAM))
                         .Run(new OperationRunner<WorkspaceWrapper, com.ibm.team.scm.common.StreamWorkingCopy>.
                             RunWithProgress((thiswrapper, monitor) =>
@@ -149,7 +149,7 @@ namespace com.ibm.team.scm.ui.handlers
                 CreateDuplicateWorkspace(sender, wrapper.Workspace, false, null); 
                 return;
             }
-            new OperationRunner<WorkspaceWrapper, com.ibm.team.scm.Workspace>((IProgressViewer)new com.ibm.team.foundation.ui.operationrunner.VsStatusbarProgressViewer(
+            new OperationRunner<WorkspaceWrapper, com.ibm.team.scm.Workspace>(new com.ibm.team.foundation.ui.operationrunner.VsStatusbarProgressViewer(
                 sender as DependencyObject, ScmUILibrary_VSResources.FETCHING_WORKSPACE))
                 .Run(new OperationRunner<WorkspaceWrapper, com.ibm.team.scm.Workspace>.
                     RunWithProgress((thiswrapper, monitor) =>

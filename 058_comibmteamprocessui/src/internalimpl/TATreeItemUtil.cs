@@ -33,7 +33,7 @@ namespace com.ibm.team.process.ui.internalimpl
                         ProjectAreaWorkingCopy pawc = handle as ProjectAreaWorkingCopy;
                         // The DTO is read as a ProcessAreaDTO, so a DTO of another type throws an
                         // InvalidCastException here instead of being skipped.
-                        if (pawc.DTO != null && ((ProcessAreaDTO)pawc.DTO).Archived)
+                        if (pawc.DTO != null && pawc.DTO.Archived)
                         {
                             archived = true;
                         }

@@ -200,7 +200,7 @@ namespace com.ibm.team.process.ui.internalimpl
             this.Name = projectArea.DisplayName;
             this.Handle = projectArea;
             bool archived = false;
-            if (projectArea.DTO != null && ((com.ibm.team.vs.@internal.service.dto.ProcessAreaDTO)projectArea.DTO).Archived)
+            if (projectArea.DTO != null && projectArea.DTO.Archived)
             {
                 archived = true;
             }

@@ -29,7 +29,7 @@ namespace com.ibm.team.process.ui.utils
                         {
                             convertedValue += " - ";
                         }
-                        convertedValue += HttpUtility.HtmlDecode((procAreaWC as ProcessAreaWorkingCopy).Name);
+                        convertedValue += HttpUtility.HtmlDecode(procAreaWC.Name);
                         
                         if (index != copy.ProcessAreas.Count - 1)
                         {

@@ -131,7 +131,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
 
 			WorkspaceDTO wdto = scmClient.GetWorkspace(repository, wrapper.ItemId, monitor);
 			if (wdto != null)
-				owoRes = (Workspace)wdto.Workspace;
+				owoRes = wdto.Workspace;
 
 			return owoRes;
 		}
@@ -150,7 +150,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
 			// A workspace already held by the wrapper is reused, so the server is only asked when
 			// the wrapper has none.
 			if (wrapper.Workspace != null) {
-                newWorkspace = (Workspace)wrapper.Workspace;
+                newWorkspace = wrapper.Workspace;
 			} else {
 	            newWorkspace = GetWorkspace(wrapper, repo, monitor);
 			}

@@ -75,7 +75,7 @@ namespace com.ibm.team.foundation.ui.annotation
 		/// </summary>
 		private object CreateService(IServiceContainer container, Type serviceType)
 		{
-			if (container != this as IServiceContainer)
+			if (container != this)
 			{
 				return null;
 			}

@@ -190,7 +190,7 @@ namespace com.ibm.team.process.ui.usercontrols.processareapicker
                 foreach (TeamAreaWorkingCopy teamArea in teamAreas)
                 {
 
-                    ProcessAreaTreeItem teamAreaItem = new ProcessAreaTreeItem((teamArea as TeamAreaWorkingCopy).Name, ProcessAreaTreeItemType.TEAMAREA, null, teamArea);
+                    ProcessAreaTreeItem teamAreaItem = new ProcessAreaTreeItem(teamArea.Name, ProcessAreaTreeItemType.TEAMAREA, null, teamArea);
 
                     teamAreaItem.CheckStateChanged += new EventHandler(this.OnCheckStateChanged);
                     // Team areas are always subscribed and given a check state, even when the

@@ -131,7 +131,7 @@ namespace com.ibm.team.process.ui.teamdashboard
                         foreach (ProjectAreaWorkingCopy projectAreaWorkingCopy in loggedInProjectAreas)
                         {
                             if (repoUri.Equals(projectAreaWorkingCopy.Parent.ConnectionInfo.RepositoryURI)
-                                && projectAreaUUID.Equals(((RepoItemDTO)projectAreaWorkingCopy.DTO).ItemId))
+                                && projectAreaUUID.Equals(projectAreaWorkingCopy.DTO.ItemId))
                             {
                                 return projectAreaWorkingCopy;
                             }

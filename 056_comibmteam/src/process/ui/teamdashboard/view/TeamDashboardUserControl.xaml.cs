@@ -223,9 +223,9 @@ namespace com.ibm.team.process.ui.teamdashboard.view
 
             if ((menuItem != null) && (menuItem.Tag != null) && (menuItem.Tag is AbstractExpanderItem))
             {
-                ((AbstractExpanderItem)menuItem.Tag).SectionVisible = (bool)menuItem.IsChecked;
+                ((AbstractExpanderItem)menuItem.Tag).SectionVisible = menuItem.IsChecked;
 
-                if ((bool)menuItem.IsChecked)
+                if (menuItem.IsChecked)
                     FlexiGrid.ShowSection(menuItem.Tag as AbstractExpanderItem);
                 else
                     FlexiGrid.HideSection(menuItem.Tag as AbstractExpanderItem);
