@@ -199,7 +199,6 @@ namespace com.ibm.team.process.ui.events
 
         public void RaiseContextMenuSelected(object sender, String repositoryURL, String href, string context, int action)
         {
-            bool contained = false;
             if (this.WebBrowserContextMenuClicked != null)
             {
                 Delegate[] array = this.WebBrowserContextMenuClicked.GetInvocationList();
