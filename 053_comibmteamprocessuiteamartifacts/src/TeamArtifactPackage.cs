@@ -713,7 +713,7 @@ namespace com.ibm.team.process.ui.teamartifacts {
             {
                 object result;
                 // shell property telling whether the shell runs in command line mode
-                if (shell.GetProperty(-9022, out result) == VSConstants.S_OK)
+                if (shell.GetProperty((int)__VSSPROPID.VSSPROPID_IsInCommandLineMode, out result) == VSConstants.S_OK)
                 {
                     if ((bool)result)
                     {
