@@ -130,12 +130,12 @@ namespace com.ibm.team.foundation.json
         {
             // A top-level value of null has no type to report, so GetType on it throws
             // NullReferenceException rather than the IOException.
-            object obj2 = new Parser(reader).Parse();
-            if (!(obj2 is JSONArray))
+            object parsed = new Parser(reader).Parse();
+            if (!(parsed is JSONArray))
             {
-                throw new IOException(string.Format(JSONResources.JSONArray_error_parse_wrong_result, obj2.GetType()));
+                throw new IOException(string.Format(JSONResources.JSONArray_error_parse_wrong_result, parsed.GetType()));
             }
-            return (JSONArray)obj2;
+            return (JSONArray)parsed;
         }
 
         public  override string ToString()

@@ -22,13 +22,13 @@ namespace com.ibm.team.foundation.json
         /// <summary>
         /// Null is allowed as a value and is written as null.
         /// </summary>
-        public static bool IsValidObject(object obj0)
+        public static bool IsValidObject(object value)
         {
-            if (obj0 == null)
+            if (value == null)
             {
                 return true;
             }
-            return IsValidType(obj0.GetType());
+            return IsValidType(value.GetType());
         }
 
         public static bool IsValidType(Type clazz)
@@ -77,12 +77,12 @@ namespace com.ibm.team.foundation.json
 
         public static JSONObject Parse(TextReader reader)
         {
-            object obj2 = new Parser(reader).Parse();
-            if (!(obj2 is JSONObject))
+            object parsed = new Parser(reader).Parse();
+            if (!(parsed is JSONObject))
             {
-                throw new IOException(string.Format(JSONResources.JSONObject_error_parse_wrong_result, obj2.GetType()));
+                throw new IOException(string.Format(JSONResources.JSONObject_error_parse_wrong_result, parsed.GetType()));
             }
-            return (JSONObject)obj2;
+            return (JSONObject)parsed;
         }
 
         public static object ParseAny(TextReader reader)
