@@ -126,19 +126,19 @@ namespace com.ibm.team.foundation.notificationframework
 
         private string MatchText()
         {
-            bool text = !string.IsNullOrEmpty(TextFilter);
+            bool hasTextFilter = !string.IsNullOrEmpty(TextFilter);
             string match;
             if (MinPriority >= 5)
-                match = text ? CoreResources.NotificationTrigger_MATCH_N_ON_M_HIGHEST_PRIO : CoreResources.NotificationTrigger_MATCH_HIGHEST_PRIO;
+                match = hasTextFilter ? CoreResources.NotificationTrigger_MATCH_N_ON_M_HIGHEST_PRIO : CoreResources.NotificationTrigger_MATCH_HIGHEST_PRIO;
             else if (MinPriority == 4)
-                match = text ? CoreResources.NotificationTrigger_MATCH_N_ON_M_HIGH_PRIO : CoreResources.NotificationTrigger_MATCH_HIGH_PRIO;
+                match = hasTextFilter ? CoreResources.NotificationTrigger_MATCH_N_ON_M_HIGH_PRIO : CoreResources.NotificationTrigger_MATCH_HIGH_PRIO;
             else if (MinPriority == 3)
-                match = text ? CoreResources.NotificationTrigger_MATCH_N_ON_M_NORMAL_PRIO : CoreResources.NotificationTrigger_MATCH_NORMAL_PRIO;
+                match = hasTextFilter ? CoreResources.NotificationTrigger_MATCH_N_ON_M_NORMAL_PRIO : CoreResources.NotificationTrigger_MATCH_NORMAL_PRIO;
             else if (MinPriority == 2)
-                match = text ? CoreResources.NotificationTrigger_MATCH_N_ON_M_LOW_PRIO : CoreResources.NotificationTrigger_MATCH_LOW_PRIO;
+                match = hasTextFilter ? CoreResources.NotificationTrigger_MATCH_N_ON_M_LOW_PRIO : CoreResources.NotificationTrigger_MATCH_LOW_PRIO;
             else
-                match = text ? CoreResources.NotificationTrigger_MATCH_N_ON_M : CoreResources.NotificationTrigger_TRIGGER_DEFAULT;
-            return text ? string.Format(match, TextFilter, Name) : match;
+                match = hasTextFilter ? CoreResources.NotificationTrigger_MATCH_N_ON_M : CoreResources.NotificationTrigger_TRIGGER_DEFAULT;
+            return hasTextFilter ? string.Format(match, TextFilter, Name) : match;
         }
 
         public override string ToString()
