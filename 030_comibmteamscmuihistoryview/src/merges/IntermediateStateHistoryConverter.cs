@@ -225,24 +225,24 @@ namespace com.ibm.team.scm.ui.historyview.merges
     /// </summary>
     public class GC
     {
-        private Canvas rect;
+        private Canvas canvas;
         public Brush Color { get; set; }
 
         public GC(Canvas canvas)
         {
-            rect = canvas;
+            this.canvas = canvas;
         }
 
         public void drawLine(double x1, double y1, double x2, double y2)
         {
-            System.Windows.Shapes.Line m_drawnLine = new System.Windows.Shapes.Line();
-            m_drawnLine.Stroke = this.Color;
-            m_drawnLine.StrokeThickness = 2;
-            m_drawnLine.X1 = x1;
-            m_drawnLine.Y1 = y1;
-            m_drawnLine.X2 = x2;
-            m_drawnLine.Y2 = y2;
-            rect.Children.Add(m_drawnLine);
+            System.Windows.Shapes.Line line = new System.Windows.Shapes.Line();
+            line.Stroke = this.Color;
+            line.StrokeThickness = 2;
+            line.X1 = x1;
+            line.Y1 = y1;
+            line.X2 = x2;
+            line.Y2 = y2;
+            canvas.Children.Add(line);
         }
 
         public void fillRectangle(double x, double y, double width, double height)
@@ -253,7 +253,7 @@ namespace com.ibm.team.scm.ui.historyview.merges
             Canvas.SetTop(sRect, y);
             sRect.Width = width;
             sRect.Height = height;
-            rect.Children.Add(sRect);
+            canvas.Children.Add(sRect);
         }
     }
 
