@@ -239,7 +239,7 @@ namespace com.ibm.team.process.ui.teamartifacts
             int hr = dd.IsDocDataDirty(out pfDirty);
             // A failing HRESULT is logged and still passed back, so the shell sees the real
             // result.
-            if (hr != 0)
+            if (hr != NativeMethods.S_OK)
             {
                 RTCTrace.Msg(System.Diagnostics.TraceLevel.Warning, "TeamArtifactToolWindow: is item dirty returned an error " + hr);
             }
