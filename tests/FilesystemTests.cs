@@ -571,7 +571,7 @@ public partial class FilesystemTests : IClassFixture<FilesystemTests.Daemons>, I
         public readonly ScmServices Scm;
         public readonly ProcessServices Process = new ProcessServices();
 
-        public string ProjectAreaId { get { return ((com.ibm.team.vs.@internal.service.dto.RepoItemDTO)ProjectArea.DTO).ItemId; } }
+        public string ProjectAreaId { get { return ProjectArea.DTO.ItemId; } }
 
         public Server(string name)
         {

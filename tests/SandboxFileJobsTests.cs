@@ -162,7 +162,7 @@ public partial class FilesystemTests
             Assert.Equal(1, client.getSyncStatus(null).NLocal);
 
             var refused = Assert.Throws<com.ibm.team.repository.TeamRepositoryException>(() => new DeleteContentOperation(wrapper, firstState, false).Run(new NullProgressMonitor()));
-            var claimer = (com.ibm.team.foundation.json.JSONObject)((com.ibm.team.foundation.json.JSONArray)((com.ibm.team.foundation.json.JSONObject)refused.ErrorData).Get("claimerData"))[0];
+            var claimer = (com.ibm.team.foundation.json.JSONObject)((com.ibm.team.foundation.json.JSONArray)refused.ErrorData.Get("claimerData"))[0];
             Assert.Equal("/copy.txt", claimer.Get("approximatePath"));
             Assert.True(new DeleteContentOperation(wrapper, firstState, true).Run(new NullProgressMonitor()));
             // The file's local change stops the next load; the handler's retry (after the user's OK)
