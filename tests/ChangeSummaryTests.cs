@@ -9,6 +9,7 @@ using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.wrappers;
+using com.ibm.team.scm.rich.rest.dto;
 using Xunit;
 
 namespace Client.Tests
@@ -72,6 +73,27 @@ namespace Client.Tests
             ChangeSummaryUtil.ExpandCollapseNodes(root, true);
 
             Assert.Equal(new[] { "IsExpanded" }, changed);
+        }
+
+        // An item whose report gives its end state but neither a single start state nor merge
+        // states (none sent): its entry is still built, as not comparable.
+        [Fact]
+        public void AnItemWithAnEndStateButNoStartOrMergeStatesIsNotComparable()
+        {
+            ScmConsolidatedItemChanges2 item = new ScmConsolidatedItemChanges2 { Handle = new ScmHandle { ItemId = "_file", ItemType = "FileItem" },
+                Names = new[] { "a.txt" }, ParentIds = new[] { "_root" }, HasUniqueEndingState = true, UniqueEndingState = "_s2",
+                Changes = new[] { new ScmConsolidatedChangeInfo { ChangeSetId = "_cs", AfterState = new ScmConsolidatedStateInfo { StateId = "_s2" } } } };
+            ScmConsolidatedChangeSetInfo changeSet = new ScmConsolidatedChangeSetInfo { ItemId = "_cs", Comment = "one", Author = new ScmHandle { ItemId = "_bob" }, LastChangeDate = "2024-01-02T03:04:05.000Z" };
+            ChangeSummaryViewModel model = new ChangeSummaryViewModel();
+            model.ConsolidatedChangeSetsParseResult = new ConsolidatedChangeSetsReportParser().ParseConsolidatedChangesReport(new ScmConsolidatedChangesReport { Reports = new[] {
+                new ScmConsolidatedChangesComponentReport { ComponentId = "_core", ComponentName = "Core", ItemChanges = new ScmConsolidatedItemChanges[] { item }, ChangeSetInfos = new[] { changeSet } } } });
+            ChangeSummaryItemEntry entry = new ChangeSummaryItemEntry("_file");
+
+            entry.Initialize(model);
+
+            Assert.False(entry.IsComparable);
+            Assert.Equal("_s2", entry.EstimatedFinalState);
+            Assert.Equal("a.txt", entry.Name);
         }
     }
 }

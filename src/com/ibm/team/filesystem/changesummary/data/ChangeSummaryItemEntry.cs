@@ -156,7 +156,7 @@ namespace com.ibm.team.filesystem.changesummary.data
                 // Comparable needs one definite end state and also either a definite start or at
                 // least one merge state to serve as the start.
                 IsComparable = changesReport2.HasUniqueEndingState &&
-                    (changesReport2.HasUniqueStartingState || changesReport2.MergeStates.Length > 0);
+                    (changesReport2.HasUniqueStartingState || (changesReport2.MergeStates != null && changesReport2.MergeStates.Length > 0));
 
                 IsMerge = IsComparable && !changesReport2.HasUniqueStartingState;
                 if (IsMerge)
