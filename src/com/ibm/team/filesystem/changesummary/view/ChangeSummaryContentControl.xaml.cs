@@ -378,10 +378,11 @@ namespace com.ibm.team.filesystem.changesummary.view
                 return false;
             }
 
-            // Only one computation may run at a time. The state returns to READY only inside the
-            // UI-thread block that ValidateConsolidateChanges runs in its finally. That block runs
-            // on success, failure, cancellation and "nothing affected" alike, so a request can
-            // never leave the control stuck in COMPUTING_CONSOLIDATED_CHANGES.
+            // Only one computation may run at a time. The state returns to READY at the early
+            // exits of the validation checks below, or else inside the UI-thread block that
+            // ValidateConsolidateChanges runs in its finally. That block runs on success, failure,
+            // cancellation and "nothing affected" alike, so a request can never leave the control
+            // stuck in COMPUTING_CONSOLIDATED_CHANGES.
             if (m_state != State.READY) {
                 diagnostics.Msg(System.Diagnostics.TraceLevel.Warning, "ChangeSummaryContentControl.ShowChangeSummary(): State is not READY yet; ignoring the request");
                 return false;
