@@ -74,6 +74,28 @@ public partial class FilesystemTests
         }
     }
 
+    // Of several versionables asked for at once, one the sandbox doesn't hold keeps its place
+    // empty, and the next one's path is named with its own item id.
+    [Fact]
+    public void TheLocalFilesOfSeveralVersionablesAreFoundEachInItsPlace()
+    {
+        string sandbox = NewSandbox("find-shares");
+        var client = Client(sandbox);
+        Load(client, sandbox, "_wsFindShares", "_stFindShares", "_cFindShares");
+        string file = Write(sandbox, "a.txt", "one");
+        CheckIn(client, sandbox, file, "first");
+        string itemId = FilesystemClient.DefaultInstance.GetResourceProperties(sandbox, file, null).ItemId;
+
+        FilesystemClient.VersionableFullPath[] found = FilesystemClient.DefaultInstance.FindShareablesInSandbox(sandbox, new[] {
+            new FilesystemClient.VersionableSearchTuple(Repo, "_wsFindShares", "_cFindShares", "_notLoaded", "file"),
+            new FilesystemClient.VersionableSearchTuple(Repo, "_wsFindShares", "_cFindShares", itemId, "file") }, null);
+
+        Assert.Equal(2, found.Length);
+        Assert.Null(found[0]);
+        Assert.Equal(itemId, found[1].VersionableId);
+        Assert.Equal(file, found[1].FullPath);
+    }
+
     // A change of the file properties page as PropertiesGetSetter sends it (it runs the client's
     // call under the client UI's status viewer, whose interface names WPF types Mono lacks).
     static ResourcePropertyChangeResultDTO SetProperties(ResourcePropertyData file, ParmsResourcePropertyChange change)

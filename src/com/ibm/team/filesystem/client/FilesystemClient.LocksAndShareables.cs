@@ -570,24 +570,23 @@ namespace com.ibm.team.filesystem.client
                             {
                                 String sharedSandbox = s.SandboxPath;
                                 // Only shares located in the sandbox being searched count. Shares
-                                // that sit in other sandboxes are passed over without taking a
-                                // slot.
+                                // that sit in other sandboxes are passed over, so a tuple with no
+                                // share here keeps a null slot.
                                 if (ResilientPath.Equals(sandbox, sharedSandbox))
                                 {
                                     fullPaths[nShareable] = new VersionableFullPath();
                                     fullPaths[nShareable].FullPath =
                                         ResilientPath.Combine(sandbox,
                                             PathUtil.GetResourcePath(s.RelativePath));
-                                    // Pairs each found path with the tuple at the same running
-                                    // position. This assumes the server returns matches in the
-                                    // same order as the tuples that were sent, one match per tuple
-                                    // at most.
+                                    // Pairs each found path with the tuple at the same position.
+                                    // The server returns one result per tuple, in the order the
+                                    // tuples were sent.
                                     fullPaths[nShareable].VersionableId =
                                         chunk[nShareable].VersionableId;
-                                    nShareable++;
                                 }
                             }
                         }
+                        nShareable++;
                     }
                     result.AddRange(fullPaths);
                     monitor.Worked(workPerRequest);
