@@ -561,6 +561,24 @@ public partial class FilesystemTests : IClassFixture<FilesystemTests.Daemons>, I
         Assert.False(File.Exists(Path.Combine(theirs, "comp", "shared.txt")));
     }
 
+    [Fact]
+    public void AnAcceptRunAsADeliverFromTheIncomingSideIsStoppedByAPendingChange()
+    {
+        ScmClient.DefaultInstance.AutoLockOptions = ScmClient.DefaultInstance.AutoLockOptions ?? new AutoLockOptions();
+        string mine = NewSandbox("accept-inverted-mine"), theirs = NewSandbox("accept-inverted-theirs");
+        Load(Client(mine), mine, "_wsInvertedMine", "_stInverted", "_cInverted");
+        Load(Client(theirs), theirs, "_wsInvertedTheirs", "_stInverted", "_cInverted");
+        CheckIn(Client(mine), mine, Write(mine, "shared.txt", "from me"), "share");
+        FilesystemClient.DefaultInstance.Deliver(mine, new ParmsDeliver { deliverWorkspaces = new[] { new ParmsDeliverWorkspace { sourceWorkspace = Ws("_wsInvertedMine"), targetWorkspace = Ws("_stInverted") } } }, null);
+        Write(theirs, "pending.txt", "pending");
+        var accepting = new WorkspaceArtifact(theirs, Client(theirs).getSyncView(null).Workspaces.Single(w => w.WorkspaceItemId == "_wsInvertedTheirs"));
+
+        var accept = new AcceptAsInvertedDeliverOperation(new List<WorkspaceArtifact> { accepting }, new List<ComponentArtifact>(), new List<BaselineArtifact>(), new List<ChangeSetArtifact>());
+
+        Assert.False(accept.Run(null));
+        Assert.Equal(1, Client(theirs).getSyncStatus(null).NIncoming);
+    }
+
     // The stand-in repository server with its SCM and process services, a user and a project area;
     // the user's connection logs in, and the daemons with it.
     sealed class Server : IDisposable

@@ -97,6 +97,12 @@ namespace com.ibm.team.filesystem.client.operations {
 				deliver.deliverWorkspaces = deliverWorkspaceArray;
 				deliver.deliverComponents = deliverComponentArray;
 				deliver.deliverChangeSetsOrBaselines = deliverArray;
+				deliver.deliverDilemmaHandler = DeliverDilemmaHandler;
+				deliver.pendingChangesDilemmaHandler = PendingChangesDilemma.Instruction;
+				deliver.outOfSyncInstructions = OutOfSyncDilemma.Instruction;
+				deliver.deliveryRequiresHistoryReorderingDilemmaHandler = HistoryDilemmaHandler;
+				deliver.sandboxUpdateDilemmaHandler = UpdateSandboxDilemma.Instruction;
+				deliver.autoReleaseLocks = AutoReleaseLocks;
 
 				// Two of the ten work units cover building the request; the remaining eight go to
 				// the deliver call.
