@@ -94,6 +94,28 @@ public partial class FilesystemTests
         }
     }
 
+    // The properties window's user property value, edited in its modal dialog
+    // (PropertyDictionaryEditor's MultiLineModalEditor) through the grid's editor service: text
+    // typed and then cancelled leaves the value as it was; with OK it replaces it.
+    [Fact]
+    public void AUserPropertyValueTypedAndCancelledStaysAsItWas()
+    {
+        var editor = new MultiLineModalEditor();
+        Assert.Equal("old", editor.EditValue(null, new ValueDialogService(System.Windows.Forms.DialogResult.Cancel), "old"));
+        Assert.Equal("typed", editor.EditValue(null, new ValueDialogService(System.Windows.Forms.DialogResult.OK), "old"));
+    }
+
+    // The property grid's editor service: its dialog gets "typed" and closes with the given result.
+    sealed class ValueDialogService : IServiceProvider, System.Windows.Forms.Design.IWindowsFormsEditorService
+    {
+        readonly System.Windows.Forms.DialogResult result;
+        public ValueDialogService(System.Windows.Forms.DialogResult result) { this.result = result; }
+        public object GetService(Type serviceType) { return serviceType == typeof(System.Windows.Forms.Design.IWindowsFormsEditorService) ? this : null; }
+        public System.Windows.Forms.DialogResult ShowDialog(System.Windows.Forms.Form dialog) { ((MultiLineTextInputDialog)dialog).TextValue = "typed"; return result; }
+        public void DropDownControl(System.Windows.Forms.Control control) { }
+        public void CloseDropDown() { }
+    }
+
     // The source-control glyph of a solution file (SccProviderService.GetSccGlyph) is chosen
     // from the sync cache's status of its path: a conflict in the workspace, and a local one.
     [Fact]

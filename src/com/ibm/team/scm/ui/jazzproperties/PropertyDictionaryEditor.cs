@@ -233,9 +233,9 @@ namespace com.ibm.team.scm.ui.jazzproperties {
         }
 
         /// <summary>
-        /// Without a provider or an editor service, the value is returned unchanged. The dialog
-        /// result is not checked, so whatever text the dialog holds on close replaces the value,
-        /// and a null text keeps the old value.
+        /// Without a provider or an editor service, the value is returned unchanged. Only when the
+        /// dialog closes with OK does its text replace the value, and a null text keeps the old
+        /// value.
         /// </summary>
         public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value) {
             if (provider != null) {
@@ -250,7 +250,7 @@ namespace com.ibm.team.scm.ui.jazzproperties {
 
                     DialogResult result = edSvc.ShowDialog(inputDialog);
 
-                    value = inputDialog.TextValue != null ? inputDialog.TextValue : value;
+                    value = result == DialogResult.OK && inputDialog.TextValue != null ? inputDialog.TextValue : value;
                 }
             }
             return value;
