@@ -18,6 +18,7 @@ namespace com.ibm.team.scm.ui.dialogs
         public SearchForDialog()
         {
             InitializeComponent();
+            this.repoList = new List<ITeamRepository>(com.ibm.team.repository.client.TeamPlatform.GetTeamRepositoryClient().GetTeamRepositories());
             // The repository ComboBox binds its ItemsSource to this DataContext, so it lists
             // repoList.
             ComboBox_Repository.DataContext = this.repoList;
