@@ -268,6 +268,10 @@ namespace com.ibm.team.scm.ui.jazzproperties {
     [ComVisible(true)]
     [ClassInterface(ClassInterfaceType.None)]
     public class IgnoredResourceExtender : BasicResourceExtender, IIgnoredResourceExtender {
+        public IgnoredResourceExtender(IPropertyDataCache cache)
+            : base(cache) {
+        }
+
         [GlobalCategory("Jazz")]
         [Browsable(false)]
         public string IgnoredDueTo {
@@ -278,6 +282,10 @@ namespace com.ibm.team.scm.ui.jazzproperties {
     [ComVisible(true)]
     [ClassInterface(ClassInterfaceType.None)]
     public class IgnoredFileResourceExtender : FileResourceExtender, IIgnoredResourceExtender {
+        public IgnoredFileResourceExtender(IPropertyDataCache cache)
+            : base(cache) {
+        }
+
         [GlobalCategory("Jazz")]
         [Browsable(false)]
         public string IgnoredDueTo {
@@ -353,9 +361,7 @@ namespace com.ibm.team.scm.ui.jazzproperties {
             // basic or ignored extender.
             if (System.IO.File.Exists(strFullPath)) {
                 if (syncInfo.Ignored) {
-                    // Ignored extenders are built with the parameterless constructor and get no
-                    // cache, so their cache-backed properties can't be read.
-                    resourceImpl = new IgnoredFileResourceExtender();
+                    resourceImpl = new IgnoredFileResourceExtender(cache);
                 } else {
                     bool isSymlink = IsResourceASymlink(strFullPath, computeFully, isException, resourcePropertyData);
 
@@ -367,7 +373,7 @@ namespace com.ibm.team.scm.ui.jazzproperties {
                 }
             } else {
                 if (syncInfo.Ignored) {
-                    resourceImpl = new IgnoredResourceExtender();
+                    resourceImpl = new IgnoredResourceExtender(cache);
                 } else {
                     resourceImpl = new BasicResourceExtender(cache);
                 }
