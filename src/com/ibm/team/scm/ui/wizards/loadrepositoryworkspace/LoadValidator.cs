@@ -103,8 +103,19 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
 
 		protected void ReSyncCompleted(object arg, VerifyInSyncResultDTO result, bool isCancelled, System.Exception error)
 		{
-			// Result is dereferenced without a null check, so a cancelled or failed check must
-			// still hand back a result here.
+			if (isCancelled)
+			{
+				return;
+			}
+			if (error != null)
+			{
+				// As in RunCompleted, an error marks validation as failed, so Validate returns null.
+				ExceptionHandler.Handle(data.DialogTitle,
+						error.Message,
+						error);
+				IsValidationFailed = true;
+				return;
+			}
 			if (result.OutOfSyncShares != null && result.OutOfSyncShares.Length > 0)
 			{
 				//Client has reported that one or more shares are out of sync
