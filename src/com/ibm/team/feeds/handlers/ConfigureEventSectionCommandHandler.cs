@@ -68,8 +68,6 @@ namespace com.ibm.team.feeds.handlers
                             // channel-filter flag is passed so saving can tell filter changes
                             // apart from other edits.
                             EventsTeamDashboardContribution.UpdateSectionPreferences(expanderItem, expanderItem.Control as FeedListSectionView, true, dialog.IsChannelFiltersModified);
-                            // Clearing ShowInitialPage also re-enables this command, because
-                            // EvaluateCanExecute returns its negation.
                             dataModel.ShowInitialPage = false;
                             RTCTrace.Msg(System.Diagnostics.TraceLevel.Verbose, "Configuration for " + fView.Name + " has changed and saved");
                             fView.Refresh();
@@ -112,12 +110,12 @@ namespace com.ibm.team.feeds.handlers
         }
 
         /// <summary>
-        /// Configure stays disabled while the section shows its initial page.
+        /// Configure stays enabled while the section shows its initial page, whose link runs it.
         /// </summary>
         protected override bool EvaluateCanExecute(object sender, CanExecuteRoutedEventArgs args)
         {
             args.Handled = true;
-            return !sectionView.DataModel.ShowInitialPage;
+            return true;
         }
     }
 }
