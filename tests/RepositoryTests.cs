@@ -146,6 +146,19 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void APasswordNoLongerToBeSavedIsRemovedFromRepositoryPrefs()
+        {
+            ITeamRepository repository = Connect("alice", "s3cret");
+            var changed = new TeamRepositoryConnectionInfo(repository.ConnectionInfo) { SavePassword = false };
+
+            TeamPlatform.GetTeamRepositoryClient().ChangeTeamRepositoryProperties(repository, changed);
+
+            UserPreference stored = UserPreferences.ReloadCurrentPreferences("repository.prefs").GetPreferences("repository", server.RepositoryUri);
+            Assert.Equal("False", stored.Get("savepassword"));
+            Assert.Null(stored.Get("password"));
+        }
+
+        [Fact]
         public void ACopiedConnectionUsesNoProxyWhenTheOriginalDoesNot()
         {
             var info = new TeamRepositoryConnectionInfo { RepositoryURI = "https://127.0.0.1:9443" };

@@ -751,7 +751,8 @@ namespace com.ibm.team.repository.client.internalimpl
 
         /// <summary>
         /// Writes or overwrites the entry for the repository URI and saves it to disk right away.
-        /// Keys not written in this call keep the values they had before.
+        /// Keys not written in this call keep the values they had before, except a password that
+        /// is no longer to be saved, which is removed.
         /// </summary>
         public void StoreRepository(com.ibm.team.repository.common.ITeamRepository repository)
         {
@@ -781,6 +782,10 @@ namespace com.ibm.team.repository.client.internalimpl
                     {
                         preference.Put(PASSWORD, encrypted);
                     }
+                }
+                else
+                {
+                    preference.Remove(PASSWORD);
                 }
                 preference.Put(USERNAME, connInfo.LoginDisplayName);
             }
