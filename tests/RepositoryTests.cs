@@ -159,6 +159,23 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void ACertificatePasswordNoLongerToBeSavedIsRemovedFromRepositoryPrefs()
+        {
+            ITeamRepository repository = TeamPlatform.GetTeamRepositoryClient().CreateNewRepositoryConnection(new TeamRepositoryConnectionInfo
+            {
+                RepositoryURI = server.RepositoryUri, Name = "stub", AuthType = ConnectionInformation.AuthenticationType.CERTIFICATE,
+                CertificateLocation = "alice.p12", CertificatePassword = "pw", SavePassword = true, ConnectionTimeout = 30,
+            });
+            var changed = new TeamRepositoryConnectionInfo(repository.ConnectionInfo) { SavePassword = false };
+
+            TeamPlatform.GetTeamRepositoryClient().ChangeTeamRepositoryProperties(repository, changed);
+
+            UserPreference stored = UserPreferences.ReloadCurrentPreferences("repository.prefs").GetPreferences("repository", server.RepositoryUri);
+            Assert.Equal("False", stored.Get("savepassword"));
+            Assert.Null(stored.Get("certificatepassword"));
+        }
+
+        [Fact]
         public void ACopiedConnectionUsesNoProxyWhenTheOriginalDoesNot()
         {
             var info = new TeamRepositoryConnectionInfo { RepositoryURI = "https://127.0.0.1:9443" };

@@ -799,6 +799,10 @@ namespace com.ibm.team.repository.client.internalimpl
                         preference.Put(CERTIFICATE_PASSWORD, encrypted);
                     }
                 }
+                else
+                {
+                    preference.Remove(CERTIFICATE_PASSWORD);
+                }
                 // Written whether or not SavePassword is set.
                 preference.Put(CERTIFICATE_LOCATION, connInfo.CertificateLocation);
 
