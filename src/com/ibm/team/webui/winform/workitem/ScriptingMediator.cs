@@ -294,16 +294,13 @@ namespace com.ibm.team.webui.winform.workitem
                 OperationRunner<MenuRequestedInput, List<MenuItem>> pRunner = new OperationRunner<MenuRequestedInput, List<MenuItem>>(new ThreadBlockingHiddenProgressViewer(dispatcher));
                 pRunner.IsBlocking = true;
                 // Contributors are asked for the menu first; they answer by calling
-                // SetContextMenu, which sets isMenuReceived that the loop below polls.
+                // SetContextMenu, which sets isMenuReceived that the loop below polls. The holder
+                // is replaced before they are asked, so an answer given at once is kept.
+                contributedMenu = new MenuRequestedOutput();
                 this.RaiseMenuRequestedEvent(input);
                 pRunner.Run(
                         (MenuRequestedInput requestMenuParms, IProgressMonitor monitor) =>
                         {
-                            // This replaces the holder before polling, so a SetContextMenu call
-                            // that lands before this line is lost and the wait runs to its
-                            // timeout.
-                            contributedMenu = new MenuRequestedOutput();
-
                             //Wait until the contributed menu is received. Let's wait not forever but give the contributor 5 
                             //seconds to come back with the menu. If they don't contribute a menu by then, it's their problem.
 
