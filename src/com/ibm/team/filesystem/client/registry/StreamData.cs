@@ -286,7 +286,7 @@ namespace com.ibm.team.filesystem.client.registry
             { 
                 monitor.Worked(10);
                 // Streams are fetched here only once per instance, and only while the project area
-                // state is ARCHIVED. fetchedStreams is never reset in this class, so later calls
+                // state is STATE_LOGGED_IN. fetchedStreams is never reset in this class, so later calls
                 // return the cached list even if it is empty; use RefreshStreams to fetch again.
                 if (!fetchedStreams && projectArea.State == ProjectAreaState.STATE_LOGGED_IN)  //if stream has not been updated, fetch and place in cache
                 { 
