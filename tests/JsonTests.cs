@@ -38,6 +38,12 @@ namespace Client.Tests
             }
         }
 
+        [Fact]
+        public void HexNumbersReadAllTheirDigits()
+        {
+            Assert.Equal(31L, JSONObject.Parse(new StringReader("{\"v\":0x1F}"))["v"]);
+        }
+
         [Theory]
         [InlineData("{\"a\" 1}")]
         [InlineData("{\"a\":[1,2}")]

@@ -264,9 +264,9 @@ namespace com.ibm.team.foundation.json
         private object ReadNumber()
         {
             StringBuilder b = new StringBuilder();
-            // The run is taken greedily over the digits and + - . E X e x. The parse below rejects
-            // malformed runs such as "1-2" with an invalid-number error.
-            while (IsDigitChar(lastChar))
+            // The run is taken greedily over the digits, the hex digits and + - . X x. The parse
+            // below rejects malformed runs such as "1-2" with an invalid-number error.
+            while (IsDigitChar(lastChar) || IsHexDigit(lastChar))
             {
                 b.Append((char)lastChar);
                 ReadChar();
