@@ -26,7 +26,7 @@ namespace com.ibm.team.process.webui.winform
                 return S_OK;
             }
 
-            public int GetRootSecurityId(out IntPtr pbSecurityId, ref IntPtr pcbSecurityId, uint dwReserved)
+            public int GetRootSecurityId(out IntPtr pbSecurityId, ref uint pcbSecurityId, uint dwReserved)
             {
                 // E_NOTIMPL lets the browser use the security id of the URL itself.
                 pbSecurityId = IntPtr.Zero;

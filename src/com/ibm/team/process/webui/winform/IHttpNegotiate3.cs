@@ -28,7 +28,7 @@ namespace com.ibm.team.process.webui.winform
         /// pcbSecurityId carries the buffer size in and the used size out.
         /// </summary>
         [PreserveSig]
-        int GetRootSecurityId(out IntPtr pbSecurityId, [In, Out] ref IntPtr pcbSecurityId, [MarshalAs(UnmanagedType.U4), In] uint dwReserved);
+        int GetRootSecurityId(out IntPtr pbSecurityId, [MarshalAs(UnmanagedType.U4), In, Out] ref uint pcbSecurityId, [MarshalAs(UnmanagedType.U4), In] uint dwReserved);
 
         [PreserveSig]
         int GetSerializedClientCertContext(out IntPtr ppbCert, [In, Out] ref int pcbCert);
