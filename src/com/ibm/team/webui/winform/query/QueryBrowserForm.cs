@@ -337,8 +337,8 @@ namespace com.ibm.team.webui.winform.query
             // Guarded by the vsClientQueryEditor check so that injecting this again does not add
             // Dojo subscriptions a second time. The run and close buttons are cloned so the clone
             // drops the Dojo-bound click handlers, then they are rewired to send query_run_* and
-            // query_close to the host. Quotes in names or terms are not escaped, so such input can
-            // make the JSON unparseable, which the mediator treats as an unknown operation.
+            // query_close to the host. Backslashes and apostrophes in names and terms are escaped,
+            // so that the quoted strings of the message stay whole.
             return @"
 
             dojo.provide('com.ibm.team.workitem.web.ui.view.editor.RichClientQueryEditor');
@@ -496,7 +496,7 @@ namespace com.ibm.team.webui.winform.query
 				            directions.push(sortBy[i].ascending);
 			            }
                         
-                        json = '{\'op\' : \'query_run_expression\', \'value\' : {\'name\' : \'' + name + '\', \'expression\' : \'' + term + '\', \'resultColumns\' : \'' + resultColumns + '\', \'sortColumns\' : \'' + sortColumns + '\', \'sortDirections\' : \'' + directions + '\'}}';                        
+                        json = '{\'op\' : \'query_run_expression\', \'value\' : {\'name\' : \'' + String(name).replace(/\\/g, '\\\\').replace(/'/g, '\\\'') + '\', \'expression\' : \'' + String(term).replace(/\\/g, '\\\\').replace(/'/g, '\\\'') + '\', \'resultColumns\' : \'' + resultColumns + '\', \'sortColumns\' : \'' + sortColumns + '\', \'sortDirections\' : \'' + directions + '\'}}';                        
                     }
                     else {
                         var queryItemId= queryEditor._query ? queryEditor._query.getItemId()  : empty;                        
