@@ -133,6 +133,18 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void ARepositoryWhoseUriIsPartOfAnothersIsNotTakenForIt()
+        {
+            FeedModel model = NewModel();
+            Channel channel = FeedFactory.DefaultInstance().CreateChannel();
+            channel.setUrl("https://server/ccm10/service/feed?provider=build");
+            channel.Info.RepositoryId = "https://server/ccm10";
+            model.AddChannel(channel, new HashSet<string>(), true);
+
+            Assert.True(model.IsNewRepository("https://server/ccm1"));
+        }
+
+        [Fact]
         public void AnOutsideFeedRefusingTheGetIsFetchedAgainByPost()
         {
             using (RepositoryServer server = new RepositoryServer())

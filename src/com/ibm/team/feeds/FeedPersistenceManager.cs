@@ -890,9 +890,7 @@ namespace com.ibm.team.feeds
 
             foreach (UserPreference reponode in reponodes)
             {
-                // This is a substring match, not equality: an id that is part of another stored id
-                // matches that node, and the first match wins. An empty id matches any node.
-                if (reponode.Get(ITEMID).Contains(repositoryId))
+                if (reponode.Get(ITEMID).Equals(repositoryId))
                 {
                     return reponode;
                 }
