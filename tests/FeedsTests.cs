@@ -203,6 +203,8 @@ namespace Client.Tests
                 Assert.Contains("since=", request.Query);
                 // No reload is left scheduled against the server ended below.
                 manager.LoadManager.CancelChannel(channel);
+                // A team area's feed asks for the team area by its id, apart from its name.
+                Assert.Contains("&team_area_id=ta1", FeedHelper.CreateDefaultTeamAreaFeed(repository, "pa1", "ta1", "Team A").getUrl());
             }
         }
     }

@@ -80,7 +80,7 @@ namespace com.ibm.team.feeds {
         public static readonly string PROJECT_AREA_ID = "project_area_id";
         public static readonly string TEAM_NAME = "team";
         public static readonly string TEAM_AREA_NAME = "team_area";       
-        public static readonly string TEAM_AREA_ID = "team_area";
+        public static readonly string TEAM_AREA_ID = "team_area_id";
         public static readonly string USER_NAME = "user";
         public static readonly string SERVICE = "service";    
         
