@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.preferences;
+using com.ibm.team.foundation.ui;
 using com.ibm.team.plans.client;
 using com.ibm.team.plans.client.wrappers;
 using com.ibm.team.process;
@@ -11,6 +12,7 @@ using com.ibm.team.process.client;
 using com.ibm.team.process.client.internalimpl;
 using com.ibm.team.process.common;
 using com.ibm.team.process.common.events;
+using com.ibm.team.process.ui.usercontrols.processareapicker;
 using com.ibm.team.reports.client;
 using com.ibm.team.repository;
 using com.ibm.team.repository.client;
@@ -125,6 +127,20 @@ namespace Client.Tests
             Assert.Equal(ProjectAreaState.STATE_LOGGED_IN, area.State);
             Assert.StartsWith("Alpha Prime [", area.DisplayName);
             client.DisconnectProjectAreas(new List<ProjectAreaWorkingCopy> { area });
+        }
+
+        [Fact]
+        public void APickerShowingUsersListsTheMembersOfAnExpandedTeamArea()
+        {
+            string alpha = process.AddProjectArea("Alpha");
+            string team = process.AddTeamArea(alpha, "Team");
+            process.AddMember(team, process.AddContributor("alice", "Alice Example", "alice@example.org"));
+            TeamAreaWorkingCopy teamArea = Assert.Single(client.GetTeamAreaHierarchyForProjectArea(client.GetProjectAreaByUUID(repository, alpha, null), null));
+
+            List<TreeItem> children = new ProcessAreaDataProvider { ShowUsers = true }.PopulateChildrenTeamAreas(
+                new ProcessAreaTreeItem("Team", ProcessAreaTreeItemType.TEAMAREA, teamArea), null);
+
+            Assert.Equal("Alice Example", Assert.Single(children).Name);
         }
 
         [Fact]

@@ -186,7 +186,6 @@ namespace com.ibm.team.process.ui.usercontrols.processareapicker
                         users = GetUsersForTeamArea(projectOrTeamAreaItem.Handle as TeamAreaWorkingCopy, new SubProgressMonitor(monitor, 20));
                 }
 
-                // Users are fetched, but only team areas become tree items here.
                 foreach (TeamAreaWorkingCopy teamArea in teamAreas)
                 {
 
@@ -205,6 +204,12 @@ namespace com.ibm.team.process.ui.usercontrols.processareapicker
 
                     //Add to result, sorted by name
                     TreeItem.InsertByName(result, teamAreaItem);
+                }
+
+                // Users follow the team areas, sorted by name among themselves.
+                foreach (ContributorWorkingCopy user in users)
+                {
+                    TreeItem.InsertByName(result, new ProcessAreaTreeItem(user.Name, ProcessAreaTreeItemType.CONTRIBUTOR, null, user), teamAreas.Count);
                 }
                 return result;
             }
