@@ -495,7 +495,7 @@ namespace com.ibm.team.process.ui.teamartifacts
         {
             if (e.repository != null)
             {
-                // Only a LOGIN_CANCELLED state updates the node; other states at this event are
+                // Only a STATE_LOGGED_OUT state updates the node; other states at this event are
                 // ignored.
                 if (e.repository.State == TeamRepositoryState.STATE_LOGGED_OUT)
                 {
@@ -528,7 +528,7 @@ namespace com.ibm.team.process.ui.teamartifacts
         {
             if (e.repository != null)
             {
-                // This handler acts only when the state reads LOGIN_CANCELLED. An error state on
+                // This handler acts only when the state reads STATE_LOGGED_OUT. An error state on
                 // the repository selects the error marker and message; otherwise the plain logged
                 // out look is used.
                 if (e.repository.State == TeamRepositoryState.STATE_LOGGED_OUT)
