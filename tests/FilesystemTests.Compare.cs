@@ -140,6 +140,26 @@ public partial class FilesystemTests
         }
     }
 
+    // The history view's Compare with Local of a change set given without a state: the file on
+    // disk against the state the change set left.
+    [Fact]
+    public void ComparingAVersionInAFilesHistoryWithLocalHandsTheToolTheStateItsChangeSetLeft()
+    {
+        using (var server = new Server("compare-with-local"))
+        {
+            WorkspaceWorkingCopy workspace = server.WorkspaceOnStream(out _, out string core);
+            string sandbox = NewSandbox("compare-with-local");
+            server.Load(sandbox, workspace.DTO.ItemId, core);
+            string file = Write(sandbox, "a.txt", "one"), first = CheckIn(Client(sandbox), sandbox, file, "first");
+            File.WriteAllText(file, "two");
+
+            var properties = FilesystemClient.DefaultInstance.GetResourcePropertiesFromOSPath(file, null);
+            var wrapper = Wrapper(properties, FilesystemClient.DefaultInstance.GetRepositoryUrl(properties.Share.RepositoryId), null);
+            using (new CurrentSandbox(sandbox))
+                Assert.Equal(new[] { "two", "one" }, Contents(HandedToTheTool(() => Assert.True(new CompareFileWithLocalOperation(wrapper, first, null).Run(null)))));
+        }
+    }
+
     // A conflict of an accept in the Pending Changes view opened for merging
     // (OpenCompareEditor.ToMerge): the three-way tool gets the workspace's own content, the
     // proposed one, their ancestor and the sandbox's file to merge into.

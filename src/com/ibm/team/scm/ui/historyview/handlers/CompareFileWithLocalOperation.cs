@@ -59,8 +59,9 @@ namespace com.ibm.team.scm.ui.historyview.handlers
 
                 monitor.Worked(1);
 
-                // Without a state id, the change set is fetched only to confirm it changes this
-                // file. The state id passed to the editor stays null.
+                // Without a state id, the change set is fetched and the state its change of this
+                // file left is compared.
+                string compareStateId = stateId;
                 if (stateId == null)
                 {
                     // we don't have a stateId so we need to look one up
@@ -76,6 +77,7 @@ namespace com.ibm.team.scm.ui.historyview.handlers
                     {
                         throw new CoreException(new Status(Severity.ERROR, ScmUIHistoryViewResources.ComparingWithLocalFile_error_nostate), null);
                     }
+                    compareStateId = change.AfterStateId;
                 }
 
                 // The path of the file in the sandbox is preferred. The file's relative path is
@@ -93,7 +95,7 @@ namespace com.ibm.team.scm.ui.historyview.handlers
                 }
                 else
                 {
-                    OpenCompareEditor.OpenOnChangeAndLocal(repositoryURL, copyFileArea, fileItem.FileItemId, stateId, pathHint, OpenCompareEditor.Options.UseExternalEditor, new SubProgressMonitor(monitor, 3));
+                    OpenCompareEditor.OpenOnChangeAndLocal(repositoryURL, copyFileArea, fileItem.FileItemId, compareStateId, pathHint, OpenCompareEditor.Options.UseExternalEditor, new SubProgressMonitor(monitor, 3));
                 }
             }
             finally
