@@ -39,6 +39,18 @@ public partial class FilesystemTests
         }
     }
 
+    // The component editor's data, as its bound controls read it when told of a new working copy.
+    [Fact]
+    public void TheComponentEditorsDataHoldsANewWorkingCopyWhenItTellsOfIt()
+    {
+        var data = new com.ibm.team.scm.ui.editors.component.ComponentEditorData(null, "_c", "Core");
+        var copy = new ComponentWorkingCopy(null, "_c", "Core", new SourceArtifactVisibility(VisibilityData.PUBLIC_SCOPE, null), new ComponentOwnerWorkingCopy("_bob", "bob"));
+        ComponentWorkingCopy seen = null;
+        data.PropertyChanged += (s, e) => seen = e.PropertyName == "ComponentWorkingCopy" ? data.ComponentWorkingCopy : seen;
+        data.ComponentWorkingCopy = copy;
+        Assert.Same(copy, seen);
+    }
+
     [Fact]
     public void ServerMadeChangeSetsBaselinesAndSnapshotsCarryThePresentInOrderWithTheDaemons()
     {

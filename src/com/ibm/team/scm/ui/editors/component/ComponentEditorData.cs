@@ -76,10 +76,8 @@ namespace com.ibm.team.scm.ui.editors.component
             get { return this.componentWorkingCopy; }
 
             set {
-                // Notify runs before the field is assigned, so a handler that reads
-                // ComponentWorkingCopy at once still gets the previous value.
-                this.Notify("ComponentWorkingCopy");
                 this.componentWorkingCopy = value;
+                this.Notify("ComponentWorkingCopy");
                 // Name and existing name both start as the display name, so they differ only after
                 // the user edits the name. A null value throws here.
                 this.ComponentName = componentWorkingCopy.DisplayName;
