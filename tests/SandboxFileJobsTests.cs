@@ -350,4 +350,15 @@ public partial class FilesystemTests
         Assert.False(FilesystemClient.DefaultInstance.Repair(sandbox, false, null));
         Assert.DoesNotContain(client.getSyncView(null).Workspaces, w => w.WorkspaceItemId == "_wsRepair");
     }
+
+    // The Sandbox Explorer's Deliver of files (DeliverFilesUtility) with no solution's sandbox
+    // current: gathering the files' change sets fails, and the failure is passed on to be shown.
+    [Fact]
+    public void ADeliverOfFilesPassesOnAFailureToGatherTheirChangeSets()
+    {
+        string sandbox = NewSandbox("deliver-files");
+        Load(Client(sandbox), sandbox, "_wsDeliverFiles", "_stDeliverFiles", "_cDeliverFiles");
+        string[] files = { Write(sandbox, "a.txt", "one") };
+        Assert.ThrowsAny<Exception>(() => DeliverFilesUtility.PreDeliverChanges(new DeliverParameters { sandbox = sandbox, versionables = files }, null));
+    }
 }

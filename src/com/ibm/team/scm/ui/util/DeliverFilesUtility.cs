@@ -54,8 +54,8 @@ namespace com.ibm.team.scm.ui.util {
         }
 
         /// <summary>
-        /// Returns null when there are no versionables or when gathering fails; a failure is only
-        /// traced, not passed back as an error.
+        /// Returns null when there are no versionables; a failure while gathering is traced and
+        /// thrown on, so the caller gets it as the error.
         /// </summary>
         public static DeliverData PreDeliverChanges(DeliverParameters parms, IProgressMonitor monitor) {
             if (parms.versionables != null && parms.versionables.Length != 0) {
@@ -78,6 +78,7 @@ namespace com.ibm.team.scm.ui.util {
                 }
                 catch (Exception exception) {
                     RTCTrace.Exception(exception);
+                    throw;
                 }
                 finally {
                     // Runs on success, failure and return alike, so the monitor is always closed.
