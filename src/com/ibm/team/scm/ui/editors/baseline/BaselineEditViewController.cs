@@ -184,7 +184,7 @@ namespace com.ibm.team.scm.ui.editors.baseline
             {
                 monitor.Worked(10);
                 // The tab stays disabled during the server round trip. UpdateEditor enables it
-                // again after a successful save, and DoPostSave does so after a repository error.
+                // again after a successful save, and DoPostSave does so after an error.
                 tabControl.DisableEditorTab();
 
                 CustomAttributeChanges customAttributeChanges = this.data.GetCustomAttributeChanges();

@@ -202,7 +202,7 @@ namespace com.ibm.team.scm.ui.editors.snapshot
 
         /// <summary>
         /// The tab stays disabled while saving. It is re-enabled by UpdateEditor on success, or by
-        /// DoPostSave on a repository error. The reloaded component map is returned so the editor
+        /// DoPostSave on an error. The reloaded component map is returned so the editor
         /// shows the server's state after saving.
         /// </summary>
         protected override object RunSaveOperation(object arg, IProgressMonitor monitor)
