@@ -413,9 +413,9 @@ namespace com.ibm.team.scm.ui.util
             }
             catch (Exception e)
             {
-                // Failures are traced and turned into a null return rather than rethrown.
+                // Failures are traced and rethrown, so the annotation reports their cause.
                 RTCTrace.Msg(TraceLevel.Error, "Exception in InvokeBlameCalculator: " + e);
-                return null;
+                throw;
             }
             finally
             {
