@@ -245,6 +245,18 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void ACallAfterTheSessionWasDroppedLogsInAgain()
+        {
+            ITeamRepository repository = Connect("alice", "s3cret");
+            repository.Login(null);
+            IContributorRestService service = RepositoryRestServiceProxy.DefaultInstance
+                .GetServiceInterfaceManagerForRepository(repository).GetModeledRestServiceInterface<IContributorRestService>();
+            RepositoryRestServiceProxy.DefaultInstance.Logout(repository);
+
+            Assert.Equal("alice", service.getCurrentContributor(null).UserId);
+        }
+
+        [Fact]
         public void AServerErrorComesBackAsTheRepositoryException()
         {
             ITeamRepository repository = Connect("alice", "s3cret");

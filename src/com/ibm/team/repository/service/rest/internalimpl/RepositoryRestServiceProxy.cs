@@ -119,13 +119,17 @@ namespace com.ibm.team.repository.service.rest.internalimpl
             RepositoryHttpSession session;
             if (repository.VirtualEndpoint)
             {
-                // The indexer throws KeyNotFoundException when no session is stored for the
-                // repository.
-                session = virtualSessions[repository];
+                lock (virtualSessions)
+                {
+                    virtualSessions.TryGetValue(repository, out session);
+                }
             } 
             else
             {
-                session = repositorySessions[repository];
+                lock (repositorySessions)
+                {
+                    repositorySessions.TryGetValue(repository, out session);
+                }
             }
 
             if (session == null)
