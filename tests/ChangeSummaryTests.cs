@@ -95,6 +95,26 @@ namespace Client.Tests
             Assert.Equal("_s2", entry.EstimatedFinalState);
             Assert.Equal("a.txt", entry.Name);
         }
+
+        // A single-line-of-descent item whose only change set info comes without a comment (so it
+        // is skipped and the item's changes stay unsorted): its entry is still built.
+        [Fact]
+        public void AnItemWhoseChangesAreNotSortedIsStillBuilt()
+        {
+            ScmConsolidatedItemChanges item = new ScmConsolidatedItemChanges { Handle = new ScmHandle { ItemId = "_file", ItemType = "FileItem" },
+                Names = new[] { "a.txt" }, ParentIds = new[] { "_root" }, SingleLineOfDescent = true, UniqueStartingState = "_s1", UniqueEndingState = "_s2",
+                Changes = new[] { new ScmConsolidatedChangeInfo { ChangeSetId = "_cs", AfterState = new ScmConsolidatedStateInfo { StateId = "_s2" } } } };
+            ChangeSummaryViewModel model = new ChangeSummaryViewModel();
+            model.ConsolidatedChangeSetsParseResult = new ConsolidatedChangeSetsReportParser().ParseConsolidatedChangesReport(new ScmConsolidatedChangesReport { Reports = new[] {
+                new ScmConsolidatedChangesComponentReport { ComponentId = "_core", ComponentName = "Core", ItemChanges = new[] { item },
+                    ChangeSetInfos = new[] { new ScmConsolidatedChangeSetInfo { ItemId = "_cs", Author = new ScmHandle { ItemId = "_bob" }, LastChangeDate = "2024-01-02T03:04:05.000Z" } } } } });
+            ChangeSummaryItemEntry entry = new ChangeSummaryItemEntry("_file");
+
+            entry.Initialize(model);
+
+            Assert.Equal("a.txt", entry.Name);
+            Assert.Empty(entry.ReviewEntries);
+        }
     }
 }
 

@@ -312,7 +312,7 @@ namespace com.ibm.team.filesystem.changesummary.data
             //if aggregated, try to see if the item was renamed or reparented
             if (changesReport.SingleLineOfDescent)
             {
-                if(changesReport.SingleLineOfDescent &&
+                if(changesReport.SingleLineOfDescent && changes != null &&
                     !string.IsNullOrEmpty(changesReport.UniqueStartingState) && 
                     !string.IsNullOrEmpty(changesReport.UniqueEndingState))
                 {
