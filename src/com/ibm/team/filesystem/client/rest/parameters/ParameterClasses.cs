@@ -89,7 +89,7 @@ namespace com.ibm.team.filesystem.client.rest.parameters {
     ///<summary>
     /// Use an external tool for merging files
     /// </summary>
-    [RestServiceNameAttribute("com.ibm.team.filesystem.client.rest.parameters.ParmsAutoMerge")]
+    [RestServiceNameAttribute("com.ibm.team.filesystem.client.rest.parameters.ParmsExternalTool")]
     public class ParmsExternalTool : IValidatingParameterWrapper {
 
         /// <summary>
