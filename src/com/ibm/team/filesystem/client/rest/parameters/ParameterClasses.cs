@@ -271,7 +271,7 @@ namespace com.ibm.team.filesystem.client.rest.parameters {
     /// and target components must be in the same target stream (active component).  Optionally a source workspace may
     /// be used for additional information.
     /// </summary>
-    [RestServiceNameAttribute("com.ibm.team.filesystem.client.rest.parameters.ParmsTransferLockResources")]
+    [RestServiceNameAttribute("com.ibm.team.filesystem.client.rest.parameters.ParmsTransferLock")]
     public class ParmsTransferLock : IValidatingParameterWrapper { 
         
         /// <summary>
