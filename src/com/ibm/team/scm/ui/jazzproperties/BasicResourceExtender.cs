@@ -379,6 +379,7 @@ namespace com.ibm.team.scm.ui.jazzproperties {
                 }
             }
 
+            trackedExtenders[strFullPath] = resourceImpl;
             return resourceImpl;
         }
         private ResourcePropertyData CreateResourcePropertyData(string strFullPath, bool computeFully,
