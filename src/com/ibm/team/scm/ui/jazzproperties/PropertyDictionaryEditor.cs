@@ -112,12 +112,12 @@ namespace com.ibm.team.scm.ui.jazzproperties {
         }
 
         /// <summary>
-        /// A null edit value yields a one-element array holding null, not an empty array. Any
-        /// non-null value that is not an ICollection throws.
+        /// A null edit value yields an empty array. Any non-null value that is not an ICollection
+        /// throws.
         /// </summary>
         protected override object[] GetItems(object editValue) {
             if (editValue == null) {
-                return new object[1];
+                return new object[0];
             }
 
             var iCollection = editValue as ICollection;
