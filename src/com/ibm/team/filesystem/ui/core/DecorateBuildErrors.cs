@@ -133,7 +133,9 @@ namespace com.ibm.team.filesystem.ui.core
                 }
             }
 
-            // Update the tree item nodes, i.e. attach additional properties to the tree nodes
+            // Update the tree item nodes, i.e. attach additional properties to the tree nodes,
+            // after clearing the markings of an earlier run
+            ClearNodes(treeItemRoots);
             UpdateNodes(treeItemRoots, componentIds, fileIds);
 
             // Use the properties of the tree node items which have been updated above to set the corresponding
@@ -171,9 +173,8 @@ namespace com.ibm.team.filesystem.ui.core
                         // if the currect node is an aggregate and its id found in the component id set
                         if (componentIds.Contains(compoDTO.ComponentItemId))
                         {
-                            // BuildErrorCount is added to, not set, so running again without Clear
-                            // makes the counts grow; only a value above zero matters when
-                            // decorating.
+                            // BuildErrorCount is added to, not set; Run clears the counts
+                            // first, and only a value above zero matters when decorating.
                             child.BuildErrorCount++;
                             errorFound = true;
                         }
