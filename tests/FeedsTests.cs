@@ -5,11 +5,13 @@ using System.IO;
 using System.Linq;
 using com.ibm.team.feeds;
 using com.ibm.team.feeds.aggregator;
+using com.ibm.team.feeds.impl;
 using com.ibm.team.feeds.model;
 using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.preferences;
 using com.ibm.team.foundation.ui.filters;
+using com.ibm.team.foundation.ui.labels;
 using com.ibm.team.repository;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
@@ -164,6 +166,27 @@ namespace Client.Tests
                 Assert.Equal("Release 2 out", Assert.Single(channel.getAllItems()).getTitle());
                 manager.LoadManager.CancelChannel(channel);
             }
+        }
+
+        [Fact]
+        public void AnItemWithOnlyAPublishDateShowsThatDate()
+        {
+            // Published now, with no last-updated time: the label is today's form, not that of a
+            // long past day.
+            string file = Path.Combine(Path.GetTempPath(), "feed-" + Guid.NewGuid().ToString("N") + ".xml");
+            File.WriteAllText(file, "<rss version='2.0'><channel><title>News</title><item><title>Release 2 out</title><guid>n1</guid>"
+                + "<pubDate>" + DateTime.UtcNow.ToString("r") + "</pubDate></item></channel></rss>");
+            FeedModel model = NewModel();
+            FeedManager manager = new FeedManager(model);
+            Channel channel = FeedFactory.DefaultInstance().CreateChannel();
+            channel.setUrl(new Uri(file).AbsoluteUri);
+            channel.IsExternalFeed = true;
+            model.AddChannel(channel, new HashSet<string>(), false);
+
+            manager.LoadManager.LoadChannel(channel, new NullProgressMonitor());
+
+            NewsItemWrapper wrapper = new NewsItemWrapper(null, "Release 2 out", NewsItemType.NEWSITEM, null, Assert.Single(channel.getAllItems()), false);
+            Assert.Equal(DateLabelProvider.GetDateLabel(DateTime.Now), wrapper.Date);
         }
 
         [Fact]
