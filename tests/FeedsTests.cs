@@ -190,6 +190,28 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void PastTheItemLimitTheOldestPublishedItemIsDropped()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "feed-" + Guid.NewGuid().ToString("N") + ".xml");
+            File.WriteAllText(file, "<rss version='2.0'><channel><title>News</title>"
+                + "<item><title>Two</title><guid>n2</guid><pubDate>Fri, 02 Jan 2026 10:00:00 GMT</pubDate></item>"
+                + "<item><title>One</title><guid>n1</guid><pubDate>Thu, 01 Jan 2026 10:00:00 GMT</pubDate></item>"
+                + "<item><title>Three</title><guid>n3</guid><pubDate>Sat, 03 Jan 2026 10:00:00 GMT</pubDate></item></channel></rss>");
+            FeedModel model = NewModel();
+            FeedManager manager = new FeedManager(model);
+            Channel channel = FeedFactory.DefaultInstance().CreateChannel();
+            channel.setUrl(new Uri(file).AbsoluteUri);
+            channel.IsExternalFeed = true;
+            channel.IsLimitItem = true;
+            channel.setItemLimit(2);
+            model.AddChannel(channel, new HashSet<string>(), false);
+
+            manager.LoadManager.LoadChannel(channel, new NullProgressMonitor());
+
+            Assert.Equal(new[] { "n2", "n3" }, channel.getAllItems().Select(i => i.getId()).OrderBy(i => i));
+        }
+
+        [Fact]
         public void ServerFeedIsFetchedThroughTheFeedServiceForTheUser()
         {
             using (RepositoryServer server = new RepositoryServer())

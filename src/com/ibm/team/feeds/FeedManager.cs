@@ -216,7 +216,9 @@ namespace com.ibm.team.feeds
             if (channel.IsLimitItem && channel.getItemLimit() > 0)
             {
                 List<NewsItem> all = new List<NewsItem>(channel.getAllItems());
-                all.Sort(delegate(NewsItem a, NewsItem b) { return b.LastUpdatedDate.CompareTo(a.LastUpdatedDate); });
+                // An item's time is the later of its last-update and publish times; an RSS item has only the latter.
+                Func<NewsItem, DateTime> latest = delegate(NewsItem n) { return n.LastUpdatedDate.LocalDateTime > n.getPublishDate() ? n.LastUpdatedDate.LocalDateTime : n.getPublishDate(); };
+                all.Sort(delegate(NewsItem a, NewsItem b) { return latest(b).CompareTo(latest(a)); });
                 for (int i = channel.getItemLimit(); i < all.Count; i++)
                 {
                     impl.RemoveNewsItem(all[i]);
