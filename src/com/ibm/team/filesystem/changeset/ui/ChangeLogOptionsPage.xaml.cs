@@ -254,9 +254,8 @@ namespace com.ibm.team.filesystem.changeset.ui
 			{
 				//it can only be enabled if work items and change sets are checked
 				CheckBox_ShowChildWorkItems.IsEnabled = (CheckBox_WorkItems.IsChecked.Value && CheckBox_ChangeSets.IsChecked.Value);
-				// The parameter follows the enabled state, so the option turns on whenever it
-				// becomes available.
-				parms.ShowChildWorkItems = CheckBox_ShowChildWorkItems.IsEnabled;
+				// The parameter follows the check box, and is off while the box is disabled.
+				parms.ShowChildWorkItems = CheckBox_ShowChildWorkItems.IsEnabled && CheckBox_ShowChildWorkItems.IsChecked.Value;
 			}
 		}
 	}
