@@ -63,8 +63,8 @@ namespace com.ibm.team.feeds.view
     #region Constructor
 
     /// <summary>
-    /// Filter controls are built once from the global registry, not per channel. LoadFeed only
-    /// seeds each channel's filter status.
+    /// Filter controls are built from the global registry, not per channel. LoadFeed seeds each
+    /// channel's filter status at the defaults and builds the controls again to match.
     /// </summary>
     public NewsItemsViewPage()
     {
@@ -121,8 +121,11 @@ namespace com.ibm.team.feeds.view
         fChannel = channel;
         filterManager = channel.FilterManager;
         // Status for every registered filter is seeded at its default before the first
-        // ApplyFilter, so the new channel starts from default filter state.
+        // ApplyFilter, so the new channel starts from default filter state; the filter controls
+        // and the search box are set back to match.
         InitFilterStatus();
+        initFilters();
+        this.tbox_search.Text = string.Empty;
         filterManager.ApplyFilter();
 
         if(titleDecorator!=null)
