@@ -461,11 +461,11 @@ namespace com.ibm.team.feeds.view
     #region Filter Action
 
     /// <summary>
-    /// Each toggle re-applies the whole filter set and re-renders the viewer.
+    /// Once a feed is loaded, each toggle re-applies the whole filter set and re-renders the viewer.
     /// </summary>
     private void OnFilterChecked(object sender, RoutedEventArgs e)
     {
-      if (sender is CheckBox)
+      if (sender is CheckBox && filterManager != null)
       {
         CheckBox checkbox = sender as CheckBox;
         if ((checkbox.Tag != null) && (checkbox.Tag is ItemViewerFilter))
@@ -484,7 +484,7 @@ namespace com.ibm.team.feeds.view
     /// </summary>
     private void OnScopeFilterSelectionChange(object sender, RoutedEventArgs e)
     {
-      if (sender is RadioButton)
+      if (sender is RadioButton && filterManager != null)
       {
         RadioButton radioButton = sender as RadioButton;
         if ((radioButton.Tag != null) && (radioButton.Tag is ItemViewerFilter))
@@ -512,7 +512,7 @@ namespace com.ibm.team.feeds.view
     /// </summary>
     private void OnAllButtonChecked(object sender, RoutedEventArgs e)
     {
-      if (sender is RadioButton)
+      if (sender is RadioButton && filterManager != null)
       {
         foreach (ItemViewerFilter filter in scopeLevelFilters)
         {
@@ -525,7 +525,7 @@ namespace com.ibm.team.feeds.view
 
     private void OnFilterUnchecked(object sender, RoutedEventArgs e)
     {
-      if (sender is CheckBox)
+      if (sender is CheckBox && filterManager != null)
       {
         CheckBox checkbox = sender as CheckBox;
         if ((checkbox.Tag != null) && (checkbox.Tag is ItemViewerFilter))
