@@ -137,6 +137,9 @@ public partial class FilesystemTests
             string[] handed = HandedToTheTool(() => Assert.True(new CompareFileWithPreviousOperation(wrapper, second).Run(null)));
 
             Assert.Equal(new[] { "one", "two" }, Contents(handed));
+            // With no external compare options set, the daemon's own compare is asked for.
+            Assert.Null(OpenCompareEditor.Options);
+            Assert.True(new CompareFileWithPreviousOperation(wrapper, second).Run(null));
         }
     }
 

@@ -237,9 +237,9 @@ namespace com.ibm.team.filesystem.client.operations
     
         public static void OpenOnChangeSet(string repoUrl, string cfa, ChangeSyncDTO change, IProgressMonitor monitor)
         {
-            // Reads Options.UseExternalEditor directly, so Options must be set before this
-            // overload is called.
-            OpenOnRawChange(repoUrl, cfa, change.VersionableItemId, change.BeforeStateId, change.PathHint, change.AfterStateId, change.PathHint, Options.UseExternalEditor, monitor);
+            // Uses the external editor when Options asks for it; with no Options, the built-in
+            // compare view.
+            OpenOnRawChange(repoUrl, cfa, change.VersionableItemId, change.BeforeStateId, change.PathHint, change.AfterStateId, change.PathHint, Options != null && Options.UseExternalEditor, monitor);
         }
 
         public static void OpenOnRawChange(string repoUrl, string cfa, string fileItemId, string beforeStateId, string beforePathHint, string afterStateId, string afterPathHint, bool externalCompareEditor, IProgressMonitor monitor)
