@@ -58,7 +58,8 @@ namespace Stubs
 
         /// <summary>
         /// Gives versionables of a component (with their children, when asked) a read context of
-        /// their own, or takes it away when none is given.
+        /// their own, or takes it away when none is given. A versionable sent as a folder that is
+        /// a file, or the other way round, is refused.
         /// </summary>
         private ServiceAnswer SetVersionablePermissions(ServiceCall call)
         {
@@ -66,6 +67,14 @@ namespace Stubs
             lock (stateLock)
             {
                 List<string> items = (call.Parameters.GetValues("versionableItemId") ?? new string[0]).ToList();
+                string[] types = call.Parameters.GetValues("versionableItemType") ?? new string[0];
+                for (int i = 0; i < items.Count && i < types.Length; i++)
+                {
+                    if (versionables.ContainsKey(items[i]) && versionables[items[i]].Folder != (types[i] == "folder"))
+                    {
+                        return ServiceAnswer.Error(400, "TeamRepositoryException", "The versionable " + items[i] + " is not a " + types[i]);
+                    }
+                }
                 if (IsTrue(call.Parameters["includeChildren"]))
                 {
                     for (int i = 0; i < items.Count; i++)

@@ -222,6 +222,16 @@ public partial class FilesystemTests
             access.changeAccess_ScopeVisibility = AccessPermissionData.PUBLIC_SCOPE;
             Assert.True((bool)save.Invoke(null, new object[] { access, null }));
             Assert.Equal(component, AccessPermissionHandler.HandleAccessOperationRun(access, null).Reports.Single().ReadContext.ItemId);
+
+            // The file as Change Summary names it (FileItem), saved alone and as a selection.
+            access.versionables[0].Type = "FileItem";
+            access.changeAccess_ScopeVisibility = AccessPermissionData.PROJECT_AREA_SCOPE;
+            Assert.True((bool)save.Invoke(null, new object[] { access, null }));
+            Assert.Equal("_projectArea", AccessPermissionHandler.HandleAccessOperationRun(access, null).Reports.Single().ReadContext.ItemId);
+            access.changeAccess_ScopeVisibility = AccessPermissionData.PUBLIC_SCOPE;
+            Assert.True((bool)typeof(AccessPermissionHandler).GetMethod("SaveAccessOperationRunMultipleSelection", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                .Invoke(null, new object[] { new List<ReadAccessHandlerArguments> { access }, null }));
+            Assert.Equal(component, AccessPermissionHandler.HandleAccessOperationRun(access, null).Reports.Single().ReadContext.ItemId);
         }
     }
 

@@ -218,15 +218,16 @@ namespace ScmDaemon
 
         // The read access of versionables (and, with a seed, their children) set on the repository
         // server: a read context (process area, team area, contributor, access group), or none (as
-        // the component). A request the stand-ins invent between themselves: the client has none
-        // there, and reads the access back with GetVersionablePermissions.
+        // the component), each versionable with the type the client gives it. A request the
+        // stand-ins invent between themselves: the client has none there, and reads the access
+        // back with GetVersionablePermissions.
         static object SetVersionablePermissions(Dictionary<string, List<string>> p)
         {
             string repo = One(p, "repositoryUrl");
             var context = Objects(p, "readContext").FirstOrDefault();
             var form = new StringBuilder(Form("componentItemId", One(p, "componentItemId"), "includeChildren", Objects(p, "seed").Any() ? "true" : "false",
                 "readContextItemId", Str(context, "itemId"), "readContextItemType", Str(context, "itemTypeName"), "readContextItemNamespace", Str(context, "itemTypeNamespace")));
-            foreach (var v in Objects(p, "versionables")) form.Append('&').Append(Form("versionableItemId", Str(v, "itemId")));
+            foreach (var v in Objects(p, "versionables")) form.Append('&').Append(Form("versionableItemId", Str(v, "itemId"), "versionableItemType", Str(v, "versionableItemType")));
             if (ServerText(repo, "POST", "service/" + StandInFileService + "/SetVersionablePermissions", form.ToString()) == null)
                 throw new Exception("The read access can't be set at " + repo);
             return null;

@@ -901,9 +901,9 @@ namespace com.ibm.team.scm.ui.handlers
                         parm.itemId = arg.versionables[i].ItemID;
                         
                         // The set request uses the lower-case types "file", "symbolic_link" and
-                        // "folder", unlike the get request. Only "File" maps to file here;
-                        // "FileItem" falls through to folder.
-                        if (arg.versionables[i].Type.Equals(VERSIONABLE_FILE_TYPE, StringComparison.InvariantCultureIgnoreCase))
+                        // "folder", unlike the get request. "File" or "FileItem" maps to file.
+                        if (arg.versionables[i].Type.Equals(VERSIONABLE_FILE_TYPE, StringComparison.InvariantCultureIgnoreCase) ||
+                            arg.versionables[i].Type.Equals(VERSIONABLE_FILE_ITEM_TYPE, StringComparison.InvariantCultureIgnoreCase))
                         {
                             parm.versionableItemType = VERSIONABLE_FILE_TYPE.ToLower();
                         }
@@ -1030,7 +1030,8 @@ namespace com.ibm.team.scm.ui.handlers
                     ParmsVersionable parm = new ParmsVersionable();
                     
                     parm.itemId = arg.versionables[i].ItemID;
-                    if (arg.versionables[i].Type.Equals(VERSIONABLE_FILE_TYPE, StringComparison.InvariantCultureIgnoreCase))
+                    if (arg.versionables[i].Type.Equals(VERSIONABLE_FILE_TYPE, StringComparison.InvariantCultureIgnoreCase) ||
+                        arg.versionables[i].Type.Equals(VERSIONABLE_FILE_ITEM_TYPE, StringComparison.InvariantCultureIgnoreCase))
                     {
                         parm.versionableItemType = VERSIONABLE_FILE_TYPE.ToLower();
                     }
