@@ -1034,9 +1034,9 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace
                             ret.Add(subTreeComponent);
                         }
 
-                        // Flat component items are appended after the hierarchy items, so a
-                        // component can appear both in the hierarchy and in this flat list.
-                        if (cs.Count != 0)
+                        // Flat component items are added only when the hierarchy gave none, so
+                        // a component never appears both in the hierarchy and in this flat list.
+                        if (treeComponents.Count == 0 && cs.Count != 0)
                         {
                             foreach (ComponentWorkingCopy ww in cs)
                             {
