@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Net;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.json;
 using com.ibm.team.foundation.ui;
@@ -11,6 +12,9 @@ using com.ibm.team.process.ui.internalimpl;
 using com.ibm.team.process.ui.richhover;
 using com.ibm.team.process.ui.teamadvisor.data;
 using com.ibm.team.process.ui.teamadvisor.util;
+using com.ibm.team.repository.client;
+using com.ibm.team.repository.common;
+using Stubs;
 using Xunit;
 
 namespace Client.Tests
@@ -131,6 +135,62 @@ namespace Client.Tests
             MethodInfo getJsessionId = typeof(RichHoverManager).GetMethod("GetJessionId", BindingFlags.NonPublic | BindingFlags.Static);
             Assert.Equal("xyz", getJsessionId.Invoke(null, new object[] { "a=1; JSESSIONID=xyz; b=2" }));
             Assert.Null(getJsessionId.Invoke(null, new object[] { "a=1" }));
+        }
+
+        private const string LinkWithQuery = "https://server.example/ccm/x?a=1&b=2+3#top";
+
+        private static ITeamRepository LogIn(RepositoryServer server)
+        {
+            server.AddUser("alice", "s3cret");
+            ITeamRepository repository = TeamPlatform.GetTeamRepositoryClient().CreateNewRepositoryConnection(new TeamRepositoryConnectionInfo
+            {
+                RepositoryURI = server.RepositoryUri, Name = "stub", LoginDisplayName = "alice", Password = "s3cret", ConnectionTimeout = 30,
+            });
+            repository.Login(null);
+            return repository;
+        }
+
+        // The link goes to the compact rendering service as the form body's uri value, whole.
+        [Fact]
+        public void CompactRenderingFormBodyCarriesTheWholeLink()
+        {
+            using (RepositoryServer server = new RepositoryServer())
+            {
+                ITeamRepository repository = LogIn(server);
+                try
+                {
+                    typeof(RichHoverManager).GetMethod("GetCompactRenderingData", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { repository, LinkWithQuery });
+                }
+                catch (TargetInvocationException)
+                {
+                    // The stand-in has no compact rendering service; only the request is looked at.
+                }
+                ReceivedRequest sent = Assert.Single(server.Requests, r => r.Path.EndsWith("_compactRendering"));
+                string field = Assert.Single(sent.Body.Split('&'));
+                Assert.Equal(LinkWithQuery, WebUtility.UrlDecode(field.Substring("uri=".Length)));
+            }
+        }
+
+        // A hover of a link known to need the repository's proxy asks the proxy for the whole link
+        // as its uri parameter.
+        [Fact]
+        public void ProxyRequestCarriesTheWholeLink()
+        {
+            using (RepositoryServer server = new RepositoryServer())
+            {
+                ITeamRepository repository = LogIn(server);
+                RichHoverManager manager = RichHoverManager.GetInstance();
+                typeof(RichHoverManager).GetMethod("AddToProxyUriList", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, new object[] { "proxied" });
+                Type hoverResponse = typeof(RichHoverManager).GetNestedType("HoverResponse", BindingFlags.NonPublic);
+                object argument = Activator.CreateInstance(hoverResponse);
+                hoverResponse.GetField("linkURL").SetValue(argument, LinkWithQuery);
+                hoverResponse.GetField("repoURL").SetValue(argument, server.RepositoryUri);
+                hoverResponse.GetField("OAuthToken").SetValue(argument, "proxied");
+                typeof(RichHoverManager).GetMethod("GetHoverString", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, new object[] { argument, null });
+                ReceivedRequest sent = Assert.Single(server.Requests, r => r.Path == "proxy");
+                string field = Assert.Single(sent.Query.TrimStart('?').Split('&'));
+                Assert.Equal(LinkWithQuery, WebUtility.UrlDecode(field.Substring("uri=".Length)));
+            }
         }
     }
 }

@@ -239,7 +239,7 @@ namespace com.ibm.team.process.ui.richhover
                         string oAuthParams;
                         if (oauthMap.TryGetValue(argument.OAuthToken, out oAuthParams))
                         {
-                            requestResp = MakeRequest(repository, GetProxyURL(argument.repoURL, argument.linkURL + oAuthParams), out responseHeader, out responseUri, out requestStatus, out oAuthURL, cookie);
+                            requestResp = MakeRequest(repository, GetProxyURL(argument.repoURL, HttpUtility.UrlEncode(argument.linkURL, Encoding.UTF8) + oAuthParams), out responseHeader, out responseUri, out requestStatus, out oAuthURL, cookie);
                         }
                     }
                     else
@@ -275,7 +275,7 @@ namespace com.ibm.team.process.ui.richhover
                         }
                         else if (string.Equals(argument.linkURL, responseUri))
                         {
-                            proxyLinkUrl = GetProxyURL(argument.repoURL, argument.linkURL);
+                            proxyLinkUrl = GetProxyURL(argument.repoURL, HttpUtility.UrlEncode(argument.linkURL, Encoding.UTF8));
                             requestResp = MakeRequest(repository, proxyLinkUrl, out responseHeader, out responseUri, out requestStatus, out oAuthURL, null);
                             AddToProxyUriList(argument.OAuthToken);
                             useProxyUri = true;
@@ -284,7 +284,7 @@ namespace com.ibm.team.process.ui.richhover
                 }
                 else
                 {
-                    proxyLinkUrl = GetProxyURL(argument.repoURL, argument.linkURL);
+                    proxyLinkUrl = GetProxyURL(argument.repoURL, HttpUtility.UrlEncode(argument.linkURL, Encoding.UTF8));
                     requestResp = MakeRequest(repository, proxyLinkUrl, out responseHeader, out responseUri, out requestStatus, out oAuthURL, null);
                 }
                 // get oauth popup response
@@ -318,7 +318,7 @@ namespace com.ibm.team.process.ui.richhover
                 if (useProxyUri)
                 {
                     string oAuthParams = GetOAuthTokens(argument.OAuthToken, responseUri, cookie);
-                    requestResp = MakeRequest(repository, GetProxyURL(argument.repoURL, argument.linkURL + oAuthParams), out responseHeader, out responseUri, out requestStatus, out oAuthURL, cookie);
+                    requestResp = MakeRequest(repository, GetProxyURL(argument.repoURL, HttpUtility.UrlEncode(argument.linkURL, Encoding.UTF8) + oAuthParams), out responseHeader, out responseUri, out requestStatus, out oAuthURL, cookie);
                 }
                 else
                 {
@@ -420,7 +420,7 @@ namespace com.ibm.team.process.ui.richhover
 
             ServiceInterfaceManager factoryService = RepositoryRestServiceProxy.DefaultInstance.GetServiceInterfaceManagerForRepository(repo);
             ICompactRenderingContentService iCompactRenderingService = factoryService.GetCompactRenderingInterface<ICompactRenderingContentService>();
-            String hoverData = iCompactRenderingService.postCompactRender(string.Format("uri={0}", linkUrl));
+            String hoverData = iCompactRenderingService.postCompactRender(string.Format("uri={0}", HttpUtility.UrlEncode(linkUrl, Encoding.UTF8)));
 
             return hoverData;
         }
