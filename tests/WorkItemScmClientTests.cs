@@ -291,6 +291,24 @@ namespace Client.Tests
             Assert.Equal("ChangeSetsFromComponent_description_stream", history.Description);
         }
 
+        [Fact]
+        public void TheHistoryOfAComponentListsAChangeSetWhoseAuthorTheServerDoesNotReturn()
+        {
+            ScmClient client = ScmClient.DefaultInstance;
+            client.HistoryOptions = new HistoryOptions { EntriesToShow = 10 };
+            string core = scm.AddComponent("Core", "com.ibm.team.process", "ProjectArea", "_pa1");
+            string streamId = client.CreateStream(repository, "_pa1", "ProjectArea", "Main", null, new List<string> { core }, null, null).Workspace.ItemId;
+            string bob = TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(repository).ItemId;
+            scm.AddChangeSet(streamId, core, "first", bob);
+            scm.AddChangeSet(streamId, core, "second", "_someone");
+
+            ChangeSetsFromComponent history = new ChangeSetsFromComponent(new ComponentWrapper(server.RepositoryUri, core, "Core", streamId, null));
+            history.ComputeHistoryEntries(null);
+
+            Assert.Equal(new[] { "second", "first" }, history.HistoryEntries.Select(h => h.Comment));
+            Assert.Equal(new[] { null, "Bob Example" }, history.HistoryEntries.Select(h => h.Creator));
+        }
+
         internal class SearchOptions : ISearchOptions
         {
             public int EntriesToShow { get; set; }

@@ -2333,14 +2333,13 @@ namespace com.ibm.team.scm.client
                 foreach (ScmChangeSet cs in changeSets.ChangeSets) {
                     ScmChangeSetWithDetails details = new ScmChangeSetWithDetails();
                     details.ScmChangeSet = cs;
-                    // Each change set's author must be among the contributors the server returned,
-                    // or the map lookup fails.
-                    details.Creator = contributorIdToContributorMap[cs.AuthorId];
+                    // An author that is null or that the server did not return leaves the creator null.
+                    details.Creator = cs.AuthorId != null && contributorIdToContributorMap.ContainsKey(cs.AuthorId) ? contributorIdToContributorMap[cs.AuthorId] : null;
                     ScmHistoryEntry h = changeSetIdToHistoryEntryMap[cs.ItemId];
                     // The entry always exists here, since the change sets were requested by this
                     // map's keys.
                     if(h != null) {
-                        if (h.AddedById!=null) {
+                        if (h.AddedById!=null && contributorIdToContributorMap.ContainsKey(h.AddedById)) {
                             details.AddedBy = contributorIdToContributorMap[h.AddedById];
                         }
                         details.DateAdded = h.DateAdded;

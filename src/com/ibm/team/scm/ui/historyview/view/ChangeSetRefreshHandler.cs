@@ -147,7 +147,7 @@ namespace com.ibm.team.scm.ui.historyview.view
                 {
                     var wrapper = new ScmChangeSetWithDetails();
                     wrapper.ScmChangeSet = change_set;
-                    wrapper.Creator = creatorMap[change_set.AuthorId];
+                    wrapper.Creator = change_set.AuthorId != null && creatorMap.ContainsKey(change_set.AuthorId) ? creatorMap[change_set.AuthorId] : null;
                     result.Add(wrapper);
                 }
                 return result;

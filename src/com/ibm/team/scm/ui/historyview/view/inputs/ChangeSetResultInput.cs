@@ -176,14 +176,13 @@ namespace com.ibm.team.scm.ui.historyview.view.inputs
         }
         
         /// <summary>
-        /// Fills display fields and builds a fresh ChangeSetWrapper. The creator must not be null,
-        /// because its Name is read unconditionally.
+        /// Fills display fields and builds a fresh ChangeSetWrapper. A null creator leaves the creator name null.
         /// </summary>
         public static void UpdateItem(HistoryViewItem item, ScmChangeSet entry, ScmContributor creator, ScmContributor addedBy, String dateAdded, ComponentWrapper componentWrapper)
         {
             item.CommentImage = GetImageUri(entry.Reasons);
             item.Comment = GetComment(entry.Reasons, entry.Comment, entry.OslcLinks);
-            item.Creator = creator.Name;
+            item.Creator = creator == null ? null : creator.Name;
             item.CreationTime = DateLabelProvider.GetDateLabel(entry.DateModified);
             // Planned-for fields are set only for ScmChangeSet2. Other change sets keep whatever
             // values the item already had.
@@ -216,7 +215,7 @@ namespace com.ibm.team.scm.ui.historyview.view.inputs
                     workItemsInfo.Add(workItemInfo);
                 }
             }
-            item.Wrapper = new ChangeSetWrapper(componentWrapper, entry.ItemId, entry.Comment, entry.AuthorId, creator.Name, item.CreationTime, 
+            item.Wrapper = new ChangeSetWrapper(componentWrapper, entry.ItemId, entry.Comment, entry.AuthorId, item.Creator, item.CreationTime, 
                 null, WrapperContext.HISTORY, workItemsInfo);
             item.Wrapper.ViewHint = WrapperViewContext.HISTORY;
             item.ToolTipChanged = true;
