@@ -646,6 +646,27 @@ public partial class FilesystemTests : IClassFixture<FilesystemTests.Daemons>, I
         }
     }
 
+    // A component's read scope deferring to a project area or access group that the server
+    // leaves out of its names (unreadable): My Components and a project area's components.
+    [Fact]
+    public void ComponentsDeferringToWhatTheServerDoesNotNameAreListed()
+    {
+        using (var server = new Server("mycomponents"))
+        {
+            string bob = TeamPlatform.GetTeamRepositoryClient().GetCurrentLoggedInContributor(server.Repository).ItemId;
+            string mine = server.Scm.AddComponent("Mine", "com.ibm.team.repository", "Contributor", bob);
+            string grouped = server.Scm.AddComponent("Grouped", "com.ibm.team.repository", "Contributor", bob);
+            string shared = server.Scm.AddComponent("Shared", "com.ibm.team.process", "ProjectArea", server.ProjectAreaId);
+            FilesystemClient.DefaultInstance.ChangeComponentAccess(server.Repository, mine, VisibilityData.CONTRIBUTOR_OWNED_PROJECT_SCOPE, "_unreadable", null);
+            FilesystemClient.DefaultInstance.ChangeComponentAccess(server.Repository, grouped, VisibilityData.ACCESS_GROUP_SCOPE, "_unreadableGroup", null);
+            FilesystemClient.DefaultInstance.ChangeComponentAccess(server.Repository, shared, VisibilityData.ACCESS_GROUP_SCOPE, "_unreadableGroup", null);
+
+            Assert.Equal(new[] { "Grouped _unreadableGroup", "Mine _unreadable" }, WorkspaceRegistry.DefaultInstance.GetComponentsForContributor(server.Repository, true, null)
+                .Select(c => c.Name + " " + c.VisibilityDefersToItemId).OrderBy(n => n, StringComparer.Ordinal));
+            Assert.Equal("_unreadableGroup", WorkspaceRegistry.DefaultInstance.GetComponentsForProjectArea(server.ProjectArea, null).Single().VisibilityDefersToItemId);
+        }
+    }
+
     [Fact]
     public void AComponentRemovedInTheWorkspaceEditorsSaveLeavesTheWorkspace()
     {

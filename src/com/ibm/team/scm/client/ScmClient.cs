@@ -2133,12 +2133,12 @@ namespace com.ibm.team.scm.client
 					ScmHandle readDefersToHandler = comp2.ReadDefersTo;
 					if (readDefersToHandler != null) {
 						readDefersTo = readDefersToHandler.ItemId;
-						// A name is looked up only when the id was gathered for the same scope.
-						// The map lookup still needs the server to have returned that id.
-						if (readScope.Equals(VisibilityData.CONTRIBUTOR_OWNED_PROJECT_SCOPE) && projectAreaOwners.Contains(readDefersTo)) {
+						// A name is looked up only when the server returned one for that id; an
+						// area or group it left out (e.g. unreadable) gets no name.
+						if (readScope.Equals(VisibilityData.CONTRIBUTOR_OWNED_PROJECT_SCOPE) && projectAreaOwners.Contains(readDefersTo) && nameMap.ContainsKey(readDefersTo)) {
 							owner.OptionalProjectAreaName = nameMap[readDefersTo];
 							readVisibility.OptionalDeferToName = nameMap[readDefersTo];
-						} else if (readScope.Equals(VisibilityData.ACCESS_GROUP_SCOPE) && accessGroupOwners.Contains(readDefersTo)) {
+						} else if (readScope.Equals(VisibilityData.ACCESS_GROUP_SCOPE) && accessGroupOwners.Contains(readDefersTo) && nameMap.ContainsKey(readDefersTo)) {
 							readVisibility.OptionalDeferToName = nameMap[readDefersTo];
 						}
 					}
@@ -2240,7 +2240,7 @@ namespace com.ibm.team.scm.client
                         ScmHandle readDefersTo = comp2.ReadDefersTo;
 						if (readDefersTo != null) {
 							defersToItemId = readDefersTo.ItemId;
-                            if (readScope.Equals(VisibilityData.ACCESS_GROUP_SCOPE) && accessGroupOwners.Contains(defersToItemId)) {
+                            if (readScope.Equals(VisibilityData.ACCESS_GROUP_SCOPE) && accessGroupOwners.Contains(defersToItemId) && nameMap.ContainsKey(defersToItemId)) {
                                 defersToItemName = nameMap[defersToItemId];
 						    }
                         }
