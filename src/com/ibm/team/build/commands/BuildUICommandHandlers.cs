@@ -257,8 +257,17 @@ namespace com.ibm.team.build.commands
                                     bool iscanceled,
                                     Exception exception)
         {
-            // The check's own cancel and exception flags are ignored here; only the response
-            // content decides whether the request is posted.
+            // A cancelled check posts nothing and a failed one shows its error; otherwise the
+            // response content decides whether the request is posted.
+            if (iscanceled)
+            {
+                return;
+            }
+            else if (exception != null)
+            {
+                ExceptionHandler.Handle(BuildUIResourceUtil.RequestBuildTitle, BuildUIResourceUtil.ErrorRequestingBuild, exception);
+                return;
+            }
             if (CanRequestBuild(response, argument.DefintionID))
             {
                 OperationRunner<BuildReqDataWrapper, object> runner =
