@@ -22,6 +22,7 @@
 // work item's number and label as that server gives them, for the sync view. Baselines (by item
 // id, or of a component) are read from that server with the client's baseline query.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -46,10 +47,11 @@ namespace ScmDaemon
         static readonly object stateLock = new object();
         static readonly List<Dictionary<string, object>> notifications = new List<Dictionary<string, object>>();
         static int notificationSeq;
-        static readonly Dictionary<string, string> logins = new Dictionary<string, string>();
-        static readonly Dictionary<string, string> passwords = new Dictionary<string, string>();
-        static readonly Dictionary<string, CookieContainer> serverSessions = new Dictionary<string, CookieContainer>();
-        static readonly Dictionary<string, string> serverIds = new Dictionary<string, string>();
+        // Requests are served on pool threads side by side, so the login maps are concurrent ones.
+        static readonly ConcurrentDictionary<string, string> logins = new ConcurrentDictionary<string, string>();
+        static readonly ConcurrentDictionary<string, string> passwords = new ConcurrentDictionary<string, string>();
+        static readonly ConcurrentDictionary<string, CookieContainer> serverSessions = new ConcurrentDictionary<string, CookieContainer>();
+        static readonly ConcurrentDictionary<string, string> serverIds = new ConcurrentDictionary<string, string>();
         static int syncViewSeq;
 
         // Whether the client last asked the daemon to listen to its sandboxes (it reads local
@@ -448,7 +450,7 @@ namespace ScmDaemon
             }
             catch (Exception e) when (e is WebException || e is UriFormatException || e is NotSupportedException || e is IOException)
             {
-                serverSessions.Remove(repo);
+                serverSessions.TryRemove(repo, out _);
                 return null;
             }
         }
@@ -839,10 +841,10 @@ namespace ScmDaemon
                     case "Login":
                         logins[One(p, "repositoryUrl") ?? ""] = One(p, "userId");
                         passwords[One(p, "repositoryUrl") ?? ""] = One(p, "password");
-                        serverSessions.Remove(One(p, "repositoryUrl") ?? "");
+                        serverSessions.TryRemove(One(p, "repositoryUrl") ?? "", out _);
                         return TeamRepository(One(p, "repositoryUrl"));
                     case "Logout":
-                        logins.Remove(One(p, "repositoryUrl") ?? "");
+                        logins.TryRemove(One(p, "repositoryUrl") ?? "", out _);
                         return null;
                     case "TeamRepositories":
                         return new Dictionary<string, object> { { "repositories", logins.Keys.Select(TeamRepository).ToList() } };
