@@ -110,7 +110,7 @@ namespace com.ibm.team.feeds.impl
 						DateTimeOffset lastUpdate = handle.LastUpdatedDate;
 						DateTime publishDate = handle.getPublishDate();					
 						
-						return DateLabelProvider.GetDateLabel(lastUpdate.LocalDateTime.CompareTo(publishDate) > 0 ? lastUpdate.LocalDateTime : publishDate);
+						return DateLabelProvider.GetDateLabel(LastUpdateDate);
 			}
 		}
                   
